@@ -1,0 +1,6 @@
+using UnityEngine;
+using ValbeTia.SlotMachine.UnityUI.SlotRoom6901;
+
+namespace ValbeTia.SlotMachine.UnityUI
+{
+}

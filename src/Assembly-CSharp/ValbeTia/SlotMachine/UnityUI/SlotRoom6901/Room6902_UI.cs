@@ -1,0 +1,3 @@
+namespace ValbeTia.SlotMachine.UnityUI
+{
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using UnityEngine.UI;
+using ValbeTia.SlotMachine.UnityUI.Reel;
+using ValbeTia.SlotMachine.UnityUI.SlotRoom6901;
+
+namespace ValbeTia.SlotMachine.UnityUI
+{
+}

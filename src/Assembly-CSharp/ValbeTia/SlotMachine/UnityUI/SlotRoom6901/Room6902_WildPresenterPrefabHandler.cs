@@ -1,0 +1,6 @@
+using UnityEngine;
+using ValbeTia.SlotMachine.UnityUI.Reel;
+
+namespace ValbeTia.SlotMachine.UnityUI
+{
+}

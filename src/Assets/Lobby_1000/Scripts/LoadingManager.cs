@@ -1,0 +1,27 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using ValbeTia.Utils;
+
+public class LoadingManager : MonoBehaviour, ILanguageManager
+{
+    public GameObject loadingBar;
+    public GameObject titleLoading;
+
+    void Start()
+    {
+        LanguageManager.Register(this);
+    }
+
+    public void ChangeLanguage(LanguageData manager)
+    {
+        if (titleLoading != null)
+        {
+            titleLoading.GetComponent<EasyFontTextMesh>().Text = manager.titleLoading;
+        }
+    }
+
+    void FixedUpdate()
+    {
+        loadingBar.transform.Rotate(Vector3.back * 5);
+    }
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class FishDestroyByContact : MonoBehaviour
+{
+	void Start ()
+    {
+
+	}
+	
+	void Update ()
+    {
+
+	}
+
+	void OnTriggerExit2D (Collider2D other)
+    {
+		Destroy(other.gameObject);
+	}
+}

@@ -1,0 +1,23 @@
+namespace MinoDex.Fish
+{
+    public class Game
+    {
+        private int _roundId;
+        public int roundId { get { return _roundId; } }
+        private int _mapId;
+        public int mapId { get { return _mapId; } }
+        private double _maxGameTime;
+        public double maxGameTime { get { return _maxGameTime; } }
+        private double _curGameTime;
+        public double curGameTime { get { return _curGameTime; } }
+
+
+        public Game(int _roundId, int _mapId, double _maxGameTime, double _curGameTime)
+        {
+            this._roundId = _roundId;
+            this._mapId = _mapId;
+            this._maxGameTime = _maxGameTime;
+            this._curGameTime = _curGameTime;
+        }
+    }
+}

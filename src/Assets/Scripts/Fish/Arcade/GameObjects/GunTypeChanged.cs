@@ -1,0 +1,19 @@
+using UnityEngine;
+
+namespace MinoDex.Fish
+{
+    public class GunTypeChanged
+    {
+        private int _playerId;
+        public int playerId { get { return _playerId; } }
+        private int _gunType;
+        public int gunType { get { return _gunType; } }
+
+        public GunTypeChanged(int _playerId, int _gunType)
+        {
+            this._playerId = _playerId;
+            this._gunType = _gunType;
+        }
+
+    }
+}

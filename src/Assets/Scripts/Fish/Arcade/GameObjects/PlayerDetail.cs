@@ -1,0 +1,16 @@
+namespace MinoDex.Fish
+{
+    public class PlayerDetail
+    {
+        private string _playerName;
+        public string playerName { get { return _playerName; } }
+        private double _balance;
+        public double balance { get { return _balance; } }
+
+        public PlayerDetail(string _playerName, double _balance, int _betAmountIndex)
+        {
+            this._playerName = _playerName;
+            this._balance = _balance;
+        }
+    }
+}

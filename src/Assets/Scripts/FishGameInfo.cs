@@ -1,0 +1,25 @@
+namespace MinoDex.Fish
+{
+    using System.Collections.Generic;
+
+    public static class FishGameInfo
+    {
+        public static Dictionary<int, int> groupInfo { get; private set; }
+        public static Dictionary<string, int[]> routeOffsetRange { get; private set; }
+
+        public static void Init()
+        {
+            groupInfo = new Dictionary<int, int>();
+            routeOffsetRange = new Dictionary<string, int[]>();
+            groupInfo.Add(1, 1);
+            groupInfo.Add(2, 4);
+            groupInfo.Add(3, 3);
+            groupInfo.Add(4, 10);
+            groupInfo.Add(5, 24);
+            groupInfo.Add(6, 27);
+            groupInfo.Add(7, 26);
+            groupInfo.Add(8, 38);
+            routeOffsetRange.Add("r1", new int[] { -1, 1 });
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+namespace MinoDex.Fish10
+{
+    public class RoundUpdate
+    {
+        public int roundNumber { get; private set; }
+
+        public int roundPhase { get; private set; }
+
+        public RoundUpdate(int _roundNumber, int _roundPhase)
+        {
+            roundNumber = _roundNumber;
+            roundPhase = _roundPhase;
+        }
+    }
+}

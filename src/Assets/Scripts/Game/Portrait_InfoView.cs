@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace CybeTra.Game
+{
+	public class Portrait_InfoView : MonoBehaviour
+	{
+		[SerializeField]
+		private GameObject minObj;
+
+		[SerializeField]
+		private GameObject maxObj;
+
+		[SerializeField]
+		private GameObject roundNameObj;
+
+		public void InitTableInfo(int minValue, int maxValue)
+		{
+			minObj.GetComponent<Text>().text = minValue.ToString();
+			maxObj.GetComponent<Text>().text = maxValue.ToString();
+		}
+
+		public void InitRoundName(string roundName)
+		{
+			roundNameObj.GetComponent<Text>().text = roundName;
+		}
+	}
+}

@@ -1,0 +1,108 @@
+using UnityEngine;
+using ValbeTia.SlotMachine.Controller;
+using ValbeTia.Utils;
+
+namespace ValbeTia.SlotMachine.Game
+{
+  public class Room2000HelpManager : HelpManagerV1
+  {
+    public GameObject titleGamingTerm;
+    public GameObject titleExpandable;
+    public GameObject descriptionExpandable;
+    public GameObject titleJackpot;
+    public GameObject titleJackpotDescription;
+    public GameObject titleJackpotGame;
+    public GameObject titleJackpotGameDescription;
+    public GameObject titleRetriDes;
+    public GameObject dragonWildDescText;
+
+    [Header("Title Text Images")]
+    public GameObject titleWildTextImg;
+    public GameObject titleDragonWildTextImg;
+    public GameObject titleFreeSpinTextImg;
+    public GameObject titleScatterTextImg;
+    public GameObject titleJackpotTextImg;
+    public GameObject titleJackpotGameTextImg;
+    public GameObject titleGamingTermsTextImg;
+    public GameObject titleProgressiveTextImg;
+
+    [Header("Font")]
+    private string[] paytableTitlesLangCN = new string[] { "WILD_CN", "DRAGON_WILD_CN", "FREESPIN_CN", "SCATTER_CN", "JACKPOT_CN", "JACKPOT_GAME_CN", "GAMING_TERMS_CN", "PROGRESSIVE_CN" };
+    private string[] paytableTitlesLangEN = new string[] { "WILD", "DRAGON_WILD", "FREESPIN", "SCATTER", "JACKPOT", "JACKPOT_GAME", "GAMING_TERMS", "PROGRESSIVE" };
+
+    public override void HelpContent(LanguageData data)
+    {
+      if(titleWild != null) { titleWild.GetComponent<EasyFontTextMesh>().Text = data.titleWild; }
+      if (titleGamingTerm != null) { titleGamingTerm.GetComponent<EasyFontTextMesh>().Text = data.termAndConditionTitle; }
+      if (titlePaytableWild != null) { titlePaytableWild.GetComponent<EasyFontTextMesh>().Text = data.room600PTWild; }
+      if (titleExpandable != null) { titleExpandable.GetComponent<EasyFontTextMesh>().Text = data.room600PTExpandableWild; }
+      if (descriptionExpandable != null) { descriptionExpandable.GetComponent<EasyFontTextMesh>().Text = data.room900PTExpandableWildDesc; }
+      if (dragonWildDescText != null) { dragonWildDescText.GetComponent<EasyFontTextMesh>().Text = data.room2000DragonWildDescText; }
+      for (int i = 0; i < titleFreeSpins.Length; i++)
+      {
+        if (i == 0) { titleFreeSpins[i].GetComponent<EasyFontTextMesh>().Text = data.titleScatterForFrozen; }
+        else if (titleFreeSpins[i] != null) { titleFreeSpins[i].GetComponent<EasyFontTextMesh>().Text = data.titleFreeSpins; }
+      }
+      if (titlePaytableFreeSpins != null) { titlePaytableFreeSpins.GetComponent<EasyFontTextMesh>().Text = data.room1700FreeSpinDesc; }
+      if (titleRetriDes != null) { titleRetriDes.GetComponent<EasyFontTextMesh>().Text = data.room1400RetriDesc; }
+      if (titleJackpot != null) { titleJackpot.GetComponent<EasyFontTextMesh>().Text = data.titlePaytableJackpotTitleFrozen; }
+      if (titleJackpotDescription != null) { titleJackpotDescription.GetComponent<EasyFontTextMesh>().Text = data.room1700PTJackpotDesc; }
+      if (titleJackpotGame != null) { titleJackpotGame.GetComponent<EasyFontTextMesh>().Text = data.room600PTJackpotGame; }
+      if (titleJackpotGameDescription != null) { titleJackpotGameDescription.GetComponent<EasyFontTextMesh>().Text = data.room2000JackpotGameDesc; }
+      if (titleTermAndCondition != null) { titleTermAndCondition.GetComponent<EasyFontTextMesh>().Text = data.titleTermAndCondition; }
+      if (titlePaytableJackpotTitle != null) { titlePaytableJackpotTitle.GetComponent<EasyFontTextMesh>().Text = data.titleProgressiveJackpotTitleFrozen; }
+      if (titlePaytableJackpotDescription != null) { titlePaytableJackpotDescription.GetComponent<EasyFontTextMesh>().Text = data.titleProgressiveJackpotDescriptionFrozen; }
+      if (titlePaytableTotalBet != null) { titlePaytableTotalBet.GetComponent<EasyFontTextMesh>().Text = data.titleTotalBet; }
+      if (titlePaytableGrand != null) { titlePaytableGrand.GetComponent<EasyFontTextMesh>().Text = data.titleGrand; }
+      if (titlePaytableMajor != null) { titlePaytableMajor.GetComponent<EasyFontTextMesh>().Text = data.titleMajor; }
+      if (titlePaytableMinor != null) { titlePaytableMinor.GetComponent<EasyFontTextMesh>().Text = data.titleMinor; }
+      if (titlePaytableMini != null) { titlePaytableMini.GetComponent<EasyFontTextMesh>().Text = data.titleMini; }
+
+      for (int i = 0; i < paytableAmountTxtObject.Length; i++)
+      {
+        if(paytableAmountTxtObject[i] != null) { paytableAmountTxtObject[i].GetComponent<EasyFontTextMesh>().Text = paytableAmountTxtObjectBanana[i]; }
+      }
+      for (int i = 0; i < miniPayOutRateObject.Length; i++)
+      {
+        if(grandPayOutRateObject[i] != null) { grandPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i]; }
+        if(majorPayOutRateObject[i] != null) { majorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i]; }
+        if(minorPayOutRateObject[i] != null) { minorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i]; }
+        if(miniPayOutRateObject[i] != null) { miniPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i]; }
+      }
+
+      SetFontType(data);
+    }
+
+    private void SetFontType(LanguageData data)
+    {
+      if(data.localeCode == LocaleCode.CN)
+      {
+        if(titleWildTextImg != null) { titleWildTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[0]);  }
+        if (titleDragonWildTextImg != null) { titleDragonWildTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[1]); }
+        if (titleFreeSpinTextImg != null) { titleFreeSpinTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[2]); }
+        if (titleScatterTextImg != null) { titleScatterTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[3]); }
+        if (titleJackpotTextImg != null) { titleJackpotTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[4]); }
+        if (titleJackpotGameTextImg != null) { titleJackpotGameTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[5]); }
+        if (titleGamingTermsTextImg != null) { titleGamingTermsTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[6]); }
+        if (titleProgressiveTextImg != null) { titleProgressiveTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[7]); }
+      }
+      else
+      {
+        if (titleWildTextImg != null) { titleWildTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[0]); }
+        if (titleDragonWildTextImg != null) { titleDragonWildTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[1]); }
+        if (titleFreeSpinTextImg != null) { titleFreeSpinTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[2]); }
+        if (titleScatterTextImg != null) { titleScatterTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[3]); }
+        if (titleJackpotTextImg != null) { titleJackpotTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[4]); }
+        if (titleJackpotGameTextImg != null) { titleJackpotGameTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[5]); }
+        if (titleGamingTermsTextImg != null) { titleGamingTermsTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[6]); }
+        if (titleProgressiveTextImg != null) { titleProgressiveTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[7]); }
+      }
+    }
+
+    public override void Show(bool isShow = true)
+    {
+      LeanTween.move(gameObject, new Vector3(0.0f, isShow ? 0.0f : 3.5f, -3.0f), 0.25f)
+      .setEase(LeanTweenType.easeOutBack);
+    }
+  }
+}

@@ -1,0 +1,15 @@
+using DragonBones;
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine
+{
+    public class Room4900BonusTransition : MonoBehaviour
+    {
+        public UnityArmatureComponent pyramid;
+
+        public void PlayAnimation()
+        {
+            pyramid.animation.Play("pyramid_spin", 1);
+        }
+    }
+}

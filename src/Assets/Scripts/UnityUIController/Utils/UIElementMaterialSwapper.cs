@@ -1,0 +1,22 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ValbeTia.SlotMachine.UnityUI.Utils
+{
+    public class UIElementMaterialSwapper : MonoBehaviour
+    {
+        [SerializeField]
+        private Graphic graphicElement;
+
+        [SerializeField]
+        private Material[] materials;
+
+        public void SetMaterial(int index)
+        {
+            if (materials != null && materials.Length > index)
+            {
+                graphicElement.material = materials[index];
+            }
+        }
+    }
+}

@@ -1,0 +1,334 @@
+using System;
+using UnityEngine;
+using ValbeTia.SlotMachine.Controller;
+using ValbeTia.SlotMachine.Sound;
+using ValbeTia.Utils;
+
+namespace ValbeTia.SlotMachine.CustomBigWin
+{
+	public class CustomBigWinRoom1900 : BaseBigWin, ILanguageManager
+	{
+		[SerializeField]
+		protected GameObject bigWinContent;
+
+		[SerializeField]
+		protected GameObject textBigWinAmount;
+
+		public float bigWinDelayTime;
+
+		public AudioClip enterBigWinSfx;
+
+		public AudioClip coinSfx;
+
+		public AudioClip bigWin15;
+
+		protected SlotAudioCore currentAudioCore;
+
+		private GameAudioManager audioManager;
+
+		private tk2dUIItem bigWinButton;
+
+		public GameObject bigWinContinueBtn;
+
+		private long bigWinFinalValue;
+
+		private LTDescr bigwinAmountTween;
+
+		private int _bigwinAmountTween;
+		
+		[Header("Customization")]
+		public ParticleSystem backCoinParticle;
+
+		public ParticleSystem frontCoinParticle;
+
+		private bool megaWinIsShow;
+
+		private LTDescr megaWinSoundDelayTween;
+
+		private int _megaWinSoundDelayTween;
+
+		protected override void Awake()
+		{
+			base.Awake();
+			currentAudioCore = FindObjectOfType<SlotAudioCore>();
+			audioManager = FindObjectOfType<GameAudioManager>();
+			base.transform.localPosition = Vector3.zero;
+
+			bigWinButton = bigWinContinueBtn.GetComponent<tk2dUIItem>();
+			bigWinContinueBtn.SetActive(false);
+		}
+
+		private void Start()
+		{
+			LanguageManager.Register(this);
+			DisableBigWinContent();
+		}
+
+		private void OnEnable()
+		{
+			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			{
+				bigWinButton.OnClick += PressBigWinButton;
+			}
+		}
+
+		private void OnDisable()
+		{
+			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			{
+				bigWinButton.OnClick -= PressBigWinButton;
+			}
+		}
+
+		private void PressBigWinButton()
+		{
+			StopParticle();
+
+			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
+				&& (UnityEngine.Object)audioManager.clip.popUpBtnClick != (UnityEngine.Object)null)
+			{
+				audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
+			}
+			Debug.Log("Big Win Closed");
+
+			LeanTween.cancel(_bigwinAmountTween);
+
+			textBigWinAmount.GetComponent<tk2dTextMesh>().text = bigWinFinalValue.ToString ("###,###,###,##0");
+
+			bigWinContinueBtn.SetActive(false);
+
+			if (!megaWinIsShow && bigWinFinalValue >= spinManager.slotdata.totalBet * 20)
+			{
+				bigWinContent.GetComponent<Animator>().Play("Room1700_BigWin(Mega)");
+			}
+
+			StopParticle();
+
+			LeanTween.delayedCall(gameObject, 1.5f, ImmidiateCloseBigWin);
+		}
+
+		private void ImmidiateCloseBigWin()
+		{
+			LeanTween.cancel(_megaWinSoundDelayTween);
+			HideBigWinContent();
+		}
+
+		public virtual void ShowBigWinContent(long targetValue, long initialValue = 0)
+		{
+			Debug.Log("Play Room 1500 Big Win Content");
+			megaWinIsShow = false;
+			bigWinFinalValue = targetValue;
+
+			spinManager.inChecking = true;
+
+			SM_TopUIBarManager.Instance.HideAllPopUp();
+
+			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			{
+				audioManager.PlaySfx(enterBigWinSfx);
+			}
+			else
+			{
+				SoundManager.PlaySFX(enterBigWinSfx);
+			}
+
+			LeanTween.delayedCall(gameObject, bigWinDelayTime, delegate
+			{
+				bigWinContent.SetActive(true);
+				ChangeLanguage(LanguageManager.CurrentLocaleData());
+				
+				LeanTween.delayedCall(this.gameObject, 1f, delegate
+				{
+					BigWinTextAnimation(targetValue, initialValue);
+					audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+				});
+				
+				LeanTween.delayedCall(this.gameObject, 3f, ShowBigWinButton);
+			});
+		}
+
+		private void ShowBigWinButton()
+		{
+			bigWinContinueBtn.SetActive(true);
+		}
+
+		public void ChangeLanguage(LanguageData data)
+		{
+			if (data.localeCode == LocaleCode.CN)
+			{
+				bigWinContinueBtn.GetComponent<tk2dSprite>().SetSprite("continue_CN");
+			}
+			else
+			{
+				bigWinContinueBtn.GetComponent<tk2dSprite>().SetSprite("continue");
+			}
+		}
+
+		private void PlayParticleEffect(GameObject particleObjInstantiate)
+		{
+		}
+
+		private void BigWinTextAnimation(long targetValue, long initialValue)
+		{
+			PlayBigWinSound();
+			LeanTween.delayedCall(gameObject, 0.2f, delegate
+			{
+				textBigWinAmount.SetActive(true);
+				ShowTextBigWinAmount(targetValue, initialValue);
+			});
+		}
+
+		private void RepeatTweenBigWin()
+		{
+		}
+
+		private void PlayBigWinSound()
+		{
+			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			{
+				audioManager.BigWinSfx(audioManager.clip.bigWinSfx);
+			}
+			else
+			{
+				SoundManager.SetVolumeSFX(SoundManager.GetVolumeSFX() * 0.3f);
+				SoundManager.Play(bigWin15, true, ResumeVolumneAfterBigWin);
+			}
+		}
+
+		private void PlayMegaWinSound()
+		{
+			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
+				&& (UnityEngine.Object)audioManager.clip.megaWinSfx != (UnityEngine.Object)null)
+			{
+				audioManager.BigWinSfx(audioManager.clip.megaWinSfx);
+			}
+		}
+
+		private void ResumeVolumneAfterBigWin()
+		{
+			SoundManager.SetVolumeSFX(1f);
+		}
+
+		public void EnableCommonAsset(bool active)
+		{
+			textBigWinAmount.SetActive(active);
+		}
+
+		private void DisableBigWinContent()
+		{
+			StopBigWinAnimation();
+			textBigWinAmount.SetActive(false);
+			bigWinContent.SetActive(false);
+			spinManager.inBigWin = false;
+			SlotMachineEvent.DoBigWinEvent(false);
+
+			bigWinContinueBtn.SetActive(false);
+		}
+
+		private void StopParticle()
+		{
+			backCoinParticle.Stop();
+			LeanTween.delayedCall(gameObject, 0.6666667f, delegate
+				{
+					frontCoinParticle.Stop();
+				});
+		}
+
+		private void StopBigWinAnimation()
+		{
+			textBigWinAmount.GetComponent<tk2dTextMesh>().text = "0";
+		}
+
+		private bool IsMegaWin()
+		{
+			return spinManager.slotdata.totalWin > spinManager.slotdata.totalBet * 20;
+		}
+
+		protected float ShowTextBigWinAmount(long targetValue, long initialValue = 0)
+		{
+			float delayTime = 12f;
+
+			if (IsMegaWin())
+			{
+				delayTime = 24f;
+
+				_megaWinSoundDelayTween = LeanTween.delayedCall(gameObject, 12f, delegate
+				{
+					bigWinContent.GetComponent<Animator>().Play("Room1700_BigWin(Mega)");
+					megaWinIsShow = true;
+
+					PlayMegaWinSound();
+				}).id;
+			}
+
+			double showingValue= 0;
+
+			_bigwinAmountTween = LeanTween.value(bigWinContent, 0, 1, delayTime)
+				.setOnUpdate(delegate (float modifier)
+				{
+
+				showingValue = (double)(targetValue - initialValue) * modifier + initialValue;
+
+				textBigWinAmount.GetComponent<tk2dTextMesh>().text = showingValue.ToString ("###,###,###,##0");
+				
+
+				}).setOnComplete(delegate {
+
+					StopParticle();
+					bigWinContinueBtn.SetActive(false);
+					HideBigWinContent();
+				}).id;
+
+
+			return delayTime;
+		}
+
+		private void HideBigWinContent()
+		{
+			audioManager.FadeOutBigWinSfx();
+			audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+
+			SlotMachineEvent.DoWinning(spinManager.slotdata);
+			LeanTween.delayedCall(gameObject, 0.5f, delegate
+			{
+				StopBigWinAnimation();
+				SM_TopUIBarManager.EnableSettingButtonAndHelpButton();
+				spinManager.inChecking = false;
+				bigWinContent.SetActive(false);
+				SlotMachineEvent.DoBigWinEvent(false);
+				EnableCommonAsset(false);
+				spinManager.inBigWin = false;
+				PlayCurrentModeBGM(spinManager.currentMode);
+
+				bigWinContinueBtn.SetActive(false);
+
+			});
+		}
+
+		private void PlayCurrentModeBGM(int mode)
+		{
+			if (audioManager != null)
+			{
+				if (mode != 1)
+				{
+					audioManager.EnterDefault();
+				}
+				else
+				{
+					audioManager.EnterFreeSpin();
+				}
+			}
+			else
+			{
+				if (mode != 1)
+				{
+					SM_AudioManager.Instance.EnterDefault();
+				}
+				else
+				{
+					SM_AudioManager.Instance.EnterFreeSpin();
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,88 @@
+using UnityEngine;
+
+namespace MinoDex.Fish
+{
+  public class TacoGroupBehavior : MonoBehaviour {
+    PoolView pv;
+    Vector3 startPosition;
+    Vector3 endPosition;
+    bool swimCondition = false;
+    bool exist = false;
+    int tweenId;
+
+    public TargetObject tacoGroup{
+      get;
+      private set;
+    }
+
+    public void SpawnTaco(PoolView poolView, TargetObject targetGroup, double curGameTime){
+      if (tacoGroup != null) {
+        FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
+      }
+      tacoGroup = targetGroup;
+      pv = poolView;
+      exist = true;
+      TacoBehavior tacoArray = GetComponentInChildren<TacoBehavior>();
+      tacoArray.InitTaco(tacoGroup.targetInfo[0],this, pv, tacoGroup.groupId);
+      pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
+      tweenId = LeanTween.value(0, 1, 1f).setOnComplete(() => {
+        FindObjectOfType<Fish_GameAreaBehavior>().SetType(tacoGroup.targetInfo[0].targetId, tacoGroup.targetInfo[0].targetType, tacoArray);
+      }).id;
+      UpdateTacoGroupPosition(curGameTime);
+    }
+
+    internal void RemoveTaco(TacoBehavior tacoBehavior)
+    {
+      exist = false;
+      LeanTween.cancel(tweenId);
+      pv.RemoveTacoGroup(this);
+      swimCondition = false;
+      FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
+    }
+
+    void UpdateTacoGroupPosition(double currentTime){
+      if (exist) {
+        if(currentTime >= tacoGroup.spawnTime && currentTime <= tacoGroup.spawnTime + tacoGroup.sustainTime){
+          if (!swimCondition) {
+            EnableGameObject();
+            GetComponentInChildren<TacoBehavior>().ShowAnimation();
+            swimCondition = true;
+          }
+        } else {
+          DisableFish();
+        }
+      }
+    }
+
+    public void SpeedUpGroupPosition()
+    {
+      DisableFish();
+      FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
+    }
+
+    void DisableFish()
+    {
+      pv.RemoveTacoGroup(this);
+      FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
+      if (swimCondition)
+      {
+        swimCondition = false;
+        GetComponentInChildren<TacoBehavior>().HideAnimation();
+      }
+      exist = false;
+    }
+
+    public void EnableGameObject(){
+      gameObject.SetActive(true);
+    }
+
+    public void DisableGameObject(){
+      gameObject.SetActive(false);
+      swimCondition = false;
+    }
+
+    public void SwimGroup(double curGameTime){
+      UpdateTacoGroupPosition(curGameTime);
+    }
+  }
+}

@@ -1,0 +1,42 @@
+using DrataVik.StarterPack.Net;
+using UnityEngine;
+
+namespace ValbeTia.Arcade.MonkeyKing
+{
+    public class StatementConnector : BaseConnector
+    {
+        public class Request
+        {
+            public string Version;
+            public string ArcadeID;
+            public string TokenID;
+        }
+
+        private object request;
+
+        public StatementConnector() : base(null)
+        {
+        }
+
+        public override RequestMethod GetRequestMethod()
+        {
+            return RequestMethod.POST;
+        }
+
+        public override string GetUrl()
+        {
+            return MonkeyKingConnectionManager.ServiceUrl + "betinfo";
+        }
+
+        public override string InitParameters()
+        {
+            var param = JsonUtility.ToJson(request);
+            return param;
+        }
+
+        public void SetParam(object request)
+        {
+            this.request = request;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+namespace ValbeTia.SlotMachine.UnityUI.Line{
+	using UnityEngine;
+	using UnityEngine.UI;
+	using ValbeTia.SlotMachine.UnityUI.Panel;
+
+	using ValbeTia.SlotMachine.UnityUI.Utils;
+	using ValbeTia.SlotMachine.UnityUI.Console;
+	using ValbeTia.SlotMachine.UnityUI.Localization;
+	using ValbeTia.SlotMachine.UnityUI.Reel;
+	using ValbeTia.SlotMachine.UnityUI.EventCreator;
+	using ValbeTia.SlotMachine.UnityUI.Data;
+
+	public class CustomStartSymbolStatePresentExecutor : LineByLinePresentExecutor {
+		[SerializeField]
+		private ReelSymbolState startPresentState;
+		[SerializeField]
+		private ReelSymbolState stopPresentState = ReelSymbolState.Idle;
+
+		protected override void ExecutePresentResult (LineResultPresentExecutor.LinePresentProperties linePresentProperties, LinePresentVariant variant)
+		{
+			base.ExecutePresentResult (linePresentProperties, variant);
+			SetAllWinLineSymbolState(0, startPresentState);
+			for(int j = 0; j < linePresentProperties.scatterPropertiesSet[0].properties.Length;j++)
+			{
+				foreach(ReelObjectSymbol item in linePresentProperties.scatterPropertiesSet[0].properties[j].targetObjects){
+					item.TriggerState(startPresentState);
+				}
+			}
+		}
+
+		protected override void StopExecutePresentResult ()
+		{
+			base.StopExecutePresentResult ();
+			for(int i = 0; i < generatedLines.Length;i++){
+				SetAllWinLineSymbolState(i, stopPresentState);
+			}
+		}
+	}
+}

@@ -1,0 +1,8 @@
+using ValbeTia.Utils;
+
+namespace ValbeTia.SlotMachine.Controller
+{
+    public class Room2300PlayController : PlayControllerManagerV4
+    {
+    }
+}

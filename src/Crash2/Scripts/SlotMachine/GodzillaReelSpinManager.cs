@@ -1,0 +1,498 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using EventControllerNameSpace;
+using Integrate;
+using Shell.Stucture;
+using SimpleJSON;
+using tigerspin.utils;
+using UnityEngine;
+using UnityEngine.UI;
+using ValbeTia.DataManager;
+using ValbeTia.DataManager.Configs;
+using ValbeTia.GameFramework;
+using ValbeTia.SlotMachine.Controller;
+using ValbeTia.SlotMachine.Game;
+using ValbeTia.SlotMachine.Model;
+using ValbeTia.Utils;
+using ResourceManager = ValbeTia.DataManager.ResourceManager;
+
+namespace ValbeTia.SlotMachine
+{
+	public class GodzillaReelSpinManager : ReelSpinManager
+	{
+		public delegate void JackpotAction(int _jackpotType, long jackpotWinAmount, Action onFinishedAction = null);
+
+		public static event JackpotAction OnJackpotEvent;
+
+		private SpinManager spinManager;
+
+		private long jackpotAmount;
+
+		private int jackpotType = -1;
+
+		private int nextRespin;
+
+		private int bigWinRatioForZeus = 15;
+
+		private string tintLockedIconColor = "#FFF5CCFF";
+
+		public Room500LockedIcon lockedIconManager;
+
+		public GameObject lockedFadeBG;
+
+		public GameObject zeusMascott;
+
+		protected override void Awake()
+		{
+			zeusMascott.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 0f);
+			base.Awake();
+		}
+
+		protected override void ProcessServerLoginData(string rawJsonData)
+		{
+			base.ProcessServerLoginData(rawJsonData);
+			ProcessLoginLastResult(rawJsonData);
+		}
+
+		public bool IsHotHotReSpin()
+		{
+			return nextRespin > 0 || lockedIconManager.isReelWithAllLockedSymbols();
+		}
+
+		public override void ProcessServerFreeSpinData(string rawJsonData)
+		{
+			JSONNode jSONNode = JSON.Parse(rawJsonData);
+			nextRespin = jSONNode["NextRespin"].AsInt;
+			base.ProcessServerFreeSpinData(rawJsonData);
+		}
+
+		public override void ProcessServerSpinData(string rawJsonData)
+		{
+			((SlotMachineGodzilla)currentSlotMachine).ClearFeaturedIconDictionary();
+			JSONNode jSONNode = JSON.Parse(rawJsonData);
+			jackpotAmount = 0L;
+			jackpotType = jSONNode["Jackpot"]["Type"].AsInt;
+			jackpotAmount = (long)jSONNode["Jackpot"]["Amount"].AsDouble;
+			nextRespin = jSONNode["NextRespin"].AsInt;
+			slotdata.jackpotType = jackpotType;
+			slotdata.jackpotAmount = jackpotAmount;
+			base.ProcessServerSpinData(rawJsonData);
+		}
+
+		private void ProcessLoginLastResult(string jsonData)
+		{
+			LogBeautifiedResultFor(jsonData, "LastSpinResult");
+			JSONNode jSONNode = JSON.Parse(jsonData);
+			if (jSONNode["LastSpinResult"] == null || jSONNode["LastSpinResult"].Count == 0)
+			{
+				Debug.Log("nothing to process for login lastSpinResult");
+				return;
+			}
+			int num = 0;
+			nextRespin = jSONNode["NextRespin"].AsInt;
+			foreach (KeyValuePair<string, JSONNode> item in jSONNode["LastSpinResult"].AsArray)
+			{
+				JSONNode value = item.Value;
+				num = value["Reel"].AsInt;
+				JSONArray asArray = value["Symbols"].AsArray;
+				List<SpinManager.SymbolData> list = new List<SpinManager.SymbolData>();
+				for (int i = 0; i < asArray.Count; i++)
+				{
+					SpinManager.SymbolData symbolData = new SpinManager.SymbolData();
+					int asInt = asArray[i].AsInt;
+					if (asInt == 3)
+					{
+						totalBonusCount++;
+					}
+					symbolData.symbol = asInt;
+					list.Add(symbolData);
+				}
+				masterSymbolsList[num] = list;
+			}
+			Debug.Log("Setting the last spin result..");
+			SetLastSpinResult();
+		}
+
+		private IEnumerator PlayZeusAnimation()
+		{
+			if (lockedIconManager.isReelWithAllLockedSymbols())
+			{
+				((SlotRoom500UltimateZeus)currentSlotMachine).PlayZeusAppearSfx();
+				lockedFadeBG.SetActive(true);
+				SpriteUtility su = new SpriteUtility();
+				su.SetTransparency(zeusMascott.GetComponent<SpriteRenderer>(), 1f, 0.5f);
+				yield return new WaitForSeconds(3f);
+				lockedFadeBG.SetActive(false);
+				su.SetTransparency(zeusMascott.GetComponent<SpriteRenderer>(), 0f, 0.5f);
+				SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: false);
+			}
+		}
+
+		private void PlayScatterShockAniamtion()
+		{
+			for (int i = 0; i < slotReelsObject.Length; i++)
+			{
+				List<SlotIconManager> list = new List<SlotIconManager>();
+				Vector3 vector = Vector3.zero;
+				for (int j = 0; j < currentSlotMachine.Rows(); j++)
+				{
+					SlotIconManager slotIconManagerOnRow = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(j);
+					if (slotIconManagerOnRow.Icon.ToString().Equals("2"))
+					{
+						list.Add(slotIconManagerOnRow);
+						vector = slotIconManagerOnRow.gameObject.transform.localPosition;
+					}
+				}
+				if (!(vector != Vector3.zero))
+				{
+					continue;
+				}
+				foreach (SlotIconManager item in list)
+				{
+					GameObject gameObject = item.gameObject.transform.Find("FreeSpinShockAnimation").gameObject;
+					ColorUtility.TryParseHtmlString(tintLockedIconColor, out var color);
+					gameObject.GetComponent<tk2dSprite>().color = color;
+					gameObject.SetActive(value: true);
+					gameObject.GetComponent<tk2dSpriteAnimator>().Play();
+				}
+			}
+		}
+
+		protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
+		{
+			currentSpinType = spinType;
+			if (spinType == SpinManager.Type.FreeSpin)
+			{
+				SlotMachineEvent.DoUpdateFreeSpinDisplay(slotdata);
+			}
+			if (slotdata.freeSpinTotalCount > 0)
+			{
+				SlotMachineEvent.DoInputDisabled(isDisabled: true);
+			}
+			if (totalFreeSpinIcon >= 3)
+			{
+				PlayScatterShockAniamtion();
+			}
+			if (GodzillaReelSpinManager.OnJackpotEvent != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+			{
+				SlotMachineEvent.DoJackpotEvent(hasJackpotBonus: true);
+				SoundManager.PlaySFX(SM_AudioManager.Instance.customJackpotSound[3], isLoop: true);
+				Handheld.Vibrate();
+				GetReelSymbolsDoAnimation(SpinManager.ReelAnimation.Jackpot);
+				yield return new WaitForSeconds(2.5f);
+				SoundManager.StopSFX();
+				SM_AudioManager.Instance.JackpotIconSfx();
+				GodzillaReelSpinManager.OnJackpotEvent(jackpotType, jackpotAmount, OnFinishPlayWinLineAnimation);
+			}
+			else if (totalCoinsWin > 0)
+			{
+				yield return StartCoroutine(PlayZeusAnimation());
+				float num = reelsLineManager.ShowAllWinLines(winningLineList);
+				SM_AudioManager.Instance.WinLineSfx();
+				SlotMachineEvent.DoWinning(slotdata);
+				UnlockedAllIconsAndReels();
+				yield return new WaitForSeconds(TotalWaitTimeForWinLine(num));
+				if (IsBigWin(currentMode, totalCoinsWin))
+				{
+					Debug.Log("BIG WIN");
+					inBigWin = true;
+					slotdata.totalWin = totalCoinsWin;
+					SlotMachineEvent.DoBigWinEvent(enable: true);
+					currentSlotMachine.ShowBigWin();
+				}
+				if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
+				{
+					if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+					{
+						SM_PlayControllerManager.ShowSpinButton(0.3f);
+					}
+					PlayWinLineAnimation(OnFinishPlayWinLineAnimation);
+				}
+				else
+				{
+					OnFinishPlayWinLineAnimation();
+				}
+			}
+			else
+			{
+				OnFinishPlayWinLineAnimation();
+			}
+		}
+
+		protected override void StopReelSpinning(int reelIndex, bool isLast, bool playStopReelSfx)
+		{
+			if (lockedIconManager.isReelWithAllLockedSymbols(reelIndex))
+			{
+				playStopReelSfx = false;
+			}
+			else
+			{
+				playStopReelSfx = true;
+			}
+			base.StopReelSpinning(reelIndex, isLast, playStopReelSfx);
+		}
+
+		protected override void CleanFreeSpinCoinWin()
+		{
+			LeanTween.delayedCall(0.5f, (Action)delegate
+			{
+				SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
+			});
+		}
+
+		public override void ResetDisplay()
+		{
+			LeanTween.delayedCall(0.5f, (Action)delegate
+			{
+				base.ResetDisplay();
+			});
+		}
+
+		protected override bool CanDoClimaxEffectCondition(int totalBonusIcon, int totalFreeSpinIcon, int totalJackpotIcon, int currentReelIndex)
+		{
+			Debug.Log("totalJackpotIcon at virtual function: " + totalJackpotIcon + " total freespin icon: " + totalFreeSpinIcon);
+			if (lockedIconManager.isReelWithAllLockedSymbols())
+			{
+				int nextReelIndex = currentReelIndex + 1;
+				return !lockedIconManager.isReelWithAllLockedSymbols(nextReelIndex);
+			}
+			if (totalJackpotIcon >= 2 && currentReelIndex == 3)
+			{
+				return true;
+			}
+			if (totalFreeSpinIcon >= 2 && currentReelIndex == 1)
+			{
+				return true;
+			}
+			return false;
+		}
+
+		public override int BigWinRatio()
+		{
+			return bigWinRatioForZeus;
+		}
+
+		private void SetLastSpinResult()
+		{
+			List<int> list = new List<int>();
+			for (int i = 0; i < currentSlotMachine.Rows(); i++)
+			{
+				for (int j = 0; j < currentSlotMachine.Cols(); j++)
+				{
+					list.Add(masterSymbolsList[j][i].symbol);
+				}
+			}
+			SetIconSymbols(list);
+			for (int k = 0; k < currentSlotMachine.Cols(); k++)
+			{
+				slotReelsObject[k].GetComponent<ReelManager>().SetAllIconsFromTheQueue();
+			}
+		}
+
+		private float TotalWaitTimeForWinLine(float time)
+		{
+			if (currentMode != 1)
+			{
+				return currentSlotMachine.WinlineWaitTime(currentMode, slotdata.multiplier) + time;
+			}
+			return 1f;
+		}
+
+		public override void DispatchUpdateDisplayEvent()
+		{
+			SlotData slotData = slotdata.CopyFromDataManager(AdaptiveGameManager.Instance);
+			if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+			{
+				slotData.totalWin = slotData.totalWin - jackpotAmount;
+			}
+			SlotMachineEvent.DoUpdateDisplay(slotData);
+		}
+
+		protected override IEnumerator OnReelStopped(SpinManager.Type spinType)
+		{
+			ResetTotalWin();
+			while (inSpinning)
+			{
+				yield return true;
+			}
+			DispatchUpdateDisplayEvent();
+			if (lockedIconManager.isReelWithAllLockedSymbols())
+			{
+				lockedFadeBG.SetActive(true);
+				SoundManager.PlaySFX(((SlotRoom500UltimateZeus)currentSlotMachine).lightningBlastSfx);
+				for (int i = 0; i < slotReelsObject.Length; i++)
+				{
+					List<SlotIconManager> list = new List<SlotIconManager>();
+					Vector3 vector = Vector3.zero;
+					for (int j = 0; j < currentSlotMachine.Rows(); j++)
+					{
+						SlotIconManager slotIconManagerOnRow = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(j);
+						if (slotIconManagerOnRow.Icon.ToString().StartsWith("6"))
+						{
+							list.Add(slotIconManagerOnRow);
+							vector = slotIconManagerOnRow.gameObject.transform.localPosition;
+						}
+					}
+					if (vector != Vector3.zero)
+					{
+						PlayThunderAnimation(list, vector, i);
+					}
+				}
+				SoundManager.StopMusic();
+				yield return new WaitForSeconds(3f);
+			}
+			lockedFadeBG.SetActive(false);
+			StartCoroutine(ResultPresentation(spinType));
+		}
+
+		private void PlayThunderAnimation(List<SlotIconManager> slotIconMgrList, Vector3 lastLockedIconPosition, int column)
+		{
+			GameObject gameObject = ((SlotRoom500UltimateZeus)currentSlotMachine).thunderEffect[column];
+			gameObject.SetActive(value: true);
+			gameObject.transform.localPosition = lastLockedIconPosition;
+			tk2dSpriteAnimator component = gameObject.GetComponent<tk2dSpriteAnimator>();
+			component.AnimationCompleted = null;
+			component.AnimationCompleted = delegate
+			{
+				foreach (SlotIconManager slotIconMgr in slotIconMgrList)
+				{
+					GameObject gameObject2 = slotIconMgr.gameObject.transform.Find("FreeSpinShockAnimation").gameObject;
+					ColorUtility.TryParseHtmlString(tintLockedIconColor, out var color);
+					gameObject2.GetComponent<tk2dSprite>().color = color;
+					gameObject2.SetActive(value: true);
+					gameObject2.GetComponent<tk2dSpriteAnimator>().Play();
+				}
+			};
+			component.Play();
+		}
+
+		protected override void OnThisReelStop(GameObject slotReelObject, int reelIndex)
+		{
+			int num = -1;
+			ReelManager component = slotReelObject.GetComponent<ReelManager>();
+			for (int i = 0; i < currentSlotMachine.Rows(); i++)
+			{
+				int icon = component.GetSlotIconManagerOnRow(i).Icon;
+				if (icon.ToString().StartsWith("6"))
+				{
+					lockedIconManager.LockIcon(reelIndex, i, icon);
+					num++;
+				}
+			}
+			if (num >= 0 && !lockedIconManager.isReelWithAllLockedSymbols(reelIndex))
+			{
+				SoundManager.PlaySFX(((SlotRoom500UltimateZeus)currentSlotMachine).stickyIconSfx[num]);
+			}
+			if (lockedIconManager.isReelWithAllLockedSymbols(reelIndex))
+			{
+				if (lockedIconManager.isReelWithAllLockedSymbols())
+				{
+					SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: true);
+					((SlotRoom500UltimateZeus)currentSlotMachine).PlayHotHotRespinBgm();
+				}
+				slotReelsObject[reelIndex].GetComponent<ReelManager>().isReelLocked = true;
+			}
+		}
+
+		protected override IEnumerator GetSpinInfo(SpinManager.Type spinType = SpinManager.Type.Spin, float delay = 0f)
+		{
+			SoundManager.StopSFX();
+			UnlockedAllIconsAndReels();
+			reelsLineManager.CancelWinLineCoroutine();
+			if (coResultPresentation != null)
+			{
+				StopCoroutine(coResultPresentation);
+			}
+			yield return StartCoroutine(base.GetSpinInfo(spinType, delay));
+		}
+
+		public override IEnumerator GetFreeSpinInfo(SpinManager.Type spinType = SpinManager.Type.FreeSpin)
+		{
+			SoundManager.StopSFX();
+			UnlockedAllIconsAndReels();
+			yield return StartCoroutine(base.GetFreeSpinInfo(spinType));
+		}
+
+		private void UnlockedAllIconsAndReels()
+		{
+			if (nextRespin == 0)
+			{
+				if (lockedIconManager.isReelWithAllLockedSymbols())
+				{
+					if (currentMode == 1)
+					{
+						SM_AudioManager.Instance.EnterFreeSpin();
+					}
+					else
+					{
+						SM_AudioManager.Instance.EnterDefault();
+					}
+				}
+				lockedIconManager.UnlockedAllIcons();
+			}
+			for (int i = 0; i < slotReelsObject.Length; i++)
+			{
+				slotReelsObject[i].GetComponent<ReelManager>().isReelLocked = false;
+			}
+		}
+
+		public override void StartReelAnimation(SpinManager.Type spinType)
+		{
+			if (lockedIconManager.isReelWithAllLockedSymbols())
+			{
+				((SlotRoom500UltimateZeus)currentSlotMachine).PlayElectricZapSfx();
+			}
+			base.StartReelAnimation(spinType);
+		}
+
+		public override void PreparedCheckMove(SpinManager.Type currentSpinType = SpinManager.Type.Spin)
+		{
+			if (!lockedIconManager.isReelWithAllLockedSymbols())
+			{
+				SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: false);
+			}
+			SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: false);
+			base.PreparedCheckMove(currentSpinType);
+		}
+
+		public override IEnumerator CheckNextMove(bool callFromLogin = false)
+		{
+			yield return null;
+			if (nextRespin > 0)
+			{
+				if (callFromLogin)
+				{
+					for (int i = 0; i < slotReelsObject.Length; i++)
+					{
+						OnThisReelStop(slotReelsObject[i], i);
+					}
+				}
+				if (currentMode == 0)
+				{
+					StartSpining(AutoSpinCount);
+				}
+				else
+				{
+					yield return StartCoroutine(base.CheckNextMove());
+				}
+			}
+			else
+			{
+				yield return StartCoroutine(base.CheckNextMove());
+			}
+		}
+
+		public override void EnterFreeSpinMode()
+		{
+			((SlotRoom500UltimateZeus)currentSlotMachine).PlayFreeSpinIntroSfx(true);
+			base.EnterFreeSpinMode();
+		}
+
+		public override void StartFreeSpinInfo()
+		{
+			((SlotRoom500UltimateZeus)currentSlotMachine).StopFreeSpinIntroSfx();
+			base.StartFreeSpinInfo();
+		}
+	}
+}

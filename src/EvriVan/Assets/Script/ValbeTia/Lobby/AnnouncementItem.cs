@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ValbeTia.Lobby
+{
+    public class AnnouncementItem : MonoBehaviour
+    {
+    }
+}

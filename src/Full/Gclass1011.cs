@@ -1,0 +1,1067 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using GSLibrary.Common.Connection;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace MinoDex.Fish9
+{
+	public class FishDataManager : GSLibrary.Common.Data.DataManager
+	{
+		[SerializeField]
+		protected bool integrateWithOneS;
+
+		protected GameImpl gameImpl;
+
+		private FishGameController gameHandler;
+
+		private string _username;
+
+		private double _credit;
+
+		private string _dateTime;
+
+		private int _baseCurrType;
+
+		private double _baseCurrRate;
+
+		private int _playerCurrType;
+
+		private double _playerCurrRate;
+
+		private int _betAmountIndex;
+
+		private int _weaponIndex;
+
+		private long bulletId;
+
+		private int tableId;
+
+		public Text debugText;
+
+		public DrataVik.StarterPack.SampleGameHelper helper;
+
+		public GameObject loginPanel;
+
+		public DateTime dateTimeDc;
+
+		public bool isEnableDisconnectT;
+
+		private Dictionary<int, TargetObject.TargetInfo> fishDict;
+
+		private Game game;
+
+		private List<int> swIdList;
+
+		private float swSpawnMinTime;
+
+		private TargetObject obj;
+
+		public override void Register(IConnector connector)
+		{
+			if (connector is Fish_ArcadeGameController)
+			{
+				this.gameHandler = (connector as FishGameController);
+				if (this.integrateWithOneS)
+				{
+					if (this.gameImpl == null)
+					{
+						this.gameImpl = global::UnityEngine.Object.FindObjectOfType<GameImpl>();
+						if (this.gameImpl != null)
+						{
+							this.gameImpl.InitGame(this);
+						}
+					}
+				}
+				else if (this.gameImpl == null)
+				{
+					this.gameImpl = global::UnityEngine.Object.FindObjectOfType<GameImpl>();
+					if (this.gameImpl != null)
+					{
+						this.gameImpl.StandaloneInitGame(this);
+					}
+				}
+			}
+			if (!this.connectorList.Contains(connector))
+			{
+				this.connectorList.Add(connector);
+			}
+		}
+
+		public void SelectPlayer(int i)
+		{
+			if (i == 0)
+			{
+				this.helper.playerId = "33737298";
+			}
+			else if (i == 1)
+			{
+				this.helper.playerId = "75107581";
+			}
+			else if (i == 2)
+			{
+				this.helper.playerId = "77453746";
+			}
+			else
+			{
+				this.helper.playerId = "55201755";
+			}
+			this.loginPanel.SetActive(false);
+			if (this.gameImpl == null)
+			{
+				this.gameImpl = global::UnityEngine.Object.FindObjectOfType<GameImpl>();
+				if (this.gameImpl != null)
+				{
+					this.gameImpl.InitGame(this);
+				}
+			}
+		}
+
+		public override void Unregister(IConnector connector)
+		{
+			if (this.connectorList.Contains(connector))
+			{
+				this.connectorList.Remove(connector);
+			}
+		}
+
+		public void InitGame(string ip, int port, string token)
+		{
+			this.debugText.text = "Connect Socket...";
+			this.ip = ip;
+			this.port = port;
+			this.dgo = token;
+			this.url = ip;
+			this.socketManager.ConnectSocket(ip, port, token);
+		}
+
+		public void ReconnectToGame(string ip, int port, string token)
+		{
+			this.socketManager.ReconnectSocket(ip, port, token);
+		}
+
+		public override void OnReceiveIncomingMessage(string data, bool restore = false)
+		{
+			JSONNode jsonobject = JSON.Parse(data);
+			string a = (string)jsonobject["id"];
+			if (a == "0")
+			{
+				this.ProcessSystemIncomingMessage(jsonobject);
+			}
+			else if (a == "1")
+			{
+				this.ProcessLobbyIncomingMessage(jsonobject);
+			}
+			else if (a == "2")
+			{
+				this.ProcessIngameIncomingMsg(jsonobject);
+			}
+		}
+
+		private void ProcessSystemIncomingMessage(JSONNode jsonResult)
+		{
+			string a = (string)jsonResult["actionId"];
+			if (a == "1")
+			{
+				this.OnReceiveSystemConnected(jsonResult);
+			}
+			else if (a == "2")
+			{
+				this.OnReceiveSystemPong(jsonResult);
+			}
+			else if (a == "3")
+			{
+				this.OnReceivePlayerUpdate(jsonResult);
+			}
+			else if (a == "4")
+			{
+				this.OnReceiveSystemMaintenance(jsonResult);
+			}
+		}
+
+		private void OnReceiveSystemConnected(JSONNode jsonResult)
+		{
+			this._credit = jsonResult["eventData"]["credit"].AsDouble;
+			this._dateTime = (string)jsonResult["eventData"]["serverDateTime"];
+			this._username = (string)jsonResult["eventData"]["username"];
+			this._id = jsonResult["eventData"]["id"].AsInt;
+			this._avatarId = jsonResult["eventData"]["setting"].AsArray[0].AsInt;
+			this._baseCurrType = jsonResult["eventData"]["baseCurrType"].AsInt;
+			this._baseCurrRate = jsonResult["eventData"]["baseCurrRate"].AsDouble;
+			this._playerCurrType = jsonResult["eventData"]["playerCurrType"].AsInt;
+			this._playerCurrRate = jsonResult["eventData"]["playerCurrRate"].AsDouble;
+			this._countryCode = (string)jsonResult["eventData"]["ctryCode"];
+			if (this.gameHandler != null)
+			{
+				this.gameHandler.CheckPlayerCredit(this._credit);
+			}
+		}
+
+		private void OnReceiveSystemPong(JSONNode jsonResult)
+		{
+			this.UpdateConnectionRespondTime(base.GetPingPongTime());
+		}
+
+		private void OnReceivePlayerUpdate(JSONNode jsonResult)
+		{
+			this._credit = jsonResult["eventData"]["credit"].AsDouble;
+			if (this.gameHandler != null)
+			{
+				this.gameHandler.OnPlayerCreditUpdate(this._credit);
+			}
+		}
+
+		private void OnReceiveSystemMaintenance(JSONNode jsonResult)
+		{
+			JSONArray jsonarray = jsonResult["eventData"].AsArray;
+			int num = jsonarray[0].AsInt;
+			string message = (string)jsonarray[1];
+			string startDate = (string)jsonarray[2];
+			string endDate = (string)jsonarray[3];
+			if (this.gameHandler != null)
+			{
+				this.gameHandler.OnReceiveSystemMaintenance(num, message, startDate, endDate);
+			}
+		}
+
+		private void ProcessLobbyIncomingMessage(JSONNode jsonResult)
+		{
+			string a = (string)jsonResult["actionId"];
+			if (a == "1")
+			{
+				this.OnReceiveTableList(jsonResult);
+			}
+			else if (a == "3")
+			{
+				this.OnReceiveTableRejectJoin(jsonResult);
+			}
+			else if (a == "4")
+			{
+				this.OnReceiveTableUpdate(jsonResult);
+			}
+			else if (a == "5")
+			{
+				this.OnReceiveLobbyMessage(jsonResult);
+			}
+			else if (a == "6")
+			{
+				this.OnReceiveLobbyState(jsonResult);
+			}
+		}
+
+		private void OnReceiveTableList(JSONNode jsonResult)
+		{
+			if (this.tableId == 0)
+			{
+				this.OnRequestJoinTable(1);
+				return;
+			}
+			this.OnRequestReconnectJoinTable(this.tableId);
+		}
+
+		private void OnReceiveTableRejectJoin(JSONNode jsonResult)
+		{
+			string eventData = (string)jsonResult["eventData"];
+			Debug.Log("OnReceiveTableRejectJoin :: " + jsonResult.ToString());
+			if (this.gameHandler != null)
+			{
+				this.gameHandler.OnReceiveJoinTableReject(eventData);
+			}
+		}
+
+		private void OnReceiveTableUpdate(JSONNode jsonResult)
+		{
+			JSONArray jsonarray = jsonResult["eventData"].AsArray[0].AsArray;
+		}
+
+		private void OnReceiveLobbyMessage(JSONNode jsonResult)
+		{
+			this.lobbyMessage = (string)jsonResult["eventData"].AsArray[0];
+		}
+
+		private void OnReceiveLobbyState(JSONNode jsonResult)
+		{
+			if (jsonResult["eventData"].AsInt == 0 && this.gameHandler != null)
+			{
+				this.gameHandler.OnRecieveTableKick();
+			}
+		}
+
+		private void ProcessIngameIncomingMsg(JSONNode jsonResult)
+		{
+			string a = (string)jsonResult["actionId"];
+			if (a == "1")
+			{
+				this.OnReceiveStartGameData(jsonResult);
+			}
+			else if (a == "2")
+			{
+				this.OnReceiveSitInData(jsonResult);
+			}
+			else if (a == "3")
+			{
+				this.OnReceiveRoundUpdateData(jsonResult);
+			}
+			else if (a == "4")
+			{
+				this.OnReceiveFireinfo(jsonResult);
+			}
+			else if (a == "5")
+			{
+				this.OnReceiveFishStatus(jsonResult);
+			}
+			else if (a == "6")
+			{
+				this.OnReceivePlayerLeave(jsonResult);
+			}
+			else if (a == "7")
+			{
+				this.OnReceiveFishList(jsonResult);
+			}
+			else if (a == "9")
+			{
+				this.OnReceiveGunType(jsonResult);
+			}
+		}
+
+		private void OnReceiveStartGameData(JSONNode jsonResult)
+		{
+			JSONArray jsonarray = jsonResult["eventData"].AsArray;
+			Game game;
+			List<TargetObject> list = new List<TargetObject>();
+			List<SeatInfo> list2 = new List<SeatInfo>();
+			this.tableId = jsonarray[0].AsArray[1].AsInt;
+			if (jsonarray[3].AsInt == -1)
+			{
+				game = new Game(-1, -1, 60.0, 60.0);
+			}
+			else
+			{
+				this.debugText.text = "";
+				double asDouble = jsonarray[3].AsArray[0].AsArray[1].AsDouble;
+				double asDouble2 = asDouble - jsonarray[3].AsArray[0].AsArray[0].AsDouble;
+				game = new Game(1, jsonarray[3].AsArray[0].AsArray[2].AsInt, asDouble, asDouble2);
+				JSONArray asArray = jsonarray[3].AsArray[1].AsArray;
+				for (int i = 0; i < asArray.Count; i++)
+				{
+					JSONArray asArray2 = asArray[i].AsArray;
+					if (asArray2[3].AsDouble > game.curGameTime)
+					{
+						TargetObject targetObject = new TargetObject(asArray2[0].AsInt, asArray2[1], new Vector2(asArray2[2].AsArray[0].AsFloat, asArray2[2].AsArray[1].AsFloat), asArray2[3].AsDouble, asArray2[4].AsDouble);
+						List<TargetObject.TargetInfo> list3 = new List<TargetObject.TargetInfo>();
+						JSONArray asArray3 = asArray2[5].AsArray;
+						int num = FishGameInfo.groupInfo[targetObject.groupId];
+						for (int j = 0; j < num; j++)
+						{
+							JSONArray asArray4 = asArray3[j].AsArray;
+							TargetObject.TargetInfo item = new TargetObject.TargetInfo(asArray4[0].AsInt, asArray4[1].AsInt, asArray4[2].AsDouble, 0.0, asArray4[4].AsArray[0].AsInt);
+							list3.Add(item);
+						}
+						targetObject.SetTargetInfo(list3.ToArray());
+						list.Add(targetObject);
+					}
+				}
+				if (jsonarray[2].AsInt != -1)
+				{
+					JSONArray asArray5 = jsonarray[2].AsArray;
+					for (int k = 0; k < asArray5.Count; k++)
+					{
+						Debug.LogWarning("Start game Data Player Data For Loop : " + k);
+						JSONArray asArray6 = asArray5[k].AsArray;
+						SeatInfo item2 = new SeatInfo(asArray6[3].AsInt, asArray6[0].AsInt, asArray6[1], asArray6[2].AsInt, asArray6[4].AsDouble, asArray6[5].AsFloat, asArray6[6].AsDouble);
+						list2.Add(item2);
+					}
+				}
+			}
+			Debug.LogWarning("Start game Data : " + list2.Count);
+			this.gameHandler.InitGame(game, list, list2, this._id);
+			this.OnRequestSitTable();
+		}
+
+		public void OnReceiveSitInData(JSONNode jsonResult)
+		{
+			JSONArray jsonarray = jsonResult["eventData"].AsArray;
+			int asInt = jsonarray[0].AsInt;
+			if (asInt == 0)
+			{
+				JSONArray asArray = jsonarray[1].AsArray;
+				SeatInfo seatInfo = new SeatInfo(asArray[3].AsInt, asArray[0].AsInt, asArray[1], asArray[2].AsInt, asArray[4].AsDouble, asArray[5].AsFloat, asArray[6].AsInt);
+				if (seatInfo.playerId == this._id)
+				{
+					this._playerSeatNum = seatInfo.seatId;
+				}
+				this.gameHandler.OnReceivePlayerSitIn(seatInfo, this._playerSeatNum);
+				return;
+			}
+			this.gameHandler.ReceiveSitInFail(asInt);
+		}
+
+		public void OnReceiveRoundUpdateData(JSONNode jsonResult)
+		{
+			this.debugText.text = "";
+			int asInt = jsonResult["eventData"].AsArray[0].AsInt;
+			this.gameHandler.ReceiveRoundUpdate(asInt);
+		}
+
+		public void OnReceiveFireinfo(JSONNode jsonResult)
+		{
+			JSONArray asArray = jsonResult["eventData"].AsArray;
+			GunShoot gunShoot = new GunShoot(asArray[0].AsInt, asArray[2].AsInt, asArray[1].AsFloat, asArray[3].AsDouble, (long)asArray[4].AsInt, asArray[5].AsDouble);
+			this.gameHandler.UpdateAllGunShoot(gunShoot);
+			this.gameHandler.UpdatePlayerCredit(asArray[0].AsInt, asArray[5].AsDouble);
+		}
+
+		public void OnReceiveFishStatus(JSONNode jsonResult)
+		{
+			JSONArray asArray = jsonResult["eventData"].AsArray;
+			int asInt = asArray[0].AsInt;
+			int gunType = asArray[4].AsInt;
+			long asInt2 = (long)asArray[1].AsInt;
+			double num = asArray[2].AsDouble;
+			int num2 = -1;
+			JSONArray asArray2 = asArray[3].AsArray;
+			List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
+			for (int i = 0; i < asArray2.Count; i++)
+			{
+				JSONNode jsonnode = asArray2[i];
+				TargetObject.TargetInfo item = new TargetObject.TargetInfo(jsonnode[0].AsInt, jsonnode[1].AsInt, jsonnode[2].AsInt, jsonnode[3].AsInt == 1, jsonnode[4].AsDouble, jsonnode[5].AsArray);
+				list.Add(item);
+				if (!item.isAlive && num2 < 0)
+				{
+					num2 = this.VarifyIsSpecialWeapon(item.targetType);
+				}
+			}
+			this.gameHandler.UpdateFishDeath(asInt, gunType, num, list.ToArray());
+			this.gameHandler.UpdatePlayerCredit(asInt, num);
+			if (num2 > 0)
+			{
+				this.gameHandler.ReceiveSpecialWeapon(asInt2, num2, asInt == this._id);
+			}
+		}
+
+		public void OnReceivePlayerLeave(JSONNode jsonResult)
+		{
+			JSONArray asArray = jsonResult["eventData"].AsArray;
+			int playerId = asArray[0].AsInt;
+			int roomPlayerNum = asArray[1].AsInt;
+			this.gameHandler.OnReceiveTablePlayerLeave(playerId, roomPlayerNum, 0);
+		}
+
+		public void OnReceiveFishList(JSONNode jsonResult)
+		{
+			JSONArray asArray = jsonResult["eventData"].AsArray;
+			List<TargetObject> list = new List<TargetObject>();
+			JSONArray asArray2 = asArray[1].AsArray;
+			for (int i = 0; i < asArray2.Count; i++)
+			{
+				JSONArray asArray3 = asArray2[i].AsArray;
+				TargetObject targetObject = new TargetObject(asArray3[0].AsInt, asArray3[1], new Vector2(asArray3[2].AsArray[0].AsFloat, asArray3[2].AsArray[1].AsFloat), asArray3[3].AsDouble, asArray3[4].AsDouble);
+				List<TargetObject.TargetInfo> list2 = new List<TargetObject.TargetInfo>();
+				JSONArray asArray4 = asArray3[5].AsArray;
+				int num = FishGameInfo.groupInfo[targetObject.groupId];
+				for (int j = 0; j < num; j++)
+				{
+					JSONArray asArray5 = asArray4[j].AsArray;
+					TargetObject.TargetInfo item = new TargetObject.TargetInfo(asArray5[0].AsInt, asArray5[1].AsInt, asArray5[2].AsDouble, 0.0, asArray5[4].AsArray[0].AsInt);
+					list2.Add(item);
+				}
+				targetObject.SetTargetInfo(list2.ToArray());
+				list.Add(targetObject);
+			}
+			double num2 = asArray[0].AsArray[2].AsDouble;
+			double maxRoundTime = num2 - asArray[0].AsArray[1].AsDouble;
+			int asInt = asArray[0].AsArray[4].AsInt;
+			double asDouble = asArray[0].AsArray[5].AsDouble;
+			double asDouble2 = asArray[0].AsArray[6].AsDouble;
+			Game game = new Game(1, asArray[0].AsArray[3].AsInt, num2, maxRoundTime, asInt, asDouble, asDouble2);
+			int asInt2 = asArray[0].AsArray[0].AsInt;
+			if (asInt2 == 0)
+			{
+				this.bulletId = 0L;
+				this.gameHandler.OnGameRoundUpdate(list, game);
+				return;
+			}
+			if (asInt2 != 1)
+			{
+				return;
+			}
+			this.gameHandler.ReceiveNextBatchFish(list, game);
+		}
+
+		private void OnReceiveGunType(JSONNode jsonResult)
+		{
+			JSONArray jsonarray = jsonResult["eventData"].AsArray;
+			this.gameHandler.UpdateAllGunType(new GunTypeChanged(jsonarray[0].AsInt, jsonarray[1].AsInt));
+		}
+
+		public void OnRequestJoinTable(int tableId)
+		{
+			Debug.LogWarning("Request Join Table");
+			this.SendSocketRequestData("1", "1", tableId.ToString(), "-1", null, false);
+		}
+
+		public void OnRequestReconnectJoinTable(int tableId)
+		{
+			this.SendSocketRequestData("1", "1", "1", tableId.ToString(), null, false);
+		}
+
+		public void OnRequestTableList(int categoryId)
+		{
+			Debug.LogWarning("Request Table List");
+			this.SendSocketRequestData("1", "2", categoryId.ToString(), null, null, false);
+		}
+
+		public void OnRequestSitTable()
+		{
+			Debug.LogWarning("Request Sit Table");
+			this.SendSocketRequestData("2", "1", null, null, null, false);
+		}
+
+		public void UpdateFishGetHit(int[] hittedFish, int weaponId, long shootId)
+		{
+			if (hittedFish.Length == 0)
+			{
+				return;
+			}
+			string text = "[";
+			for (int i = 0; i < hittedFish.Length; i++)
+			{
+				text += hittedFish[i].ToString();
+				if (i < hittedFish.Length - 1)
+				{
+					text += ",";
+				}
+				else
+				{
+					text += "]";
+				}
+			}
+			this.SendSocketRequestData("2", "5", shootId.ToString(), text, null, false);
+		}
+
+		public void UpdateGunShoot(GunShoot gunShoot)
+		{
+			lock (this.locker)
+			{
+				this.bulletId = long.Parse(DateTime.Now.ToString("yyyyMMddHHmmssfffff"));
+				GunShoot gunShoot2 = new GunShoot(gunShoot.playerId, gunShoot.gunType, gunShoot.shootAngle, gunShoot._betValue, this.bulletId, 0.0, gunShoot.fishId);
+				this.SendSocketRequestData("2", "4", gunShoot.shootAngle.ToString(), gunShoot.gunType.ToString(), gunShoot._betValue.ToString(), this.bulletId.ToString(), false);
+				this.gameHandler.UpdateOwnShoot(gunShoot2);
+			}
+		}
+
+		public long UpdateSlashGun(GunShoot gunShoot)
+		{
+			lock (this.locker)
+			{
+				this.bulletId = long.Parse(DateTime.Now.ToString("yyyyMMddHHmmssfffff"));
+				new GunShoot(gunShoot.playerId, gunShoot.gunType, gunShoot.shootAngle, gunShoot._betValue, this.bulletId, 0.0, gunShoot.fishId);
+				this.SendSocketRequestData("2", "4", gunShoot.shootAngle.ToString(), gunShoot.gunType.ToString(), gunShoot._betValue.ToString(), this.bulletId.ToString(), false);
+				return this.bulletId;
+			}
+		}
+
+		public void OnRequestLeaveTable()
+		{
+			Debug.Log("Leave Table");
+			this.SendSocketRequestData("2", "3", null, null, null, false);
+		}
+
+		public void UpdateGunType(GunTypeChanged gunChanged)
+		{
+			this.SendSocketRequestData("2", "6", null, null, null, false);
+		}
+
+		public void UpdateGunMove(GunMove gunMove)
+		{
+		}
+
+		private int VarifyIsSpecialWeapon(int fishType)
+		{
+			if (fishType == 203)
+			{
+				return 6;
+			}
+			return -1;
+		}
+
+		public void ChangeBetAmount(int changeValue)
+		{
+			this._betAmountIndex += changeValue;
+			if (this._betAmountIndex < 0)
+			{
+				this._betAmountIndex = 0;
+			}
+			else if (this._betAmountIndex >= this._betAmountArray.Length)
+			{
+				this._betAmountIndex = this._betAmountArray.Length - 1;
+			}
+			this.gameHandler.UpdateBetAmount(this._id, this._betAmountArray[this._betAmountIndex]);
+		}
+
+		public void ChangeWeaponType()
+		{
+			Debug.Log("Change Gun Type Func Called");
+			if (this._weaponIndex < 3)
+			{
+				this._weaponIndex++;
+			}
+			else
+			{
+				this._weaponIndex = 1;
+			}
+			this.lastUseWeapon = this._weaponIndex;
+			this.gameHandler.UpdateAllGunType(new GunTypeChanged(this._playerSeatNum, this._weaponIndex));
+		}
+
+		public override void OnSuspend()
+		{
+			this.dateTimeDc = DateTime.Now;
+			Debug.Log(this.dateTimeDc);
+			Debug.Log("Suspend");
+		}
+
+		protected override bool isLoginScene()
+		{
+			return false;
+		}
+
+		protected void UpdateConnectionRespondTime(double range)
+		{
+		}
+
+		protected void OnConnectionClosed(GSConnectionErrorType type, GSGameState gameState)
+		{
+			foreach (IConnector connector in this.connectorList)
+			{
+				if (!connector.Equals(null))
+				{
+					Debug.Log("<color=orange>We're going to disconnect</color>");
+					connector.OnConnectionClosed(type, gameState);
+				}
+			}
+			if (this.gameHandler != null)
+			{
+				this.gameHandler.Disconnect();
+			}
+		}
+
+		public override void OnCheckVersionFailed()
+		{
+		}
+
+		public override void OnCheckVersionSuccess(int type, string version, string loginUrl, string mainFrom, string mainTo, string downloadLink)
+		{
+		}
+
+		public override void LoginSuccess()
+		{
+			Debug.Log("<color=cyan>On Login Success</color>");
+			this.debugText.text = "Login Success...";
+		}
+
+		public override void OnLoginFailed(GSConnectionErrorType typeId)
+		{
+			Debug.Log("<color=cyan>On Login Success</color>");
+			this.debugText.text = "Login Fail...";
+		}
+
+		public override void OnConnectingSocket()
+		{
+			Debug.Log("<color=cyan>On Connecting Socket</color>");
+		}
+
+		public override void OnReconnecting()
+		{
+			Debug.Log("<color=cyan>On Reconnecting</color>");
+			if (this.gameHandler != null)
+			{
+				this.gameHandler.Disconnect();
+			}
+		}
+
+		public override void OnRequestReconnect()
+		{
+			TimeSpan timeSpan = DateTime.Now.Subtract(this.dateTimeDc);
+			Debug.Log(timeSpan.TotalSeconds);
+			if (this.gameHandler != null)
+			{
+				this.gameHandler.DisconnectBackLobby();
+			}
+		}
+
+		public override void OnVerifying()
+		{
+			Debug.Log("<color=cyan>On Verifying</color>");
+			this.debugText.text = "Verifying...";
+		}
+
+		public override void OnConnectSocketFailed()
+		{
+			Debug.Log("<color=cyan>On Connect Socket Fail</color>");
+			this.debugText.text = "Connect Socket Fail...";
+		}
+
+		public override void OnVerifyFailed()
+		{
+			Debug.Log("<color=cyan>On Verify Fail</color>");
+			this.debugText.text = "Verify Failed...";
+		}
+
+		public override void OnConnectSocketSuccess()
+		{
+			Debug.Log("<color=cyan>On Connect Socket Success</color>");
+			this.debugText.text = "Connect Socket Success...";
+		}
+
+		public override void OnVerifySuccess()
+		{
+			base.EnabledPingPong();
+			Debug.Log("<color=cyan>On Verify Success</color>");
+			this.debugText.text = "Verify Success...";
+		}
+
+		public override void OnReconnectFail()
+		{
+			Debug.Log("<color=cyan>On Reconnect Fail</color>");
+		}
+
+		public override void OnDisconnect(GSConnectionErrorType typeId)
+		{
+			base.DisablePingPong(false);
+			this.OnConnectionClosed(typeId, GSGameState.Disconnected);
+			Debug.Log("<color=cyan>On Disconnect</color>");
+			this.debugText.text = "Disconnected...";
+		}
+
+		public override void OnReconnectSuccess()
+		{
+			base.EnabledPingPong();
+			Debug.Log("<color=cyan>On Reconnect Success</color>");
+		}
+
+		public void CleanUp()
+		{
+			base.DisablePingPong(true);
+			this.OnRequestLeaveTable();
+			if (this.socketManager != null)
+			{
+				this.socketManager.Disconnect(GSConnectionErrorType.USER_INITIATE_DISCONNECT);
+			}
+			if (base.gameObject != null)
+			{
+				global::UnityEngine.Object.Destroy(base.gameObject);
+			}
+		}
+
+		private void SimulateGunShoot(GunShoot gunShoot)
+		{
+			this.gameHandler.UpdateAllGunShoot(gunShoot);
+		}
+
+		public void SimulateSwFire(GunShoot gunShoot)
+		{
+			this.gameHandler.UpdateAllGunShoot(gunShoot);
+			this.gameHandler.UpdateAllGunType(new GunTypeChanged(this._id, this.lastUseWeapon));
+		}
+
+		private void SimulateFishDeath(int[] hittedFish, int weaponId, double betValue)
+		{
+			int num = UnityEngine.Random.Range(0, 5);
+			if (weaponId > 3)
+			{
+				List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
+				for (int i = 0; i < hittedFish.Length; i++)
+				{
+					if (hittedFish[i] != 201 && hittedFish[i] != 202)
+					{
+						this.fishDict[hittedFish[i]].thisFishDeath();
+						this.fishDict[hittedFish[i]].setPayout(betValue * UnityEngine.Random.Range(1, 10));
+						list.Add(this.fishDict[hittedFish[i]]);
+					}
+					this.gameHandler.UpdateFishDeath(this._id, 1, this._credit, list.ToArray());
+				}
+			}
+			if (num == 1)
+			{
+				new FishDeathInfo(this._id, hittedFish[0], this._betAmountArray[this._betAmountIndex] * UnityEngine.Random.Range(1, 21));
+				UnityEngine.Object.FindObjectOfType<FishSfxController>();
+				TargetObject.TargetInfo targetInfo = this.fishDict[hittedFish[0]];
+				targetInfo.thisFishDeath();
+				targetInfo.setPayout(betValue * UnityEngine.Random.Range(1, 10));
+				this.gameHandler.UpdateFishDeath(this._id, 1, this._credit, new TargetObject.TargetInfo[]
+				{
+					targetInfo
+				});
+				if (hittedFish[0] == 201 || hittedFish[0] == 202)
+				{
+					int newGunType = (hittedFish[0] == 201) ? 4 : ((hittedFish[0] == 202) ? 5 : 0);
+					this.gameHandler.UpdateAllGunType(new GunTypeChanged(this._id, newGunType));
+				}
+			}
+		}
+
+		private IEnumerator CountDown(int roundIndex, int roundPhase, float timeDelta)
+		{
+			yield return new WaitForSeconds(timeDelta);
+			RoundUpdate roundUpdate = new RoundUpdate(roundIndex, roundPhase);
+			this.gameHandler.UpdateRoundInfo(roundUpdate);
+			if (roundIndex == 2 && roundPhase == 0)
+			{
+				this.SimulateInit();
+			}
+			else if (roundIndex == 2 && roundPhase == 1)
+			{
+				base.StartCoroutine(this.CountDown(2, 2, 60f));
+			}
+			else if (roundIndex == 2 && roundPhase == 2)
+			{
+				base.StartCoroutine(this.CountDown(1, 1, 0f));
+			}
+			else if (roundIndex == 1 && roundPhase == 1)
+			{
+				base.StartCoroutine(this.CountDown(2, 0, 5f));
+			}
+			yield break;
+		}
+
+		private void SimulateInit()
+		{
+			this.fishDict = new Dictionary<int, TargetObject.TargetInfo>();
+			this.game = new Game(1, UnityEngine.Random.Range(1, 4), 60.0, 0.0);
+			FishGameInfo.Init();
+			List<TargetObject> list = new List<TargetObject>();
+			int num = 0;
+			for (int i = 0; i < 100; i++)
+			{
+				int num2 = UnityEngine.Random.Range(0, 10);
+				if (num2 != 2 && num2 != 3 && num2 != 4)
+				{
+					num2 = 1;
+				}
+				list.Add(new TargetObject(num2, "L" + UnityEngine.Random.Range(0, 500).ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), UnityEngine.Random.Range(10, 20)));
+				int num3 = FishGameInfo.groupInfo[num2];
+				TargetObject.TargetInfo[] array = new TargetObject.TargetInfo[num3];
+				if (num2 == 1)
+				{
+					array[0] = new TargetObject.TargetInfo(num, this.singleGroup[UnityEngine.Random.Range(1, this.singleGroup.Length)], 10.0);
+					this.fishDict.Add(num, array[0]);
+					num++;
+				}
+				else if (num2 == 2)
+				{
+					array[0] = new TargetObject.TargetInfo(num, 1, 10.0);
+					this.fishDict.Add(num, array[0]);
+					num++;
+					array[1] = new TargetObject.TargetInfo(num, 1, 10.0);
+					this.fishDict.Add(num, array[1]);
+					num++;
+					array[2] = new TargetObject.TargetInfo(num, 1, 10.0);
+					this.fishDict.Add(num, array[2]);
+					num++;
+					array[3] = new TargetObject.TargetInfo(num, 1, 10.0);
+					this.fishDict.Add(num, array[3]);
+					num++;
+				}
+				else if (num2 == 3)
+				{
+					array[0] = new TargetObject.TargetInfo(num, 2, 10.0);
+					this.fishDict.Add(num, array[0]);
+					num++;
+					array[1] = new TargetObject.TargetInfo(num, 2, 10.0);
+					this.fishDict.Add(num, array[1]);
+					num++;
+					array[2] = new TargetObject.TargetInfo(num, 1, 10.0);
+					this.fishDict.Add(num, array[2]);
+					num++;
+				}
+				else if (num2 == 4)
+				{
+					for (int j = 0; j < num3; j++)
+					{
+						array[j] = new TargetObject.TargetInfo(num, 8, 10.0);
+						this.fishDict.Add(num, array[j]);
+						num++;
+					}
+				}
+				list[i].SetTargetInfo(array);
+			}
+			string str = "C";
+			int typeId = 20;
+			if (this.game.mapId == 2)
+			{
+				str = "D";
+				typeId = 21;
+			}
+			else if (this.game.mapId == 3)
+			{
+				str = "T";
+				typeId = 22;
+			}
+			list.Add(new TargetObject(1, str + 1.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			int num4 = FishGameInfo.groupInfo[1];
+			TargetObject.TargetInfo[] array2 = new TargetObject.TargetInfo[num4];
+			for (int k = 0; k < num4; k++)
+			{
+				array2[k] = new TargetObject.TargetInfo(num, typeId, 10.0);
+				num++;
+			}
+			list[100].SetTargetInfo(array2);
+			list.Add(new TargetObject(1, str + 2.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			array2 = new TargetObject.TargetInfo[num4];
+			for (int l = 0; l < num4; l++)
+			{
+				array2[l] = new TargetObject.TargetInfo(num, typeId, 10.0);
+				num++;
+			}
+			list[101].SetTargetInfo(array2);
+			list.Add(new TargetObject(1, str + 3.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			array2 = new TargetObject.TargetInfo[num4];
+			for (int m = 0; m < num4; m++)
+			{
+				array2[m] = new TargetObject.TargetInfo(num, typeId, 10.0);
+				num++;
+			}
+			list[102].SetTargetInfo(array2);
+			list.Add(new TargetObject(1, str + 4.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			array2 = new TargetObject.TargetInfo[num4];
+			for (int n = 0; n < num4; n++)
+			{
+				array2[n] = new TargetObject.TargetInfo(num, typeId, 10.0);
+				num++;
+			}
+			list[103].SetTargetInfo(array2);
+			new List<GunInfo>
+			{
+				new GunInfo(0, "NormalGun", 0.25f, 0),
+				new GunInfo(1, "SpecialGun", 0.2f, 1),
+				new GunInfo(2, "VipGun", 0.15f, 2)
+			};
+			List<SeatInfo> seatList = new List<SeatInfo>();
+			this._playerSeatNum = 1;
+			int num5 = 250;
+			this.gameHandler.InitGame(this.game, list, seatList, 1);
+			this.gameHandler.OnReceivePlayerSitIn(new SeatInfo(this._playerSeatNum, 1, "player1", 0, 1234567.0, 0f, num5), this._playerSeatNum);
+			base.StartCoroutine(this.CountDown(2, 1, 2f));
+			this._id = 1;
+			this._betAmountArray = new int[]
+			{
+				10,
+				20,
+				50,
+				100,
+				150,
+				200,
+				300,
+				500,
+				1000
+			};
+			this._betAmountIndex = 0;
+			for (int num6 = 0; num6 < this._betAmountArray.Length; num6++)
+			{
+				if (this._betAmountArray[num6] == num5)
+				{
+					this._betAmountIndex = num6;
+					break;
+				}
+			}
+			this.gameHandler.PlayerChangeBetAmount(0);
+		}
+
+		private IEnumerator SimulateSuperWeapon()
+		{
+			this.swIdList = new List<int>();
+			for (int i = 0; i < 10; i++)
+			{
+				float spawnTime = UnityEngine.Random.Range(this.swSpawnMinTime, this.swSpawnManTime);
+				yield return new WaitForSeconds(spawnTime);
+				int swType = UnityEngine.Random.Range(0, 3);
+				if (swType == 0)
+				{
+					float newY = (-UnityEngine.Random.Range(3f, 5f));
+					this.obj = new TargetObject(1, "S" + UnityEngine.Random.Range(0, 2).ToString(), new Vector2(0f, newY), spawnTime + 5f + i * this.swSpawnInterval, 20.0);
+					this.obj.SetTargetInfo(new TargetObject.TargetInfo[]
+					{
+						new TargetObject.TargetInfo(this.swStartingId + i, 201, 40.0)
+					});
+					this.fishDict.Add(this.swStartingId + i, this.obj.targetInfo[0]);
+				}
+				else if (swType == 1)
+				{
+					float newY2 = (-UnityEngine.Random.Range(3.5f, 4.5f));
+					this.obj = new TargetObject(1, "S" + UnityEngine.Random.Range(0, 2).ToString(), new Vector2(0f, newY2), spawnTime + 5f + i * this.swSpawnInterval, 10.0);
+					this.obj.SetTargetInfo(new TargetObject.TargetInfo[]
+					{
+						new TargetObject.TargetInfo(this.swStartingId + i, 202, 40.0)
+					});
+					this.fishDict.Add(this.swStartingId + i, this.obj.targetInfo[0]);
+				}
+				this.swIdList.Add(this.swStartingId + i);
+				this.gameHandler.ReceiveSwObj(this.obj);
+				yield return new WaitForSeconds(this.swSpawnInterval - spawnTime);
+			}
+			yield break;
+		}
+
+		private List<ArcadeLobbyRoomData> lobbyTableDataList = new List<ArcadeLobbyRoomData>();
+
+		private string lobbyMessage = "";
+
+		private List<IConnector> connectorList = new List<IConnector>();
+
+		private int _id = -1;
+
+		private string _countryCode = "-1";
+
+		private int _avatarId = -1;
+
+		private int _playerSeatNum = -1;
+
+		private int[] _betAmountArray = new int[]
+		{
+			10,
+			20,
+			50,
+			100,
+			150,
+			200,
+			300,
+			500,
+			1000,
+			2000,
+			5000,
+			10000
+		};
+
+		private UnityEngine.Object locker = new UnityEngine.Object();
+
+		private int lastUseWeapon = 1;
+
+		private int[] singleGroup = new int[]
+		{
+			1,
+			2,
+			3,
+			4,
+			5,
+			6,
+			7,
+			9,
+			10,
+			11,
+			12,
+			13,
+			14
+		};
+
+		private int swStartingId = 9999;
+
+		private float swSpawnManTime = 5f;
+
+		private float swSpawnInterval = 30f;
+
+		private int roomMul = 2;
+	}
+}

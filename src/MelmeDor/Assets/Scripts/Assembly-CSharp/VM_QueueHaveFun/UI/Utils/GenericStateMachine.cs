@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.UnityUI.Utils
+{
+    public class GenericStateMachine : MonoBehaviour
+    {
+        
+    }
+}

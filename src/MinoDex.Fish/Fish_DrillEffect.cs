@@ -1,0 +1,33 @@
+using MinoDex;
+using UnityEngine;
+
+namespace MinoDex.Fish9
+{
+    public class Fish_DrillEffect : MonoBehaviour
+    {
+        public GameObject drillObject;
+        public GameObject launcher;
+        public GunView gv;
+        public GameObject BulletPrefab;
+
+        public void FireWeapon(GunShoot gunShoot, bool myOwnGun, long shootId, bool rotate)
+        {
+            Debug.Log("Fire Weapon");
+            GameObject bullet = Instantiate(BulletPrefab, drillObject.transform.position,drillObject.transform.rotation);
+            Fish_DrillBulletBehavior next = bullet.GetComponent<Fish_DrillBulletBehavior>();
+            if (!rotate)
+            {
+                next.Init(gv, drillObject.transform.rotation, gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
+            }
+            else
+            {
+                next.Init(gv, drillObject.transform.rotation, -gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
+            }
+        }
+
+        public void CancelWeapon()
+        {
+            transform.gameObject.SetActive(false);
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace ValbeTia.SlotMachine.Controller
+{
+    public class Room1800PlayController : PlayControllerManagerV4
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace ValbeTia.SlotMachine.Controller
+{
+    public class Room1900PlayController : PlayControllerManagerV4
+    {
+    }
+}

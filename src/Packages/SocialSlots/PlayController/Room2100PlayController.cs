@@ -1,0 +1,6 @@
+namespace ValbeTia.SlotMachine.Controller
+{
+    public class Room2100PlayController : PlayControllerManagerV4
+    {
+    }
+}

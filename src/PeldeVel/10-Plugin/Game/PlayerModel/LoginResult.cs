@@ -1,0 +1,45 @@
+using UnityEngine;
+
+namespace MinoDex.Fish10
+{
+    public class LoginResult
+    {
+        private string _token;
+
+        private bool _loginSuccess;
+
+        private string _loginDes;
+
+        public LoginResult(string _token, bool _loginSuccess, string _loginDes)
+        {
+            this._token = _token;
+            this._loginSuccess = _loginSuccess;
+            this._loginDes = _loginDes;
+        }
+
+        public string token
+        {
+            get
+            {
+                return _token;
+            }
+        }
+
+        public bool loginSuccess
+        {
+            get
+            {
+                return _loginSuccess;
+            }
+        }
+
+        public string loginDes
+        {
+            get
+            {
+                return _loginDes;
+            }
+        }
+    }
+
+}

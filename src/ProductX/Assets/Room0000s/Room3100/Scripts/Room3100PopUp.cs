@@ -1,0 +1,192 @@
+using UnityEngine;
+using System.Collections;
+using ValbeTia.Utils;
+using ValbeTia.SlotMachine.Sound;
+
+namespace ValbeTia.SlotMachine.Game {
+    public class Room3100PopUp : PopUpManagerV1 {
+        public GameObject cloudListEnter;
+        public GameObject cloudListExit;
+        public GameObject popUpBackground;
+        public GameObject popOutObject;
+
+        public GameObject youWinGO;
+        public GameObject freeSpinGO;
+        public GameObject congratzGO;
+
+        public tk2dTextMesh freeSpinWinAmount;
+        public tk2dTextMesh titleFreeSpinNumber;
+        public EasyFontTextMesh titleFreeSpinCount;
+
+        public AudioClip freespinPopUpSfx;
+        public GameObject englishObject;
+        public GameObject chineseObject;
+
+        public GameObject flare1;
+        public GameObject flare2;
+
+        public GameObject popUpCollectBtn;
+
+        protected override void OnEnable() {
+            base.OnEnable();
+            if(popUpCollectBtn != null) {
+                popUpCollectBtn.GetComponent<tk2dUIItem>().OnClick += PressFreeSpinButton;
+            }
+        }
+
+        protected override void OnDisable() {
+            base.OnDisable();
+            if(popUpCollectBtn != null) {
+                popUpCollectBtn.GetComponent<tk2dUIItem>().OnClick -= PressFreeSpinButton;
+            }
+        }
+
+        protected override void Awake() {
+            flare1.SetActive(false);
+            flare2.SetActive(false);
+            freeSpinPopUp.transform.localPosition = new Vector3(0, 0, -2.5f);
+            popUpBackground.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+            popOutObject.transform.localScale = Vector3.zero;
+            popOutObject.transform.parent.parent.localPosition = new Vector3(10, 0, 0);
+            base.Awake();
+        }
+
+        protected override void ShowFreeSpinPopup(bool isShow = true, float delay = 0, bool exitMode = false) {
+            if(isShow) {
+				Room3100AudioManager room3100Manager = audioMixerManager as Room3100AudioManager;
+				room3100Manager.baseAudio.asBGM.clip = room3100Manager.popUpBGM;
+				room3100Manager.baseAudio.asBGM.Play ();
+
+				if(freespinPopUpSfx != null){
+					audioMixerManager.PlayMultiSfx(freespinPopUpSfx, audioMixerManager.asMultiSource);
+				}
+
+				LeanTween.value (popUpBackground, 0, 0.5f, 0.5f).setOnUpdate ((float t) => {
+					popUpBackground.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, t);
+                });
+
+                LeanTween.scale(popOutObject, Vector3.one, 0.5f);
+                popOutObject.transform.parent.parent.localPosition = new Vector3(0, 0, 0);
+            } else {
+                
+                	popUpBackground.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+                    popOutObject.transform.localScale = Vector3.zero;
+                    popOutObject.transform.parent.parent.localPosition = new Vector3(10, 0, 0);  	
+				
+            }
+        }
+
+        protected override void ShowBonusPopup(bool isShow = true, float delay = 0, bool exitMode = false) {
+            if(isShow) {
+                LeanTween.value (popUpBackground, 0, 0.5f, 0.5f).setOnUpdate ((float t) => {
+                    popUpBackground.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, t);
+                });
+            }
+
+            else {
+                LeanTween.value (popUpBackground, 1, 0f, 0.3f).setOnUpdate ((float t) => {
+                    popUpBackground.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, t);
+                });
+                SM_PlayControllerManager.Show(true);
+            }
+
+
+
+        }
+
+        protected override void HandleLanguage(LanguageData data){
+            if(data.localeCode == LocaleCode.CN){
+                youWinGO.GetComponent<tk2dSprite>().SetSprite("youwin_CN");
+                popUpFreeSpinButton.GetComponent<tk2dSprite>().SetSprite("continue_CN");
+                freeSpinGO.GetComponent<tk2dSprite>().SetSprite("freespin_CN");
+                congratzGO.GetComponent<tk2dSprite>().SetSprite("congratulation_CN");
+                popUpCollectBtn.GetComponent<tk2dSprite>().SetSprite("collect_CN");
+                
+            } else {
+                youWinGO.GetComponent<tk2dSprite>().SetSprite("youwin");
+                popUpFreeSpinButton.GetComponent<tk2dSprite>().SetSprite("continue");
+                freeSpinGO.GetComponent<tk2dSprite>().SetSprite("freespin");
+                congratzGO.GetComponent<tk2dSprite>().SetSprite("congratulation");
+                popUpCollectBtn.GetComponent<tk2dSprite>().SetSprite("collect");
+            }
+
+            flare1.SetActive(false);
+            flare2.SetActive(false);
+
+            if(spinManager.enterFreeSpinMode){
+                CommonFunction.DelayCall(this, 0.3f, ()=>{
+                    flare2.SetActive(true);
+                });
+
+                cloudListEnter.transform.localScale = Vector3.one;
+                cloudListExit.transform.localScale = Vector3.zero;
+                youWinGO.transform.localPosition = new Vector3(-0.3079f, 0.11f, youWinGO.transform.localPosition.z);
+                if(titleFreeSpinNumber != null){
+                    titleFreeSpinNumber.text = spinManager.slotdata.FreeSpinRemains.ToString();
+                }
+                if(titleFreeSpinCount != null){
+                    titleFreeSpinCount.Text = data.room600FreeSpinCountWon;
+                }
+
+            } else if(spinManager.exitFreeSpinMode){
+                CommonFunction.DelayCall(this, 0.3f, ()=>{
+                    flare1.SetActive(true);
+                });
+                cloudListExit.transform.localScale = Vector3.one;
+                cloudListEnter.transform.localScale = Vector3.zero;
+                youWinGO.transform.localPosition = new Vector3(0f, 0.11f, youWinGO.transform.localPosition.z);
+                if(freeSpinWinAmount != null){
+                    freeSpinWinAmount.text = spinManager.slotdata.freeSpinsTotalCoinsWin.ToString("###,###,###,##0");
+                }
+            } else if(spinManager.exitBonusMode){
+                long bonus = spinManager.slotdata.totalWin;
+
+                if(textBonus != null){
+                    textBonus.GetComponent<tk2dTextMesh>().text = bonus.ToString("###,###,###,##0");
+                }
+
+            }
+
+            for (int i = 0; i < titleContinue.Length; i++)
+            {
+                if(titleContinue[i] != null){
+                    titleContinue[i].GetComponent<EasyFontTextMesh>().Text = data.titleContinue;
+                }
+            }
+        }
+
+        protected override void PlayEnterFeaturesSFX(){
+            audioMixerManager.PlaySfx(audioMixerManager.clip.enterFreeSpinSfx);
+        }
+
+        private IEnumerator delayfunc(float time, System.Action oncomplete){
+            yield return new WaitForSeconds(time);
+            oncomplete();
+        }
+
+        public override void ChangeLanguage(LanguageData data) {
+            base.ChangeLanguage (data);
+
+            switch(data.localeCode) {
+	            case LocaleCode.EN:
+	                chineseObject.SetActive(false);
+	                englishObject.SetActive(true);
+	            break;
+	            case LocaleCode.CN:
+	                englishObject.SetActive(false);
+	                chineseObject.SetActive(true);
+	            break;
+	        }
+        }
+
+		public override void PressFreeSpinButton() {
+            if(spinManager.enterFreeSpinMode) {
+                popUpBackground.GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
+                popOutObject.transform.localScale = Vector3.zero;
+                popOutObject.transform.parent.parent.localPosition = new Vector3(10, 0, 0);
+            }
+            
+            base.PressFreeSpinButton();
+        }
+    }
+}

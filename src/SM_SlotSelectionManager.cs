@@ -1,0 +1,5 @@
+using UnityEngine;
+using ValbeTia.SlotMachine;
+
+public class SM_SlotSelectionManager : SlotIconManager {
+}

@@ -1,0 +1,57 @@
+using UnityEngine;
+
+namespace MinoDex.MicroFish
+{
+	public class TacoMapController : MonoBehaviour
+	{
+		bool rotateC = false;
+
+		int rotate = 60;
+
+		int tweenId = 0;
+		int tweenRId = 0;
+		public void ShowMap()
+		{
+			LeanTween.cancel(tweenId);
+			LeanTween.cancel(tweenRId);
+			gameObject.SetActive(true);
+			rotateC = true;
+            rotate = 60;
+            RotateBackground();
+			gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+		}
+
+		public void HideMap()
+		{
+			LeanTween.cancel(tweenId);
+			LeanTween.cancel(tweenRId);
+			gameObject.SetActive(false);
+			rotateC = false;
+            rotate = 60;
+		}
+
+		private void RotateBackground()
+		{
+			LeanTween.cancel(tweenId);
+			LeanTween.cancel(tweenRId);
+			tweenId = LeanTween.rotateLocal(gameObject, new Vector3(0, 0, rotate), 2f).setOnComplete(()=>
+			    {
+					if (rotate == 360)
+					{
+						gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                        rotate = 0;
+					}
+
+                    rotate += 60;
+
+					tweenRId = LeanTween.value(gameObject, 0, 1, 8f).setOnComplete(() =>
+						{
+							if (rotateC)
+							{
+								RotateBackground();
+							}
+						}).id;
+			    }).id;
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+namespace MinoDex.BranoNex{ 
+	public class Fish_DrillEffect : MonoBehaviour {
+		public GameObject drillObject;
+		public GameObject launcher;
+		public GunView gv;
+		public GameObject BulletPrefab;
+
+		public void FireWeapon(GunShoot gunShoot, bool myOwnGun, long shootId, bool rotate)
+		{
+			Debug.Log ("Fire Weapon");
+
+			GameObject obj = Instantiate (BulletPrefab, drillObject.transform.position, drillObject.transform.rotation);
+			Fish_DrillBulletBehavior g = obj.GetComponent<Fish_DrillBulletBehavior>();
+			if (!rotate) {
+				g.Init(gv, drillObject.transform.rotation, gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
+			} else {
+				g.Init(gv, drillObject.transform.rotation, -gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
+			}
+		}
+
+		public void CancelWeapon()
+		{
+			gameObject.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,56 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace MinoDex.BranoNex
+{
+	public class Fish_ErrorView : MonoBehaviour {
+	
+		[SerializeField] GameObject exitButton;
+		[SerializeField] GameObject errorMessage;
+		[SerializeField] GameObject disconnectMessage;
+		[SerializeField] GameObject disconnectButton;
+		[SerializeField] GameObject closeButton;
+		// Use this for initialization
+		void Awake ()
+		{
+			exitButton.GetComponent<Button> ().onClick.AddListener(Close); 
+		}
+
+		public void CloseMessage()
+		{
+			disconnectMessage.SetActive (false);
+		}
+		public void ShowDisconnect()
+		{
+			disconnectMessage.SetActive (true);
+			disconnectButton.GetComponent<Button> ().onClick.AddListener (Close);
+			closeButton.GetComponent<Button> ().onClick.AddListener (CloseToLobby);
+		}
+		public void Show(string message = null)
+		{
+			gameObject.SetActive (true);
+			if (message != null) {
+				this.errorMessage.GetComponent<Text> ().text = message;
+			}
+		}
+		public void ShowExit(string message = null)
+		{
+			gameObject.SetActive (true);
+			if (message != null) {
+				this.errorMessage.GetComponent<Text> ().text = message;
+			}
+			exitButton.GetComponent<Button> ().onClick.RemoveAllListeners ();
+			exitButton.GetComponent<Button> ().onClick.AddListener (CloseToLobby);
+		}
+		public void Close()
+		{
+			FindObjectOfType<GameImpl> ().RequestReloadScene ();
+		}
+
+		public void CloseToLobby()
+		{
+			FindObjectOfType<GameImpl> ().BackToOneS();
+
+		}
+	}
+}

@@ -1,0 +1,374 @@
+using UnityEngine;
+using UnityEngine.UI;
+using ValbeTia.SlotMachine.Controller;
+using System.Collections;
+using ValbeTia.Utils;
+using System.Collections.Generic;
+using ValbeTia.SlotMachine.Sound;
+using System;
+
+namespace ValbeTia.SlotMachine.CustomBigWin
+{
+    public class Room3901CustomBigWin : BaseBigWin, ILanguageManager, ICustomBigWin
+    {
+        [SerializeField]
+        protected GameObject bigWinContent;
+        [SerializeField]
+        protected GameObject textBigWinAmount;
+        [Space(10f)]
+        public float bigWinDelayTime;
+        public float coinCounterDelay;
+        public float bigWinDuration = 12f;
+        public float megaWinDuration = 12f;
+        public float buttonShowDelay;
+        public float enterBigWinSoundDelay = 0.2f;
+        public AudioClip enterBigWinSfx;
+        public AudioClip coinSfx;
+        public GameObject bigWinContinueBtn;
+
+        long bigWinFinalValue;
+
+        int _bigwinAmountTween;
+        LTDescr bigwinAmountTween;
+
+        tk2dUIItem bigWinButton;
+        Button collectButton;
+        GameAudioManager audioManager;
+
+        System.Action finishOnCompleteAction;
+
+        bool megaWinIsShow;
+
+        LTDescr megaWinSoundDelayTween;
+        int _megaWinSoundDelayTween;
+
+
+        [Header("Customization")]
+        public ParticleSystem backCoinParticle;
+
+        public string MegaWinAnimationName;
+
+        PlayControllerManagerV5 playController;
+        FreeSpinControllerV4 freeController;
+
+        private SlotMachineCore currentSlotMachine;
+        private ReelSpinManagerV3 spinManagerv3;
+
+        protected override void Awake()
+        {
+            base.Awake();
+            playController = FindObjectOfType<PlayControllerManagerV5>();
+            freeController = FindObjectOfType<FreeSpinControllerV4>();
+            currentSlotMachine = FindObjectOfType<SlotMachineCore>();
+            spinManagerv3 = FindObjectOfType<ReelSpinManagerV3>();
+
+            audioManager = FindObjectOfType<GameAudioManager>();
+
+            transform.localPosition = Vector3.zero;
+
+            if (bigWinContinueBtn != null)
+            {
+                bigWinButton = bigWinContinueBtn.GetComponent<tk2dUIItem>();
+            }
+
+            if (gameObject.GetComponentInChildren<Button>() != null)
+            {
+                collectButton = gameObject.GetComponentInChildren<Button>();
+            }
+
+            if (bigWinContinueBtn != null)
+            {
+                bigWinContinueBtn.SetActive(false);
+            }
+        }
+
+        private void Start()
+        {
+            ValbeTia.Utils.LanguageManager.Register(this);
+            DisableBigWinContent();
+        }
+
+        private void OnEnable()
+        {
+            if (bigWinButton != null)
+            {
+                bigWinButton.OnClick += PressBigWinButton;
+            }
+
+            if (collectButton != null)
+            {
+                collectButton.onClick.AddListener(PressBigWinButton);
+            }
+        }
+
+        private void OnDisable()
+        {
+            if (bigWinButton != null)
+            {
+                bigWinButton.OnClick -= PressBigWinButton;
+            }
+            if (collectButton != null)
+            {
+                collectButton.onClick.RemoveAllListeners();
+            }
+        }
+
+        private void PressBigWinButton()
+        {
+            if (audioManager != null && audioManager.clip.popUpBtnClick != null)
+            {
+                audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
+            }
+
+            Debug.Log("Big Win Closed");
+
+            LeanTween.cancel(_bigwinAmountTween);
+            textBigWinAmount.GetComponent<tk2dTextMesh>().text = bigWinFinalValue.ToString("###,###,###,##0");
+            ActiveCollectButton(false);
+
+            if (!megaWinIsShow && bigWinFinalValue >= spinManager.slotdata.totalBet * spinManagerv3.IsMegaWinRatio())
+            {
+                bigWinContent.GetComponent<Animator>().Play(MegaWinAnimationName);
+            }
+
+            StopParticle();
+
+            LeanTween.delayedCall(gameObject, 0.1f, ImmidiateCloseBigWin);
+        }
+
+        private void ActiveCollectButton(bool isActive = true)
+        {
+            if (collectButton != null)
+            {
+                collectButton.gameObject.SetActive(isActive);
+            }
+            if (bigWinContinueBtn != null)
+            {
+                bigWinContinueBtn.SetActive(isActive);
+            }
+        }
+
+        void ImmidiateCloseBigWin()
+        {
+            LeanTween.cancel(_megaWinSoundDelayTween);
+            StartCoroutine(HideBigWinContent());
+        }
+
+        public virtual void ShowBigWinContent(long targetValue, long initialValue = 0)
+        {
+            megaWinIsShow = false;
+            bigWinFinalValue = targetValue;
+
+            spinManager.inChecking = true;
+            SM_TopUIBarManager.Instance.HideAllPopUp();
+
+            if (audioManager != null)
+            {
+                LeanTween.delayedCall(gameObject, enterBigWinSoundDelay, () =>
+                {
+                    audioManager.PlaySfx(enterBigWinSfx);
+                });
+            }
+
+            LeanTween.delayedCall(gameObject, bigWinDelayTime, () =>
+            {
+                bigWinContent.SetActive(true);
+                StopParticle();
+                ChangeLanguage(ValbeTia.Utils.LanguageManager.CurrentLocaleData());
+
+                LeanTween.delayedCall(this.gameObject, coinCounterDelay, () =>
+                {
+                    BigWinTextAnimation(targetValue, initialValue);
+                    audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashSfx, true);
+                });
+                LeanTween.delayedCall(this.gameObject, coinCounterDelay + buttonShowDelay, ShowBigWinButton);
+            });
+        }
+
+        void ShowBigWinButton()
+        {
+            ActiveCollectButton(true);
+        }
+
+        public void ChangeLanguage(LanguageData data)
+        {
+            if (data.localeCode == LocaleCode.CN)
+            {
+                if (bigWinContinueBtn != null)
+                {
+                    bigWinContinueBtn.GetComponent<tk2dSprite>().SetSprite("collect_CN");
+                }
+            }
+            else
+            {
+                if (bigWinContinueBtn != null)
+                {
+                    bigWinContinueBtn.GetComponent<tk2dSprite>().SetSprite("collect");
+                }
+            }
+        }
+
+        private void BigWinTextAnimation(long targetValue, long initialValue)
+        {
+            PlayBigWinSound();
+
+            backCoinParticle.Play();
+
+            LeanTween.delayedCall(gameObject, 0.2f, () =>
+            {
+                textBigWinAmount.SetActive(true);
+                ShowTextBigWinAmount(targetValue, initialValue);
+            });
+        }
+
+        private void PlayBigWinSound()
+        {
+            if (audioManager != null)
+            {
+                audioManager.BigWinSfx(audioManager.clip.bigWinSfx);
+            }
+        }
+
+        private void PlayMegaWinSound()
+        {
+            if (audioManager != null && audioManager.clip.megaWinSfx != null)
+            {
+                audioManager.BigWinSfx(audioManager.clip.megaWinSfx);
+            }
+        }
+
+        public void EnableCommonAsset(bool active)
+        {
+            textBigWinAmount.SetActive(active);
+        }
+
+        void DisableBigWinContent()
+        {
+            StopBigWinAnimation();
+            textBigWinAmount.SetActive(false);
+            bigWinContent.SetActive(false);
+
+            spinManager.inBigWin = false;
+            SlotMachineEvent.DoBigWinEvent(false);
+
+            ActiveCollectButton(false);
+        }
+
+        void StopParticle()
+        {
+            backCoinParticle.Stop();
+        }
+
+        void StopBigWinAnimation()
+        {
+            textBigWinAmount.GetComponent<tk2dTextMesh>().text = "0";
+        }
+
+        bool IsMegaWin()
+        {
+            return spinManager.slotdata.totalWin > spinManager.slotdata.totalBet * spinManagerv3.IsMegaWinRatio();
+        }
+
+        protected float ShowTextBigWinAmount(long targetValue, long initialValue = 0)
+        {
+            float dur = bigWinDuration;
+
+            if (IsMegaWin())
+            {
+                dur = bigWinDuration + megaWinDuration;
+                _megaWinSoundDelayTween = LeanTween.delayedCall(gameObject, bigWinDuration, () =>
+                {
+                    bigWinContent.GetComponent<Animator>().Play(MegaWinAnimationName);
+                    megaWinIsShow = true;
+                    PlayMegaWinSound();
+                }).id;
+            }
+
+            double showingValue = 0;
+
+            _bigwinAmountTween = LeanTween.value(bigWinContent, 0f, 1f, dur)
+                .setOnUpdate(modifier =>
+                {
+                    showingValue = (targetValue - initialValue) * modifier + initialValue;
+                    textBigWinAmount.GetComponent<tk2dTextMesh>().text = showingValue.ToString("###,###,###,##0");
+                })
+                        .setOnComplete(() =>
+                        {
+                            StopParticle();
+                            ActiveCollectButton(false);
+                            StartCoroutine(HideBigWinContent());
+                        }).id;
+
+            return dur;
+        }
+
+        private IEnumerator HideBigWinContent()
+        {
+            LeanTween.scale(textBigWinAmount, new Vector3(1.4F, 1.4F, 1.4F), 0.1F);
+            (audioManager as Room3901AudioManager).PlayBigWinAmountZoomSfx();
+            yield return new WaitForSeconds(3F);
+            LeanTween.scale(textBigWinAmount, Vector3.one, 0.1F);
+            audioManager.FadeOutBigWinSfx();
+            audioManager.EnvironmentSfx(audioManager.clip.bigMegaCoinSplashFadeSfx, false);
+            yield return new WaitForSeconds(2F);
+
+            StopBigWinAnimation();
+            SM_TopUIBarManager.EnableSettingButtonAndHelpButton();
+            spinManager.inChecking = false;
+            bigWinContent.SetActive(false);
+            SlotMachineEvent.DoBigWinEvent(false);
+            EnableCommonAsset(false);
+            spinManager.inBigWin = false;
+
+            float targetLoopTime = 0f;
+            if (currentSlotMachine.IsWinBgm())
+            {
+                WinBgmGameAudioManager.BgmFadeInOutWith(audioManager, true);
+                targetLoopTime = spinManager.enterFreeSpinMode ? freeController.CoinLoopTime() : playController.CoinLoopTime();
+                LeanTween.delayedCall(gameObject, targetLoopTime, () =>
+                {
+                    WinBgmGameAudioManager.BgmFadeInOutWith(audioManager, false);
+                });
+            }
+
+            SlotMachineEvent.DoWinning(spinManager.slotdata);
+            PlayCurrentModeBGM(spinManager.currentMode);
+
+            ActiveCollectButton(false);
+        }
+
+        private void PlayCurrentModeBGM(int mode)
+        {
+            if (audioManager != null)
+            {
+                if (mode != 1)
+                {
+                    audioManager.EnterDefault();
+                    if (currentSlotMachine.IsWinBgm())
+                    {
+                        WinBgmGameAudioManager.ChangeWinBgmWith(audioManager, audioManager.clip.normalWinBgm);
+                    }
+                }
+                else
+                {
+                    audioManager.EnterFreeSpin();
+                    if (currentSlotMachine.IsWinBgm())
+                    {
+                        WinBgmGameAudioManager.ChangeWinBgmWith(audioManager, audioManager.clip.freeWinBgm);
+                    }
+                }
+            }
+            else
+            {
+                if (mode != 1)
+                {
+                    SM_AudioManager.Instance.EnterDefault();
+                }
+                else
+                {
+                    SM_AudioManager.Instance.EnterFreeSpin();
+                }
+            }
+        }
+    }
+}

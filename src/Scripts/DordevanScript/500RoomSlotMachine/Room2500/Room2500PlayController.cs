@@ -1,0 +1,82 @@
+using UnityEngine;
+
+using tk2dUI;
+
+using ValbeTia.Utils;
+using ValbeTia.SlotMachine.Model;
+using ValbeTia.SlotMachine.Storage;
+using ValbeTia.SlotMachine.UI;
+
+namespace ValbeTia.SlotMachine.Controller {
+	public class Room2500PlayController : PlayControllerManagerV4 {
+		private Room2500BetMultiplyManager betmanager;
+		public GameObject betValueGO;
+
+		protected override void Awake () {
+			base.Awake ();
+			betmanager = GetComponent<Room2500BetMultiplyManager>();
+		}
+
+		public override void UpdateDisplay(SlotData data) {
+			base.UpdateDisplay(data);
+			betmanager.UpdateButtonState ();
+		}
+		protected override void ToggleAutoSpinSelection() {
+			StartCoroutine(PressEffect(slotMachineAutoStartButton));
+			PlayAutoSpinButtonSFX();
+
+			if (useHolderToMove) {
+				if (autoSpinCo == null) {
+					autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
+				}
+				else {
+					StopCoroutine(autoSpinCo);
+				}
+			}
+			else {
+				float buffer = 0.215f;
+				float tweenX = 0.035f;
+
+				float moveTo;
+				LeanTweenType easeType;
+				for(int i = 0; i<autoSpinValues.Length; i++) {
+					LeanTween.cancel(autoSpinOptions[i]);
+					if (isOptionOpened) {
+						moveTo = 0.0f;
+						easeType = LeanTweenType.easeInBack;
+					}
+					else {
+						if (i > 0) {
+							moveTo = optionButtonHeight * i + buffer; 
+						}
+						else {
+							moveTo = buffer;
+						}
+						easeType = LeanTweenType.easeOutBack;
+					}
+
+					Vector3 moveToPosition = new Vector3(tweenX, moveTo, 0.0f);
+					LeanTween.moveLocal(autoSpinOptions[i], moveToPosition, 0.5f).setEase(easeType);
+				}
+			}
+
+			isOptionOpened = !isOptionOpened;
+		}
+
+		public override void MaximumBet() {
+			base.MaximumBet ();
+			betmanager.UpdateButtonState ();
+		}
+
+		public override void ChangeLanguage(LanguageData data) {
+			if (data.localeCode == LocaleCode.CN) {
+				betValueGO.GetComponent<tk2dSprite> ().SetSprite("BetValueBg_CN");
+			}
+			else {
+				betValueGO.GetComponent<tk2dSprite> ().SetSprite("BetValueBg");
+			}
+
+			base.ChangeLanguage(data);
+		}
+	}
+}

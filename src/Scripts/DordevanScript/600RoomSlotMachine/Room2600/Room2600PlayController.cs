@@ -1,0 +1,15 @@
+using UnityEngine;
+
+using tk2dUI;
+
+using ValbeTia.Utils;
+using ValbeTia.SlotMachine.Model;
+using ValbeTia.SlotMachine.Storage;
+
+namespace ValbeTia.SlotMachine.Controller
+{
+	public class Room2600PlayController : PlayControllerManagerV4
+    {
+
+    }
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.Sound
+{
+
+    public class Room1600AudioManager : GameAudioManager
+    {
+        [Header("Audio Source")]
+        public AudioSource ashighpay1;
+        public AudioSource ashighpay2;
+
+        [Header("Symbol Sounds")]
+        public AudioClip highPay1;
+        public AudioClip highPay2;
+        public AudioClip megaBigWin;
+
+        #region Clip Setting
+        /// <summary>
+        /// Override all source with MixerSfx
+        /// </summary>
+        public override void BindSfxSources()
+        {
+            base.BindSfxSources();
+            ashighpay1.outputAudioMixerGroup = baseAudio.mixerGroupSfx;
+            ashighpay2.outputAudioMixerGroup = baseAudio.mixerGroupSfx;
+        }
+
+        #endregion
+
+        public void HighPay1AnimationSfx(AudioClip clip)
+        {
+            ashighpay1.clip = clip;
+            ashighpay1.Play();
+        }
+        public void HighPay2AnimationSfx(AudioClip clip)
+        {
+            ashighpay2.clip = clip;
+            ashighpay2.Play();
+        }
+
+        public void MegaBigWinSfx()
+        {
+            asBigWin.clip = megaBigWin;
+            asBigWin.Play();
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+namespace ValbeTia.SlotMachine
+{
+    public class SM_PopUpManager : PopUpManagerV1 {
+        
+    }
+}

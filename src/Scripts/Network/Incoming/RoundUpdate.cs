@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace MinoDex.Fish5 {
+	public class RoundUpdate {
+		public int roundNumber { get; private set; }
+		public int roundPhase { get; private set; }
+		public RoundUpdate( int _roundNumber, int _roundPhase ) {
+			this.roundNumber = _roundNumber;
+			this.roundPhase = _roundPhase;
+		}
+	}
+}

@@ -1,0 +1,234 @@
+using UnityEngine;
+using ValbeTia.SlotMachine.Component;
+
+namespace ValbeTia.SlotMachine.Game
+{
+    public class Room1000HelpManager : HelpManagerV1 {
+        
+        public GameObject titleGamingTerm;
+        public GameObject titleExpandable;
+        public GameObject descriptionExpandable;
+        public GameObject doorTitle;
+        public GameObject doorDescription;
+        public GameObject titleJackpot;
+        public GameObject titleJackpotDescription;
+        public GameObject scatterWildDesc;
+        public GameObject scatterExtraDesc;
+        public GameObject titleScatter;
+        public GameObject titleJackpotGame;
+        public GameObject titleJackpotGameDescription;
+        public GameObject way243Txt;
+        public GameObject stickyWildTitle;
+        public GameObject stickyWildDescription;
+
+        [Header("Font")]
+        public Font[] fonts;
+
+        public override void HelpContent(ValbeTia.Utils.LanguageData data)
+        {
+
+            if (titleWild != null)
+            {
+                titleWild.GetComponent<EasyFontTextMesh>().Text = data.titleWild;
+            }
+
+            if (way243Txt != null)
+            {
+                way243Txt.GetComponent<EasyFontTextMesh>().Text = data.way243;
+            }
+
+            if (titleGamingTerm != null)
+            {
+                titleGamingTerm.GetComponent<EasyFontTextMesh>().Text = data.termAndConditionTitle;
+            }
+            if (scatterWildDesc != null)
+            {
+                scatterWildDesc.GetComponent<EasyFontTextMesh>().Text = data.room600PTScatterWildDesc;
+            }
+            if (scatterExtraDesc != null)
+            {
+                scatterExtraDesc.GetComponent<EasyFontTextMesh>().Text = data.room600PTPlusScatterDesc;
+            }
+            if (titlePaytableWild != null)
+            {
+                titlePaytableWild.GetComponent<EasyFontTextMesh>().Text = data.room600PTWild;
+            }
+            if (titleExpandable != null)
+            {
+                titleExpandable.GetComponent<EasyFontTextMesh>().Text = data.room600PTExpandableWild;
+            }
+            if (descriptionExpandable != null)
+            {
+                descriptionExpandable.GetComponent<EasyFontTextMesh>().Text = data.room1000PTExpandableWildDesc;
+            }
+            if (doorTitle != null)
+            {
+                doorTitle.GetComponent<EasyFontTextMesh>().Text = data.room600PTMysteriousFortune;
+            }
+            if (doorDescription != null)
+            {
+                doorDescription.GetComponent<EasyFontTextMesh>().Text = data.room600PTMysteriousFortuneDesc;
+            }
+            if (titleScatter != null)
+            {
+                titleScatter.GetComponent<EasyFontTextMesh>().Text = data.titleScatterForFrozen;
+            }
+            for (int i = 0; i < titleFreeSpins.Length; i++)
+            {
+                if(titleFreeSpins[i]!=null)
+                { 
+                    titleFreeSpins[i].GetComponent<EasyFontTextMesh>().Text = data.titleFreeSpins; 
+                }
+            }
+            if (titlePaytableFreeSpins != null)
+            {
+                titlePaytableFreeSpins.GetComponent<EasyFontTextMesh>().Text = data.room1100PTScatterDesc;
+            }
+            if (titleJackpot != null)
+            {
+                titleJackpot.GetComponent<EasyFontTextMesh>().Text = data.titlePaytableJackpotTitleFrozen;
+            }
+            if (titleJackpotDescription != null)
+            {
+                titleJackpotDescription.GetComponent<EasyFontTextMesh>().Text = data.room800PTJackpotDesc;
+            }
+            if (titleJackpotGame != null)
+            {
+                titleJackpotGame.GetComponent<EasyFontTextMesh>().Text = data.room600PTJackpotGame;
+            }
+            if (titleJackpotGameDescription != null)
+            {
+                titleJackpotGameDescription.GetComponent<EasyFontTextMesh>().Text = data.room1000PTJackpotGameDesc;
+            }
+            if (titleTermAndCondition != null)
+            {
+                titleTermAndCondition.GetComponent<EasyFontTextMesh>().Text = data.bothWayTermAndCondition;
+            }
+            if (titlePaytableJackpotTitle != null)
+            {
+                titlePaytableJackpotTitle.GetComponent<EasyFontTextMesh>().Text = data.titleProgressiveJackpotTitleFrozen;
+            }
+            if (titlePaytableJackpotDescription != null)
+            {
+                titlePaytableJackpotDescription.GetComponent<EasyFontTextMesh>().Text = data.titleProgressiveJackpotDescriptionFrozen;
+            }
+            if (titlePaytableTotalBet != null)
+            {
+                titlePaytableTotalBet.GetComponent<EasyFontTextMesh>().Text = data.titleTotalBet;
+            }
+            if (titlePaytableGrand != null)
+            {
+                titlePaytableGrand.GetComponent<EasyFontTextMesh>().Text = data.titleGrand;
+            }
+            if (titlePaytableMajor != null)
+            {
+                titlePaytableMajor.GetComponent<EasyFontTextMesh>().Text = data.titleMajor;
+            }
+            if (titlePaytableMinor != null)
+            {
+                titlePaytableMinor.GetComponent<EasyFontTextMesh>().Text = data.titleMinor;
+            }
+            if (titlePaytableMini != null)
+            {
+                titlePaytableMini.GetComponent<EasyFontTextMesh>().Text = data.titleMini;
+            }
+
+            for (int i = 0; i < paytableAmountTxtObject.Length; i++)
+            {
+                if (paytableAmountTxtObject[i] != null)
+                {
+                    paytableAmountTxtObject[i].GetComponent<EasyFontTextMesh>().Text = paytableAmountTxtObjectFrozen[i];
+                }
+            }
+          
+            for (int i = 0; i < miniPayOutRateObject.Length; i++)
+            {
+                if (grandPayOutRateObject[i] != null)
+                {
+                    grandPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+                if (majorPayOutRateObject[i] != null)
+                {
+                    majorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+                if (minorPayOutRateObject[i] != null)
+                {
+                    minorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+                if (miniPayOutRateObject[i] != null)
+                {
+                    miniPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+            }
+            if (titleWinline != null)
+            {
+                titleWinline.GetComponent<EasyFontTextMesh>().Text = data.titleWinline;
+            }
+            if (titleWinlineDescription != null)
+            {
+                titleWinlineDescription.GetComponent<EasyFontTextMesh>().Text = data.titleWinlineDescription;
+            }
+            if (stickyWildTitle != null)
+            {
+                stickyWildTitle.GetComponent<EasyFontTextMesh>().Text = data.room1000WildReelTitle;
+            }
+            if (stickyWildDescription != null)
+            {
+                stickyWildDescription.GetComponent<EasyFontTextMesh>().Text = data.room1000WildReelDescription;
+            }
+
+
+            //Font Type Set
+            SetFontType(data);
+        }
+
+        /// <summary>
+        /// Font type set
+        /// </summary>
+        /// <param name="data"></param>
+        void SetFontType(ValbeTia.Utils.LanguageData data)
+        {
+            Font fontType = new Font();
+            if (data.localeCode == ValbeTia.Utils.LocaleCode.EN)
+            {
+                fontType = fonts[0];
+            }
+            else if (data.localeCode == ValbeTia.Utils.LocaleCode.CN)
+            {
+                fontType = fonts[1];
+            }
+
+            if (titleWild != null)
+                titleWild.GetComponent<EasyFontTextMesh>().FontType = fontType;
+
+            if (stickyWildTitle != null)
+                stickyWildTitle.GetComponent<EasyFontTextMesh>().FontType = fontType;
+
+            if (titleExpandable != null)
+                titleExpandable.GetComponent<EasyFontTextMesh>().FontType = fontType;
+
+            if (titleGamingTerm != null)
+                titleGamingTerm.GetComponent<EasyFontTextMesh>().FontType = fontType;
+            if (titlePaytableJackpotTitle != null)
+                titlePaytableJackpotTitle.GetComponent<EasyFontTextMesh>().FontType = fontType;
+            if (titleJackpotGame != null)
+                titleJackpotGame.GetComponent<EasyFontTextMesh>().FontType = fontType;
+            if (titlePaytableJackpotTitle != null)
+                titlePaytableJackpotTitle.GetComponent<EasyFontTextMesh>().FontType = fontType;
+            if (titleScatter != null)
+                titleScatter.GetComponent<EasyFontTextMesh>().FontType = fontType;
+            if (titleWinline != null)
+                titleWinline.GetComponent<EasyFontTextMesh>().FontType = fontType;
+            if (titleJackpot != null)
+                titleJackpot.GetComponent<EasyFontTextMesh>().FontType = fontType;
+
+
+        }
+        public override void Show(bool isShow = true)
+        {
+            LeanTween.move(this.gameObject, new Vector3(0f, isShow ? 0f : 3.5f, -3.2f), 0.25f).setEase(LeanTweenType.easeOutBack);
+        }
+    }
+
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.Utils
+{
+    public class CircleDrawer : MonoBehaviour
+    {
+    }
+}

@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using ValbeTia.SlotMachine.ClassicDiamondXMas;
+using ValbeTia.SlotMachine.UnityUI.Line;
+
+namespace ValbeTia.SlotMachine.ClassicDiamond
+{
+    public class ClassicDiamondLinePresent : LineByLinePresentExecutor
+    {
+        protected override void Awake()
+        {
+            base.Awake();
+            bindSymbolHighlightWithLine = false;
+        }
+        
+        /// <summary>
+        /// After handle line generate, highlight the winning symbols of all lines
+        /// </summary>
+        /// <param name="generatedLineRenderers"></param>
+        /// <param name="variant"></param>
+        protected override void HandleGeneratedLines(List<UnityEngine.LineRenderer>[] generatedLineRenderers, LinePresentVariant variant)
+        {
+            base.HandleGeneratedLines(generatedLineRenderers, variant);
+            HighlightAllLineWinSymbols();
+        }
+
+        protected override void StopExecutePresentResult()
+        {
+            base.StopExecutePresentResult();
+        }
+    }
+}

@@ -1,0 +1,333 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.Game
+{
+    public class Room3300HelpManager : HelpManagerV2
+    {
+
+        //3300 custom
+        public GameObject titleExpandable, descriptionExpandable, titleJackpot, titleJackpotDescription, titleJackpotGame, titleJackpotGameDescription, titleBonusGameDescription;
+
+        [Header("Title Text Images")]
+        public GameObject titleWildTextImg;
+        public GameObject titleMysteryImg;
+        public GameObject titleFreeSpinTextImg;
+        public GameObject titleScatterTextImg;
+        public GameObject titleJackpotTextImg;
+        public GameObject titleJackpotGameTextImg;
+        public GameObject titleGamingTermsTextImg;
+        public GameObject titleProgresiveTextImg;
+        public GameObject titleColossalTextImg;
+        public GameObject titleBonusGameTextImg;
+        public GameObject titleBonusTextImg;
+        public GameObject titleBothWayImg;
+        public GameObject titleExpandingWildImg;
+
+        [Header("Font")]
+        string[] paytableTitlesLangCN = { "WILD_CN", "MYSTERY_CN", "FREE_SPIN_CN", "SCATTER_CN", "JACKPOT_CN", "JACKPOT_GAME_CN", "GAMING_TERMS_CN", "PROGRESSIVE_CN", "COLOSSAL_CN", "BONUSGAME_CN", "BOTHWAY_CN", "EXPANDING_WILD_CN", "BONUS_CN", "continue_CN" };
+        string[] paytableTitlesLangEN = { "WILD", "MYSTERY", "FREE_SPIN", "SCATTER", "JACKPOT", "JACKPOT_GAME", "GAMING_TERMS", "PROGRESSIVE", "COLOSSAL", "BONUSGAME", "BOTHWAY", "EXPANDING_WILD", "BONUS", "continue" };
+
+        [Header("3300 custom")]
+        public GameObject goldenWild, goldenWildDesc;
+
+        public override void HelpContent(ValbeTia.Utils.LanguageData data)
+        {
+            if (titleWild != null)
+            {
+                titleWild.GetComponent<EasyFontTextMesh>().Text = data.titleWild;
+            }
+
+            if (titleTermAndCondition != null)
+            {
+                titleTermAndCondition.GetComponent<EasyFontTextMesh>().Text = data.titleTermAndCondition;
+            }
+
+            if (titlePaytableWild != null)
+            {
+                titlePaytableWild.GetComponent<EasyFontTextMesh>().Text = data.room600PTWild;
+            }
+
+            if (titleExpandable != null)
+            {
+                titleExpandable.GetComponent<EasyFontTextMesh>().Text = data.room600PTExpandableWild;
+            }
+
+            if (descriptionExpandable != null)
+            {
+                descriptionExpandable.GetComponent<EasyFontTextMesh>().Text = data.room2900PTStickyWildDesc;
+            }
+
+            if (titleBonusSpinDescription != null)
+            {
+                titleBonusSpinDescription.GetComponent<EasyFontTextMesh>().Text = data.room2900BonusDesc;
+            }
+
+            if (titleBonusGameDescription != null)
+            {
+                titleBonusGameDescription.GetComponent<EasyFontTextMesh>().Text = data.room2900BonusGameDesc;
+            }
+
+            if (titleWinline != null)
+            {
+                titleWinline.GetComponent<EasyFontTextMesh>().Text = data.room1500PaylineTCDescription;
+            }
+
+            if (titleWinlineDescription != null)
+            {
+                titleWinlineDescription.GetComponent<EasyFontTextMesh>().Text = data.titleWinlineDescription;
+            }
+
+            //3300 custom
+            if (goldenWildDesc != null)
+            {
+                goldenWildDesc.GetComponent<EasyFontTextMesh>().Text = data.room3300GoldenWild;
+            }
+
+            int len = titleFreeSpins.Length;
+            for (int i = 0; i < len; i++)
+            {
+
+                if (i == 0)
+                {
+                    titleFreeSpins[i].GetComponent<EasyFontTextMesh>().Text = data.room3300FreeSpinDesc;
+                }
+                else
+                {
+                    if (titleFreeSpins[i] != null)
+                    {
+                        titleFreeSpins[i].GetComponent<EasyFontTextMesh>().Text = data.titleFreeSpins;
+                    }
+                }
+            }
+
+            if (titlePaytableFreeSpins != null)
+            {
+                titlePaytableFreeSpins.GetComponent<EasyFontTextMesh>().Text = data.room2400FreeSpinDesc;
+            }
+
+            if (titleJackpot != null)
+            {
+                titleJackpot.GetComponent<EasyFontTextMesh>().Text = data.titlePaytableJackpotTitleFrozen;
+            }
+
+            if (titleJackpotDescription != null)
+            {
+                titleJackpotDescription.GetComponent<EasyFontTextMesh>().Text = data.room2300PTJackpotDesc;
+            }
+
+            if (titleJackpotGame != null)
+            {
+                titleJackpotGame.GetComponent<EasyFontTextMesh>().Text = data.room600PTJackpotGame;
+            }
+
+            if (titleJackpotGameDescription != null)
+            {
+                titleJackpotGameDescription.GetComponent<EasyFontTextMesh>().Text = data.room3300JackpotGameDesc;
+            }
+
+            if (titlePaytableJackpotTitle != null)
+            {
+                titlePaytableJackpotTitle.GetComponent<EasyFontTextMesh>().Text = data.titleProgressiveJackpotTitleFrozen;
+            }
+
+            if (titlePaytableJackpotDescription != null)
+            {
+                titlePaytableJackpotDescription.GetComponent<EasyFontTextMesh>().Text = data.titleProgressiveJackpotDescriptionFrozen;
+            }
+
+            if (titlePaytableTotalBet != null)
+            {
+                titlePaytableTotalBet.GetComponent<EasyFontTextMesh>().Text = data.titleTotalBet;
+            }
+
+            if (titlePaytableGrand != null)
+            {
+                titlePaytableGrand.GetComponent<EasyFontTextMesh>().Text = data.titleGrand;
+            }
+
+            if (titlePaytableMajor != null)
+            {
+                titlePaytableMajor.GetComponent<EasyFontTextMesh>().Text = data.titleMajor;
+            }
+
+            if (titlePaytableMinor != null)
+            {
+                titlePaytableMinor.GetComponent<EasyFontTextMesh>().Text = data.titleMinor;
+            }
+
+            if (titlePaytableMini != null)
+            {
+                titlePaytableMini.GetComponent<EasyFontTextMesh>().Text = data.titleMini;
+            }
+
+
+            int lenOption1 = paytableAmountTxtObject.Length;
+            for (var i = 0; i < lenOption1; i++)
+            {
+                if (paytableAmountTxtObject[i] != null)
+                {
+                    paytableAmountTxtObject[i].GetComponent<EasyFontTextMesh>().Text = paytableAmountTxtObjectBanana[i];
+                }
+            }
+
+            int len_PayOut = miniPayOutRateObject.Length;
+            for ( int i = 0; i < len_PayOut; i++)
+            {
+                if (grandPayOutRateObject[i] != null)
+                {
+                    grandPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+
+                if (majorPayOutRateObject[i] != null)
+                {
+                    majorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+
+                if (minorPayOutRateObject[i] != null)
+                {
+                    minorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+
+                if (miniPayOutRateObject[i] != null)
+                {
+                    miniPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
+                }
+            }
+
+            //paytable titles
+            if (data.localeCode == ValbeTia.Utils.LocaleCode.CN)
+            {
+                if (titleWildTextImg != null)
+                {
+                    titleWildTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[0]);
+                }
+                if (titleMysteryImg != null)
+                {
+                    titleMysteryImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[1]);
+                }
+                if (titleFreeSpinTextImg != null)
+                {
+                    titleFreeSpinTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[2]);
+                }
+                if (titleScatterTextImg != null)
+                {
+                    titleScatterTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[3]);
+                }
+                if (titleJackpotTextImg != null)
+                {
+                    titleJackpotTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[4]);
+                }
+                if (titleJackpotGameTextImg != null)
+                {
+                    titleJackpotGameTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[5]);
+                }
+                if (titleGamingTermsTextImg != null)
+                {
+                    titleGamingTermsTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[6]);
+                }
+                if (titleProgresiveTextImg != null)
+                {
+                    titleProgresiveTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[7]);
+                }
+                if (titleColossalTextImg != null)
+                {
+                    titleColossalTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[8]);
+                }
+                if (titleBonusGameTextImg != null)
+                {
+                    titleBonusGameTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[9]);
+                }
+                if (titleBothWayImg != null)
+                {
+                    titleBothWayImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[10]);
+                }
+                if (titleExpandingWildImg != null)
+                {
+                    titleExpandingWildImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[11]);
+                }
+
+                if (titleBonusTextImg != null)
+                {
+                    titleBonusTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[12]);
+                }
+                if (closeButton != null)
+                {
+                    closeButton.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangCN[13]);
+                }
+
+                //3300 custom
+                if (goldenWild != null)
+                {
+                    goldenWild.GetComponent<tk2dSprite>().SetSprite("GOLDEN_WILD_CN");
+                }
+
+            }
+            else
+            {
+                if (titleWildTextImg != null)
+                {
+                    titleWildTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[0]);
+                }
+                if (titleMysteryImg != null)
+                {
+                    titleMysteryImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[1]);
+                }
+                if (titleFreeSpinTextImg != null)
+                {
+                    titleFreeSpinTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[2]);
+                }
+                if (titleScatterTextImg != null)
+                {
+                    titleScatterTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[3]);
+                }
+                if (titleJackpotTextImg != null)
+                {
+                    titleJackpotTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[4]);
+                }
+                if (titleJackpotGameTextImg != null)
+                {
+                    titleJackpotGameTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[5]);
+                }
+                if (titleGamingTermsTextImg != null)
+                {
+                    titleGamingTermsTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[6]);
+                }
+                if (titleProgresiveTextImg != null)
+                {
+                    titleProgresiveTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[7]);
+                }
+                if (titleColossalTextImg != null)
+                {
+                    titleColossalTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[8]);
+                }
+                if (titleBonusGameTextImg != null)
+                {
+                    titleBonusGameTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[9]);
+                }
+                if (titleBothWayImg != null)
+                {
+                    titleBothWayImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[10]);
+                }
+                if (titleExpandingWildImg != null)
+                {
+                    titleExpandingWildImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[11]);
+                }
+
+                if (titleBonusTextImg != null)
+                {
+                    titleBonusTextImg.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[12]);
+                }
+                if (closeButton != null)
+                {
+                    closeButton.GetComponent<tk2dSprite>().SetSprite(paytableTitlesLangEN[13]);
+                }
+
+                //3300 custom
+                if (goldenWild != null)
+                {
+                    goldenWild.GetComponent<tk2dSprite>().SetSprite("GOLDEN_WILD");
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,85 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.Sound
+{
+public class Room3901AudioManager : WinBgmGameAudioManager
+{
+    [Header("Audio Source")]
+    public AudioSource asSymbol;
+    public AudioSource asBgm;
+
+    [Header("Sounds")]
+    public float bgmFadeOutTime = 4f;
+
+    public AudioClip[] symbolSfx;
+    public AudioClip freeSpinSelectSfx;
+    public AudioClip multiplySfx;
+    public AudioClip freespinRandomSfx;
+    public AudioClip freespinRandomResultSfx;
+    public AudioClip bigWinZoomSfx;
+
+    private bool isPlaySymbol;
+
+    protected override float FadeOutTime ()
+    {
+        float tmp = fadeTime;
+        if (spinManager.slotdata.totalWin > 0)
+            tmp = 15;
+        return tmp;
+    }
+
+    public void PlayBigWinAmountZoomSfx ()
+    {
+        PlaySfx (bigWinZoomSfx, asMultiSource [1], false);
+    }
+
+    public override void BindSfxSources ()
+    {
+        base.BindSfxSources ();
+        asSymbol.outputAudioMixerGroup = baseAudio.mixerGroupSfx;
+    }
+
+    public void PlaySymbolSfx (int clipIndex)
+    {
+        isPlaySymbol = true;
+        asSymbol.volume = 0;
+        asSymbol.clip = symbolSfx [clipIndex];
+        asSymbol.Play ();
+    }
+
+    public override void EnterJackpot ()
+    {
+        base.EnterJackpot ();
+        PlaySfx (clip.enterJackpotSfx, null, false);
+    }
+
+    public override void PlayBGMFadeOut ()
+    {
+        Debug.Log ("the music stopped????????");
+        if (playMode == AudioPlayMethod.UNKNOW)
+            return;
+
+        if (spinManager.currentMode == SlotModeEnum.FREE_SPIN){
+            mixerGroupBGMInSpin.audioMixer.SetFloat ("volumeBGMInSpin", -80f);
+            return;
+        }
+
+        fadeTime = FadeOutTime ();
+
+        fadeOutBGMTween = LeanTween.value (this.gameObject, 0, - 80, fadeTime)
+            .setOnUpdate ((val) => {
+                mixerGroupBGMInSpin.audioMixer.SetFloat ("volumeBGMInSpin", val);
+            }).id;
+    }
+
+    protected override void Update ()
+    {
+        if (isPlaySymbol && !asWinLine.isPlaying)
+        {
+            isPlaySymbol = false;
+            asSymbol.volume = 1;
+        }
+        base.Update ();
+    }
+}
+}

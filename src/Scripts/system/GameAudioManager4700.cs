@@ -1,0 +1,64 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.Sound
+{
+public class Room4700AudioManager : WinBgmGameAudioManager
+{
+    [Header("Audio Source")]
+    public AudioSource asSymbol;
+    public AudioSource asBgm;
+
+    [Header("Sounds")]
+    public float bgmFadeOutTime = 4f;
+    public AudioClip[] symbolSfx;
+    public AudioClip wildGlow;
+    public AudioClip splash1;
+    public AudioClip splash2;
+    public AudioClip goldFishAppear;
+    public AudioClip freespinTransSfx;
+
+    private bool isPlaySymbol;
+
+    public override void BindSfxSources ()
+    {
+        base.BindSfxSources ();
+        asSymbol.outputAudioMixerGroup = baseAudio.mixerGroupSfx;
+    }
+    protected override float FadeOutTime ()
+    {
+        float tmp = fadeTime;
+        if (spinManager.slotdata.totalWin > 0)
+            tmp = 15;
+        return tmp;
+    }
+
+    public void PlayFreeSpinTransSfx()
+    {
+        PlaySfx(freespinTransSfx, asMultiSource[1], false);
+    }
+
+    public void PlaySymbolSfx (int clipIndex)
+    {
+        isPlaySymbol = true;
+        asSymbol.volume = 0;
+        asSymbol.clip = symbolSfx [clipIndex];
+        asSymbol.Play ();
+    }
+
+    public override void EnterJackpot ()
+    {
+        base.EnterJackpot ();
+        PlaySfx (clip.enterJackpotSfx, null, false);
+    }
+
+    protected override void Update ()
+    {
+        if (isPlaySymbol && !asWinLine.isPlaying)
+        {
+            isPlaySymbol = false;
+            asSymbol.volume = 1;
+        }
+        base.Update ();
+    }
+}
+}

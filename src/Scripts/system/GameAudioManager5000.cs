@@ -1,0 +1,60 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.Sound
+{
+public class Room5000AudioManager : WinBgmGameAudioManager
+{
+    [Header("Audio Source")]
+    public AudioSource asSymbol;
+    public AudioSource asBgm;
+
+    [Header("Sounds")]
+    public float bgmFadeOutTime = 4f;
+    public AudioClip screenShakeSfx;
+    public AudioClip[] symbolSfx;
+
+    private bool isPlaySymbol;
+
+    public override void BindSfxSources ()
+    {
+        base.BindSfxSources ();
+        asSymbol.outputAudioMixerGroup = baseAudio.mixerGroupSfx;
+    }
+    protected override float FadeOutTime ()
+    {
+        float tmp = fadeTime;
+        if (spinManager.slotdata.totalWin > 0)
+            tmp = 15;
+        return tmp;
+    }
+
+    public void PlayScreenShakeSfx ()
+    {
+        PlaySfx (screenShakeSfx, asMultiSource[4], false);
+    }
+
+    public void PlaySymbolSfx (int clipIndex)
+    {
+        isPlaySymbol = true;
+        asSymbol.volume = 0;
+        asSymbol.clip = symbolSfx [clipIndex];
+        asSymbol.Play ();
+    }
+
+    public override void EnterJackpot ()
+    {
+        base.EnterJackpot ();
+        PlaySfx (clip.enterJackpotSfx, null, false);
+    }
+
+    protected override void Update ()
+    {
+        if (isPlaySymbol && !asWinLine.isPlaying)
+        {
+            isPlaySymbol = false;
+            asSymbol.volume = 1;
+        }
+        base.Update ();
+    }
+}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.UI;
+using ValbeTia.Utils.Editor;
+using DrataVik;
+using DrataVik.Slot;
+
+namespace ValbeTia.SlotMachine
+{
+    public class SlotRoom5400PanJinLian : SlotMachineP055, ISlotGame
+    {
+        public override void DoSpin()
+        {
+            UnityEngine.Debug.LogWarning("Spin");
+            base.DoSpin();
+        }
+    }
+}

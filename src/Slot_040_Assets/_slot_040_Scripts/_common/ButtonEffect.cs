@@ -1,0 +1,61 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using ValbeTia.Utils;
+
+namespace ValbeTia.SlotMachine.Game
+{
+    public class ButtonEffect : MonoBehaviour, ILanguageManager
+    {
+        public String normalName;
+        String overPattern = "_Over";
+        String clickPattern = "_Click";
+
+        void Awake()
+        {
+            LanguageManager.Register(this);
+            gameObject.GetComponent<tk2dUIItem>().OnUp += (NormalStateButton);
+            gameObject.GetComponent<tk2dUIItem>().OnDown += (OverStateButton);
+            gameObject.GetComponent<tk2dUIItem>().OnClick += (ClickStateButton);
+        }
+
+        void NormalStateButton()
+        {
+            gameObject.GetComponent<tk2dSprite>().SetSprite(normalName);
+        }
+
+        void OverStateButton()
+        {
+            String temp = normalName + overPattern;
+            gameObject.GetComponent<tk2dSprite>().SetSprite(temp);
+        }
+
+
+        public void ChangeLanguage(LanguageData data)
+        {
+            normalName = gameObject.GetComponent<tk2dSprite>().CurrentSprite.name;
+            switch(data.localeCode)
+            {
+                case(LocaleCode.CN):
+                    normalName += "_CN";
+                    break;
+                default:
+                    break;
+            }
+        }
+
+        void ClickStateButton()
+        {
+            string temp = normalName + clickPattern;
+            gameObject.GetComponent<tk2dSprite>().SetSprite(temp);
+            StartCoroutine(delay(0.1f,()=>NormalStateButton()));
+        }
+
+
+        IEnumerator delay(float time,System.Action oncomplete){
+            yield return new WaitForSeconds(time);
+            oncomplete();
+        }
+    }
+}

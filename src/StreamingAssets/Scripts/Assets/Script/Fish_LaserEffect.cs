@@ -1,0 +1,49 @@
+using UnityEngine;
+
+namespace MinoDex
+{
+    namespace Fish
+    {
+        public class Fish_LaserEffect : MonoBehaviour
+        {
+            public GameObject laserBase;
+            public GameObject launcher;
+            public GameObject indicator;
+            public GameObject gunShootObj;
+            public GameObject bulletPerfab;
+            public GameObject netBase;
+            public GunView gv;
+
+            public void EquipWeapon()
+            {
+                gameObject.SetActive(true);
+                indicator.SetActive(true);
+                GetComponent<Animator>().Play("move");
+            }
+
+            public void FireWeapon(GunShoot gunShoot, long shootId, bool ownGun, bool rotate)
+            {
+                indicator.SetActive(false);
+                GetComponent<Animator>().Play("shot");
+
+                var laserObj = Instantiate(bulletPerfab, gunShootObj.transform.position, gunShootObj.transform.rotation);
+                var fishGameLaunch = laserObj.GetComponent<Fish_LaserBulletBehavior>();
+                if (!rotate)
+                    fishGameLaunch.Init(gv, gunShootObj.transform.rotation, gv.transform.up, gunShoot._betValue, shootId, ownGun);
+                else
+                    fishGameLaunch.Init(gv, gunShootObj.transform.rotation, -1 * gv.transform.up, gunShoot._betValue, shootId, ownGun);
+            }
+
+            public void FireEnd()
+            {
+                gv.SuperWeaponFinish();
+                gameObject.SetActive(false);
+            }
+
+            public void CancelWeapon()
+            {
+                gameObject.SetActive(false);
+            }
+        }
+    }
+}

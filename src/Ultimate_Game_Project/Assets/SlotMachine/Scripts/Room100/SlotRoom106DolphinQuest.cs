@@ -1,0 +1,7 @@
+namespace ValbeTia.SlotMachine
+{
+    public class SlotRoom106DolphinQuest : SlotMachineCoconut
+    {
+
+    }
+}

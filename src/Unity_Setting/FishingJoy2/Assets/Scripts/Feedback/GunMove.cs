@@ -1,0 +1,48 @@
+namespace MinoDex.Fish9
+{
+    public class GunMove
+    {
+        int _gunSeatNum;
+        float _moveRate;
+        float _startingAngle;
+        float _endingAngle;
+
+
+        public GunMove(int _gunSeatNum, float _moveRate, float _startingAngle, float _endingAngle)
+        {
+            this._gunSeatNum = _gunSeatNum;
+            this._moveRate = _moveRate;
+            this._startingAngle = _startingAngle;
+            this._endingAngle = _endingAngle;
+        }
+
+        public int gunSeatNum
+        {
+            get
+            {
+                return _gunSeatNum;
+            }
+        }
+        public float moveRate
+        {
+            get
+            {
+                return _moveRate;
+            }
+        }
+        public float startingAngle
+        {
+            get
+            {
+                return _startingAngle;
+            }
+        }
+        public float endingAngle
+        {
+            get
+            {
+                return _endingAngle;
+            }
+        }
+    }
+}

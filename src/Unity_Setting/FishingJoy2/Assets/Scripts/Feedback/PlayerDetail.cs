@@ -1,0 +1,29 @@
+namespace MinoDex.Fish9
+{
+    public class PlayerDetail
+    {
+        string _playerName;
+        double _balance;
+
+        public PlayerDetail(string _playerName, double _balance, int _betAmountIndex)
+        {
+            this._playerName = _playerName;
+            this._balance = _balance;
+        }
+
+        public string playerName
+        {
+            get
+            {
+                return _playerName;
+            }
+        }
+        public double balance
+        {
+            get
+            {
+                return _balance;
+            }
+        }
+    }
+}

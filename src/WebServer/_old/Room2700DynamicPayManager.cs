@@ -1,0 +1,54 @@
+using UnityEngine;
+using ValbeTia.SlotMachine.Model;
+
+namespace ValbeTia.SlotMachine.PayTable
+{
+    public class Room2700DynamicPayManager : DynamicPayManager
+    {
+
+        public override void DisplayWinLineInfo(WinningLine line, int iconCode)
+        {
+            base.DisplayWinLineInfo(line, iconCode);
+
+            var numberOfSymbol = line.NumberOfSymbol;
+
+            int index = 0;
+
+            switch (iconCode)
+            {
+                case 201:
+                    index = 0;
+                    break;
+                case 101:
+                    index = 1;
+                    break;
+                case 102:
+                    index = 2;
+                    break;
+                case 103:
+                    index = 3;
+                    break;
+                case 104:
+                    index = 4;
+                    break;
+                case 105:
+                    index = 5;
+                    break;
+                case 106:
+                    index = 6;
+                    break;
+                case 107:
+                    index = 7;
+                    break;
+                default:
+                    Debug.LogWarning("Please check the icon code and pay symbol array in Help Content GameObject");
+                    index = 0;
+                    break;
+            }
+
+            paySymbolArray[index].EnableWinIndicator(numberOfSymbol);
+
+
+        }
+    }
+}

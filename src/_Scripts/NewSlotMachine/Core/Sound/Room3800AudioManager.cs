@@ -1,0 +1,85 @@
+using UnityEngine;
+using UnityEngine.Audio;
+using ValbeTia.SlotMachine.Controller;
+using UtilityBox;
+using ValbeTia.SlotMachine.Reel;
+using ValbeTia.SlotMachine.Effect;
+
+namespace ValbeTia.SlotMachine.Sound
+{
+    public class Room3800AudioManager : WinBgmGameAudioManager
+    {
+        [Header("Audio Source")]
+        public AudioSource asSymbol;
+
+        [Header("Sounds")]
+        public float bgmFadeOutTime = 4f;
+        public AudioClip[] symbolSfx;
+        public AudioClip[] betvalueSfx;     
+
+        public override float PlayCoinSfx(AudioClip clip, AudioSource asCoin, bool looping = false)
+        {
+            return PlaySfx(clip , asCoin , looping);
+        }
+
+        protected override float FadeOutTime()
+        {
+            float fadeOutTime = fadeTime;
+
+            if (spinManager.slotdata.totalWin > 0)
+            {
+                fadeOutTime = 15f;
+            }
+
+            return fadeOutTime;
+        }
+
+        public override void BindSfxSources()
+        {
+            base.BindSfxSources();
+            asSymbol.outputAudioMixerGroup = baseAudio.mixerGroupSfx;
+        }
+
+        public void PlaySymbolSfx(int clipIndex)
+        {
+            asSymbol.clip = symbolSfx[clipIndex];
+            asSymbol.Play();
+        }
+
+        public override void EnterJackpot()
+        {
+            base.EnterJackpot();
+            PlaySfx(clip.enterJackpotSfx);
+        }
+
+
+        /// <summary>
+        /// Play BGM with fade out effect
+        /// </summary>
+        public override void PlayBGMFadeOut()
+        {
+            Debug.Log("the music stopped????????");
+
+            if (playMode == PlayMode.OTHER)
+                return;
+
+            if (spinManager.currentMode == SlotMachineModes.FreeSpin)
+            {
+                mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80);
+            }
+            else
+            {
+                fadeTime = FadeOutTime();
+
+                fadeOutBGMTween = LeanTween.value(gameObject, 0f, -80f, fadeTime)
+               .setOnUpdate((float val) =>
+                {
+                    mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", val);
+                }).id;
+
+                
+
+            }
+        }
+    }
+}

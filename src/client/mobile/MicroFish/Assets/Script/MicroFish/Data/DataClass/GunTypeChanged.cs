@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace MinoDex.MicroFish
+{
+    public class GunTypeChanged
+    {
+        private int _playerId;
+        private int _gunType;
+        public GunTypeChanged(int _playerId, int _gunType)
+        {
+            this._playerId = _playerId;
+            this._gunType = _gunType;
+        }
+        public int playerId
+        {
+            get
+            {
+                return _playerId;
+            }
+        }
+        public int gunType
+        {
+            get
+            {
+                return _gunType;
+            }
+        }
+    }
+}

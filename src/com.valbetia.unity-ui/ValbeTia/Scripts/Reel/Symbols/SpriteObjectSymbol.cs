@@ -1,0 +1,14 @@
+using UnityEngine;
+
+namespace ValbeTia.SlotMachine.UnityUI.Reel {
+	public class SpriteObjectSymbol : ReelObjectSymbol {
+
+		private void Start() {
+
+		}
+
+		private void Update() {
+
+		}
+	}
+}

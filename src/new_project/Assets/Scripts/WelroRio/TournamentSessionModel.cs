@@ -1,0 +1,11 @@
+namespace WelroRio
+{
+    public enum TournamentStatus
+    {
+        Undefined,
+        Previous,
+        Upcoming,
+        Ongoing,
+        Next
+    }
+}
