@@ -1,0 +1,3 @@
+namespace GSLibrary.Common.Connection {
+    public delegate void OnSocketEventDelegate(SocketBaseEvent evt);
+}
