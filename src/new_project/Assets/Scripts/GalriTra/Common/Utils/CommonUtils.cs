@@ -2,10 +2,7 @@ using System.IO.Compression;
 
 using UnityEngine;
 
-using ValbeTia.Analytics;
-using ValbeTia.Revision;
 using BriveMex;
-using BriveMex.ConfigFile;
 
 namespace ValbeTia.Utils
 {

@@ -1,0 +1,14 @@
+namespace DrataVik.Slot
+{
+    /// <summary>What a host can ask of a slot room: spin, free spin, pre free spin, and focus.</summary>
+    public interface ISlotGame
+    {
+        void DoSpin();
+
+        void DoFreeSpin();
+
+        void DoPreFreeSpin();
+
+        void RequestFocus(SlotGameBehaviour slotGameBehaviour);
+    }
+}
