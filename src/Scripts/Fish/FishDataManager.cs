@@ -1054,5 +1054,16 @@ namespace MinoDex.Fish
                 yield return new WaitForSeconds(swSpawnInterval - spawnTime);
             }
         }
+
+        public enum FishType
+        {
+            Crab = 101,
+            Dragon = 102,
+            Taco = 103,
+            BulbFish = 104,
+            Crocodile = 105,
+            DynamiteChoosen = 300,
+            BoomChoosen = 301,
+        }
     }
 }

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
-using static FishDataManager;
+using static MinoDex.Fish.FishDataManager;
 
 namespace MinoDex.Fish
 {
@@ -1909,6 +1909,11 @@ namespace MinoDex.Fish
             {
                 bulletList.Remove(bullet);
             }
+        }
+
+        public enum WeaponType
+        {
+            SUPER_WEAPON_GUN = Fish_GunType.Laser,
         }
     }
 }

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace MinoDex
+{
+    // Shakes the object it sits on (the camera) around its resting place while a bomb explodes.
+    public class ShakeCamera : MonoBehaviour
+    {
+        public float magnitude = 0.1f;
+
+        private bool isShaking;
+        private Vector3 restPosition;
+
+        public void ShakeLoop()
+        {
+            if (!isShaking)
+            {
+                restPosition = transform.localPosition;
+                isShaking = true;
+            }
+        }
+
+        public void StopLoop()
+        {
+            if (isShaking)
+            {
+                isShaking = false;
+                transform.localPosition = restPosition;
+            }
+        }
+
+        private void Update()
+        {
+            if (isShaking)
+            {
+                Vector2 offset = Random.insideUnitCircle * magnitude;
+                transform.localPosition = restPosition + new Vector3(offset.x, offset.y, 0f);
+            }
+        }
+    }
+}
