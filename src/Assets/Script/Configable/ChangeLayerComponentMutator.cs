@@ -1,5 +1,5 @@
 using UnityEngine;
-using SlotMachineController;
+using static ValbeTia.SlotMachine.UnityUI.SlotMachineController;
 
 namespace ValbeTia.SlotMachine.UnityUI
 {

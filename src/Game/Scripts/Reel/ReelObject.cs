@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.Reel;
+using ValbeTia.SlotMachine.UnityUI.Reel.SubFeature;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel
 {

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using CrucialEventConditionChecker;
-using NetworkRequestHandler;
+using static ValbeTia.SlotMachine.UnityUI.CrucialEventConditionChecker;
+using static ValbeTia.SlotMachine.UnityUI.NetworkRequestHandler;
 using Debug = UnityEngine.Debug;
 
 namespace ValbeTia.SlotMachine.UnityUI

@@ -1,4 +1,4 @@
-using NetworkRequestHandler;
+using static ValbeTia.SlotMachine.UnityUI.NetworkRequestHandler;
 using ValbeTia.SlotMachine.UnityUI.Line;
 using WinShowPropertiesSet = ValbeTia.SlotMachine.UnityUI.Line.WinPresentController.WinShowPropertiesSet;
 namespace ValbeTia.SlotMachine.UnityUI

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
-using ValbeTia.SlotMachine.UnityUI.Line.WinPresentController;
+using static ValbeTia.SlotMachine.UnityUI.Line.WinPresentController;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.Utils.UI;

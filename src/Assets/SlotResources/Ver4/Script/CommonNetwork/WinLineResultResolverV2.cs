@@ -1,4 +1,4 @@
-using NetworkRequestHandler.RequestHandler.RequestExecutor;
+using static ValbeTia.SlotMachine.UnityUI.NetworkRequestHandler.RequestHandler.RequestExecutor;
 using ValbeTia.SlotMachine.UnityUI.Networking;
 using SimpleJSON;
 

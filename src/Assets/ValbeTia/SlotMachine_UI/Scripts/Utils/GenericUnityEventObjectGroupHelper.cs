@@ -1,4 +1,5 @@
 using UnityEngine;
+using static ValbeTia.SlotMachine.UnityUI.Utils.Vector3Helper;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

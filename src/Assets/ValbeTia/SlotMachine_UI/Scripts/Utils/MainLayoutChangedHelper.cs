@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
 
-using SlotMachineController;
+using static ValbeTia.SlotMachine.UnityUI.SlotMachineController;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

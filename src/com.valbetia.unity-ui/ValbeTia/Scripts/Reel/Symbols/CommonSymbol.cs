@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI.Audio;
 using ValbeTia.SlotMachine.UnityUI.Utils;
-using ValbeTia.SlotMachine.UnityUI.Utils.SpriteSwappingAnimation;
+using static ValbeTia.SlotMachine.UnityUI.Utils.SpriteSwappingAnimation;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel {
     public class CommonSymbol : ReelObjectSymbol {

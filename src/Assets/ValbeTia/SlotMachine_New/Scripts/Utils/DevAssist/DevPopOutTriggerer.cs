@@ -1,6 +1,6 @@
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
-using CrucialEventConditionChecker;
+using static ValbeTia.SlotMachine.UnityUI.CrucialEventConditionChecker;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils.DevAssist
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.Line;
-using ValbeTia.SlotMachine.UnityUI.Line.WinPresentController;
+using static ValbeTia.SlotMachine.UnityUI.Line.WinPresentController;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 
 namespace ValbeTia.SlotMachine.UnityUI.Room6800

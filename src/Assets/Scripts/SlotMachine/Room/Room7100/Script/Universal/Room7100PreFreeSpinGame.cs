@@ -7,7 +7,7 @@ using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI.Audio;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
 using ValbeTia.SlotMachine.UnityUI.Utils;
-using static SlotDataController;
+using static ValbeTia.SlotMachine.UnityUI.SlotDataController;
 
 namespace ValbeTia.SlotMachine.UnityUI.Room7100
 {
