@@ -36,5 +36,6 @@ namespace UnityEngine
         public void EnableKeyword(string k) => properties["#" + k] = true;
         public void DisableKeyword(string k) => properties.Remove("#" + k);
         public bool IsKeywordEnabled(string k) => properties.ContainsKey("#" + k);
+        public void SetTextureOffset(string n, Vector2 offset) { if (n == "_MainTex") mainTextureOffset = offset; else properties[n + "_Offset"] = offset; }
     }
 }

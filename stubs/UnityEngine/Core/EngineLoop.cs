@@ -37,6 +37,7 @@ namespace UnityEngine
             objects.Clear(); coroutines.Clear(); invokes.Clear(); timers.Clear(); toDestroy.Clear(); endOfFrame.Clear();
             lock (mainThreadQueue) mainThreadQueue.Clear();
             Time.Reset();
+            Physics2D.Reset();
             QuitRequested = false;
         }
 
@@ -69,6 +70,7 @@ namespace UnityEngine
                     if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine, "Start");
                 }
             foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled) Call(mb, "FixedUpdate");
+            Physics2D.Step(Time.deltaTime);
             foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
             RunTimers();
             RunCoroutines(false);

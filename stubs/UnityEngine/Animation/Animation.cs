@@ -1,0 +1,133 @@
+// Stand-in for Unity's legacy Animation component and its AnimationState: a clip plays for its length on the
+// engine's clock (looping clips play until stopped). Nothing is drawn.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Animation : Behaviour, IEnumerable
+    {
+        List<AnimationState> states = new List<AnimationState>();
+        AnimationClip defaultClip;
+
+        public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
+        public bool playAutomatically { get; set; } = true;
+        public WrapMode wrapMode { get; set; }
+        public bool animatePhysics { get; set; }
+
+        public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
+        public bool isPlaying => states.Any(s => s.IsRunning);
+        public bool IsPlaying(string name) => this[name]?.IsRunning ?? false;
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            RemoveClip(newName);
+            states.Add(new AnimationState(this, clip, newName));
+        }
+        public void RemoveClip(AnimationClip clip) => states.RemoveAll(s => s.clip == clip);
+        public void RemoveClip(string clipName) => states.RemoveAll(s => s.name == clipName);
+        public AnimationClip GetClip(string name) => this[name]?.clip;
+        public int GetClipCount() => states.Count;
+
+        public bool Play() => defaultClip != null && Play(defaultClip.name);
+        public bool Play(string animation)
+        {
+            AnimationState s = this[animation];
+            if (s == null) return false;
+            foreach (AnimationState other in states) if (other != s) other.playing = false;
+            s.Start();
+            return true;
+        }
+        public void CrossFade(string animation) => Play(animation);
+        public void CrossFade(string animation, float fadeLength) => Play(animation);
+        public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f) => this[animation]?.Start();
+        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers)
+        {
+            AnimationState s = this[animation];
+            if (s == null) return null;
+            if (queue == QueueMode.PlayNow || !isPlaying) s.Start();
+            else EngineLoop.AddTimer(Time.time + states.Where(o => o.IsRunning).Max(o => o.Remaining), () => s.Start());
+            return s;
+        }
+
+        public void Stop() { foreach (AnimationState s in states) s.Stop(); }
+        public void Stop(string name) => this[name]?.Stop();
+        public void Rewind() { foreach (AnimationState s in states) s.time = 0f; }
+        public void Rewind(string name) { if (this[name] != null) this[name].time = 0f; }
+        public void Sample() { }
+
+        public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
+    }
+
+    [System.Serializable]
+    public class AnimationState
+    {
+        Animation owner;
+        float startTime, startOffset;
+        float speedValue = 1f;
+        internal bool playing;
+
+        AnimationState() { }
+        internal AnimationState(Animation owner, AnimationClip clip, string name)
+        {
+            this.owner = owner; this.clip = clip; this.name = name;
+            wrapMode = clip != null ? clip.wrapMode : WrapMode.Default;
+        }
+
+        public AnimationClip clip { get; private set; }
+        public string name { get; set; }
+        public float length => clip != null ? clip.length : 0f;
+        public WrapMode wrapMode { get; set; }
+        public float weight { get; set; } = 1f;
+        public int layer { get; set; }
+        public AnimationBlendMode blendMode { get; set; }
+        public bool enabled { get => IsRunning; set { if (value) Start(); else playing = false; } }
+
+        public float speed
+        {
+            get => speedValue;
+            set { float t = time; speedValue = value; time = t; }
+        }
+        /// <summary>Seconds into the clip, advancing with the engine's clock while it plays.</summary>
+        public float time
+        {
+            get => playing ? startOffset + (Time.time - startTime) * speedValue : startOffset;
+            set { startOffset = value; startTime = Time.time; }
+        }
+        public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
+
+        bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
+        internal bool IsRunning => playing && owner.enabled && (Loops || time < length);
+        internal float Remaining => Loops ? 0f : Mathf.Max(0f, (length - time) / Mathf.Max(0.0001f, Mathf.Abs(speedValue)));
+
+        internal void Start() { playing = true; startOffset = 0f; startTime = Time.time; }
+        internal void Stop() { playing = false; startOffset = 0f; }
+    }
+
+    public class AnimationClip : Object
+    {
+        readonly List<AnimationEvent> eventList = new List<AnimationEvent>();
+        public float length { get; set; }
+        public float frameRate { get; set; } = 60f;
+        public WrapMode wrapMode { get; set; }
+        public bool legacy { get; set; }
+        public bool isLooping => wrapMode == WrapMode.Loop;
+        public AnimationEvent[] events { get => eventList.ToArray(); set { eventList.Clear(); if (value != null) eventList.AddRange(value); } }
+        public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
+        public void SampleAnimation(GameObject go, float time) { }
+    }
+
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+        public string stringParameter { get; set; }
+        public float floatParameter { get; set; }
+        public int intParameter { get; set; }
+        public Object objectReferenceParameter { get; set; }
+    }
+
+    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+    public enum AnimationBlendMode { Blend, Additive }
+}
