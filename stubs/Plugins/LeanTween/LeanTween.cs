@@ -4,6 +4,7 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 
 public static class LeanTween
 {
@@ -168,6 +169,8 @@ public static class LeanTween
     public static LTDescr alpha(GameObject gameObject, float to, float time) =>
         Add(gameObject, time, () => new Vector4(LTAlpha.Read(gameObject), 0f, 0f, 0f), v => LTAlpha.Write(gameObject, v.x), new Vector4(to, 0f, 0f, 0f));
     public static LTDescr alpha(RectTransform rectTrans, float to, float time) => alpha(rectTrans.gameObject, to, time);
+    public static LTDescr alphaCanvas(CanvasGroup canvasGroup, float to, float time) =>
+        Add(canvasGroup.gameObject, time, () => new Vector4(canvasGroup.alpha, 0f, 0f, 0f), v => canvasGroup.alpha = v.x, new Vector4(to, 0f, 0f, 0f));
 
     // ---- control ----
     public static void cancel(GameObject gameObject) => cancel(gameObject, false);

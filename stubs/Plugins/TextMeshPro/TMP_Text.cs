@@ -1,13 +1,13 @@
-// Stand-in for the TextMeshPro plug-in: the base of its text components, holding the text, the colour and the
-// font's materials. Nothing is drawn.
+// Stand-in for the TextMeshPro plug-in: the base of its text components, a UI graphic that holds its text and
+// the font's materials (the colour is the graphic's). Nothing is drawn.
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace TMPro
 {
-    public class TMP_Text : MonoBehaviour
+    public class TMP_Text : MaskableGraphic
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
         public Material[] fontSharedMaterials { get; set; } = new Material[0];
     }
 }
