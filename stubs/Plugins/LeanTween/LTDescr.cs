@@ -16,7 +16,6 @@ public class LTDescr
     internal bool started;
     internal bool paused;
     internal bool done;
-    internal bool useUnscaledTime;
     internal LeanTweenType easeType = LeanTweenType.linear;
     internal AnimationCurve curve;
     internal LoopKind loop = LoopKind.Once;
@@ -24,7 +23,6 @@ public class LTDescr
     internal int direction = 1;
     internal int cycle;
     internal bool completeOnRepeat;
-    internal bool destroyOnComplete;
     internal bool fromSet;
 
     internal Vector4 from, to;
@@ -38,7 +36,6 @@ public class LTDescr
     Action onComplete;
     Action<object> onCompleteObject;
     object onCompleteParam;
-    Action onStart;
     Action<float> onUpdateFloat;
     Action<Vector2> onUpdateVector2;
     Action<Vector3> onUpdateVector3;
@@ -48,17 +45,12 @@ public class LTDescr
     internal enum LoopKind { Once, Clamp, PingPong }
 
     public LTDescr setDelay(float delay) { this.delay = delay; return this; }
-    public LTDescr setTime(float time) { this.time = time; return this; }
     public LTDescr setEase(LeanTweenType easeType) { this.easeType = easeType; return this; }
     public LTDescr setEase(AnimationCurve curve) { this.curve = curve; easeType = LeanTweenType.animationCurve; return this; }
     public LTDescr setEaseInCubic() => setEase(LeanTweenType.easeInCubic);
     public LTDescr setEaseOutCubic() => setEase(LeanTweenType.easeOutCubic);
     public LTDescr setEaseOutBounce() => setEase(LeanTweenType.easeOutBounce);
-    public LTDescr setIgnoreTimeScale(bool useUnscaledTime) { this.useUnscaledTime = useUnscaledTime; return this; }
-    public LTDescr setDestroyOnComplete(bool destroy) { destroyOnComplete = destroy; return this; }
     public LTDescr setOnCompleteOnRepeat(bool isOn) { completeOnRepeat = isOn; return this; }
-    public LTDescr setFrom(float from) { this.from = new Vector4(from, 0f, 0f, 0f); fromSet = true; return this; }
-    public LTDescr setFrom(Vector3 from) { this.from = from; fromSet = true; return this; }
 
     /// <summary>Plays the tween this many times more (-1 or 0 with no count: for ever), starting over each time.</summary>
     public LTDescr setLoopClamp() { loop = LoopKind.Clamp; if (loopCount == 0) loopCount = -1; return this; }
@@ -83,7 +75,6 @@ public class LTDescr
         return this;
     }
     public LTDescr setOnCompleteParam(object onCompleteParam) { this.onCompleteParam = onCompleteParam; return this; }
-    public LTDescr setOnStart(Action onStart) { this.onStart = onStart; return this; }
 
     // The float form wins when a lambda would fit several: the others take an optional parameter, as in the plug-in's API.
     public LTDescr setOnUpdate(Action<float> onUpdate) { onUpdateFloat = onUpdate; return this; }
@@ -91,8 +82,6 @@ public class LTDescr
     public LTDescr setOnUpdate(Action<Vector3> onUpdate, object onUpdateParam = null) { onUpdateVector3 = onUpdate; return this; }
     public LTDescr setOnUpdate(Action<Color> onUpdate, object onUpdateParam = null) { onUpdateColor = onUpdate; return this; }
 
-    public LTDescr pause() { paused = true; return this; }
-    public LTDescr resume() { paused = false; return this; }
 
     /// <summary>Advances the tween by dt seconds; returns true when it has ended.</summary>
     internal bool Advance(float dt)
@@ -106,7 +95,6 @@ public class LTDescr
             if (delay > 0f) return false;
             dt = -delay;
             started = true;
-            onStart?.Invoke();
             if (!fromSet && read != null) from = read();
         }
         passed += dt;
@@ -129,7 +117,6 @@ public class LTDescr
         }
         done = true;
         CallComplete();
-        if (destroyOnComplete && target != null) UnityEngine.Object.Destroy(target);
         return true;
     }
 

@@ -206,6 +206,6 @@ public static class LeanTween
         if (callOnComplete) tween.CallComplete();
     }
 
-    public static void pauseAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.pause(); }
-    public static void resumeAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.resume(); }
+    public static void pauseAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.paused = true; }
+    public static void resumeAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.paused = false; }
 }

@@ -8,12 +8,12 @@ internal class LeanTweenDriver : MonoBehaviour
 
     void Update()
     {
-        float dt = Time.deltaTime, unscaled = Time.unscaledDeltaTime;
+        float dt = Time.deltaTime;
         foreach (LTDescr tween in tweens.ToArray())
         {
             if (tween.done) { tweens.Remove(tween); continue; }
             bool ended;
-            try { ended = tween.Advance(tween.useUnscaledTime ? unscaled : dt); }
+            try { ended = tween.Advance(dt); }
             catch (System.Exception e) { Debug.LogException(e); ended = true; tween.done = true; }
             if (ended) tweens.Remove(tween);
         }

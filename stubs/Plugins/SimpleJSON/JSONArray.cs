@@ -31,7 +31,6 @@ namespace SimpleJSON
             return n;
         }
         public override JSONNode Remove(JSONNode node) { items.Remove(node); return node; }
-        public override IEnumerable<JSONNode> Children => items.ToArray();
         protected override IEnumerable<KeyValuePair<string, JSONNode>> Pairs()
         {
             foreach (JSONNode n in items.ToArray()) yield return new KeyValuePair<string, JSONNode>(string.Empty, n);

@@ -43,7 +43,6 @@ namespace SimpleJSON
         public override string Value { get => made?.Value ?? ""; set { } }
         public override int Count => made?.Count ?? 0;
         public override JSONArray AsArray => made as JSONArray ?? Make<JSONArray>();
-        public override JSONObject AsObject => made as JSONObject ?? Make<JSONObject>();
         public override double AsDouble { get => 0; set => parent?.Add(key, new JSONNumber(value)); }
         public override bool AsBool { get => false; set => parent?.Add(key, new JSONBool(value)); }
         internal override void WriteTo(StringBuilder sb) { if (made != null) made.WriteTo(sb); else sb.Append("null"); }

@@ -13,12 +13,7 @@ namespace SimpleJSON
     public abstract class JSONNode : IEnumerable<KeyValuePair<string, JSONNode>>
     {
         public abstract JSONNodeType Tag { get; }
-        public bool IsArray => Tag == JSONNodeType.Array;
         public bool IsObject => Tag == JSONNodeType.Object;
-        public bool IsString => Tag == JSONNodeType.String;
-        public bool IsNumber => Tag == JSONNodeType.Number;
-        public bool IsBoolean => Tag == JSONNodeType.Boolean;
-        public bool IsNull => Tag == JSONNodeType.NullValue;
 
         public virtual JSONNode this[int index] { get => null; set { } }
         public virtual JSONNode this[string key] { get => null; set { } }
@@ -30,9 +25,6 @@ namespace SimpleJSON
         public virtual JSONNode Remove(string key) => null;
         public virtual JSONNode Remove(int index) => null;
         public virtual JSONNode Remove(JSONNode node) => node;
-        public virtual bool HasKey(string key) => false;
-        public virtual IEnumerable<JSONNode> Children { get { yield break; } }
-        public virtual IEnumerable<string> Keys { get { yield break; } }
         protected virtual IEnumerable<KeyValuePair<string, JSONNode>> Pairs() { yield break; }
         public IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator() => Pairs().GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -55,7 +47,6 @@ namespace SimpleJSON
             set => Value = value ? "true" : "false";
         }
         public virtual JSONArray AsArray => this as JSONArray;
-        public virtual JSONObject AsObject => this as JSONObject;
 
         public static JSONNode Parse(string json) => JSON.Parse(json);
 

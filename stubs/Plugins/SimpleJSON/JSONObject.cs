@@ -1,6 +1,5 @@
 // Stand-in for the SimpleJSON plug-in: a JSON object, its keys in the order they were added.
 using System.Collections.Generic;
-using System.Linq;
 using System.Text;
 
 namespace SimpleJSON
@@ -53,9 +52,6 @@ namespace SimpleJSON
             if (i >= 0) pairs.RemoveAt(i);
             return node;
         }
-        public override bool HasKey(string key) => IndexOf(key) >= 0;
-        public override IEnumerable<JSONNode> Children => pairs.Select(p => p.Value).ToArray();
-        public override IEnumerable<string> Keys => pairs.Select(p => p.Key).ToArray();
         protected override IEnumerable<KeyValuePair<string, JSONNode>> Pairs() => pairs.ToArray();
 
         internal override void WriteTo(StringBuilder sb)
