@@ -37,5 +37,6 @@ namespace UnityEngine
         public void DisableKeyword(string k) => properties.Remove("#" + k);
         public bool IsKeywordEnabled(string k) => properties.ContainsKey("#" + k);
         public void SetTextureOffset(string n, Vector2 offset) { if (n == "_MainTex") mainTextureOffset = offset; else properties[n + "_Offset"] = offset; }
+        public Vector2 GetTextureOffset(string n) => n == "_MainTex" ? mainTextureOffset : Get(n + "_Offset", Vector2.zero);
     }
 }

@@ -10,6 +10,7 @@ namespace UnityEngine
         bool playing, paused;
         float startTime, offset, pausedAt;
         float pitchValue = 1f;
+        double scheduledEnd = double.PositiveInfinity;
 
         public AudioClip clip { get => clipValue; set { if (value != clipValue) { Stop(); clipValue = value; } } }
         public float volume { get; set; } = 1f;
@@ -34,7 +35,7 @@ namespace UnityEngine
         float ClipLength => clipValue != null ? clipValue.length : 0f;
         float Elapsed => paused ? pausedAt : offset + (Now - startTime) * Mathf.Abs(pitchValue);
 
-        public bool isPlaying => playing && !paused && clipValue != null && enabled && (loop || Elapsed < ClipLength);
+        public bool isPlaying => playing && !paused && clipValue != null && enabled && (loop || Elapsed < ClipLength) && AudioSettings.dspTime < scheduledEnd;
 
         /// <summary>Seconds into the clip; wraps when looping.</summary>
         public float time
@@ -53,14 +54,16 @@ namespace UnityEngine
             set => time = clipValue == null ? 0f : (float)value / clipValue.frequency;
         }
 
-        public void Play() { playing = true; paused = false; offset = 0f; startTime = Now; }
+        public void Play() { playing = true; paused = false; offset = 0f; startTime = Now; scheduledEnd = double.PositiveInfinity; }
         public void Play(ulong delay) => PlayDelayed(delay / 44100f);
         public void PlayDelayed(float delay)
         {
-            playing = true; paused = false; offset = -delay; startTime = Now;
+            playing = true; paused = false; offset = -delay; startTime = Now; scheduledEnd = double.PositiveInfinity;
         }
         public void PlayScheduled(double time) => PlayDelayed((float)(time - AudioSettings.dspTime));
         public void Stop() { playing = false; paused = false; offset = 0f; }
+        /// <summary>The clip stops when the audio clock (AudioSettings.dspTime) reaches the time.</summary>
+        public void SetScheduledEndTime(double time) => scheduledEnd = time;
         public void Pause() { if (playing && !paused) { pausedAt = Elapsed; paused = true; } }
         public void UnPause() { if (paused) { paused = false; offset = pausedAt; startTime = Now; } }
         public void PlayOneShot(AudioClip clip) { }

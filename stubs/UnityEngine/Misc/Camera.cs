@@ -1,6 +1,5 @@
 // Stand-in for Unity's Camera: it holds its settings and maps points between the world, the 1920x1080 screen
 // and the viewport, for an orthographic or a perspective camera placed by its transform. Nothing is drawn.
-using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine
