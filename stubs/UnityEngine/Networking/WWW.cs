@@ -1,6 +1,8 @@
-// Stand-in for Unity's WWW: a GET, or a POST when it has a body, sent for real through UnityWebRequest.
+// Stand-in for Unity's WWW: a request sent at once through the stand-in's UnityWebRequest (really over HTTP);
+// a coroutine that yields it waits until the reply has arrived.
 using System;
 using System.Collections.Generic;
+using System.Net;
 using UnityEngine.Networking;
 
 namespace UnityEngine
@@ -8,30 +10,34 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly UnityWebRequest request;
-        readonly UnityWebRequestAsyncOperation operation;
 
-        public WWW(string url) : this(url, null, null) { }
-
+        public WWW(string url)
+        {
+            request = new UnityWebRequest(url, "GET", new DownloadHandlerBuffer(), null);
+            request.SendWebRequest();
+        }
+        public WWW(string url, byte[] postData) : this(url, postData, null) { }
         public WWW(string url, byte[] postData, Dictionary<string, string> headers)
         {
-            request = new UnityWebRequest(url, postData == null ? "GET" : "POST");
-            if (postData != null) request.uploadHandler = new UploadHandlerRaw(postData);
-            request.downloadHandler = new DownloadHandlerBuffer();
-            if (headers != null)
-                foreach (var h in headers) request.SetRequestHeader(h.Key, h.Value);
-            operation = request.SendWebRequest();
+            request = new UnityWebRequest(url, "POST", new DownloadHandlerBuffer(), new UploadHandlerRaw(postData) { contentType = "application/x-www-form-urlencoded" });
+            if (headers != null) foreach (var h in headers) request.SetRequestHeader(h.Key, h.Value);
+            request.SendWebRequest();
         }
 
         public string url => request.url;
-        public bool isDone => operation.isDone;
-        public string error => isDone ? request.error : null;
+        public bool isDone => request.isDone;
+        public float progress => request.downloadProgress;
+        public string error => request.error;
+        public byte[] bytes => isDone ? request.downloadHandler.data ?? new byte[0] : new byte[0];
         public string text => isDone ? request.downloadHandler.text ?? "" : "";
-        public byte[] bytes => isDone ? request.downloadHandler.data : null;
+        public Dictionary<string, string> responseHeaders => request.GetResponseHeaders() ?? new Dictionary<string, string>();
+        /// <summary>A blank placeholder texture that takes the reply's bytes.</summary>
+        public Texture2D texture { get { var t = new Texture2D(2, 2); LoadImageIntoTexture(t); return t; } }
+        public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
         public override bool keepWaiting => !isDone;
+        public void Dispose() => request.Dispose();
 
-        public static string UnEscapeURL(string s) => s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
-        public static string EscapeURL(string s) => s == null ? null : Uri.EscapeDataString(s);
-
-        public void Dispose() { }
+        public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
+        public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 }
