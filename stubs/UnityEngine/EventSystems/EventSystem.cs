@@ -21,6 +21,8 @@ namespace UnityEngine.EventSystems
             }
             set => currentValue = value;
         }
+        /// <summary>The active event system if there is one, without making one.</summary>
+        internal static EventSystem existing => currentValue != null ? currentValue : systems.Find(s => s != null);
 
         public GameObject firstSelectedGameObject { get; set; }
         public bool sendNavigationEvents { get; set; } = true;

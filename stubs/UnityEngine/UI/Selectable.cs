@@ -33,8 +33,8 @@ namespace UnityEngine.UI
             {
                 if (m_Interactable == value) return;
                 m_Interactable = value;
-                if (!value && EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject)
-                    EventSystem.current.SetSelectedGameObject(null);
+                if (!value && EventSystem.existing != null && EventSystem.existing.currentSelectedGameObject == gameObject)
+                    EventSystem.existing.SetSelectedGameObject(null);
                 OnSetProperty();
             }
         }
@@ -59,7 +59,7 @@ namespace UnityEngine.UI
         {
             base.OnEnable();
             enabledSelectables.Add(this);
-            if (EventSystem.current != null && EventSystem.current.currentSelectedGameObject == gameObject) hasSelection = true;
+            if (EventSystem.existing != null && EventSystem.existing.currentSelectedGameObject == gameObject) hasSelection = true;
             DoStateTransition(currentSelectionState, true);
         }
         protected override void OnDisable() { enabledSelectables.Remove(this); InstantClearState(); base.OnDisable(); }
