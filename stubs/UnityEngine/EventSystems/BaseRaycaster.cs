@@ -7,6 +7,7 @@ namespace UnityEngine.EventSystems
     {
         internal static readonly List<BaseRaycaster> all = new List<BaseRaycaster>();
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
+        public abstract Camera eventCamera { get; }
         public virtual int sortOrderPriority => int.MinValue;
         public virtual int renderOrderPriority => int.MinValue;
         protected override void OnEnable() { base.OnEnable(); all.Add(this); }

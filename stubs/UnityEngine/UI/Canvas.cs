@@ -12,6 +12,7 @@ namespace UnityEngine
         public static void ForceUpdateCanvases() => willRenderCanvases?.Invoke();
 
         public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";

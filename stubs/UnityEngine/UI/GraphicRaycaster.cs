@@ -11,26 +11,35 @@ namespace UnityEngine.UI
         public BlockingObjects blockingObjects { get; set; }
 
         Canvas canvas => GetComponent<Canvas>();
+        /// <summary>None for an overlay canvas, else the canvas's camera (or the main camera).</summary>
+        public override Camera eventCamera
+        {
+            get
+            {
+                Canvas c = canvas;
+                if (c == null || c.renderMode == RenderMode.ScreenSpaceOverlay || (c.renderMode == RenderMode.ScreenSpaceCamera && c.worldCamera == null)) return null;
+                return c.worldCamera != null ? c.worldCamera : Camera.main;
+            }
+        }
         public override int sortOrderPriority => canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay ? canvas.sortingOrder : base.sortOrderPriority;
 
-        /// <summary>Overlay canvases are in screen space: a graphic is hit when its world rect holds the position.</summary>
+        /// <summary>Every raycast-target graphic of the canvas whose rect holds the pointer's screen position.</summary>
         public override void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList)
         {
             Canvas c = canvas;
             if (c == null) return;
+            Camera cam = eventCamera;
             Graphic[] graphics = GetComponentsInChildren<Graphic>();
-            var corners = new Vector3[4];
             for (int i = 0; i < graphics.Length; i++)
             {
                 Graphic g = graphics[i];
-                if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null || !CanvasGroup.Allows(g.gameObject, cg => cg.blocksRaycasts)) continue;
-                g.rectTransform.GetWorldCorners(corners);
                 Vector2 p = eventData.position;
-                if (p.x < corners[0].x || p.x > corners[2].x || p.y < corners[0].y || p.y > corners[2].y) continue;
+                if (!g.raycastTarget || !g.isActiveAndEnabled || g.rectTransform == null || !CanvasGroup.Allows(g.gameObject, cg => cg.blocksRaycasts)
+                    || !RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, p, cam)) continue;
                 resultAppendList.Add(new RaycastResult
                 {
                     gameObject = g.gameObject, module = this, depth = i, sortingLayer = c.sortingLayerID, sortingOrder = c.sortingOrder,
-                    screenPosition = p, worldPosition = new Vector3(p.x, p.y, corners[0].z), index = resultAppendList.Count
+                    screenPosition = p, worldPosition = g.rectTransform.position, index = resultAppendList.Count
                 });
             }
         }
