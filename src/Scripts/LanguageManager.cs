@@ -145,5 +145,11 @@ namespace ValbeTia.Utils
             }
             return result;
         }
+
+        /// <summary>The locale of a locale number (CurrentLocaleId); EN when unknown.</summary>
+        public static LocaleCode GetLocaleCode(int languageCode)
+        {
+            return Enum.IsDefined(typeof(LocaleCode), languageCode) ? (LocaleCode)languageCode : LocaleCode.EN;
+        }
     }
 }

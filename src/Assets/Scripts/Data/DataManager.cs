@@ -265,7 +265,7 @@ namespace ValbeTia.SlotMachine
 
         public void Reset()
         {
-            AGameHelper.gameId = "";
+            gameId = "";
         }
 
         #endregion

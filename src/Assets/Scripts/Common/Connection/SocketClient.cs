@@ -13,6 +13,12 @@ namespace GSLibrary.Common.Connection {
     public class SocketClient {
         private const int READ_BUFFER_SIZE = 8192;
 
+        /// <summary>The setting for the game server a run connects to (this machine): it takes the place of the host the code names.</summary>
+        public static string ServerHost = "127.0.0.1";
+
+        /// <summary>When set, the port a run connects to in place of the one the code names.</summary>
+        public static int ServerPort;
+
         private readonly Dictionary<SocketEvent, OnSocketEventDelegate> delegates = new Dictionary<SocketEvent, OnSocketEventDelegate>();
         private readonly Queue<SocketBaseEvent> events = new Queue<SocketBaseEvent>();
         private TcpClient client;
@@ -32,7 +38,9 @@ namespace GSLibrary.Common.Connection {
             CleanUp();
             TcpClient tcp = new TcpClient();
             client = tcp;
-            Thread reader = new Thread(() => Run(tcp, ip, port));
+            string host = string.IsNullOrEmpty(ServerHost) ? ip : ServerHost;
+            int serverPort = ServerPort > 0 ? ServerPort : port;
+            Thread reader = new Thread(() => Run(tcp, host, serverPort));
             reader.IsBackground = true;
             reader.Start();
         }

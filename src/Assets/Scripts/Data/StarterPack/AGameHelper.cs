@@ -14,7 +14,7 @@ namespace DrataVik.StarterPack {
         protected string messageHeader = "[GameHelper] ";
 
         [Header("Game Helper")]
-        public Shell.Data.Environment environment = Shell.Data.Environment.UNASSIGNED;
+        public global::Shell.Data.Environment environment = global::Shell.Data.Environment.UNASSIGNED;
         public string gameId = "";
         public string gameServiceURL = "";
         public string playerId = "";

@@ -1,13 +1,9 @@
-namespace Shell.Data
-{
-    /// <summary>
-    /// The platform the client runs on (Configuration.ClientPlatform), sent to the game servers as the client id.
-    /// </summary>
-    public enum GameClientPlatform
-    {
-        PC,
-        Mac,
-        Android,
-        IOS
+namespace Shell.Data {
+    /// <summary>The client platform; its number is the clientType the services take.</summary>
+    public enum GameClientPlatform {
+        PC = 1,
+        Android = 2,
+        IOS = 3,
+        Mac = 4
     }
 }

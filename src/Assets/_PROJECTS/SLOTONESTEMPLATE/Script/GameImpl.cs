@@ -1,4 +1,5 @@
 using GSLibrary;
+using GSLibrary.Common.Data;
 using DrataVik.StarterPack;
 using UnityEngine;
 

@@ -12,12 +12,13 @@ namespace DrataVik.StarterPack.Net {
     public abstract class BaseConnector {
         public static bool AllowConnectionLog = true;
 
+        /// <summary>The setting for the service a run sends to (this machine): its scheme, host and port take the place of those the URL names.</summary>
+        public static string ServerUrl = "http://127.0.0.1:8080";
+
         /// <summary>The slot game service that the game connectors address ("…/Spin", "…/Login").</summary>
         public static string GameServiceUrl { get; set; }
 
         protected static string lobbyServiceHost;
-
-        private static int connectorCount;
 
         private readonly string id;
         private IRequester requester;
@@ -27,9 +28,10 @@ namespace DrataVik.StarterPack.Net {
 
         protected BaseConnector(IRequester requester) {
             this.requester = requester;
-            id = GetType().Name + "#" + (++connectorCount);
+            id = GetType().Name;
         }
 
+        /// <summary>The connector's type name, as the requesters tell their answers apart.</summary>
         public string Id {
             get { return id; }
         }
@@ -51,7 +53,7 @@ namespace DrataVik.StarterPack.Net {
         public abstract string InitParameters();
 
         public IEnumerator Connect() {
-            string url = GetUrl();
+            string url = ToServer(GetUrl());
             RequestMethod method = GetRequestMethod();
             string parameters = InitParameters();
             if (AllowConnectionLog) {
@@ -78,6 +80,14 @@ namespace DrataVik.StarterPack.Net {
                 }
                 OnSuccess(response);
             }
+        }
+
+        private static string ToServer(string url) {
+            Uri uri;
+            if (string.IsNullOrEmpty(ServerUrl) || !Uri.TryCreate(url, UriKind.Absolute, out uri)) {
+                return url;
+            }
+            return new Uri(new Uri(ServerUrl), uri.PathAndQuery).ToString();
         }
 
         protected virtual void OnSuccess(string response) {

@@ -7,7 +7,6 @@ using Shell.Data;
 using ValbeTia.DB;
 using ValbeTia.Log;
 using ValbeTia.Lobby.Model;
-using ValbeTia.Scene;
 using ValbeTia.SlotMachine;
 
 namespace ValbeTia.Net.MobileService
