@@ -82,6 +82,11 @@ namespace GSLibrary.Common.Connection {
             client = null;
             stream = null;
             if (tcp != null) {
+                try {
+                    tcp.Client.Shutdown(SocketShutdown.Both);
+                } catch (SocketException) {
+                } catch (ObjectDisposedException) {
+                }
                 tcp.Close();
             }
         }
