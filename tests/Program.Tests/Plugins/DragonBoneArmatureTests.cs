@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DragonBones;
+using UnityEngine;
+using ValbeTia.SlotMachine.UnityUI.Utils;
+using Xunit;
+
+namespace Program.Tests.Plugins
+{
+    [Collection("Engine")]
+    public class DragonBoneArmatureTests
+    {
+        static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
+
+        /// <summary>An armature as the scene holds it: its animations at 30 frames a second.</summary>
+        static UnityArmatureComponent Armature(GameObject go, params (string name, uint frames)[] animations)
+        {
+            var armature = go.AddComponent<UnityArmatureComponent>();
+            foreach (var (name, frames) in animations) armature.animation.animations[name] = new AnimationData(name, frames, 30);
+            return armature;
+        }
+
+        [Fact]
+        public void StateMachinePlaysItsQueuedAnimationsOneAfterTheOtherThenGoesBackToIdle()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Dragon");
+            go.SetActive(false);
+            UnityArmatureComponent armature = Armature(go, ("idle", 60), ("attack", 30));
+            var machine = go.AddComponent<DragonBoneStateMachine>();
+            Set(machine, "dragonBoneComponent", armature);
+            Set(machine, "idleAnimationKey", "idle");
+            var played = new List<string>();
+            machine.onAnimationPlayed += played.Add;
+            go.SetActive(true);
+            EngineLoop.Run(1);
+            Assert.Equal(new[] { "idle" }, played);
+
+            machine.FadeInAnimation("attack-2");
+            Assert.Equal("attack", armature.animation.lastAnimationName);
+            EngineLoop.Run(55);
+            Assert.Equal(new[] { "idle", "attack" }, played);
+            EngineLoop.Run(10);
+            Assert.Equal(new[] { "idle", "attack", "attack" }, played);
+            EngineLoop.Run(60);
+            Assert.Equal(new[] { "idle", "attack", "attack", "idle" }, played);
+            Assert.True(armature.animation.GetState("idle").isPlaying);
+        }
+
+        [Fact]
+        public void HelperPlaysAnAnimationTheTimesItsKeyAsksThenTheArmatureCompletes()
+        {
+            EngineLoop.Reset();
+            var go = new GameObject("Scroll");
+            go.SetActive(false);
+            UnityArmatureComponent armature = Armature(go, ("open", 15));
+            var helper = go.AddComponent<DragonBoneUACHelper>();
+            FieldInfo init = typeof(DragonBoneUACHelper).GetField("initPropertieses", BindingFlags.Instance | BindingFlags.NonPublic);
+            init.SetValue(helper, Array.CreateInstance(init.FieldType.GetElementType(), 0));
+            var completed = new List<string>();
+            armature.AddDBEventListener(EventObject.COMPLETE, (type, e) => completed.Add(e.animationState.name));
+            go.SetActive(true);
+
+            helper.PlayAnimation("open-2");
+            EngineLoop.Run(58);
+            Assert.Empty(completed);
+            Assert.True(armature.animation.isPlaying);
+            EngineLoop.Run(3);
+            Assert.Equal(new[] { "open" }, completed);
+            Assert.True(armature.animation.isCompleted);
+
+            helper.PlayAnimationLoop("open");
+            EngineLoop.Run(300);
+            Assert.Single(completed);
+        }
+    }
+}
