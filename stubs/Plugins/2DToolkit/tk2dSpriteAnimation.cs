@@ -1,4 +1,4 @@
-// Stand-in for the 2D Toolkit plug-in's tk2dSpriteAnimation: a library of clips, looked up by name or id.
+// Stand-in for the 2D Toolkit plug-in's tk2dSpriteAnimation: a library of clips, looked up by name.
 using UnityEngine;
 
 public class tk2dSpriteAnimation : MonoBehaviour
@@ -7,16 +7,8 @@ public class tk2dSpriteAnimation : MonoBehaviour
 
     public tk2dSpriteAnimationClip GetClipByName(string name)
     {
-        int id = GetClipIdByName(name);
-        return id < 0 ? null : clips[id];
+        foreach (tk2dSpriteAnimationClip clip in clips)
+            if (clip != null && clip.name == name) return clip;
+        return null;
     }
-
-    public int GetClipIdByName(string name)
-    {
-        for (int i = 0; i < clips.Length; i++)
-            if (clips[i] != null && clips[i].name == name) return i;
-        return -1;
-    }
-
-    public tk2dSpriteAnimationClip GetClipById(int id) => id >= 0 && id < clips.Length ? clips[id] : null;
 }

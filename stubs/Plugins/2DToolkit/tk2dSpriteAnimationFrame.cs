@@ -1,11 +1,6 @@
-// Stand-in for the 2D Toolkit plug-in's tk2dSpriteAnimationFrame: the sprite shown in one frame of a clip,
-// and the event it raises.
+// Stand-in for the 2D Toolkit plug-in's tk2dSpriteAnimationFrame: the sprite shown in one frame of a clip.
 public class tk2dSpriteAnimationFrame
 {
     public tk2dSpriteCollectionData spriteCollection;
     public int spriteId;
-    public bool triggerEvent;
-    public string eventInfo = "";
-    public int eventInt;
-    public float eventFloat;
 }

@@ -4,7 +4,6 @@ using UnityEngine;
 public class tk2dSpriteCollectionData : MonoBehaviour
 {
     public tk2dSpriteDefinition[] spriteDefinitions = new tk2dSpriteDefinition[0];
-    public int Count => spriteDefinitions.Length;
 
     public int GetSpriteIdByName(string name) => GetSpriteIdByName(name, 0);
     public int GetSpriteIdByName(string name, int defaultValue)
@@ -12,11 +11,5 @@ public class tk2dSpriteCollectionData : MonoBehaviour
         for (int i = 0; i < spriteDefinitions.Length; i++)
             if (spriteDefinitions[i] != null && spriteDefinitions[i].name == name) return i;
         return defaultValue;
-    }
-
-    public tk2dSpriteDefinition GetSpriteDefinition(string name)
-    {
-        int id = GetSpriteIdByName(name, -1);
-        return id < 0 ? null : spriteDefinitions[id];
     }
 }

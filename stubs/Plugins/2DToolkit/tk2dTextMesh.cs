@@ -9,19 +9,10 @@ public class tk2dTextMesh : MonoBehaviour
     [SerializeField] Color _color2 = Color.white;
     [SerializeField] bool _useGradient;
     [SerializeField] Vector3 _scale = Vector3.one;
-    [SerializeField] int _maxChars = 16;
 
     public string text { get => _text; set => _text = value ?? ""; }
     public Color color { get => _color; set => _color = value; }
     public Color color2 { get => _color2; set => _color2 = value; }
     public bool useGradient { get => _useGradient; set => _useGradient = value; }
     public Vector3 scale { get => _scale; set => _scale = value; }
-    /// <summary>The most characters the mesh shows; longer text is cut when the mesh is committed.</summary>
-    public int maxChars { get => _maxChars; set => _maxChars = value; }
-
-    /// <summary>The text as the mesh shows it after Commit: cut to maxChars.</summary>
-    public string FormattedText => _text.Length > _maxChars ? _text.Substring(0, _maxChars) : _text;
-
-    public void Commit() { }
-    public void ForceBuild() => Commit();
 }

@@ -1,6 +1,7 @@
-// Stand-in for the 2D Toolkit plug-in's tk2dUIItem: a pressable item. A press raises the down events, a release
-// the up events and, when the press is released on the item, the click events, each to the registered handlers
-// and, by name, to sendMessageTarget. No input device reaches it here: Press/Release/SimulateClick drive it.
+// Stand-in for the 2D Toolkit plug-in's tk2dUIItem: a pressable item. A press raises OnDown, a release OnUp and,
+// when the press is released on the item, OnClick then OnRelease, each to the registered handlers; the down event
+// also goes by name to sendMessageTarget. An inactive or disabled item takes no press. No input device reaches it
+// here: Press/Release/SimulateClick drive it.
 using System;
 using UnityEngine;
 
@@ -8,58 +9,33 @@ public class tk2dUIItem : MonoBehaviour
 {
     public GameObject sendMessageTarget;
     public string SendMessageOnDownMethodName = "";
-    public string SendMessageOnUpMethodName = "";
-    public string SendMessageOnClickMethodName = "";
-    public string SendMessageOnReleaseMethodName = "";
 
     public event Action OnDown;
     public event Action OnUp;
     public event Action OnClick;
     public event Action OnRelease;
-    public event Action<tk2dUIItem> OnDownUIItem;
-    public event Action<tk2dUIItem> OnUpUIItem;
-    public event Action<tk2dUIItem> OnClickUIItem;
-    public event Action<tk2dUIItem> OnReleaseUIItem;
 
     bool isPressed;
-    tk2dUITouch touch;
 
-    public bool IsPressed => isPressed;
-    public tk2dUITouch Touch => touch;
-
-    /// <summary>A touch comes down on the item; false when the item takes no touch (inactive or disabled).</summary>
+    /// <summary>A touch comes down on the item; false when the item takes no touch.</summary>
     public bool Press(tk2dUITouch touch)
     {
         if (!isActiveAndEnabled || isPressed) return false;
         isPressed = true;
-        this.touch = touch;
         OnDown?.Invoke();
-        OnDownUIItem?.Invoke(this);
-        Send(SendMessageOnDownMethodName);
+        if (sendMessageTarget != null && !string.IsNullOrEmpty(SendMessageOnDownMethodName))
+            sendMessageTarget.SendMessage(SendMessageOnDownMethodName, this, SendMessageOptions.RequireReceiver);
         return true;
     }
 
-    /// <summary>The touch leaves the item: up events, no click.</summary>
-    public void Exit()
+    /// <summary>The touch is lifted on the item: up, then click and release.</summary>
+    public void Release()
     {
         if (!isPressed) return;
         isPressed = false;
         OnUp?.Invoke();
-        OnUpUIItem?.Invoke(this);
-        Send(SendMessageOnUpMethodName);
-    }
-
-    /// <summary>The touch is lifted on the item: up, click and release events.</summary>
-    public void Release()
-    {
-        if (!isPressed) return;
-        Exit();
         OnClick?.Invoke();
-        OnClickUIItem?.Invoke(this);
-        Send(SendMessageOnClickMethodName);
         OnRelease?.Invoke();
-        OnReleaseUIItem?.Invoke(this);
-        Send(SendMessageOnReleaseMethodName);
     }
 
     /// <summary>A press and release on the item, as a tap makes them.</summary>
@@ -69,10 +45,4 @@ public class tk2dUIItem : MonoBehaviour
     }
 
     void OnDisable() => isPressed = false;
-
-    void Send(string method)
-    {
-        if (sendMessageTarget != null && !string.IsNullOrEmpty(method))
-            sendMessageTarget.SendMessage(method, this, SendMessageOptions.RequireReceiver);
-    }
 }

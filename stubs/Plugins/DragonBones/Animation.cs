@@ -11,43 +11,22 @@ namespace DragonBones
         readonly UnityArmatureComponent armature;
         readonly List<AnimationState> states = new List<AnimationState>();
         public readonly AnimationDataMap animations = new AnimationDataMap();
-        public float timeScale = 1f;
 
         internal Animation(UnityArmatureComponent armature) { this.armature = armature; }
 
-        public AnimationState lastAnimationState { get; private set; }
-        public string lastAnimationName => lastAnimationState?.name ?? "";
-        public bool isPlaying => states.Any(s => s.isPlaying);
-        public bool isCompleted => states.Count > 0 && states.All(s => s.isCompleted);
-
         public AnimationState GetState(string name) => states.LastOrDefault(s => s.name == name);
 
-        public AnimationState Play(string animationName = null, int playTimes = -1)
-        {
-            if (string.IsNullOrEmpty(animationName))
-            {
-                if (lastAnimationState == null) return null;
-                lastAnimationState.Play();
-                return lastAnimationState;
-            }
-            return FadeIn(animationName, 0f, playTimes, 0, null, AnimationFadeOutMode.All);
-        }
+        public AnimationState Play(string animationName, int playTimes = -1) =>
+            FadeIn(animationName, 0f, playTimes, 0, null, AnimationFadeOutMode.All);
 
         public AnimationState FadeIn(string animationName, float fadeInTime = -1f, int playTimes = -1, int layer = 0,
             string group = null, AnimationFadeOutMode fadeOutMode = AnimationFadeOutMode.SameLayerAndGroup)
         {
             AnimationData data = animations[animationName] ?? new AnimationData(animationName, 0);
-            switch (fadeOutMode)
-            {
-                case AnimationFadeOutMode.None: break;
-                case AnimationFadeOutMode.SameLayer: states.RemoveAll(s => s.layer == layer); break;
-                case AnimationFadeOutMode.SameGroup: states.RemoveAll(s => s.group == group); break;
-                case AnimationFadeOutMode.SameLayerAndGroup: states.RemoveAll(s => s.layer == layer && s.group == group); break;
-                default: states.Clear(); break;
-            }
+            if (fadeOutMode == AnimationFadeOutMode.SameLayerAndGroup) states.RemoveAll(s => s.layer == layer && s.group == group);
+            else states.Clear();
             var state = new AnimationState(data, playTimes < 0 ? (int)data.playTimes : playTimes, layer, group);
             states.Add(state);
-            lastAnimationState = state;
             return state;
         }
 
@@ -88,9 +67,9 @@ namespace DragonBones
         {
             foreach (AnimationState s in states.ToList())
             {
-                bool wasCompleted = s.isCompleted;
-                s.Advance(dt * timeScale);
-                if (!wasCompleted && s.isCompleted) armature.Dispatch(EventObject.COMPLETE, s);
+                bool wasCompleted = s.Completed;
+                s.Advance(dt);
+                if (!wasCompleted && s.Completed) armature.Dispatch(EventObject.COMPLETE, s);
             }
         }
     }

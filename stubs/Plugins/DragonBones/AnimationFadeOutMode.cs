@@ -1,5 +1,5 @@
 // Stand-in for the DragonBones plug-in's AnimationFadeOutMode: which playing states a new one replaces.
 namespace DragonBones
 {
-    public enum AnimationFadeOutMode { None, SameLayer, SameGroup, SameLayerAndGroup, All, Single }
+    public enum AnimationFadeOutMode { SameLayerAndGroup, All }
 }

@@ -3,12 +3,11 @@ namespace DragonBones
 {
     public class AnimationState
     {
-        public readonly AnimationData animationData;
-        public int playTimes;
-        public int currentPlayTimes;
-        public float timeScale = 1f;
-        public readonly string group;
-        public readonly int layer;
+        readonly AnimationData animationData;
+        readonly int playTimes;
+        int currentPlayTimes;
+        internal readonly string group;
+        internal readonly int layer;
         float time;
         bool playing = true;
 
@@ -19,28 +18,23 @@ namespace DragonBones
 
         public string name => animationData.name;
         public float _duration => animationData.duration;
-        public float totalTime => animationData.duration;
         /// <summary>The time within the current play.</summary>
-        public float currentTime => _duration > 0f && !isCompleted ? time % _duration : time > _duration ? _duration : time;
-        public bool isCompleted => playTimes > 0 && currentPlayTimes >= playTimes;
-        public bool isPlaying => playing && !isCompleted;
+        public float currentTime => _duration > 0f && !Completed ? time % _duration : time > _duration ? _duration : time;
+        public bool isPlaying => playing && !Completed;
 
-        public void Play() => playing = true;
-        public void Stop() => playing = false;
+        internal bool Completed => playTimes > 0 && currentPlayTimes >= playTimes;
+        internal void Stop() => playing = false;
 
         internal void Seek(float seconds) { time = seconds; currentPlayTimes = _duration > 0f ? (int)(time / _duration) : 0; }
 
-        /// <summary>Moves the play on; returns the plays that ended during the step.</summary>
-        internal int Advance(float dt)
+        /// <summary>Moves the play on and counts the plays that have ended.</summary>
+        internal void Advance(float dt)
         {
-            if (!isPlaying) return 0;
-            time += dt * timeScale;
+            if (!isPlaying) return;
+            time += dt;
             int ended = _duration > 0f ? (int)(time / _duration) : 1;
-            if (playTimes > 0 && ended > playTimes) ended = playTimes;
-            int newly = ended - currentPlayTimes;
-            currentPlayTimes = ended;
-            if (isCompleted) time = _duration * playTimes;
-            return newly;
+            currentPlayTimes = playTimes > 0 ? System.Math.Min(ended, playTimes) : ended;
+            if (Completed) time = _duration * playTimes;
         }
     }
 }

@@ -5,9 +5,7 @@ namespace DragonBones
     {
         public const string COMPLETE = "complete";
 
-        public string type;
         public AnimationState animationState;
-        public UnityArmatureComponent armature;
     }
 
     public delegate void ListenerDelegate<T>(string type, T eventObject);

@@ -26,7 +26,7 @@ namespace DragonBones
         internal void Dispatch(string type, AnimationState state)
         {
             if (listeners.TryGetValue(type, out var l) && l != null)
-                l(type, new EventObject { type = type, animationState = state, armature = this });
+                l(type, new EventObject { animationState = state });
         }
 
         void Update() => animation.Advance(Time.deltaTime);

@@ -39,7 +39,7 @@ namespace Program.Tests.Plugins
             Assert.Equal(new[] { "idle" }, played);
 
             machine.FadeInAnimation("attack-2");
-            Assert.Equal("attack", armature.animation.lastAnimationName);
+            Assert.True(armature.animation.GetState("attack").isPlaying);
             EngineLoop.Run(55);
             Assert.Equal(new[] { "idle", "attack" }, played);
             EngineLoop.Run(10);
@@ -66,10 +66,10 @@ namespace Program.Tests.Plugins
             helper.PlayAnimation("open-2");
             EngineLoop.Run(58);
             Assert.Empty(completed);
-            Assert.True(armature.animation.isPlaying);
+            Assert.True(armature.animation.GetState("open").isPlaying);
             EngineLoop.Run(3);
             Assert.Equal(new[] { "open" }, completed);
-            Assert.True(armature.animation.isCompleted);
+            Assert.False(armature.animation.GetState("open").isPlaying);
 
             helper.PlayAnimationLoop("open");
             EngineLoop.Run(300);
