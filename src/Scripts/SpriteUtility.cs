@@ -7,17 +7,17 @@ namespace ValbeTia.Utils
     /// <summary>Fades a sprite's alpha to a target over a time, then calls back.</summary>
     public class SpriteUtility
     {
-        public static void SetTransparency(SpriteRenderer sprite, float alpha, float time, Action onComplete = null)
+        public void SetTransparency(SpriteRenderer sprite, float alpha, float time, Action onComplete = null)
         {
             Fade(sprite.gameObject, sprite.color, alpha, time, color => sprite.color = color, onComplete);
         }
 
-        public static void SetTransparency(Image image, float alpha, float time, Action onComplete = null)
+        public void SetTransparency(Image image, float alpha, float time, Action onComplete = null)
         {
             Fade(image.gameObject, image.color, alpha, time, color => image.color = color, onComplete);
         }
 
-        public static void SetTransparency(tk2dSprite sprite, float alpha, float time, Action onComplete = null)
+        public void SetTransparency(tk2dSprite sprite, float alpha, float time, Action onComplete = null)
         {
             Fade(sprite.gameObject, sprite.color, alpha, time, color => sprite.color = color, onComplete);
         }

@@ -5,7 +5,7 @@ using ValbeTia.Utils;
 using ValbeTia.Utils.Debug;
 using ValbeTia.SlotMachine.Setting;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.SlotMachineCore;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 
 /// <summary>
 /// Customization for FliThreeJackpotGame

@@ -94,6 +94,7 @@ namespace ValbeTia.SlotMachine
         public GameAudioManager audioManager;
         public SM_PlayControllerManager playController;
         public SM_FreeSpinControllerManager freeSpinPlayController;
+        public InitialSymbolsPresenter initialSymbolsPresenter;
         public CustomOption customOption = new CustomOption();
         public PersonalizeBetLimit personalizeBetLimit = new PersonalizeBetLimit();
         public string protocolVersion = "1.0";

@@ -6,7 +6,7 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
 using Shell.Data;
-using ValbeTia.SlotMachine.SlotMachineCore;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 using ValbeTia.SlotMachine.Sound;
 
 namespace DrataVik.Slot

@@ -1,0 +1,7 @@
+// Stand-in for the third-party sound manager plug-in: what a sound effect lowers while it plays.
+public enum SoundDuckingSetting
+{
+    DoNotDuck,
+    OnlyDuckMusic,
+    DuckAll
+}
