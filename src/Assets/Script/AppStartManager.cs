@@ -1,8 +1,6 @@
 using DG.Tweening;
 using Integrate;
 using DrataVik.StarterPack;
-using DrataVik.StarterPack.Req;
-using DrataVik.StarterPack.Res;
 using Shell.Data;
 using SimpleJSON;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using OneS;
 using ValbeTia.SlotMachine;
 
 namespace ValbeTia.SlotMachine

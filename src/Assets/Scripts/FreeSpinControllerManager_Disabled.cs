@@ -15,7 +15,7 @@ namespace ValbeTia.SlotMachine
 
         #region Language
 
-        public override void ChangeLanguage(Utils.LanguageData data) {}
+        public override void ChangeLanguage(ValbeTia.Utils.LanguageData data) {}
 
         protected override void PlayScale() {}
         #endregion

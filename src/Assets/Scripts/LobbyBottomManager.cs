@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using OneSGameServer;
 using UnityEngine;
 using ValbeTia.Lobby.Model;
 using ValbeTia.Utils;

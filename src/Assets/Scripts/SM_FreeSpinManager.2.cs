@@ -1,4 +1,3 @@
-using OneSGameServer;
 using UnityEngine;
 using ValbeTia.Utils;
 

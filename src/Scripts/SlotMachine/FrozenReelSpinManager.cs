@@ -7,7 +7,6 @@ using ValbeTia.Utils;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Networking;
 
 namespace ValbeTia.SlotMachine
 {

@@ -2,7 +2,6 @@ using UnityEngine;
 using ValbeTia.SlotMachine.Sound;
 using Spine.Unity;
 using I2.Loc;
-using ValbeTia.SlotMachine.NetworkRequest;
 using System;
 using UnityEngine.UI;
 using ValbeTia.Utils;

@@ -1,16 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using EventControllerNameSpace;
 using Integrate;
 using Shell.Stucture;
 using SimpleJSON;
-using tigerspin.utils;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.DataManager;
-using ValbeTia.DataManager.Configs;
-using ValbeTia.GameFramework;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Model;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Scheme;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Utilities;
 
 namespace ValbeTia.SlotMachine
 {

@@ -2,8 +2,6 @@ using System;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Controller;
 using UnityEngine;
-using EventControllerNameSpace;
-using tigerspin.utils;
 
 namespace ValbeTia.SlotMachine
 {

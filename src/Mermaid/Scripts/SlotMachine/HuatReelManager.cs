@@ -1,5 +1,4 @@
 using UnityEngine;
-using tigerspin.utils;
 
 namespace ValbeTia.SlotMachine
 {

@@ -1,18 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using SceneController;
-using SM_UI.RotatingWinUI;
-using SM_UI.RotatingWinUI.Data;
-using SM_UI.RotatingWinUI.MenuList.SubMenu;
-using SM_UI.RotatingWinUI.MenuList.SubMenu.Fireworks;
-using SM_UI.RotatingWinUI.MenuList.SubMenu.Rhythm;
-using SM_UI.RotatingWinUI.MenuList.SubMenu.Time;
 using UnityEngine;
-using ValbeTia.Controllers;
-using ValbeTia.Controllers.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.UI.Splash;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

@@ -1,8 +1,6 @@
 using System;
-using ValbeTia.Extension;
 using ValbeTia.Utils;
 using UnityEngine;
-using ValbeTia.SlotMachine.Effect;
 
 namespace ValbeTia.SlotMachine
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.View;
 using  ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine.Component

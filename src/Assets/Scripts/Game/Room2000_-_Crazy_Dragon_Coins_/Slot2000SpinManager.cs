@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;
-using ValbeTia.SlotMachine.UI.MenuManager;
 using ValbeTia.SlotMachine.Sound;
 using System;
 

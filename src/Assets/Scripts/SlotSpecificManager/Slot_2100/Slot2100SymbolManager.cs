@@ -1,4 +1,3 @@
-using ValbeTia.SlotMachine.Util;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Data;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Controller

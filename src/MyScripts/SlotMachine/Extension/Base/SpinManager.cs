@@ -5,7 +5,6 @@ namespace ValbeTia.SlotMachine {
 	using SimpleJSON;
 	using UnityEngine;
 	using ValbeTia.Net;
-	using ValbeTia.SlotMachine.CustomSettings;
 	using ValbeTia.SlotMachine.Controller;
 	using ValbeTia.SlotMachine.Model;
 	using ValbeTia.SlotMachine.Sound;

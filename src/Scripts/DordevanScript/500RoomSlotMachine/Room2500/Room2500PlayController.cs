@@ -4,8 +4,6 @@ using tk2dUI;
 
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Storage;
-using ValbeTia.SlotMachine.UI;
 
 namespace ValbeTia.SlotMachine.Controller {
 	public class Room2500PlayController : PlayControllerManagerV4 {

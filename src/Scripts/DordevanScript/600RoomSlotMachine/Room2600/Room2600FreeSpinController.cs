@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ValbeTia.SlotMachine.Storage;
 
 namespace ValbeTia.SlotMachine.Controller {
 	public class Room2600FreeSpinController : SM_FreeSpinControllerManagerV3 {

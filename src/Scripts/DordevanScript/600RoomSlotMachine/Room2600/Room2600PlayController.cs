@@ -4,7 +4,6 @@ using tk2dUI;
 
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Storage;
 
 namespace ValbeTia.SlotMachine.Controller
 {

@@ -5,7 +5,6 @@ using tk2dUIExamples;
 
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Storage;
 
 namespace ValbeTia.SlotMachine.Controller {
 	public class Room2800PlayController : PlayControllerManagerV4 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using ValbeTia.SlotMachine.Storage;
 
 namespace ValbeTia.SlotMachine.Controller {
     public class Room3000PlayController : PlayControllerManagerV4 {

@@ -3,8 +3,6 @@ using UnityEngine.Audio;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Controller;
 using UtilityBox;
-using ValbeTia.SlotMachine.Reel;
-using ValbeTia.SlotMachine.Effect;
 
 namespace ValbeTia.SlotMachine.Sound
 {

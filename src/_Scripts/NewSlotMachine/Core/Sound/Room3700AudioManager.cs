@@ -2,8 +2,6 @@ using UnityEngine;
 using UnityEngine.Audio;
 using ValbeTia.SlotMachine.Controller;
 using UtilityBox;
-using ValbeTia.SlotMachine.Reel;
-using ValbeTia.SlotMachine.Effect;
 
 namespace ValbeTia.SlotMachine.Sound
 {

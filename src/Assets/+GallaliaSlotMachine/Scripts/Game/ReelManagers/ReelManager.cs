@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Serialization;
-using ValbeTia.Models;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Serialization;
-using ValbeTia.Controller;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;
 

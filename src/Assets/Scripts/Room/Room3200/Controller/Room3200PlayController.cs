@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.Helper;
 
 namespace ValbeTia.SlotMachine.Controller
 {

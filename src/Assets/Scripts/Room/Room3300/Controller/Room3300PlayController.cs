@@ -1,7 +1,5 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.Helper;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Session;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Controller

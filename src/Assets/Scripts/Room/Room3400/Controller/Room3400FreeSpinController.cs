@@ -1,6 +1,5 @@
 using UnityEngine;
 using TMPro;
-using ValbeTia.SlotMachine.Session;
 
 namespace ValbeTia.SlotMachine.Controller
 {

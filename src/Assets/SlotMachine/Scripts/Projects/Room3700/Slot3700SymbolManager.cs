@@ -1,6 +1,5 @@
 using System;
 using DG.Tweening;
-using LOOM.Animations;
 using UnityEngine;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.Stats;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 

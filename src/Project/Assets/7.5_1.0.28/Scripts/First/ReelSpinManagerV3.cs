@@ -1,16 +1,13 @@
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Core;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.Utils;
 using SimpleJSON;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.Net.SlotFreeSpinConnector;
+using static ValbeTia.Net.SlotFreeSpinConnector;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.SlotMachine.Extra;
-using Shell.Core;
 
 namespace ValbeTia.SlotMachine 
 {

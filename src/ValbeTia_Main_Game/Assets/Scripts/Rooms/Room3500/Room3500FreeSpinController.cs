@@ -1,8 +1,5 @@
-using ValbeTia.ForestAdventures.Utils;
 using DG.Tweening;
 using UnityEngine;
-using ValbeTia.SlotMachine.Constant;
-using ValbeTia.SlotMachine.Models;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 

@@ -4,7 +4,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using System.IO;
-using ValbeTia.common;
 
 namespace ValbeTia.Utils
 {

@@ -1,5 +1,4 @@
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Util;
 using UnityEngine;
 namespace ValbeTia.SlotMachine
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Tenchi.SlotWheel;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using Integrate;

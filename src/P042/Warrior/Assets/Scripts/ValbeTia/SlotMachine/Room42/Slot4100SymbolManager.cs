@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.Assets.Scripts.ValbeTia.SlotMachine;
 
 namespace ValbeTia.SlotMachine
 {

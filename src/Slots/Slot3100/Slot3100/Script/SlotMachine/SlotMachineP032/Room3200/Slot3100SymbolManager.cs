@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.Constant;
 using ValbeTia.SlotMachine.Model;
 
 namespace ValbeTia.SlotMachine

@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;
-using App.VM.Report;
-using App.VM.SlotPublish;
-using App.VM.SlotPublish.Context;
-using SlotMachine.App.VM.SlotPublish.Data;
 using ValbeTia.SlotMachine.Extra;
 
 namespace ValbeTia.SlotMachine

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using App.VM.Report; 
 using ValbeTia.Utils;
 using KelvinUHandler;
 using ValbeTia.SlotMachine.Sound;
