@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.LocalizationV2;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;

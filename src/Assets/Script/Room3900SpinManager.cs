@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using OneS.Network;
-using OneS.Models.Games.Packet.SlotMachine;
-using OneS;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
 using SimpleJSON;

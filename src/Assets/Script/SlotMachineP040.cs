@@ -5,7 +5,6 @@ using ValbeTia.SlotMachine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Component;
-using ValbeTia.SlotMachine.Effect;
 using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine

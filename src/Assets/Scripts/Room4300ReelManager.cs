@@ -1,13 +1,10 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ValbeTia.Extension;
 using ValbeTia.SlotMachine;
 using LuaInterface;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.Account;
-using ValbeTia.Uiviewcontroller.Library;
 using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine {

@@ -1,6 +1,6 @@
 using System;
 using DragonBones;
-using OneSGameServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 using UnityEngine;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Constant;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using ValbeTia.Net;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.CommonData;
-using ValbeTia.GameManager;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.Bonus;
 using ValbeTia.SlotMachine.Model;
 
 namespace ValbeTia.SlotMachine

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Bonus;
 
 namespace ValbeTia.SlotMachine
 {

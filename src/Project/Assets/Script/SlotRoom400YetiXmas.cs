@@ -1,7 +1,6 @@
 using System;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Game;
-using ValbeTia.SlotMachine.Generic;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using App.VM.Utility;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine

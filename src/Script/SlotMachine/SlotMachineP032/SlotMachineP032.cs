@@ -1,9 +1,5 @@
-using LordaVexGameServer;
 using UnityEngine;
-using ValbeTia.SlotMachine.Constant;
-using ValbeTia.SlotMachine.Server;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Common;
 
 namespace ValbeTia.SlotMachine
 {

@@ -1,6 +1,4 @@
-using DrataVik.Utils;
 using UnityEngine;
-using ValbeTia.Core;
 using static ValbeTia.SlotMachine.SlotIconManager;
 
 namespace ValbeTia.SlotMachine

@@ -1,7 +1,6 @@
 using DrataVik;
 using System;
 using UnityEngine;
-using ValbeTia.Core;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;

@@ -6,7 +6,6 @@ using ValbeTia.Utils;
 using System.Linq;
 using ValbeTia.SlotMachine.Sound;
 using System;
-using ValbeTia.Core;
 
 namespace ValbeTia.SlotMachine
 {

@@ -4,7 +4,6 @@ using UnityEngine;
 using Random = UnityEngine.Random;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.DebugMode;
 
 namespace ValbeTia.SlotMachine
 {

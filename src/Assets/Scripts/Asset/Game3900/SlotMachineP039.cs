@@ -1,7 +1,6 @@
 using ValbeTia.Utils;
 using UnityEngine;
-using OneSGameServer;
-using ValbeTia.SlotMachine.Effect;
+using static ValbeTia.SlotMachine.OneSGameServer;
 namespace ValbeTia.SlotMachine
 {
     public class SlotMachineP039 : SlotMachineCore

@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections.Generic;
 using System.Collections;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Effect;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.Utils;

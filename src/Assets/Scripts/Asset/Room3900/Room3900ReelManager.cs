@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Effect;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.Utils;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.GameSetting;
 using ValbeTia.Utils;
 using System.Collections;
 

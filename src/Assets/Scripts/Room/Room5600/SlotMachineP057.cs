@@ -1,11 +1,10 @@
 using System;
-using OneSGameServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 using UnityEngine;
 
 using ValbeTia.SlotMachine;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Extra;
-using ValbeTia.SlotMachine.Toast;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Game;

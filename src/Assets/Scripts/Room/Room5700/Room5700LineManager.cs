@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using DrataVik.Unity;
 using UnityEngine;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Spin;
 using ValbeTia.Utils;
 using UnityEngine;
 

@@ -1,12 +1,9 @@
 using DG.Tweening;
-using LOOM.MinigameAPI;
 using UnityEngine;
 using UnityEngine.Events;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.Utils;
-using ValbeTia.Utils.ABTest;
 
 namespace ValbeTia.SlotMachine
 {

@@ -4,14 +4,11 @@ using UnityEngine;
 using UnityEngine.Events;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Engine;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.Utils;
-using ValbeTia.Utils.ABTest;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.LeanTween;
 using ValbeTia.SlotMachine.Sound;
 using DG.Tweening;
 using ValbeTia.Utils;

@@ -6,7 +6,6 @@ using Facebook.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.LeanTween;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;

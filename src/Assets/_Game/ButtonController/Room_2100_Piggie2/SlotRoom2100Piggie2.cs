@@ -5,12 +5,10 @@ using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.CustomBigWin;
-using ValbeTia.SlotMachine.GameProperty;
 
 namespace ValbeTia.SlotMachine
 {
     using ValbeTia.SlotMachine.Component;
-    using ValbeTia.Template.SlotMachine;
     using ValbeTia.Utils;
 
     public class SlotRoom2100Piggie2 : SlotMachineP022, ICustomEffect, ICustomAudioV2, ILanguageManager

@@ -5,12 +5,10 @@ using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.CustomBigWin;
-using ValbeTia.SlotMachine.GameProperty;
 
 namespace ValbeTia.SlotMachine
 {
     using ValbeTia.SlotMachine.Component;
-    using ValbeTia.Template.SlotMachine;
     using ValbeTia.Utils;
 
     public class SlotRoom2300GoldMiner : SlotMachineP024, ICustomEffect, ICustomAudioV2, ILanguageManager

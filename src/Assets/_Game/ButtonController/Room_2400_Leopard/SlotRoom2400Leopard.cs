@@ -12,7 +12,6 @@ using ValbeTia.SlotMachine.CustomBigWin;
 namespace ValbeTia.SlotMachine
 {
     using ValbeTia.SlotMachine.Component;
-    using ValbeTia.Template.SlotMachine;
     using ValbeTia.Utils;
 
     public class SlotRoom2400Leopard : SlotMachineP025, ICustomEffect, ICustomAudioV2, ILanguageManager

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ValbeTia.GameData.Presentation;
 using System;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;

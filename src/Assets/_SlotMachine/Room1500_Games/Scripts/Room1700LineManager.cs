@@ -3,7 +3,6 @@ using System.Text;
 using UnityEngine;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Model;
-using SlotMachine;
 using ValbeTia.SlotMachine.Extra;
 
 namespace ValbeTia.SlotMachine {

@@ -1,4 +1,3 @@
-using SlotMachine;
 using UnityEngine;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.Utils;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.PaySys;
 using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine

@@ -265,7 +265,7 @@ namespace ValbeTia.SlotMachine
             return 5;
         }
 
-        public int LastCol()
+        public virtual int LastCol()
         {
             return Cols() - 1;
         }
@@ -285,5 +285,16 @@ namespace ValbeTia.SlotMachine
             }
         }
         #endregion
+
+        /// <summary>Starts the reels' spinning sound; the spin managers stop it when the reels stop.</summary>
+        public virtual AudioSource PlaySpinningSfx()
+        {
+            return audioManager.PlayCustomSFXAudioSource(audioManager.clip.spinSfx, true);
+        }
+
+        public virtual AudioSource PlaySpinningSfxInFreeSpinMode()
+        {
+            return PlaySpinningSfx();
+        }
     }
 }

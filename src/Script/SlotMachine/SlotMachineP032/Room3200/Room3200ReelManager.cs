@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using ValbeTia.SlotMachine.Constant;
 using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine

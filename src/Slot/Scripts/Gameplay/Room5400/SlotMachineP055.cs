@@ -1,13 +1,11 @@
 using System;
-using OneSGameServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.Utils.Editor;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.Utils;
-using Components;
 
 namespace ValbeTia.SlotMachine
 {

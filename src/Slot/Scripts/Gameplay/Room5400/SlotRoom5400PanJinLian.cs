@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.Utils.Editor;
 using DrataVik;
 using DrataVik.Slot;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValbeTia.Utils;
-using ValbeTia.Common;
-using ValbeTia.SlotMachine.SpinManager;
+using static ValbeTia.SlotMachine.SpinManager;
 using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine

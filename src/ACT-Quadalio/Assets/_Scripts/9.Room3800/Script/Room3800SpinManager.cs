@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using ValbeTia.Net;
-using ValbeTia.Net.SlotFreeSpinConnector;
+using static ValbeTia.Net.SlotFreeSpinConnector;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;

@@ -6,7 +6,6 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.UI;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

@@ -1,9 +1,7 @@
 using UnityEngine;
-using MathEngine;
 using System;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.CustomBigWin;
-using ValbeTia.SlotMachine.Configs;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;

@@ -1,10 +1,7 @@
 using System;
 using UnityEngine;
-using MathEngine;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.CustomBigWin;
-using ValbeTia.SlotMachine.Service;
-using ValbeTia.SlotMachine.Configs;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Extra;
 

@@ -1,13 +1,9 @@
 using System;
 using UnityEngine;
-using MathEngine;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.CustomBigWin;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Service;
-using ValbeTia.SlotMachine.Configs;
-using ValbeTia.SlotMachine.Animation;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.Utils;

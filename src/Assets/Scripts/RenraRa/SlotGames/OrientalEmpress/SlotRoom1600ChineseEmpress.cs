@@ -1,10 +1,8 @@
 using UnityEngine;
-using MathEngine;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.CustomBigWin;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Configs;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;

@@ -1,11 +1,9 @@
 using UnityEngine;
-using MathEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.CustomBigWin;
-using ValbeTia.SlotMachine.Service;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Extra;

@@ -1,11 +1,7 @@
-using DrataVik.JsonORM;
 using SimpleJSON;
 using Integrate;
-using Integrate.Socket.Message;
 using UnityEngine;
-using ValbeTia.Shell;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Shell;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using System.Collections;

@@ -3,7 +3,7 @@ using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
-using OneSGameServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Component;
 using DrataVik.Slot;

@@ -5,8 +5,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using ValbeTia.SlotMachine.Sound;
-using valbetia.Slot5;
-using ValbeTia.SlotMachine.Context;
 using ValbeTia.SlotMachine.Game;
 
 namespace ValbeTia.SlotMachine

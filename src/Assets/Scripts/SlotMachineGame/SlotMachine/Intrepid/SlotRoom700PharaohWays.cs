@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using TMPro;
 using ValbeTia.SlotMachine.Game;
-using ValbeTia.SlotMachine.Context;
 using ValbeTia.SlotMachine.CustomBigWin;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;

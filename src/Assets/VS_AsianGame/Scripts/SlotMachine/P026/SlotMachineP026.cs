@@ -3,7 +3,7 @@ using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using UnityEngine;
-using OneSGameServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 
 namespace ValbeTia.SlotMachine
 {

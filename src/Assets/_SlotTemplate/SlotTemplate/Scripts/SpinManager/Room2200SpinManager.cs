@@ -5,7 +5,6 @@ using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Controller;
 using UnityEngine;
 using ValbeTia.SlotMachine.Extra;
-using moon.commons.models;
 
 namespace ValbeTia.SlotMachine
 {

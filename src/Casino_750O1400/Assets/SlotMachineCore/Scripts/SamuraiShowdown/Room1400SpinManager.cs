@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Ticket;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

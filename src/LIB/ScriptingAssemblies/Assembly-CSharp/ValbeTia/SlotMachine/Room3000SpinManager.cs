@@ -5,8 +5,6 @@ using ValbeTia.SlotMachine.Controller;
 using System;
 using ValbeTia.Utils;
 using System.Collections.Generic;
-using ValbeTia.Attribute;
-using ValbeTia.SlotPlayMode;
 using SimpleJSON;
 using ValbeTia.SlotMachine.Extra;
 

@@ -6,7 +6,6 @@ using ValbeTia.Utils;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Model;
-using Extensions;
 
 namespace ValbeTia.SlotMachine
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.Attribute;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Component;

@@ -7,7 +7,6 @@ using ValbeTia.SlotMachine.Extra;
 namespace ValbeTia.SlotMachine
 {
     using DG.Tweening;
-    using Shell.Configuration;
     using Shell.Data;
     using UnityEngine.Assertions;
     using UnityEngine.Serialization;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ValbeTia.Localization;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;

@@ -1,12 +1,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ValbeTia.Localization;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
 using UnityEngine;
 using ValbeTia.Utils;
-using ValbeTia.Utils.Helper;
 
 namespace ValbeTia.SlotMachine
 {

@@ -3,7 +3,6 @@ using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
 using UnityEngine;
 using ValbeTia.Utils;
-using ValbeTia.Utils.Helper;
 
 namespace ValbeTia.SlotMachine
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Info;
 using ValbeTia.Net;
 using SRDebugger;
 using ValbeTia.SlotMachine.Controller;

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
-using Com.BelriNex.SlotSocketIOData;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.Network;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;

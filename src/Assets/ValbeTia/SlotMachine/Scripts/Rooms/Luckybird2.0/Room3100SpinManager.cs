@@ -3,9 +3,7 @@ using System.Linq;
 using UnityEngine;
 
 using ValbeTia.Net;
-using ValbeTia.Shell.Data;
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Connector;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;

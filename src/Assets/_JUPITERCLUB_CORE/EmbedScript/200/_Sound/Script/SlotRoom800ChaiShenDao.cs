@@ -1,8 +1,6 @@
 using System;
 using Integrate;
-using Tenchi.SlotWheel;
 using UnityEngine;
-using Utils;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.CustomBigWin;
 using ValbeTia.SlotMachine.Game;

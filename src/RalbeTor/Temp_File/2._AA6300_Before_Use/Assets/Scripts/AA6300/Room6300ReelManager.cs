@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.NetworkEvents;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

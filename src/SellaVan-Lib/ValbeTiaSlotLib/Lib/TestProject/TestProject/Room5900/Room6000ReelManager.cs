@@ -1,12 +1,8 @@
 using DG.Tweening;
-using SellaVanServer;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.Model.Property;
-using ValbeTia.SlotMachine.Model.UI;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Userdata;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

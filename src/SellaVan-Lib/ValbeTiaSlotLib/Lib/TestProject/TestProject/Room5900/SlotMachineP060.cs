@@ -4,7 +4,7 @@ using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
-using SellaVanServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 
 namespace ValbeTia.SlotMachine
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using UnityEngine;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Data;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using static ValbeTia.SlotMachine.ReelSetupManager;

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using ValbeTia.SlotMachine.Data;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using static ValbeTia.SlotMachine.ReelSetupManager;

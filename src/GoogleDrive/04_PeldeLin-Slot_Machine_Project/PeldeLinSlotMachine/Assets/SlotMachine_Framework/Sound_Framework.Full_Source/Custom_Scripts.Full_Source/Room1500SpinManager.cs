@@ -4,7 +4,6 @@ using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.View;
 
 namespace ValbeTia.SlotMachine
 {

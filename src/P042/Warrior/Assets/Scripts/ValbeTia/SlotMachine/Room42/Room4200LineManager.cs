@@ -6,7 +6,6 @@ using UnityEngine;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Utility;
 using ValbeTia.Utils;
 using Debug = UnityEngine.Debug;
 

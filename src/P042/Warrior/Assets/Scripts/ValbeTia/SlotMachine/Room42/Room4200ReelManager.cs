@@ -2,10 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.Manager;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Utility;
 using ValbeTia.Utils;
 using Debug = UnityEngine.Debug;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using OneSGameServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 using ValbeTia.SlotMachine;
 
 namespace ValbeTia.SlotMachine

@@ -3,11 +3,9 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine.Game;
-using ValbeTia.SlotMachine.Manager;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
-using OneSGameServer.Model;
 
 
 namespace ValbeTia.SlotMachine

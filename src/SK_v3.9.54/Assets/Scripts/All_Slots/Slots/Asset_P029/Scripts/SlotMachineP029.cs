@@ -1,5 +1,4 @@
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Scene;
 
 namespace ValbeTia.SlotMachine
 {

@@ -1,11 +1,8 @@
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Scripting;
-using ValbeTia.SlotMachine.Useful;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.Scene;
-using ValbeTia.SlotMachine.UI.V1;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.Utils;

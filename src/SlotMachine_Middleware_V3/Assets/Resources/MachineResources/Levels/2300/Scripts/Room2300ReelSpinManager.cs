@@ -6,7 +6,6 @@ namespace ValbeTia.SlotMachine
     using System.Collections;
     using UnityEngine;
     using Utils;
-    using Utils.Debug;
     using Sound;
 
     public class Room2300SpinManager : ReelSpinManagerV2, ILanguageManager

@@ -2,7 +2,6 @@ namespace ValbeTia.SlotMachine
 {
     using UnityEngine;
     using Utils;
-    using Utils.Debug;
 
     public class Room2300ReelManager : ReelManagerV3 
     {

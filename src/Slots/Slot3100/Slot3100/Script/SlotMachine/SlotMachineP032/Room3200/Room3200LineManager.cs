@@ -5,7 +5,6 @@ using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine
 {
-    using ValbeTia.SlotMachine.Constant;
     using ValbeTia.SlotMachine.Model;
 
     public class Room3200LineManager : LineManagerV3, ILanguageManager

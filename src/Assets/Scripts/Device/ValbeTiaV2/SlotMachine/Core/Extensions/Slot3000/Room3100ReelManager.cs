@@ -3,7 +3,6 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.SpinAPI;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

@@ -5,7 +5,6 @@ using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.SpinAPI;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.Model;
-using ValbeTia.SlotMachine.View;
 
 namespace ValbeTia.SlotMachine
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.View;
 
 namespace ValbeTia.SlotMachine
 {

@@ -1,0 +1,33 @@
+namespace ValbeTia.SlotMachine
+{
+    /// <summary>The machine of Room6300: 3 rows of 5 reels, 9 lines; the room tells its own features.</summary>
+    public class SlotMachineP064 : SlotMachineCore
+    {
+        protected override string[] GetSlotMachineRequiredObjects()
+        {
+            return new string[] { "SettingContentV2", "JackpotManagerV5", "TopJackpotManagerV3", "TopBarV4", "TransparentMaskV2" };
+        }
+
+        public override int[] LineBetValues()
+        {
+            if (personalizeBetLimit.IsValid())
+                return personalizeBetLimit.lineBets;
+            return new int[] { 1, 2, 5, 10, 20, 50, 100, 200, 500, 1000, 2000, 5000, 10000 };
+        }
+
+        public override int TotalLines()
+        {
+            return 9;
+        }
+
+        public override int[][] LineDefinition()
+        {
+            return SlotLineDefinitions.Lines(Rows(), Cols(), TotalLines());
+        }
+
+        public override string JackpotName()
+        {
+            return GameServerExtension.JackpotName(OneSGameServer.GameServer.P064);
+        }
+    }
+}
