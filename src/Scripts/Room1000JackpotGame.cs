@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Component;
+using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Game
 {

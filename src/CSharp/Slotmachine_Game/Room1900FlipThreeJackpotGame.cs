@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using ValbeTia.Utils;
-using ValbeTia.Utils.Debug;
-using ValbeTia.SlotMachine.Setting;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.SlotMachineCore;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 
 /// <summary>
 /// Customization for FliThreeJackpotGame

@@ -1,5 +1,4 @@
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Setting;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.Game

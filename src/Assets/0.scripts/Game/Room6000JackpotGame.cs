@@ -4,7 +4,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 using DG.Tweening;
 using ValbeTia.Utils;
-using ValbeTia.SoundManager;
 
 namespace ValbeTia.SlotMachine.Game
 {

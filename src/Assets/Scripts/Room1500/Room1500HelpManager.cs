@@ -1,5 +1,4 @@
 using UnityEngine;
-using Cilent.Environment;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
 using UnityEngine.UI;

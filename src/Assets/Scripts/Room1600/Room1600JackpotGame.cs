@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cilent.Environment;
 using Spine.Unity;
 using System;
 using ValbeTia.SlotMachine.Controller;

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Cilent.Environment;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine;

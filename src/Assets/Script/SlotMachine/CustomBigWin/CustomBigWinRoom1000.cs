@@ -2,14 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.BigWin;
 using ValbeTia.SlotMachine;
 using tk2dRuntime.TileMap;
 using tk2dConsole;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
-using static ValbeTia.SlotMachine.BigWin.BaseBigWin;
 
 
 namespace ValbeTia.SlotMachine.CustomBigWin

@@ -5,7 +5,7 @@ using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.CustomBigWin
 {
-    public class CustomBigWinRoom2500 : global::BaseBigWin, ILanguageManager
+    public class CustomBigWinRoom2500 : BaseBigWin, ILanguageManager
     {
         string animateMegaWin = "Room2500BigWin(Mega)";
 

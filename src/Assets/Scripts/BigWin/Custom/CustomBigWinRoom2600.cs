@@ -5,7 +5,7 @@ using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.CustomBigWin
 {
-    public class CustomBigWinRoom2600 : global::BaseBigWin, ILanguageManager
+    public class CustomBigWinRoom2600 : BaseBigWin, ILanguageManager
     {
         [SerializeField]
         protected GameObject bigWinContent;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Game;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Game

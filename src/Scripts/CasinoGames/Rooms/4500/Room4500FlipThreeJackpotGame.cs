@@ -4,7 +4,6 @@ using DG.Tweening;
 using ValbeTia.Utils;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.Configs;
 using Random= UnityEngine.Random;
 
 namespace ValbeTia.SlotMachine.Game

@@ -2,17 +2,9 @@ using System;
 using UnityEngine;
 using UnityEngine.UI;
 using LitJson;
-using ValbeTia.SlotMachine.Menu;
-using ValbeTia.SlotMachine.Util;
-using ValbeTia.SlotMachine.SlotDetails;
-using ValbeTia.SlotMachine.CustomBet;
 using ValbeTia.SlotMachine.CustomBigWin;
-using ValbeTia.SlotMachine.Summary;
-using ValbeTia.SlotMachine.CustomMultiplier;
-using ValbeTia.SlotMachine.RNG;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;
-using VDLibOld;
 
 
 namespace ValbeTia.SlotMachine.Game{

@@ -6,10 +6,8 @@ using System;
 using System.Security.Cryptography;
 using Spine.Unity;
 using ValbeTia;
-using ValbeTia.ThinClients;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.Utils;
-using ValbeTia.UI;
 using DG.Tweening;
 using UnityEngine.SceneManagement;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;
 using static ValbeTia.SlotMachine.Game.JackpotGameManagerV2;

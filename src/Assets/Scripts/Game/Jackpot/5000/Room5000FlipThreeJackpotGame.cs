@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Game;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Game

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.UI;
 using ValbeTia.Utils;
 using static ValbeTia.SlotMachine.Game.JackpotGameManagerV2;
 

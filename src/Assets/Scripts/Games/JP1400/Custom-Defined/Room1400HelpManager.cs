@@ -20,7 +20,7 @@ namespace ValbeTia.SlotMachine.Game
 
         public GameObject titleRetriDes;
 
-        public override void HelpContent(Utils.LanguageData data)
+        public override void HelpContent(ValbeTia.Utils.LanguageData data)
         {
             if (titleWild != null)
             {

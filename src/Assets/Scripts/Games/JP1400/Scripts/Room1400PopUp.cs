@@ -118,7 +118,7 @@ namespace ValbeTia.SlotMachine.Game
             }
         }
 
-        protected override void HandleLanguage(Utils.LanguageData data)
+        protected override void HandleLanguage(ValbeTia.Utils.LanguageData data)
         {
             //Replace all background graphics/ buttons.
             if (data.localeCode == Utils.LocaleCode.CN)

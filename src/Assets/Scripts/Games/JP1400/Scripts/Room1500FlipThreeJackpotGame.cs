@@ -146,7 +146,7 @@ namespace ValbeTia.SlotMachine.Game
             jackpotAnimation.GetComponent<Room1500JackpotWinAnimation>().ActivateJackpotAnimation(jackpotType, jackpotWinAmount, onCompleteAction);
         }
 
-        public override void ChangeLanguage(Utils.LanguageData data)
+        public override void ChangeLanguage(ValbeTia.Utils.LanguageData data)
         {
             base.ChangeLanguage(data);
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.Networking;
 using LitJson;
 using ValbeTia.Utils;
 using DG.Tweening;

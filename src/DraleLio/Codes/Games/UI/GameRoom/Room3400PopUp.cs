@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ValbeTia.Networking;
 using LitJson;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;

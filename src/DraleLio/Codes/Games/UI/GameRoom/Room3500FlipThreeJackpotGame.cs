@@ -2,10 +2,8 @@ using UnityEngine;
 using I2.Loc;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.Networking;
 using DG.Tweening;
 using System;
-using ValbeTia.Networking.Base;
 using UnityEngine.UI;
 
 namespace ValbeTia.SlotMachine.Game

@@ -4,13 +4,10 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using UnityEngine.UI;
-using UnityEngine.UI.Extensions;
 
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Constant;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.Models;
 using UnityEngine.Events;
 
 namespace ValbeTia.SlotMachine.Game  {

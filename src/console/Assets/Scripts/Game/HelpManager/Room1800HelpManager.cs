@@ -12,7 +12,7 @@ namespace ValbeTia.SlotMachine.Game
         public GameObject titleJackpotGame, titleJackpotGameDescription;
         public GameObject titleRetriDes;
 
-        public override void HelpContent(Utils.LanguageData data)
+        public override void HelpContent(ValbeTia.Utils.LanguageData data)
         {
             if (titleWild != null)
             {

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
-using static ValbeTia.SlotMachine.Core.SlotMachineData;
 using System.Collections.Generic;
 
 namespace ValbeTia.SlotMachine.Game
@@ -102,7 +101,7 @@ namespace ValbeTia.SlotMachine.Game
             }
         }
         
-        protected override void HandleLanguage(Utils.LanguageData data)
+        protected override void HandleLanguage(ValbeTia.Utils.LanguageData data)
         {
             if (data.localeCode == Utils.LocaleCode.CN)
             {
@@ -221,7 +220,7 @@ namespace ValbeTia.SlotMachine.Game
             oncomplete.Invoke();
         }
 
-        public override void ChangeLanguage (Utils.LanguageData data)
+        public override void ChangeLanguage (ValbeTia.Utils.LanguageData data)
         {
             base.ChangeLanguage(data);
             switch (data.localeCode) {

@@ -2,9 +2,7 @@ using UnityEngine;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Setting;
 using ValbeTia.SlotMachine.Sound;
-using static ValbeTia.SlotMachine.Controller.SlotController;
 
 namespace ValbeTia.SlotMachine.CustomBigWin
 {

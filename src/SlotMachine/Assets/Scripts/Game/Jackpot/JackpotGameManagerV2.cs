@@ -1,0 +1,170 @@
+using System;
+using System.Collections;
+using UnityEngine;
+using ValbeTia.SlotMachine.Sound;
+using ValbeTia.Utils;
+
+namespace ValbeTia.SlotMachine.Game
+{
+    /// <summary>
+    /// Base of the jackpot games (flip three, pick one, wheel): takes the spin result's jackpot type and amount,
+    /// prepares the board with the JackpotHandler, checks the player's picks for the win, shows the win through the
+    /// jackpot animation (an IJackpotWinAnimation) and hands back to the slot with the done action.
+    /// </summary>
+    public abstract class JackpotGameManagerV2 : MonoBehaviour, ILanguageManager
+    {
+        public const int SELECTION_SIZE = 9;
+
+        public enum CollectableType
+        {
+            Grand = 0,
+            Major = 1,
+            Minor = 2,
+            Mini = 3
+        }
+
+        [Serializable]
+        public class LanguageGameObject
+        {
+            public GameObject englishGO;
+            public GameObject chineseGO;
+        }
+
+        [Header("Jackpot Game")]
+        public GameObject jackpotBackground;
+        public GameObject jackpotGame;
+        public GameObject jackpotAnimation;
+        public AudioClip jackpotIntroSfx;
+        //seconds between the winning pick and the win animation
+        public float showJackpotWinDelay = 1f;
+        public LanguageGameObject[] languageGameObject;
+
+        protected int jackpotType = -1;
+        protected long jackpotWinAmount;
+        protected Action onCompleteAction;
+        protected bool winIsShowed;
+        protected JackpotHandler jackpotHandler = new JackpotHandler();
+        protected GameAudioManager audioManager;
+
+        protected virtual void Awake()
+        {
+            audioManager = FindObjectOfType<GameAudioManager>();
+            LanguageManager.Register(this);
+        }
+
+        protected virtual void OnEnable()
+        {
+        }
+
+        protected virtual void OnDisable()
+        {
+        }
+
+        public virtual void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
+        {
+            //no jackpot in this result: straight back to the slot
+            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            {
+                if (onFinishedAction != null)
+                    onFinishedAction();
+                return;
+            }
+
+            this.jackpotType = jackpotType;
+            this.jackpotWinAmount = jackpotWinAmount;
+            onCompleteAction = onFinishedAction;
+
+            if (jackpotIntroSfx != null && audioManager != null)
+                audioManager.PlaySfx(jackpotIntroSfx);
+
+            if (jackpotBackground != null)
+                jackpotBackground.SetActive(true);
+            if (jackpotGame != null)
+                jackpotGame.SetActive(true);
+
+            PrepareJackpotGame(jackpotType);
+            PlayJackpotBGM();
+        }
+
+        protected virtual void PrepareJackpotGame(int jackpotType, int size = SELECTION_SIZE, int clickNeeded = 3)
+        {
+            this.jackpotType = jackpotType;
+            jackpotHandler = new JackpotHandler();
+            jackpotHandler.GenerateGame(jackpotType, size, clickNeeded);
+
+            ResetGame();
+        }
+
+        protected virtual void PlayJackpotBGM()
+        {
+            if (audioManager != null)
+                audioManager.EnterJackpot();
+        }
+
+        //called after each revealed pick
+        protected virtual void CheckJackpotWin()
+        {
+            if (winIsShowed || !jackpotHandler.isWin())
+                return;
+
+            winIsShowed = true;
+            StartCoroutine(ShowJackpotWin());
+        }
+
+        protected virtual IEnumerator ShowJackpotWin()
+        {
+            yield return new WaitForSeconds(showJackpotWinDelay);
+
+            if (jackpotAnimation != null)
+                jackpotAnimation.SetActive(true);
+
+            DoJackpotWinHandler();
+        }
+
+        protected virtual void DoJackpotWinHandler()
+        {
+            IJackpotWinAnimation winAnimation = jackpotAnimation != null ? jackpotAnimation.GetComponent<IJackpotWinAnimation>() : null;
+            if (winAnimation == null)
+            {
+                HideJackpotGame();
+                if (onCompleteAction != null)
+                    onCompleteAction();
+                return;
+            }
+
+            winAnimation.SetCallBackOnExit(HideJackpotGame);
+            winAnimation.ActivateJackpotAnimation(jackpotType, jackpotWinAmount, onCompleteAction);
+        }
+
+        protected virtual void HideJackpotGame()
+        {
+            if (jackpotGame != null)
+                jackpotGame.SetActive(false);
+            if (jackpotBackground != null)
+                jackpotBackground.SetActive(false);
+            if (audioManager != null)
+                audioManager.EnterDefault();
+        }
+
+        //called when a new round of the game starts
+        protected virtual void ResetGame()
+        {
+            winIsShowed = false;
+        }
+
+        public virtual void ChangeLanguage(LanguageData data)
+        {
+            if (languageGameObject == null)
+                return;
+
+            foreach (LanguageGameObject item in languageGameObject)
+            {
+                bool chinese = data.localeCode == LocaleCode.CN;
+                if (item.englishGO != null)
+                    item.englishGO.SetActive(!chinese);
+                if (item.chineseGO != null)
+                    item.chineseGO.SetActive(chinese);
+            }
+        }
+    }
+}
