@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.Controller;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.Core;
 using ValbeTia.Utils;
 
 public class SM_Room302BonusManager : SM_BaseBonusManager, ILanguageManager {

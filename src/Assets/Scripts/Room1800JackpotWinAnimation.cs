@@ -2,7 +2,7 @@ using UnityEngine;
 using ValbeTia.SlotMachine.Utils;
 using ValbeTia.SlotMachine;
 
-public class Room1800JackpotWinAnimation : MonoBehaviour, ILanguageManager
+public class Room1800JackpotWinAnimation : MonoBehaviour, ValbeTia.Utils.ILanguageManager
 {
     [SerializeField]
     public GameObject jackpotWinTxt;

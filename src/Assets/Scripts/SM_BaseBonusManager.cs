@@ -13,7 +13,6 @@ using Integrate;
 using DrataVik.StarterPack.Net;
 using ValbeTia.Net.Slot;
 using UtilityBox;
-using ValbeTia.SlotMachine.EventLog;
 using Shell.Data;
 
 public abstract class SM_BaseBonusManager : MonoBehaviour, IRequester

@@ -3,7 +3,7 @@ using System.Collections;
 using System;
 using Shell.Stucture;
 using Integrate;
-public class SM_TopUIBarManager : MonoBehaviour, ILanguageManager
+public class SM_TopUIBarManager : MonoBehaviour, ValbeTia.Utils.ILanguageManager
 {
     public GameObject slotMachineLobbyButton;
     public GameObject slotMachineSettingButton;

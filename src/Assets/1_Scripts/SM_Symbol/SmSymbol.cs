@@ -3,7 +3,7 @@ using ValbeTia.SlotMachine.Utils;
 using ValbeTia.SlotMachine;
 
 
-public class Room1700JackpotWinAnimation : MonoBehaviour, ILanguageManager
+public class Room1700JackpotWinAnimation : MonoBehaviour, ValbeTia.Utils.ILanguageManager
 {
     [SerializeField]
     public GameObject jackpotWinTxt;

@@ -1,16 +1,12 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UtilityBox;
-using ValbeTia.Exceptions;
-using DrataVik.ErrorCodeSupport;
 using DrataVik.StarterPack;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;
 using Shell.Stucture;
 using Integrate;
 using ValbeTia.Utils.WWWErrorHandler;
-using ValbeTia.SlotMachine.Spins;
-using Shell.LobbyCore;
 using ValbeTia.Lobby;
 
 public class ErrorMessageManager : UtilityBox.Singleton<ErrorMessageManager>, ILanguageManager

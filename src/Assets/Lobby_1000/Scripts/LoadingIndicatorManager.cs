@@ -1,12 +1,9 @@
-using DrataVik.DebugTool;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityStandardAssets.ImageEffects;
 using UtilityBox;
-using ValbeTia.Exceptions;
 using ValbeTia.SlotMachine;
 using ValbeTia.Utils;
-using ValbeTia.Utils.WWWErrorHandler;
 
 public class LoadingIndicatorManager : Singleton<LoadingIndicatorManager>, ILanguageManager
 {

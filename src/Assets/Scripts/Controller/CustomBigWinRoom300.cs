@@ -1,4 +1,3 @@
-using MagneticScrollUtils;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -6,7 +6,6 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.UI;
 
 public class JackpotWinAnimation : MonoBehaviour
 {

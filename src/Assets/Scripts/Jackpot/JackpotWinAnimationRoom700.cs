@@ -5,7 +5,6 @@ using System;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.UI;
 
 public class JackpotWinAnimationRoom700 : MonoBehaviour
 {

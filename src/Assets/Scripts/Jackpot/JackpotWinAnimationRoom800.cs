@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.UI;
 
 public class JackpotWinAnimationRoom800 : JackpotWinAnimationZeus
 {

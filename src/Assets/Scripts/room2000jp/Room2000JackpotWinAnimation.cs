@@ -2,7 +2,7 @@ using UnityEngine;
 using ValbeTia.SlotMachine.Utils;
 using ValbeTia.SlotMachine;
 
-public class Room2000JackpotWinAnimation : MonoBehaviour, ILanguageManager
+public class Room2000JackpotWinAnimation : MonoBehaviour, ValbeTia.Utils.ILanguageManager
 {
     [SerializeField]
     public GameObject jackpotWinTxt;

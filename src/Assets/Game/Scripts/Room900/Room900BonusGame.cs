@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.SlotMachine.Core;
-using Core;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Sound;

@@ -1,4 +1,3 @@
-using AssemblyCSharp;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,12 +1,11 @@
 using UnityEngine;
 using System.Collections;
-using ValbeTia.SlotMachine.States;
 using System.Collections.Generic;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Controller;
 
-public class SM_Room202BonusManager : SM_BaseBonusManager, ILanguageManager {
+public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILanguageManager {
 
 	private int bonusAmount;
 	public int page = 1;

@@ -4,7 +4,6 @@ using System.Collections;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.States;
 
 public class SM_Room203BonusManager : SM_BaseBonusManager, ILanguageManager {
 

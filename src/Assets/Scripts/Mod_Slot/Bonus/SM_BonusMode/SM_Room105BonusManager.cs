@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Device;
 using System.Collections.Generic;
 using ValbeTia.Net;
 using ValbeTia.SlotMachine.Controller;

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-public class Room2300JackpotWinAnimation : MonoBehaviour, ILanguageManager {
+public class Room2300JackpotWinAnimation : MonoBehaviour, ValbeTia.Utils.ILanguageManager {
     [SerializeField]
     public GameObject jackpotWinTxt;
     public GameObject jackpotTitle;
