@@ -1,5 +1,4 @@
 using System;
-using CAMA;
 using Integrate;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using CAMA;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.UnityUI.PopOut

@@ -9,13 +9,7 @@ using ValbeTia.SlotMachine.UnityUI.PlayBar;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
 using ValbeTia.SlotMachine.UnityUI.Line;
-using ValbeTia.SlotMachine.UnityUI.BetAmount;
-using ValbeTia.SlotMachine.UnityUI.Spin;
-using ValbeTia.SlotMachine.UnityUI.IdleSpin;
-using ValbeTia.SlotMachine.UnityUI.BonusArm;
 using ValbeTia.SlotMachine.UnityUI.ErrorMessage;
-using ValbeTia.SlotMachine.UnityUI.RetriggerArm;
-using ValbeTia.SlotMachine.UnityUI.ShowAllWins;
 using EventType = ValbeTia.SlotMachine.UnityUI.PlayBar.EventType;
 
 namespace ValbeTia.SlotMachine.UnityUI

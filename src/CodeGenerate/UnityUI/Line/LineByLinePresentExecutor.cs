@@ -4,11 +4,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Line{
 	using System.Collections;
 	using System.Collections.Generic;
 	using System;
-	using ValbeTia.SlotMachine.UnityUI.Panel;
 
 	using ValbeTia.SlotMachine.UnityUI.Utils;
-	using ValbeTia.SlotMachine.UnityUI.Console;
-	using ValbeTia.SlotMachine.UnityUI.Localization;
 
 	public class LineByLinePresentExecutor : LineRendererPresentExecutor {
 

@@ -1,14 +1,9 @@
 namespace ValbeTia.SlotMachine.UnityUI.Line{
 	using UnityEngine;
 	using UnityEngine.UI;
-	using ValbeTia.SlotMachine.UnityUI.Panel;
 
 	using ValbeTia.SlotMachine.UnityUI.Utils;
-	using ValbeTia.SlotMachine.UnityUI.Console;
-	using ValbeTia.SlotMachine.UnityUI.Localization;
 	using ValbeTia.SlotMachine.UnityUI.Reel;
-	using ValbeTia.SlotMachine.UnityUI.EventCreator;
-	using ValbeTia.SlotMachine.UnityUI.Data;
 
 	public class Room7400CustomSymbolStateWinLinePresenter : LineByLinePresentExecutor {
 		[SerializeField]

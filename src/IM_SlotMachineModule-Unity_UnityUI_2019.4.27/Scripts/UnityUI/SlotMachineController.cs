@@ -13,7 +13,6 @@ using ValbeTia.SlotMachine.UnityUI.PayTable;
 using ValbeTia.SlotMachine.UnityUI.PlayBar;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
 using ValbeTia.SlotMachine.UnityUI.Tournament;
-using ValbeTia.SlotMachine.UnityUI.Tutorial;
 using Shell.Stucture;
 using Integrate;
 using Shell;

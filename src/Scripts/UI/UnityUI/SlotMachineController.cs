@@ -2,34 +2,14 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.UnityUI.Icon;
 using ValbeTia.SlotMachine.UnityUI.Line;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
-using Shell.Localization;
-using DrataVik.Slot.Icon;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.Utils;
-using ValbeTia.SlotMachine.Animation;
 using Shell.Stucture;
-using Shell.Facility.Chatting;
 using DarkTonic.MasterAudio;
-using Shell.Facility.FramedUI;
-using Shell.Facility.Notification;
-using DrataVik.Localization;
 using Shell;
-using Shell.Collection;
-using Shell.UserActivity;
-using DrataVik.Asset;
-using Asset.Audio;
-using Shell.StatisticDevice;
-using ValbeTia.SlotMachine.UnityUI.WheelParticle;
-using Shell.ResourceDownload;
-using DrataVik.ResourceDownload;
-using Shell.Facility.BalancePool;
-using DrataVik.Utils.GenericLobbyAPI.DataPassing.BalancePool;
-using ValbeTia.SlotMachine.UnityUI.BonusGame;
 using ValbeTia.SlotMachine.UnityUI.ResultPresent;
-using ValbeTia.SlotMachine.UnityUI.PickHistory;
 
 namespace ValbeTia.SlotMachine.UnityUI
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.Audio;
-using ValbeTia.SlotMachine.UnityUI.Dialog;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using BriveMex.AssetManagement;
 using BriveMex.Language;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils

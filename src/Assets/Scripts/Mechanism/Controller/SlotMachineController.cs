@@ -3,18 +3,14 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using DrataVik.Common;
 using DrataVik.Slot;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using TMPro;
-using ValbeTia.OutGameUI;
 using ValbeTia.SlotMachine.UnityUI;
 using ValbeTia.Utils;
-using Wheel;
-using ValbeTia.SlotMachine.Utils.UIDragger;
 
 namespace ValbeTia.SlotMachine.UnityUI
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.UnityUI.Configuration;
-using ValbeTia.SlotMachine.UnityUI.Utility;
-using ValbeTia.SlotMachine.UnityUI.Variable;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using PresentProperties = ValbeTia.SlotMachine.UnityUI.Reel.ExtraWildReelPresentor.ExtraWildReelPresentProperties;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel
 {

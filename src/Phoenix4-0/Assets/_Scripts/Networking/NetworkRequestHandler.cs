@@ -11,7 +11,6 @@ using ValbeTia.SlotMachine.UnityUI.Networking;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.UnityUI;
-using ValbeTia.SlotMachine.UnityUI.Config;
 
 namespace ValbeTia.SlotMachine.UnityUI
 {

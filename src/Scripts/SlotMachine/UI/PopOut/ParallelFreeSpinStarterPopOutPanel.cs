@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.UnityUI.Base;
 
 
 namespace ValbeTia.SlotMachine.UnityUI.PopOut

@@ -1,5 +1,4 @@
 using DrataVik.Slot;
-using DrataVik.UnityUI.Utils;
 using UnityEngine;
 
 namespace ValbeTia.SlotMachine.UnityUI.Jackpot

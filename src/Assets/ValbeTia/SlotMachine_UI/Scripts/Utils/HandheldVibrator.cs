@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Shell.Stucture;
-using ValbeTia.SlotMachine.Integrate;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

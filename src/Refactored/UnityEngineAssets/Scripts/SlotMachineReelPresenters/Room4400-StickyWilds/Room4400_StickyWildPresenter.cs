@@ -1,11 +1,8 @@
 using UnityEngine;
 
-using ValbeTia.SlotMachine.Result;
-using ValbeTia.SlotMachine.UnityUI.AL;
 
 using ExecutorState = ValbeTia.SlotMachine.UnityUI.Reel.ReelResultPresentExecutor.ExecutorState;
-using NoOpPresentExecutor = ValbeTia.SlotMachine.UnityUI.Reel.ReelResultPresentExecutor.NoOpPresentExecutor;
-using ReelResultData = ValbeTia.SlotMachine.UnityUI.AL.ReelResultData;
+using ReelResultData = ValbeTia.SlotMachine.UnityUI.Reel.ReelResultData;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel
 {

@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 using ExecutorState = ValbeTia.SlotMachine.UnityUI.Reel.ReelResultPresentExecutor.ExecutorState;
 using SymbolCrucialInfo = ValbeTia.SlotMachine.UnityUI.Reel.ReelResultPresentExecutor.SymbolCrucialInfo;
-using ReelResultData = ValbeTia.SlotMachine.UnityUI.AL.ReelResultData;
+using ReelResultData = ValbeTia.SlotMachine.UnityUI.Reel.ReelResultData;
 using ResultPresentProperties = ValbeTia.SlotMachine.UnityUI.Reel.ReelResultPresentExecutor.ResultPresentProperties;
 
 namespace ValbeTia.SlotMachine.UnityUI.Reel

@@ -8,7 +8,6 @@ using UnityEngine.Networking;
 using ValbeTia;
 using ValbeTia.Utils;
 using BriveMex;
-using BriveMex.ConfigFile;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

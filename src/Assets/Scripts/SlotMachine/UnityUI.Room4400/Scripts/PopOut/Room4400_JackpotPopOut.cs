@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.UnityUI.Sound;
 using ValbeTia.SlotMachine;
 using System.Collections;
 using ValbeTia.SlotMachine.UnityUI;

@@ -7,7 +7,6 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.UnityUI;
 using ValbeTia.SlotMachine.UnityUI.Audio;
 using ValbeTia.SlotMachine.UnityUI.Reel;
-using ValbeTia.SlotMachine.UnityUI.Default;
 using ValbeTia.SlotMachine.UnityUI.Reel.SubFeature;
 using UnityEngine.Events;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.UnityUI.Animation.Helper;
 using UnityEngine.UI;
 
 namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600

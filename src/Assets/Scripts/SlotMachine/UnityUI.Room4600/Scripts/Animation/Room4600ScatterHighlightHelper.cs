@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.SlotMachine.UnityUI.Animation.Helper;
 using UnityEngine.UI;
 
 namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600

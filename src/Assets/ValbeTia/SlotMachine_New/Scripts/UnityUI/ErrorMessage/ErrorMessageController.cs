@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BriveMex.Language;
-using ValbeTia.SlotMachine.UnityUI.Localize;
 
 namespace ValbeTia.SlotMachine.UnityUI.ErrorMessage
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.Utils.UI;
-using ValbeTia.SlotMachine.LangItemDataController;
 using UnityEngine.UI;
 
 namespace ValbeTia.SlotMachine.UnityUI.ErrorMessage

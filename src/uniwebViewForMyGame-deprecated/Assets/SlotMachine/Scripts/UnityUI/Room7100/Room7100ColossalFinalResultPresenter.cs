@@ -1,7 +1,6 @@
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.ResultPresent;
 using ValbeTia.Utils;
-using ValbeTia.Utils.Extensions;
 
 namespace ValbeTia.SlotMachine.UnityUI.Room7100
 {

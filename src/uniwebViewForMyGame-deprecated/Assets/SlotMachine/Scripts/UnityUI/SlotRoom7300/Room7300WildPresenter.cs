@@ -2,8 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.Reel;
-using ValbeTia.Utils.Extensions;
-using ValbeTia.Utils.PublicProperty;
 
 namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
 {

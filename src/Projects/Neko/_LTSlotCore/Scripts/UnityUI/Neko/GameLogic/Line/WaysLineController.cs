@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.Common;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 
 namespace ValbeTia.SlotMachine.UnityUI.Line

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.SlotMachine.UnityUI.Common;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 
 namespace ValbeTia.SlotMachine.UnityUI.Line

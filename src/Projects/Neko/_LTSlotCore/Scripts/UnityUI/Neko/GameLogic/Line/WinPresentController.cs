@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using ValbeTia.Common.Logic;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 

@@ -1,24 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using MicroMachine;
 using DrataVik.Slot;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI.Audio;
 using TMPro;
 using ValbeTia.SlotMachine.UnityUI.ErrorMessage;
-using ValbeTia.SlotMachine.UnityUI.HelperComponents;
 using ValbeTia.SlotMachine.UnityUI.Line;
 using ValbeTia.SlotMachine.UnityUI.Reel;
-using ValbeTia.SlotMachine.UnityUI.Transition;
 using ValbeTia.SlotMachine.UnityUI.Utils;
-using ValbeTia.SlotMachine.UnityUI.Utils.CanvasScaler;
-using ValbeTia.SlotMachine.UnityUI.Utils.Delay;
-using ValbeTia.SlotMachine.UnityUI.Utils.Tween;
 using Shell.Data;
-using TournamentLeaderboardManagement;
-using World.Logic.NetWorkGame;
 
 namespace ValbeTia.SlotMachine.UnityUI
 {
