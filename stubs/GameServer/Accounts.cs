@@ -1,0 +1,76 @@
+// Stand-in for the game servers: the players' accounts, their balances moved by bets and wins.
+using System.Collections.Generic;
+
+namespace GameServer
+{
+    /// <summary>A player of the stand-in: a number, a login and a balance in coins.</summary>
+    public class Account
+    {
+        public int Id;
+        public string LoginId;
+        public string Name;
+        public double Balance;
+        public readonly List<double[]> Rounds = new List<double[]>();
+
+        /// <summary>Takes the bet when the balance holds it; false otherwise.</summary>
+        public bool Bet(double amount)
+        {
+            lock (this)
+            {
+                if (amount < 0 || amount > Balance) return false;
+                Balance -= amount;
+                return true;
+            }
+        }
+
+        /// <summary>Pays the win and records the round (bet, win) for the statement.</summary>
+        public double Settle(double bet, double win)
+        {
+            lock (this)
+            {
+                Balance += win;
+                Rounds.Add(new[] { bet, win });
+                return Balance;
+            }
+        }
+    }
+
+    /// <summary>The accounts, made on a player's first login with the starting balance.</summary>
+    public class Accounts
+    {
+        public double StartingBalance = 10000;
+        readonly Dictionary<string, Account> byLogin = new Dictionary<string, Account>();
+        readonly Dictionary<string, Account> byToken = new Dictionary<string, Account>();
+
+        public Account Login(string loginId)
+        {
+            lock (byLogin)
+            {
+                if (!byLogin.TryGetValue(loginId, out Account account))
+                {
+                    account = new Account { Id = 1000 + byLogin.Count + 1, LoginId = loginId, Name = loginId, Balance = StartingBalance };
+                    byLogin[loginId] = account;
+                }
+                return account;
+            }
+        }
+
+        /// <summary>A new session token for the account.</summary>
+        public string OpenSession(Account account)
+        {
+            string token = System.Guid.NewGuid().ToString("N");
+            lock (byLogin) byToken[token] = account;
+            return token;
+        }
+
+        public Account BySession(string token)
+        {
+            lock (byLogin) return token != null && byToken.TryGetValue(token, out Account account) ? account : null;
+        }
+
+        public void CloseSession(string token)
+        {
+            lock (byLogin) if (token != null) byToken.Remove(token);
+        }
+    }
+}

@@ -1,0 +1,264 @@
+// Stand-in for the game servers: the slot game service (Login, Spin, ReSpin, FreeSpin, PreFreeSpin, Bonus, Jackpot,
+// JackpotStatus, ServerInfo). A spin draws random symbols for the room's reels and rows, pays the lines the request
+// plays, and moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters
+// (symbol 2) start free spins, three bonus symbols (3) the bonus game.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+namespace GameServer
+{
+    public class SlotService : IHttpService
+    {
+        public const string ServicePath = "/SlotService/";
+        public const int Success = 200, BadSession = 401, NotEnoughCoins = 402;
+        public const int Normal = 0, FreeSpin = 1, Bonus = 2, Jackpot = 3;
+        const int Reels = 5, Rows = 3, Symbols = 12, Wild = 1, Scatter = 2, BonusSymbol = 3;
+        const string Protocol = "1.0";
+
+        /// <summary>The rows of each line, reel by reel (the common 25 lines of a 5 × 3 room).</summary>
+        static readonly int[][] Lines =
+        {
+            new[] { 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 1, 2, 1, 0 }, new[] { 2, 1, 0, 1, 2 },
+            new[] { 0, 0, 1, 0, 0 }, new[] { 2, 2, 1, 2, 2 }, new[] { 1, 2, 2, 2, 1 }, new[] { 1, 0, 0, 0, 1 }, new[] { 1, 0, 1, 0, 1 },
+            new[] { 1, 2, 1, 2, 1 }, new[] { 0, 1, 0, 1, 0 }, new[] { 2, 1, 2, 1, 2 }, new[] { 1, 1, 0, 1, 1 }, new[] { 1, 1, 2, 1, 1 },
+            new[] { 0, 1, 1, 1, 0 }, new[] { 2, 1, 1, 1, 2 }, new[] { 0, 2, 0, 2, 0 }, new[] { 2, 0, 2, 0, 2 }, new[] { 0, 2, 2, 2, 0 },
+            new[] { 2, 0, 0, 0, 2 }, new[] { 0, 0, 2, 0, 0 }, new[] { 2, 2, 0, 2, 2 }, new[] { 1, 0, 2, 0, 1 }, new[] { 1, 2, 0, 2, 1 },
+        };
+
+        class Play
+        {
+            public Account Account;
+            public int SlotId;
+            public int BetValue = 1, LineBet = 1, TotalLines = 25;
+            public int Mode;
+            public int FreeSpinsTotal, FreeSpinsDone;
+            public double BonusAmount;
+            public int ReSpin;
+        }
+
+        readonly GameHost host;
+        readonly Random random;
+        readonly Dictionary<string, Play> plays = new Dictionary<string, Play>();
+        readonly List<JObject> jackpotWinners = new List<JObject>();
+        double jackpotPool = 50000;
+
+        public SlotService(GameHost host, int seed)
+        {
+            this.host = host;
+            random = new Random(seed);
+        }
+
+        public JToken Answer(HttpCall call)
+        {
+            if (call.Path.IndexOf(ServicePath, StringComparison.OrdinalIgnoreCase) < 0) return null;
+            lock (plays)
+            {
+                if (call.Name == "ServerInfo") return new JObject { ["ProtocolVersion"] = Protocol, ["Status"] = Success };
+                if (call.Name == "Login") return Login(call.Body);
+                string sessionId = (string)call.Body["SessionId"];
+                if (sessionId == null || !plays.TryGetValue(sessionId, out Play play)) return new JObject { ["Status"] = BadSession, ["SessionId"] = sessionId };
+                switch (call.Name)
+                {
+                    case "Spin": return Spin(play, sessionId, call.Body, false);
+                    case "ReSpin": return Spin(play, sessionId, call.Body, true);
+                    case "FreeSpin": return FreeSpinRound(play, sessionId);
+                    case "PreFreeSpin": return State(play, sessionId, Success);
+                    case "Bonus": return BonusRound(play, sessionId);
+                    case "Jackpot": return JackpotRound(play, sessionId);
+                    case "JackpotStatus": return JackpotStatus(sessionId);
+                    default: return null;
+                }
+            }
+        }
+
+        /// <summary>Login with the game login's ticket (or the lobby session): a slot session with the player's coins and bet limits.</summary>
+        JObject Login(JObject body)
+        {
+            string token = (string)body["SessionId"];
+            Account account = host.Accounts.BySession(token);
+            if (account == null && host.Tickets.Check(token, out Ticket ticket) == TicketCheck.Accepted) account = ticket.Account;
+            if (account == null) return new JObject { ["Status"] = BadSession, ["ProtocolVersion"] = Protocol };
+            var play = new Play { Account = account, SlotId = int.TryParse((string)body["SlotId"], out int slot) ? slot : 0 };
+            string sessionId = Guid.NewGuid().ToString("N");
+            plays[sessionId] = play;
+            JObject reply = State(play, sessionId, Success);
+            reply["ProtocolVersion"] = Protocol;
+            reply["Username"] = account.Name;
+            reply["BetValue"] = play.BetValue;
+            reply["LineBet"] = play.LineBet;
+            reply["TotalLines"] = play.TotalLines;
+            reply["Currency"] = "MYR";
+            reply["ExchangeRate"] = 1;
+            reply["PLB"] = "1,2,3,5,10";
+            reply["PBV"] = "1,2,5,10";
+            reply["SLBMax"] = 10;
+            reply["SBVMax"] = 10;
+            reply["Mdata"] = new JObject { ["PLB"] = "1,2,3,5,10", ["PBV"] = "1,2,5,10", ["SLBMax"] = 10, ["SBVMax"] = 10 };
+            return reply;
+        }
+
+        JObject Spin(Play play, string sessionId, JObject body, bool reSpin)
+        {
+            if (!reSpin)
+            {
+                play.BetValue = (int?)body["BetValue"] ?? play.BetValue;
+                play.LineBet = (int?)body["LineBet"] ?? play.LineBet;
+                play.TotalLines = Math.Clamp((int?)body["TotalLines"] ?? play.TotalLines, 1, Lines.Length);
+            }
+            double totalBet = reSpin ? 0 : (double)play.BetValue * play.LineBet * play.TotalLines;
+            if (play.Mode != Normal && !reSpin) return State(play, sessionId, Success);
+            if (!play.Account.Bet(totalBet)) return new JObject { ["Status"] = NotEnoughCoins, ["SessionId"] = sessionId, ["TotalCoins"] = play.Account.Balance };
+            jackpotPool += totalBet * 0.01;
+            return Result(play, sessionId, totalBet);
+        }
+
+        /// <summary>A free spin: no bet, the win doubled; the mode goes back to normal after the last one.</summary>
+        JObject FreeSpinRound(Play play, string sessionId)
+        {
+            if (play.Mode != FreeSpin) return State(play, sessionId, Success);
+            play.FreeSpinsDone++;
+            JObject reply = Result(play, sessionId, 0, 2);
+            if (play.FreeSpinsDone >= play.FreeSpinsTotal && (int)reply["AddFreeSpins"] == 0)
+            {
+                play.Mode = Normal;
+                play.FreeSpinsDone = play.FreeSpinsTotal = 0;
+                reply["CurrentMode"] = Normal;
+            }
+            return reply;
+        }
+
+        /// <summary>The bonus game pays the bonus amount drawn when it started.</summary>
+        JObject BonusRound(Play play, string sessionId)
+        {
+            if (play.Mode != Bonus) return State(play, sessionId, Success);
+            double win = play.BonusAmount;
+            play.Account.Settle(0, win);
+            play.Mode = Normal;
+            JObject reply = State(play, sessionId, Success);
+            reply["TotalCoinsWin"] = win;
+            reply["BonusAmount"] = win;
+            play.BonusAmount = 0;
+            return reply;
+        }
+
+        /// <summary>The jackpot game: a random one of the four jackpots, paid from the pool (grand the whole pool).</summary>
+        JObject JackpotRound(Play play, string sessionId)
+        {
+            if (play.Mode != Jackpot) return State(play, sessionId, Success);
+            int category = random.Next(4);
+            double win = Math.Floor(jackpotPool / new[] { 1, 10, 100, 1000 }[category]);
+            jackpotPool -= win;
+            play.Account.Settle(0, win);
+            play.Mode = Normal;
+            lock (jackpotWinners) jackpotWinners.Add(new JObject { ["Category"] = category, ["Amount"] = win.ToString("0"), ["Player"] = play.Account.Name, ["SlotId"] = play.SlotId.ToString(), ["TimeStamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() });
+            JObject reply = State(play, sessionId, Success);
+            reply["TotalCoinsWin"] = win;
+            reply["JackpotType"] = category;
+            return reply;
+        }
+
+        JObject JackpotStatus(string sessionId)
+        {
+            var reply = new JObject { ["Status"] = Success, ["SessionId"] = sessionId };
+            string[] names = { "Grand", "Major", "Minor", "Mini" };
+            for (int i = 0; i < 4; i++)
+            {
+                reply[names[i]] = Math.Floor(jackpotPool / new[] { 1, 10, 100, 1000 }[i]).ToString("0");
+                var history = new JArray();
+                lock (jackpotWinners) foreach (JObject winner in jackpotWinners) if ((int)winner["Category"] == i) history.Add(winner);
+                reply[names[i] + "History"] = history;
+            }
+            return reply;
+        }
+
+        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters give 10 free spins, 3+ bonus symbols the bonus game, five wilds on a line the jackpot.</summary>
+        JObject Result(Play play, string sessionId, double totalBet, int multiplier = 1)
+        {
+            var reels = new int[Reels, Rows];
+            int scatters = 0, bonuses = 0;
+            for (int c = 0; c < Reels; c++)
+                for (int r = 0; r < Rows; r++)
+                {
+                    reels[c, r] = random.Next(Symbols);
+                    if (reels[c, r] == Scatter) scatters++;
+                    if (reels[c, r] == BonusSymbol) bonuses++;
+                }
+            var winningLines = new JArray();
+            double win = 0;
+            bool jackpot = false;
+            for (int l = 0; l < play.TotalLines; l++)
+            {
+                int count = LineCount(reels, Lines[l], out int symbol);
+                if (count < 3) continue;
+                double lineWin = Pay(symbol, count) * play.LineBet * play.BetValue * multiplier;
+                if (symbol == Wild && count == Reels) jackpot = true;
+                win += lineWin;
+                winningLines.Add(new JObject { ["Line"] = l + 1, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
+            }
+            int addFreeSpins = 0;
+            if (scatters >= 3)
+            {
+                addFreeSpins = 10;
+                play.FreeSpinsTotal += addFreeSpins;
+                play.Mode = FreeSpin;
+            }
+            else if (bonuses >= 3 && play.Mode == Normal)
+            {
+                play.Mode = Bonus;
+                play.BonusAmount = (double)play.LineBet * play.BetValue * play.TotalLines * random.Next(2, 11);
+            }
+            else if (jackpot && play.Mode == Normal) play.Mode = Jackpot;
+            play.Account.Settle(totalBet, win);
+
+            JObject reply = State(play, sessionId, Success);
+            var spinResult = new JArray();
+            for (int c = 0; c < Reels; c++)
+            {
+                var symbols = new JArray();
+                for (int r = 0; r < Rows; r++) symbols.Add(reels[c, r]);
+                spinResult.Add(new JObject { ["Reel"] = c, ["Symbols"] = symbols });
+            }
+            reply["SpinResult"] = spinResult;
+            reply["WinningLines"] = winningLines;
+            reply["TotalCoinsWin"] = win;
+            reply["TotalBet"] = totalBet;
+            reply["AddFreeSpins"] = addFreeSpins;
+            reply["Multiplier"] = multiplier;
+            return reply;
+        }
+
+        /// <summary>The run of one symbol from the left along the line, wilds standing in for it.</summary>
+        static int LineCount(int[,] reels, int[] line, out int symbol)
+        {
+            symbol = Wild;
+            int count = 0;
+            for (int c = 0; c < Reels; c++)
+            {
+                int s = reels[c, line[c]];
+                if (s == Scatter || s == BonusSymbol) break;
+                if (s != Wild)
+                {
+                    if (symbol == Wild) symbol = s;
+                    else if (s != symbol) break;
+                }
+                count++;
+            }
+            return count;
+        }
+
+        /// <summary>What a run pays, in line bets: the rarer (lower) symbols more.</summary>
+        static double Pay(int symbol, int count)
+        {
+            double three = symbol == Wild ? 50 : 2 + (Symbols - symbol) * 2;
+            return count == 3 ? three : count == 4 ? three * 3 : three * 10;
+        }
+
+        static JObject State(Play play, string sessionId, int status) => new JObject
+        {
+            ["Status"] = status, ["SessionId"] = sessionId, ["TotalCoins"] = play.Account.Balance, ["CurrentMode"] = play.Mode,
+            ["CurrentFreeSpins"] = play.FreeSpinsDone, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = play.BonusAmount,
+            ["TotalCoinsWin"] = 0, ["ReSpin"] = play.ReSpin, ["Multiplier"] = 1, ["AddFreeSpins"] = 0
+        };
+    }
+}
