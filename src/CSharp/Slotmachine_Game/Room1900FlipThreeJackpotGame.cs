@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using ValbeTia.Utils;
-using ValbeTia.Utils.Debug;
-using ValbeTia.SlotMachine.Setting;
 using ValbeTia.SlotMachine.Controller;
 using static ValbeTia.SlotMachine.SlotMachineCore;
 
