@@ -190,7 +190,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 
             object[] triggerParameters = { slotDataHandler.GetSubFeatureDataClone };
             reelFlowHandler.ApplyReelResult(reelResult);
-            reelFlowHandler.ShowReelResult(reelResult, fastMode ? ReelResultPresentExecutor.PresentVariant.FastPresentation : ReelResultPresentExecutor.PresentVariant.NormalPresentation, winLineHandler.GetHittedLocationIndexes(), slotDataHandler.TotalLinesWin != 0, spinFilterState, triggerParameters);
+            reelFlowHandler.ShowReelResult(reelResult, fastMode ? ReelResultPresentExecutor.PresentVariant.FastMode : ReelResultPresentExecutor.PresentVariant.Normal, winLineHandler.GetHittedLocationIndexes(), slotDataHandler.TotalLinesWin != 0, spinFilterState, triggerParameters);
 
             mainLayoutHandler.ExecuteEvent(EventType.ReelStartedToPresentResult, reelFlowHandler.IsPresentationSkipable());
             UpdateDispatcherEvent(SlotMachineEvent.Spin_Reel_ResultPresentStarted);
@@ -241,11 +241,11 @@ namespace ValbeTia.SlotMachine.UnityUI
                 }
                 else if (hasTotalWin)
                 {
-                    variant = (mainLayoutHandler.CurrentLayout == MainLayoutHandler.Layout.Normal) ? ResultPresentHandler.Variant.Normal_NoCrucial_HasWin : ResultPresentHandler.Variant.FreeSpin_NoCrucial_HasWin;
+                    variant = (mainLayoutHandler.CurrentLayout == MainLayoutHandler.Layout.Normal) ? ResultPresentHandler.Variant.Normal_NonCrucial_Win : ResultPresentHandler.Variant.FreeSpin_NonCrucial_Win;
                 }
                 else
                 {
-                    variant = (mainLayoutHandler.CurrentLayout == MainLayoutHandler.Layout.Normal) ? ResultPresentHandler.Variant.Normal_NoCrucial_NoWin : ResultPresentHandler.Variant.FreeSpin_NoCrucial_NoWin;
+                    variant = (mainLayoutHandler.CurrentLayout == MainLayoutHandler.Layout.Normal) ? ResultPresentHandler.Variant.Normal_NonCrucial_NonWin : ResultPresentHandler.Variant.FreeSpin_NonCrucial_NonWin;
                 }
                 resultPresentHandler.ExecutePresentation(variant);
             }
@@ -400,7 +400,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 
             if (!reSpinHandler.ShouldSkipReelSpin())
             {
-                reelFlowHandler.RequestSpinReels(settingHandler.FastSpin ? ReelSpinExecutor.SpinVariant.Fast : ReelSpinExecutor.SpinVariant.Normal);
+                reelFlowHandler.RequestSpinReels(settingHandler.FastSpin ? ReelSpinExecutor.SpinVariant.QuickSpin : ReelSpinExecutor.SpinVariant.NormalSpin);
                 holdingForSpinPresentation = true;
                 holdForMinimalSpiningTime = true;
             }
@@ -531,7 +531,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             PreFreeSpinCustomActionIdentifier identifier = (PreFreeSpinCustomActionIdentifier)Enum.Parse(typeof(PreFreeSpinCustomActionIdentifier), paramStr[0]);
             switch (identifier)
             {
-                case PreFreeSpinCustomActionIdentifier.SubmitPlayerAction:
+                case PreFreeSpinCustomActionIdentifier.SendRequest:
                     networkRequestHandler.SendRequest(NetworkRequestHandler.RequestType.PreFreeSpin, int.Parse(paramStr[1]));
                     break;
                 case PreFreeSpinCustomActionIdentifier.SetFreeType:
@@ -639,7 +639,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             {
                 targetBet = slotDataHandler.AverageLineBet;
             }
-            else if (defaultSpec.FreeSpinData.GetEnterBetIdentifier() == ValbeTia.SlotMachine.UnityUI.DefaultSpec.FreeSpin.EnterBetIdentifier.PeekCurrentBet)
+            else if (defaultSpec.FreeSpinData.GetEnterBetIdentifier() == ValbeTia.SlotMachine.UnityUI.DefaultSpec.FreeSpin.EnterBetIdentifier.TotalBet)
             {
                 targetBet = slotDataHandler.LineBet;
             }

@@ -36,7 +36,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7600
             var layout = (SlotMachineController.MainLayoutHandler.Layout)parameters[0];
             switch (layout)
             {
-                case SlotMachineController.MainLayoutHandler.Layout.NormalSpin:
+                case SlotMachineController.MainLayoutHandler.Layout.Normal:
                     involvedReelControllers = 1;
                     freeSpinMode.reelObject.SetActive(false);
                     normalSpinMode.reelObject.SetActive(true);

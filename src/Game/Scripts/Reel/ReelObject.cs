@@ -153,7 +153,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             
             TriggerExternalEvent("StopMatured");
             if(eventProperties.onStopMatured != null)
-                eventProperties.onStopMatured(foregroundSymbols.ToArray());
+                eventProperties.onStopMatured.Invoke(foregroundSymbols.ToArray());
         }
 
         public void SetForegroundActivation(bool toActive)

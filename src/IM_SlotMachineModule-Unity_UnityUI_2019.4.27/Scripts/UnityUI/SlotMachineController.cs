@@ -342,7 +342,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 settingPanel = FindObjectOfType<SettingPanelControl> ();
             }
 
-            this.settingHandler.Setup (settingPanel, this.defaultSpec.SupportedLanguages);
+            this.settingHandler.Setup (settingPanel, this.defaultSpec.SupportedLanguages, AdaptiveGameManager.Instance.GetMusicVolume (), AdaptiveGameManager.Instance.GetSfxVolume (), AdaptiveGameManager.Instance.GetVibrationOn (), AdaptiveGameManager.Instance.GetLanguageCode ());
             this.settingHandler.SetCallbacks (volume =>
             {
                 this.audioHandler.SetVolume (AudioHandler.AudioType.Music, volume);
@@ -421,8 +421,8 @@ namespace ValbeTia.SlotMachine.UnityUI
             this.popOutHandler.RegisterCallback (PopOutController.PopOutType.JackpotStarter, null, this.OnJackpotPanelStarterHided);
             this.popOutHandler.RegisterCallback (PopOutController.PopOutType.MiniGame_Jackpot, null, this.OnJackpotMiniGameHided);
             this.popOutHandler.RegisterCallback (PopOutController.PopOutType.JackpotFinal, null, this.OnJackpotPanelFinalHided);
-            this.popOutHandler.RegisterCallback(PopOutController.PopOutType.BigWin);
-            this.popOutHandler.RegisterCallback(PopOutController.PopOutType.FiveOfAKind);
+            this.popOutHandler.RegisterCallback(PopOutController.PopOutType.BigWin, null, null);
+            this.popOutHandler.RegisterCallback(PopOutController.PopOutType.FiveOfAKind, null, null);
             this.popOutHandler.RegisterCallback (PopOutController.PopOutType.FreeSpin_Retrigger, this.ApplyFreeSpinRetriggerProperties, this.OnFreeSpinRetriggerPanelHided);
             this.popOutHandler.RegisterCallback(PopOutController.PopOutType.BonusGameStarter, null, this.OnBonusGameStarterEnded);
             this.popOutHandler.RegisterCallback(PopOutController.PopOutType.BonusGame, this.ReportBonusGameStatus, this.OnBonusGameEnded);
@@ -448,7 +448,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 return;
             }
 
-            this.topBarController.Setup (new[] { new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Jackpot, this.jackpotHandler.ToggleJackpotPanel, this.jackpotHandler.AttempHide), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Setting, this.settingHandler.ShowSettingPanel, this.settingHandler.AttemptHide), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Home, this.RequestBackToLobbyButtonClicked), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Help, this.paytableController.Toggle, this.paytableController.AttemptHide), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Expand, this.OnExpandButtonClicked) }, this.OnTopBarButtonClicked);
+            this.topBarController.Setup (new[] { new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Jackpot, this.jackpotHandler.ToggleJackpotPanel, this.jackpotHandler.AttempHide), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Setting, this.settingHandler.ShowSettingPanel, this.settingHandler.AttemptHide), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Home, this.RequestBackToLobbyButtonClicked, null), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Help, this.paytableController.Toggle, this.paytableController.AttemptHide), new TopBarController.ButtonCallbackSetupProperties (TopBarButtonType.Expand, this.OnExpandButtonClicked, null) }, this.OnTopBarButtonClicked);
         }
 
         #endregion Top Bar Logic

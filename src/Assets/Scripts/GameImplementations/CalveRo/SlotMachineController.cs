@@ -109,7 +109,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 slotDataHandler.UpdateRespinAccumulateWinAmount(SlotDataController.WinData.WinIdentifier.BonusGame);   
             }
 
-            mainLayoutHandler.CurrentPlayBarInterface.SetWinAmountText(slotDataHandler.TotalWin);
+            mainLayoutHandler.CurrentPlayBarInterface.SetWinAmountText(slotDataHandler.TotalWin, 0);
         }
 
         private void ProcessBonusGameResult(NetworkRequestHandler.RequestType requestType,

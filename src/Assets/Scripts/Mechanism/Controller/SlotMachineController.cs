@@ -59,7 +59,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 				switch (handleMethod)
 				{
 					case HandleMethod.SendDefaultSpinRequest:
-						if (currentLayout == MainLayoutHandler.Layout.Spin)
+						if (currentLayout == MainLayoutHandler.Layout.Normal)
 						{
 							requestSpinAction(NetworkRequestHandler.RequestType.Spin, null);
 						}

@@ -35,7 +35,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PlayBar {
 
         protected override void DoSwitchLayoutRequested(SlotMachineController.MainLayoutHandler.Layout targetLayout, bool stopPresentation) {
             base.DoSwitchLayoutRequested(targetLayout, stopPresentation);
-            if (targetLayout == SlotMachineController.MainLayoutHandler.Layout.BaseGame) {
+            if (targetLayout == SlotMachineController.MainLayoutHandler.Layout.Normal) {
                 playBarInterface.ActiveStartSpinButton();
                 playBarInterface.SetAllInteractableEnable(true);
                 playBarInterface.SetStopAutoSpinButtonActivate(false);

@@ -74,16 +74,16 @@ namespace ValbeTia.SlotMachine.UnityUI
                     switch (gameSupportedLanguage[q])
                     {
                         case "en-us":
-                            result.Add((int) LocaleType.walln_EN);
+                            result.Add((int) LocaleType.EN);
                             break;
                         case "zh-cn":
-                            result.Add((int) LocaleType.walln_CN);
+                            result.Add((int) LocaleType.CN);
                             break;
                         case "vi-vn":
-                            result.Add((int) LocaleType.walln_VN);
+                            result.Add((int) LocaleType.VN);
                             break;
                         case "th-th":
-                            result.Add((int) LocaleType.walln_TH);
+                            result.Add((int) LocaleType.TH);
                             break;
                     }
                 }

@@ -66,7 +66,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6901
             SlotMachineController.MainLayoutHandler.Layout current =
                 (SlotMachineController.MainLayoutHandler.Layout) parameter[0];
 
-            if (current == SlotMachineController.MainLayoutHandler.Layout.NormalSpin)
+            if (current == SlotMachineController.MainLayoutHandler.Layout.Normal)
             {
                 freeSpinIndicatorObject.SetActive(false);
                 normalSpinIndicatorObject.SetActive(true);

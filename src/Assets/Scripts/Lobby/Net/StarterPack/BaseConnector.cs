@@ -11,6 +11,8 @@ namespace DrataVik.StarterPack.Net {
     /// </summary>
     public abstract class BaseConnector {
         public static bool AllowConnectionLog = true;
+        /// <summary>Whether this connector logs its requests and responses (the jackpot status poll turns it off).</summary>
+        public bool IsLogEnabled = true;
 
         /// <summary>The setting for the service a run sends to (this machine): its scheme, host and port take the place of those the URL names.</summary>
         public static string ServerUrl = "http://127.0.0.1:8080";
@@ -56,7 +58,7 @@ namespace DrataVik.StarterPack.Net {
             string url = ToServer(GetUrl());
             RequestMethod method = GetRequestMethod();
             string parameters = InitParameters();
-            if (AllowConnectionLog) {
+            if (AllowConnectionLog && IsLogEnabled) {
                 Debug.Log("[" + id + "] " + method + " " + url + (string.IsNullOrEmpty(parameters) ? "" : " " + parameters));
             }
 
@@ -69,13 +71,13 @@ namespace DrataVik.StarterPack.Net {
             yield return request.SendWebRequest();
 
             if (request.isNetworkError || request.isHttpError) {
-                if (AllowConnectionLog) {
+                if (AllowConnectionLog && IsLogEnabled) {
                     Debug.LogWarning("[" + id + "] failed: " + request.responseCode + " " + request.error);
                 }
                 OnFailed((int)request.responseCode, request.error);
             } else {
                 string response = request.downloadHandler.text;
-                if (AllowConnectionLog) {
+                if (AllowConnectionLog && IsLogEnabled) {
                     Debug.Log("[" + id + "] " + response);
                 }
                 OnSuccess(response);

@@ -1,6 +1,7 @@
 using UnityEngine;
 
 using Shell.Stucture;
+using Integrate;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

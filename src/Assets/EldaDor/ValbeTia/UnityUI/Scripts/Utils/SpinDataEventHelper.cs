@@ -44,7 +44,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
                 }               
                 else
                 {
-                    if(targetSpinType == SpinType.NormalSpin && spinData.layout == SlotMachineController.MainLayoutHandler.Layout.NormalSpin)
+                    if(targetSpinType == SpinType.NormalSpin && spinData.layout == SlotMachineController.MainLayoutHandler.Layout.Normal)
                     {
                         this.fireEvent.Invoke();
                     }

@@ -204,7 +204,7 @@ namespace ValbeTia.SlotMachine.UnityUI.ErrorMessage
             propertiesDictionary.Add(ErrorMessageType.Tournament_SessionExpired, new ErrorMessageProperties(new int[] { 40021, 800701 }, ErrorMessageLayout.Confirm, generalOnTriggerCallback));
         }
 
-        public void RegisterErrorHandler(ErrorMessageType messageType, System.Action onTrigger, System.Action[] callback)
+        public void RegisterErrorHandler(ErrorMessageType messageType, System.Action onTrigger, params System.Action[] callback)
         {
             if (!propertiesDictionary.ContainsKey(messageType))
                 Debug.LogError("Couldnt find matched message type properties for message type : " + messageType + " have you specified it on init function?");

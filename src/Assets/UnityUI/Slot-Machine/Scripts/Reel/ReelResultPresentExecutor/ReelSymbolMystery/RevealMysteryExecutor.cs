@@ -118,7 +118,7 @@ namespace ValbeTia.SlotMachine.UnityUI.ResultPresent.HoneyGold
 
 		public void OnPlayerLogin()
 		{
-			ReelObjectSymbol[] SymbolObjects = reelController.GetSymbolObjects();
+			ReelObjectSymbol[] SymbolObjects = reelController.GetSymbolObjects().ToArray();
 			foreach (ReelObjectSymbol SymbolObject in SymbolObjects)
 			{
 				if (SymbolObject.Id.ToString().Length >= 3)

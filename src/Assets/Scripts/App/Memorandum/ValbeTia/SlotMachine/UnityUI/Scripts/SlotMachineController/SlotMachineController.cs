@@ -245,7 +245,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 if(ignoreBGMVolumeMutator)
                     return;
                 
-                if (layout == MainLayoutHandler.Layout.BaseSpin && volume == 1 && cutWinBgmWhenWinInBaseSpin)
+                if (layout == MainLayoutHandler.Layout.Normal && volume == 1 && cutWinBgmWhenWinInBaseSpin)
                 {
                     SetSpinWinBgmVolume(layout, 0, true, true, false);
                     SetSpinBgmVolume(layout, 0, true, true, false);
