@@ -342,7 +342,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 settingPanel = FindObjectOfType<SettingPanelControl> ();
             }
 
-            this.settingHandler.Setup (settingPanel, this.defaultSpec.SupportedLanguages, AdaptiveGameManager.Instance.GetMusicVolume (), AdaptiveGameManager.Instance.GetSfxVolume (), AdaptiveGameManager.Instance.GetVibrationOn (), AdaptiveGameManager.Instance.GetLanguageCode ());
+            this.settingHandler.Setup (settingPanel, this.defaultSpec.SupportedLanguages, AdaptiveGameManager.Instance.GetMusicVolume (), AdaptiveGameManager.Instance.GetSfxVolume (), AdaptiveGameManager.Instance.GetVibrationOn (), 0);
             this.settingHandler.SetCallbacks (volume =>
             {
                 this.audioHandler.SetVolume (AudioHandler.AudioType.Music, volume);
