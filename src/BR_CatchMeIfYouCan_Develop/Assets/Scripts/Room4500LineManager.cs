@@ -1,6 +1,5 @@
 namespace ValbeTia.SlotMachine
 {
-    using global::SlotMachine;
     using System.Collections;
     using System.Collections.Generic;
     using Model;

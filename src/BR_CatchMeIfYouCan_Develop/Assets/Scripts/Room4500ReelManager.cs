@@ -2,7 +2,6 @@ namespace ValbeTia.SlotMachine
 {
     using UnityEngine;
     using System.Collections;
-    using global::SlotMachine;
     using ValbeTia.Utils;
 
     public class Room4500ReelManager : ReelManagerV3

@@ -8,7 +8,6 @@ using ValbeTia.Utils;
 namespace ValbeTia.SlotMachine
 {
     using static SlotMachineCore;
-    using static SymbolName;
     using static GameAudioManager;
 
     public class Room3000LineManager : LineManagerV3, ILanguageManager

@@ -2,7 +2,7 @@ using UnityEngine;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Extra;
 using ValbeTia.SlotMachine;
-using OneSGameServer = ValbeTia.Utils.OneSGameServer;
+using OneSGameServer = ValbeTia.SlotMachine.OneSGameServer;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Component;

@@ -2,7 +2,7 @@ using UnityEngine;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Extra;
-using OneSGameServer = DrataVik.GameServer.OneSGameServer;
+using OneSGameServer = ValbeTia.SlotMachine.OneSGameServer;
 using ValbeTia.SlotMachine.Component;
 using ValbeTia.Utils;
 
