@@ -1,6 +1,5 @@
 using UnityEngine;
 using ValbeTia.UIBarManager;
-using ValbeTia.SlotMachine.Slot2900v2;
 using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine.Controller
