@@ -84,7 +84,7 @@ public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILangu
 
 		totalBonusClickAvailable = 3;
 
-		distributedBonusAmounts = SM_BaseBonusManager.GetDistributedBonusArray (bonusAmount, totalBonusClickAvailable);
+		distributedBonusAmounts = GetDistributedBonusArray (bonusAmount, totalBonusClickAvailable);
 	}
 
 	public override void Start () 

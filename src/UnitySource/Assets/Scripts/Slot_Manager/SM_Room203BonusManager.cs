@@ -98,7 +98,7 @@ public class SM_Room203BonusManager : SM_BaseBonusManager, ILanguageManager {
 
 		bonusAmount = spinManager.slotdata.bonusAmount;
 		separateBonusAmount = UnityEngine.Random.Range(3, 14);
-		distributedBonusAmounts = SM_BaseBonusManager.GetDistributedBonusArray (bonusAmount, separateBonusAmount);
+		distributedBonusAmounts = GetDistributedBonusArray (bonusAmount, separateBonusAmount);
 	}
 
 	public override IEnumerator EnterBonusMode ()

@@ -2,6 +2,7 @@ using DrataVik.StarterPack.Net;
 using UnityEngine;
 using ValbeTia.Log;
 using Shell.Data;
+using ValbeTia.SlotMachine;
 
 namespace ValbeTia.Net.LobbyService
 {
