@@ -1,5 +1,4 @@
 using UnityEngine;
-using MinoDex.Core3;
 
 namespace MinoDex.Fish9
 {

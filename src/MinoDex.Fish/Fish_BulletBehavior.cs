@@ -1,4 +1,3 @@
-using TeldeRen;
 using UnityEngine;
 
 namespace MinoDex.Fish9

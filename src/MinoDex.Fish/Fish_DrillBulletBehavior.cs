@@ -1,4 +1,3 @@
-using TeldeRen;
 using MinoDex;
 using System.Collections.Generic;
 using UnityEngine;

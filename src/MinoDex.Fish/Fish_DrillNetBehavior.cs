@@ -1,4 +1,3 @@
-using TeldeRen;
 using System.Collections.Generic;
 using UnityEngine;
 

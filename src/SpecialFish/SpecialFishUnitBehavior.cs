@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MinoDex.Common;
 
 namespace  MinoDex.Fish4 {
     public class SpecialFishUnitBehavior : MonoBehaviour 

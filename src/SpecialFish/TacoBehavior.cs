@@ -1,4 +1,3 @@
-using MinoDex.Common;
 using UnityEngine;
 
 namespace  MinoDex.Fish4 {

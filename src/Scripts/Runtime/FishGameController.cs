@@ -69,7 +69,7 @@ public class FishGameController : Fish_ArcadeGameController {
 
         var bg = FindObjectOfType<Fish_BackgroundBehavior>();
 
-        float delay = (300 - game.curGameTime);
+        float delay = (float)(300 - game.curGameTime);
         if(delay < 0){
             delay = 0;
         }

@@ -67,11 +67,11 @@ public class LTDescr
     }
 
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
-    public LTDescr setOnComplete(Action<object> onComplete) { onCompleteObject = onComplete; return this; }
-    public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam)
+    // The Action form wins when a parameterless anonymous method would fit both: the other takes an optional parameter.
+    public LTDescr setOnComplete(Action<object> onComplete, object onCompleteParam = null)
     {
         onCompleteObject = onComplete;
-        this.onCompleteParam = onCompleteParam;
+        if (onCompleteParam != null) this.onCompleteParam = onCompleteParam;
         return this;
     }
     public LTDescr setOnCompleteParam(object onCompleteParam) { this.onCompleteParam = onCompleteParam; return this; }

@@ -63,9 +63,9 @@ public static class LeanTween
 
     // ---- delayed calls ----
     public static LTDescr delayedCall(float delayTime, Action callback) => delayedCall(null, delayTime, callback);
-    public static LTDescr delayedCall(float delayTime, Action<object> callback) => delayedCall(null, delayTime, callback);
+    public static LTDescr delayedCall(float delayTime, Action<object> callback, object param = null) => delayedCall(null, delayTime, callback, param);
     public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action callback) => Add(gameObject, delayTime, null, null, Vector4.zero).setOnComplete(callback);
-    public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action<object> callback) => Add(gameObject, delayTime, null, null, Vector4.zero).setOnComplete(callback);
+    public static LTDescr delayedCall(GameObject gameObject, float delayTime, Action<object> callback, object param = null) => Add(gameObject, delayTime, null, null, Vector4.zero).setOnComplete(callback, param);
 
     // ---- moves ----
     public static LTDescr move(GameObject gameObject, Vector3 to, float time)
@@ -208,4 +208,7 @@ public static class LeanTween
 
     public static void pauseAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.paused = true; }
     public static void resumeAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.paused = false; }
+
+    // a value tween that belongs to no object (the fish group behaviours wait on it)
+    public static LTDescr value(float from, float to, float time) => value(null, from, to, time);
 }

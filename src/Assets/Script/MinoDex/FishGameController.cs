@@ -63,7 +63,7 @@ namespace MinoDex.MicroFish {
                 totalRoundTime = 0;
             }
 
-            fBg.CheckBackground(game.mapId, totalRoundTime);
+            fBg.CheckBackground(game.mapId, (float)totalRoundTime);
             var privGunList = new List<GunInfo>();
             privGunList.Add(new GunInfo(1, "NormalGun", 0.25f, 1));
             privGunList.Add(new GunInfo(2, "SpecialGun", 0.15f, 2));

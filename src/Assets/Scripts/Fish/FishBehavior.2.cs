@@ -1,4 +1,3 @@
-using MinoDex.Util;
 using UnityEngine;
 
 namespace MinoDex.Fish5

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MinoDex.Wallet;
 using System;
-using MinoDex.Util;
 using System.Diagnostics;
 
 namespace MinoDex.Fish5

@@ -1,7 +1,5 @@
 using UnityEngine;
-using MinoDex.Wallet;
 using System.Collections.Generic;
-using GSLibrary.Common.Message;
 using GSLibrary.Common.Connection;
 
 namespace MinoDex.Fish5

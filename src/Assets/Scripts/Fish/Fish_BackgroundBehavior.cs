@@ -1,4 +1,3 @@
-using MinoDex.Util;
 using UnityEngine;
 using UnityEngine.UI;
 

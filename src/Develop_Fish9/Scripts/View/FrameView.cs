@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MinoDex.Core3;
 
 namespace MinoDex.Fish9
 {

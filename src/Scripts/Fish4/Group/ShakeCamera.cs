@@ -6,6 +6,7 @@ namespace MinoDex
     public class ShakeCamera : MonoBehaviour
     {
         public float magnitude = 0.1f;
+        public float shakeTime = 0.5f;
 
         private bool isShaking;
         private Vector3 restPosition;
@@ -17,6 +18,14 @@ namespace MinoDex
                 restPosition = transform.localPosition;
                 isShaking = true;
             }
+        }
+
+        // One shake of shakeTime seconds.
+        public void Shake()
+        {
+            ShakeLoop();
+            CancelInvoke("StopLoop");
+            Invoke("StopLoop", shakeTime);
         }
 
         public void StopLoop()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using GSLibrary.Common.Connection;
 using GSLibrary.Common.Data;
-using GSLibrary.Common.Event;
 using System.Collections.Generic;
 using SimpleJSON;
 using System.Collections;

@@ -4,11 +4,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 using SimpleJSON;
-using GSLibrary.Common.Msg;
 using GSLibrary.Common.Data;
-using GSLibrary.Common.Logcat;
 using GSLibrary.Common.Connection;
-using DrataVik.SiteProfile;
 using DrataVik.StarterPack;
 
 namespace MinoDex.MicroFish

@@ -2,10 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using MinoDex.Core.PPost;
-using MinoDex.Model;
-using MinoDex.Model.Dto;
-using MinoDex.Core.Model.Service;
 
 namespace MinoDex.Fish9
 {

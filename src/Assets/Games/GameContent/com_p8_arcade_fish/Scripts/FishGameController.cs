@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using GameData;
 using MinoDex.Fish;
 using UnityEngine.UI;
 using MinoDex;
@@ -59,7 +58,7 @@ namespace MinoDex.Fish4
                 reconnectObj.SetActive(false);
             }
             var bgObj = FindObjectOfType<Fish_BackgroundBehavior>();
-            float time = 300 - game.curGameTime;
+            float time = (float)(300 - game.curGameTime);
             if (time < 0) {
                 time = 0;
             }

@@ -5,7 +5,6 @@ using MinoDex;
 using GSLibrary;
 using GSLibrary.Common;
 using GSLibrary.Common.Connection;
-using GameData;
 using MinoDex.Fish;
 
 namespace MinoDex.Fish4 {

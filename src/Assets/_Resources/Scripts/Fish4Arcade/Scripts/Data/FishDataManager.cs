@@ -5,11 +5,8 @@ using UnityEngine;
 using SimpleJSON;
 using GSLibrary.Common.Connection;
 using GSLibrary.Common.Data;
-using GSLibrary.Utils.Timer;
 using UnityEngine.UI;
-using GSLibrary.Common.UI.WaitingPanel;
 using TMPro;
-using GSLibrary.Common.UI;
 using DrataVik.StarterPack;
 
 using System.Linq;
@@ -17,7 +14,6 @@ using System;
 
 #region UniWebView
 using UnityEngine.SceneManagement;
-using GSLibrary.Utils.DataCollectingTool;
 #endregion
 
 namespace MinoDex.Fish4
@@ -598,7 +594,7 @@ namespace MinoDex.Fish4
             lock (locker)
             {
                 bulletId = long.Parse(System.DateTime.Now.ToString("yyyyMMddHHmmssfffff"));
-                GunShoot newGun = new GunShoot(gunShoot.playerId, gunShoot.gunType, gunShoot.shootAngle, gunShoot._betValue, bulletId);
+                GunShoot newGun = new GunShoot(gunShoot, bulletId);
                 if (gunShoot.gunType == 2)
                 {
                     SendSocketRequestData("2", "4", gunShoot.shootAngle.ToString(), gunShoot.gunType.ToString(), gunShoot._betValue.ToString(), (bulletId + 1).ToString());

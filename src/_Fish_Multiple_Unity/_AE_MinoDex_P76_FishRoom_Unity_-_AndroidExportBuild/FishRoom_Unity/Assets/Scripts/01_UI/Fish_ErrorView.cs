@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Assets.Scripts.Data;
 
 namespace MinoDex.Fish4 {
     public class Fish_ErrorView : MonoBehaviour
