@@ -22,7 +22,7 @@ namespace Fenrivia.Arcade
 
         private ArcadeGameController controller;
 
-        private GameImpl gameImpl;
+        private FunckyMonkeyArcadeImpl gameImpl;
 
         public void InitGame(string ip, int port, string token,int environment)
         {
@@ -52,7 +52,7 @@ namespace Fenrivia.Arcade
         {
             if (gameImpl == null)
             {
-                gameImpl = FindObjectOfType<GameImpl>();
+                gameImpl = FindObjectOfType<FunckyMonkeyArcadeImpl>();
 
                 if (gameImpl != null)
                     gameImpl.InitGame(this);

@@ -1,5 +1,4 @@
 using Fenrivia.Arcade;
-using Fenrivia.GPI;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -208,4 +208,5 @@ public static class LeanTween
 
     public static void pauseAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.paused = true; }
     public static void resumeAll() { if (driverValue != null) foreach (LTDescr t in driverValue.tweens) t.paused = false; }
+    public static LTDescr move(GameObject gameObject, Transform to, float time) => move(gameObject, to.position, time);
 }

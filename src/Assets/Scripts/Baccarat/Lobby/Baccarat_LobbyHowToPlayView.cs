@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using GenerationD.Localization;
+using WelleNia.Localization;
 
 namespace CybeTra.Lobby
 {

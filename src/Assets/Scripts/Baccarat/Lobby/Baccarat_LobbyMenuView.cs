@@ -120,7 +120,7 @@ namespace CybeTra.Lobby
                 englishObj[1].SetActive(false);
                 chineseObj[0].SetActive(false);
                 chineseObj[1].SetActive(true);
-                GenerationD.Localization.Localization.language = "En";
+                WelleNia.Localization.Localization.language = "En";
             }
             else //Chinese
             {
@@ -128,7 +128,7 @@ namespace CybeTra.Lobby
                 englishObj[1].SetActive(true);
                 chineseObj[0].SetActive(true);
                 chineseObj[1].SetActive(false);
-                GenerationD.Localization.Localization.language = "Cn";
+                WelleNia.Localization.Localization.language = "Cn";
             }
             gameImpl.SetLanguage(temp);
         }

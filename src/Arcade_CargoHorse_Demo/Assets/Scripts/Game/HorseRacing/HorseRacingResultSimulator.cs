@@ -64,6 +64,7 @@ namespace Fenrivia.Arcade
             model.winningModel.winner1 = winner1;
             model.winningModel.winner2 = winner2;
             model.winningModel.winnerMultiply = 400;
+            model.winningModel.winnerPos1 = model.winningModel.winnerPos2 = model.winningModel.winnerPos3 = model.winningModel.bonusNum = -1;
             model.payOut = 10000;
             model.betAmount = 500;
             model.bonusMultiplier = 3;

@@ -1,6 +1,5 @@
 using GSLibrary.Common.Data;
 using UnityEngine;
-using Chatbot.View.Component;
 
 namespace Fenrivia.Arcade
 {
