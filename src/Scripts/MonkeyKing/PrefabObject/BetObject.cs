@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.Common;
 using UnityEngine.UI;
 
 namespace ValbeTia.Arcade.MonkeyKing
