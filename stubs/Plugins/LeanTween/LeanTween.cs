@@ -211,4 +211,5 @@ public static class LeanTween
 
     // a value tween that belongs to no object (the fish group behaviours wait on it)
     public static LTDescr value(float from, float to, float time) => value(null, from, to, time);
+    public static LTDescr move(GameObject gameObject, Transform to, float time) => move(gameObject, to.position, time);
 }

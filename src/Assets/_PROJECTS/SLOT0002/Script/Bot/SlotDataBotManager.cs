@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using GSLibrary.Common;
 using GSLibrary.Common.Connection;
 using GSLibrary.Common.Data;
-using GSLibrary.Common.Event;
 using SimpleJSON;
 using UnityEngine;
-using GSLibrary.Common.Utility;
 
 namespace Fenrivia.Slot
 {

@@ -889,6 +889,11 @@ namespace CybeTra
             GameObject.Destroy(this.gameObject);
         }
 
+        public void OnRequestLogout()
+        {
+            ForceDisconnect();
+        }
+
         public void ForceDisconnect()
         {
             socketManager.Disconnect(GSConnectionErrorType.USER_INITIATE_DISCONNECT);
