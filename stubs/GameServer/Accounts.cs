@@ -23,6 +23,12 @@ namespace GameServer
             }
         }
 
+        /// <summary>Gives back bets taken before the round is played.</summary>
+        public double Refund(double amount)
+        {
+            lock (this) return Balance += amount;
+        }
+
         /// <summary>Pays the win and records the round (bet, win) for the statement.</summary>
         public double Settle(double bet, double win)
         {

@@ -19,9 +19,13 @@ namespace GameServer
             var games = new Dictionary<string, IGameProtocol>
             {
                 ["fish"] = new FishGame(RoundSeconds),
+                ["baccarat"] = new BaccaratGame(BetSeconds),
+                ["arcade"] = new ArcadeGame(false),
+                ["horseracing"] = new ArcadeGame(true),
+                ["fenrivia"] = new FenriviaSlotGame(),
             };
             Socket = new SocketServer(socketPort, Tickets, games, seed);
-            Http = new HttpServer(httpPort, new List<IHttpService> { new LobbyService(this), new SlotService(this, seed), new MonkeyKingService(this, seed) });
+            Http = new HttpServer(httpPort, new List<IHttpService> { new LobbyService(this), new SlotService(this, seed), new MonkeyKingService(this, seed) { BetSeconds = (int)BetSeconds } });
             Socket.Start();
             Http.Start();
             return this;

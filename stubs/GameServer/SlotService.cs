@@ -13,11 +13,11 @@ namespace GameServer
         public const string ServicePath = "/SlotService/";
         public const int Success = 200, BadSession = 401, NotEnoughCoins = 402;
         public const int Normal = 0, FreeSpin = 1, Bonus = 2, Jackpot = 3;
-        const int Reels = 5, Rows = 3, Symbols = 12, Wild = 1, Scatter = 2, BonusSymbol = 3;
+        internal const int Reels = 5, Rows = 3, Symbols = 12, Wild = 1, Scatter = 2, BonusSymbol = 3;
         const string Protocol = "1.0";
 
         /// <summary>The rows of each line, reel by reel (the common 25 lines of a 5 × 3 room).</summary>
-        static readonly int[][] Lines =
+        internal static readonly int[][] Lines =
         {
             new[] { 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 1, 2, 1, 0 }, new[] { 2, 1, 0, 1, 2 },
             new[] { 0, 0, 1, 0, 0 }, new[] { 2, 2, 1, 2, 2 }, new[] { 1, 2, 2, 2, 1 }, new[] { 1, 0, 0, 0, 1 }, new[] { 1, 0, 1, 0, 1 },
@@ -229,7 +229,7 @@ namespace GameServer
         }
 
         /// <summary>The run of one symbol from the left along the line, wilds standing in for it.</summary>
-        static int LineCount(int[,] reels, int[] line, out int symbol)
+        internal static int LineCount(int[,] reels, int[] line, out int symbol)
         {
             symbol = Wild;
             int count = 0;
@@ -248,7 +248,7 @@ namespace GameServer
         }
 
         /// <summary>What a run pays, in line bets: the rarer (lower) symbols more.</summary>
-        static double Pay(int symbol, int count)
+        internal static double Pay(int symbol, int count)
         {
             double three = symbol == Wild ? 50 : 2 + (Symbols - symbol) * 2;
             return count == 3 ? three : count == 4 ? three * 3 : three * 10;

@@ -2,6 +2,8 @@ using System.Text;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;
+using DrataVik.StarterPack.Net;
+using ValbeTia.Net;
 using ValbeTia.Lobby;
 using ValbeTia.Net.LobbyService;
 using ValbeTia.Net.MobileService;
@@ -33,6 +35,22 @@ namespace Program.Tests.GameServer
             return lobby;
         }
 
+        /// <summary>The game login as the lobby posts it when a room is opened: the game's address and a ticket onto it.</summary>
+        static JSONNode GameLogin(Lobby lobby, string gameId)
+        {
+            var body = new JSONObject();
+            body.Add("clientType", 2);
+            body.Add("gameId", gameId);
+            body.Add("opId", lobby.operatorId);
+            body.Add("token", lobby.lobbyToken);
+            var request = new UnityWebRequest(lobby.serviceManager.lobbyServiceUrl + lobby.serviceManager.lobbyServiceApiDict[Lobby.GameServicesManager.LobbyServiceAPI.gamelogin], "POST");
+            request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body.ToString()));
+            request.downloadHandler = new DownloadHandlerBuffer();
+            UnityWebRequestAsyncOperation sent = request.SendWebRequest();
+            Loopback.Pump(() => sent.isDone);
+            return JSON.Parse(request.downloadHandler.text)["gameLogin"];
+        }
+
         [Fact]
         public void ALoggedInPlayerLaunchesAGameWhoseTicketOpensTheGameSocketWithTheLobbyBalance()
         {
@@ -43,17 +61,7 @@ namespace Program.Tests.GameServer
                 JSONNode info = answers.Run(lobby, new PlayerInfoConnector());
                 Assert.Equal("P200", (string)info["player"]["playerId"]);
 
-                var body = new JSONObject();
-                body.Add("clientType", 2);
-                body.Add("gameId", "700001");
-                body.Add("opId", lobby.operatorId);
-                body.Add("token", lobby.lobbyToken);
-                var request = new UnityWebRequest(lobby.serviceManager.lobbyServiceUrl + lobby.serviceManager.lobbyServiceApiDict[Lobby.GameServicesManager.LobbyServiceAPI.gamelogin], "POST");
-                request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body.ToString()));
-                request.downloadHandler = new DownloadHandlerBuffer();
-                UnityWebRequestAsyncOperation sent = request.SendWebRequest();
-                Loopback.Pump(() => sent.isDone);
-                JSONNode gameLogin = JSON.Parse(request.downloadHandler.text)["gameLogin"];
+                JSONNode gameLogin = GameLogin(lobby, "700001");
 
                 SocketDataManager game = SocketDataManager.Connect(gameLogin["gameToken"]);
                 Assert.Equal(info["player"]["coinsBalance"].AsDouble, game.Next(0, 1)["eventData"]["credit"].AsDouble);
@@ -63,25 +71,41 @@ namespace Program.Tests.GameServer
         }
 
         [Fact]
-        public void ThePlayersRoundsShowInBalanceAndStatementUntilCashOutAndLogoutEndTheSession()
+        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShowUntilCashOutAndLogoutEndTheSession()
         {
             var host = Loopback.Start();
             try
             {
                 Lobby lobby = LogIn("P300");
-                global::GameServer.Account account = host.Accounts.Login("P300");
-                Assert.True(account.Bet(50));
-                account.Settle(50, 20);
+                JSONNode gameLogin = GameLogin(lobby, "700009");
+                BaseConnector.GameServiceUrl = gameLogin["url"];
 
-                Assert.Equal(9970, answers.Run(lobby, new PlayerBalanceConnector())["player"]["coinsBalance"].AsDouble);
+                var slotLogin = new SlotLoginConnector();
+                slotLogin.SetParam(new SlotLoginConnector.LoginRequest { ProtocolVersion = "1.0", SlotId = "700009", Client = 2, SessionId = gameLogin["gameToken"] });
+                SlotLoginConnector.Response session = slotLogin.Resolve(answers.Run(lobby, slotLogin).ToString());
+                Assert.Equal(200, session.Status);
+                Assert.Equal(10000, session.TotalCoins);
+
+                var spin = new SlotSpinConnector();
+                spin.SetParam(new SlotSpinConnector.SpinRequest { ProtocolVersion = "1.0", SessionId = session.SessionId, Client = 2, SlotId = 700009, BetValue = 1, LineBet = 2, TotalLines = 25 });
+                JSONNode result = answers.Run(lobby, spin);
+                Assert.Equal(200, result["Status"].AsInt);
+                Assert.Equal(5, result["SpinResult"].Count);
+                Assert.Equal(3, result["SpinResult"][0]["Symbols"].Count);
+                double win = 0;
+                foreach (JSONNode line in result["WinningLines"].AsArray) win += line["CoinsWin"].AsDouble;
+                Assert.Equal(win, result["TotalCoinsWin"].AsDouble);
+                double balance = 10000 - 50 + win;
+                Assert.Equal(balance, result["TotalCoins"].AsDouble);
+
+                Assert.Equal(balance, answers.Run(lobby, new PlayerBalanceConnector())["player"]["coinsBalance"].AsDouble);
                 JSONNode statement = answers.Run(lobby, new PlayerStatementConnector())["statement"][0];
                 Assert.Equal("50", (string)statement["TotalBetsAmount"]);
-                Assert.Equal("-30", (string)statement["WinLose"]);
                 Assert.Equal(1, statement["TotalGames"].AsInt);
 
                 var cashOut = new CashOutConnector();
                 cashOut.SetParam(new CashOutConnector.Request { token = lobby.lobbyToken, opId = lobby.operatorId, clientType = "2" });
-                Assert.Equal(9970, answers.Run(lobby, cashOut)["player"]["balance"].AsDouble);
+                Assert.Equal(balance, answers.Run(lobby, cashOut)["player"]["balance"].AsDouble);
                 Assert.Equal(0, answers.Run(lobby, new PlayerBalanceConnector())["player"]["coinsBalance"].AsDouble);
 
                 Assert.Equal(200, answers.Run(lobby, new PlayerLogoutConnector())["details"]["status"].AsInt);
