@@ -67,7 +67,7 @@ namespace GameServer
             {
                 List<int> order = Race(session.Random);
                 slot = PairSlot(order[0], order[1]);
-                row = new JArray(order[0], order[1], round.Odds[slot], 1, 0, 0, order[0], order[1], order[2]);
+                row = new JArray(order[0], order[1], round.Odds[slot], -1, 0, 0, -1, -1, -1);
             }
             else
             {
@@ -80,10 +80,10 @@ namespace GameServer
             round.LastBet = total;
             round.LastPayout = payout;
             round.History.Insert(0, row);
-            if (round.History.Count > 10) round.History.RemoveAt(10);
+            if (round.History.Count > 5) round.History.RemoveAt(5);
             NewOdds(session.Random, round);
             session.Send(2, 9, new JArray(new JArray(session.Account.Name, credit, total, payout), new JArray { row }, new JArray { Block(round) }));
-            session.Send(0, 3, new JArray(session.Account.Id, credit));
+            session.Send(0, 3, new JArray(0, credit));
         }
 
         /// <summary>A slot drawn with the chance 1 / its odds.</summary>

@@ -25,7 +25,7 @@ namespace GameServer
             if (id != 2 || actionId != 6 || !(eventData.Count > 1 && eventData[1] is JArray setting)) return;
             int lines = Math.Clamp((int)setting[0], 1, SlotService.Lines.Length), bet = Math.Max(0, (int)setting[1]), multiplier = Math.Max(1, (int)setting[2]);
             double totalBet = (double)lines * bet * multiplier;
-            if (!session.Account.Bet(totalBet)) { session.Send(0, 3, new JArray(session.Account.Id, session.Account.Balance)); return; }
+            if (!session.Account.Bet(totalBet)) { session.Send(0, 3, new JArray(0, session.Account.Balance)); return; }
 
             Random random = session.Random;
             var reels = new int[SlotService.Reels, SlotService.Rows];
@@ -55,7 +55,7 @@ namespace GameServer
             }
             double credit = session.Account.Settle(totalBet, win);
             session.Send(2, 9, new JArray(new JArray(1, 0, multiplier, -1, lines, bet, win, win, 0, 0, new JArray(0)), new JArray(symbols, stops), wins, new JArray(1)));
-            session.Send(0, 3, new JArray(session.Account.Id, credit));
+            session.Send(0, 3, new JArray(0, credit));
         }
 
         /// <summary>The reel's symbol at a place on its strip: a fixed strip per reel, so that a stop names its symbols.</summary>
