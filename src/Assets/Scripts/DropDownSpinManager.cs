@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.Serialization;
 using ValbeTia.Utils;
+using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine
 	{

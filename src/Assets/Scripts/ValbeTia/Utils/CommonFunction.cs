@@ -150,5 +150,18 @@ namespace ValbeTia.Utils
 
             return numbers;
         }
+
+        /// <summary>Reads "1,2,3" or "[1,2,3]" (quotes allowed) into ints; an empty value gives none.</summary>
+        public static int[] ReadStringArrayToInt(string value)
+        {
+            long[] numbers = ReadStringArrayToLong(value ?? string.Empty);
+            int[] ints = new int[numbers.Length];
+            for (int i = 0; i < numbers.Length; i++)
+            {
+                ints[i] = (int)numbers[i];
+            }
+
+            return ints;
+        }
     }
 }

@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using ValbeTia.Utils;
 using KelvinUHandler;
 using ValbeTia.SlotMachine.Sound;
+using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine
 {
