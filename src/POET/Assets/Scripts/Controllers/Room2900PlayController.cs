@@ -1,5 +1,4 @@
 using UnityEngine;
-using ValbeTia.UIBarManager;
 using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine.Controller
