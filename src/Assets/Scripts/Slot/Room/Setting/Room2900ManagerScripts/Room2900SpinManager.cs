@@ -41,7 +41,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void DoJackpotTriggerEvent()
         {
-            OnTriggerJackpotEventRoom2900(jackpotType, jackpotAmount, OnFinishPlayWinLineAnimation);
+            OnTriggerJackpotEventRoom2900(jackpotType, slotdata.jackpotAmount, OnFinishPlayWinLineAnimation);
         }
 
         /// <summary>Counts the total win up by this spin's win over the coin loop time.</summary>
