@@ -153,10 +153,10 @@ namespace ValbeTia.SlotMachine.Game
             CollectableSprite chosenLanguage = null;
             switch (data.localeCode)
             {
-                case Utils.LocaleCode.EN:
+                case ValbeTia.Utils.LocaleCode.EN:
                     chosenLanguage = englishCollectableSprite;
                     break;
-                case Utils.LocaleCode.CN:
+                case ValbeTia.Utils.LocaleCode.CN:
                     chosenLanguage = chineseCollectableSprite;
                     break;
             }

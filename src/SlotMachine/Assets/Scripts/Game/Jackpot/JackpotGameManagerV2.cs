@@ -86,11 +86,12 @@ namespace ValbeTia.SlotMachine.Game
             PlayJackpotBGM();
         }
 
-        protected virtual void PrepareJackpotGame(int jackpotType, int size = SELECTION_SIZE, int clickNeeded = 3)
+        //chances: places on the board; maxChoice: picks of the jackpot's type that win it
+        protected virtual void PrepareJackpotGame(int jackpotType, int chances = SELECTION_SIZE, int maxChoice = 3)
         {
             this.jackpotType = jackpotType;
             jackpotHandler = new JackpotHandler();
-            jackpotHandler.GenerateGame(jackpotType, size, clickNeeded);
+            jackpotHandler.GenerateGame(jackpotType, chances, maxChoice);
 
             ResetGame();
         }
