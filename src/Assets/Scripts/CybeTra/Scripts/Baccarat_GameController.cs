@@ -1,6 +1,5 @@
 using CybeTra.Game;
 using CybeTra.Lobby;
-using CybeTra.View;
 using System.Collections.Generic;
 using GSLibrary.Common.Connection;
 using UnityEngine;

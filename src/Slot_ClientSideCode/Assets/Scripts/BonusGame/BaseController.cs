@@ -1,6 +1,5 @@
 #define TEST
 using GSLibrary.Common.Connection;
-using GSLibrary.Slot.Item;
 using SimpleJSON;
 using System;
 using System.Collections;
