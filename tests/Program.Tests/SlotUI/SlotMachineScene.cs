@@ -32,7 +32,7 @@ namespace Program.Tests.SlotUI
             Root.SetActive(false);
             if (!withController) return;
             Controller = Root.AddComponent<SlotMachineController>();
-            Fill(Controller, Root.transform);
+            Fill(Controller, Root.transform, true);
         }
 
         public void Start()
@@ -62,7 +62,7 @@ namespace Program.Tests.SlotUI
         }
 
         /// <summary>Creates what Unity's serializer creates for a loaded object: serializable class fields and empty arrays and lists.</summary>
-        public static void Fill(object target, Transform holder, int depth = 0)
+        public static void Fill(object target, Transform holder, bool createComponents = false, int depth = 0)
         {
             if (depth > 6) return;
             for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -70,24 +70,24 @@ namespace Program.Tests.SlotUI
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    if (f.GetValue(target) != null) { if (!f.FieldType.IsValueType && f.FieldType.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(f.FieldType) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) Fill(f.GetValue(target), holder, depth + 1); continue; }
+                    if (f.GetValue(target) != null) { if (!f.FieldType.IsValueType && f.FieldType.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(f.FieldType) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) Fill(f.GetValue(target), holder, createComponents, depth + 1); continue; }
                     Type ft = f.FieldType;
                     if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft == typeof(string)) f.SetValue(target, "");
-                    else if (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Transform) && ft != typeof(RectTransform) && ft != typeof(Camera))
+                    else if (createComponents && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Transform) && ft != typeof(RectTransform) && ft != typeof(Camera))
                     {
                         var child = new GameObject(f.Name);
                         child.transform.SetParent(holder);
                         Component component = child.AddComponent(ft);
                         f.SetValue(target, component);
-                        Fill(component, child.transform, depth + 1);
+                        Fill(component, child.transform, createComponents, depth + 1);
                     }
                     else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         object value = Activator.CreateInstance(ft);
                         f.SetValue(target, value);
-                        Fill(value, holder, depth + 1);
+                        Fill(value, holder, createComponents, depth + 1);
                     }
                 }
             }

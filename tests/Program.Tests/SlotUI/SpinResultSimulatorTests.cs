@@ -50,7 +50,7 @@ namespace Program.Tests.SlotUI
             Assert.Equal(new[] { 43, 42, 41 }, reelData.symbolIds[4]);
             var winLine = ((WinLineSet[])spinResult[2])[0].winLineFormat[0];
             Assert.Equal((50, 4, 3), (winLine.coinsWin, winLine.lineIndex, winLine.symbolCount));
-            Assert.Empty(scene.Exceptions);
+            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
         }
     }
 }
