@@ -70,7 +70,7 @@ namespace UnityEngine
             foreach (Component c in original.components)
             {
                 if (c is Transform || c.destroyed) continue;
-                var cc = (Component)Activator.CreateInstance(c.GetType(), true);
+                var cc = (Component)GameObject.CreateComponent(c.GetType());
                 cc.gameObjectValue = copy;
                 copy.components.Add(cc);
                 map[c] = cc;

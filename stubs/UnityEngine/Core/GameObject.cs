@@ -52,7 +52,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             if (typeof(Transform).IsAssignableFrom(componentType)) return transformValue;
-            var c = (Component)Activator.CreateInstance(componentType, true);
+            var c = (Component)CreateComponent(componentType);
             c.gameObjectValue = this;
             components.Add(c);
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
@@ -144,6 +144,18 @@ namespace UnityEngine
         public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
+
+        // Like the engine, a script with no parameterless constructor is still created: its base's constructor runs.
+        internal static object CreateComponent(Type type)
+        {
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            if (type.GetConstructor(flags, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(type, true);
+            object o = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            Type b = type.BaseType;
+            while (b.GetConstructor(flags, null, Type.EmptyTypes, null) == null) b = b.BaseType;
+            b.GetConstructor(flags, null, Type.EmptyTypes, null).Invoke(o, null);
+            return o;
+        }
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }

@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading.Tasks;
+using GSLibrary.Common.Connection;
+using GSLibrary.Common.Security;
+using MinoDex;
+using MinoDex.Fish;
+using FrameView = MinoDex.Fish.FrameView;
+using PoolView = MinoDex.Fish.PoolView;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests.Fish
+{
+    /// <summary>
+    /// The MinoDex.Fish game's scene as the tests build it (the scene's data set by reflection), and a loopback
+    /// game server that speaks the GSSocketManager protocol: the ticket line, then AES messages a line.
+    /// </summary>
+    sealed class FishScene : IDisposable
+    {
+        public const string Key = "k3y";
+        public const int PlayerId = 7;
+
+        public readonly TcpListener server;
+        public FishDataManager manager;
+        public FishGameController controller;
+        public PoolView pool;
+        public GunView[] guns;
+        public UserInfoView[] users;
+        StreamReader reader;
+        StreamWriter writer;
+
+        public FishScene()
+        {
+            EngineLoop.Reset();
+            server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            SocketClient.ServerHost = "127.0.0.1";
+            SocketClient.ServerPort = ((IPEndPoint)server.LocalEndpoint).Port;
+
+            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            // the scene's objects come to life together, once their data is set
+            var game = new GameObject("Game");
+            game.SetActive(false);
+            var background = Add<Fish_BackgroundBehavior>(game, "Background");
+            background.tacoBg = Fill(Add<TacoMapController>(background.gameObject, "TacoMap")).gameObject;
+            Fill(background);
+            Fill(Add<Fish_GameAreaBehavior>(game, "GameArea"));
+            guns = new GunView[4];
+            users = new UserInfoView[4];
+            for (int i = 0; i < 4; i++)
+            {
+                guns[i] = Fill(Add<GunView>(game, "Gun" + (i + 1)));
+                users[i] = Fill(Add<UserInfoView>(game, "User" + (i + 1)));
+            }
+            pool = Add<PoolView>(game, "Pool");
+            Set(pool, "gunList", guns);
+            Set(pool, "userList", users);
+            Set(pool, "group1Pref", new GameObject[0]);
+            Fill(pool);
+            manager = Fill(Add<FishDataManager>(game, "FishDataManager"));
+            controller = game.AddComponent<FishGameController>();
+            Set(controller, "pv", pool);
+            Set(controller, "fv", Fill(Add<FrameView>(game, "Frame")));
+            Set(controller, "ev", Fill(Add<Fish_ErrorView>(game, "Error")));
+            game.SetActive(true);
+            EngineLoop.RunFrame();
+        }
+
+        public void Dispose() => server.Stop();
+
+        static T Add<T>(GameObject parent, string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go.AddComponent<T>();
+        }
+
+        /// <summary>The game connects with its ticket (as GameImpl.OnInitialize does) and the server takes it.</summary>
+        public void Connect()
+        {
+            manager.InitGame("203.0.113.10", 8800, Key + "##ticket");
+            Task<TcpClient> accept = server.AcceptTcpClientAsync();
+            Assert.True(Pump(() => accept.IsCompleted));
+            reader = new StreamReader(accept.Result.GetStream());
+            writer = new StreamWriter(accept.Result.GetStream()) { AutoFlush = true, NewLine = "\n" };
+            Assert.Equal(Key + "##ticket", ReadLine());
+        }
+
+        public void Send(string json)
+        {
+            writer.WriteLine(AESEncryption.ByteArrayToString(AESEncryption.AES_Encrypt(json, Key)));
+        }
+
+        /// <summary>Sends one message and runs frames until the data manager has taken it.</summary>
+        public void Deliver(string json)
+        {
+            Send(json);
+            Send("{\"actionId\":0,\"id\":9}");
+            int frames = 0;
+            Assert.True(Pump(() => ++frames > 3));
+        }
+
+        string ReadLine()
+        {
+            Task<string> line = reader.ReadLineAsync();
+            Assert.True(Pump(() => line.IsCompleted));
+            return line.Result;
+        }
+
+        /// <summary>The next request the game sends, pings left aside; null once the socket is closed.</summary>
+        public string Receive()
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (clock.ElapsedMilliseconds < 3000)
+            {
+                string line = ReadLine();
+                if (line == null) return null;
+                string json = AESEncryption.AES_Decrypt(AESEncryption.StringToByteArray(line.Trim('[', ']')), Key);
+                if (json != "{\"id\":0,\"actionId\":2,\"eventData\":[]}") return json;
+            }
+            return "(nothing but pings)";
+        }
+
+        /// <summary>Enters the room: verified, the table list answered by a join, the start data, the seat.</summary>
+        public void Enter(int credit = 1000)
+        {
+            Connect();
+            Deliver("{\"actionId\":1,\"id\":0,\"eventData\":{\"id\":" + PlayerId + ",\"username\":\"Alice\",\"credit\":" + credit
+                + ",\"serverDateTime\":\"2026-01-01\",\"setting\":[1],\"baseCurrType\":1,\"baseCurrRate\":1,\"playerCurrType\":1,\"playerCurrRate\":1,\"ctryCode\":\"MY\"}}");
+            Deliver("{\"actionId\":1,\"id\":1,\"eventData\":[]}");
+            Assert.Equal("{\"id\":1,\"actionId\":1,\"eventData\":[1,-1]}", Receive());
+            // start data: [table, ?, players (-1: none), [[roundStart, now, map], fish]]
+            Deliver("{\"actionId\":1,\"id\":2,\"eventData\":[[0,1],0,-1,[[100,110,1],[[1,\"P1\",[0,0],120,30,[[501,3,2,0,[0]]]]]]]}");
+            Assert.Equal("{\"id\":2,\"actionId\":1,\"eventData\":[]}", Receive());
+            // sit in: [code, [playerId, name, gunType, seatId, credit, angle, bet]]
+            Deliver("{\"actionId\":2,\"id\":2,\"eventData\":[0,[" + PlayerId + ",\"Alice\",1,2," + credit + ",0,10]]}");
+        }
+
+        public static bool Pump(Func<bool> condition)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (clock.ElapsedMilliseconds > 5000) return false;
+                EngineLoop.RunFrame();
+                System.Threading.Thread.Sleep(1);
+            }
+            return true;
+        }
+
+        public static T Get<T>(object target, string field)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) return (T)f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        public static void Set(object target, string field, object value)
+        {
+            for (Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>
+        /// Stands for the scene's data of one script: each engine or plug-in object that its serialized fields
+        /// name and that the scene left empty gets a blank object (arrays four of them), a child of the script's object.
+        /// </summary>
+        public static T Fill<T>(T script, int depth = 0) where T : MonoBehaviour
+        {
+            for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.GetValue(script) != null) continue;
+                    Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    if (!IsBlank(type) && !(depth < 2 && IsPart(type))) continue;
+                    if (f.FieldType.IsArray)
+                    {
+                        Array items = Array.CreateInstance(type, 4);
+                        for (int i = 0; i < 4; i++) items.SetValue(Blank(type, script.transform, f.Name + i, depth), i);
+                        f.SetValue(script, items);
+                    }
+                    else
+                    {
+                        f.SetValue(script, Blank(type, script.transform, f.Name, depth));
+                    }
+                }
+            }
+            return script;
+        }
+
+        static bool IsBlank(Type type)
+        {
+            if (type == typeof(GameObject)) return true;
+            if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract) return false;
+            string assembly = type.Assembly.GetName().Name;
+            return assembly == "UnityEngine" || assembly == "Plugins";
+        }
+
+        /// <summary>A part of a view that the scene holds under it (an effect, a panel), not one of the game's main scripts.</summary>
+        static bool IsPart(Type type)
+        {
+            return typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly.GetName().Name == "Assembly-CSharp"
+                && !new[] { typeof(PoolView), typeof(GunView), typeof(UserInfoView), typeof(FishGameController), typeof(FishDataManager), typeof(Fish_GameAreaBehavior) }.Contains(type);
+        }
+
+        static object Blank(Type type, Transform parent, string name, int depth)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent, false);
+            if (type == typeof(GameObject))
+            {
+                go.AddComponent<Animator>();
+                go.AddComponent<Button>();
+                go.AddComponent<SpriteRenderer>();
+                var gun = new GameObject("Gun");
+                gun.transform.SetParent(go.transform, false);
+                gun.AddComponent<Animator>();
+                return go;
+            }
+            if (type == typeof(Transform)) return go.transform;
+            Component c = go.AddComponent(type);
+            if (c is MonoBehaviour script && IsPart(type)) Fill(script, depth + 1);
+            return c;
+        }
+    }
+}
