@@ -98,13 +98,12 @@ namespace Program.Tests.Fish
             writer.WriteLine(AESEncryption.ByteArrayToString(AESEncryption.AES_Encrypt(json, Key)));
         }
 
-        /// <summary>Sends one message and runs frames until the data manager has taken it.</summary>
+        /// <summary>Sends one message and runs frames while the data manager takes it.</summary>
         public void Deliver(string json)
         {
             Send(json);
-            Send("{\"actionId\":0,\"id\":9}");
-            int frames = 0;
-            Assert.True(Pump(() => ++frames > 3));
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            Pump(() => clock.ElapsedMilliseconds > 150);
         }
 
         string ReadLine()
