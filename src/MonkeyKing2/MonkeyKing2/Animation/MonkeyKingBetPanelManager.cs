@@ -657,7 +657,7 @@ namespace ValbeTia.Arcade.MonkeyKing
 		public void ChangeLanguage(LanguageData manager)
 		{
 			roundTitleTxt.GetComponent<Text>().text = manager.ac_0001_BetPanel_round;
-			string locale = LanguageManager.Locale;
+			LocaleCode locale = LanguageManager.Locale;
 			if (locale == LocaleCode.CN) {
 				betImg.GetComponent<Image>().sprite = spriteCN[0];
 				winImg.GetComponent<Image>().sprite = spriteCN[1];

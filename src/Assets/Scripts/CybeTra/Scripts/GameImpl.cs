@@ -50,9 +50,9 @@ namespace CybeTra
 
             Debug.Log("On Init : " + code);
             dataManager.InitGame(url,port, ticket);
-            if (this.languageCode == 0) GenerationD.Localization.Localization.language = "En";
-            else if (this.languageCode == 1)GenerationD.Localization.Localization.language = "Cn";
-            else GenerationD.Localization.Localization.language = "En";
+            if (this.languageCode == 0) WelleNia.Localization.Localization.language = "En";
+            else if (this.languageCode == 1)WelleNia.Localization.Localization.language = "Cn";
+            else WelleNia.Localization.Localization.language = "En";
             FindObjectOfType<Baccarat_MusicController>().SetMusicVolume(this.musicVolume);
 
             GetFullScreen();
