@@ -9,7 +9,7 @@ namespace ValbeTia.SlotMachine.Game
     /// dealt by the JackpotHandler and fills a medal of that type on the status bar (three a type, grand first);
     /// the third medal of the server's jackpot shows the win.
     /// </summary>
-    public abstract class Room400FlipThreeJackpotGame : JackpotGameManager, ILanguageManager
+    public class Room400FlipThreeJackpotGame : JackpotGameManager, ILanguageManager
     {
         public const int MEDALS_PER_TYPE = 3;
 
@@ -150,9 +150,23 @@ namespace ValbeTia.SlotMachine.Game
             return timeDelayToShowAMedal;
         }
 
-        protected abstract string GetStatusProgressSprite(int index);
-        protected abstract string GetFlippedSprite(int index);
-        protected abstract string GetUnselectedSprite();
+        // room 400's own ice-block game; rooms 600 and 800 override these with their sprites
+        protected virtual string GetStatusProgressSprite(int index)
+        {
+            string[] statusProgress = new string[] { "grand", "major", "minor", "mini" };
+            return statusProgress[index];
+        }
+
+        protected virtual string GetFlippedSprite(int index)
+        {
+            string[] flippedSprites = new string[] { "grand-coin", "major-coin", "minor-coin", "mini-coin" };
+            return flippedSprites[index];
+        }
+
+        protected virtual string GetUnselectedSprite()
+        {
+            return "ice-block";
+        }
 
         protected virtual void ResetStatusSprite(GameObject medalObj)
         {
