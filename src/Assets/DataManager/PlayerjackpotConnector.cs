@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using DrataVik.StarterPack.Net.BaseConnector;
+using DrataVik.StarterPack.Net;
 using SimpleJSON;
 using ValbeTia.Lobby.Model;
 using ValbeTia.Net.LobbyService;

@@ -1,0 +1,48 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace ValbeTia.OneGame.Core
+{
+    /// <summary>
+    /// Fetches a game room's asset bundles: each bundle's url with its version through WWW. A loaded bundle is kept
+    /// until Unload; a download only fetches it. downloadGameWWW is the last request, null when it failed.
+    /// </summary>
+    public class AssetBundleManager
+    {
+        public enum ActionType
+        {
+            load,
+            download
+        }
+
+        private static readonly Dictionary<string, byte[]> loadedBundles = new Dictionary<string, byte[]>();
+
+        public WWW downloadGameWWW;
+
+        public IEnumerator LoadOrDownloadAssetBundle(string url, int version, ActionType actionType)
+        {
+            string bundleUrl = url + "?" + version;
+            if (actionType == ActionType.load && loadedBundles.ContainsKey(bundleUrl))
+                yield break;
+
+            downloadGameWWW = new WWW(bundleUrl);
+            yield return downloadGameWWW;
+
+            if (!string.IsNullOrEmpty(downloadGameWWW.error))
+            {
+                Debug.LogError("Asset bundle " + bundleUrl + " failed: " + downloadGameWWW.error);
+                downloadGameWWW = null;
+                yield break;
+            }
+
+            if (actionType == ActionType.load)
+                loadedBundles[bundleUrl] = downloadGameWWW.bytes;
+        }
+
+        public static void Unload()
+        {
+            loadedBundles.Clear();
+        }
+    }
+}
