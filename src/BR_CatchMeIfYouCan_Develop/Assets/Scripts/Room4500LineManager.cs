@@ -4,7 +4,7 @@ namespace ValbeTia.SlotMachine
     using System.Collections.Generic;
     using Model;
     using UnityEngine;
-    using Utils;
+    using ValbeTia.Utils;
 
     using ValbeTia.SlotMachine.Sound;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine
 {
@@ -106,7 +107,7 @@ namespace ValbeTia.SlotMachine
             return GameServerExtension.JackpotName(OneSGameServer.GameServer.P059);
         }
         
-        public void ChangeLanguage(Utils.LanguageData data){
+        public void ChangeLanguage(ValbeTia.Utils.LanguageData data){
 	        foreach(var sp in freespinObj) {
 		        sp.sprite = freespinTxt[(int)data.localeCode];
 	        }

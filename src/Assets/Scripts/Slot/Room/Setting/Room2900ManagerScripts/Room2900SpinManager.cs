@@ -1,6 +1,7 @@
 using System.Collections;
 using SimpleJSON;
 using UnityEngine;
+using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine
 {

@@ -5,7 +5,7 @@ namespace ValbeTia.SlotMachine
     using System;
     using System.Collections;
     using UnityEngine;
-    using Utils;
+    using ValbeTia.Utils;
     using Sound;
 
     public class Room2300SpinManager : ReelSpinManagerV2, ILanguageManager

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Model;
 
 namespace ValbeTia.SlotMachine
@@ -199,7 +200,7 @@ namespace ValbeTia.SlotMachine
 
         #endregion
 
-        public void ChangeLanguage(Utils.LanguageData data)
+        public void ChangeLanguage(ValbeTia.Utils.LanguageData data)
         {
             foreach (var item in lineLanguageObject)
             {
