@@ -192,12 +192,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
         {
             switch (this.currentGameType)
             {
-                case GameModeType.BASE:
+                case GameModeType.normal:
                     StartCoroutine(this.DelayStateChange(targetState));
                     break;
 
-                case GameModeType.Bonus:
-                case GameModeType.FreeSpin:
+                case GameModeType.superBonus:
+                case GameModeType.freeGame:
                     this.StartCoroutine(this.onWaitManagerPresent(targetState));
                     break;
             }

@@ -25,7 +25,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             }
         }
 
-        [SerializeField] private int[] extraWildIds;
+        [SerializeField] private int[] triggerIds;
         [SerializeField] private float prePresentDelay;
 
         private List<ExtraWildReelPresentProperties> presentPropertieses = new List<ExtraWildReelPresentProperties>();
@@ -33,6 +33,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
         private string triggerKey;
 
         public string TriggerKey => triggerKey;
+        protected int[] TriggerIds => triggerIds;
 
         public void SetPrePresentDelay(float delay)
         {
@@ -62,7 +63,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 ReelObjectSymbol[] symbolObjects = presentProperties.reelPropertieses[i].SymbolObjects;
                 for (int j = 0; j < symbolObjects.Length; j++)
                 {
-                    if (extraWildIds != null && System.Array.IndexOf(extraWildIds, symbolObjects[j].Id) >= 0)
+                    if (triggerIds != null && System.Array.IndexOf(triggerIds, symbolObjects[j].Id) >= 0)
                     {
                         presentPropertieses.Add(new ExtraWildReelPresentProperties(symbolObjects[j].Id, symbolObjects[j].transform.position, new Vector2(i, j)));
                     }
