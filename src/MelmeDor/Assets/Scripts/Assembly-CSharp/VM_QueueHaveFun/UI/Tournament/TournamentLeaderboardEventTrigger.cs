@@ -40,7 +40,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 
         public void OnCrucialEventTriggered(object[] parameters)
         {
-            TournamentPlayerActionType tpat = TournamentPlayerActionType.None;
+            TournamentPlayerActionType tpat = TournamentPlayerActionType.NoChanged;
             CrucialEventConditionChecker.CrucialEventType eventType = (CrucialEventConditionChecker.CrucialEventType) parameters[0];
             switch (eventType)
             {
@@ -68,7 +68,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
                     break;
             }
 
-            if (tpat != TournamentPlayerActionType.None && smc.GetTournamentHandler.TournamentEnabled)
+            if (tpat != TournamentPlayerActionType.NoChanged && smc.GetTournamentHandler.TournamentEnabled)
             {
                 smc.GetTournamentHandler.SetPlayerAction(tpat);
             }
