@@ -31,20 +31,40 @@ namespace Program.Tests.Fish
             {
                 scene.Enter();
                 GunView gun = scene.guns[1];
-                var bullet = new GameObject("Bullet");
-                bullet.AddComponent<SpriteRenderer>();
-                FishScene.Set(bullet.AddComponent<Fish_BulletBehavior>(), "speed", 5f);
-                FishScene.Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
-
                 gun.ToggleAutoShot();
                 string shot = scene.Receive();
                 gun.ToggleAutoShot();
 
                 Assert.StartsWith("{\"id\":2,\"actionId\":4,\"eventData\":[0,1,10,", shot);
-                Fish_BulletBehavior flying = Object.FindObjectsOfType<Fish_BulletBehavior>().Single(b => b.gameObject != bullet);
+                Fish_BulletBehavior flying = Object.FindObjectsOfType<Fish_BulletBehavior>().First(b => b.transform.position.y < 500f);
                 Vector3 start = flying.transform.position;
-                EngineLoop.Run(10);
-                Assert.True(flying.transform.position != start);
+                EngineLoop.Run(3);
+                Assert.True(flying == null || flying.transform.position != start);
+            }
+        }
+
+        [Fact]
+        public void ABulletThatHitsAFishSendsTheHitAndTheServersStatusKillsItAndPaysOut()
+        {
+            using (var scene = new FishScene())
+            {
+                scene.Enter();
+                Assert.True(FishScene.Pump(() => Object.FindObjectsOfType<FishBehavior>().Any(f => f.fish != null && f.fish.targetId == 501)));
+                FishBehavior fish = Object.FindObjectsOfType<FishBehavior>().Single(f => f.fish != null && f.fish.targetId == 501);
+
+                GunView gun = scene.guns[1];
+                gun.ToggleAutoShot();
+                string hit = scene.Receive();
+                while (hit != null && hit.StartsWith("{\"id\":2,\"actionId\":4,")) hit = scene.Receive();
+                gun.ToggleAutoShot();
+                Assert.Matches("^\\{\"id\":2,\"actionId\":5,\"eventData\":\\[\\d+,\\[501\\]\\]\\}$", hit);
+
+                // fish status: [player, shot, credit after the payout, [[id, type, life, alive, payout, special]], count]
+                scene.Deliver("{\"actionId\":5,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",1,1030,[[501,3,0,0,30,[]]],1]}");
+                Assert.True(fish.isDeath);
+                Assert.Equal(1030, scene.users[1].balance);
+                EngineLoop.Run(70);
+                Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "30");
             }
         }
 

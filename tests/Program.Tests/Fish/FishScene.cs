@@ -39,6 +39,7 @@ namespace Program.Tests.Fish
         public FishScene()
         {
             EngineLoop.Reset();
+            prefabs = null;
             server = new TcpListener(IPAddress.Loopback, 0);
             server.Start();
             SocketClient.ServerHost = "127.0.0.1";
@@ -51,7 +52,7 @@ namespace Program.Tests.Fish
             var background = Add<Fish_BackgroundBehavior>(game, "Background");
             background.tacoBg = Fill(Add<TacoMapController>(background.gameObject, "TacoMap")).gameObject;
             Fill(background);
-            Fill(Add<Fish_GameAreaBehavior>(game, "GameArea"));
+            Fish_GameAreaBehavior area = Fill(Add<Fish_GameAreaBehavior>(game, "GameArea"));
             guns = new GunView[4];
             users = new UserInfoView[4];
             for (int i = 0; i < 4; i++)
@@ -62,8 +63,26 @@ namespace Program.Tests.Fish
             pool = Add<PoolView>(game, "Pool");
             Set(pool, "gunList", guns);
             Set(pool, "userList", users);
-            Set(pool, "group1Pref", new GameObject[0]);
+            Set(pool, "group1Pref", new[] { FishGroupPrefab(3) });
+            var payoutText = Prefab("PayoutText");
+            payoutText.AddComponent<Text>();
+            pool.payoutTextPrefab = new[] { payoutText, payoutText, payoutText, payoutText };
             Fill(pool);
+            // the route L0 runs from left to right across the middle of the sea
+            Get<Transform>(pool.rc, "leftPoint").localPosition = new Vector3(-1f, 0f, 0f);
+            Get<Transform>(pool.rc, "rightPoint").localPosition = new Vector3(1f, 0f, 0f);
+            // the sea: fish inside it can be hit
+            area.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100f, 100f);
+            area.GetComponent<BoxCollider2D>().isTrigger = true;
+            area.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+            // each gun fires bullets whose net collects the fish it touches
+            GameObject bullet = Prefab("Bullet");
+            bullet.AddComponent<SpriteRenderer>();
+            FishScene.Set(bullet.AddComponent<Fish_BulletBehavior>(), "speed", 5f);
+            GameObject net = Prefab("Net");
+            net.AddComponent<NetBehavior>();
+            bullet.GetComponent<Fish_BulletBehavior>().explosivePrefab = net;
+            foreach (GunView gun in guns) Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
             manager = Fill(Add<FishDataManager>(game, "FishDataManager"));
             controller = game.AddComponent<FishGameController>();
             Set(controller, "pv", pool);
@@ -74,6 +93,39 @@ namespace Program.Tests.Fish
         }
 
         public void Dispose() => server.Stop();
+
+        static GameObject prefabs;
+
+        /// <summary>A prefab: active itself, kept under an inactive holder so that only its clones live; a trigger collider on a kinematic body.</summary>
+        static GameObject Prefab(string name)
+        {
+            if (prefabs == null)
+            {
+                prefabs = new GameObject("Prefabs");
+                prefabs.SetActive(false);
+            }
+            var go = new GameObject(name);
+            go.transform.SetParent(prefabs.transform, false);
+            go.AddComponent<BoxCollider2D>().isTrigger = true;
+            go.AddComponent<Rigidbody2D>().isKinematic = true;
+            return go;
+        }
+
+        /// <summary>A group of one fish of the type, its collider tagged Fish.</summary>
+        static GameObject FishGroupPrefab(int fishType)
+        {
+            // active, as the pool looks into it for its fish; far from the sea and with no body, it meets nothing
+            var group = new GameObject("Group" + fishType);
+            group.transform.position = new Vector3(3000f, 0f, 0f);
+            var fish = new GameObject("Fish") { tag = "Fish" };
+            fish.transform.SetParent(group.transform, false);
+            fish.AddComponent<Animator>();
+            fish.AddComponent<SpriteRenderer>();
+            fish.AddComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+            Set(fish.AddComponent<FishBehavior>(), "fishType", fishType);
+            group.AddComponent<GroupBehavior>();
+            return group;
+        }
 
         static T Add<T>(GameObject parent, string name) where T : Component
         {
@@ -136,7 +188,7 @@ namespace Program.Tests.Fish
             Deliver("{\"actionId\":1,\"id\":1,\"eventData\":[]}");
             Assert.Equal("{\"id\":1,\"actionId\":1,\"eventData\":[1,-1]}", Receive());
             // start data: [table, ?, players (-1: none), [[roundStart, now, map], fish]]
-            Deliver("{\"actionId\":1,\"id\":2,\"eventData\":[[0,1],0,-1,[[100,110,1],[[1,\"P1\",[0,0],120,30,[[501,3,2,0,[0]]]]]]]}");
+            Deliver("{\"actionId\":1,\"id\":2,\"eventData\":[[0,1],0,-1,[[100,110,1],[[1,\"L0\",[0,0],10.05,30,[[501,3,2,0,[0]]]]]]]}");
             Assert.Equal("{\"id\":2,\"actionId\":1,\"eventData\":[]}", Receive());
             // sit in: [code, [playerId, name, gunType, seatId, credit, angle, bet]]
             Deliver("{\"actionId\":2,\"id\":2,\"eventData\":[0,[" + PlayerId + ",\"Alice\",1,2," + credit + ",0,10]]}");
