@@ -36,7 +36,7 @@ namespace Program.Tests.Fish
                 gun.ToggleAutoShot();
 
                 Assert.StartsWith("{\"id\":2,\"actionId\":4,\"eventData\":[0,1,10,", shot);
-                Fish_BulletBehavior flying = Object.FindObjectsOfType<Fish_BulletBehavior>().First(b => b.transform.position.y < 500f);
+                Fish_BulletBehavior flying = Object.FindObjectsOfType<Fish_BulletBehavior>().First(b => b.gameObject.activeInHierarchy);
                 Vector3 start = flying.transform.position;
                 EngineLoop.Run(3);
                 Assert.True(flying == null || flying.transform.position != start);
@@ -85,6 +85,25 @@ namespace Program.Tests.Fish
                 GameObject[] guns = FishScene.Get<GameObject[]>(gun, "gunType");
                 Assert.True(guns[1].activeSelf);
                 Assert.False(guns[0].activeSelf);
+            }
+        }
+
+        [Fact]
+        public void TheServersLaserShowsTheShotButtonsAndItsShotIsSentAsALaserShot()
+        {
+            using (var scene = new FishScene())
+            {
+                scene.Enter();
+                GunView gun = scene.guns[1];
+                Button[] shotButtons = FishScene.Get<Button[]>(gun, "shotButton");
+                Assert.DoesNotContain(shotButtons, b => b.gameObject.activeSelf);
+
+                scene.Deliver("{\"actionId\":9,\"id\":2,\"eventData\":[" + FishScene.PlayerId + "," + (int)Fish_GunType.Laser + "]}");
+                Assert.All(shotButtons, b => Assert.True(b.gameObject.activeSelf));
+
+                shotButtons[0].onClick.Invoke();
+                Assert.StartsWith("{\"id\":2,\"actionId\":4,\"eventData\":[0," + (int)Fish_GunType.Laser + ",10,", scene.Receive());
+                Assert.Contains(Object.FindObjectsOfType<Fish_LaserBulletBehavior>(), b => b.gameObject.activeInHierarchy);
             }
         }
 

@@ -82,7 +82,14 @@ namespace Program.Tests.Fish
             GameObject net = Prefab("Net");
             net.AddComponent<NetBehavior>();
             bullet.GetComponent<Fish_BulletBehavior>().explosivePrefab = net;
-            foreach (GunView gun in guns) Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
+            GameObject laser = Prefab("LaserBullet");
+            laser.AddComponent<Fish_LaserBulletBehavior>();
+            foreach (GunView gun in guns)
+            {
+                Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
+                Get<Fish_LaserEffect>(gun, "laserBase").bulletPerfab = laser;
+                Get<Fish_LaserEffect>(gun, "laserBase").gv = gun;
+            }
             manager = Fill(Add<FishDataManager>(game, "FishDataManager"));
             controller = game.AddComponent<FishGameController>();
             Set(controller, "pv", pool);
@@ -285,6 +292,7 @@ namespace Program.Tests.Fish
                 return go;
             }
             if (type == typeof(Transform)) return go.transform;
+            if (IsPart(type)) go.AddComponent<Animator>();
             Component c = go.AddComponent(type);
             if (c is MonoBehaviour script && IsPart(type)) Fill(script, depth + 1);
             return c;
