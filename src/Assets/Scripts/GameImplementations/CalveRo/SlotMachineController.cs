@@ -4,13 +4,9 @@ using Newtonsoft.Json.Linq;
 using DrataVik.Slot;
 using Shell.Stucture;
 using SimpleJSON;
-using TapNation.Json;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.DataManagement;
 using ValbeTia.SlotMachine.UnityUI;
-using ValbeTia.SlotMachine.UnityUI.CheatEngine;
-using ValbeTia.SlotMachine.UnityUI.CountDown;
 using ValbeTia.SlotMachine.UnityUI.ErrorMessage;
 using ValbeTia.SlotMachine.UnityUI.Line;
 using ValbeTia.SlotMachine.UnityUI.PayTable;
@@ -113,7 +109,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 slotDataHandler.UpdateRespinAccumulateWinAmount(SlotDataController.WinData.WinIdentifier.BonusGame);   
             }
 
-            mainLayoutHandler.CurrentPlayBarInterface.SetWinAmountText(slotDataHandler.TotalWin);
+            mainLayoutHandler.CurrentPlayBarInterface.SetWinAmountText(slotDataHandler.TotalWin, 0);
         }
 
         private void ProcessBonusGameResult(NetworkRequestHandler.RequestType requestType,

@@ -94,6 +94,7 @@ namespace ValbeTia.SlotMachine
         public GameAudioManager audioManager;
         public SM_PlayControllerManager playController;
         public SM_FreeSpinControllerManager freeSpinPlayController;
+        public InitialSymbolsPresenter initialSymbolsPresenter;
         public CustomOption customOption = new CustomOption();
         public PersonalizeBetLimit personalizeBetLimit = new PersonalizeBetLimit();
         public string protocolVersion = "1.0";
@@ -265,7 +266,7 @@ namespace ValbeTia.SlotMachine
             return 5;
         }
 
-        public int LastCol()
+        public virtual int LastCol()
         {
             return Cols() - 1;
         }
@@ -285,5 +286,16 @@ namespace ValbeTia.SlotMachine
             }
         }
         #endregion
+
+        /// <summary>Starts the reels' spinning sound; the spin managers stop it when the reels stop.</summary>
+        public virtual AudioSource PlaySpinningSfx()
+        {
+            return audioManager.PlayCustomSFXAudioSource(audioManager.clip.spinSfx, true);
+        }
+
+        public virtual AudioSource PlaySpinningSfxInFreeSpinMode()
+        {
+            return PlaySpinningSfx();
+        }
     }
 }

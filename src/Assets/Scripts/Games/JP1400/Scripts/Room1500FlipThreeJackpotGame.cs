@@ -146,17 +146,17 @@ namespace ValbeTia.SlotMachine.Game
             jackpotAnimation.GetComponent<Room1500JackpotWinAnimation>().ActivateJackpotAnimation(jackpotType, jackpotWinAmount, onCompleteAction);
         }
 
-        public override void ChangeLanguage(Utils.LanguageData data)
+        public override void ChangeLanguage(ValbeTia.Utils.LanguageData data)
         {
             base.ChangeLanguage(data);
 
             CollectableSprite chosenLanguage = null;
             switch (data.localeCode)
             {
-                case Utils.LocaleCode.EN:
+                case ValbeTia.Utils.LocaleCode.EN:
                     chosenLanguage = englishCollectableSprite;
                     break;
-                case Utils.LocaleCode.CN:
+                case ValbeTia.Utils.LocaleCode.CN:
                     chosenLanguage = chineseCollectableSprite;
                     break;
             }

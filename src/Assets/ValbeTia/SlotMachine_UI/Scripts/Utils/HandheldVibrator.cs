@@ -1,7 +1,7 @@
 using UnityEngine;
 
 using Shell.Stucture;
-using ValbeTia.SlotMachine.Integrate;
+using Integrate;
 
 namespace ValbeTia.SlotMachine.UnityUI.Utils
 {

@@ -1,0 +1,117 @@
+using System.Text;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.Networking;
+using DrataVik.StarterPack.Net;
+using ValbeTia.Net;
+using ValbeTia.Lobby;
+using ValbeTia.Net.LobbyService;
+using ValbeTia.Net.MobileService;
+using Xunit;
+using Lobby = ValbeTia.SlotMachine.DataManager;
+
+namespace Program.Tests.GameServer
+{
+    /// <summary>The lobby's jobs against the stand-in, through the lobby connectors.</summary>
+    [Collection("Engine")]
+    public class LobbyJobTests
+    {
+        readonly Answers answers = new Answers();
+
+        /// <summary>The lobby as the app starts it: the version service hands out the lobby service's address and calls; then the player logs in.</summary>
+        Lobby LogIn(string playerId)
+        {
+            var lobby = new GameObject("DataManager").AddComponent<Lobby>();
+            lobby.serviceManager = new Lobby.GameServicesManager();
+            answers.Run(lobby, new VersionConnector { RequestLobbyInfo = true });
+            Assert.EndsWith("/LobbyService/MobileLobbyWS.svc/", lobby.serviceManager.lobbyServiceUrl);
+
+            var login = new LoginConnector();
+            login.SetParam(new LoginConnector.PlayerLoginRequest { playerLoginId = playerId, playerPassword = "pw", appKey = "calmebex" });
+            JSONNode session = answers.Run(lobby, login);
+            Assert.Equal(200, session["details"]["status"].AsInt);
+            lobby.lobbyToken = session["details"]["token"];
+            lobby.operatorId = session["player"]["operatorId"];
+            return lobby;
+        }
+
+        /// <summary>The game login as the lobby posts it when a room is opened: the game's address and a ticket onto it.</summary>
+        static JSONNode GameLogin(Lobby lobby, string gameId)
+        {
+            var body = new JSONObject();
+            body.Add("clientType", 2);
+            body.Add("gameId", gameId);
+            body.Add("opId", lobby.operatorId);
+            body.Add("token", lobby.lobbyToken);
+            var request = new UnityWebRequest(lobby.serviceManager.lobbyServiceUrl + lobby.serviceManager.lobbyServiceApiDict[Lobby.GameServicesManager.LobbyServiceAPI.gamelogin], "POST");
+            request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body.ToString()));
+            request.downloadHandler = new DownloadHandlerBuffer();
+            UnityWebRequestAsyncOperation sent = request.SendWebRequest();
+            Loopback.Pump(() => sent.isDone);
+            return JSON.Parse(request.downloadHandler.text)["gameLogin"];
+        }
+
+        [Fact]
+        public void ALoggedInPlayerLaunchesAGameWhoseTicketOpensTheGameSocketWithTheLobbyBalance()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                Lobby lobby = LogIn("P200");
+                JSONNode info = answers.Run(lobby, new PlayerInfoConnector());
+                Assert.Equal("P200", (string)info["player"]["playerId"]);
+
+                JSONNode gameLogin = GameLogin(lobby, "700001");
+
+                SocketDataManager game = SocketDataManager.Connect(gameLogin["gameToken"]);
+                Assert.Equal(info["player"]["coinsBalance"].AsDouble, game.Next(0, 1)["eventData"]["credit"].AsDouble);
+                Assert.Equal("127.0.0.1:" + host.Socket.Port, (string)gameLogin["url"]);
+            }
+            finally { host.Stop(); }
+        }
+
+        [Fact]
+        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShowUntilCashOutAndLogoutEndTheSession()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                Lobby lobby = LogIn("P300");
+                JSONNode gameLogin = GameLogin(lobby, "700009");
+                BaseConnector.GameServiceUrl = gameLogin["url"];
+
+                var slotLogin = new SlotLoginConnector();
+                slotLogin.SetParam(new SlotLoginConnector.LoginRequest { ProtocolVersion = "1.0", SlotId = "700009", Client = 2, SessionId = gameLogin["gameToken"] });
+                SlotLoginConnector.Response session = slotLogin.Resolve(answers.Run(lobby, slotLogin).ToString());
+                Assert.Equal(200, session.Status);
+                Assert.Equal(10000, session.TotalCoins);
+
+                var spin = new SlotSpinConnector();
+                spin.SetParam(new SlotSpinConnector.SpinRequest { ProtocolVersion = "1.0", SessionId = session.SessionId, Client = 2, SlotId = 700009, BetValue = 1, LineBet = 2, TotalLines = 25 });
+                JSONNode result = answers.Run(lobby, spin);
+                Assert.Equal(200, result["Status"].AsInt);
+                Assert.Equal(5, result["SpinResult"].Count);
+                Assert.Equal(3, result["SpinResult"][0]["Symbols"].Count);
+                double win = 0;
+                foreach (JSONNode line in result["WinningLines"].AsArray) win += line["CoinsWin"].AsDouble;
+                Assert.Equal(win, result["TotalCoinsWin"].AsDouble);
+                double balance = 10000 - 50 + win;
+                Assert.Equal(balance, result["TotalCoins"].AsDouble);
+
+                Assert.Equal(balance, answers.Run(lobby, new PlayerBalanceConnector())["player"]["coinsBalance"].AsDouble);
+                JSONNode statement = answers.Run(lobby, new PlayerStatementConnector())["statement"][0];
+                Assert.Equal("50", (string)statement["TotalBetsAmount"]);
+                Assert.Equal(1, statement["TotalGames"].AsInt);
+
+                var cashOut = new CashOutConnector();
+                cashOut.SetParam(new CashOutConnector.Request { token = lobby.lobbyToken, opId = lobby.operatorId, clientType = "2" });
+                Assert.Equal(balance, answers.Run(lobby, cashOut)["player"]["balance"].AsDouble);
+                Assert.Equal(0, answers.Run(lobby, new PlayerBalanceConnector())["player"]["coinsBalance"].AsDouble);
+
+                Assert.Equal(200, answers.Run(lobby, new PlayerLogoutConnector())["details"]["status"].AsInt);
+                Assert.Equal(401, answers.Run(lobby, new PlayerBalanceConnector())["details"]["status"].AsInt);
+            }
+            finally { host.Stop(); }
+        }
+    }
+}
