@@ -64,7 +64,7 @@ namespace Fenrivia.Slot
             }
         }
 
-        public static void DoUpdateLines(int lines,bool isClear,bool isFirst)
+        public static void DoUpdateLines(int lines,bool isClear = false,bool isFirst = false)
         {
             if (OnUpdateLines != null)
             {
@@ -72,7 +72,7 @@ namespace Fenrivia.Slot
             }
         }
 
-        public static void DoUpdateFrames(int lines, int i, int j, bool isClear)
+        public static void DoUpdateFrames(int lines, int i, int j, bool isClear = false)
         {
             if (OnUpdateFrames != null)
             {

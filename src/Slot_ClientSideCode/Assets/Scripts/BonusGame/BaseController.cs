@@ -113,7 +113,7 @@ namespace Fenrivia.Slot
         {
             if (dataManager != null)
             {
-                dataManager.DestroyThisDataManager();
+                dataManager.CleanUp();
             }
         }
         #endregion
@@ -196,8 +196,8 @@ namespace Fenrivia.Slot
             {
                 BaseSoundMainView.instance.CheckIsPlaySpinBgm();
             }
-            BaseSoundMainView.instance.PlaySymbolEffect();
-            panelMainView.WinPanelUpdateValue(0);
+            BaseSoundMainView.instance.PlaySymbolEffect(null, false);
+            panelMainView.WinPanelUpdateValue(0, 0);
             if (dataManager == null)
             {
                 dataManager = FindObjectOfType<SlotDataManager>();
@@ -649,7 +649,7 @@ namespace Fenrivia.Slot
         /// </summary>    
         public virtual void ReelStop()
         {
-            BaseSoundMainView.instance.PlayClimaxEffect();
+            BaseSoundMainView.instance.PlayClimaxEffect(null, false, false);
             BaseSoundMainView.instance.PlayReelEffect(false);
 
             if (!enterFreeSpin)
@@ -936,7 +936,7 @@ namespace Fenrivia.Slot
                 freeSpinMainView.ChangeIntoFreeSpinMode();
             }
 
-            BaseSoundMainView.instance.PlayPopUpEffect();
+            BaseSoundMainView.instance.PlayPopUpEffect(null, false, false);
             BaseSoundMainView.instance.SwitchAmbience(1);
             BaseSoundMainView.instance.SwitchBGM(1);
             BaseSoundMainView.instance.EnableFreeSpinBGM(true);
