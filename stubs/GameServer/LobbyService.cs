@@ -20,7 +20,7 @@ namespace GameServer
             new[] { "700004", "Horse Racing", "HorseRacing", "horseracing", "0" },
             new[] { "700005", "Fenrivia Slot", "FenriviaSlot", "fenrivia", "25" },
             new[] { "700009", "Slot", "SlotMachine", "slot", "25" },
-            new[] { "700010", "Monkey King", "MonkeyKing", "monkeyking", "0" },
+            new[] { "AC001", "Monkey King", "MonkeyKing", "monkeyking", "0" },
         };
 
         readonly GameHost host;

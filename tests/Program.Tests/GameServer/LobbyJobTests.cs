@@ -1,11 +1,10 @@
-using System.Text;
 using SimpleJSON;
 using UnityEngine;
-using UnityEngine.Networking;
 using DrataVik.StarterPack.Net;
 using ValbeTia.Net;
 using ValbeTia.Lobby;
 using ValbeTia.Net.LobbyService;
+using ValbeTia.Arcade.MonkeyKing;
 using ValbeTia.Net.MobileService;
 using Xunit;
 using Lobby = ValbeTia.SlotMachine.DataManager;
@@ -35,20 +34,12 @@ namespace Program.Tests.GameServer
             return lobby;
         }
 
-        /// <summary>The game login as the lobby posts it when a room is opened: the game's address and a ticket onto it.</summary>
-        static JSONNode GameLogin(Lobby lobby, string gameId)
+        /// <summary>The game login as the lobby sends it when a room is opened: the game's address and a ticket onto it.</summary>
+        JSONNode GameLogin(Lobby lobby, string gameId)
         {
-            var body = new JSONObject();
-            body.Add("clientType", 2);
-            body.Add("gameId", gameId);
-            body.Add("opId", lobby.operatorId);
-            body.Add("token", lobby.lobbyToken);
-            var request = new UnityWebRequest(lobby.serviceManager.lobbyServiceUrl + lobby.serviceManager.lobbyServiceApiDict[Lobby.GameServicesManager.LobbyServiceAPI.gamelogin], "POST");
-            request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(body.ToString()));
-            request.downloadHandler = new DownloadHandlerBuffer();
-            UnityWebRequestAsyncOperation sent = request.SendWebRequest();
-            Loopback.Pump(() => sent.isDone);
-            return JSON.Parse(request.downloadHandler.text)["gameLogin"];
+            var gameLogin = new GameLoginConnector();
+            gameLogin.SetGameData(lobby.lobbyToken, gameId, lobby.operatorId, 2);
+            return answers.Run(lobby, gameLogin)["gameLogin"];
         }
 
         [Fact]
