@@ -46,5 +46,36 @@ namespace Program.Tests.GameServer
             }
             finally { host.Stop(); }
         }
+    
+        [Fact]
+        public void AFunkyMonkeyBetRunsTheServersClimbAndPaysThePairAndTheSideBet()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                EngineLoop.Reset();
+                FunkyMonkeyScene.Scene s = FunkyMonkeyScene.Build();
+                s.data.InitGame("203.0.113.20", 8800, host.IssueTicket("P500", "arcade"), 1);
+                Loopback.Pump(() => Shown(s.bet.betButtonComponent[17].multiplyObj) != "");
+                Assert.Equal("10,000", s.credit.text);
+                int pairOdds = int.Parse(Shown(s.bet.betButtonComponent[5].multiplyObj).TrimStart('x'));
+                int sideOdds = int.Parse(Shown(s.bet.betButtonComponent[16].multiplyObj).TrimStart('x'));
+
+                Click(s.bet.betButtonComponent[5].buttonObj);
+                Click(s.bet.betButtonComponent[16].buttonObj);
+                Click(s.bet.actionButton[2]);
+                Assert.Equal("100", Shown(s.totalBet));
+                Loopback.Pump(() => Shown(s.history.historyComponent[0].winningTxt) != "");
+
+                double balance = host.Accounts.Login("P500").Balance;
+                double payout = balance - 9900;
+                Loopback.Pump(() => Shown(s.totalWin) == payout.ToString(), 20000);
+                string[] pair = Shown(s.history.historyComponent[0].winningTxt).Split('-');
+                double sidePayout = payout - (pair[0] == "2" && pair[1] == "3" ? 50 * pairOdds : 0);
+                Assert.Contains(sidePayout, new double[] { 0, 50 * sideOdds });
+                Loopback.Pump(() => s.credit.text == balance.ToString("N0"));
+            }
+            finally { host.Stop(); }
+        }
     }
 }
