@@ -1,4 +1,4 @@
-// Stand-in for the game servers: the Monkey King arcade API (login, game, bet, result, statement). Each round draws
+// Stand-in for the game servers: the Monkey King arcade API (login, game, bet, result, betinfo: the statement). Each round draws
 // a random icon on the wheel and a side result (B, P, T); bets are taken from the balance and paid from the payout list.
 using System;
 using System.Collections.Generic;
@@ -52,6 +52,7 @@ namespace GameServer
                     case "game": return Game(player, token);
                     case "bet": return Bet(player, token, call.Body);
                     case "result": return Result(player, token, (int?)call.Body["RoundID"] ?? -1);
+                    case "betinfo":
                     case "statement": return Reply(Success, token, new JObject { ["BetHistory"] = new JArray(player.Statement) });
                     default: return null;
                 }

@@ -4,7 +4,7 @@ using DrataVik.StarterPack.Net;
 using ValbeTia.Net;
 using ValbeTia.Lobby;
 using ValbeTia.Net.LobbyService;
-using ValbeTia.Arcade.MonkeyKing;
+using GameLoginConnector = ValbeTia.Arcade.MonkeyKing.GameLoginConnector;
 using ValbeTia.Net.MobileService;
 using Xunit;
 using Lobby = ValbeTia.SlotMachine.DataManager;
