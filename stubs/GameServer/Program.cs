@@ -11,8 +11,8 @@ namespace GameServer
             int socketPort = args.Length > 0 ? int.Parse(args[0]) : 9090;
             int httpPort = args.Length > 1 ? int.Parse(args[1]) : 8080;
             GameHost host = new GameHost().Start(socketPort, httpPort, Environment.TickCount);
-            Console.WriteLine("Game server stand-in: socket 127.0.0.1:" + host.Socket.Port + ", HTTP " + host.Http.Url + " (Enter to stop)");
-            Console.ReadLine();
+            Console.WriteLine("Game server stand-in: socket 127.0.0.1:" + host.Socket.Port + ", HTTP " + host.Http.Url + " (Enter or Ctrl+C to stop)");
+            if (Console.ReadLine() == null) System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
             host.Stop();
         }
     }
