@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using ValbeTia.Lobby.Model;
 using ValbeTia.Utils;
+using static ValbeTia.SlotMachine.OneSGameServer;
 
 namespace ValbeTia.SlotMachine
 {

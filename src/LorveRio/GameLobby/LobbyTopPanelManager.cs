@@ -8,7 +8,7 @@ using ValbeTia.Utils;
 using ValbeTia.Lobby.Model;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
-using ValbeTia.SlotMachine.OneSGameServer;
+using static ValbeTia.SlotMachine.OneSGameServer;
 
 
 namespace ValbeTia.Lobby {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.Lobby.Model;
-using ValbeTia.Shell.Data;
 using ValbeTia.Utils;
 
 namespace ValbeTia.Lobby

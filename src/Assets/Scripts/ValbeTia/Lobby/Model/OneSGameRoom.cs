@@ -1,6 +1,4 @@
 using Integrate;
-using Localise;
-using Lobby;
 using DrataVik.StarterPack.Analytics;
 using DrataVik.StarterPack.Service;
 using Shell.Stucture;

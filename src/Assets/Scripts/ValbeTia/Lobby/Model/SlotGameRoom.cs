@@ -1,4 +1,3 @@
-using Lobby;
 using DrataVik.StarterPack.Service;
 using UnityEngine;
 
