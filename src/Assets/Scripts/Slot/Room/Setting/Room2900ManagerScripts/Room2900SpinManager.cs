@@ -1,6 +1,7 @@
 using System.Collections;
 using SimpleJSON;
 using UnityEngine;
+using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine
 {
@@ -41,7 +42,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void DoJackpotTriggerEvent()
         {
-            OnTriggerJackpotEventRoom2900(jackpotType, jackpotAmount, OnFinishPlayWinLineAnimation);
+            OnTriggerJackpotEventRoom2900(jackpotType, slotdata.jackpotAmount, OnFinishPlayWinLineAnimation);
         }
 
         /// <summary>Counts the total win up by this spin's win over the coin loop time.</summary>
