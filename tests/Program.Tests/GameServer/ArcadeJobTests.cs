@@ -28,7 +28,7 @@ namespace Program.Tests.GameServer
                 EngineLoop.Run(2);
 
                 game.InitGame("203.0.113.20", 8800, host.IssueTicket("P400", "horseracing"), 1);
-                Loopback.Pump(() => Shown(scene.bet.betButtonComponent[14].multiplyObj) != "");
+                Loopback.Pump(() => System.Array.TrueForAll(scene.bet.betButtonComponent, b => Shown(b.multiplyObj) != "") && scene.credit.text == "10,000");
                 Assert.Equal("10,000", scene.credit.text);
                 string[] odds = System.Array.ConvertAll(scene.bet.betButtonComponent, b => Shown(b.multiplyObj));
                 Assert.All(odds, o => Assert.InRange(int.Parse(o), 3, 50));
