@@ -11,6 +11,7 @@ using ValbeTia.Net.LobbyService;
 using ValbeTia.Net.MobileService;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Component;
+using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;
 
 namespace ValbeTia

@@ -6,12 +6,10 @@ using Shell.Stucture;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
-using ValbeTia.DataManager;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.Utils;
-using ResourceManager = ValbeTia.DataManager.ResourceManager;
 
 namespace ValbeTia.SlotMachine
 {

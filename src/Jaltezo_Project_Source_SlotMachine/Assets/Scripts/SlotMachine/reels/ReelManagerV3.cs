@@ -4,7 +4,6 @@ using TMPro;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.Utils;
-using static ValbeTia.SlotMachine.Model.SymbolName;
 using static ValbeTia.SlotMachine.Sound.GameAudioManager;
 
 namespace ValbeTia.SlotMachine
