@@ -41,5 +41,14 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
         public bool Create() => true;
         public void Release() { }
+
+        // the renderer draws nothing, so a temporary texture is a new one of the size asked for
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0,
+            RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
+            => new RenderTexture(width, height, depthBuffer);
+        public static void ReleaseTemporary(RenderTexture temp) { temp?.Release(); }
     }
+
+    public enum RenderTextureFormat { ARGB32, Depth, ARGBHalf, Default = 7 }
+    public enum RenderTextureReadWrite { Default, Linear, sRGB }
 }
