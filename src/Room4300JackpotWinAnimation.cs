@@ -78,12 +78,12 @@ namespace ValbeTia.SlotMachine.Game
 			Debug.Log("Button clicked!!!!!!!!! ");
 			if (audioManager != null && audioManager.clip.popUpBtnClick != null)
 			{
-				((AudioManager)audioManager).UIButtonSfx(((AudioManager)audioManager).clip.popUpBtnClick);
+				audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
 			}
 			LeanTween.cancel(jackpotWinAmountTween);
 			closeButtonObject.SetActive(false);
 			jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = finalJackpotWinAmount.ToString("###,###,###,##0");
-			((AudioManager)audioManager).StopAudioSourceSFX();
+			audioManager.StopAudioSourceSFX();
 			StopBurstParticle();
 			LeanTween.delayedCall(base.gameObject, 1.5f, new Action(DoHideJackpot));
 		}
@@ -110,13 +110,13 @@ namespace ValbeTia.SlotMachine.Game
 			LeanTween.alpha(jackpotFadeBG, 0.5f, 0.5f);
 			LeanTween.delayedCall(base.gameObject, 1f, (Action)delegate
 			{
-				((AudioManager)audioManager).PlayJackpotWinAnimationBGM();
+				audioManager.PlayJackpotWinAnimationBGM();
 				backCoinParticle.Play();
 				frontCoinParticle.Play();
 			});
 			LeanTween.delayedCall(base.gameObject, 2f, (Action)delegate
 			{
-				((AudioManager)audioManager).PlaySfx(((AudioManager)audioManager).clip.coinSfx, null, true);
+				audioManager.PlaySfx(audioManager.clip.coinSfx, null, true);
 				jackpotAmountTxt.SetActive(true);
 				jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, 0f, 1f, displayJackpotAnimationTime).setOnUpdate(delegate(float modifier)
 				{
@@ -124,7 +124,7 @@ namespace ValbeTia.SlotMachine.Game
 				}).setOnComplete((Action)delegate
 				{
 					StopBurstParticle();
-					((AudioManager)audioManager).StopAudioSourceSFX();
+					audioManager.StopAudioSourceSFX();
 					closeButtonObject.SetActive(false);
 					Debug.Log("<color=red>Jackpot Win Animation Room 1200</color>");
 					LeanTween.delayedCall(base.gameObject, 6f, (Action)delegate
@@ -176,8 +176,8 @@ namespace ValbeTia.SlotMachine.Game
 				Debug.Log("<color=red>Fade out Jackpot Win Animation</color>");
 				if (AudioManager.IsAvailable)
 				{
-					((AudioManager)audioManager).StopAudioSourceBGM();
-					((AudioManager)audioManager).EnterDefault();
+					audioManager.StopAudioSourceBGM();
+					audioManager.EnterDefault();
 					Debug.Log("<color=red>Play Back Normal BGM</color>");
 				}
 				ExitJackpotWinAnimation();

@@ -308,8 +308,8 @@ namespace ValbeTia.SlotMachine.Game
 
 		public void InitializeGame()
 		{
-			((AudioManager)audioManager).StopAudioSourceSFX();
-			((AudioManager)audioManager).EnterBonus();
+			audioManager.StopAudioSourceSFX();
+			audioManager.EnterBonus();
 			ResetGame();
 		}
 

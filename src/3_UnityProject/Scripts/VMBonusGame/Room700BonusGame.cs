@@ -190,7 +190,7 @@ namespace ValbeTia.SlotMachine.Game
             spinManager.DispatchUpdateDisplayEvent();
             if (SM_TopUIBarManager.Instance != null)
             {
-                SM_TopUIBarManager.Instance.TopInfoIntegration(null, balance: -long.MaxValue);
+                SM_TopUIBarManager.Instance.TopInfoIntegration(null, -long.MaxValue);
             }
 
             transform.GetComponent<CanvasGroup>().interactable = false;

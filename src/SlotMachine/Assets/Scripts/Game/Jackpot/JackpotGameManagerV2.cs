@@ -35,8 +35,12 @@ namespace ValbeTia.SlotMachine.Game
         public GameObject jackpotGame;
         public GameObject jackpotAnimation;
         public AudioClip jackpotIntroSfx;
-        //seconds between the winning pick and the win animation
-        public float showJackpotWinDelay = 1f;
+        //blocks the player's input while the win plays
+        public GameObject disableIceBlockObject;
+        //seconds between the winning pick and the win sound and animation
+        public float winSoundPlayDelay = 1f;
+        //seconds the win sound plays before the game goes on
+        public float winSoundPlayDuration = 2f;
         public LanguageGameObject[] languageGameObject;
 
         protected int jackpotType = -1;
@@ -45,10 +49,12 @@ namespace ValbeTia.SlotMachine.Game
         protected bool winIsShowed;
         protected JackpotHandler jackpotHandler = new JackpotHandler();
         protected GameAudioManager audioManager;
+        protected SpinManager spinManager;
 
         protected virtual void Awake()
         {
             audioManager = FindObjectOfType<GameAudioManager>();
+            spinManager = FindObjectOfType<SpinManager>();
             LanguageManager.Register(this);
         }
 
@@ -114,7 +120,7 @@ namespace ValbeTia.SlotMachine.Game
 
         protected virtual IEnumerator ShowJackpotWin()
         {
-            yield return new WaitForSeconds(showJackpotWinDelay);
+            yield return new WaitForSeconds(winSoundPlayDelay);
 
             if (jackpotAnimation != null)
                 jackpotAnimation.SetActive(true);

@@ -59,6 +59,7 @@ namespace ValbeTia.SlotMachine
         public GameObject titleWinlineDescription;
 
         protected int helpDetailsNumber = 0;
+        protected int TotalCamera { get { return Camera.allCamerasCount; } }
 
         private tk2dUIItem helpLeftButton;
         private tk2dUIItem helpRightButton;
