@@ -242,6 +242,6 @@ public class SM_Room206BonusManager : SM_BaseBonusManager
 
     private void IncreaseBonusAmount (float value)
     {
-        this.textTotalAmount.GetComponent<EasyFontTextMesh>().Text = value.ToString(this.AMOUNT_FORMAT);
+        this.textTotalAmount.GetComponent<EasyFontTextMesh>().Text = value.ToString(AMOUNT_FORMAT);
     }
 }

@@ -376,6 +376,7 @@ namespace ValbeTia.Utils
         public string titleLineBet;
         public string titleLoading;
         public string titleLogin;
+        public string titleLogout;
         public string titleLogoutMsg;
         public string titleMaintenance;
         public string titleMajor;

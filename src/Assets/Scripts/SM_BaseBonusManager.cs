@@ -103,7 +103,7 @@ public abstract class SM_BaseBonusManager : MonoBehaviour, IRequester
     /// Shows the loading.
     /// </summary>
     /// <param name="Condition">Condition.</param>
-    public void ShowLoading(bool Condition)
+    public void ShowLoading(bool Condition = true)
     {
         if (Condition)
         {

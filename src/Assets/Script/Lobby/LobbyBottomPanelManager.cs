@@ -125,7 +125,7 @@ public class LobbyBottomPanelManager : MonoBehaviour, ILanguageManager
     
     public void ChangeLanguage(LanguageData data)
     {
-	    String toLocate = data.localeCode;
+	    String toLocate = data.localeCode.ToString();
     }
 
     IEnumerator UpdateJackpotPanel(int loop = -1)

@@ -77,7 +77,7 @@ public class Room2100JackpotWinAnimation : MonoBehaviour, ILanguageManager
         LeanTween.alpha(jackpotFadeBG, 0.5f, 0.5f);
         LeanTween.delayedCall(1f, () =>
         {
-            audioManager.PlaySfx(audioManager.clip.coinSfx, null, LoopSound: true);
+            audioManager.PlaySfx(audioManager.clip.coinSfx, null, looping: true);
             jackpotAmountTxt.SetActive(true);
 
             jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, 0, 1, displayJackpotAnimationTime).setOnUpdate(
