@@ -3,6 +3,7 @@ using System;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 
 namespace ValbeTia.SlotMachine.CustomBigWin
 {

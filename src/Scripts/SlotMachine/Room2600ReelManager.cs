@@ -67,7 +67,7 @@ namespace ValbeTia.SlotMachine
 		private void AnimateSpecialSymbolStop(int _reelNumber, int symbol) {
 			for (int row = 0; row < currentSlotMachine.Rows (); row++)
 			{
-				SlotIconManager slotIcon = spinManager.slotReelsObject [_reelNumber].GetComponent<ReelManager> ().GetSlotIconManagerOnRow (row);
+				SlotIconManager slotIcon = ((ReelSpinManager)spinManager).slotReelsObject [_reelNumber].GetComponent<ReelManager> ().GetSlotIconManagerOnRow (row);
 				if (slotIcon.Icon == symbol) {
 					LeanTween.scale (slotIcon.gameObject, new Vector3 (1.5f, 1.5f, 1.5f), 0.2f)
 							.setLoopPingPong(1);

@@ -1,4 +1,4 @@
-// Stand-in for LeanTween's Transform extension methods (LeanTweenExt), written from what the scripts call.
+// Stand-in for LeanTween's Transform and GameObject extension methods (LeanTweenExt), written from what the scripts call.
 using UnityEngine;
 
 public static class LeanTweenExt
@@ -10,4 +10,8 @@ public static class LeanTweenExt
         position.z = z;
         transform.localPosition = position;
     }
+
+    public static LTDescr LeanMoveLocalY(this GameObject gameObject, float to, float time) => LeanTween.moveLocalY(gameObject, to, time);
+
+    public static LTDescr LeanScale(this GameObject gameObject, Vector3 to, float time) => LeanTween.scale(gameObject, to, time);
 }

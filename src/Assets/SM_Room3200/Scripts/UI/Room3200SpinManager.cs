@@ -107,7 +107,7 @@ namespace ValbeTia.SlotMachine
 
                 if (!IsAutoSpinAvailable())
                 {
-                    SM_PlayControllerManager.ShowSpinButton(SpinManager.REEL_WAIT_TIME);
+                    SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
                 }
             }
         }

@@ -99,7 +99,7 @@ namespace ValbeTia.SlotMachine {
         int checkFreeSpinTypeSymbol()
         {
             var icon = 1;
-            switch (spinManager.GetFreeSpinType())
+            switch (((ReelSpinManagerV3)spinManager).GetFreeSpinType())
             {
                 case 1:
                     icon = 10;

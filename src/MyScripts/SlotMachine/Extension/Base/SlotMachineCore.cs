@@ -24,10 +24,14 @@ namespace ValbeTia.SlotMachine
             public const int FREESPIN = FREE_SPIN;
             public const int INIT_FREE = PRE_FREE_SPIN;
             public const int BONUS_RESPIN = 5;
+            // no caller shows its number: the next after BONUS_RESPIN
+            public const int BONUS_CASCADE = 6;
+            public const int BONUS_GAME = BONUS;
+            public const int JACKPOT_GAME = JACKPOT;
 
             private readonly int value;
 
-            private GameMode(int value)
+            protected GameMode(int value)
             {
                 this.value = value;
             }

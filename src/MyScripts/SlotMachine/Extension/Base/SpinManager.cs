@@ -12,13 +12,13 @@ namespace ValbeTia.SlotMachine {
 	using Diagnostics = System.Diagnostics;
 	using DrataVik.StarterPack.Net;
 
-	public abstract class SpinManager : MonoBehaviour, IRequester {
+	public abstract partial class SpinManager : MonoBehaviour, IRequester {
 
 		protected enum ReelAnimation { FreeSpin, Bonus, Jackpot, None }
 		public enum DEBUG { NOTHING, BIG_WIN, MULTIPLIER }
 		[HeaderAttribute("SlotInformation")]
 		public bool isFreeSpinFromLogin;
-		public enum Type { Spin, Respin, FreeSpin }
+		public enum Type { Spin, Respin, FreeSpin, Normal = Spin, AutoSpin = Spin, MainGame = GameConstants.GameMode.NORMAL, BonusGame = GameConstants.GameMode.BONUS, FreeGameSelection = GameConstants.GameMode.PRE_FREE_SPIN }
 
 		[SerializeField]
 		public const int minimumMultiplierTrigger = 5;

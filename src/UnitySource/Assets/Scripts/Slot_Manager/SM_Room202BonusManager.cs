@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using ValbeTia.SlotMachine.Game;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Controller;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 
 public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILanguageManager {
 

@@ -4,6 +4,7 @@ using System.Collections;
 using ValbeTia.Utils;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Sound;
+using static ValbeTia.SlotMachine.SlotMachineCore;
 
 public class SM_Room203BonusManager : SM_BaseBonusManager, ILanguageManager {
 

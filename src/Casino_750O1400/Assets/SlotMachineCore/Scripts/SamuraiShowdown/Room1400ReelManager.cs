@@ -65,7 +65,7 @@ namespace ValbeTia.SlotMachine
 			int[] fillIconPool;
 			int endPartIndex = UnityEngine.Random.Range(currentSlotMachine.Rows(), (slotReels.Length - scatterStopIndex));
 			int startPartIndex;
-			if (spinManager.currentMode == SpinManager.Type.Spin) {
+			if (spinManager.currentMode == (int)SpinManager.Type.Spin) {
 				// normal mode
 				startPartIndex = endPartIndex+UnityEngine.Random.Range(2,4);
 				fillIconPool = randomSlotIconPool;

@@ -53,7 +53,7 @@ namespace ValbeTia.SlotMachine {
 				}
 
 				if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable()) {
-					if (currentMode == SpinManager.Type.Spin && slotdata.freeSpinTotalCount == 0) {
+					if (currentMode == (int)SpinManager.Type.Spin && slotdata.freeSpinTotalCount == 0) {
 						SM_PlayControllerManager.ShowSpinButton(0.3f);
 					}
 					yield return new WaitForSeconds(3f);
@@ -176,7 +176,7 @@ namespace ValbeTia.SlotMachine {
 			ResetTotalWin();
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
-			if (jackpotType == -1 && currentMode == SpinManager.Type.Spin && !IsAutoSpinAvailable()) {
+			if (jackpotType == -1 && currentMode == (int)SpinManager.Type.Spin && !IsAutoSpinAvailable()) {
 				inSpinning = false;
 			}
 
