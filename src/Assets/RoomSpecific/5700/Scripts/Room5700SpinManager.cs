@@ -52,6 +52,7 @@ namespace ValbeTia.SlotMachine
         public float respinDelay = 1f;
 
         private Dictionary<int, List<SymbolData>> cloneSymList = new Dictionary<int, List<SymbolData>>();
+        private const int SPECIAL_ICON_FREE_SPIN = GameConstants.Symbol.FREESPIN, SPECIAL_ICON_BONUS = GameConstants.Symbol.BONUS, SPECIAL_ICON_JACKPOT = GameConstants.Symbol.JACKPOT;
 
         protected override void Awake()
         {

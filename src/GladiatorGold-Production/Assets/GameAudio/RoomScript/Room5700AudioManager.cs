@@ -29,6 +29,7 @@ namespace ValbeTia.SlotMachine.Sound
         public AudioClip scaleWeighSfx;
 
         bool isPlaySymbol;
+        public enum Symbol { S201, S202, S203, S204, W } // symbolSfx[]: the regular symbols 201-204 (icon - 201), then the wild
 
         public void PlaySfxIntroVO()
         {

@@ -269,7 +269,7 @@ namespace ValbeTia.SlotMachine
             
             foreach (var icon in iconList)
             {
-                Component c = icon;
+                UnityEngine.Component c = icon;
                 c.transform.localPosition += new Vector3(0, 0, -0.6f);
 
                 var frame = c.transform.Find("WinFrame");
@@ -290,7 +290,7 @@ namespace ValbeTia.SlotMachine
             var iconList = FindObjectsOfType<SlotIconManager>();
             foreach (var icon in iconList)
             {
-                Component c = icon;
+                UnityEngine.Component c = icon;
 
                 c.transform.localPosition = ((SlotIconManager)icon).OriginalPosition;
 

@@ -11,8 +11,8 @@ namespace ValbeTia.Net
             public string SessionId;
             public int Client;
             public int SlotId;
-            public int BetValue;
-            public int LineBet;
+            public long BetValue;
+            public long LineBet;
             public int TotalLines;
         }
 
