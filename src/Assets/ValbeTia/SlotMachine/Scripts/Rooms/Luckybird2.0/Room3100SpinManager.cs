@@ -543,7 +543,7 @@ namespace ValbeTia.SlotMachine
             {
                 ProtocolVersion = this.currentSlotMachine.protocolVersion,
                 SessionId = this.sessionId,
-                Client = (int)Configuration.Instance.ClientPlatform,
+                Client = (int)Shell.Data.Configuration.Instance.ClientPlatform,
                 SlotId = int.Parse(this.GameId),
                 FreeType = this.freeSpinType
             };
