@@ -11,6 +11,7 @@ namespace ValbeTia.SlotMachine
     using ValbeTia.SlotMachine.Controller;
     using ValbeTia.SlotMachine.Model;
     using ValbeTia.SlotMachine.Sound;
+    using ValbeTia.Utils;
 
     public class Room4100SpinManager : ReelSpinManagerV3
     {
