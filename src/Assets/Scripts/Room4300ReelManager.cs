@@ -18,11 +18,11 @@ namespace ValbeTia.SlotMachine {
         public override void PlayReelStopSoundScheme(int reelNumber) {
             // Check feature first since it has higher priority over normal SFX
             AudioClip featureSFX = audioManager.clip.reelStopSfx[0];
-            if (IsReelContains(symbolCode: 1) && audioManager.clip.reelWildSFX.Length > 0) {
+            if (IsReelContains(1) && audioManager.clip.reelWildSFX.Length > 0) {
                 featureSFX = audioManager.clip.reelWildSFX[0];
             }
 
-            if (IsReelContains(symbolCode: 5)) {
+            if (IsReelContains(5)) {
                 jackpotCounter++;
                 if (CommonFunction.CheckCanPlaySoundScheme(reelNumber,
                                                            jackpotCounter,
@@ -31,7 +31,7 @@ namespace ValbeTia.SlotMachine {
                     featureSFX = audioManager.clip.reelJackpotSFX[jackpotCounter - 1];
                 }
             }
-            else if (IsReelContains(symbolCode: 2)) {
+            else if (IsReelContains(2)) {
                 scatterCounter++;
                 if (CommonFunction.CheckCanPlaySoundScheme(reelNumber,
                                                            scatterCounter, 
@@ -40,7 +40,7 @@ namespace ValbeTia.SlotMachine {
                     featureSFX = audioManager.clip.reelScatterSFX[scatterCounter - 1];
                 }
             }
-            else if (IsReelContains(symbolCode: 3)) {
+            else if (IsReelContains(3)) {
                 bonusCounter++;
                 if (CommonFunction.CheckCanPlaySoundScheme(reelNumber,
                                                            bonusCounter,
