@@ -1,6 +1,6 @@
 namespace ValbeTia.SlotMachine
 {
-    using Utils;
+    using ValbeTia.Utils;
 
     using UnityEngine;
 
