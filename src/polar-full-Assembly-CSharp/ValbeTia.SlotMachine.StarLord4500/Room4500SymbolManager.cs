@@ -7,6 +7,7 @@ namespace ValbeTia.SlotMachine
 	public class Room4500SymbolManager : SymbolManager
 	{
 		private int colorTween = 0;
+		private const int SYMBOL_FREESPIN = 2, SYMBOL_BONUS = 3, SYMBOL_JACKPOT = 5;
 
 		public override void Awake()
 		{

@@ -251,7 +251,7 @@ namespace ValbeTia.SlotMachine
 
         public override void EnterFreeSpinMode()
         {
-            ((SlotMachineP053)currentSlotMachine).ToastMessageObject().transform.localScale = new Vector3(0, 0, 0);
+            ((SlotMachineP059)currentSlotMachine).ToastMessageObject().transform.localScale = new Vector3(0, 0, 0);
             ((WinBgmGameAudioManager)audioMixerManager).ChangeWinBgm(audioMixerManager.clip.freeWinBgm, true);
             
             if (preFreeSpin != null)
@@ -266,7 +266,7 @@ namespace ValbeTia.SlotMachine
         {
             totalCoinsWin = 0;
             freeType = 0;
-            ((SlotMachineP053)currentSlotMachine).ToastMessageObject().transform.localScale = new Vector3(1, 1, 1);
+            ((SlotMachineP059)currentSlotMachine).ToastMessageObject().transform.localScale = new Vector3(1, 1, 1);
             SM_PlayControllerManager.Instance.ResetCoinTxtSize();
             SM_FreeSpinControllerManager.Instance.ShowSpinButton(false);
             

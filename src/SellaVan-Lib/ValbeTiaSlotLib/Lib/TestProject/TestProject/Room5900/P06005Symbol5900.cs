@@ -1,0 +1,12 @@
+namespace ValbeTia.SlotMachine
+{
+    /// <summary>
+    /// The special symbols of Room6000, by the numbers its spin manager counts (3 bonus, 5 jackpot, 25 free spin scatter).
+    /// </summary>
+    public enum P06005Symbol5900
+    {
+        Bonus = 3,
+        Jackpot = 5,
+        Scatter = 25
+    }
+}
