@@ -21,6 +21,7 @@ namespace ValbeTia.SlotMachine
         public event PreFreeSpinResponse OnPreFreeSpinResponse;
         public delegate void PreFreeSpinResponse(int freeType, long totalCoinsWin);
         int room3700BigWinRatio = 10;
+        bool[] currentPattern = ReelPattern.R5_12345;
         public float expandRespinWaitTime = 6f;
         public float reelWaitTime = 0.3f;
         public float deductReelWaitTime = 0.1f;

@@ -14,6 +14,8 @@ namespace ValbeTia.SlotMachine
         protected int numberOfScatterSymbolsInLine;
         protected int sCoinWin;
         protected IEnumerator stopReelCo;
+        public bool isDemoMode;
+        public float winLineShowDelay;
 
         new
       public static event JackpotTriggerAction OnTriggerJackpotEventRoom1500;

@@ -12,6 +12,7 @@ namespace ValbeTia.SlotMachine
     {
         private Room2300PlayController playController;
         private Coroutine completeActionCO = null;
+        private bool isBigWin;
 
         //For Freegame Text Controller
         public AudioClip alertSfx;

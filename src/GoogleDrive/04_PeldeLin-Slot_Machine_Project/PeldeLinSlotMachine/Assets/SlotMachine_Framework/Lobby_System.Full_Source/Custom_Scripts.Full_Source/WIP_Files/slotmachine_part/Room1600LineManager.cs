@@ -12,6 +12,7 @@ namespace ValbeTia.SlotMachine
         private SlotMachineCore slotMachine;
         private Vector3 defaultLinePos1;
         private Vector3 defaultLinePos2;
+        public float dimValue = 0.5f;
         public GameObject[] lineNumberObject;
         public SpriteRenderer[] lineLanguageObject;
         public Sprite[] lineLangSprite;
