@@ -33,7 +33,7 @@ namespace ValbeTia.SlotMachine
 
         public override string JackpotName()
         {
-            return LordaVexGameServer.GameServer.P032.JackpotName();
+            return OneSGameServer.GameServer.P032.JackpotName();
         }
         #endregion
     }

@@ -135,11 +135,11 @@ namespace ValbeTia.SlotMachine
             {
                 if (isWinBgm)
                 {
-                    customAudioV2 = new WinBgmCustomAudioV2(audioManager, (ISlotMachine)this);
+                    customAudioV2 = new WinBgmCustomAudioV2(audioManager, this);
                 }
                 else
                 {
-                    customAudioV2 = new WinLineCustomAudioV2(audioManager, (ISlotMachine)this);
+                    customAudioV2 = new WinLineCustomAudioV2(audioManager, this);
                 }
             }
             return customAudioV2;
