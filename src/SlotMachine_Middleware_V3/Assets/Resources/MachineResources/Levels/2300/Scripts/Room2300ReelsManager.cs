@@ -1,7 +1,7 @@
 namespace ValbeTia.SlotMachine
 {
     using UnityEngine;
-    using Utils;
+    using ValbeTia.Utils;
 
     public class Room2300ReelManager : ReelManagerV3 
     {
