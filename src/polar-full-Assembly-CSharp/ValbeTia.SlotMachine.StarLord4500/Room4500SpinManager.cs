@@ -15,7 +15,7 @@ namespace ValbeTia.SlotMachine
 		private const int RANDOM_WILD = 8021;
 		private const int WILD_REEL = 801301;
 		private const int MYSTERY_WILD = 8031;
-		private const int SYMBOL_FREESPIN = 2, SYMBOL_BONUS = 3, SYMBOL_JACKPOT = 5;
+		private const int SYMBOL_FREESPIN = GameConstants.Symbol.FREESPIN, SYMBOL_BONUS = GameConstants.Symbol.BONUS, SYMBOL_JACKPOT = GameConstants.Symbol.JACKPOT;
 
 		private const int TYPE_WILDREEL = 1;
 		private const int TYPE_MYSTERYWILD = 2;

@@ -7,7 +7,7 @@ namespace ValbeTia.SlotMachine
 	public class Room4500SymbolManager : SymbolManager
 	{
 		private int colorTween = 0;
-		private const int SYMBOL_FREESPIN = 2, SYMBOL_BONUS = 3, SYMBOL_JACKPOT = 5;
+		private const int SYMBOL_FREESPIN = GameConstants.Symbol.FREESPIN, SYMBOL_BONUS = GameConstants.Symbol.BONUS, SYMBOL_JACKPOT = GameConstants.Symbol.JACKPOT;
 
 		public override void Awake()
 		{

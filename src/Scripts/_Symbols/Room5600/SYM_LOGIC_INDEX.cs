@@ -8,7 +8,7 @@ namespace ValbeTia.SlotMachine
     public enum SYM_LOGIC_INDEX
     {
         BLANK = 0,
-        WILD_1X1 = 1,
+        WILD_1X1 = GameConstants.Symbol.WILD,
         WILD_4X1 = 11,
         WILD_2X2 = 12,
         WILD_3X3 = 13,

@@ -6,9 +6,9 @@ namespace ValbeTia.SlotMachine
     /// </summary>
     public enum ICON3200
     {
-        WILD = 1,
-        SCATTER = 2,
-        BONUS = 3,
-        JACKPOT = 5
+        WILD = GameConstants.Symbol.WILD,
+        SCATTER = GameConstants.Symbol.FREESPIN,
+        BONUS = GameConstants.Symbol.BONUS,
+        JACKPOT = GameConstants.Symbol.JACKPOT
     }
 }

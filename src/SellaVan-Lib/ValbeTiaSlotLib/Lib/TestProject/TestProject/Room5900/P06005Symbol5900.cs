@@ -5,8 +5,8 @@ namespace ValbeTia.SlotMachine
     /// </summary>
     public enum P06005Symbol5900
     {
-        Bonus = 3,
-        Jackpot = 5,
+        Bonus = GameConstants.Symbol.BONUS,
+        Jackpot = GameConstants.Symbol.JACKPOT,
         Scatter = 25
     }
 }
