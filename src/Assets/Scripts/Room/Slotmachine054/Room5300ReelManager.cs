@@ -23,7 +23,7 @@ namespace ValbeTia.SlotMachine
 			if (IsReelContains(5))
             {
 				jackpotCounter++;
-				if(Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 2, ReelPattern.R5_15))
+				if(ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 2, ReelPattern.R5_15))
 				{
 					playingClip = audioManager.clip.reelJackpotSFX[jackpotCounter-1];
 				}
@@ -31,7 +31,7 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains(25))
             {
 				scatterCounter++;
-				if(Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))
+				if(ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))
 				{
 					playingClip = audioManager.clip.reelScatterSFX[scatterCounter-1];
 				}
@@ -39,7 +39,7 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains(3))
             {
 				bonusCounter++;
-				if(Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_234))
+				if(ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_234))
 				{
 					playingClip = audioManager.clip.reelScatterSFX[bonusCounter-1];
 				}

@@ -340,7 +340,7 @@ namespace ValbeTia.SlotMachine
 			if(reelManager[index].IsReelContains(5))
             {
                 numberJackPotIcons++;
-				if(Utils.CommonFunction.CheckCanPlaySoundScheme(index, numberJackPotIcons, 2, ReelPattern.R5_15))
+				if(ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(index, numberJackPotIcons, 2, ReelPattern.R5_15))
 				{
 					reelManager[index].ZoomSymbolOfType(5);
 				}
@@ -357,7 +357,7 @@ namespace ValbeTia.SlotMachine
 		
 		protected override bool CanDoClimaxEffectCondition(int totalBonusIcon, int totalFreeSpinIcon, int totalJackpotIcon, int currentReelIndex)
         {
-            if(Utils.CommonFunction.CheckCanDoClimax(currentReelIndex+1, totalJackpotIcon, 2, ReelPattern.R5_15))
+            if(ValbeTia.Utils.CommonFunction.CheckCanDoClimax(currentReelIndex+1, totalJackpotIcon, 2, ReelPattern.R5_15))
             {
                 return true;
             }
@@ -472,7 +472,7 @@ namespace ValbeTia.SlotMachine
             foreach (KeyValuePair<string, JSONNode> item in winningScatter)
             {
                 JSONNode current = (JSONNode)item;
-                scatterSymbols = Utils.CommonFunction.ReadStringArrayToInt(current["Symbol"]);
+                scatterSymbols = ValbeTia.Utils.CommonFunction.ReadStringArrayToInt(current["Symbol"]);
 				sCoinWin = current["CoinsWin"].AsInt;
 				numberOfScatterSymbolsInLine = current["NumberOfSymbol"].AsInt;
 				direction = current["Direction"].AsInt;
@@ -487,7 +487,7 @@ namespace ValbeTia.SlotMachine
         {
             JSONNode rootNode = JSON.Parse(rawJsonData);
 			kittenPay = rootNode["KittenPay"].AsInt;
-			reelMultiplier = Utils.CommonFunction.ReadStringArrayToInt(rootNode["ReelMultiplier"]);
+			reelMultiplier = ValbeTia.Utils.CommonFunction.ReadStringArrayToInt(rootNode["ReelMultiplier"]);
             fsMultiplier = rootNode["FSMultiplier"].AsInt;
         }
 
@@ -599,7 +599,7 @@ namespace ValbeTia.SlotMachine
                     JSONNode current = (JSONNode)item;
 
                     int coinWin = current["CoinsWin"].AsInt;
-					int[] symbol = Utils.CommonFunction.ReadStringArrayToInt(current["Symbol"]);
+					int[] symbol = ValbeTia.Utils.CommonFunction.ReadStringArrayToInt(current["Symbol"]);
 					int numberOfSymbol = current["NumberOfSymbol"].AsInt;
 					int direction = current["Direction"].AsInt;
 

@@ -25,7 +25,7 @@ namespace ValbeTia.SlotMachine
             if (IsReelContains((int)ICON3200.JACKPOT) == true)
             {
                 jackpotCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 3, ReelPattern.R5_234) == true)
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 3, ReelPattern.R5_234) == true)
                     reelStopClip = audioManager.clip.reelJackpotSFX[jackpotCounter-1];
             }
             else if (IsReelContains((int)ICON3200.WILD) == true)
@@ -35,13 +35,13 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains((int)ICON3200.BONUS) == true)
             {
                 bonusCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_234) == true)
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_234) == true)
                     reelStopClip = audioManager.clip.reelBonusSFX[bonusCounter-1];
             }
             else if (IsReelContains((int)ICON3200.SCATTER) == true)
             {
                 scatterCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_234) == true)
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_234) == true)
                     reelStopClip = audioManager.clip.reelScatterSFX[scatterCounter-1];
             }
 

@@ -24,7 +24,7 @@ namespace ValbeTia.SlotMachine
             if (IsReelContains(5))
             {
                 jackpotCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 2, ReelPattern.R5_35, false))
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 2, ReelPattern.R5_35, false))
                 {
                     clip = audioManager.clip.reelJackpotSFX[jackpotCounter-1];
                     for (int i = 0; i < currentSlotMachine.Rows(); i++)
@@ -40,7 +40,7 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains(2))
             {
                 scatterCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 2, ReelPattern.R5_35, false))
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 2, ReelPattern.R5_35, false))
                 {
                     clip = audioManager.clip.reelScatterSFX[scatterCounter - 1];
                     for (int i = 0; i < currentSlotMachine.Rows(); i++)

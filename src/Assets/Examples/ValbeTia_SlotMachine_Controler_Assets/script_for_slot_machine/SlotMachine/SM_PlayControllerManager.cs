@@ -315,6 +315,21 @@ public class SM_PlayControllerManager : PanelController, ILanguageManager
         SetActive(slotMachineUnPressAutoButton, true);
     }
 
+    /// <summary>Greys out the spin and auto spin buttons while the room plays a feature, or gives them back.</summary>
+    public virtual void DoDisablePlayControlPanel(bool isDisabled)
+    {
+        if (isDisabled)
+        {
+            _DisableSpinButton();
+            _DisableAutoSpinButton();
+        }
+        else
+        {
+            _ShowSpinButton();
+            _ShowAutoSpinButton();
+        }
+    }
+
     static void SetActive(GameObject button, bool active)
     {
         if (button != null)

@@ -121,7 +121,7 @@ namespace ValbeTia.SlotMachine.Game
         protected override void HandleLanguage(ValbeTia.Utils.LanguageData data)
         {
             //Replace all background graphics/ buttons.
-            if (data.localeCode == Utils.LocaleCode.CN)
+            if (data.localeCode == ValbeTia.Utils.LocaleCode.CN)
             {
                 youWinGO.GetComponent<tk2dSprite>().SetSprite("youwin_CN");
                 popUpFreeSpinButton.GetComponent<tk2dSprite>().SetSprite("continue_CN");

@@ -103,7 +103,7 @@ namespace ValbeTia.SlotMachine.Game
         
         protected override void HandleLanguage(ValbeTia.Utils.LanguageData data)
         {
-            if (data.localeCode == Utils.LocaleCode.CN)
+            if (data.localeCode == ValbeTia.Utils.LocaleCode.CN)
             {
                 youWinGO.GetComponent<tk2dSprite>().SetSprite("youwin_CN");
                 popUpFreeSpinButton.GetComponent<tk2dSprite>().SetSprite("continue_CN");
@@ -224,11 +224,11 @@ namespace ValbeTia.SlotMachine.Game
         {
             base.ChangeLanguage(data);
             switch (data.localeCode) {
-                case Utils.LocaleCode.EN:
+                case ValbeTia.Utils.LocaleCode.EN:
                     chineseObject.SetActive(false);
                     englishObject.SetActive(true);
                     break;
-                case Utils.LocaleCode.CN:
+                case ValbeTia.Utils.LocaleCode.CN:
                     englishObject.SetActive(false);
                     chineseObject.SetActive(true);
                     break;

@@ -131,7 +131,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
         public void ChangeLanguage(ValbeTia.Utils.LanguageData data)
         {
-            if (data.localeCode == Utils.LocaleCode.CN)
+            if (data.localeCode == ValbeTia.Utils.LocaleCode.CN)
             {
                 bigWinContinueBtn.GetComponent<tk2dSprite>().SetSprite("continue_CN");
 

@@ -26,7 +26,7 @@ namespace ValbeTia.SlotMachine
             {
                 jackpotCounter++;
 
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 2, ReelPattern.R5_15))
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 2, ReelPattern.R5_15))
                 {
                     AudioClip clip = audioManager.clip.reelJackpotSFX[jackpotCounter - 1];
                 }
@@ -34,7 +34,7 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains(25))
             {
                 scatterCounter++;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))
                 {
                     AudioClip clip = audioManager.clip.reelScatterSFX[scatterCounter - 1];
                 }

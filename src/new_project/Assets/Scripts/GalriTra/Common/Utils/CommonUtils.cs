@@ -9,6 +9,8 @@ namespace ValbeTia.Utils
 	public enum LocaleCode
 	{
         EN,
-        CN
+        CN,
+        US = EN,
+        en = EN
 	}
 }

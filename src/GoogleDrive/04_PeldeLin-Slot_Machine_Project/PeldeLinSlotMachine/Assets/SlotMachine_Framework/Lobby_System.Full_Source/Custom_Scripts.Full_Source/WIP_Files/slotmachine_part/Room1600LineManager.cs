@@ -41,7 +41,7 @@ namespace ValbeTia.SlotMachine
             defaultLinePos2 = lineNumberObject[1].transform.localPosition;
             base.Awake();
             fiveOfKind.SetActive(false);
-            Utils.LanguageManager.Register(this);
+            ValbeTia.Utils.LanguageManager.Register(this);
         }
         private void ResetLineNumber()
         {

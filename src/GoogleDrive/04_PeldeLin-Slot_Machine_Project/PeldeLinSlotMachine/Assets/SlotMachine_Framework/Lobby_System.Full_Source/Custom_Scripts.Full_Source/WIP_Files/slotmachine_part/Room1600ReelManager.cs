@@ -22,7 +22,7 @@ namespace ValbeTia.SlotMachine
             {
                 //Jackpot     
                 ++jackpotCounter;
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 3, ReelPattern.R5_123))//jackpot can appear from 1-3 reel
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, jackpotCounter, 3, ReelPattern.R5_123))//jackpot can appear from 1-3 reel
                 {
                     clip = audioManager.clip.reelJackpotSFX[jackpotCounter - 1];
                 }
@@ -32,7 +32,7 @@ namespace ValbeTia.SlotMachine
                 //Scatter
                 ++scatterCounter;
                 Debug.Log("Scatter Counter : " + scatterCounter);
-                if (Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))//scatter can appear from 1-5 reel
+                if (ValbeTia.Utils.CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))//scatter can appear from 1-5 reel
                 {
                     clip = audioManager.clip.reelScatterSFX[scatterCounter - 1];
                 }
