@@ -154,7 +154,7 @@ public class SM_Room206BonusManager : SM_BaseBonusManager
         LoadingIndicatorManager.Hide();
         spinManager.slotdata.totalWin = 0L;
         spinManager.slotdata.bonusAmount = 0;
-        SlotMachineEvent.DoInputDisabled(isDisabled: false);
+        SlotMachineEvent.DoInputDisabled(false);
         spinManager.ResetDisplay();
     }
 

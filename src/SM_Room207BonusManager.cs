@@ -110,7 +110,7 @@ public class SM_Room207BonusManager : SM_BaseBonusManager, ILanguageManager
         LoadingIndicatorManager.Hide();
         spinManager.slotdata.totalWin = 0L;
         spinManager.slotdata.bonusAmount = 0;
-        SlotMachineEvent.DoInputDisabled(isDisabled: false);
+        SlotMachineEvent.DoInputDisabled(false);
         spinManager.ResetDisplay();
     }
 

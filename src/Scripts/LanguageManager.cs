@@ -15,6 +15,12 @@ namespace ValbeTia.Utils
     /// </summary>
     public class LanguageManager
     {
+        /// <summary>The locales under the names some rooms compare Locale with.</summary>
+        public static class Languages
+        {
+            public const LocaleCode eng = LocaleCode.EN;
+        }
+
         private const string DataResourceName = "LanguageData.json";
         private const string KEY_LOCALE = "locale";
 

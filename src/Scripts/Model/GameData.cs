@@ -103,7 +103,8 @@ namespace ValbeTia.Lobby.Model
         public enum Type
         {
             DEFAULT,
-            HTML5 = 3
+            HTML5 = 3,
+            SLOTGAME = DEFAULT
         }
 
         public const string NO_ID = "999";

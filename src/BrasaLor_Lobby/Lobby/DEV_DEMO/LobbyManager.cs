@@ -359,7 +359,7 @@ namespace ValbeTia.Lobby
             }    
             else
             {
-                if (gameRoom.state == GameRoom.StateType.AVAILABLE)
+                if (gameRoom.state == GameRoomState.Playable)
                 {
                     Debug.Log("Load Game Room");
 

@@ -119,7 +119,7 @@ namespace ValbeTia.SlotMachine
 				yield return new WaitForSeconds(3f);
 				lockedFadeBG.SetActive(false);
 				su.SetTransparency(zeusMascott.GetComponent<SpriteRenderer>(), 0f, 0.5f);
-				SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: false);
+				SlotMachineEvent.DoOnHotHotReSpinEvent(false);
 			}
 		}
 
@@ -162,7 +162,7 @@ namespace ValbeTia.SlotMachine
 			}
 			if (slotdata.freeSpinTotalCount > 0)
 			{
-				SlotMachineEvent.DoInputDisabled(isDisabled: true);
+				SlotMachineEvent.DoInputDisabled(true);
 			}
 			if (totalFreeSpinIcon >= 3)
 			{
@@ -170,7 +170,7 @@ namespace ValbeTia.SlotMachine
 			}
 			if (GodzillaReelSpinManager.OnJackpotEvent != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
 			{
-				SlotMachineEvent.DoJackpotEvent(hasJackpotBonus: true);
+				SlotMachineEvent.DoJackpotEvent(true);
 				SoundManager.PlaySFX(SM_AudioManager.Instance.customJackpotSound[3], isLoop: true);
 				Handheld.Vibrate();
 				GetReelSymbolsDoAnimation(SpinManager.ReelAnimation.Jackpot);
@@ -192,7 +192,7 @@ namespace ValbeTia.SlotMachine
 					Debug.Log("BIG WIN");
 					inBigWin = true;
 					slotdata.totalWin = totalCoinsWin;
-					SlotMachineEvent.DoBigWinEvent(enable: true);
+					SlotMachineEvent.DoBigWinEvent(true);
 					currentSlotMachine.ShowBigWin();
 				}
 				if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
@@ -382,7 +382,7 @@ namespace ValbeTia.SlotMachine
 			{
 				if (lockedIconManager.isReelWithAllLockedSymbols())
 				{
-					SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: true);
+					SlotMachineEvent.DoOnHotHotReSpinEvent(true);
 					((SlotRoom500UltimateZeus)currentSlotMachine).PlayHotHotRespinBgm();
 				}
 				slotReelsObject[reelIndex].GetComponent<ReelManager>().isReelLocked = true;
@@ -444,9 +444,9 @@ namespace ValbeTia.SlotMachine
 		{
 			if (!lockedIconManager.isReelWithAllLockedSymbols())
 			{
-				SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: false);
+				SlotMachineEvent.DoOnHotHotReSpinEvent(false);
 			}
-			SlotMachineEvent.DoOnHotHotReSpinEvent(isSpinPressed: false);
+			SlotMachineEvent.DoOnHotHotReSpinEvent(false);
 			base.PreparedCheckMove(currentSpinType);
 		}
 

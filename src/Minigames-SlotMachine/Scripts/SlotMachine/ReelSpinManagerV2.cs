@@ -482,7 +482,7 @@ namespace ValbeTia.SlotMachine
             }
         }
 
-        protected IEnumerator UpdateCoinLoop(float delay)
+        protected IEnumerator UpdateCoinLoop(float delay = 0f)
         {
             yield return new WaitForSeconds(delay);
             if (enterFreeSpinMode == false)

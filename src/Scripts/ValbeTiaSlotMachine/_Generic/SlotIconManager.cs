@@ -10,6 +10,10 @@ namespace ValbeTia.SlotMachine {
             void HandleIconCustomAnimation(GameObject iconGameObj, Vector3 defaultLocalPosition, bool animateStatus);
         }
 
+        // the special symbols as the rooms test them: bonus 3, jackpot 5, free spin scatter 25 (Room5000's FreeSpin_T,
+        // Room5100's and Room6100's FREE_SPIN), Room5000's free spin reel symbol 201
+        public enum IconType { Bonus = 3, Jackpot = 5, FreeSpin_T = 25, FreeSpin = 201, BONUS = Bonus, JACKPOT = Jackpot, FREE_SPIN = FreeSpin_T }
+
         protected tk2dSpriteAnimator spriteAnimator;
         protected Vector3 defaultPosition;
         private Vector3 defaultScale;

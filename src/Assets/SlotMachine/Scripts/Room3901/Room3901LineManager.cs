@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using TMPro;
 using UnityEngine;
+using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;

@@ -302,7 +302,7 @@ namespace ValbeTia.SlotMachine
                     if (isBigWin) {
                         Debug.Log("BIG WIN");
                         slotdata.totalWin = totalCoinsWin;
-                        currentSlotMachine.GetSlotMachineEvent().DoBigWinEvent(true);
+                        SlotMachineEvent.DoBigWinEvent(true);
                         currentSlotMachine.ShowBigWin();
                     }
 

@@ -20,8 +20,15 @@ namespace ValbeTia.SlotMachine {
 			public const int BaseSpin = NORMAL;
 			public const int Slot = NORMAL;
 			public const int FreeSpin = FREE_SPIN;
+			public const int NORMAL_GAME = NORMAL;
 
 			private Mode() : base(NORMAL) { }
+		}
+
+		public class MODE : SlotMachineCore.GameMode {
+			public const int FreeSpin = FREE_SPIN;
+
+			private MODE() : base(NORMAL) { }
 		}
 
 		public const int NormalMode = SlotMachineCore.GameMode.NORMAL;

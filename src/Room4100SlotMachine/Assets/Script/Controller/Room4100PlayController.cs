@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using ValbeTia.SlotMachine.Sound;
+using ValbeTia.Utils;
 
 namespace ValbeTia.SlotMachine.Controller {
     public class Room4100PlayController : PlayControllerManagerV4 {

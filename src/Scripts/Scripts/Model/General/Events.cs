@@ -138,7 +138,7 @@ namespace ValbeTia.SlotMachine.Controller
             }
         }
 
-        public static void DoJackpotEvent(bool isShow)
+        public static void DoJackpotEvent(bool isShow = true)
         {
             if (OnJackpotEvent != null)
             {
@@ -154,7 +154,7 @@ namespace ValbeTia.SlotMachine.Controller
             }
         }
 
-        public static void DoBigWinEvent(bool isShow)
+        public static void DoBigWinEvent(bool isShow = true)
         {
             if (OnBigWinEvent != null)
             {

@@ -119,7 +119,7 @@ namespace ValbeTia.Lobby
         public void RunSelectedRoom(SlotGameRoom gameRoom)
         {
             DataManager.Instance.gameId = gameRoom.gameData.id;
-            if (gameRoom.state == SlotGameRoom.RoomStatus.Playable)
+            if (gameRoom.state == GameRoomState.Playable)
             {
                 Debug.Log("isPlayable");
                 PlayGame(gameRoom.gameData);

@@ -6,6 +6,7 @@ using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using System.Collections;
 using Shell.Stucture;
+using static ValbeTia.SlotMachine.SlotIconManager;
 
 namespace ValbeTia.SlotMachine
 {

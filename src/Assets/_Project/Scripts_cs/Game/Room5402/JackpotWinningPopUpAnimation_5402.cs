@@ -1,4 +1,5 @@
 using UnityEngine;
+using ValbeTia.SlotMachine.Controller;
 
 namespace ValbeTia.SlotMachine
 {

@@ -82,7 +82,7 @@ namespace ValbeTia.SlotMachine
             int specialIntervalCounter = minSpecialInterval;
             for (int k = currentSlotMachine.Rows() + 1; k < symbolArray.Length; k++)
             {
-                if (spinManager.currentMode == Mode.NORMAL_GAME)
+                if (spinManager.currentMode == SpinManager.Mode.NORMAL_GAME)
                 {
                     if (specialIntervalCounter < minSpecialInterval)
                     {

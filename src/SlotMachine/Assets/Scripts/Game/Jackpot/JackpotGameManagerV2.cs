@@ -20,7 +20,11 @@ namespace ValbeTia.SlotMachine.Game
             Grand = 0,
             Major = 1,
             Minor = 2,
-            Mini = 3
+            Mini = 3,
+            GRAND = Grand,
+            MAJOR = Major,
+            MINOR = Minor,
+            MINI = Mini
         }
 
         [Serializable]

@@ -5,7 +5,7 @@ using ValbeTia.SlotMachine.Sound;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.Utils;
 
-using SymbolType = SlotIconManager.IconType;
+using SymbolType = ValbeTia.SlotMachine.SlotIconManager.IconType;
 // ReSharper disable Unity.NoNullPropagation
 
 namespace ValbeTia.SlotMachine

@@ -532,7 +532,7 @@ namespace ValbeTia.Lobby
                 allGameRooms.Add(gameRoom);
 
                 if (needInitialDownload && temp.GetComponent<GameRoom>().gameData.isDownloadable &&
-                    temp.GetComponent<GameRoom>().state == GameRoom.State.AVAILABLE)
+                    temp.GetComponent<GameRoom>().state == GameRoomState.Playable)
                 {
                     needInitialDownload = false;
                     Debug.Log("<color=cyan>found at least 1 playable game</color>,[ "+
