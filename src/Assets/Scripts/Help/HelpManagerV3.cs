@@ -6,6 +6,8 @@ using ValbeTia.SlotMachine.Sound;
 
 namespace ValbeTia.SlotMachine {
 	public class HelpManagerV3 : HelpManager {
+		// the help pages the jackpot games open (Show(int)); no caller or page shows their numbers: in the order of the callers
+		public static class Type { public const int GetOne = 0; public const int JackpotV2 = 1; }
 		[Space (5), Header("Animator")]
 		public Animator showAnimator;
 
