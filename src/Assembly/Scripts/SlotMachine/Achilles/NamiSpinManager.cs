@@ -100,7 +100,7 @@ namespace ValbeTia.SlotMachine
 				if (slotdata.winLineCount != 0)
 				{
 					yield return new WaitForSeconds(2);
-					reelsLineManager.PlayWinLineAnimation(OnFinishPlayWinLineAnimation);
+					PlayWinLineAnimation(OnFinishPlayWinLineAnimation);
 				}
 				else OnFinishPlayWinLineAnimation();
 			}

@@ -657,6 +657,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
     public class ReelResultData
     {
+        // the sub feature of a spin as the server numbers it (MultiplierIndicator tests pick even as 1)
+        public enum SubFeatureType { PickEven = 1 }
+
         public class ReelData
         {
             /// <summary>

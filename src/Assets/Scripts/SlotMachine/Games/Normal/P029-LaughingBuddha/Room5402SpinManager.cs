@@ -69,7 +69,7 @@ namespace ValbeTia.SlotMachine
 
         protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
         {
-            PlayControllerManagerV5.instance.disableInstantStop = true;
+            ((PlayControllerManagerV5)SM_PlayControllerManager.Instance).disableInstantStop = true;
             FreeSpinControllerV4.instance.disableInstantStop = true;
 
             for (int i = 0; i < slotReelsObject.Length; i++)

@@ -71,7 +71,7 @@ namespace ValbeTia.SlotMachine
                     {
                         yield return new WaitForSeconds(winLineShowDelay);
                         StopIconAnimate();
-                        reelsLineManager.PlayWinLineAnimation(OnFinishPlayWinLineAnimation);
+                        PlayWinLineAnimation(OnFinishPlayWinLineAnimation);
                     }
                     else
                         OnFinishPlayWinLineAnimation();
