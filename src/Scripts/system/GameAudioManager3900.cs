@@ -50,10 +50,10 @@ public class Room3900AudioManager : WinBgmGameAudioManager
     public override void PlayBGMFadeOut ()
     {
         Debug.Log ("the music stopped????????");
-        if (playMode == AudioPlayMethod.UNKNOW)
+        if (playMode == BGMPlayMode.Continuous)
             return;
 
-        if (spinManager.currentMode == SlotModeEnum.FREE_SPIN){
+        if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN){
             this.mixerGroupBGMInSpin.audioMixer.SetFloat ("volumeBGMInSpin", -80f);
             return;
         }

@@ -63,10 +63,10 @@ public class Room4200AudioManager : WinBgmGameAudioManager
     public override void PlayBGMFadeOut ()
     {
         Debug.Log ("the music stopped????????");
-        if (playMode == AudioPlayMethod.UNKNOW)
+        if (playMode == BGMPlayMode.Continuous)
             return;
 
-        if (spinManager.currentMode == SlotModeEnum.FREE_SPIN){
+        if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN){
             mixerGroupBGMInSpin.audioMixer.SetFloat ("volumeBGMInSpin", -80f);
             return;
         }

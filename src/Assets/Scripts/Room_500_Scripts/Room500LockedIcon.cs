@@ -39,6 +39,19 @@ namespace ValbeTia.SlotMachine.Game
             }
         }
 
+        // whether any reel has all its symbols locked
+        public bool isReelWithAllLockedSymbols()
+        {
+            for (int i = 0; i < reelGroup.Length; i++)
+            {
+                if (isReelWithAllLockedSymbols(i))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
         public bool isReelWithAllLockedSymbols(int reelIndex)
         {
             GameObject[] currentReel = reelGroup[reelIndex];

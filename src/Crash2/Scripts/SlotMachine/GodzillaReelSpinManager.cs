@@ -171,7 +171,7 @@ namespace ValbeTia.SlotMachine
 			if (GodzillaReelSpinManager.OnJackpotEvent != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
 			{
 				SlotMachineEvent.DoJackpotEvent(true);
-				SoundManager.PlaySFX(SM_AudioManager.Instance.customJackpotSound[3], isLoop: true);
+				SoundManager.PlaySFX(SM_AudioManager.Instance.customJackpotSound[3], true);
 				Handheld.Vibrate();
 				GetReelSymbolsDoAnimation(SpinManager.ReelAnimation.Jackpot);
 				yield return new WaitForSeconds(2.5f);

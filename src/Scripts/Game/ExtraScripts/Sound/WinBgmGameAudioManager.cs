@@ -71,9 +71,9 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            if (playMode == PlayMode.Paused)
+            if (playMode == BGMPlayMode.Continuous)
                 return;
-            if (spinManager.currentMode == AutoplayOption.NONE)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80);
 

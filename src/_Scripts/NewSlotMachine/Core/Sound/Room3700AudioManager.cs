@@ -71,10 +71,10 @@ namespace ValbeTia.SlotMachine.Sound
         {
             Debug.Log("the music stopped????????");
 
-            if (playMode == PlayMode.OTHER)
+            if (playMode == BGMPlayMode.Continuous)
                 return;
 
-            if (spinManager.currentMode == SlotMachineModes.FreeSpin)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80);
             }

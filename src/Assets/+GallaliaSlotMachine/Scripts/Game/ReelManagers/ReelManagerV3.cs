@@ -314,7 +314,7 @@ namespace ValbeTia.SlotMachine
         {
             for (int a = 0; a < symbolArray.Length; a++)
             {
-                symbolArray[a].isBlur = isBlur;
+                ((SymbolManager)symbolArray[a]).isBlur = isBlur;
             }
             this.isReelBlur = isBlur;
         }

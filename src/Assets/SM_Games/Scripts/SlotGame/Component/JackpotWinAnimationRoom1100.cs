@@ -190,7 +190,7 @@ namespace ValbeTia.SlotMachine.Component
 			if (audioManager != null)
 			{
 				audioManager.PlayJackpotWinAnimationBGM();
-				audioManager.PlaySfx(audioManager.clip.customJackpotSound[2], null, isLoop: true);
+				audioManager.PlaySfx(audioManager.clip.customJackpotSound[2], null, true);
 			}
 			else
 			{

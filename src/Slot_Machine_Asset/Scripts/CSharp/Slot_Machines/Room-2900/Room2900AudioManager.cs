@@ -53,7 +53,7 @@ namespace ValbeTia.SlotMachine.Sound
         public override void PlayBGMFadeOut()
         {
             Debug.Log("the music stopped????????");
-            if (playMode == PlayMode.Continuous)
+            if (playMode == BGMPlayMode.Continuous)
             {
                 return;
             }
