@@ -5,4 +5,6 @@ public enum UniWebViewContentInsetAdjustmentBehavior { Automatic, ScrollableAxes
 /// <summary>Stand-in for the UniWebView plug-in's JavaScript result: what a script run in the page gives back.</summary>
 public class UniWebViewNativeResultPayload
 {
+    /// <summary>"0" when the script ran without error.</summary>
+    public string resultCode { get; set; }
 }

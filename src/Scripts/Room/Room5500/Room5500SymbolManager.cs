@@ -97,7 +97,7 @@ namespace ValbeTia.SlotMachine
             if (currentSlotMachine as ICustomIconAnimation != null)
             {
                 ICustomIconAnimation tempSeven = (ICustomIconAnimation)currentSlotMachine;
-                tempSeven.HandleIconCustomAnimation(gameObject, defaultPosition);
+                tempSeven.HandleIconCustomAnimation(gameObject, defaultPosition, false);
             }
             else
             {

@@ -68,7 +68,7 @@ namespace ValbeTia.SlotMachine.Sound
             {
                 return;
             }
-            else if (spinManager.currentMode == SlotSpinManager.SpinMode.Auto)
+            else if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80.0f);
             }

@@ -265,18 +265,18 @@ namespace ValbeTia.SlotMachine
 			jackpotTitle_mini.SetActive(false);
 			switch (jackpotType)
             {
-				case (int)SM_GetJackpotManager.JackpotType.Grand:               
+				case (int)JackpotType.Grand:               
 					jackpotTitle_grand.SetActive(true);
 					break;
-				case (int)SM_GetJackpotManager.JackpotType.Major:
+				case (int)JackpotType.Major:
 					jackpotTitle_major.SetActive(true);
 					break;
 
-				case (int)SM_GetJackpotManager.JackpotType.Minor:
+				case (int)JackpotType.Minor:
 					jackpotTitle_minor.SetActive(true);
 					break;
 
-				case (int)SM_GetJackpotManager.JackpotType.Mini:
+				case (int)JackpotType.Mini:
 					jackpotTitle_mini.SetActive(true);
 					break;
 				default:

@@ -231,6 +231,23 @@ namespace ValbeTia.SlotMachine
             spinManager.StartSpining();
         }
 
+        /// <summary>Stops the reels at once, as the stop button does.</summary>
+        public virtual void DoStop()
+        {
+            if (spinManager.inSpinning)
+                spinManager.PrepareInstantStop(SpinManager.Type.Spin);
+        }
+
+        public virtual void DoAutoSpin(int autoSpinCount)
+        {
+            spinManager.StartSpining(autoSpinCount);
+        }
+
+        public virtual void DoStopAutoSpin()
+        {
+            spinManager.StopAutoSpin();
+        }
+
         public virtual void DoFreeSpin()
         {
             spinManager.StartFreeSpinInfo();

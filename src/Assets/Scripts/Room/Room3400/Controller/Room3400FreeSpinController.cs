@@ -84,7 +84,7 @@ namespace ValbeTia.SlotMachine.Controller
         {
 			float coinLoopTime = defaultCoinLoopTime;
 
-			if (((Room3400SpinManager)spinManager).MysteriousScatterCoinWin () > 0 && currentSlotMachine.spinManager.slotdata.winLineCount > 0) {
+			if (((Room3400SpinManager)spinManager).MysteriousScatterCoinWin () > 0 && spinManager.slotdata.winLineCount > 0) {
 				if (((Room3400SpinManager)spinManager).MysteryScatterKind() == 2) {
 					coinLoopTime += 3;
 				} else if(((Room3400SpinManager)spinManager).MysteryScatterKind() == 3){
@@ -94,7 +94,7 @@ namespace ValbeTia.SlotMachine.Controller
 				}else{
 					coinLoopTime += 6;
 				}
-			} else if (((Room3400SpinManager)spinManager).MysteriousScatterCoinWin () > 0 && currentSlotMachine.spinManager.slotdata.winLineCount == 0) {
+			} else if (((Room3400SpinManager)spinManager).MysteriousScatterCoinWin () > 0 && spinManager.slotdata.winLineCount == 0) {
 				if (((Room3400SpinManager)spinManager).MysteryScatterKind() == 2) {
 					coinLoopTime += 2;
 				} else if(((Room3400SpinManager)spinManager).MysteryScatterKind() == 3){

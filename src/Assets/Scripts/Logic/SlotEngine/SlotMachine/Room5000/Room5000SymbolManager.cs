@@ -58,7 +58,7 @@ namespace ValbeTia.SlotMachine
             GetSymbolObject().GetComponent<tk2dSprite>().color = new Color(1.0f, 1.0f, 1.0f, 1f);
             if (currentSlotMachine is ICustomIconAnimation)
             {
-                (currentSlotMachine as ICustomIconAnimation).HandleIconCustomAnimation(gameObject, defaultPosition);
+                (currentSlotMachine as ICustomIconAnimation).HandleIconCustomAnimation(gameObject, defaultPosition, false);
             }
             else
             {

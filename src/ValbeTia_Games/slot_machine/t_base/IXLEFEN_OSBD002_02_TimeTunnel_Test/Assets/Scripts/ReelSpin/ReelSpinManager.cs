@@ -196,7 +196,7 @@ namespace ValbeTia.SlotMachine
         {
             return REEL_WAIT_TIME;
         }
-        protected virtual void StopReelSpinning(int reelIndex, bool isLast, bool playStopReelSfx)
+        protected virtual void StopReelSpinning(int reelIndex, bool isLast, bool playStopReelSfx = true)
         {
             slotReelsObject[reelIndex].GetComponent<ReelManager>().StopSpinningReel(reelIndex, false, isLast, playStopReelSfx);
         }
