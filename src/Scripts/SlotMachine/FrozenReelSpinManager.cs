@@ -344,7 +344,7 @@ namespace ValbeTia.SlotMachine
                         iceframe.SetActive(false);
                         whiteGlow.SetActive(false);
 
-                        slotIcon.gameObject.GetComponent<tk2dSpriteAnimator>().Play(((int)SM_Constants.SLOT_ICON.WILD).ToString() + "-Animate");
+                        slotIcon.gameObject.GetComponent<tk2dSpriteAnimator>().Play(((int)SlotIconEnumManager.IconCode.WILD).ToString() + "-Animate");
                     });
                 });
             }

@@ -13,6 +13,7 @@ using ValbeTia.Net;
 using ValbeTia.Net.LobbyService;
 using ValbeTia.Net.MobileService;
 using ValbeTia.SlotMachine;
+using ValbeTia.OneGame.Core;
 using ValbeTia.Utils;
 
 namespace ValbeTia.Lobby
@@ -401,7 +402,7 @@ namespace ValbeTia.Lobby
 
             if (status != 200)
             {
-                if ((int) LanguageManager.CurrentLocaleData().localeCode == (int) Constants.Locale.EN)
+                if ((int) LanguageManager.CurrentLocaleData().localeCode == (int) LocaleCode.EN)
                 {
                     gameHelper.ReportError(2901,
                         responseJson["details"]["description"], "");

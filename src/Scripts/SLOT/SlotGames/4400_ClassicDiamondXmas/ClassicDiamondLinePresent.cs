@@ -20,7 +20,7 @@ namespace ValbeTia.SlotMachine.ClassicDiamond
         protected override void HandleGeneratedLines(List<UnityEngine.LineRenderer>[] generatedLineRenderers, LinePresentVariant variant)
         {
             base.HandleGeneratedLines(generatedLineRenderers, variant);
-            HighlightAllLineWinSymbols();
+            HighlightAllLineWinSymbols(0, true);
         }
 
         protected override void StopExecutePresentResult()

@@ -23,7 +23,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Networking
                 for (var j = 0; j < resultData.Length; j++)
                 {
                     var parameters = resultData[j].Split(',');
-                    appearLines[j] = new WinLineFormat(int.Parse(parameters[0]), Symbol.FrontAppearType.None, int.Parse(parameters[1]), int.Parse(parameters[2]), 0);
+                    appearLines[j] = new WinLineFormat(int.Parse(parameters[0]), 0, int.Parse(parameters[1]), int.Parse(parameters[2]), 0, null);
                 }
                 winLineSetformats[i] = new WinLineSetformat(setIndex, appearLines);
             }

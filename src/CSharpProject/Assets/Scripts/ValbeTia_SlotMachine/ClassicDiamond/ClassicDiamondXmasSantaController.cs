@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
+using ValbeTia.SlotMachine.UnityUI;
 using ValbeTia.SlotMachine.UnityUI.Audio;
 using ValbeTia.Utils.UI;
 

@@ -24,7 +24,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             ExecuteSetup(parameters);
         }
 
-        public void PreActiveSetup(object[] parameters)
+        public void PreActiveSetup(params object[] parameters)
         {
             ExecutePreActiveSetup(parameters);
 
