@@ -190,7 +190,7 @@ namespace ValbeTia.SlotMachine.Component
 			if (audioManager != null)
 			{
 				audioManager.PlayJackpotWinAnimationBGM();
-				audioManager.PlaySfx(audioManager.clip.customJackpotSound[2], null, isLoop: true);
+				audioManager.PlaySfx(audioManager.clip.customJackpotSound[2], null, true);
 			}
 			else
 			{
@@ -243,7 +243,7 @@ namespace ValbeTia.SlotMachine.Component
 			LeanTween.alpha(jackpotFadeBG, 0f, 0.5f);
 			LeanTween.moveY(jackpotAnimationPanel, 3f, 0.5f).setEase(LeanTweenType.easeOutQuart).setOnComplete((Action)delegate
 			{
-				SlotMachineEvent.DoJackpotEvent(isBegin: false);
+				SlotMachineEvent.DoJackpotEvent(false);
 				ExitJackpotWinAnimation();
 				if (onFinishedAction != null)
 				{
