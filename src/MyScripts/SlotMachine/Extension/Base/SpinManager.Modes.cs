@@ -11,6 +11,7 @@ namespace ValbeTia.SlotMachine {
 			public const int BaseGame = NORMAL;
 			public const int Game = NORMAL;
 			public const int FreeSpin = FREE_SPIN;
+			public const int Picker = BONUS;
 
 			private GameMode() : base(NORMAL) { }
 		}

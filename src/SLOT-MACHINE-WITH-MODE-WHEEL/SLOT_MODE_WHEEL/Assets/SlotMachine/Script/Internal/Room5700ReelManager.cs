@@ -48,7 +48,7 @@ public class Room5700ReelManager : ReelManagerV3
 				clipToPlay = audioManager.clip.reelScatterSFX[scatterCounter-1];
 			}
 		}
-		audioManager.PlaySfx (clipToPlay, audioManager.asReels [reelNumber], loop:false);
+		audioManager.PlaySfx (clipToPlay, audioManager.asReels [reelNumber], false);
 	}
 	public override void ResetStats()
 	{

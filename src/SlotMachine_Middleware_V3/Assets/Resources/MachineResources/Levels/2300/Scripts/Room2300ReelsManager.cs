@@ -1,3 +1,4 @@
+using ValbeTia.Utils;
 namespace ValbeTia.SlotMachine
 {
     using UnityEngine;
