@@ -75,7 +75,7 @@ namespace ValbeTia.Lobby {
 
         public void ChangeLanguage(LanguageData data) {
             int intFont = 0;
-            if (data.localeCode == LanguageFlag.LanguageCode.EN)
+            if (data.localeCode == LocaleCode.EN)
             {
                 intFont = 0;
             }

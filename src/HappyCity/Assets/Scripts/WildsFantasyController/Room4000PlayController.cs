@@ -130,7 +130,7 @@ namespace ValbeTia.SlotMachine.Controller
          public override float CoinLoopTime()
         {
             
-            if (spinManager.currentMode == ValbeTia.SlotMachine.Data.SlotModeType.FreeSpin || spinManager.currentMode == ValbeTia.SlotMachine.Data.SlotModeType.Bonus || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable() == true)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN || spinManager.currentMode == SlotMachineCore.GameMode.BONUS || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable() == true)
             {
                 return  2.0f;
             }

@@ -36,7 +36,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6900
                 return;
             }
 
-            reelObject.GenerateSymbol(101, backgroundSymbolIndex, ReelObject.GenerateSymbolVariant.Replace);
+            reelObject.GenerateSymbol(101, backgroundSymbolIndex, ReelObject.GenerateSymbolVariant.Replace, ReelSymbolState.Spining);
         }
     }
 }

@@ -6,6 +6,7 @@ using ValbeTia.SlotMachine.UnityUI.Utils;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.SlotMachine.UnityUI.ResultPresent;
 using ValbeTia.Utils;
+using SymbolObject = ValbeTia.SlotMachine.UnityUI.Reel.ReelObjectSymbol;
 
 namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6901
 {
