@@ -7,10 +7,10 @@ namespace ValbeTia.Utils
         /// <summary>
         /// Whether a reel that has just stopped with the symbol on it (counter counts it) plays the symbol's
         /// sound: the reel can hold the symbol, the reels left to stop can still bring the count to
-        /// minCountRequired, and with fromLeftToRightOnly every reel so far held it. reelNumber counts from 0;
+        /// toPlay, and with fromLeftToRightOnly every reel so far held it. reelNumber counts from 0;
         /// no pattern means every reel.
         /// </summary>
-        public static bool CheckCanPlaySoundScheme(int reelNumber, int symbolCounter, int minCountRequired = 3,
+        public static bool CheckCanPlaySoundScheme(this int reelNumber, int symbolCounter, int toPlay = 3,
             bool[] pattern = null, bool fromLeftToRightOnly = false)
         {
             if (pattern != null && (reelNumber >= pattern.Length || !pattern[reelNumber]))
@@ -37,7 +37,7 @@ namespace ValbeTia.Utils
                 }
             }
 
-            return symbolCounter + reelsLeft >= minCountRequired;
+            return symbolCounter + reelsLeft >= toPlay;
         }
 
         /// <summary>
