@@ -100,7 +100,7 @@ namespace ValbeTia.SlotMachine
         public float AllWinSfx()
         {
             float sfxLength = 0;
-            if (spinManager.currentMode == ConstraintKey.PlayMode.Super || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 AudioClip clip = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, audioManager.clip.lineSfx.Length)];
                 audioManager.asWinLine.clip = clip;
@@ -147,7 +147,7 @@ namespace ValbeTia.SlotMachine
         {
             float sfxLength = 0;
 
-            if (spinManager.currentMode == ConstraintKey.PlayMode.Super || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE_SPIN || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if (spinManager.inBigWin)
                 {

@@ -49,7 +49,7 @@ namespace ValbeTia.SlotMachine.Sound
                 mixerWinBgm.audioMixer.GetFloat("volumeWin", out temp);
             }
         }
-        public void WinBgmFadeInOut(bool fadeInOut)
+        public void WinBgmFadeInOut(bool fadeInOut = false)
         {
             if (spinManager.inBigWin)
                 return;

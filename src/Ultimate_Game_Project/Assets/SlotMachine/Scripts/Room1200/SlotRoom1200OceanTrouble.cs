@@ -194,7 +194,7 @@ namespace ValbeTia.SlotMachine
 
         public void ChangeLanguage(LanguageData data)
         {
-            if (data.localeCode == ValbeTia.Data.LocaleCode.en_US)
+            if (data.localeCode == ValbeTia.Utils.LocaleCode.EN)
             {
                 langIndex = 0;
             }
