@@ -320,7 +320,7 @@ namespace ValbeTia.SlotMachine
         void ResetReelEnd()
         {
             audioMixerManager.PlayBGMFadeOut();
-            SlotMachineEvent.DoUpdateReelStatus(InSpinning: false, 4);
+            SlotMachineEvent.DoUpdateReelStatus(false, 4);
             SM_TopUIBarManager.EnableSettingButtonAndHelpButton();
 
             if (currentSlotMachine is ICustomEffect) // for module that have extra effect

@@ -13,6 +13,7 @@ namespace ValbeTia.SlotMachine
     public class Room3200SpinManager : ReelSpinManagerV2
     {
         private const int FAN_SYMBOL = 5;
+        private int reelClimaxSequenceIndex;
         private const int BOARD_SYMBOL = 2;
         private const int ANG_POW_SYMBOL = 3;
         private const int HEADER_SYMBOL = 21;

@@ -15,6 +15,7 @@ namespace ValbeTia.SlotMachine
     public class Room3800SpinManager : ReelSpinManagerV2
     {
         private int room3800BigWinRatio = 10;
+        public bool debugMode;
         public float expandRespinWaitTime = 6f;
         public float reelWaitTime = 0.3f;
         public float deductReelWaitTime = 0.1f;
@@ -318,7 +319,7 @@ namespace ValbeTia.SlotMachine
             if (slotdata.freeSpinTotalCount > 0 && currentMode == SpinManager.FreeSpinActiveMode && addFreeSpins == 0)
             {
                 if (slotdata.freeSpinCurrentCount != slotdata.freeSpinTotalCount)
-                    SM_FreeSpinControllerManager.Instance.ShowSpinButton();
+                    SM_FreeSpinControllerManager.Instance.ShowSpinButton(true);
             }
         }
 
