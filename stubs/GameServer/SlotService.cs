@@ -16,7 +16,7 @@ namespace GameServer
         internal const int Reels = 5, Rows = 3, Symbols = 12, Wild = 1, Scatter = 2, BonusSymbol = 3;
         const string Protocol = "1.0";
 
-        /// <summary>The rows of each line, reel by reel (the common 25 lines of a 5 × 3 room).</summary>
+        /// <summary>The rows of each line, reel by reel (the common 25 lines of a 5 × 3 room); a winning line's "Line" is its index here, from 0, as the clients index their line tables.</summary>
         internal static readonly int[][] Lines =
         {
             new[] { 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 1, 2, 1, 0 }, new[] { 2, 1, 0, 1, 2 },
@@ -194,7 +194,7 @@ namespace GameServer
                 double lineWin = Pay(symbol, count) * play.LineBet * play.BetValue * multiplier;
                 if (symbol == Wild && count == Reels) jackpot = true;
                 win += lineWin;
-                winningLines.Add(new JObject { ["Line"] = l + 1, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
+                winningLines.Add(new JObject { ["Line"] = l, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
             }
             int addFreeSpins = 0;
             if (scatters >= 3)

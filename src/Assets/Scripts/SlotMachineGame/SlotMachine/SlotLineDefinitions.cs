@@ -19,9 +19,9 @@ namespace ValbeTia.SlotMachine
             new int[] {1, 0, 1, 0, 1}, new int[] {1, 2, 1, 2, 1}, new int[] {0, 1, 0, 1, 0},
             new int[] {2, 1, 2, 1, 2}, new int[] {1, 1, 0, 1, 1}, new int[] {1, 1, 2, 1, 1},
             new int[] {0, 1, 1, 1, 0}, new int[] {2, 1, 1, 1, 2}, new int[] {0, 2, 0, 2, 0},
-            new int[] {2, 0, 2, 0, 2}, new int[] {1, 0, 2, 0, 1}, new int[] {1, 2, 0, 2, 1},
-            new int[] {0, 0, 2, 0, 0}, new int[] {2, 2, 0, 2, 2}, new int[] {0, 2, 2, 2, 0},
-            new int[] {2, 0, 0, 0, 2}
+            new int[] {2, 0, 2, 0, 2}, new int[] {0, 2, 2, 2, 0}, new int[] {2, 0, 0, 0, 2},
+            new int[] {0, 0, 2, 0, 0}, new int[] {2, 2, 0, 2, 2}, new int[] {1, 0, 2, 0, 1},
+            new int[] {1, 2, 0, 2, 1}
         };
 
         private static readonly int[][] fourRows = new int[][]

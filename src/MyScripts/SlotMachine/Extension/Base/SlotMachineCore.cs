@@ -160,14 +160,18 @@ namespace ValbeTia.SlotMachine
         /// <summary>Logs into the room's game service; the reply goes to SpinManager.InitWithLoginData.</summary>
         protected virtual void Login()
         {
+            Integrate.AdaptiveGameManager game = Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance;
+            // the game's service and ticket, as the lobby's game login handed them on
+            if (!string.IsNullOrEmpty(game.GetGameServiceUrl()))
+                BaseConnector.GameServiceUrl = game.GetGameServiceUrl();
             loginConnector = new SlotLoginConnector();
             loginConnector.SetRequester(this);
             loginConnector.SetParam(new SlotLoginConnector.LoginRequest
             {
                 ProtocolVersion = protocolVersion,
-                SlotId = Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance.CurrentGameId,
+                SlotId = game.CurrentGameId,
                 Client = (int)Shell.Data.Configuration.Instance.ClientPlatform,
-                SessionId = spinManager.sessionId
+                SessionId = string.IsNullOrEmpty(spinManager.sessionId) ? game.LoginGameToken : spinManager.sessionId
             });
             StartCoroutine(loginConnector.Connect());
         }

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using DrataVik.StarterPack.Net;
+using Integrate;
+using UnityEngine;
+using UnityEngine.Audio;
+using ValbeTia.SlotMachine;
+using ValbeTia.SlotMachine.Model;
+using ValbeTia.SlotMachine.Sound;
+using Scene = Program.Tests.SlotUI.SlotMachineScene;
+
+namespace Program.Tests.SlotCore
+{
+    /// <summary>
+    /// A classic slot room's scene, as Unity would load it, set in code: room 201 (SlotRoom201LuckyAngler on
+    /// SlotMachineDragon, 5 reels × 3 rows, 25 lines) with its ReelSpinManager and ReelsLineManager on the root, five
+    /// ReelManagers of four SlotIconManager symbols each (three rows and one above), the play bar, the free-spin bar,
+    /// the top bar with its setting and help panels, the pop-ups, the audio managers and the lobby's AdaptiveGameManager
+    /// with the game login's URL and ticket. Serialized fields are filled as the scene's objects fill them.
+    /// </summary>
+    internal sealed class ClassicSlotScene
+    {
+        public readonly List<string> Exceptions = new List<string>();
+        public readonly GameObject Root;
+        public readonly SlotRoom201LuckyAngler Room;
+        public readonly ReelSpinManager Spin;
+        public readonly ReelsLineManager Lines;
+        public readonly ReelManager[] Reels = new ReelManager[5];
+        public readonly GameAudioManager Audio;
+        public readonly SM_PlayControllerManager Play;
+        public readonly AudioMixer Mixer = new AudioMixer();
+        readonly Transform scene;
+        readonly tk2dSpriteCollectionData symbols;
+
+        public ClassicSlotScene(string gameServiceUrl, string ticket)
+        {
+            EngineLoop.Reset();
+            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) Exceptions.Add(text + "\n" + trace); };
+            var game = new GameObject("AdaptiveGameManager").AddComponent<AdaptiveGameManager>();
+            game.LoginGameUrl = gameServiceUrl;
+            game.LoginGameToken = ticket;
+            game.CurrentRunningGameData = new GameData { gameId = "201" };
+
+            scene = new GameObject("Scene").transform;
+            scene.gameObject.SetActive(false);
+            Child(scene, "Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            Root = new GameObject("SlotRoom201");
+            Root.transform.SetParent(scene);
+            Room = Root.AddComponent<SlotRoom201LuckyAngler>();
+            Spin = Root.AddComponent<ReelSpinManager>();
+            Lines = Root.AddComponent<ReelsLineManager>();
+            Spin.slotdata = new SlotData();
+            Spin.slotReelsObject = new GameObject[5];
+            symbols = Child(scene, "SymbolCollection").AddComponent<tk2dSpriteCollectionData>();
+            symbols.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "101" } };
+            for (int c = 0; c < 5; c++)
+            {
+                var reel = new GameObject("reel" + (c + 1));
+                reel.transform.SetParent(scene);
+                Reels[c] = reel.AddComponent<ReelManager>();
+                Reels[c].slotReels = new GameObject[4];
+                for (int r = 0; r < 4; r++)
+                {
+                    var icon = new GameObject("icon" + r);
+                    icon.transform.SetParent(reel.transform);
+                    icon.AddComponent<tk2dSprite>().SetSprite(symbols, 0);
+                    icon.AddComponent<tk2dSpriteAnimator>();
+                    icon.AddComponent<SlotIconManager>();
+                    Reels[c].slotReels[r] = icon;
+                }
+                Spin.slotReelsObject[c] = reel;
+            }
+            Lines.reelsLine = new GameObject[26];
+            Lines.reelsSymbols = new GameObject[0];
+            for (int l = 0; l < Lines.reelsLine.Length; l++) Lines.reelsLine[l] = Child(Root.transform, "line" + l);
+
+            Audio = Add<GameAudioManager>("GameAudioManager");
+            Audio.asReels = new AudioSource[5];
+            for (int c = 0; c < 5; c++) Audio.asReels[c] = Child(Audio.transform, "asReel" + c).AddComponent<AudioSource>();
+            Add<SM_AudioManager>("SM_AudioManager");
+            Play = Add<SM_PlayControllerManager>("PlayModeContent");
+            Play.autoSpinOptions = new GameObject[Play.autoSpinValues.Length];
+            for (int i = 0; i < Play.autoSpinOptions.Length; i++)
+            {
+                Play.autoSpinOptions[i] = Child(Play.transform, "autoSpin" + Play.autoSpinValues[i]);
+                Play.autoSpinOptions[i].AddComponent<tk2dUIItem>();
+                Child(Play.autoSpinOptions[i].transform, "TitleSpin").AddComponent<EasyFontTextMesh>();
+            }
+            Add<SM_ControlPanel>("ControlPanel");
+            Add<SM_FreeSpinControllerManager>("FreeSpinController");
+            Add<SM_FreeSpinManager>("FreeSpinMode");
+            Add<SM_SettingManager>("SettingContent");
+            Add<HelpManagerV1>("HelpContent");
+            var topBar = Add<SM_TopUIBarManager>("TopBar");
+            var mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
+            mask.AddComponent<tk2dUIItem>();
+            Scene.Set(topBar, "goTransparentMask", mask);
+            Add<PopUpManagerV1>("PopUpManager");
+            Add<ErrorMessageManager>("ErrorMessageManager");
+            foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true)) Wire(component, component.transform);
+        }
+
+        /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in.</summary>
+        public void Open() => scene.gameObject.SetActive(true);
+
+        /// <summary>True while no script has thrown; the first fault fails the test with its trace.</summary>
+        public bool NoFault()
+        {
+            Xunit.Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
+            return true;
+        }
+
+        T Add<T>(string name) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(scene);
+            return go.AddComponent<T>();
+        }
+
+        static IEnumerable<FieldInfo> Fields(object target)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) yield return f;
+        }
+
+        static GameObject Child(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent);
+            return go;
+        }
+
+        /// <summary>Fills the serialized fields a scene fills: components, objects (texts, buttons, sprites), clips and mixer groups.</summary>
+        void Wire(object target, Transform holder, int depth = 0)
+        {
+            foreach (FieldInfo f in Fields(target))
+                if (typeof(Component).IsAssignableFrom(f.FieldType) && f.GetValue(target) == null && scene.GetComponentInChildren(f.FieldType, true) is Component found)
+                    f.SetValue(target, found);
+            Scene.Fill(target, holder, true);
+            if (depth > 3) return;
+            foreach (FieldInfo f in Fields(target))
+                {
+                    object value = f.GetValue(target);
+                    if (f.FieldType == typeof(GameObject) && value == null)
+                    {
+                        GameObject go = Child(holder, f.Name);
+                        string n = f.Name.ToLowerInvariant();
+                        if (n.Contains("text") || n.Contains("title") || n.Contains("count")) { go.AddComponent<EasyFontTextMesh>(); go.AddComponent<tk2dTextMesh>(); }
+                        else if (n.Contains("button") || n.Contains("btn") || n.Contains("toggle")) { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dUIItem>(); Child(go.transform, "Toggle"); Child(go.transform, "Label").AddComponent<EasyFontTextMesh>(); }
+                        else { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dSpriteAnimator>(); }
+                        f.SetValue(target, go);
+                    }
+                    else if (f.FieldType == typeof(AudioClip) && value == null) f.SetValue(target, AudioClip.Create(f.Name, 4410, 1, 44100, false));
+                    else if (f.FieldType == typeof(AudioClip[]) && (value == null || ((AudioClip[])value).Length == 0))
+                        f.SetValue(target, new[] { AudioClip.Create(f.Name, 4410, 1, 44100, false) });
+                    else if (f.FieldType == typeof(AudioMixer) && value == null) f.SetValue(target, Mixer);
+                    else if (f.FieldType == typeof(AudioMixerGroup) && value == null) f.SetValue(target, Mixer.FindMatchingGroups(f.Name)[0]);
+                    else if (value != null && !f.FieldType.IsValueType && f.FieldType.IsSerializable && !(value is UnityEngine.Object) && !(value is System.Collections.IEnumerable))
+                        Wire(value, holder, depth + 1);
+                }
+        }
+    }
+}
