@@ -72,5 +72,39 @@ namespace Program.Tests.SlotCore
             }
             finally { host.Stop(); }
         }
+        static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
+
+        [Fact]
+        public void MaxBetTakesTheTopPersonalLineBetAndAnAutoSpinRunsOnByItselfUntilStopped()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                ClassicSlotScene room = OpenRoom(host, "P402");
+                Assert.Equal(new[] { 1, 2, 3, 5, 10 }, room.Room.LineBetValues()); // the player's limit from the login
+
+                Press(room.Play.slotMachineMaxButton);
+                Assert.Equal(250, room.Spin.slotdata.totalBet);
+                Assert.Equal("250", room.Play.controlPanel.textTotalBet.GetComponent<EasyFontTextMesh>().Text);
+
+                Press(room.Play.slotMachineAutoStartButton);
+                Assert.True(room.Play.autoSpinOptions[0].activeSelf);
+                Press(room.Play.autoSpinOptions[0]); // 10 spins
+                Loopback.Pump(() => room.NoFault() && replies.Count == 3, 20000);
+                Assert.Equal(7, room.Spin.AutoSpinCount);
+                Assert.True(room.Play.slotMachineAutoStopButton.activeSelf);
+
+                Press(room.Play.slotMachineAutoStopButton);
+                Assert.Equal(0, room.Spin.AutoSpinCount);
+                Loopback.Pump(() => room.NoFault() && !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeSelf, 20000);
+                EngineLoop.Run(600);
+
+                Assert.Equal(3, replies.Count);
+                Assert.All(host.Accounts.Login("P402").Rounds, round => Assert.Equal(250, round[0]));
+                Assert.Equal(3, host.Accounts.Login("P402").Rounds.Count);
+                Assert.Equal(host.Accounts.Login("P402").Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+            }
+            finally { host.Stop(); }
+        }
     }
 }
