@@ -15,4 +15,9 @@ public static class JackpotType
     public const int MAJOR_JACKPOT = Major;
     public const int MINOR_JACKPOT = Minor;
     public const int MINI_JACKPOT = Mini;
+
+    public const int GRAND = Grand;
+    public const int MAJOR = Major;
+    public const int MINOR = Minor;
+    public const int MINI = Mini;
 }

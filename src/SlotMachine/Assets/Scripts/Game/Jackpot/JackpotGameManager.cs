@@ -9,17 +9,11 @@ namespace ValbeTia.SlotMachine.Game
     /// Base of the first jackpot games (wheel rooms 700, 1000): takes the spin result's jackpot type and amount,
     /// deals the game with the JackpotHandler, and once the room's reveal has made the jackpot shows the win
     /// through the jackpot animation (an IJackpotWinAnimation), which hands back to the slot with the done action.
+    /// The rooms hold their jackpot game under this type (JackpotGameManagerV2 and its pick-one and flip-three games
+    /// derive from it). The jackpot types are the global JackpotType's.
     /// </summary>
     public class JackpotGameManager : MonoBehaviour
     {
-        public enum JackpotType
-        {
-            GRAND = 0,
-            MAJOR = 1,
-            MINOR = 2,
-            MINI = 3
-        }
-
         [Header("Jackpot Game")]
         public GameObject jackpotBackground;
         public GameObject jackpotGame;
@@ -70,7 +64,7 @@ namespace ValbeTia.SlotMachine.Game
                 jackpotGame.SetActive(true);
         }
 
-        protected virtual void PrepareJackpotGame(int jackpotType, int size, int clickNeeded)
+        protected virtual void PrepareJackpotGame(int jackpotType, int size = 12, int clickNeeded = 3)
         {
             isTriggerJackpotAnimation = false;
             if (disableIceBlockObject != null)

@@ -10,8 +10,9 @@ namespace ValbeTia.SlotMachine.Game
     /// Base of the jackpot games (flip three, pick one, wheel): takes the spin result's jackpot type and amount,
     /// prepares the board with the JackpotHandler, checks the player's picks for the win, shows the win through the
     /// jackpot animation (an IJackpotWinAnimation) and hands back to the slot with the done action.
+    /// A JackpotGameManager, the type under which the rooms hold their jackpot game.
     /// </summary>
-    public abstract class JackpotGameManagerV2 : MonoBehaviour, ILanguageManager
+    public abstract class JackpotGameManagerV2 : JackpotGameManager, ILanguageManager
     {
         public const int SELECTION_SIZE = 9;
 
@@ -34,43 +35,25 @@ namespace ValbeTia.SlotMachine.Game
             public GameObject chineseGO;
         }
 
-        [Header("Jackpot Game")]
-        public GameObject jackpotBackground;
-        public GameObject jackpotGame;
-        public GameObject jackpotAnimation;
+        [Header("Jackpot Game V2")]
         public AudioClip jackpotIntroSfx;
-        //blocks the player's input while the win plays
-        public GameObject disableIceBlockObject;
         //seconds between the winning pick and the win sound and animation
         public float winSoundPlayDelay = 1f;
         //seconds the win sound plays before the game goes on
         public float winSoundPlayDuration = 2f;
         public LanguageGameObject[] languageGameObject;
 
-        protected int jackpotType = -1;
-        protected long jackpotWinAmount;
-        protected Action onCompleteAction;
         protected bool winIsShowed;
-        protected JackpotHandler jackpotHandler = new JackpotHandler();
-        protected GameAudioManager audioManager;
         protected SpinManager spinManager;
 
-        protected virtual void Awake()
+        protected override void Awake()
         {
-            audioManager = FindObjectOfType<GameAudioManager>();
+            base.Awake();
             spinManager = FindObjectOfType<SpinManager>();
             LanguageManager.Register(this);
         }
 
-        protected virtual void OnEnable()
-        {
-        }
-
-        protected virtual void OnDisable()
-        {
-        }
-
-        public virtual void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
+        public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
         {
             //no jackpot in this result: straight back to the slot
             if (jackpotType == -1 || jackpotWinAmount <= 0)
@@ -97,7 +80,7 @@ namespace ValbeTia.SlotMachine.Game
         }
 
         //chances: places on the board; maxChoice: picks of the jackpot's type that win it
-        protected virtual void PrepareJackpotGame(int jackpotType, int chances = SELECTION_SIZE, int maxChoice = 3)
+        protected override void PrepareJackpotGame(int jackpotType, int chances = SELECTION_SIZE, int maxChoice = 3)
         {
             this.jackpotType = jackpotType;
             jackpotHandler = new JackpotHandler();
@@ -106,7 +89,7 @@ namespace ValbeTia.SlotMachine.Game
             ResetGame();
         }
 
-        protected virtual void PlayJackpotBGM()
+        protected override void PlayJackpotBGM()
         {
             if (audioManager != null)
                 audioManager.EnterJackpot();
@@ -132,7 +115,7 @@ namespace ValbeTia.SlotMachine.Game
             DoJackpotWinHandler();
         }
 
-        protected virtual void DoJackpotWinHandler()
+        protected override void DoJackpotWinHandler()
         {
             IJackpotWinAnimation winAnimation = jackpotAnimation != null ? jackpotAnimation.GetComponent<IJackpotWinAnimation>() : null;
             if (winAnimation == null)
@@ -147,7 +130,7 @@ namespace ValbeTia.SlotMachine.Game
             winAnimation.ActivateJackpotAnimation(jackpotType, jackpotWinAmount, onCompleteAction);
         }
 
-        protected virtual void HideJackpotGame()
+        protected override void HideJackpotGame()
         {
             if (jackpotGame != null)
                 jackpotGame.SetActive(false);
