@@ -90,7 +90,9 @@ namespace Program.Tests.Global
         {
             Root.SetActive(true);
             EngineLoop.Run(2);
-            if (Machine != null) GameServer.Loopback.Pump(() => GameManager.loginData.coinBalance > 0);
+            if (Machine == null) return;
+            GameServer.Loopback.Pump(() => GameManager.loginData.coinBalance > 0);
+            EngineLoop.Run(60 * 3); // the room opens for play
         }
 
         public void Dispose() => Server.Stop();
