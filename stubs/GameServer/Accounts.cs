@@ -10,6 +10,8 @@ namespace GameServer
         public string LoginId;
         public string Name;
         public double Balance;
+        /// <summary>The short login the player named (createShortLogin) and the favourite rooms ("id|id"), kept by the lobby service.</summary>
+        public string SecondaryLoginId = "", Favourites = "";
         public readonly List<double[]> Rounds = new List<double[]>();
 
         /// <summary>Takes the bet when the balance holds it; false otherwise.</summary>
@@ -72,6 +74,12 @@ namespace GameServer
         public Account BySession(string token)
         {
             lock (byLogin) return token != null && byToken.TryGetValue(token, out Account account) ? account : null;
+        }
+
+        public bool HasSecondaryLogin(string name)
+        {
+            lock (byLogin) foreach (Account account in byLogin.Values) if (string.Equals(account.SecondaryLoginId, name, System.StringComparison.OrdinalIgnoreCase)) return true;
+            return false;
         }
 
         public void CloseSession(string token)

@@ -12,6 +12,8 @@ namespace GameServer
 
         /// <summary>Seconds of a fish round; of a baccarat or arcade betting window.</summary>
         public double RoundSeconds = 60, BetSeconds = 15;
+        /// <summary>The lobby service's status call reports maintenance while this is set.</summary>
+        public bool Maintenance;
 
         /// <summary>Starts on the given ports (0: free ports); the seed makes the random outcomes repeat.</summary>
         public GameHost Start(int socketPort = 0, int httpPort = 0, int seed = 0)

@@ -41,7 +41,9 @@ namespace GameServer
             switch (call.Name.ToLowerInvariant())
             {
                 case "login": return Login(call.Body);
-                case "createshortlogin": return WithAccount(token, (account, t) => Reply(200, t, new JObject { ["secondaryLoginId"] = (string)call.Body["username"] }));
+                case "status": return Status();
+                case "createshortlogin": return WithAccount(token, (account, t) => ShortLogin(account, t, (string)call.Body["username"]));
+                case "favourite": return WithAccount(token, (account, t) => { lock (account) account.Favourites = (string)call.Body["favourites"] ?? ""; return Reply(200, t, null); });
                 case "playerinfo":
                 case "balance": return WithAccount(token, (account, t) => Reply(200, t, Player(account)));
                 case "jackpot": return WithAccount(token, (account, t) => Jackpots(t));
@@ -76,9 +78,26 @@ namespace GameServer
                     ["id"] = game[0], ["title"] = game[1], ["titleLocale"] = new JArray(game[1], game[1]), ["lines"] = int.Parse(game[4]), ["ways"] = 0,
                     ["scene"] = game[2], ["isNew"] = false, ["isHot"] = false, ["isDevMode"] = false, ["isSpecial"] = false, ["thumbVersion"] = 1,
                     ["webHnd"] = "", ["isWeb"] = false, ["c"] = game[3] == "slot" || game[3] == "fenrivia" ? 1 : 2, ["isComingSoon"] = false,
-                    ["comingSoonText"] = "", ["isOnline"] = "1", ["version"] = 1
+                    ["comingSoonText"] = "", ["isOnline"] = "true", ["version"] = 1
                 });
             return new JObject { ["Assets"] = assets };
+        }
+
+        /// <summary>The service's state: in maintenance while the host says so.</summary>
+        JObject Status() => new JObject
+        {
+            ["maintenance"] = new JArray(new JObject { ["isMaintenance"] = host.Maintenance, ["secondaryNameMaintenance"] = host.Maintenance })
+        };
+
+        /// <summary>A short login is a name of 3 to 12 letters or digits that no other player holds; a player names one once.</summary>
+        JObject ShortLogin(Account account, string token, string name)
+        {
+            if (string.IsNullOrEmpty(name) || name.Length < 3 || name.Length > 12 || !System.Linq.Enumerable.All(name, char.IsLetterOrDigit))
+                return Error(400, "Invalid secondary login id");
+            if (account.SecondaryLoginId != "" || host.Accounts.HasSecondaryLogin(name))
+                return Error(409, "Secondary login id not available");
+            lock (account) account.SecondaryLoginId = name;
+            return Reply(200, token, new JObject { ["secondaryLoginId"] = name });
         }
 
         JObject Login(JObject body)
@@ -99,8 +118,8 @@ namespace GameServer
         static JObject Player(Account account) => new JObject
         {
             ["playerId"] = account.LoginId, ["displayName"] = account.Name, ["coinsBalance"] = account.Balance, ["fundBalance"] = account.Balance,
-            ["coinsRate"] = 1, ["currency"] = "MYR", ["operatorId"] = OperatorId, ["hasCreatedShortLogin"] = false, ["secondaryLoginId"] = "",
-            ["favourites"] = new JArray()
+            ["coinsRate"] = 1, ["currency"] = "MYR", ["operatorId"] = OperatorId, ["hasCreatedShortLogin"] = account.SecondaryLoginId != "",
+            ["secondaryLoginId"] = account.SecondaryLoginId, ["favourites"] = account.Favourites
         };
 
         /// <summary>The jackpots grow with the time since the server started.</summary>

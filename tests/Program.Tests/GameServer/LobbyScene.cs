@@ -1,0 +1,132 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using ValbeTia.Lobby;
+using DataManager = ValbeTia.SlotMachine.DataManager;
+
+namespace Program.Tests.GameServer
+{
+    /// <summary>The lobby app's scenes built in code: the kept DataManager, the logon scene, the kiosk lobby.</summary>
+    class LobbyScene
+    {
+        public readonly GameObject root;
+        public readonly List<string> exceptions = new List<string>();
+
+        public LobbyScene(string name)
+        {
+            root = new GameObject(name);
+            root.SetActive(false);
+            Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) exceptions.Add(text); };
+        }
+
+        /// <summary>The app's first scene holds the DataManager (the game helper kept across scenes); its version call is AppStartManager's.</summary>
+        public static DataManager AppStart()
+        {
+            PlayerPrefs.DeleteAll();
+            DataManager.isReadyAutoLogin = true;
+            var manager = new GameObject("_DataManagerGameHelper").AddComponent<DataManager>();
+            Fill(manager, manager.transform);
+            UnityEngine.Object.DontDestroyOnLoad(manager.gameObject);
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            UnityEngine.Object.DontDestroyOnLoad(camera.gameObject);
+            var loading = new GameObject("LoadingIndicator").AddComponent<LoadingIndicatorManager>();
+            Fill(loading, loading.transform);
+            loading.title.AddComponent<Text>();
+            UnityEngine.Object.DontDestroyOnLoad(loading.gameObject);
+            var scene = new LobbyScene("AppStart");
+            scene.Add<ValbeTia.AppStartManager>("AppStartManager");
+            scene.Start();
+            Loopback.Pump(() => DataManager.Instance.serviceManager.lobbyServiceApiDict.Count > 0 && !DataManager.Instance.isMaintenance);
+            return manager;
+        }
+
+        public T Add<T>(string name, GameObject parent = null) where T : Component
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent((parent ?? root).transform);
+            T component = go.AddComponent<T>();
+            Fill(component, go.transform);
+            return component;
+        }
+
+        public void Start()
+        {
+            root.SetActive(true);
+            EngineLoop.Run(1);
+        }
+
+        /// <summary>The logon scene: LogonManager with its inputs, buttons and the secondary-ID prompt.</summary>
+        public static LogonManager Logon(out SecondaryIdRegistrationHandler prompt, out LobbyScene scene)
+        {
+            scene = new LobbyScene("Logon");
+            var logon = scene.Add<LogonManager>("LogonManager");
+            foreach (string title in new[] { "titlePlayerId", "titlePassword", "titleRememberInfo", "titleSubmit" })
+                ((GameObject)Get(logon, title)).AddComponent<Text>();
+            logon.loginButton.AddComponent<Button>();
+            logon.saveUI.AddComponent<Toggle>();
+            prompt = (SecondaryIdRegistrationHandler)Get(logon, "secondaryRegistrationHandler");
+            prompt.gameObject.AddComponent<CanvasGroup>();
+            scene.Start();
+            return logon;
+        }
+
+        public static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);
+
+        public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
+
+        static FieldInfo Field(Type type, string name)
+        {
+            for (Type t = type; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null) return f;
+            }
+            throw new MissingFieldException(type.Name, name);
+        }
+
+        /// <summary>What a scene holds for a script: each serialized reference to an object or component gets one under the holder
+        /// (arrays two), the project's own components filled in turn; serializable classes, strings and lists as Unity's serializer makes them.</summary>
+        public static void Fill(object target, Transform holder, int depth = 0)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsStatic || !(f.IsPublic || f.IsDefined(typeof(SerializeField))) || f.GetValue(target) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft.IsArray && Creatable(ft.GetElementType()))
+                    {
+                        Array items = Array.CreateInstance(ft.GetElementType(), 2);
+                        for (int i = 0; i < 2; i++) items.SetValue(Create(ft.GetElementType(), f.Name + i, holder, depth), i);
+                        f.SetValue(target, items);
+                    }
+                    else if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (Creatable(ft)) f.SetValue(target, Create(ft, f.Name, holder, depth));
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                             && !typeof(IEnumerable).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null && depth < 4)
+                    {
+                        object value = Activator.CreateInstance(ft);
+                        f.SetValue(target, value);
+                        Fill(value, holder, depth + 1);
+                    }
+                }
+        }
+
+        static bool Creatable(Type type) => type == typeof(GameObject)
+            || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform) && type != typeof(RectTransform) && type != typeof(Camera);
+
+        static object Create(Type type, string name, Transform holder, int depth)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(holder);
+            if (type == typeof(GameObject)) return go;
+            Component component = go.AddComponent(type);
+            if (type.Assembly == typeof(LogonManager).Assembly && depth < 4) Fill(component, go.transform, depth + 1);
+            return component;
+        }
+    }
+}
