@@ -10,6 +10,8 @@ namespace GameServer
     {
         public const string ServicePath = "/LobbyService/MobileLobbyWS.svc/";
         const string OperatorId = "op1";
+        /// <summary>Where the rooms' asset bundles are fetched: the version's downloadUrl + roomUrl + the bundle's name.</summary>
+        const string RoomsPath = "/download/rooms/";
 
         /// <summary>The rooms of the lobby: game id, title, scene, the game it opens (a socket game or an HTTP service), lines.</summary>
         public static readonly string[][] Games =
@@ -30,6 +32,7 @@ namespace GameServer
 
         public JToken Answer(HttpCall call)
         {
+            if (call.Path.StartsWith(RoomsPath, StringComparison.OrdinalIgnoreCase)) return Bundle(call.Path.Substring(RoomsPath.Length), call.Query);
             if (call.Path.StartsWith("/mobileservice/", StringComparison.OrdinalIgnoreCase))
             {
                 if (call.Name.StartsWith("version", StringComparison.OrdinalIgnoreCase)) return Version();
@@ -63,10 +66,18 @@ namespace GameServer
             return new JObject
             {
                 ["meta"] = new JObject { ["theme"] = "default", ["event"] = new JArray() },
-                ["version"] = new JObject { ["downloadUrl"] = host.Http.Url + "/download/", ["appUrl"] = "app", ["roomUrl"] = host.Http.Url + "/rooms/", ["needUpdate"] = false, ["latestBuildNumber"] = 0, ["isOffline"] = false },
+                ["version"] = new JObject { ["downloadUrl"] = host.Http.Url + "/download/", ["appUrl"] = "app", ["roomUrl"] = "rooms/", ["needUpdate"] = false, ["latestBuildNumber"] = 0, ["isOffline"] = false },
                 ["api"] = new JObject { ["iosPlist"] = "", ["asset"] = "/mobileservice/app/asset/" },
                 ["lobby"] = lobby
             };
+        }
+
+        /// <summary>A room's bundle ("PC_Scene.unity3d"): no art here, so a record of the scene and version it holds; unknown rooms are not found.</summary>
+        static JObject Bundle(string name, System.Collections.Specialized.NameValueCollection query)
+        {
+            string scene = name.EndsWith(".unity3d") && name.IndexOf('_') > 0 ? name.Substring(name.IndexOf('_') + 1, name.Length - name.IndexOf('_') - 9) : null;
+            if (Array.Find(Games, g => g[2] == scene) == null) return null;
+            return new JObject { ["bundle"] = name, ["scene"] = scene, ["version"] = query?.Count > 0 ? query.Get(0) : "" };
         }
 
         static JObject Assets()
@@ -153,8 +164,25 @@ namespace GameServer
                 ["TotalWinsAmount"] = wins.ToString(CultureInfo.InvariantCulture), ["WinLose"] = (wins - bets).ToString(CultureInfo.InvariantCulture),
                 ["TotalGames"] = games
             });
-            reply["jStatement"] = new JArray();
+            reply["jStatement"] = CashStatement(account, bets, wins);
             return reply;
+        }
+
+        /// <summary>The cash statement of the last 7 days, today first: today's turnover and win-lose from the rounds, the balance
+        /// at each day's end (earlier days: today's opening balance, no play).</summary>
+        static JArray CashStatement(Account account, double bets, double wins)
+        {
+            double balance;
+            lock (account) balance = account.Balance;
+            var days = new JArray();
+            for (int day = 0; day < 7; day++)
+                days.Add(new JObject
+                {
+                    ["Date"] = DateTime.UtcNow.AddDays(-day).ToString("yyyy-MM-dd"), ["Balance"] = day == 0 ? balance : balance - (wins - bets),
+                    ["Winlose"] = day == 0 ? wins - bets : 0, ["TurnOver"] = day == 0 ? bets : 0, ["ValidTurnOver"] = day == 0 ? bets : 0,
+                    ["Commission"] = 0, ["Deposit"] = 0, ["Withdrawal"] = 0, ["Settlement"] = 0
+                });
+            return days;
         }
 
         /// <summary>Cash-out takes the whole balance out; the reply names the amount.</summary>

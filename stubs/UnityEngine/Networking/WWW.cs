@@ -10,6 +10,11 @@ namespace UnityEngine
     public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly UnityWebRequest request;
+        string cacheUrl;
+        int cacheVersion;
+
+        /// <summary>Fetches the bundle; once it has arrived whole, Caching holds the url at that version.</summary>
+        public static WWW LoadFromCacheOrDownload(string url, int version) => new WWW(url) { cacheUrl = url, cacheVersion = version };
 
         public WWW(string url)
         {
@@ -34,7 +39,15 @@ namespace UnityEngine
         /// <summary>A blank placeholder texture that takes the reply's bytes.</summary>
         public Texture2D texture { get { var t = new Texture2D(2, 2); LoadImageIntoTexture(t); return t; } }
         public void LoadImageIntoTexture(Texture2D texture) => texture.LoadImage(bytes);
-        public override bool keepWaiting => !isDone;
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (!isDone) return true;
+                if (cacheUrl != null && string.IsNullOrEmpty(error)) Caching.Store(cacheUrl, cacheVersion);
+                return false;
+            }
+        }
         public void Dispose() => request.Dispose();
 
         public static string EscapeURL(string s) => WebUtility.UrlEncode(s);

@@ -6,7 +6,12 @@ using ValbeTia.Lobby;
 using ValbeTia.Net.LobbyService;
 using GameLoginConnector = ValbeTia.Arcade.MonkeyKing.GameLoginConnector;
 using ValbeTia.Net.MobileService;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using ValbeTia.Lobby.Model;
+using GameServer;
 using Xunit;
+using DataManager = ValbeTia.SlotMachine.DataManager;
 using Lobby = ValbeTia.SlotMachine.DataManager;
 
 namespace Program.Tests.GameServer
@@ -40,6 +45,52 @@ namespace Program.Tests.GameServer
             var gameLogin = new GameLoginConnector();
             gameLogin.SetGameData(lobby.lobbyToken, gameId, lobby.operatorId, 2);
             return answers.Run(lobby, gameLogin)["gameLogin"];
+        }
+
+        static Text Shown(KioskLobbyManager lobby, string field) => (Text)LobbyScene.Get(lobby, field);
+
+        static OneSGameRoom Room(KioskLobbyManager lobby, string id) => lobby.gameThumbObjectList.Find(r => r.gameData.id == id);
+
+        [Fact]
+        public void TheKioskLobbyShowsThePlayerAndTheRoomsKeepsFavouritesAndLaunchesAGame()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                LobbyScene.AppStart();
+                LobbyScene.LogIn("P810");
+                host.Accounts.Login("P810").Favourites = "700002";
+                KioskLobbyManager lobby = LobbyScene.Kiosk(out LobbyScene scene);
+                Loopback.Pump(() => lobby.gameThumbObjectList.Count == LobbyService.Games.Length && Shown(lobby, "coinBalanceText").text != "");
+                Assert.Equal("10000", Shown(lobby, "coinBalanceText").text);
+                Assert.Equal("MYR 10,000.00", Shown(lobby, "currBalanceText").text);
+                Assert.Equal("P810", Shown(lobby, "userNameText").text);
+
+                // the favourites the service keeps mark their rooms; a room marked here goes to the service
+                Assert.True(Room(lobby, "700002").gameData.isFavourite);
+                Assert.False(Room(lobby, "700004").gameData.isFavourite);
+                Room(lobby, "700004").favouriteToggle.isOn = true;
+                Loopback.Pump(() => host.Accounts.Login("P810").Favourites == "700002|700004");
+                lobby.FilterGames((int)KioskLobbyManager.GameFilter.Favourite);
+                Assert.Equal(new[] { "700002", "700004" }, lobby.gameThumbObjectList.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.gameData.id));
+
+                // the balance refreshed after a bet elsewhere
+                host.Accounts.Login("P810").Bet(250);
+                lobby.RefreshUserBalance();
+                Loopback.Pump(() => Shown(lobby, "coinBalanceText").text == "9750");
+
+                // a room not downloaded yet: the first tap fetches its bundle, the next one opens its scene
+                OneSGameRoom horses = Room(lobby, "700004");
+                Assert.Equal(GameRoomState.NeedDownload, horses.state);
+                horses.GetComponent<Button>().onClick.Invoke();
+                Loopback.Pump(() => horses.state == GameRoomState.Playable);
+                horses.GetComponent<Button>().onClick.Invoke();
+                Loopback.Pump(() => SceneManager.GetActiveScene().name == "HorseRacing");
+                Assert.Equal("700004", DataManager.Instance.gameId);
+                Assert.Equal("700004", PlayerPrefs.GetString("key_recently_played_games"));
+                Assert.Empty(scene.exceptions);
+            }
+            finally { host.Stop(); }
         }
 
         [Fact]

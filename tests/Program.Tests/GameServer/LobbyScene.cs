@@ -26,6 +26,7 @@ namespace Program.Tests.GameServer
         public static DataManager AppStart()
         {
             PlayerPrefs.DeleteAll();
+            Caching.ClearCache();
             DataManager.isReadyAutoLogin = true;
             var manager = new GameObject("_DataManagerGameHelper").AddComponent<DataManager>();
             Fill(manager, manager.transform);
@@ -43,11 +44,13 @@ namespace Program.Tests.GameServer
             return manager;
         }
 
-        public T Add<T>(string name, GameObject parent = null) where T : Component
+        /// <summary>A scene object with its component; what is set beforehand stays, the rest is filled.</summary>
+        public T Add<T>(string name, Action<T> set = null) where T : Component
         {
             var go = new GameObject(name);
-            go.transform.SetParent((parent ?? root).transform);
+            go.transform.SetParent(root.transform);
             T component = go.AddComponent<T>();
+            set?.Invoke(component);
             Fill(component, go.transform);
             return component;
         }
@@ -71,6 +74,53 @@ namespace Program.Tests.GameServer
             prompt.gameObject.AddComponent<CanvasGroup>();
             scene.Start();
             return logon;
+        }
+
+        /// <summary>The kiosk lobby scene: KioskLobbyManager with its room prefab (OneSGameRoom), the recently played bar, the
+        /// running jackpot, the statement, the cash-out controller and the lobby's audio.</summary>
+        public static KioskLobbyManager Kiosk(out LobbyScene scene)
+        {
+            scene = new LobbyScene("AppLobby");
+            var prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            var room = new GameObject("GameThumb");
+            room.transform.SetParent(prefabs.transform);
+            room.AddComponent<Button>();
+            var thumb = room.AddComponent<ValbeTia.Lobby.Model.OneSGameRoom>();
+            Fill(thumb, room.transform);
+            foreach (string image in new[] { "bigThumbnail", "smallThumbnail", "bigThumbnailDim", "smallThumbnailDim" })
+                ((GameObject)Get(thumb, image)).AddComponent<Image>();
+            new GameObject("BG").AddComponent<Image>().transform.SetParent(thumb.downloadIcon.transform);
+            thumb.progressText.AddComponent<Text>();
+            ((Text)Get(thumb, "textComingSoon")).transform.SetParent(new GameObject("ComingSoon").transform);
+
+            scene.Add<ValbeTia.SlotMachine.Sound.NewLobbyAudioManager>("LobbyAudio");
+            scene.Add<LobbyRunningJackpot>("RunningJackpot");
+            var statement = scene.Add<LobbyPlayerStatement>("Statement");
+            foreach (string row in new[] { "targetHeader", "targetCloneRowData" })
+            {
+                foreach (string cell in new[] { "Date", "WinLose", "Balance", "Turnover", "ValidTurnover", "Settlement" })
+                    new GameObject(cell).AddComponent<Text>().transform.SetParent(((GameObject)Get(statement, row)).transform);
+                new GameObject("_ImgBg").AddComponent<Image>().transform.SetParent(((GameObject)Get(statement, row)).transform);
+            }
+            scene.Add<CashOutController>("CashOut");
+            scene.Add<LobbyRecentlyPlayedManager>("RecentlyPlayed");
+            var lobby = scene.Add<KioskLobbyManager>("LobbyManager", l => { Set(l, "gameThumb", room); Set(l, "statementManager", statement); });
+            foreach (Button category in (Button[])Get(lobby, "categoryButtons")) category.gameObject.AddComponent<Image>();
+            ((GameObject)Get(lobby, "dimmer")).AddComponent<Button>();
+            ((GameObject)Get(lobby, "statementCanvas")).AddComponent<CanvasGroup>();
+            scene.Start();
+            return lobby;
+        }
+
+        /// <summary>Logs the player in through the logon scene; the session is the DataManager's.</summary>
+        public static void LogIn(string playerId)
+        {
+            LogonManager logon = Logon(out _, out _);
+            logon.playerIdInput.text = playerId;
+            logon.playerPasswordInput.text = "pw";
+            logon.loginButton.GetComponent<Button>().onClick.Invoke();
+            Loopback.Pump(() => DataManager.Instance.lobbyToken != "");
         }
 
         public static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);
@@ -116,11 +166,17 @@ namespace Program.Tests.GameServer
                 }
         }
 
-        static bool Creatable(Type type) => type == typeof(GameObject)
+        static bool Creatable(Type type) => type == typeof(GameObject) || Asset(type)
             || typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Transform) && type != typeof(RectTransform) && type != typeof(Camera);
+
+        /// <summary>Art a scene names (fonts, textures, sprites, clips): blank ones.</summary>
+        static bool Asset(Type type) => typeof(UnityEngine.Object).IsAssignableFrom(type) && !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject)
+            && !type.IsAbstract && (type == typeof(Texture2D) || type.GetConstructor(Type.EmptyTypes) != null);
 
         static object Create(Type type, string name, Transform holder, int depth)
         {
+            if (type == typeof(Texture2D)) return new Texture2D(2, 2);
+            if (Asset(type)) return Activator.CreateInstance(type);
             var go = new GameObject(name);
             go.transform.SetParent(holder);
             if (type == typeof(GameObject)) return go;

@@ -6,7 +6,7 @@ namespace ValbeTia.OneGame.Core
 {
     /// <summary>
     /// Fetches a game room's asset bundles: each bundle's url with its version through WWW. A loaded bundle is kept
-    /// until Unload; a download only fetches it. downloadGameWWW is the last request, null when it failed.
+    /// until Unload; a download only fetches it (into Caching, by the url with its version). downloadGameWWW is the last request, null when it failed.
     /// </summary>
     public class AssetBundleManager
     {
@@ -26,18 +26,21 @@ namespace ValbeTia.OneGame.Core
             if (actionType == ActionType.load && loadedBundles.ContainsKey(bundleUrl))
                 yield break;
 
-            downloadGameWWW = new WWW(bundleUrl);
-            yield return downloadGameWWW;
+            // a local request: a download and a load may run at once on this manager
+            WWW request = WWW.LoadFromCacheOrDownload(bundleUrl, version);
+            downloadGameWWW = request;
+            yield return request;
 
-            if (!string.IsNullOrEmpty(downloadGameWWW.error))
+            if (!string.IsNullOrEmpty(request.error))
             {
-                Debug.LogError("Asset bundle " + bundleUrl + " failed: " + downloadGameWWW.error);
+                Debug.LogError("Asset bundle " + bundleUrl + " failed: " + request.error);
                 downloadGameWWW = null;
                 yield break;
             }
 
+            downloadGameWWW = request;
             if (actionType == ActionType.load)
-                loadedBundles[bundleUrl] = downloadGameWWW.bytes;
+                loadedBundles[bundleUrl] = request.bytes;
         }
 
         public static void Unload()
