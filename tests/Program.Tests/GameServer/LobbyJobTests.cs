@@ -1,5 +1,6 @@
 using SimpleJSON;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using DrataVik.StarterPack.Net;
 using ValbeTia.Net;
 using ValbeTia.Lobby;
@@ -88,6 +89,47 @@ namespace Program.Tests.GameServer
                 Loopback.Pump(() => SceneManager.GetActiveScene().name == "HorseRacing");
                 Assert.Equal("700004", DataManager.Instance.gameId);
                 Assert.Equal("700004", PlayerPrefs.GetString("key_recently_played_games"));
+                Assert.Empty(scene.exceptions);
+            }
+            finally { host.Stop(); }
+        }
+
+        [Fact]
+        public void TheKioskShowsTheJackpotsAndTheCashStatementAndCashingOutEndsTheSession()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                LobbyScene.AppStart();
+                LobbyScene.LogIn("P820");
+                Account account = host.Accounts.Login("P820");
+                account.Bet(250);
+                account.Settle(250, 100);
+                KioskLobbyManager lobby = LobbyScene.Kiosk(out LobbyScene scene);
+                var jackpot = Object.FindObjectOfType<LobbyRunningJackpot>();
+                Loopback.Pump(() => (double)LobbyScene.Get(jackpot, "jackpotAmount") > 0);
+                Assert.InRange((double)LobbyScene.Get(jackpot, "jackpotAmount"), 111100, 112000);   // the four jackpots, each in whole coins
+
+                // the statement: seven days of the cash statement, today's turnover and win-lose from the rounds played
+                lobby.ToggleStatement();
+                var rows = ((GameObject)LobbyScene.Get(LobbyScene.Get(lobby, "statementManager"), "dataContainer")).transform;
+                Loopback.Pump(() => rows.childCount == 7);
+                Assert.Equal("-150.00", rows.GetChild(0).Find("WinLose").GetComponent<Text>().text);
+                Assert.Equal("250.00", rows.GetChild(0).Find("Turnover").GetComponent<Text>().text);
+                Assert.Equal("9,850.00", rows.GetChild(0).Find("Balance").GetComponent<Text>().text);
+
+                // cash out: asked, confirmed (the panel's button), the amount shown; its confirmation logs the player out
+                var cashOut = Object.FindObjectOfType<CashOutController>();
+                lobby.CashOutButtonClicked();
+                var confirm = (ConfirmationPanel)LobbyScene.Get(cashOut, "confirmationPanel");
+                confirm.gameObject.SetActive(false);
+                cashOut.DoCashOut();
+                Loopback.Pump(() => confirm.gameObject.activeSelf);
+                Assert.Equal("MYR 9850", ((Text)LobbyScene.Get(confirm, "playerBalanceText")).text);
+                Assert.Equal(0, account.Balance);
+                confirm.ConfirmButtonClicked();
+                Loopback.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+                Assert.False(DataManager.isReadyAutoLogin);
                 Assert.Empty(scene.exceptions);
             }
             finally { host.Stop(); }
