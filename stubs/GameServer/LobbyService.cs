@@ -10,6 +10,8 @@ namespace GameServer
     {
         public const string ServicePath = "/LobbyService/MobileLobbyWS.svc/";
         const string OperatorId = "op1";
+        /// <summary>Where the rooms' asset bundles are fetched: the version's downloadUrl + roomUrl + the bundle's name.</summary>
+        const string RoomsPath = "/download/rooms/";
 
         /// <summary>The rooms of the lobby: game id, title, scene, the game it opens (a socket game or an HTTP service), lines.</summary>
         public static readonly string[][] Games =
@@ -30,6 +32,7 @@ namespace GameServer
 
         public JToken Answer(HttpCall call)
         {
+            if (call.Path.StartsWith(RoomsPath, StringComparison.OrdinalIgnoreCase)) return Bundle(call.Path.Substring(RoomsPath.Length), call.Query);
             if (call.Path.StartsWith("/mobileservice/", StringComparison.OrdinalIgnoreCase))
             {
                 if (call.Name.StartsWith("version", StringComparison.OrdinalIgnoreCase)) return Version();
@@ -41,7 +44,9 @@ namespace GameServer
             switch (call.Name.ToLowerInvariant())
             {
                 case "login": return Login(call.Body);
-                case "createshortlogin": return WithAccount(token, (account, t) => Reply(200, t, new JObject { ["secondaryLoginId"] = (string)call.Body["username"] }));
+                case "status": return Status();
+                case "createshortlogin": return WithAccount(token, (account, t) => ShortLogin(account, t, (string)call.Body["username"]));
+                case "favourite": return WithAccount(token, (account, t) => { lock (account) account.Favourites = (string)call.Body["favourites"] ?? ""; return Reply(200, t, null); });
                 case "playerinfo":
                 case "balance": return WithAccount(token, (account, t) => Reply(200, t, Player(account)));
                 case "jackpot": return WithAccount(token, (account, t) => Jackpots(t));
@@ -61,10 +66,18 @@ namespace GameServer
             return new JObject
             {
                 ["meta"] = new JObject { ["theme"] = "default", ["event"] = new JArray() },
-                ["version"] = new JObject { ["downloadUrl"] = host.Http.Url + "/download/", ["appUrl"] = "app", ["roomUrl"] = host.Http.Url + "/rooms/", ["needUpdate"] = false, ["latestBuildNumber"] = 0, ["isOffline"] = false },
+                ["version"] = new JObject { ["downloadUrl"] = host.Http.Url + "/download/", ["appUrl"] = "app", ["roomUrl"] = "rooms/", ["needUpdate"] = false, ["latestBuildNumber"] = 0, ["isOffline"] = false },
                 ["api"] = new JObject { ["iosPlist"] = "", ["asset"] = "/mobileservice/app/asset/" },
                 ["lobby"] = lobby
             };
+        }
+
+        /// <summary>A room's bundle ("PC_Scene.unity3d"): no art here, so a record of the scene and version it holds; unknown rooms are not found.</summary>
+        static JObject Bundle(string name, System.Collections.Specialized.NameValueCollection query)
+        {
+            string scene = name.EndsWith(".unity3d") && name.IndexOf('_') > 0 ? name.Substring(name.IndexOf('_') + 1, name.Length - name.IndexOf('_') - 9) : null;
+            if (Array.Find(Games, g => g[2] == scene) == null) return null;
+            return new JObject { ["bundle"] = name, ["scene"] = scene, ["version"] = query?.Count > 0 ? query.Get(0) : "" };
         }
 
         static JObject Assets()
@@ -76,9 +89,26 @@ namespace GameServer
                     ["id"] = game[0], ["title"] = game[1], ["titleLocale"] = new JArray(game[1], game[1]), ["lines"] = int.Parse(game[4]), ["ways"] = 0,
                     ["scene"] = game[2], ["isNew"] = false, ["isHot"] = false, ["isDevMode"] = false, ["isSpecial"] = false, ["thumbVersion"] = 1,
                     ["webHnd"] = "", ["isWeb"] = false, ["c"] = game[3] == "slot" || game[3] == "fenrivia" ? 1 : 2, ["isComingSoon"] = false,
-                    ["comingSoonText"] = "", ["isOnline"] = "1", ["version"] = 1
+                    ["comingSoonText"] = "", ["isOnline"] = "true", ["version"] = 1
                 });
             return new JObject { ["Assets"] = assets };
+        }
+
+        /// <summary>The service's state: in maintenance while the host says so.</summary>
+        JObject Status() => new JObject
+        {
+            ["maintenance"] = new JArray(new JObject { ["isMaintenance"] = host.Maintenance, ["secondaryNameMaintenance"] = host.Maintenance })
+        };
+
+        /// <summary>A short login is a name of 3 to 12 letters or digits that no other player holds; a player names one once.</summary>
+        JObject ShortLogin(Account account, string token, string name)
+        {
+            if (string.IsNullOrEmpty(name) || name.Length < 3 || name.Length > 12 || !System.Linq.Enumerable.All(name, char.IsLetterOrDigit))
+                return Error(400, "Invalid secondary login id");
+            if (account.SecondaryLoginId != "" || host.Accounts.HasSecondaryLogin(name))
+                return Error(409, "Secondary login id not available");
+            lock (account) account.SecondaryLoginId = name;
+            return Reply(200, token, new JObject { ["secondaryLoginId"] = name });
         }
 
         JObject Login(JObject body)
@@ -99,8 +129,8 @@ namespace GameServer
         static JObject Player(Account account) => new JObject
         {
             ["playerId"] = account.LoginId, ["displayName"] = account.Name, ["coinsBalance"] = account.Balance, ["fundBalance"] = account.Balance,
-            ["coinsRate"] = 1, ["currency"] = "MYR", ["operatorId"] = OperatorId, ["hasCreatedShortLogin"] = false, ["secondaryLoginId"] = "",
-            ["favourites"] = new JArray()
+            ["coinsRate"] = 1, ["currency"] = "MYR", ["operatorId"] = OperatorId, ["hasCreatedShortLogin"] = account.SecondaryLoginId != "",
+            ["secondaryLoginId"] = account.SecondaryLoginId, ["favourites"] = account.Favourites
         };
 
         /// <summary>The jackpots grow with the time since the server started.</summary>
@@ -134,8 +164,25 @@ namespace GameServer
                 ["TotalWinsAmount"] = wins.ToString(CultureInfo.InvariantCulture), ["WinLose"] = (wins - bets).ToString(CultureInfo.InvariantCulture),
                 ["TotalGames"] = games
             });
-            reply["jStatement"] = new JArray();
+            reply["jStatement"] = CashStatement(account, bets, wins);
             return reply;
+        }
+
+        /// <summary>The cash statement of the last 7 days, today first: today's turnover and win-lose from the rounds, the balance
+        /// at each day's end (earlier days: today's opening balance, no play).</summary>
+        static JArray CashStatement(Account account, double bets, double wins)
+        {
+            double balance;
+            lock (account) balance = account.Balance;
+            var days = new JArray();
+            for (int day = 0; day < 7; day++)
+                days.Add(new JObject
+                {
+                    ["Date"] = DateTime.UtcNow.AddDays(-day).ToString("yyyy-MM-dd"), ["Balance"] = day == 0 ? balance : balance - (wins - bets),
+                    ["Winlose"] = day == 0 ? wins - bets : 0, ["TurnOver"] = day == 0 ? bets : 0, ["ValidTurnOver"] = day == 0 ? bets : 0,
+                    ["Commission"] = 0, ["Deposit"] = 0, ["Withdrawal"] = 0, ["Settlement"] = 0
+                });
+            return days;
         }
 
         /// <summary>Cash-out takes the whole balance out; the reply names the amount.</summary>
