@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Linq;
+using Fenrivia.Slot;
+using Program.Tests.TableArcade;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Program.Tests.GameServer
+{
+    /// <summary>The Fenrivia socket slot against the stand-in: the spin button → BaseController.RequestSpinData → SlotDataManager → the socket, and back to the reels, lines and win shown.</summary>
+    [Collection("Engine")]
+    public class FenriviaSlotJobTests
+    {
+        [Fact]
+        public void ASpinStopsTheReelsOnTheServersSymbolsAndShowsItsWinningLinesAndWin()
+        {
+            var host = Loopback.Start();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+            Application.logMessageReceived += log;
+            try
+            {
+                var scene = new FenriviaSlotScene();
+                EngineLoop.Run(2);
+                scene.data.InitGame("203.0.113.40", 8989, host.IssueTicket("P700", "fenrivia"), 1);
+                Loopback.Pump(() => scene.credit.text == "10,000");
+
+                double balance = 10000;
+                int[][] lineRows = Object.FindObjectOfType<BaseController>().LineDefinition();
+                for (int spin = 0; spin < 20 && scene.reels.winLineList.Count == 0; spin++)
+                {
+                    ExecuteEvents.Execute(scene.spin.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+                    Assert.False(scene.spin.interactable);
+                    Loopback.Pump(() => scene.spin.interactable, 20000);
+
+                    double before = balance;
+                    balance = host.Accounts.Login("P700").Balance;
+                    double win = balance - before + 25;
+                    Assert.Equal(win.ToString("###,###,###,##0"), scene.win.text);
+                    Assert.Equal(balance.ToString("###,###,###,##0.##"), scene.credit.text);
+                    Assert.Equal(scene.reels.winLineList.Count == 0, win == 0);
+                }
+                Assert.NotEmpty(scene.reels.winLineList);
+
+                // each winning line runs its symbol (or the wild) from the left on the rows the game's lines name, framed and drawn
+                var framed = new HashSet<(int, int)>();
+                for (int i = 0; i < scene.reels.winLineList.Count; i++)
+                {
+                    int line = scene.reels.winLineList[i];
+                    Assert.True(scene.lines.lineObj[line - 1].activeSelf);
+                    for (int reel = 0; reel < scene.reels.symbolWinCountList[i]; reel++)
+                    {
+                        int row = lineRows[line - 1][reel];
+                        Assert.True(scene.Shows(reel, row, scene.reels.symbolWinList[i]) || scene.Shows(reel, row, "w1"), $"line {line} reel {reel}");
+                        framed.Add((reel, row));
+                    }
+                }
+                for (int reel = 0; reel < 5; reel++)
+                    for (int row = 0; row < 3; row++)
+                        Assert.Equal(framed.Contains((reel, row)), scene.lines.reelFrame[reel].frame[row].activeSelf);
+                Assert.Equal(scene.reels.winLineList.Count, scene.lines.lineObj.Count(l => l.activeSelf));
+                Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                host.Stop();
+            }
+        }
+    }
+}
