@@ -53,6 +53,14 @@ namespace Fenrivia.Slot
 
         void Start()
         {
+            if (gameImpl == null)
+            {
+                gameImpl = FindObjectOfType<GameImpl>();
+
+                if (gameImpl != null)
+                    gameImpl.InitGame(this);
+            }
+
             controller = FindObjectOfType<BaseController>();
 
             if (isLocal)

@@ -12,19 +12,26 @@ namespace Program.Tests.GameServer
     [Collection("Engine")]
     public class FenriviaSlotJobTests
     {
+        /// <summary>The scene started, then the host hands the game its ticket (GameImpl.OnInitialize) and the start data shows the credit.</summary>
+        static FenriviaSlotScene Enter(global::GameServer.GameHost host, string player)
+        {
+            var scene = new FenriviaSlotScene();
+            EngineLoop.Run(2);
+            scene.game.OnInitialize(0, host.IssueTicket(player, "fenrivia"), 1f, 1f, 0, 1);
+            Loopback.Pump(() => scene.credit.text == "10,000");
+            return scene;
+        }
+
         [Fact]
         public void ASpinStopsTheReelsOnTheServersSymbolsAndShowsItsWinningLinesAndWin()
         {
             var host = Loopback.Start();
             var errors = new List<string>();
             Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
-            Application.logMessageReceived += log;
             try
             {
-                var scene = new FenriviaSlotScene();
-                EngineLoop.Run(2);
-                scene.data.InitGame("203.0.113.40", 8989, host.IssueTicket("P700", "fenrivia"), 1);
-                Loopback.Pump(() => scene.credit.text == "10,000");
+                var scene = Enter(host, "P700");
+                Application.logMessageReceived += log;
 
                 double balance = 10000;
                 int[][] lineRows = Object.FindObjectOfType<BaseController>().LineDefinition();
@@ -61,6 +68,31 @@ namespace Program.Tests.GameServer
                         Assert.Equal(framed.Contains((reel, row)), scene.lines.reelFrame[reel].frame[row].activeSelf);
                 Assert.Equal(scene.reels.winLineList.Count, scene.lines.lineObj.Count(l => l.activeSelf));
                 Assert.Empty(errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                host.Stop();
+            }
+        }
+    
+        [Fact]
+        public void ASpinOverTheCreditIsRefusedAndReportedToTheHostAsInsufficientCoins()
+        {
+            var host = Loopback.Start();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+            try
+            {
+                var scene = Enter(host, "P701");
+                Application.logMessageReceived += log;
+                ExecuteEvents.Execute(scene.maxBet.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+                ExecuteEvents.Execute(scene.spin.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+                EngineLoop.Run(30);
+
+                Assert.True(scene.spin.interactable);
+                Assert.Equal(10000, host.Accounts.Login("P701").Balance);
+                Assert.Equal(new[] { "Game Impl Receive Error : Insufficient Coins.", "[GameHelper] error " + (int)FenriviaErrorCode.ERR_CLIENT_INSF_COIN + " in game : Insufficient Coins." }, errors);
             }
             finally
             {

@@ -14,11 +14,15 @@ namespace Program.Tests.TableArcade
         public readonly SlotDataManager data;
         public readonly BaseReelMainView reels;
         public readonly BaseLineMainView lines;
-        public readonly Button spin;
+        public readonly GameImpl game;
+        public readonly Button spin, maxBet;
         public readonly TextMeshProUGUI credit, win;
 
         public FenriviaSlotScene()
         {
+            var helper = kit.Add<DrataVik.StarterPack.SampleGameHelper>("GameMetadata");
+            helper.gameObject.tag = "GameMetadata";
+            game = kit.Add<GameImpl>("GameImpl");
             data = kit.Add<SlotDataManager>("DataManager");
             var controller = kit.Add<BaseController>("Controller");
             SceneKit.Set(controller, "loadingCanvas", kit.Child("Loading"));
@@ -30,6 +34,8 @@ namespace Program.Tests.TableArcade
             var panel = kit.Add<BasePanelMainView>("Panel");
             spin = kit.Add<Button>("Spin", panel.gameObject);
             SceneKit.Set(panel, "spinBtn", spin.gameObject);
+            SceneKit.Set(panel, "maxBetBtn", (maxBet = kit.Add<Button>("MaxBet", panel.gameObject)).gameObject);
+            SceneKit.Set(panel, "autoSpinStopBtn", kit.Add<Button>("AutoSpinStop", panel.gameObject).gameObject);
             SceneKit.Set(panel, "stopBtn", kit.Add<Button>("Stop", panel.gameObject).gameObject);
             SceneKit.Set(panel, "fs_stopBtn", kit.Add<Button>("FreeSpinStop", panel.gameObject).gameObject);
             SceneKit.Set(panel, "winPanelText", (win = kit.Text("Win", panel.gameObject)).gameObject);
