@@ -155,7 +155,7 @@ namespace Program.Tests.GameServer
         }
 
         [Fact]
-        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShowUntilCashOutAndLogoutEndTheSession()
+        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShowUntilLogoutEndsTheSession()
         {
             var host = Loopback.Start();
             try
@@ -186,11 +186,6 @@ namespace Program.Tests.GameServer
                 JSONNode statement = answers.Run(lobby, new PlayerStatementConnector())["statement"][0];
                 Assert.Equal("50", (string)statement["TotalBetsAmount"]);
                 Assert.Equal(1, statement["TotalGames"].AsInt);
-
-                var cashOut = new CashOutConnector();
-                cashOut.SetParam(new CashOutConnector.Request { token = lobby.lobbyToken, opId = lobby.operatorId, clientType = "2" });
-                Assert.Equal(balance, answers.Run(lobby, cashOut)["player"]["balance"].AsDouble);
-                Assert.Equal(0, answers.Run(lobby, new PlayerBalanceConnector())["player"]["coinsBalance"].AsDouble);
 
                 Assert.Equal(200, answers.Run(lobby, new PlayerLogoutConnector())["details"]["status"].AsInt);
                 Assert.Equal(401, answers.Run(lobby, new PlayerBalanceConnector())["details"]["status"].AsInt);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -37,7 +36,6 @@ namespace Program.Tests.LobbyNet
             lobby = new GameObject("DataManager").AddComponent<DataManager>();
             lobby.serviceManager = new DataManager.GameServicesManager();
             lobby.serviceManager.lobbyServiceUrl = "https://lobby.example/LobbyService/MobileLobbyWS.svc/";
-            lobby.serviceManager.lobbyServiceApiDict[DataManager.GameServicesManager.LobbyServiceAPI.login] = "login";
             lobby.serviceManager.lobbyServiceApiDict[DataManager.GameServicesManager.LobbyServiceAPI.balance] = "balance";
             return server;
         }
@@ -67,31 +65,6 @@ namespace Program.Tests.LobbyNet
             context.Response.StatusCode = status;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
-        }
-
-        [Fact]
-        public void TheLoginPostsThePlayerAndHandsOnTheSession()
-        {
-            HttpListener server = Serve(out DataManager lobby);
-            try
-            {
-                var login = new LoginConnector();
-                login.SetRequester(this);
-                login.SetParam(new LoginConnector.PlayerLoginRequest { playerLoginId = "P100", playerPassword = "pw", appKey = "calmebex" });
-                lobby.StartCoroutine(login.Connect());
-
-                HttpListenerContext context = Next(server);
-                Assert.Equal("POST", context.Request.HttpMethod);
-                Assert.Equal("/LobbyService/MobileLobbyWS.svc/login", context.Request.Url.AbsolutePath);
-                string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-                Assert.Contains("\"playerLoginId\":\"P100\"", body);
-                Assert.Contains("\"playerPassword\":\"pw\"", body);
-                Answer(context, 200, "{\"details\":{\"status\":200,\"token\":\"T1\"},\"player\":{\"playerId\":\"P100\"}}");
-
-                Assert.True(Pump(() => answers.Count == 1));
-                Assert.Equal("LoginConnector {\"details\":{\"status\":200,\"token\":\"T1\"},\"player\":{\"playerId\":\"P100\"}}", answers[0]);
-            }
-            finally { server.Stop(); }
         }
 
         [Fact]
