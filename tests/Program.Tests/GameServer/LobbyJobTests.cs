@@ -17,7 +17,7 @@ using Lobby = ValbeTia.SlotMachine.DataManager;
 
 namespace Program.Tests.GameServer
 {
-    /// <summary>The lobby's jobs against the stand-in, through the lobby connectors.</summary>
+    /// <summary>The lobby's jobs against the stand-in: the kiosk lobby (KioskLobbyManager, CashOutController) and, through the connectors, a game login and a slot spin.</summary>
     [Collection("Engine")]
     public class LobbyJobTests
     {
