@@ -98,6 +98,7 @@ namespace Program.Tests.SlotCore
             Scene.Set(topBar, "goTransparentMask", mask);
             Add<PopUpManagerV1>("PopUpManager");
             Add<ErrorMessageManager>("ErrorMessageManager");
+            Add<LoadingIndicatorManager>("LoadingIndicator");
             foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true)) Wire(component, component.transform);
         }
 
@@ -147,7 +148,7 @@ namespace Program.Tests.SlotCore
                     {
                         GameObject go = Child(holder, f.Name);
                         string n = f.Name.ToLowerInvariant();
-                        if (n.Contains("text") || n.Contains("title") || n.Contains("count")) { go.AddComponent<EasyFontTextMesh>(); go.AddComponent<tk2dTextMesh>(); }
+                        if (n.Contains("text") || n.Contains("title") || n.Contains("count")) { go.AddComponent<EasyFontTextMesh>(); go.AddComponent<tk2dTextMesh>(); go.AddComponent<UnityEngine.UI.Text>(); }
                         else if (n.Contains("button") || n.Contains("btn") || n.Contains("toggle")) { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dUIItem>(); Child(go.transform, "Toggle"); Child(go.transform, "Label").AddComponent<EasyFontTextMesh>(); }
                         else { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dSpriteAnimator>(); }
                         f.SetValue(target, go);

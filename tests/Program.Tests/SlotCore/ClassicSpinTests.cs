@@ -34,6 +34,7 @@ namespace Program.Tests.SlotCore
         JSONNode SpinOnce(ClassicSlotScene room)
         {
             int before = replies.Count;
+            room.Spin.coResultPresentation = null;
             room.Room.DoSpin();
             Loopback.Pump(() => room.NoFault() && replies.Count > before && room.Spin.coResultPresentation != null && !room.Spin.inSpinning && !room.Spin.inChecking, 20000);
             return replies[replies.Count - 1];
@@ -50,7 +51,7 @@ namespace Program.Tests.SlotCore
                 Assert.Equal(25, room.Spin.slotdata.totalBet);
 
                 JSONNode reply = SpinOnce(room);
-                while (reply["WinningLines"].Count == 0) { room.Spin.coResultPresentation = null; reply = SpinOnce(room); }
+                while (reply["WinningLines"].Count == 0) reply = SpinOnce(room);
                 Assert.Empty(room.Exceptions);
 
                 for (int c = 0; c < 5; c++)
@@ -105,6 +106,96 @@ namespace Program.Tests.SlotCore
                 Assert.Equal(host.Accounts.Login("P402").Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
             finally { host.Stop(); }
+        }
+        /// <summary>
+        /// The slot service's replies written in its format, served to the connectors from files (file:// URLs), for the
+        /// outcomes that the stand-in draws at random and cannot be made to give (its free spins retrigger without end).
+        /// </summary>
+        sealed class RecordedSlotService : System.IDisposable
+        {
+            public readonly string Url;
+            readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "slotcore-" + System.Guid.NewGuid().ToString("N"));
+            readonly string serverUrl = DrataVik.StarterPack.Net.BaseConnector.ServerUrl;
+
+            public RecordedSlotService()
+            {
+                System.IO.Directory.CreateDirectory(dir);
+                Url = new System.Uri(dir + "/").AbsoluteUri;
+                DrataVik.StarterPack.Net.BaseConnector.ServerUrl = null; // the files' URLs as they are
+                Write("Login", Reply(10000, 0, 0, 0) + ",\"ProtocolVersion\":\"1.0\",\"Username\":\"P\",\"BetValue\":1,\"LineBet\":1,\"TotalLines\":25,\"Currency\":\"MYR\",\"ExchangeRate\":1,\"PLB\":\"1,2,3,5,10\",\"PBV\":\"1,2,5,10\",\"SLBMax\":10,\"SBVMax\":10}");
+            }
+
+            public static string Reply(double coins, int mode, int freeSpins, int totalFreeSpins) =>
+                "{\"Status\":200,\"SessionId\":\"S1\",\"TotalCoins\":" + coins + ",\"CurrentMode\":" + mode + ",\"CurrentFreeSpins\":" + freeSpins +
+                ",\"TotalFreeSpins\":" + totalFreeSpins + ",\"BonusAmount\":0,\"ReSpin\":0,\"Multiplier\":1";
+
+            /// <summary>A spin's reply: the symbols reel by reel, the winning lines [line, count, coins, symbol], the balance and mode.</summary>
+            public static string Spin(int[][] reels, int[][] lines, double coins, int mode = 0, int freeSpins = 0, int totalFreeSpins = 0, int addFreeSpins = 0)
+            {
+                var text = new System.Text.StringBuilder(Reply(coins, mode, freeSpins, totalFreeSpins)).Append(",\"AddFreeSpins\":").Append(addFreeSpins).Append(",\"SpinResult\":[");
+                for (int c = 0; c < reels.Length; c++) text.Append(c > 0 ? "," : "").Append("{\"Reel\":").Append(c).Append(",\"Symbols\":[").Append(string.Join(",", reels[c])).Append("]}");
+                text.Append("],\"WinningLines\":[");
+                int win = 0;
+                for (int l = 0; l < lines.Length; l++)
+                {
+                    win += lines[l][2];
+                    text.Append(l > 0 ? "," : "").Append("{\"Line\":").Append(lines[l][0]).Append(",\"NumberOfSymbol\":").Append(lines[l][1]).Append(",\"CoinsWin\":").Append(lines[l][2]).Append(",\"Direction\":1,\"Symbol\":").Append(lines[l][3]).Append("}");
+                }
+                return text.Append("],\"TotalCoinsWin\":").Append(win).Append("}").ToString();
+            }
+
+            public void Write(string call, string reply) => System.IO.File.WriteAllText(System.IO.Path.Combine(dir, call), reply);
+
+            public void Dispose()
+            {
+                DrataVik.StarterPack.Net.BaseConnector.ServerUrl = serverUrl;
+                System.IO.Directory.Delete(dir, true);
+            }
+        }
+
+        static readonly int[][] NoLines = new int[0][];
+        static readonly int[][] NoWin = { new[] { 4, 5, 6 }, new[] { 7, 8, 9 }, new[] { 10, 11, 4 }, new[] { 4, 5, 6 }, new[] { 7, 8, 9 } };
+        static readonly int[][] ThreeScatters = { new[] { 2, 5, 6 }, new[] { 7, 8, 9 }, new[] { 2, 10, 11 }, new[] { 4, 5, 6 }, new[] { 2, 8, 9 } };
+
+        [Fact]
+        public void ThreeScattersGiveTenFreeSpinsThatPlayToTheEndAndTheRoomReturnsToNormal()
+        {
+            using (var service = new RecordedSlotService())
+            {
+                var room = new ClassicSlotScene(service.Url, "ticket");
+                int freeSpins = 0;
+                Application.logMessageReceived += (text, trace, type) =>
+                {
+                    if (!text.StartsWith("[SlotFreeSpinConnector] {")) return;
+                    freeSpins++; // the next free spin's reply; the tenth ends them
+                    service.Write("FreeSpin", RecordedSlotService.Spin(NoWin, NoLines, 9975 + 10 * (freeSpins + 1), freeSpins + 1 < 10 ? 1 : 0, freeSpins + 1, 10));
+                };
+                service.Write("Spin", RecordedSlotService.Spin(ThreeScatters, NoLines, 9975, 1, 0, 10, 10));
+                service.Write("FreeSpin", RecordedSlotService.Spin(new[] { new[] { 4, 5, 6 }, new[] { 4, 8, 9 }, new[] { 4, 11, 7 }, new[] { 5, 5, 6 }, new[] { 7, 8, 9 } }, new[] { new[] { 1, 3, 10, 4 } }, 9985, 1, 1, 10));
+                room.Open();
+                Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
+
+                room.Room.DoSpin();
+                Loopback.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
+                Assert.Equal(1, room.Spin.currentMode);
+                Assert.Equal(10, room.Spin.slotdata.freeSpinTotalCount);
+                var popUps = PopUpManagerV1.GetInstance();
+                EngineLoop.Run(120);
+
+                Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
+                var bar = SM_FreeSpinControllerManager.Instance;
+                Loopback.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
+                Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
+                Loopback.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
+                Assert.Equal(10, freeSpins);
+                Assert.Equal(10075, AdaptiveGameManager.Instance.loginData.coinBalance);
+
+                Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
+                Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
+                Assert.Equal(0, room.Spin.currentMode);
+                Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
+                Assert.True(room.Play.slotMachineStartButton.activeSelf);
+            }
         }
     }
 }
