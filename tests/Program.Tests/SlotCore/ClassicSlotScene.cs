@@ -14,7 +14,7 @@ namespace Program.Tests.SlotCore
 {
     /// <summary>
     /// A classic slot room's scene, as Unity would load it, set in code: room 201 (SlotRoom201LuckyAngler on
-    /// SlotMachineDragon, 5 reels × 3 rows, 25 lines) with its ReelSpinManager and ReelsLineManager on the root, five
+    /// SlotMachineDragon, 5 reels × 3 rows, 25 lines) with its ReelSpinManager, ReelsLineManager and big win on the root, five
     /// ReelManagers of four SlotIconManager symbols each (three rows and one above), the play bar, the free-spin bar,
     /// the top bar with its setting and help panels, the pop-ups, the audio managers and the lobby's AdaptiveGameManager
     /// with the game login's URL and ticket. Serialized fields are filled as the scene's objects fill them.
@@ -28,6 +28,7 @@ namespace Program.Tests.SlotCore
         public readonly ReelsLineManager Lines;
         public readonly ReelManager[] Reels = new ReelManager[5];
         public readonly GameAudioManager Audio;
+        public readonly ValbeTia.SlotMachine.CustomBigWin.CustomBigWinRoom2800 BigWin;
         public readonly SM_PlayControllerManager Play;
         public readonly AudioMixer Mixer = new AudioMixer();
         readonly Transform scene;
@@ -71,6 +72,7 @@ namespace Program.Tests.SlotCore
                 }
                 Spin.slotReelsObject[c] = reel;
             }
+            BigWin = Child(Root.transform, "BigWin").AddComponent<ValbeTia.SlotMachine.CustomBigWin.CustomBigWinRoom2800>();
             Lines.reelsLine = new GameObject[26];
             Lines.reelsSymbols = new GameObject[0];
             for (int l = 0; l < Lines.reelsLine.Length; l++) Lines.reelsLine[l] = Child(Root.transform, "line" + l);
@@ -100,6 +102,7 @@ namespace Program.Tests.SlotCore
             Add<ErrorMessageManager>("ErrorMessageManager");
             Add<LoadingIndicatorManager>("LoadingIndicator");
             foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true)) Wire(component, component.transform);
+            Scene.Get<GameObject>(BigWin, "bigWinContent").AddComponent<Animator>();
         }
 
         /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in.</summary>

@@ -162,7 +162,6 @@ namespace Program.Tests.SlotCore
         {
             using (var service = new RecordedSlotService())
             {
-                var room = new ClassicSlotScene(service.Url, "ticket");
                 int freeSpins = 0;
                 Application.logMessageReceived += (text, trace, type) =>
                 {
@@ -172,8 +171,7 @@ namespace Program.Tests.SlotCore
                 };
                 service.Write("Spin", RecordedSlotService.Spin(ThreeScatters, NoLines, 9975, 1, 0, 10, 10));
                 service.Write("FreeSpin", RecordedSlotService.Spin(new[] { new[] { 4, 5, 6 }, new[] { 4, 8, 9 }, new[] { 4, 11, 7 }, new[] { 5, 5, 6 }, new[] { 7, 8, 9 } }, new[] { new[] { 1, 3, 10, 4 } }, 9985, 1, 1, 10));
-                room.Open();
-                Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
+                ClassicSlotScene room = OpenRecordedRoom(service);
 
                 room.Room.DoSpin();
                 Loopback.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
@@ -195,6 +193,44 @@ namespace Program.Tests.SlotCore
                 Assert.Equal(0, room.Spin.currentMode);
                 Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
                 Assert.True(room.Play.slotMachineStartButton.activeSelf);
+            }
+        }
+        /// <summary>Opens the room on the recorded service and waits until it is logged in.</summary>
+        static ClassicSlotScene OpenRecordedRoom(RecordedSlotService service)
+        {
+            var room = new ClassicSlotScene(service.Url, "ticket");
+            room.Open();
+            Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
+            return room;
+        }
+
+        static readonly int[][] FiveFours = { new[] { 5, 4, 6 }, new[] { 7, 4, 9 }, new[] { 10, 4, 11 }, new[] { 6, 4, 6 }, new[] { 7, 4, 9 } };
+
+        [Theory]
+        [InlineData(199, false)] // just under 8 × the total bet of 25
+        [InlineData(200, true)]  // 8 × the total bet: the big win shows the coins won
+        public void AWinOfEightTimesTheTotalBetShowsTheBigWin(int win, bool bigWin)
+        {
+            using (var service = new RecordedSlotService())
+            {
+                service.Write("Spin", RecordedSlotService.Spin(FiveFours, new[] { new[] { 0, 5, win, 4 } }, 9975 + win));
+                ClassicSlotScene room = OpenRecordedRoom(service);
+                GameObject content = SlotUI.SlotMachineScene.Get<GameObject>(room.BigWin, "bigWinContent");
+                GameObject amount = SlotUI.SlotMachineScene.Get<GameObject>(room.BigWin, "textBigWinAmount");
+
+                room.Room.DoSpin();
+                Loopback.Pump(() => room.NoFault() && room.Spin.coResultPresentation != null && !room.Spin.inSpinning, 20000);
+                EngineLoop.Run(600);
+                Assert.True(room.NoFault());
+                Assert.Equal(bigWin, room.Spin.inBigWin);
+                Assert.Equal(bigWin, content.activeSelf);
+                if (!bigWin) return;
+                Loopback.Pump(() => room.NoFault() && amount.GetComponent<tk2dTextMesh>().text == win.ToString(), 20000); // the coins won counted up
+
+                Press(SlotUI.SlotMachineScene.Get<GameObject>(room.BigWin, "bigWinContinueBtn")); // collect
+                Loopback.Pump(() => room.NoFault() && !room.Spin.inBigWin, 20000);
+                Assert.False(content.activeSelf);
+                Assert.Equal(9975 + win, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
         }
     }
