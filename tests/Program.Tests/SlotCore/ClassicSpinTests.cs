@@ -233,5 +233,29 @@ namespace Program.Tests.SlotCore
                 Assert.Equal(9975 + win, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
         }
+        [Fact]
+        public void TheSettingPanelsMusicAndSoundTogglesReachTheAudioManagersMixer()
+        {
+            using (var service = new RecordedSlotService())
+            {
+                AdaptiveGameManager.Instance.Sound.HasMusic = true;
+                AdaptiveGameManager.Instance.Sound.HasSfx = true;
+                ClassicSlotScene room = OpenRecordedRoom(service);
+                var setting = SM_SettingManager.Instance;
+                try
+                {
+                    Assert.True(room.Mixer.GetFloat("volumeBGM", out float bgm) && bgm == 0);
+                    Press(setting.toggleMusicObject);
+                    Assert.True(room.Mixer.GetFloat("volumeBGM", out bgm) && bgm == -80);
+                    Assert.True(room.Mixer.GetFloat("volumeSfx", out float sfx) && sfx == 0);
+                    Press(setting.toggleSoundEffectObject);
+                    Assert.True(room.Mixer.GetFloat("volumeSfx", out sfx) && sfx == -80);
+                    Press(setting.toggleMusicObject);
+                    Assert.True(room.Mixer.GetFloat("volumeBGM", out bgm) && bgm == 0);
+                    Assert.True(room.NoFault());
+                }
+                finally { AdaptiveGameManager.Instance.Sound.HasSfx = true; }
+            }
+        }
     }
 }
