@@ -56,6 +56,7 @@ namespace Program.Tests.Global
             audio.asReels = new AudioSource[Machine.Cols()];
             for (int i = 0; i < audio.asReels.Length; i++) audio.asReels[i] = audio.gameObject.AddComponent<AudioSource>();
             audio.clip.customJackpotSound = new[] { AudioClip.Create("jackpot", 44100, 1, 44100, false) };
+            audio.clip.lineBetSfx = Array.ConvertAll(Machine.LineBetValues(), bet => AudioClip.Create("lineBet" + bet, 4410, 1, 44100, false));
             Add<SM_PlayControllerManager>("PlayController");
             Add<HelpManagerV1>("HelpContent");
             var setting = Add<SM_SettingManager>("Setting");
