@@ -59,14 +59,15 @@ namespace GameServer
 
         static JArray History(Table table) => new JArray(table.Counts[Banker], table.Counts[Player], table.Counts[Tie], table.Counts[PlayerPair], table.Counts[BankerPair], table.Results);
 
-        /// <summary>Join: the table init (round, state, the seated player, the road so far, the timings), then the rounds begin.</summary>
+        /// <summary>Join: the table init (the table's setting [id, number, min bet, max bet, delay] as the client's
+        /// Baccarat_GameTableData reads it, state, the seated player, the road so far, the timings), then the rounds begin.</summary>
         void Join(Session session, Table table, int tableId)
         {
             Account account = session.Account;
             table.TableId = tableId;
             var seat = new JArray(account.Id, 1, account.Name, 1, account.Balance,
                 new JArray(0, "", 0, 0, account.Name, "", 0, "MYR", account.LoginId), new JArray(table.Bets), table.BetHistory, new JArray(0, 0, 0, 0, 0, Now()));
-            session.Send(2, 1, new JArray(new JArray(table.Round), 0, new JArray { seat }, 0, History(table), 0, table.Results.Count, "",
+            session.Send(2, 1, new JArray(new JArray(tableId, tableId, 10, 5000, 7), 0, new JArray { seat }, 0, History(table), 0, table.Results.Count, "",
                 table.BetHistory, new JArray((int)betSeconds, (int)betSeconds * 2, 0, 0, 0, "")));
             NewRound(session, table, table.TableId);
         }
