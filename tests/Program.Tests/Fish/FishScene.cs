@@ -28,16 +28,24 @@ namespace Program.Tests.Fish
         public const int PlayerId = 7;
 
         public readonly TcpListener server;
-        public FishDataManager manager;
-        public FishGameController controller;
-        public PoolView pool;
-        public GunView[] guns;
-        public UserInfoView[] users;
+        /// <summary>The game's namespace: its scripts of the same names (MinoDex.Fish, MinoDex.Fish4...).</summary>
+        readonly string game;
+        public MonoBehaviour Manager, Controller, Pool;
+        public MonoBehaviour[] Guns, Users;
+        public FishDataManager manager => (FishDataManager)Manager;
+        public FishGameController controller => (FishGameController)Controller;
+        public PoolView pool => (PoolView)Pool;
+        public GunView[] guns => Guns.Cast<GunView>().ToArray();
+        public UserInfoView[] users => Users.Cast<UserInfoView>().ToArray();
         StreamReader reader;
         StreamWriter writer;
 
-        public FishScene()
+        /// <summary>The game's script of a name.</summary>
+        public Type Script(string name) => typeof(PoolView).Assembly.GetType(game + "." + name, true);
+
+        public FishScene(string game = "MinoDex.Fish", int fishType = 3)
         {
+            this.game = game;
             EngineLoop.Reset();
             prefabs = null;
             server = new TcpListener(IPAddress.Loopback, 0);
@@ -47,30 +55,32 @@ namespace Program.Tests.Fish
 
             new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
             // the scene's objects come to life together, once their data is set
-            var game = new GameObject("Game");
-            game.SetActive(false);
-            var background = Add<Fish_BackgroundBehavior>(game, "Background");
-            background.tacoBg = Fill(Add<TacoMapController>(background.gameObject, "TacoMap")).gameObject;
+            var root = new GameObject("Game");
+            root.SetActive(false);
+            var background = Add(root, "Background", "Fish_BackgroundBehavior");
+            Set(background, "tacoBg", Fill(Add(background.gameObject, "TacoMap", "TacoMapController")).gameObject);
             Fill(background);
-            Fish_GameAreaBehavior area = Fill(Add<Fish_GameAreaBehavior>(game, "GameArea"));
-            guns = new GunView[4];
-            users = new UserInfoView[4];
+            MonoBehaviour area = Fill(Add(root, "GameArea", "Fish_GameAreaBehavior"));
+            Guns = new MonoBehaviour[4];
+            Users = new MonoBehaviour[4];
             for (int i = 0; i < 4; i++)
             {
-                guns[i] = Fill(Add<GunView>(game, "Gun" + (i + 1)));
-                users[i] = Fill(Add<UserInfoView>(game, "User" + (i + 1)));
+                Guns[i] = Fill(Add(root, "Gun" + (i + 1), "GunView"));
+                Users[i] = Fill(Add(root, "User" + (i + 1), "UserInfoView"));
             }
-            pool = Add<PoolView>(game, "Pool");
-            Set(pool, "gunList", guns);
-            Set(pool, "userList", users);
-            Set(pool, "group1Pref", new[] { FishGroupPrefab(3) });
+            Pool = Add(root, "Pool", "PoolView");
+            Set(Pool, "gunList", Typed(Guns, Script("GunView")));
+            Set(Pool, "userList", Typed(Users, Script("UserInfoView")));
+            Set(Pool, "group1Pref", new[] { FishGroupPrefab(fishType) });
             var payoutText = Prefab("PayoutText");
             payoutText.AddComponent<Text>();
-            pool.payoutTextPrefab = new[] { payoutText, payoutText, payoutText, payoutText };
-            Fill(pool);
+            Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
+            Fill(Pool);
+            foreach (MonoBehaviour script in Guns.Append(Pool)) Refer(script, area);
             // the route L0 runs from left to right across the middle of the sea
-            Get<Transform>(pool.rc, "leftPoint").localPosition = new Vector3(-1f, 0f, 0f);
-            Get<Transform>(pool.rc, "rightPoint").localPosition = new Vector3(1f, 0f, 0f);
+            object routes = Get<object>(Pool, "rc");
+            Get<Transform>(routes, "leftPoint").localPosition = new Vector3(-1f, 0f, 0f);
+            Get<Transform>(routes, "rightPoint").localPosition = new Vector3(1f, 0f, 0f);
             // the sea: fish inside it can be hit
             area.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100f, 100f);
             area.GetComponent<BoxCollider2D>().isTrigger = true;
@@ -78,25 +88,41 @@ namespace Program.Tests.Fish
             // each gun fires bullets whose net collects the fish it touches
             GameObject bullet = Prefab("Bullet");
             bullet.AddComponent<SpriteRenderer>();
-            FishScene.Set(bullet.AddComponent<Fish_BulletBehavior>(), "speed", 5f);
+            Set(bullet.AddComponent(Script("Fish_BulletBehavior")), "speed", 5f);
             GameObject net = Prefab("Net");
-            net.AddComponent<NetBehavior>();
-            bullet.GetComponent<Fish_BulletBehavior>().explosivePrefab = net;
+            net.AddComponent(Script("NetBehavior"));
+            Set(bullet.GetComponent(Script("Fish_BulletBehavior")), "explosivePrefab", net);
             GameObject laser = Prefab("LaserBullet");
-            laser.AddComponent<Fish_LaserBulletBehavior>();
-            foreach (GunView gun in guns)
+            laser.AddComponent(Script("Fish_LaserBulletBehavior"));
+            foreach (MonoBehaviour gun in Guns)
             {
                 Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
-                Get<Fish_LaserEffect>(gun, "laserBase").bulletPerfab = laser;
-                Get<Fish_LaserEffect>(gun, "laserBase").gv = gun;
+                Set(Get<object>(gun, "laserBase"), "bulletPerfab", laser);
+                Set(Get<object>(gun, "laserBase"), "gv", gun);
             }
-            manager = Fill(Add<FishDataManager>(game, "FishDataManager"));
-            controller = game.AddComponent<FishGameController>();
-            Set(controller, "pv", pool);
-            Set(controller, "fv", Fill(Add<FrameView>(game, "Frame")));
-            Set(controller, "ev", Fill(Add<Fish_ErrorView>(game, "Error")));
-            game.SetActive(true);
+            Manager = Fill(Add(root, "FishDataManager", "FishDataManager"));
+            Controller = Fill((MonoBehaviour)root.AddComponent(Script("FishGameController")));
+            Set(Controller, "pv", Pool);
+            Set(Controller, "fv", Fill(Add(root, "Frame", "FrameView")));
+            Set(Controller, "ev", Fill(Add(root, "Error", "Fish_ErrorView")));
+            root.SetActive(true);
             EngineLoop.RunFrame();
+        }
+
+        /// <summary>The scene's references to one of its main scripts: each empty serialized field of its type.</summary>
+        static void Refer(MonoBehaviour script, MonoBehaviour target)
+        {
+            for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if ((f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.FieldType == target.GetType() && f.GetValue(script) == null)
+                        f.SetValue(script, target);
+        }
+
+        static Array Typed(MonoBehaviour[] items, Type type)
+        {
+            Array array = Array.CreateInstance(type, items.Length);
+            Array.Copy(items, array, items.Length);
+            return array;
         }
 
         public void Dispose() => server.Stop();
@@ -104,7 +130,7 @@ namespace Program.Tests.Fish
         static GameObject prefabs;
 
         /// <summary>A prefab: active itself, kept under an inactive holder so that only its clones live; a trigger collider on a kinematic body.</summary>
-        static GameObject Prefab(string name)
+        public static GameObject Prefab(string name)
         {
             if (prefabs == null)
             {
@@ -119,7 +145,7 @@ namespace Program.Tests.Fish
         }
 
         /// <summary>A group of one fish of the type, its collider tagged Fish.</summary>
-        static GameObject FishGroupPrefab(int fishType)
+        public GameObject FishGroupPrefab(int fishType)
         {
             // active, as the pool looks into it for its fish; far from the sea and with no body, it meets nothing
             var group = new GameObject("Group" + fishType);
@@ -129,22 +155,22 @@ namespace Program.Tests.Fish
             fish.AddComponent<Animator>();
             fish.AddComponent<SpriteRenderer>();
             fish.AddComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
-            Set(fish.AddComponent<FishBehavior>(), "fishType", fishType);
-            group.AddComponent<GroupBehavior>();
+            Set(fish.AddComponent(Script("FishBehavior")), "fishType", fishType);
+            group.AddComponent(Script("GroupBehavior"));
             return group;
         }
 
-        static T Add<T>(GameObject parent, string name) where T : Component
+        MonoBehaviour Add(GameObject parent, string name, string script)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
-            return go.AddComponent<T>();
+            return (MonoBehaviour)go.AddComponent(Script(script));
         }
 
         /// <summary>The game connects with its ticket (as GameImpl.OnInitialize does) and the server takes it.</summary>
         public void Connect()
         {
-            manager.InitGame("203.0.113.10", 8800, Key + "##ticket");
+            Manager.GetType().GetMethod("InitGame", new[] { typeof(string), typeof(int), typeof(string) }).Invoke(Manager, new object[] { "203.0.113.10", 8800, Key + "##ticket" });
             Task<TcpClient> accept = server.AcceptTcpClientAsync();
             Assert.True(Pump(() => accept.IsCompleted));
             reader = new StreamReader(accept.Result.GetStream());
@@ -187,7 +213,7 @@ namespace Program.Tests.Fish
         }
 
         /// <summary>Enters the room: verified, the table list answered by a join, the start data, the seat.</summary>
-        public void Enter(int credit = 1000)
+        public void Enter(int credit = 1000, params int[] fishTypes)
         {
             Connect();
             Deliver("{\"actionId\":1,\"id\":0,\"eventData\":{\"id\":" + PlayerId + ",\"username\":\"Alice\",\"credit\":" + credit
@@ -195,7 +221,7 @@ namespace Program.Tests.Fish
             Deliver("{\"actionId\":1,\"id\":1,\"eventData\":[]}");
             Assert.Equal("{\"id\":1,\"actionId\":1,\"eventData\":[1,-1]}", Receive());
             // start data: [table, ?, players (-1: none), [[roundStart, now, map], fish]]
-            Deliver("{\"actionId\":1,\"id\":2,\"eventData\":[[0,1],0,-1,[[100,110,1],[[1,\"L0\",[0,0],10.05,30,[[501,3,2,0,[0]]]]]]]}");
+            Deliver("{\"actionId\":1,\"id\":2,\"eventData\":[[0,1],0,-1,[[100,110,1],[" + string.Join(",", (fishTypes.Length == 0 ? new[] { 3 } : fishTypes).Select((t, i) => "[1,\"L0\",[0,0],10.05,30,[[" + (501 + i) + "," + t + ",2,0,[0]]]]")) + "]]]}");
             Assert.Equal("{\"id\":2,\"actionId\":1,\"eventData\":[]}", Receive());
             // sit in: [code, [playerId, name, gunType, seatId, credit, angle, bet]]
             Deliver("{\"actionId\":2,\"id\":2,\"eventData\":[0,[" + PlayerId + ",\"Alice\",1,2," + credit + ",0,10]]}");
@@ -237,7 +263,7 @@ namespace Program.Tests.Fish
         /// Stands for the scene's data of one script: each engine or plug-in object that its serialized fields
         /// name and that the scene left empty gets a blank object (arrays four of them), a child of the script's object.
         /// </summary>
-        public static T Fill<T>(T script, int depth = 0) where T : MonoBehaviour
+        public T Fill<T>(T script, int depth = 0) where T : MonoBehaviour
         {
             for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
             {
@@ -246,7 +272,14 @@ namespace Program.Tests.Fish
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (f.GetValue(script) != null) continue;
                     Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
-                    if (!IsBlank(type) && !(depth < 2 && IsPart(type))) continue;
+                    if (!IsBlank(type) && !(depth < 2 && IsPart(type)))
+                    {
+                        // a serialized array of anything else the scene holds, never missing: sprites four blank ones, the rest empty
+                        if (f.FieldType.IsArray && type == typeof(Sprite))
+                            f.SetValue(script, Enumerable.Range(0, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
+                        else if (f.FieldType.IsArray && type != typeof(Transform)) f.SetValue(script, Array.CreateInstance(type, 0));
+                        continue;
+                    }
                     if (f.FieldType.IsArray)
                     {
                         Array items = Array.CreateInstance(type, 4);
@@ -271,13 +304,13 @@ namespace Program.Tests.Fish
         }
 
         /// <summary>A part of a view that the scene holds under it (an effect, a panel), not one of the game's main scripts.</summary>
-        static bool IsPart(Type type)
+        bool IsPart(Type type)
         {
             return typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly.GetName().Name == "Assembly-CSharp"
-                && !new[] { typeof(PoolView), typeof(GunView), typeof(UserInfoView), typeof(FishGameController), typeof(FishDataManager), typeof(Fish_GameAreaBehavior) }.Contains(type);
+                && !new[] { "PoolView", "GunView", "UserInfoView", "FishGameController", "FishDataManager", "Fish_GameAreaBehavior" }.Contains(type.Name);
         }
 
-        static object Blank(Type type, Transform parent, string name, int depth)
+        object Blank(Type type, Transform parent, string name, int depth)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent, false);
@@ -286,9 +319,12 @@ namespace Program.Tests.Fish
                 go.AddComponent<Animator>();
                 go.AddComponent<Button>();
                 go.AddComponent<SpriteRenderer>();
+                go.AddComponent<Image>();
+                go.AddComponent<RawImage>();
                 var gun = new GameObject("Gun");
                 gun.transform.SetParent(go.transform, false);
                 gun.AddComponent<Animator>();
+                gun.AddComponent<Text>();
                 return go;
             }
             if (type == typeof(Transform)) return go.transform;

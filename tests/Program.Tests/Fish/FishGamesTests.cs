@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Program.Tests.Fish
+{
+    /// <summary>Where the other fish games take their own paths: their special fish and special weapons.</summary>
+    [Collection("Engine")]
+    public class FishGamesTests
+    {
+        [Fact]
+        public void Fish4TheDrillFishCaughtArmsTheGunWithADrillThatPiercesTheFishItMeets()
+        {
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text + trace); };
+            Application.logMessageReceived += log;
+            try
+            {
+                using (var scene = new FishScene("MinoDex.Fish4"))
+                {
+                    MonoBehaviour gun = scene.Guns[1];
+                    // the scene's special fish and its drill: a bullet that flies through the fish, its net
+                    FishScene.Set(scene.Pool, "swPref", new[] { scene.FishGroupPrefab(201) });
+                    GameObject drill = FishScene.Prefab("DrillBullet");
+                    drill.AddComponent<Animator>();
+                    var drillBullet = drill.AddComponent(scene.Script("Fish_DrillBulletBehavior"));
+                    FishScene.Set(drillBullet, "netPrefab", FishScene.Prefab("DrillNet"));
+                    FishScene.Set(FishScene.Get<object>(gun, "drillBase"), "BulletPrefab", drill);
+                    FishScene.Set(FishScene.Get<object>(gun, "drillBase"), "gv", gun);
+
+                    scene.Enter(1000, 201, 3);
+                    System.Type fishBehavior = scene.Script("FishBehavior");
+                    Assert.True(FishScene.Pump(() => Object.FindObjectsOfType(fishBehavior).Count(f => FishScene.Get<object>(f, "fish") != null) == 2));
+                    GameObject[] guns = FishScene.Get<GameObject[]>(gun, "gunType");
+                    Button[] shot = FishScene.Get<Button[]>(gun, "shotButton");
+                    Assert.False(guns[3].activeSelf);
+
+                    // fish status: the drill fish (201) caught by the player: the gun takes the drill and waits for the server's gun
+                    scene.Deliver("{\"actionId\":5,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",1,1030,[[501,201,0,0,30,[]]],1]}");
+                    Assert.True(guns[3].activeSelf);
+                    Assert.True(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    Assert.DoesNotContain(shot, b => b.gameObject.activeSelf);
+                    scene.Deliver("{\"actionId\":9,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",4]}");
+                    EngineLoop.Run(70);
+                    Assert.All(shot, b => Assert.True(b.gameObject.activeSelf));
+
+                    // the drill's shot goes out as gun type 4, and the drill flies through the fish, sending each it meets as a drill hit
+                    shot[0].onClick.Invoke();
+                    string fire = scene.Receive();
+                    Assert.Matches("^\\{\"id\":2,\"actionId\":4,\"eventData\":\\[0,4,10,\\d+\\]\\}$", fire);
+                    string shotId = fire.Split(',')[5].TrimEnd(']', '}');
+                    Assert.Equal("{\"id\":2,\"actionId\":5,\"eventData\":[" + shotId + ",[502]]}", scene.Receive());
+                    Assert.Contains(Object.FindObjectsOfType(drillBullet.GetType()), b => ((Component)b).gameObject.activeInHierarchy);
+                    Assert.Empty(errors);
+                }
+            }
+            finally { Application.logMessageReceived -= log; }
+        }
+    }
+}
