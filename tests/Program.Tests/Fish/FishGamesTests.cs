@@ -58,5 +58,53 @@ namespace Program.Tests.Fish
             }
             finally { Application.logMessageReceived -= log; }
         }
+    
+        [Fact]
+        public void BranoNexTheBombCrabCaughtSendsTheBombShotAndExplodesWhereItDiedLockingTheGunForItsPattern()
+        {
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text + trace); };
+            Application.logMessageReceived += log;
+            try
+            {
+                using (var scene = new FishScene("MinoDex.BranoNex"))
+                {
+                    MonoBehaviour gun = scene.Guns[1];
+                    // the scene's bomb crab and its explosion
+                    FishScene.Set(scene.Pool, "swPref", new[] { scene.FishGroupPrefab(203) });
+                    GameObject boom = FishScene.Prefab("Boom");
+                    System.Type bombCrab = scene.Script("BombCrabBehavior");
+                    new GameObject("Crab").AddComponent(bombCrab).transform.SetParent(boom.transform, false);
+                    foreach (MonoBehaviour g in scene.Guns) FishScene.Set(g, "boomEffect", boom);
+
+                    scene.Enter(1000, 203);
+                    System.Type fishBehavior = scene.Script("FishBehavior");
+                    Assert.True(FishScene.Pump(() => Object.FindObjectsOfType(fishBehavior).Any(f => FishScene.Get<object>(f, "fish") != null)));
+                    Vector3 crab = ((Component)Object.FindObjectsOfType(fishBehavior).First(f => FishScene.Get<object>(f, "fish") != null)).transform.position;
+
+                    // fish status: the bomb crab (203) caught by the player, its explosion pattern 2: the gun fires the bomb (gun type 6)
+                    scene.Send("{\"actionId\":5,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",1,1030,[[501,203,0,0,30,[0,0,2]]],1]}");
+                    string fire = scene.Receive();
+                    Assert.Matches("^\\{\"id\":2,\"actionId\":4,\"eventData\":\\[0,6,10,\\d+\\]\\}$", fire);
+                    long shotId = long.Parse(fire.Split(',')[5].TrimEnd(']', '}'));
+                    var explosion = (MonoBehaviour)Object.FindObjectsOfType(bombCrab).Single(b => ((Component)b).gameObject.activeInHierarchy);
+                    // where the crab died: further along its route (left to right across the middle), than when last seen
+                    Assert.Equal(crab.y, explosion.transform.position.y, 3);
+                    Assert.InRange(explosion.transform.position.x, crab.x, 1f);
+                    Assert.Same(gun, FishScene.Get<object>(explosion, "gv"));
+                    Assert.Equal(shotId, FishScene.Get<long>(explosion, "bulletId"));
+                    Assert.Equal(6, FishScene.Get<int>(explosion, "thisGunType"));
+
+                    // the gun stays locked while the pattern explodes (2 × 2 s), then takes control again
+                    Assert.True(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    EngineLoop.Run(200);
+                    Assert.True(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    EngineLoop.Run(60);
+                    Assert.False(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    Assert.Empty(errors);
+                }
+            }
+            finally { Application.logMessageReceived -= log; }
+        }
     }
 }

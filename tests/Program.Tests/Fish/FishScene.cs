@@ -58,7 +58,7 @@ namespace Program.Tests.Fish
             var root = new GameObject("Game");
             root.SetActive(false);
             var background = Add(root, "Background", "Fish_BackgroundBehavior");
-            Set(background, "tacoBg", Fill(Add(background.gameObject, "TacoMap", "TacoMapController")).gameObject);
+            if (Has(background, "tacoBg")) Set(background, "tacoBg", Fill(Add(background.gameObject, "TacoMap", "TacoMapController")).gameObject);
             Fill(background);
             MonoBehaviour area = Fill(Add(root, "GameArea", "Fish_GameAreaBehavior"));
             Guns = new MonoBehaviour[4];
@@ -76,7 +76,6 @@ namespace Program.Tests.Fish
             payoutText.AddComponent<Text>();
             Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
             Fill(Pool);
-            foreach (MonoBehaviour script in Guns.Append(Pool)) Refer(script, area);
             // the route L0 runs from left to right across the middle of the sea
             object routes = Get<object>(Pool, "rc");
             Get<Transform>(routes, "leftPoint").localPosition = new Vector3(-1f, 0f, 0f);
@@ -93,10 +92,12 @@ namespace Program.Tests.Fish
             net.AddComponent(Script("NetBehavior"));
             Set(bullet.GetComponent(Script("Fish_BulletBehavior")), "explosivePrefab", net);
             GameObject laser = Prefab("LaserBullet");
-            laser.AddComponent(Script("Fish_LaserBulletBehavior"));
+            Type laserBullet = typeof(PoolView).Assembly.GetType(game + ".Fish_LaserBulletBehavior");
+            if (laserBullet != null) laser.AddComponent(laserBullet);
             foreach (MonoBehaviour gun in Guns)
             {
                 Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
+                if (!Has(gun, "laserBase") || !Has(Get<object>(gun, "laserBase"), "bulletPerfab")) continue;
                 Set(Get<object>(gun, "laserBase"), "bulletPerfab", laser);
                 Set(Get<object>(gun, "laserBase"), "gv", gun);
             }
@@ -105,6 +106,10 @@ namespace Program.Tests.Fish
             Set(Controller, "pv", Pool);
             Set(Controller, "fv", Fill(Add(root, "Frame", "FrameView")));
             Set(Controller, "ev", Fill(Add(root, "Error", "Fish_ErrorView")));
+            // the scene's references between its main scripts (the pool's game area, the background's pool...)
+            MonoBehaviour[] main = Guns.Concat(Users).Concat(new[] { background, area, Pool, Manager, Controller }).ToArray();
+            foreach (MonoBehaviour script in main)
+                foreach (MonoBehaviour target in new[] { area, Pool, Controller, Manager }) Refer(script, target);
             root.SetActive(true);
             EngineLoop.RunFrame();
         }
@@ -150,13 +155,21 @@ namespace Program.Tests.Fish
             // active, as the pool looks into it for its fish; far from the sea and with no body, it meets nothing
             var group = new GameObject("Group" + fishType);
             group.transform.position = new Vector3(3000f, 0f, 0f);
+            group.SetActive(false);   // while its data is set
             var fish = new GameObject("Fish") { tag = "Fish" };
             fish.transform.SetParent(group.transform, false);
             fish.AddComponent<Animator>();
             fish.AddComponent<SpriteRenderer>();
             fish.AddComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
-            Set(fish.AddComponent(Script("FishBehavior")), "fishType", fishType);
+            Component fishBehavior = fish.AddComponent(Script("FishBehavior"));
+            Set(fishBehavior, "fishType", fishType);
+            // its serialized arrays (special effects...) the prefab holds empty
+            for (Type t = fishBehavior.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (f.FieldType.IsArray && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(fishBehavior) == null)
+                        f.SetValue(fishBehavior, Array.CreateInstance(f.FieldType.GetElementType(), 0));
             group.AddComponent(Script("GroupBehavior"));
+            group.SetActive(true);
             return group;
         }
 
@@ -239,6 +252,13 @@ namespace Program.Tests.Fish
             return true;
         }
 
+        public static bool Has(object target, string field)
+        {
+            for (Type t = target?.GetType(); t != null; t = t.BaseType)
+                if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) return true;
+            return false;
+        }
+
         public static T Get<T>(object target, string field)
         {
             for (Type t = target.GetType(); t != null; t = t.BaseType)
@@ -274,9 +294,11 @@ namespace Program.Tests.Fish
                     Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
                     if (!IsBlank(type) && !(depth < 2 && IsPart(type)))
                     {
-                        // a serialized array of anything else the scene holds, never missing: sprites four blank ones, the rest empty
+                        // a serialized array of anything else the scene holds, never missing: sprites and sounds four blank ones, the rest empty
                         if (f.FieldType.IsArray && type == typeof(Sprite))
                             f.SetValue(script, Enumerable.Range(0, 4).Select(i => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray());
+                        else if (f.FieldType.IsArray && type == typeof(AudioClip))
+                            f.SetValue(script, Enumerable.Range(0, 4).Select(i => AudioClip.Create(f.Name + i, 4410, 1, 44100, false)).ToArray());
                         else if (f.FieldType.IsArray && type != typeof(Transform)) f.SetValue(script, Array.CreateInstance(type, 0));
                         continue;
                     }
