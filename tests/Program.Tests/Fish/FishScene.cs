@@ -350,8 +350,9 @@ namespace Program.Tests.Fish
                 return go;
             }
             if (type == typeof(Transform)) return go.transform;
-            if (IsPart(type)) go.AddComponent<Animator>();
-            Component c = go.AddComponent(type);
+            if (IsPart(type)) { go.AddComponent<Animator>(); go.AddComponent<AudioSource>(); }
+            if (type == typeof(Button)) go.AddComponent<Image>();   // its target graphic
+            Component c = go.GetComponent(type) ?? go.AddComponent(type);
             if (c is MonoBehaviour script && IsPart(type)) Fill(script, depth + 1);
             return c;
         }
