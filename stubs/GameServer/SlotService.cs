@@ -108,7 +108,7 @@ namespace GameServer
             }
             double totalBet = reSpin ? 0 : (double)play.BetValue * play.LineBet * play.TotalLines;
             if (play.Mode != Normal && !reSpin) return State(play, sessionId, Success);
-            if (!play.Account.Bet(totalBet)) return new JObject { ["Status"] = NotEnoughCoins, ["SessionId"] = sessionId, ["TotalCoins"] = play.Account.Balance };
+            if (!play.Account.Bet(totalBet)) return new JObject { ["Status"] = NotEnoughCoins, ["SessionId"] = sessionId, ["TotalCoins"] = Coins(play.Account.Balance) };
             jackpotPool += totalBet * 0.01;
             return Result(play, sessionId, totalBet);
         }
@@ -136,8 +136,8 @@ namespace GameServer
             play.Account.Settle(0, win);
             play.Mode = Normal;
             JObject reply = State(play, sessionId, Success);
-            reply["TotalCoinsWin"] = win;
-            reply["BonusAmount"] = win;
+            reply["TotalCoinsWin"] = Coins(win);
+            reply["BonusAmount"] = Coins(win);
             play.BonusAmount = 0;
             return reply;
         }
@@ -153,7 +153,7 @@ namespace GameServer
             play.Mode = Normal;
             lock (jackpotWinners) jackpotWinners.Add(new JObject { ["Category"] = category, ["Amount"] = win.ToString("0"), ["Player"] = play.Account.Name, ["SlotId"] = play.SlotId.ToString(), ["TimeStamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() });
             JObject reply = State(play, sessionId, Success);
-            reply["TotalCoinsWin"] = win;
+            reply["TotalCoinsWin"] = Coins(win);
             reply["JackpotType"] = category;
             return reply;
         }
@@ -221,8 +221,8 @@ namespace GameServer
             }
             reply["SpinResult"] = spinResult;
             reply["WinningLines"] = winningLines;
-            reply["TotalCoinsWin"] = win;
-            reply["TotalBet"] = totalBet;
+            reply["TotalCoinsWin"] = Coins(win);
+            reply["TotalBet"] = Coins(totalBet);
             reply["AddFreeSpins"] = addFreeSpins;
             reply["Multiplier"] = multiplier;
             return reply;
@@ -254,10 +254,13 @@ namespace GameServer
             return count == 3 ? three : count == 4 ? three * 3 : three * 10;
         }
 
+        /// <summary>Coins as the clients parse them (long.Parse of TotalCoins, TotalCoinsWin): whole amounts without a fraction.</summary>
+        static JToken Coins(double amount) => amount == Math.Floor(amount) && Math.Abs(amount) < long.MaxValue ? new JValue((long)amount) : new JValue(amount);
+
         static JObject State(Play play, string sessionId, int status) => new JObject
         {
-            ["Status"] = status, ["SessionId"] = sessionId, ["TotalCoins"] = play.Account.Balance, ["CurrentMode"] = play.Mode,
-            ["CurrentFreeSpins"] = play.FreeSpinsDone, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = play.BonusAmount,
+            ["Status"] = status, ["SessionId"] = sessionId, ["TotalCoins"] = Coins(play.Account.Balance), ["CurrentMode"] = play.Mode,
+            ["CurrentFreeSpins"] = play.FreeSpinsDone, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = Coins(play.BonusAmount),
             ["TotalCoinsWin"] = 0, ["ReSpin"] = play.ReSpin, ["Multiplier"] = 1, ["AddFreeSpins"] = 0
         };
     }

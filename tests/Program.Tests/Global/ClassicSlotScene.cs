@@ -44,7 +44,9 @@ namespace Program.Tests.Global
         }
 
         /// <summary>The classic room's managers: the machine (its spin manager and room root), audio, play bar, help, settings, top bar.</summary>
-        public ClassicSlotScene Room<TSpin, TMachine>() where TSpin : SpinManager where TMachine : SlotMachineCore
+        public ClassicSlotScene Room<TSpin, TMachine>() where TSpin : SpinManager where TMachine : SlotMachineCore => Room<TSpin, TMachine, GameAudioManager>();
+
+        public ClassicSlotScene Room<TSpin, TMachine, TAudio>() where TSpin : SpinManager where TMachine : SlotMachineCore where TAudio : GameAudioManager
         {
             GameObject machine = Child("SlotMachine", Root);
             Spin = machine.AddComponent<TSpin>();
@@ -52,13 +54,16 @@ namespace Program.Tests.Global
             Machine = machine.AddComponent<TMachine>();
             Fill(Machine, machine.transform);
             Spin.sessionId = Server.Accounts.OpenSession(Server.Accounts.Login("player"));
-            var audio = Add<GameAudioManager>("Audio");
+            var audio = Add<TAudio>("Audio");
             audio.asReels = new AudioSource[Machine.Cols()];
             for (int i = 0; i < audio.asReels.Length; i++) audio.asReels[i] = audio.gameObject.AddComponent<AudioSource>();
+            audio.asMultiSource = new[] { audio.gameObject.AddComponent<AudioSource>(), audio.gameObject.AddComponent<AudioSource>() };
             audio.clip.customJackpotSound = new[] { AudioClip.Create("jackpot", 44100, 1, 44100, false) };
             audio.clip.lineBetSfx = Array.ConvertAll(Machine.LineBetValues(), bet => AudioClip.Create("lineBet" + bet, 4410, 1, 44100, false));
             Add<SM_PlayControllerManager>("PlayController");
             Add<HelpManagerV1>("HelpContent");
+            var loading = Add<LoadingIndicatorManager>("LoadingIndicator"); // kept from the lobby
+            loading.title.AddComponent<Text>();
             var setting = Add<SM_SettingManager>("Setting");
             foreach (GameObject toggle in new[] { setting.toggleQuickSpinObject, setting.toggleMusicObject, setting.toggleSoundEffectObject })
                 Child("Toggle", toggle);
@@ -94,6 +99,32 @@ namespace Program.Tests.Global
             if (Machine == null) return;
             GameServer.Loopback.Pump(() => GameManager.loginData.coinBalance > 0);
             EngineLoop.Run(60 * 3); // the room opens for play
+        }
+
+        /// <summary>Spins the room's session on the server until it is in the mode (a spin of the room's reels that won it); the last reply.</summary>
+        public SimpleJSON.JSONNode SpinUntil(int mode)
+        {
+            var spin = new ValbeTia.Net.SlotSpinConnector();
+            spin.SetParam(new ValbeTia.Net.SlotSpinConnector.SpinRequest { ProtocolVersion = "1.0", SessionId = Spin.sessionId, Client = 2, SlotId = int.Parse(GameManager.CurrentGameId), BetValue = 1, LineBet = 1, TotalLines = 25 });
+            var answers = new GameServer.Answers();
+            string[] play = { "Spin", "FreeSpin", "Bonus", "Jackpot" }; // what the room plays in each mode
+            int current = 0;
+            for (int i = 0; i < 300; i++)
+            {
+                spin.SetUrl(BaseConnector.GameServiceUrl + play[current]);
+                SimpleJSON.JSONNode reply = answers.Run(Machine, spin);
+                current = reply["CurrentMode"].AsInt;
+                if (current == mode) return reply;
+                if (current == 1) // the stand-in's free spins retrigger without end: the room logs in again
+                {
+                    var login = new ValbeTia.Net.SlotLoginConnector();
+                    login.SetParam(new ValbeTia.Net.SlotLoginConnector.LoginRequest { ProtocolVersion = "1.0", SlotId = GameManager.CurrentGameId, Client = 2, SessionId = Server.Accounts.OpenSession(Server.Accounts.Login("player")) });
+                    Spin.sessionId = answers.Run(Machine, login)["SessionId"];
+                    spin.SetParam(new ValbeTia.Net.SlotSpinConnector.SpinRequest { ProtocolVersion = "1.0", SessionId = Spin.sessionId, Client = 2, SlotId = int.Parse(GameManager.CurrentGameId), BetValue = 1, LineBet = 1, TotalLines = 25 });
+                    current = 0;
+                }
+            }
+            throw new InvalidOperationException("the server never reached mode " + mode);
         }
 
         public void Dispose() => Server.Stop();
