@@ -12,14 +12,34 @@ namespace Program.Tests.Global
     {
         static void Click(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
 
+        /// <summary>The server deals the room's session a bonus; the spin manager's next move shows the bonus pop-up, whose button enters the game.</summary>
+        static (long bonus, double balance) EnterBonus(ClassicSlotScene scene, PopUpManagerV1 popUp)
+        {
+            SimpleJSON.JSONNode spin = scene.SpinUntil(2); // three bonus symbols: the server holds the bonus
+            scene.Spin.currentMode = 2;
+            scene.Spin.slotdata.bonusAmount = spin["BonusAmount"].AsInt;
+            scene.Spin.StartCoroutine(scene.Spin.CheckNextMove());
+            EngineLoop.Run(60 * 6);
+            Assert.True(scene.Spin.enterBonusMode);
+            Click(popUp.popUpBonusButton);
+            EngineLoop.Run(60 * 3);
+            return (spin["BonusAmount"].AsLong, spin["TotalCoins"].AsDouble);
+        }
+
+        /// <summary>The classic room's objects with its bonus game and the pop-ups (sound through SM_AudioManager, as before Unity 5.5).</summary>
+        static (ClassicSlotScene, PopUpManagerV1, T) Room<T>(string gameId) where T : SM_BaseBonusManager
+        {
+            var scene = new ClassicSlotScene(gameId).Room<ReelSpinManager, SlotMachineP032, Room3200AudioManager>();
+            scene.Add<SM_AudioManager>("SlotAudio");
+            return (scene, scene.Add<PopUpManagerV1>("PopUp"), scene.Add<T>("BonusGame"));
+        }
+
         /// <summary>The shared path of SM_BaseBonusManager, through room 3200's pick game: the pick shows the server's bonus, which is paid.</summary>
         [Fact]
         public void ThePickShowsTheServersBonusWhichIsPaidAndTheBonusCloses()
         {
-            using var scene = new ClassicSlotScene("3200").Room<ReelSpinManager, SlotMachineP032, Room3200AudioManager>();
-            scene.Add<SM_AudioManager>("SlotAudio"); // the classic sounds (the play bar's pop-ups before Unity 5.5)
-            var popUp = scene.Add<PopUpManagerV1>("PopUp");
-            var bonus = scene.Add<Room3200BonusGame>("BonusGame");
+            var (scene, popUp, bonus) = Room<Room3200BonusGame>("3200");
+            using var _ = scene;
             bonus.selectableObj = Enumerable.Range(0, 5).Select(i =>
             {
                 GameObject stone = ClassicSlotScene.Child("Stone" + i, bonus.gameObject);
@@ -30,18 +50,7 @@ namespace Program.Tests.Global
             }).ToArray();
             scene.Start();
 
-            SimpleJSON.JSONNode spin = scene.SpinUntil(2); // three bonus symbols: the server holds the bonus
-            long bonusAmount = spin["BonusAmount"].AsLong;
-            double balance = spin["TotalCoins"].AsDouble;
-            scene.Spin.currentMode = 2;
-            scene.Spin.slotdata.bonusAmount = (int)bonusAmount;
-            scene.Spin.StartCoroutine(scene.Spin.CheckNextMove()); // the spin manager's next move after that spin
-            EngineLoop.Run(60 * 6);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
-            Assert.True(scene.Spin.enterBonusMode);
-
-            Click(popUp.popUpBonusButton); // the bonus pop-up's button enters the game
-            EngineLoop.Run(60 * 3);
+            var (bonusAmount, balance) = EnterBonus(scene, popUp);
             bonus.selectableObj[2].GetComponent<Button>().onClick.Invoke();
             EngineLoop.Run(60);
             Assert.Equal(bonusAmount.ToString("###,###,###,##0"), bonus.selectableText[2].text);
@@ -59,6 +68,40 @@ namespace Program.Tests.Global
             Assert.False(scene.Spin.exitBonusMode);
             Assert.Equal(0, scene.Spin.slotdata.bonusAmount);
             Assert.Equal(-500f, bonus.transform.localPosition.x);
+            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+        }
+    
+
+        /// <summary>Room 100's gifts: the server's bonus spread over four picks that add up to it, the two left show other amounts.</summary>
+        [Fact]
+        public void FourGiftsSpreadTheServersBonusAndAddUpToIt()
+        {
+            var (scene, popUp, bonus) = Room<SM_Room100BonusManager>("100");
+            using var _ = scene;
+            bonus.giftContent = Enumerable.Range(0, 6).Select(i => ClassicSlotScene.Child("Gift" + i, bonus.gameObject, true)).ToArray();
+            bonus.giftAmountContent = Enumerable.Range(0, 6).Select(i => ClassicSlotScene.Child("GiftAmount" + i, bonus.gameObject, true)).ToArray();
+            scene.Start();
+            var (bonusAmount, balance) = EnterBonus(scene, popUp);
+            Assert.True(bonus.bonusMode.activeSelf);
+
+            long sum = 0;
+            foreach (int gift in new[] { 5, 0, 3, 1 })
+            {
+                Click(bonus.giftContent[gift]);
+                Click(bonus.giftContent[gift]); // a gift opens once
+                EngineLoop.Run(60 * 4);
+                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+                sum += long.Parse(bonus.giftAmountContent[gift].GetComponent<EasyFontTextMesh>().Text.Replace(",", ""));
+                Assert.Equal(sum.ToString("###,###,###,##0"), bonus.bonusWinAmountTxt.GetComponent<EasyFontTextMesh>().Text);
+            }
+            Assert.Equal(bonusAmount, sum);
+            Assert.True(bonus.giftAmountContent[2].activeSelf && bonus.giftAmountContent[4].activeSelf); // the others shown
+
+            GameServer.Loopback.Pump(() => scene.Spin.exitBonusMode, 15000);
+            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Click(popUp.popUpBonusButton);
+            EngineLoop.Run(60 * 2);
+            Assert.False(bonus.bonusMode.activeSelf);
             Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
         }
     }

@@ -64,6 +64,7 @@ namespace Program.Tests.Global
             Add<HelpManagerV1>("HelpContent");
             var loading = Add<LoadingIndicatorManager>("LoadingIndicator"); // kept from the lobby
             loading.title.AddComponent<Text>();
+            Add<SoundBox>("SoundBox"); // the lobby's sounds, kept
             var setting = Add<SM_SettingManager>("Setting");
             foreach (GameObject toggle in new[] { setting.toggleQuickSpinObject, setting.toggleMusicObject, setting.toggleSoundEffectObject })
                 Child("Toggle", toggle);
