@@ -104,5 +104,31 @@ namespace Program.Tests.Global
             Assert.False(bonus.bonusMode.activeSelf);
             Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
         }
+    
+
+        /// <summary>The spread the bonus families use (SM_Room101 to 303): the shares add up to the server's total.</summary>
+        [Theory]
+        [InlineData(1000, 4)]
+        [InlineData(37, 5)]     // less than the ratios: the last pick takes it all
+        [InlineData(123457, 3)]
+        public void TheBonusSharesAddUpToTheTotal(int total, int portions)
+        {
+            EngineLoop.Reset();
+            var holder = new GameObject("BonusGame");
+            holder.SetActive(false);
+            SM_BaseBonusManager bonus = holder.AddComponent<SM_Room101BonusManager>();
+            for (int seed = 0; seed < 20; seed++)
+            {
+                Random.InitState(seed);
+                int[] shares = bonus.GetDistributedBonusArray(total, portions);
+                Assert.Equal(portions, shares.Length);
+                Assert.All(shares, share => Assert.True(share >= 0));
+                Assert.Equal(total, shares.Sum());
+
+                int[] tens = bonus.GetDistributedBonusArray(total, portions, true);
+                Assert.All(tens, share => Assert.Equal(0, share % 10));
+                Assert.Equal(total - total % 10, tens.Sum());
+            }
+        }
     }
 }

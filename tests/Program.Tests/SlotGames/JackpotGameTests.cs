@@ -70,6 +70,22 @@ namespace Program.Tests.SlotGames
             Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
         }
 
+        [Theory]
+        [InlineData(-1, 5000)] // no jackpot in the spin result
+        [InlineData(JackpotType.Grand, 0)] // nothing to win
+        public void WithoutAJackpotTheGameHandsBackAtOnce(int type, long amount)
+        {
+            var (scene, game, win, _) = Room2400();
+            using var __ = scene;
+            scene.Start();
+            int done = 0;
+            game.InitializeJackpot(type, amount, () => done++);
+            EngineLoop.Run(60 * 3);
+            Assert.Equal(1, done);
+            Assert.False(win.gameObject.activeSelf);
+            Assert.Equal(0, UnityEngine.Object.FindObjectsOfType<Room2400PickOneJackpotGame>().Length); // the board stays hidden
+        }
+
         static Sprite Sprite() => UnityEngine.Sprite.Create(new Texture2D(2, 2), new Rect(0, 0, 2, 2), Vector2.zero);
     }
 }
