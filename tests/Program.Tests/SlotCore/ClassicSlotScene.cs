@@ -19,22 +19,33 @@ namespace Program.Tests.SlotCore
     /// the top bar with its setting and help panels, the pop-ups, the audio managers and the lobby's AdaptiveGameManager
     /// with the game login's URL and ticket. Serialized fields are filled as the scene's objects fill them.
     /// </summary>
+    /// A room's own classes (its RoomNNNN spin, reel and line managers, play and free-spin bars) take the classic ones' places through <see cref="Parts"/>.
     internal sealed class ClassicSlotScene
     {
         public readonly List<string> Exceptions = new List<string>();
         public readonly GameObject Root;
-        public readonly SlotRoom201LuckyAngler Room;
+        public readonly SlotMachineCore Room;
         public readonly ReelSpinManager Spin;
         public readonly ReelsLineManager Lines;
         public readonly ReelManager[] Reels = new ReelManager[5];
         public readonly GameAudioManager Audio;
-        public readonly ValbeTia.SlotMachine.CustomBigWin.CustomBigWinRoom2800 BigWin;
+        public readonly Component BigWin;
         public readonly SM_PlayControllerManager Play;
         public readonly AudioMixer Mixer = new AudioMixer();
         readonly Transform scene;
         readonly tk2dSpriteCollectionData symbols;
 
-        public ClassicSlotScene(string gameServiceUrl, string ticket)
+        public ClassicSlotScene(string gameServiceUrl, string ticket) : this(gameServiceUrl, ticket, new Parts()) { }
+
+        /// <summary>A room's own classes where they stand in for the classic ones.</summary>
+        public sealed class Parts
+        {
+            public Type Room = typeof(SlotRoom201LuckyAngler), Spin = typeof(ReelSpinManager), Reel = typeof(ReelManager), Lines = typeof(ReelsLineManager);
+            public Type Play = typeof(SM_PlayControllerManager), FreeSpin = typeof(SM_FreeSpinControllerManager), BigWin = typeof(ValbeTia.SlotMachine.CustomBigWin.CustomBigWinRoom2800);
+            public int Rows = 3;
+        }
+
+        public ClassicSlotScene(string gameServiceUrl, string ticket, Parts parts)
         {
             EngineLoop.Reset();
             Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) Exceptions.Add(text + "\n" + trace); };
@@ -46,11 +57,12 @@ namespace Program.Tests.SlotCore
             scene = new GameObject("Scene").transform;
             scene.gameObject.SetActive(false);
             Child(scene, "Main Camera").AddComponent<Camera>().tag = "MainCamera";
-            Root = new GameObject("SlotRoom201");
+            Child(scene, "FadeBackground").AddComponent<tk2dSprite>(); // found by name
+            Root = new GameObject(parts.Room.Name);
             Root.transform.SetParent(scene);
-            Room = Root.AddComponent<SlotRoom201LuckyAngler>();
-            Spin = Root.AddComponent<ReelSpinManager>();
-            Lines = Root.AddComponent<ReelsLineManager>();
+            Room = (SlotMachineCore)Root.AddComponent(parts.Room);
+            Spin = (ReelSpinManager)Root.AddComponent(parts.Spin);
+            Lines = (ReelsLineManager)Root.AddComponent(parts.Lines);
             Spin.slotdata = new SlotData();
             Spin.slotReelsObject = new GameObject[5];
             symbols = Child(scene, "SymbolCollection").AddComponent<tk2dSpriteCollectionData>();
@@ -59,9 +71,9 @@ namespace Program.Tests.SlotCore
             {
                 var reel = new GameObject("reel" + (c + 1));
                 reel.transform.SetParent(scene);
-                Reels[c] = reel.AddComponent<ReelManager>();
-                Reels[c].slotReels = new GameObject[4];
-                for (int r = 0; r < 4; r++)
+                Reels[c] = (ReelManager)reel.AddComponent(parts.Reel);
+                Reels[c].slotReels = new GameObject[parts.Rows + 1];
+                for (int r = 0; r <= parts.Rows; r++)
                 {
                     var icon = new GameObject("icon" + r);
                     icon.transform.SetParent(reel.transform);
@@ -72,7 +84,7 @@ namespace Program.Tests.SlotCore
                 }
                 Spin.slotReelsObject[c] = reel;
             }
-            BigWin = Child(Root.transform, "BigWin").AddComponent<ValbeTia.SlotMachine.CustomBigWin.CustomBigWinRoom2800>();
+            BigWin = Child(Root.transform, "BigWin").AddComponent(parts.BigWin);
             Lines.reelsLine = new GameObject[26];
             Lines.reelsSymbols = new GameObject[0];
             for (int l = 0; l < Lines.reelsLine.Length; l++) Lines.reelsLine[l] = Child(Root.transform, "line" + l);
@@ -81,16 +93,17 @@ namespace Program.Tests.SlotCore
             Audio.asReels = new AudioSource[5];
             for (int c = 0; c < 5; c++) Audio.asReels[c] = Child(Audio.transform, "asReel" + c).AddComponent<AudioSource>();
             Add<SM_AudioManager>("SM_AudioManager");
-            Play = Add<SM_PlayControllerManager>("PlayModeContent");
+            Play = (SM_PlayControllerManager)Child(scene, "PlayModeContent").AddComponent(parts.Play);
             Play.autoSpinOptions = new GameObject[Play.autoSpinValues.Length];
             for (int i = 0; i < Play.autoSpinOptions.Length; i++)
             {
                 Play.autoSpinOptions[i] = Child(Play.transform, "autoSpin" + Play.autoSpinValues[i]);
                 Play.autoSpinOptions[i].AddComponent<tk2dUIItem>();
+                Play.autoSpinOptions[i].AddComponent<tk2dSprite>().SetSprite(symbols, 0);
                 Child(Play.autoSpinOptions[i].transform, "TitleSpin").AddComponent<EasyFontTextMesh>();
             }
             Add<SM_ControlPanel>("ControlPanel");
-            Add<SM_FreeSpinControllerManager>("FreeSpinController");
+            Child(scene, "FreeSpinController").AddComponent(parts.FreeSpin);
             Add<SM_FreeSpinManager>("FreeSpinMode");
             Add<SM_SettingManager>("SettingContent");
             Add<HelpManagerV1>("HelpContent");
@@ -101,8 +114,37 @@ namespace Program.Tests.SlotCore
             Add<PopUpManagerV1>("PopUpManager");
             Add<ErrorMessageManager>("ErrorMessageManager");
             Add<LoadingIndicatorManager>("LoadingIndicator");
-            foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true)) Wire(component, component.transform);
-            Scene.Get<GameObject>(BigWin, "bigWinContent").AddComponent<Animator>();
+            foreach (FieldInfo f in Fields(Room)) // the room's feature games wait inactive in the scene until they start
+                if (f.Name.Contains("jackpotGame") && f.GetValue(Room) == null && typeof(Component).IsAssignableFrom(f.FieldType))
+                {
+                    GameObject feature = Child(Root.transform, f.Name);
+                    feature.SetActive(false);
+                    f.SetValue(Room, feature.AddComponent(f.FieldType));
+                }
+            foreach (FieldInfo f in Fields(Room)) // a frame over each reel for its climax
+                if (f.FieldType == typeof(GameObject[]) && f.Name.ToLowerInvariant().Contains("reel") && f.GetValue(Room) == null)
+                {
+                    var frames = new GameObject[5];
+                    for (int c = 0; c < 5; c++) frames[c] = Child(Root.transform, f.Name + c);
+                    f.SetValue(Room, frames);
+                }
+            if (Lines is LineManagerV3 v3) // the coins won shown on the line, a text at each reel's row
+            {
+                v3.payout = new LineManagerV3.PayoutInfoV2 { payoutReel = new LineManagerV3.PayoutInfoV2.PayoutReel[5] };
+                for (int c = 0; c < 5; c++)
+                {
+                    v3.payout.payoutReel[c] = new LineManagerV3.PayoutInfoV2.PayoutReel { textPayout = new GameObject[parts.Rows] };
+                    for (int r = 0; r < parts.Rows; r++) (v3.payout.payoutReel[c].textPayout[r] = Child(Root.transform, "payout" + c + r)).AddComponent<EasyFontTextMesh>();
+                }
+            }
+            var wired = new HashSet<MonoBehaviour>();
+            for (bool more = true; more; )
+            {
+                more = false;
+                foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true))
+                    if (wired.Add(component)) { Wire(component, component.transform); more = true; }
+            }
+            foreach (FieldInfo f in Fields(BigWin)) if (f.FieldType == typeof(GameObject)) ((GameObject)f.GetValue(BigWin)).AddComponent<Animator>();
         }
 
         /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in.</summary>
@@ -151,7 +193,7 @@ namespace Program.Tests.SlotCore
                     {
                         GameObject go = Child(holder, f.Name);
                         string n = f.Name.ToLowerInvariant();
-                        if (n.Contains("text") || n.Contains("title") || n.Contains("count")) { go.AddComponent<EasyFontTextMesh>(); go.AddComponent<tk2dTextMesh>(); go.AddComponent<UnityEngine.UI.Text>(); }
+                        if (n.Contains("text") || n.Contains("title") || n.Contains("count")) { go.AddComponent<EasyFontTextMesh>(); go.AddComponent<tk2dTextMesh>(); go.AddComponent<UnityEngine.UI.Text>(); go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); }
                         else if (n.Contains("button") || n.Contains("btn") || n.Contains("toggle")) { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dUIItem>(); Child(go.transform, "Toggle"); Child(go.transform, "Label").AddComponent<EasyFontTextMesh>(); }
                         else { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dSpriteAnimator>(); }
                         f.SetValue(target, go);

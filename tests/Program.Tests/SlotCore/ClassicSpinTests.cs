@@ -111,7 +111,7 @@ namespace Program.Tests.SlotCore
         /// The slot service's replies written in its format, served to the connectors from files (file:// URLs), for the
         /// outcomes that the stand-in draws at random and cannot be made to give (its free spins retrigger without end).
         /// </summary>
-        sealed class RecordedSlotService : System.IDisposable
+        internal sealed class RecordedSlotService : System.IDisposable
         {
             public readonly string Url;
             readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "slotcore-" + System.Guid.NewGuid().ToString("N"));
