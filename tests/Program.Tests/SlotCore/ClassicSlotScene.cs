@@ -114,6 +114,8 @@ namespace Program.Tests.SlotCore
             Add<PopUpManagerV1>("PopUpManager");
             Add<ErrorMessageManager>("ErrorMessageManager");
             Add<LoadingIndicatorManager>("LoadingIndicator");
+            foreach (FieldInfo f in Fields(Room)) // the room's big win on the object it names
+                if (f.Name == "bigWinContent" && f.FieldType == typeof(GameObject)) f.SetValue(Room, BigWin.gameObject);
             foreach (FieldInfo f in Fields(Room)) // the room's feature games wait inactive in the scene until they start
                 if (f.Name.Contains("jackpotGame") && f.GetValue(Room) == null && typeof(Component).IsAssignableFrom(f.FieldType))
                 {
@@ -193,7 +195,7 @@ namespace Program.Tests.SlotCore
                     {
                         GameObject go = Child(holder, f.Name);
                         string n = f.Name.ToLowerInvariant();
-                        if (n.Contains("text") || n.Contains("title") || n.Contains("count")) { go.AddComponent<EasyFontTextMesh>(); go.AddComponent<tk2dTextMesh>(); go.AddComponent<UnityEngine.UI.Text>(); go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); }
+                        if (n.Contains("text") || n.Contains("title") || n.Contains("count") || n.Contains("value")) { go.AddComponent<EasyFontTextMesh>(); go.AddComponent<tk2dTextMesh>(); go.AddComponent<UnityEngine.UI.Text>(); go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); }
                         else if (n.Contains("button") || n.Contains("btn") || n.Contains("toggle")) { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dUIItem>(); Child(go.transform, "Toggle"); Child(go.transform, "Label").AddComponent<EasyFontTextMesh>(); }
                         else { go.AddComponent<tk2dSprite>().SetSprite(symbols, 0); go.AddComponent<tk2dSpriteAnimator>(); }
                         f.SetValue(target, go);

@@ -122,7 +122,13 @@ namespace Program.Tests.SlotCore
                 System.IO.Directory.CreateDirectory(dir);
                 Url = new System.Uri(dir + "/").AbsoluteUri;
                 DrataVik.StarterPack.Net.BaseConnector.ServerUrl = null; // the files' URLs as they are
-                Write("Login", Reply(10000, 0, 0, 0) + ",\"ProtocolVersion\":\"1.0\",\"Username\":\"P\",\"BetValue\":1,\"LineBet\":1,\"TotalLines\":25,\"Currency\":\"MYR\",\"ExchangeRate\":1,\"PLB\":\"1,2,3,5,10\",\"PBV\":\"1,2,5,10\",\"SLBMax\":10,\"SBVMax\":10}");
+                Login(0, 0, 0);
+            }
+
+            /// <summary>The login's reply: the balance, bet limits and the mode the player left (free spins done of their total).</summary>
+            public void Login(int mode, int freeSpins, int totalFreeSpins)
+            {
+                Write("Login", Reply(10000, mode, freeSpins, totalFreeSpins) + ",\"ProtocolVersion\":\"1.0\",\"Username\":\"P\",\"BetValue\":1,\"LineBet\":1,\"TotalLines\":25,\"Currency\":\"MYR\",\"ExchangeRate\":1,\"PLB\":\"1,2,3,5,10\",\"PBV\":\"1,2,5,10\",\"SLBMax\":10,\"SBVMax\":10}");
             }
 
             public static string Reply(double coins, int mode, int freeSpins, int totalFreeSpins) =>
@@ -130,9 +136,9 @@ namespace Program.Tests.SlotCore
                 ",\"TotalFreeSpins\":" + totalFreeSpins + ",\"BonusAmount\":0,\"ReSpin\":0,\"Multiplier\":1";
 
             /// <summary>A spin's reply: the symbols reel by reel, the winning lines [line, count, coins, symbol], the balance and mode.</summary>
-            public static string Spin(int[][] reels, int[][] lines, double coins, int mode = 0, int freeSpins = 0, int totalFreeSpins = 0, int addFreeSpins = 0)
+            public static string Spin(int[][] reels, int[][] lines, double coins, int mode = 0, int freeSpins = 0, int totalFreeSpins = 0, int addFreeSpins = 0, int multiplier = 1)
             {
-                var text = new System.Text.StringBuilder(Reply(coins, mode, freeSpins, totalFreeSpins)).Append(",\"AddFreeSpins\":").Append(addFreeSpins).Append(",\"SpinResult\":[");
+                var text = new System.Text.StringBuilder(Reply(coins, mode, freeSpins, totalFreeSpins).Replace("\"Multiplier\":1", "\"Multiplier\":" + multiplier)).Append(",\"AddFreeSpins\":").Append(addFreeSpins).Append(",\"SpinResult\":[");
                 for (int c = 0; c < reels.Length; c++) text.Append(c > 0 ? "," : "").Append("{\"Reel\":").Append(c).Append(",\"Symbols\":[").Append(string.Join(",", reels[c])).Append("]}");
                 text.Append("],\"WinningLines\":[");
                 int win = 0;

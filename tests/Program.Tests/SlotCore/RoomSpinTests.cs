@@ -44,6 +44,43 @@ namespace Program.Tests.SlotCore
             }
         }
 
+        /// <summary>Room 303 (SlotMachineEgghead, 3 rows, 25 lines) on ReelSpinManager, its big win CustomBigWinRoom303 showing the multipliers.</summary>
+        static readonly ClassicSlotScene.Parts Room303 = new ClassicSlotScene.Parts
+        {
+            Room = typeof(SlotRoom303PhantomCash), BigWin = typeof(CustomBigWinRoom303),
+        };
+
+        [Theory]
+        [InlineData(3, false)] // 450 is 6 × the bet of 25 before the multiplier: the multiplier shows, then the win is whole again
+        [InlineData(2, true)]  // 225 before the multiplier is over 8 × the bet: the big win
+        public void AFreeSpinsMultiplierIsTakenOutOfTheWinBeforeTheBigWinRule(int multiplier, bool bigWin)
+        {
+            using (var service = new Recorded())
+            {
+                service.Login(1, 0, 10); // the player left free spins open
+                int[][] reels = { new[] { 5, 4, 6 }, new[] { 7, 4, 9 }, new[] { 10, 4, 11 }, new[] { 6, 4, 6 }, new[] { 7, 4, 9 } };
+                service.Write("FreeSpin", Recorded.Spin(reels, new[] { new[] { 0, 5, 450, 4 } }, 10450, 1, 1, 10, 0, multiplier));
+                var room = new ClassicSlotScene(service.Url, "ticket", Room303);
+                room.Open();
+                Loopback(room, () => room.Spin.enterFreeSpinMode);
+                EngineLoop.Run(120);
+                Press(PopUpManagerV1.GetInstance().popUpFreeSpinButton);
+                var bar = SM_FreeSpinControllerManager.Instance;
+                Loopback(room, () => bar.transform.position.y == 0f);
+                Press(bar.freeSpinPressButton);
+                Loopback(room, () => room.Spin.coResultPresentation != null && !room.Spin.inSpinning);
+                var bigWinRoom = (CustomBigWinRoom303)room.BigWin;
+                Loopback(room, () => room.Spin.inBigWin || SlotUI.SlotMachineScene.Get<GameObject>(bigWinRoom, "multiplierContent").activeSelf);
+                Assert.Equal(bigWin, room.Spin.inBigWin);
+                if (bigWin) return;
+                Assert.Equal(150, SlotUI.SlotMachineScene.Get<long>(room.Spin, "totalCoinsWin")); // the win before the multiplier, while it shows
+                Loopback(room, () => !room.Spin.inChecking);
+                Assert.Equal(450, room.Spin.slotdata.totalWin);
+            }
+        }
+
+        static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
+
         static void Loopback(ClassicSlotScene room, System.Func<bool> condition) =>
             GameServer.Loopback.Pump(() => room.NoFault() && condition(), 20000);
     }
