@@ -42,6 +42,10 @@ namespace Program.Tests.SlotCore
         {
             public Type Room = typeof(SlotRoom201LuckyAngler), Spin = typeof(ReelSpinManager), Reel = typeof(ReelManager), Lines = typeof(ReelsLineManager);
             public Type Play = typeof(SM_PlayControllerManager), FreeSpin = typeof(SM_FreeSpinControllerManager), BigWin = typeof(ValbeTia.SlotMachine.CustomBigWin.CustomBigWinRoom2800);
+            public Type Audio = typeof(GameAudioManager), PopUps = typeof(PopUpManagerV1);
+            public Type[] Extra = new Type[0];
+            /// <summary>What the room's own scene holds beyond the others, set once the scene is wired.</summary>
+            public Action<ClassicSlotScene> Setup = scene => { };
             public int Rows = 3;
         }
 
@@ -89,7 +93,7 @@ namespace Program.Tests.SlotCore
             Lines.reelsSymbols = new GameObject[0];
             for (int l = 0; l < Lines.reelsLine.Length; l++) Lines.reelsLine[l] = Child(Root.transform, "line" + l);
 
-            Audio = Add<GameAudioManager>("GameAudioManager");
+            Audio = (GameAudioManager)Child(scene, "GameAudioManager").AddComponent(parts.Audio);
             Audio.asReels = new AudioSource[5];
             for (int c = 0; c < 5; c++) Audio.asReels[c] = Child(Audio.transform, "asReel" + c).AddComponent<AudioSource>();
             Add<SM_AudioManager>("SM_AudioManager");
@@ -111,7 +115,8 @@ namespace Program.Tests.SlotCore
             var mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
             mask.AddComponent<tk2dUIItem>();
             Scene.Set(topBar, "goTransparentMask", mask);
-            Add<PopUpManagerV1>("PopUpManager");
+            Child(scene, "PopUpManager").AddComponent(parts.PopUps);
+            foreach (Type extra in parts.Extra) Child(scene, extra.Name).AddComponent(extra);
             Add<ErrorMessageManager>("ErrorMessageManager");
             Add<LoadingIndicatorManager>("LoadingIndicator");
             foreach (FieldInfo f in Fields(Room)) // the room's big win on the object it names
@@ -146,6 +151,7 @@ namespace Program.Tests.SlotCore
                 foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true))
                     if (wired.Add(component)) { Wire(component, component.transform); more = true; }
             }
+            parts.Setup(this);
             foreach (FieldInfo f in Fields(BigWin)) if (f.FieldType == typeof(GameObject)) ((GameObject)f.GetValue(BigWin)).AddComponent<Animator>();
         }
 
@@ -173,7 +179,7 @@ namespace Program.Tests.SlotCore
                     if (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) yield return f;
         }
 
-        static GameObject Child(Transform parent, string name)
+        internal static GameObject Child(Transform parent, string name)
         {
             var go = new GameObject(name);
             go.transform.SetParent(parent);

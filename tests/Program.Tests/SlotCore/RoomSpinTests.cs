@@ -1,3 +1,4 @@
+using System.Linq;
 using Integrate;
 using UnityEngine;
 using ValbeTia.SlotMachine;
@@ -76,6 +77,58 @@ namespace Program.Tests.SlotCore
                 Assert.Equal(150, SlotUI.SlotMachineScene.Get<long>(room.Spin, "totalCoinsWin")); // the win before the multiplier, while it shows
                 Loopback(room, () => !room.Spin.inChecking);
                 Assert.Equal(450, room.Spin.slotdata.totalWin);
+            }
+        }
+
+        /// <summary>Room 3900 (SlotMachineP040) on Room3900SpinManager (ReelSpinManagerV3), its free-spin selection on the pop-ups.</summary>
+        static readonly ClassicSlotScene.Parts Room3900 = new ClassicSlotScene.Parts
+        {
+            Room = typeof(SlotRoom3900FiveMonkey), Spin = typeof(Room3900SpinManager), Reel = typeof(Room3900ReelManager), Lines = typeof(Room3900LineManager),
+            Play = typeof(ValbeTia.SlotMachine.Controller.Room3900PlayController), FreeSpin = typeof(ValbeTia.SlotMachine.Controller.Room3900FreeSpinController),
+            BigWin = typeof(ValbeTia.SlotMachine.CustomBigWin.CustomBigWinRoom3900), Audio = typeof(ValbeTia.SlotMachine.Sound.Room3900AudioManager),
+            PopUps = typeof(PopUpManagerV2), Extra = new[] { typeof(Room3900FreeSpinSelection) },
+            Setup = scene =>
+            {
+                object toast = Get<object>(Get<object>(scene.Room, "toast"), "toastAttribute"); // the room's toast lines
+                var lines = new GameObject[5];
+                for (int i = 0; i < lines.Length; i++) (lines[i] = ClassicSlotScene.Child(scene.Root.transform, "toast" + i)).AddComponent<UnityEngine.UI.Text>();
+                SlotUI.SlotMachineScene.Set(toast, "toastObj", lines);
+                var selection = Object.FindObjectOfType<Room3900FreeSpinSelection>(true); // seven picks, the counts' and multipliers' art
+                selection.buttonEN = Objects(scene, "pickEN", 7, typeof(UnityEngine.UI.Button)).Select(o => o.GetComponent<UnityEngine.UI.Button>()).ToArray();
+                selection.buttonCN = Objects(scene, "pickCN", 7, typeof(UnityEngine.UI.Button)).Select(o => o.GetComponent<UnityEngine.UI.Button>()).ToArray();
+                selection.animateSymbolObj = Objects(scene, "symbol", 7);
+                selection.freeSpinNumObj = Objects(scene, "count", 2, typeof(UnityEngine.UI.Image));
+                selection.multiplyNumObj = Objects(scene, "multiply", 2, typeof(UnityEngine.UI.Image));
+                selection.freeSpinNum = Enumerable.Range(0, 6).Select(i => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero)).ToArray();
+                selection.multiplyNum = Enumerable.Range(0, 5).Select(i => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero)).ToArray();
+            },
+        };
+
+        static GameObject[] Objects(ClassicSlotScene scene, string name, int count, params System.Type[] components) =>
+            Enumerable.Range(0, count).Select(i =>
+            {
+                GameObject go = ClassicSlotScene.Child(scene.Root.transform, name + i);
+                foreach (System.Type c in components) go.AddComponent(c);
+                return go;
+            }).ToArray();
+
+        static T Get<T>(object target, string field) => SlotUI.SlotMachineScene.Get<T>(target, field);
+
+        [Fact]
+        public void TheMysteryFreeSpinPickShowsTheCountAndMultiplierTheServerDrew()
+        {
+            using (var service = new Recorded())
+            {
+                service.Write("PreFreeSpin", Recorded.Reply(10000, 1, 0, 15) + ",\"FreeType\":7,\"SubType\":2}");
+                var room = new ClassicSlotScene(service.Url, "ticket", Room3900);
+                room.Open();
+                var selection = Object.FindObjectOfType<Room3900FreeSpinSelection>(true); // the selection as the pop-ups show it
+                Loopback(room, () => room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
+                selection.buttonEN[6].onClick.Invoke(); // the mystery pick
+                Loopback(room, () => selection.resultObj.activeSelf);
+                Assert.Equal(15, room.Spin.slotdata.freeSpinTotalCount);
+                Assert.Same(selection.freeSpinNum[2], selection.freeSpinNumObj[0].GetComponent<UnityEngine.UI.Image>().sprite);  // 15 free spins
+                Assert.Same(selection.multiplyNum[1], selection.multiplyNumObj[0].GetComponent<UnityEngine.UI.Image>().sprite);  // × the second multiplier
             }
         }
 
