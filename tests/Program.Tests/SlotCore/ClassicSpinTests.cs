@@ -169,36 +169,41 @@ namespace Program.Tests.SlotCore
             using (var service = new RecordedSlotService())
             {
                 int freeSpins = 0;
-                Application.logMessageReceived += (text, trace, type) =>
+                Application.LogCallback nextReply = (text, trace, type) =>
                 {
                     if (!text.StartsWith("[SlotFreeSpinConnector] {")) return;
                     freeSpins++; // the next free spin's reply; the tenth ends them
                     service.Write("FreeSpin", RecordedSlotService.Spin(NoWin, NoLines, 9975 + 10 * (freeSpins + 1), freeSpins + 1 < 10 ? 1 : 0, freeSpins + 1, 10));
                 };
-                service.Write("Spin", RecordedSlotService.Spin(ThreeScatters, NoLines, 9975, 1, 0, 10, 10));
-                service.Write("FreeSpin", RecordedSlotService.Spin(new[] { new[] { 4, 5, 6 }, new[] { 4, 8, 9 }, new[] { 4, 11, 7 }, new[] { 5, 5, 6 }, new[] { 7, 8, 9 } }, new[] { new[] { 1, 3, 10, 4 } }, 9985, 1, 1, 10));
-                ClassicSlotScene room = OpenRecordedRoom(service);
+                Application.logMessageReceived += nextReply;
+                try
+                {
+                    service.Write("Spin", RecordedSlotService.Spin(ThreeScatters, NoLines, 9975, 1, 0, 10, 10));
+                    service.Write("FreeSpin", RecordedSlotService.Spin(new[] { new[] { 4, 5, 6 }, new[] { 4, 8, 9 }, new[] { 4, 11, 7 }, new[] { 5, 5, 6 }, new[] { 7, 8, 9 } }, new[] { new[] { 1, 3, 10, 4 } }, 9985, 1, 1, 10));
+                    ClassicSlotScene room = OpenRecordedRoom(service);
 
-                room.Room.DoSpin();
-                Loopback.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
-                Assert.Equal(1, room.Spin.currentMode);
-                Assert.Equal(10, room.Spin.slotdata.freeSpinTotalCount);
-                var popUps = PopUpManagerV1.GetInstance();
-                EngineLoop.Run(120);
+                    room.Room.DoSpin();
+                    Loopback.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
+                    Assert.Equal(1, room.Spin.currentMode);
+                    Assert.Equal(10, room.Spin.slotdata.freeSpinTotalCount);
+                    var popUps = PopUpManagerV1.GetInstance();
+                    EngineLoop.Run(120);
 
-                Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
-                var bar = SM_FreeSpinControllerManager.Instance;
-                Loopback.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
-                Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
-                Loopback.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
-                Assert.Equal(10, freeSpins);
-                Assert.Equal(10075, AdaptiveGameManager.Instance.loginData.coinBalance);
+                    Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
+                    var bar = SM_FreeSpinControllerManager.Instance;
+                    Loopback.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
+                    Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
+                    Loopback.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
+                    Assert.Equal(10, freeSpins);
+                    Assert.Equal(10075, AdaptiveGameManager.Instance.loginData.coinBalance);
 
-                Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
-                Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
-                Assert.Equal(0, room.Spin.currentMode);
-                Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
-                Assert.True(room.Play.slotMachineStartButton.activeSelf);
+                    Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
+                    Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
+                    Assert.Equal(0, room.Spin.currentMode);
+                    Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
+                    Assert.True(room.Play.slotMachineStartButton.activeSelf);
+                }
+                finally { Application.logMessageReceived -= nextReply; }
             }
         }
         /// <summary>Opens the room on the recorded service and waits until it is logged in.</summary>
