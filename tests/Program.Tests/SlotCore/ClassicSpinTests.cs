@@ -111,7 +111,7 @@ namespace Program.Tests.SlotCore
         /// The slot service's replies written in its format, served to the connectors from files (file:// URLs), for the
         /// outcomes that the stand-in draws at random and cannot be made to give (its free spins retrigger without end).
         /// </summary>
-        sealed class RecordedSlotService : System.IDisposable
+        internal sealed class RecordedSlotService : System.IDisposable
         {
             public readonly string Url;
             readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "slotcore-" + System.Guid.NewGuid().ToString("N"));
@@ -122,7 +122,13 @@ namespace Program.Tests.SlotCore
                 System.IO.Directory.CreateDirectory(dir);
                 Url = new System.Uri(dir + "/").AbsoluteUri;
                 DrataVik.StarterPack.Net.BaseConnector.ServerUrl = null; // the files' URLs as they are
-                Write("Login", Reply(10000, 0, 0, 0) + ",\"ProtocolVersion\":\"1.0\",\"Username\":\"P\",\"BetValue\":1,\"LineBet\":1,\"TotalLines\":25,\"Currency\":\"MYR\",\"ExchangeRate\":1,\"PLB\":\"1,2,3,5,10\",\"PBV\":\"1,2,5,10\",\"SLBMax\":10,\"SBVMax\":10}");
+                Login(0, 0, 0);
+            }
+
+            /// <summary>The login's reply: the balance, bet limits and the mode the player left (free spins done of their total).</summary>
+            public void Login(int mode, int freeSpins, int totalFreeSpins)
+            {
+                Write("Login", Reply(10000, mode, freeSpins, totalFreeSpins) + ",\"ProtocolVersion\":\"1.0\",\"Username\":\"P\",\"BetValue\":1,\"LineBet\":1,\"TotalLines\":25,\"Currency\":\"MYR\",\"ExchangeRate\":1,\"PLB\":\"1,2,3,5,10\",\"PBV\":\"1,2,5,10\",\"SLBMax\":10,\"SBVMax\":10}");
             }
 
             public static string Reply(double coins, int mode, int freeSpins, int totalFreeSpins) =>
@@ -130,9 +136,9 @@ namespace Program.Tests.SlotCore
                 ",\"TotalFreeSpins\":" + totalFreeSpins + ",\"BonusAmount\":0,\"ReSpin\":0,\"Multiplier\":1";
 
             /// <summary>A spin's reply: the symbols reel by reel, the winning lines [line, count, coins, symbol], the balance and mode.</summary>
-            public static string Spin(int[][] reels, int[][] lines, double coins, int mode = 0, int freeSpins = 0, int totalFreeSpins = 0, int addFreeSpins = 0)
+            public static string Spin(int[][] reels, int[][] lines, double coins, int mode = 0, int freeSpins = 0, int totalFreeSpins = 0, int addFreeSpins = 0, int multiplier = 1)
             {
-                var text = new System.Text.StringBuilder(Reply(coins, mode, freeSpins, totalFreeSpins)).Append(",\"AddFreeSpins\":").Append(addFreeSpins).Append(",\"SpinResult\":[");
+                var text = new System.Text.StringBuilder(Reply(coins, mode, freeSpins, totalFreeSpins).Replace("\"Multiplier\":1", "\"Multiplier\":" + multiplier)).Append(",\"AddFreeSpins\":").Append(addFreeSpins).Append(",\"SpinResult\":[");
                 for (int c = 0; c < reels.Length; c++) text.Append(c > 0 ? "," : "").Append("{\"Reel\":").Append(c).Append(",\"Symbols\":[").Append(string.Join(",", reels[c])).Append("]}");
                 text.Append("],\"WinningLines\":[");
                 int win = 0;
@@ -163,36 +169,41 @@ namespace Program.Tests.SlotCore
             using (var service = new RecordedSlotService())
             {
                 int freeSpins = 0;
-                Application.logMessageReceived += (text, trace, type) =>
+                Application.LogCallback nextReply = (text, trace, type) =>
                 {
                     if (!text.StartsWith("[SlotFreeSpinConnector] {")) return;
                     freeSpins++; // the next free spin's reply; the tenth ends them
                     service.Write("FreeSpin", RecordedSlotService.Spin(NoWin, NoLines, 9975 + 10 * (freeSpins + 1), freeSpins + 1 < 10 ? 1 : 0, freeSpins + 1, 10));
                 };
-                service.Write("Spin", RecordedSlotService.Spin(ThreeScatters, NoLines, 9975, 1, 0, 10, 10));
-                service.Write("FreeSpin", RecordedSlotService.Spin(new[] { new[] { 4, 5, 6 }, new[] { 4, 8, 9 }, new[] { 4, 11, 7 }, new[] { 5, 5, 6 }, new[] { 7, 8, 9 } }, new[] { new[] { 1, 3, 10, 4 } }, 9985, 1, 1, 10));
-                ClassicSlotScene room = OpenRecordedRoom(service);
+                Application.logMessageReceived += nextReply;
+                try
+                {
+                    service.Write("Spin", RecordedSlotService.Spin(ThreeScatters, NoLines, 9975, 1, 0, 10, 10));
+                    service.Write("FreeSpin", RecordedSlotService.Spin(new[] { new[] { 4, 5, 6 }, new[] { 4, 8, 9 }, new[] { 4, 11, 7 }, new[] { 5, 5, 6 }, new[] { 7, 8, 9 } }, new[] { new[] { 1, 3, 10, 4 } }, 9985, 1, 1, 10));
+                    ClassicSlotScene room = OpenRecordedRoom(service);
 
-                room.Room.DoSpin();
-                Loopback.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
-                Assert.Equal(1, room.Spin.currentMode);
-                Assert.Equal(10, room.Spin.slotdata.freeSpinTotalCount);
-                var popUps = PopUpManagerV1.GetInstance();
-                EngineLoop.Run(120);
+                    room.Room.DoSpin();
+                    Loopback.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
+                    Assert.Equal(1, room.Spin.currentMode);
+                    Assert.Equal(10, room.Spin.slotdata.freeSpinTotalCount);
+                    var popUps = PopUpManagerV1.GetInstance();
+                    EngineLoop.Run(120);
 
-                Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
-                var bar = SM_FreeSpinControllerManager.Instance;
-                Loopback.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
-                Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
-                Loopback.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
-                Assert.Equal(10, freeSpins);
-                Assert.Equal(10075, AdaptiveGameManager.Instance.loginData.coinBalance);
+                    Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
+                    var bar = SM_FreeSpinControllerManager.Instance;
+                    Loopback.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
+                    Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
+                    Loopback.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
+                    Assert.Equal(10, freeSpins);
+                    Assert.Equal(10075, AdaptiveGameManager.Instance.loginData.coinBalance);
 
-                Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
-                Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
-                Assert.Equal(0, room.Spin.currentMode);
-                Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
-                Assert.True(room.Play.slotMachineStartButton.activeSelf);
+                    Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
+                    Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
+                    Assert.Equal(0, room.Spin.currentMode);
+                    Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
+                    Assert.True(room.Play.slotMachineStartButton.activeSelf);
+                }
+                finally { Application.logMessageReceived -= nextReply; }
             }
         }
         /// <summary>Opens the room on the recorded service and waits until it is logged in.</summary>
