@@ -172,7 +172,7 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters give 10 free spins, 3+ bonus symbols the bonus game, five wilds on a line the jackpot.</summary>
+        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game, five wilds on a line the jackpot.</summary>
         JObject Result(Play play, string sessionId, double totalBet, int multiplier = 1)
         {
             var reels = new int[Reels, Rows];
@@ -197,7 +197,7 @@ namespace GameServer
                 winningLines.Add(new JObject { ["Line"] = l, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
             }
             int addFreeSpins = 0;
-            if (scatters >= 3)
+            if (scatters >= 3 && play.Mode == Normal)
             {
                 addFreeSpins = 10;
                 play.FreeSpinsTotal += addFreeSpins;
