@@ -1,7 +1,8 @@
 // Stand-in for the game servers: the slot game service (Login, Spin, ReSpin, FreeSpin, PreFreeSpin, Bonus, Jackpot,
 // JackpotStatus, ServerInfo). A spin draws random symbols for the room's reels and rows, pays the lines the request
 // plays, and moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters
-// (symbol 2) start free spins, three bonus symbols (3) the bonus game.
+// (symbol 2) start free spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet
+// on the BonusScale ladder, sent as BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -257,11 +258,24 @@ namespace GameServer
         /// <summary>Coins as the clients parse them (long.Parse of TotalCoins, TotalCoinsWin): whole amounts without a fraction.</summary>
         static JToken Coins(double amount) => amount == Math.Floor(amount) && Math.Abs(amount) < long.MaxValue ? new JValue((long)amount) : new JValue(amount);
 
-        static JObject State(Play play, string sessionId, int status) => new JObject
+        /// <summary>The multipliers of the total bet that a ladder bonus game (room 700's guess game) climbs, one a step.</summary>
+        internal static readonly int[] BonusScale = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 12, 15, 20 };
+
+        static JObject State(Play play, string sessionId, int status)
         {
-            ["Status"] = status, ["SessionId"] = sessionId, ["TotalCoins"] = Coins(play.Account.Balance), ["CurrentMode"] = play.Mode,
-            ["CurrentFreeSpins"] = play.FreeSpinsDone, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = Coins(play.BonusAmount),
-            ["TotalCoinsWin"] = 0, ["ReSpin"] = play.ReSpin, ["Multiplier"] = 1, ["AddFreeSpins"] = 0
-        };
+            var state = new JObject
+            {
+                ["Status"] = status, ["SessionId"] = sessionId, ["TotalCoins"] = Coins(play.Account.Balance), ["CurrentMode"] = play.Mode,
+                ["CurrentFreeSpins"] = play.FreeSpinsDone, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = Coins(play.BonusAmount),
+                ["TotalCoinsWin"] = 0, ["ReSpin"] = play.ReSpin, ["Multiplier"] = 1, ["AddFreeSpins"] = 0
+            };
+            if (play.Mode == Bonus) // the bonus drawn as the ladder's multiplier of the total bet, and the coins it pays
+            {
+                state["BonusScale"] = new JArray(BonusScale);
+                state["BonusMultiplier"] = (int)(play.BonusAmount / ((double)play.LineBet * play.BetValue * play.TotalLines));
+                state["BonusCoinsWin"] = Coins(play.BonusAmount);
+            }
+            return state;
+        }
     }
 }

@@ -130,5 +130,86 @@ namespace Program.Tests.Global
                 Assert.Equal(total - total % 10, tens.Sum());
             }
         }
+
+        /// <summary>Room 700's guess game (BaseBonusGameV2): each right guess climbs the server's BonusScale to its BonusMultiplier,
+        /// the step reached shows that multiplier and counts up to BonusCoinsWin (the server's bonus), which is paid; continue closes it.</summary>
+        [Fact]
+        public void TheGuessGameClimbsToTheServersMultiplierAndPaysItsBonus()
+        {
+            var scene = new ClassicSlotScene("700").Room<IntrepidSpinManager, SlotMachineIntrepid, GameAudioManager>();
+            using var _ = scene;
+            scene.Add<SM_AudioManager>("SlotAudio");
+            scene.Machine.initialSymbolsPresenter = scene.Machine.gameObject.AddComponent<InitialSymbolsPresenter>();
+            var spin700 = (IntrepidSpinManager)scene.Spin;
+            GameObject reels = ClassicSlotScene.Child("Reels", scene.Root);
+            reels.SetActive(false); // the reels only as the line manager links them: no spin turns them here
+            spin700.slotReelsObject = Enumerable.Range(0, 5).Select(c =>
+            {
+                GameObject reel = ClassicSlotScene.Child("Reel" + c, reels);
+                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, 4).Select(r => ClassicSlotScene.Child("Icon" + r, reel)).ToArray();
+                return reel;
+            }).ToArray();
+            ClassicSlotScene.Fill(scene.Machine.gameObject.AddComponent<IntrepidLineManager>(), scene.Machine.transform);
+            var bonus = scene.Add<ValbeTia.SlotMachine.Game.Room700BonusGame>("BonusGame");
+            bonus.gameObject.AddComponent<CanvasGroup>();
+            spin700.bonusGame = bonus;
+            foreach (Button button in new[] { bonus.btnUp, bonus.btnDown, bonus.btnContinue })
+                button.image = button.gameObject.AddComponent<Image>();
+            GameObject Kit(string name, GameObject parent) => ClassicSlotScene.Child(name, parent, true);
+            foreach (GameObject text in new[] { bonus.txtTotalBetAmount, bonus.bonusMultiplierValue, bonus.earnedBonusAmount })
+                text.AddComponent<Text>();
+            bonus.numbers = Enumerable.Range(0, 21).Select(i => Kit("Number" + i, bonus.numberScroll)).ToArray();
+            bonus.progressGems = Enumerable.Range(0, 13).Select(i =>
+            {
+                GameObject gem = Kit("Gem" + i, bonus.gameObject);
+                gem.AddComponent<Button>();
+                Kit("Text", gem).AddComponent<Text>();
+                return gem;
+            }).ToArray();
+            bonus.bonusLevelValue = new float[13];
+            foreach (ParticleSystem effect in new[] { bonus.imbueEffectGreen, bonus.imbueEffectPurple, bonus.imbueEffectRed })
+                effect.gameObject.AddComponent<RectTransform>();
+            var locale = bonus.locale;
+            locale.imageProgressStone = locale.imageGameTitle = locale.imageContinue = locale.imageContinueClicked = locale.imageYouWin = new Sprite[2];
+            locale.btnContinue.image = locale.btnContinue.gameObject.AddComponent<Image>();
+            scene.Start();
+
+            SimpleJSON.JSONNode spin = scene.SpinUntil(2); // three bonus symbols: the server holds the bonus, its ladder and multiplier
+            int multiplier = spin["BonusMultiplier"].AsInt;
+            long bonusAmount = spin["BonusAmount"].AsLong, balance = spin["TotalCoins"].AsLong;
+            Assert.Equal(bonusAmount, spin["BonusCoinsWin"].AsLong);
+            scene.Spin.currentMode = 2;
+            scene.Spin.slotdata.bonusAmount = (int)bonusAmount;
+            spin700.ProcessLoginLastResult(spin.ToString()); // the room's hook that keeps the reply's bonus data (the reels not turned here)
+            scene.Spin.StartCoroutine(scene.Spin.CheckNextMove());
+            EngineLoop.Run(60 * 9);
+            Assert.True(scene.Spin.enterBonusMode);
+            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            Assert.Equal(1f, bonus.GetComponent<CanvasGroup>().alpha);
+            Assert.Equal(spin["BonusScale"][12].AsInt.ToString(), bonus.progressGems[12].transform.Find("Text").GetComponent<Text>().text);
+
+            for (int guess = 0; guess < 14; guess++) // the player guesses, higher or lower as the number allows, until the game is over
+            {
+                GameServer.Loopback.Pump(() => bonus.btnUp.interactable || bonus.btnDown.interactable || scene.Spin.exitBonusMode, 15000);
+                if (scene.Spin.exitBonusMode) break;
+                (bonus.btnUp.interactable ? bonus.btnUp : bonus.btnDown).onClick.Invoke();
+            }
+            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
+            Assert.Equal(0, scene.Spin.currentMode);
+            EngineLoop.Run(60 * 7); // the multiplier reached, the bonus counted up
+            int step = 0; // each right guess lit a step of the ladder, up to the server's multiplier
+            while (spin["BonusScale"][step].AsInt != multiplier) step++;
+            Assert.All(bonus.progressGems, gem => Assert.Equal(System.Array.IndexOf(bonus.progressGems, gem) <= step, gem.GetComponent<Button>().interactable));
+            Assert.Equal("x" + multiplier, bonus.bonusMultiplierValue.GetComponent<Text>().text);
+            Assert.Equal(bonusAmount.ToString("###,###,###,##0"), bonus.earnedBonusAmount.GetComponent<Text>().text);
+
+            bonus.btnContinue.onClick.Invoke();
+            EngineLoop.Run(60);
+            Assert.Equal(0f, bonus.GetComponent<CanvasGroup>().alpha);
+            Assert.False(bonus.GetComponent<CanvasGroup>().interactable);
+            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+        }
     }
 }
