@@ -4,11 +4,35 @@ namespace ValbeTia.SlotMachine
 {
     /// <summary>
     /// The root of Room2200 (Shanghai), machine P023: 3 rows of 5 reels, 25 lines like its family's machines
-    /// (P022, P024). Its spin manager plays the trigger light over the reels when a jackpot or free spins come.
+    /// (P022, P024). Its spin manager plays the trigger light over the reels when a jackpot or free spins come; its
+    /// reels (ReelManagerV3) put out the climax frame over each reel as it stops, as in its family's rooms.
     /// </summary>
-    public class SlotRoom2200Shanghai : SlotMachineCore
+    public class SlotRoom2200Shanghai : SlotMachineCore, Extra.ICustomEffect
     {
         public GameObject triggleLightEffect;
+
+        [Header("Climax Event")]
+        public GameObject[] reelClimaxFrame;
+
+        public GameObject[] customReelClimax { get => reelClimaxFrame; }
+
+        public void PlayCustomReelClimax(int reelIndex)
+        {
+            if (reelClimaxFrame == null) return;
+            reelClimaxFrame[reelIndex - 1].SetActive(false);
+            reelClimaxFrame[reelIndex].SetActive(true);
+        }
+
+        public void ResetCustomReelClimax()
+        {
+            if (reelClimaxFrame == null) return;
+            for (int i = 0; i < reelClimaxFrame.Length; i++) reelClimaxFrame[i].SetActive(false);
+        }
+
+        public AudioClip GetClimaxSoundSet(int index = 0)
+        {
+            return audioManager.clip.reelClimaxSequences[index];
+        }
 
         /// <summary>Plays the trigger light from its start: the effect object is switched off and on again.</summary>
         public void PlayTriggleLightEffect()
