@@ -94,6 +94,10 @@ namespace GameServer
             reply["PBV"] = "1,2,5,10";
             reply["SLBMax"] = 10;
             reply["SBVMax"] = 10;
+            var face = new int[Reels, Rows];
+            for (int c = 0; c < Reels; c++)
+                for (int r = 0; r < Rows; r++) face[c, r] = random.Next(Symbols);
+            reply["LastSpinResult"] = ReelSets(face); // the reels the UnityUI rooms show before the first spin
             reply["Mdata"] = new JObject { ["PLB"] = "1,2,3,5,10", ["PBV"] = "1,2,5,10", ["SLBMax"] = 10, ["SBVMax"] = 10 };
             return reply;
         }
@@ -212,20 +216,26 @@ namespace GameServer
             play.Account.Settle(totalBet, win);
 
             JObject reply = State(play, sessionId, Success);
-            var spinResult = new JArray();
-            for (int c = 0; c < Reels; c++)
-            {
-                var symbols = new JArray();
-                for (int r = 0; r < Rows; r++) symbols.Add(reels[c, r]);
-                spinResult.Add(new JObject { ["Reel"] = c, ["Symbols"] = symbols });
-            }
-            reply["SpinResult"] = spinResult;
+            reply["SpinResult"] = ReelSets(reels);
             reply["WinningLines"] = winningLines;
             reply["TotalCoinsWin"] = Coins(win);
             reply["TotalBet"] = Coins(totalBet);
             reply["AddFreeSpins"] = addFreeSpins;
             reply["Multiplier"] = multiplier;
             return reply;
+        }
+
+        /// <summary>The reels as the clients read them: [{Reel, Symbols: [row 0, row 1, ...]}].</summary>
+        static JArray ReelSets(int[,] reels)
+        {
+            var sets = new JArray();
+            for (int c = 0; c < reels.GetLength(0); c++)
+            {
+                var symbols = new JArray();
+                for (int r = 0; r < reels.GetLength(1); r++) symbols.Add(reels[c, r]);
+                sets.Add(new JObject { ["Reel"] = c, ["Symbols"] = symbols });
+            }
+            return sets;
         }
 
         /// <summary>The run of one symbol from the left along the line, wilds standing in for it.</summary>
