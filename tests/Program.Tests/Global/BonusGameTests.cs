@@ -141,12 +141,20 @@ namespace Program.Tests.Global
             scene.Add<SM_AudioManager>("SlotAudio");
             scene.Machine.initialSymbolsPresenter = scene.Machine.gameObject.AddComponent<InitialSymbolsPresenter>();
             var spin700 = (IntrepidSpinManager)scene.Spin;
-            GameObject reels = ClassicSlotScene.Child("Reels", scene.Root);
-            reels.SetActive(false); // the reels only as the line manager links them: no spin turns them here
+            GameObject reels = ClassicSlotScene.Child("Reels", scene.Root); // the login shows its last result on them; no spin turns them here
+            var symbols = ClassicSlotScene.Child("Symbols", scene.Root).AddComponent<tk2dSpriteCollectionData>();
+            symbols.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "101" } };
             spin700.slotReelsObject = Enumerable.Range(0, 5).Select(c =>
             {
                 GameObject reel = ClassicSlotScene.Child("Reel" + c, reels);
-                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, 4).Select(r => ClassicSlotScene.Child("Icon" + r, reel)).ToArray();
+                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, 4).Select(r =>
+                {
+                    GameObject icon = ClassicSlotScene.Child("Icon" + r, reel);
+                    (icon.GetComponent<tk2dSprite>() ?? icon.AddComponent<tk2dSprite>()).SetSprite(symbols, 0);
+                    icon.AddComponent<tk2dSpriteAnimator>();
+                    icon.AddComponent<SlotIconManager>();
+                    return icon;
+                }).ToArray();
                 return reel;
             }).ToArray();
             ClassicSlotScene.Fill(scene.Machine.gameObject.AddComponent<IntrepidLineManager>(), scene.Machine.transform);

@@ -172,6 +172,7 @@ namespace Program.Tests.SlotUI
                 popOuts.TriggerPopOut(PopOutController.PopOutType.MiniGame_PreFreeSpin, data);
                 EngineLoop.Run(5);
 
+                BaseConnector.AllowConnectionLog = true; // OneSlotConnectionManager turns the connectors' log off for the process; the check reads it
                 panel.FireCustomStringFunction("SetFreeType/3");
                 panel.SendRequest(3);
                 Loopback.Pump(() => reply != null);
