@@ -186,6 +186,18 @@ namespace Program.Tests.SlotCore
             return go;
         }
 
+        /// <summary>count objects named name0, name1 ... under the scene's root, each with the components given.</summary>
+        internal static GameObject[] Objects(ClassicSlotScene scene, string name, int count, params Type[] components)
+        {
+            var objects = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                objects[i] = Child(scene.Root.transform, name + i);
+                foreach (Type c in components) objects[i].AddComponent(c);
+            }
+            return objects;
+        }
+
         /// <summary>Fills the serialized fields a scene fills: components, objects (texts, buttons, sprites), clips and mixer groups.</summary>
         void Wire(object target, Transform holder, int depth = 0)
         {

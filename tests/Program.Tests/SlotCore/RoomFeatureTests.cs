@@ -6,20 +6,14 @@ using ValbeTia.SlotMachine.Game;
 using Xunit;
 using Recorded = Program.Tests.SlotCore.ClassicSpinTests.RecordedSlotService;
 
+using static Program.Tests.SlotCore.ClassicSlotScene;
+
 namespace Program.Tests.SlotCore
 {
     /// <summary>The rooms' feature families played through their own managers on spin results in the service's format.</summary>
     [Collection("Engine")]
     public class RoomFeatureTests
     {
-        static GameObject[] Objects(ClassicSlotScene scene, string name, int count, params System.Type[] components) =>
-            Enumerable.Range(0, count).Select(i =>
-            {
-                GameObject go = ClassicSlotScene.Child(scene.Root.transform, name + i);
-                foreach (System.Type c in components) go.AddComponent(c);
-                return go;
-            }).ToArray();
-
         static T Get<T>(object target, string field) => SlotUI.SlotMachineScene.Get<T>(target, field);
 
         static readonly int[][] NoLines = new int[0][];

@@ -5,6 +5,8 @@ using ValbeTia.SlotMachine;
 using Xunit;
 using Recorded = Program.Tests.SlotCore.ClassicSpinTests.RecordedSlotService;
 
+using static Program.Tests.SlotCore.ClassicSlotScene;
+
 namespace Program.Tests.SlotCore
 {
     /// <summary>Rooms played through their own spin, reel and line managers on a spin result in the service's format.</summary>
@@ -103,14 +105,6 @@ namespace Program.Tests.SlotCore
                 selection.multiplyNum = Enumerable.Range(0, 5).Select(i => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero)).ToArray();
             },
         };
-
-        static GameObject[] Objects(ClassicSlotScene scene, string name, int count, params System.Type[] components) =>
-            Enumerable.Range(0, count).Select(i =>
-            {
-                GameObject go = ClassicSlotScene.Child(scene.Root.transform, name + i);
-                foreach (System.Type c in components) go.AddComponent(c);
-                return go;
-            }).ToArray();
 
         static T Get<T>(object target, string field) => SlotUI.SlotMachineScene.Get<T>(target, field);
 
