@@ -5,6 +5,7 @@ using System.Reflection;
 using Integrate;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI;
+using ValbeTia.SlotMachine.UnityUI.PlayBar;
 
 namespace Program.Tests.SlotUI
 {
@@ -33,6 +34,23 @@ namespace Program.Tests.SlotUI
             if (!withController) return;
             Controller = Root.AddComponent<SlotMachineController>();
             Fill(Controller, Root.transform, true);
+            BuildLayout();
+        }
+
+        /// <summary>The main layout as the scene's prefabs hold it: the normal play bar with its event executor.</summary>
+        void BuildLayout()
+        {
+            var layout = Get<SlotMachineController.MainLayoutHandler>(Controller, "mainLayoutHandler");
+            var normal = new GameObject("NormalPlayBar");
+            normal.transform.SetParent(Root.transform);
+            var bar = normal.AddComponent<NormalPlayBarInterface>();
+            Fill(bar, normal.transform, true);
+            var events = normal.AddComponent<NormalPlayBarEventExecutor>();
+            Fill(events, normal.transform, true);
+            Set(layout, "layoutPropertieses", new[]
+            {
+                new SlotMachineController.MainLayoutHandler.LayoutProperties { layout = SlotMachineController.MainLayoutHandler.Layout.Normal, playBarInterface = bar, eventExecutor = events, objectsToEnable = new GameObject[0] }
+            });
         }
 
         public void Start()
@@ -71,7 +89,7 @@ namespace Program.Tests.SlotUI
                 {
                     if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
                     if (f.GetValue(target) != null) { if (!f.FieldType.IsValueType && f.FieldType.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(f.FieldType) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) Fill(f.GetValue(target), holder, createComponents, depth + 1); continue; }
-                    Type ft = f.FieldType;
+                    Type ft = f.FieldType == typeof(UnityEngine.UI.Graphic) ? typeof(UnityEngine.UI.Image) : f.FieldType;
                     if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft == typeof(string)) f.SetValue(target, "");
