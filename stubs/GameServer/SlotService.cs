@@ -18,7 +18,7 @@ namespace GameServer
         const string Protocol = "1.0";
 
         /// <summary>The rows of each line, reel by reel (the common 25 lines of a 5 × 3 room); a winning line's "Line" is its index here, from 0, as the clients index their line tables.</summary>
-        internal static readonly int[][] Lines =
+        public static readonly int[][] Lines =
         {
             new[] { 1, 1, 1, 1, 1 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 1, 2, 1, 0 }, new[] { 2, 1, 0, 1, 2 },
             new[] { 0, 0, 1, 0, 0 }, new[] { 2, 2, 1, 2, 2 }, new[] { 1, 2, 2, 2, 1 }, new[] { 1, 0, 0, 0, 1 }, new[] { 1, 0, 1, 0, 1 },

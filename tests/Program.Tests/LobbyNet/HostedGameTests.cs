@@ -20,7 +20,7 @@ namespace Program.Tests.LobbyNet
     public class HostedGameTests
     {
         /// <summary>The shell's Resources/Prefabs/PopupParent as the project holds it: the PopupManager with its panels and buttons.</summary>
-        static void PutPopupParentInResources()
+        internal static void PutPopupParentInResources()
         {
             var assets = new GameObject("Assets");
             assets.SetActive(false);

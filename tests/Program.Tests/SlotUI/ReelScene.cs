@@ -12,17 +12,17 @@ namespace Program.Tests.SlotUI
     /// <summary>
     /// The reels and win lines of the UnityUI slot scene, as its prefabs hold them: one reel set (a ReelController) of
     /// 5 UIBasedReelObjects of 3 rows, spun by a PlainSpinExecutor and stopped reel by reel
-    /// (ReelByReelReelResultPresentor with a ReelTopDragReelStopExecutor); symbol prefabs 1..9 (9 the wild) in the
-    /// DefaultSpec with their reel strips; 5 win lines, shown by a LineController through a LineByLinePresentExecutor
+    /// (ReelByReelReelResultPresentor with a ReelTopDragReelStopExecutor); symbol prefabs 0..11 (1 the wild, as the game server has them) in the
+    /// DefaultSpec with their reel strips; the game server's 25 win lines, shown by a LineController through a LineByLinePresentExecutor
     /// drawing each line through the symbols (PrefabLinePresentInitiator).
     /// </summary>
     internal static class ReelScene
     {
-        public const int Reels = 5, Rows = 3, Wild = 9;
+        public const int Reels = 5, Rows = 3, Wild = 1;
         public const float SymbolSize = 100f;
-        public static readonly int[] SymbolIds = { 1, 2, 3, 4, 5, 6, 7, 8, 9 };
-        /// <summary>The win lines: the row of each reel.</summary>
-        public static readonly int[][] Lines = { new[] { 1, 1, 1, 1, 1 }, new[] { 2, 2, 2, 2, 2 }, new[] { 0, 0, 0, 0, 0 }, new[] { 2, 1, 0, 1, 2 }, new[] { 0, 1, 2, 1, 0 } };
+        public static readonly int[] SymbolIds = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11 };
+        /// <summary>The win lines, the row of each reel: the game server's 25.</summary>
+        public static readonly int[][] Lines = global::GameServer.SlotService.Lines;
 
         /// <summary>Fills the flow handler's reels, the win line handler's LineController and the spec's symbols, lines and delay; returns the LineController.</summary>
         public static LineController Build(ReelFlowHandler flow, SlotMachineController.WinLineHandler lines, DefaultSpec spec, Transform holder)
@@ -89,7 +89,9 @@ namespace Program.Tests.SlotUI
             Set(executor, "actionPropertieses", new[]
             {
                 new LineByLinePresentExecutor.ActionGroupVriant { variantKey = LinePresentVariant.ShowAll, actionIdentifiers = new[] { LineByLinePresentExecutor.ActionIdentifier.ShowAllLineCompleteCycle } },
-                new LineByLinePresentExecutor.ActionGroupVriant { variantKey = LinePresentVariant.OneByOne, actionIdentifiers = new[] { LineByLinePresentExecutor.ActionIdentifier.ShowLineOneByOneOnce } }
+                new LineByLinePresentExecutor.ActionGroupVriant { variantKey = LinePresentVariant.OneByOne, actionIdentifiers = new[] { LineByLinePresentExecutor.ActionIdentifier.ShowLineOneByOneOnce } },
+                new LineByLinePresentExecutor.ActionGroupVriant { variantKey = LinePresentVariant.Normal, actionIdentifiers = new[] { LineByLinePresentExecutor.ActionIdentifier.ShowAllLineCompleteCycle, LineByLinePresentExecutor.ActionIdentifier.ShowLineOneByOneOnce } },
+                new LineByLinePresentExecutor.ActionGroupVriant { variantKey = LinePresentVariant.Full, actionIdentifiers = new[] { LineByLinePresentExecutor.ActionIdentifier.ShowAllLineCompleteCycle, LineByLinePresentExecutor.ActionIdentifier.ShowLineOneByOneOnce } }
             });
             Set(lineController, "resultPresentExecutor", executor);
             Set(lines, "lineController", lineController);

@@ -58,7 +58,7 @@ namespace Program.Tests.SlotUI
             Assert.True(EngineLoop.RunUntil(() => reelsStarted == 1 && readyToPresent == 1, 120), "the reels did not start or reach their shortest spin");
             Assert.True(reels.GetReelObjects().All(reel => reel.Spinning));
             // line 0 (the middle row): 3, wild, 3 from the left
-            int[][] result = { new[] { 5, 3, 7 }, new[] { 1, 9, 6 }, new[] { 2, 3, 8 }, new[] { 4, 6, 1 }, new[] { 7, 2, 5 } };
+            int[][] result = { new[] { 5, 3, 7 }, new[] { 9, 1, 6 }, new[] { 2, 3, 8 }, new[] { 4, 6, 1 }, new[] { 7, 2, 5 } };
             var reelResult = new ReelResultData(result, null);
             lines.ProcessWinLineNetworkRequest(new[] { new Executor.WinLineSetformat(0, new[] { new Executor.WinLineFormat(30, 1, 0, 3, 3, null) }) }, new Executor.WinScatterSetFormat[0]);
             flow.ApplyReelResult(reelResult);
@@ -87,7 +87,7 @@ namespace Program.Tests.SlotUI
             Assert.True(EngineLoop.RunUntil(() => linesCompleted == 1, 600), "the line presentation did not complete");
             var line = Assert.Single(linesAppeared);
             Assert.Equal((0, 3, 30), (line.lines[0].lineIndex, line.lines[0].winSymbolId, line.lines[0].coinWin));
-            Assert.Equal(new[] { (3, 0, 1), (9, 1, 1), (3, 2, 1) }, line.symbols[0].Select(s => (s.symbolId, s.reelIndex, s.posIndex)));
+            Assert.Equal(new[] { (3, 0, 1), (1, 1, 1), (3, 2, 1) }, line.symbols[0].Select(s => (s.symbolId, s.reelIndex, s.posIndex)));
             var individual = Assert.Single(shownIndividually);
             var points = ((LineShown)individual[0]).pointObjects;
             Assert.Equal(result.Select(reel => reel[1]), points.Select(p => p.symbolObject.Id));

@@ -4,8 +4,15 @@ using System.Collections.Generic;
 using System.Reflection;
 using Integrate;
 using UnityEngine;
+using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI;
+using ValbeTia.SlotMachine.UnityUI.ErrorMessage;
+using ValbeTia.SlotMachine.UnityUI.Jackpot;
 using ValbeTia.SlotMachine.UnityUI.PlayBar;
+using ValbeTia.SlotMachine.UnityUI.PopOut;
+using ValbeTia.SlotMachine.UnityUI.Reel;
+using ValbeTia.SlotMachine.UnityUI.Setting;
+using ValbeTia.SlotMachine.UnityUI.Utils;
 
 namespace Program.Tests.SlotUI
 {
@@ -20,6 +27,9 @@ namespace Program.Tests.SlotUI
         public AdaptiveGameManager GameManager;
         public GameObject Root;
         public SlotMachineController Controller;
+        public readonly List<SlotMachineEvent> Events = new List<SlotMachineEvent>();
+        public Toggle Music, Sound;
+        public Dropdown Language;
 
         public SlotMachineScene(bool withController = true)
         {
@@ -32,31 +42,156 @@ namespace Program.Tests.SlotUI
             Root = new GameObject("SlotMachine");
             Root.SetActive(false);
             if (!withController) return;
+            LobbyNet.HostedGameTests.PutPopupParentInResources(); // the host's pop-ups, which AdaptiveGameManager.Init loads
             Controller = Root.AddComponent<SlotMachineController>();
-            Fill(Controller, Root.transform, true);
+            Fill(Controller, Root.transform, true, createObjects: true);
             BuildLayout();
+            BuildSpec();
+            ReelScene.Build(Get<ReelFlowHandler>(Controller, "reelFlowHandler"), Get<SlotMachineController.WinLineHandler>(Controller, "winLineHandler"), Get<DefaultSpec>(Controller, "defaultSpec"), Root.transform);
+            BuildPopOuts();
+            SettingPanel(out Music, out Sound, out Language).transform.SetParent(Root.transform);
+            var reactor = (EventDispatcherReactor)Add(typeof(EventDispatcherReactor)); // what the scene's reactors hear, in order
+            Set(Get<EventDispatcherReactor.ListenerHandler>(reactor, "listenerHandler"), "listenerPropertieses", Array.ConvertAll((SlotMachineEvent[])Enum.GetValues(typeof(SlotMachineEvent)), id =>
+            {
+                var listener = new EventDispatcherReactor.EventListener();
+                listener.AddListener(parameters => Events.Add(id));
+                return new EventDispatcherReactor.ListenerHandler.Properties { eventId = id, eventListener = listener };
+            }));
+            foreach (Type canvas in new[] { typeof(ErrorMessageController), typeof(HorizontalJackpotPanelController), typeof(JackPotTopBarController) })
+                Add(canvas);
         }
 
-        /// <summary>The main layout as the scene's prefabs hold it: the normal play bar with its event executor.</summary>
+        /// <summary>The settings canvas: music and sound toggles and the language drop-down (English, Chinese), bound to their options.</summary>
+        public static SettingPanelControl SettingPanel(out Toggle music, out Toggle sound, out Dropdown language)
+        {
+            var panelObject = new GameObject("SettingCanvas");
+            panelObject.SetActive(false);
+            var panel = panelObject.AddComponent<SettingPanelControl>();
+            Fill(panel, panelObject.transform);
+            Set(panel, "exitMask", new GameObject("ExitMask").AddComponent<Button>());
+            T Node<T>(string name) where T : SettingPanelNode
+            {
+                var go = new GameObject(name);
+                go.transform.SetParent(panelObject.transform);
+                return go.AddComponent<T>();
+            }
+            var bgm = Node<ToggleNode>("BGM");
+            Set(bgm, "toggleComponent", music = bgm.gameObject.AddComponent<Toggle>());
+            var sfx = Node<ToggleNode>("SFX");
+            Set(sfx, "toggleComponent", sound = sfx.gameObject.AddComponent<Toggle>());
+            music.isOn = sound.isOn = false;
+            var locale = Node<StringDropDownNode>("Language");
+            Set(locale, "dropDown", language = locale.gameObject.AddComponent<Dropdown>());
+            Set(locale, "stringReferences", new List<StringDropDownNode.StringReference>
+            {
+                new StringDropDownNode.StringReference { id = 0, stringKey = "English" },
+                new StringDropDownNode.StringReference { id = 1, stringKey = "Chinese" }
+            });
+            Set(Get<SettingPanelControl.NodeHandler>(panel, "nodeHandler"), "referencePropertieses", new[]
+            {
+                new SettingPanelControl.NodeHandler.ReferenceProperties { optionType = OptionType.ToggleBGM, nodeControl = bgm },
+                new SettingPanelControl.NodeHandler.ReferenceProperties { optionType = OptionType.ToggleSFX, nodeControl = sfx },
+                new SettingPanelControl.NodeHandler.ReferenceProperties { optionType = OptionType.SelectLanguage, nodeControl = locale }
+            });
+            panelObject.SetActive(true);
+            return panel;
+        }
+
+        /// <summary>A component of the scene on its own object, its serialized fields filled.</summary>
+        public Component Add(Type type)
+        {
+            var holder = new GameObject(type.Name);
+            holder.transform.SetParent(Root.transform);
+            Component component = holder.AddComponent(type);
+            Fill(component, holder.transform, true, createObjects: true);
+            return component;
+        }
+
+        /// <summary>The main layout as the scene's prefabs hold it: the normal and the free-spin play bars, each with its event executor.</summary>
         void BuildLayout()
         {
-            var layout = Get<SlotMachineController.MainLayoutHandler>(Controller, "mainLayoutHandler");
-            var normal = new GameObject("NormalPlayBar");
-            normal.transform.SetParent(Root.transform);
-            var bar = normal.AddComponent<NormalPlayBarInterface>();
-            Fill(bar, normal.transform, true);
-            var events = normal.AddComponent<NormalPlayBarEventExecutor>();
-            Fill(events, normal.transform, true);
-            Set(layout, "layoutPropertieses", new[]
+            SlotMachineController.MainLayoutHandler.LayoutProperties Bar<TBar, TEvents>(SlotMachineController.MainLayoutHandler.Layout layout) where TBar : PlayBarInterface where TEvents : PlayBarEventExecutor
             {
-                new SlotMachineController.MainLayoutHandler.LayoutProperties { layout = SlotMachineController.MainLayoutHandler.Layout.Normal, playBarInterface = bar, eventExecutor = events, objectsToEnable = new GameObject[0] }
+                var bar = (TBar)Add(typeof(TBar));
+                var events = bar.gameObject.AddComponent<TEvents>();
+                Fill(events, bar.transform, true, createObjects: true);
+                return new SlotMachineController.MainLayoutHandler.LayoutProperties { layout = layout, playBarInterface = bar, eventExecutor = events, objectsToEnable = new GameObject[0] };
+            }
+            var normal = Bar<NormalPlayBarInterface, NormalPlayBarEventExecutor>(SlotMachineController.MainLayoutHandler.Layout.Normal);
+            Set(Get<SlotMachineController.MainLayoutHandler>(Controller, "mainLayoutHandler"), "layoutPropertieses", new[]
+            {
+                normal, Bar<FreeSpinPlayBarInterface, FreeSpinPlayBarEventExecutor>(SlotMachineController.MainLayoutHandler.Layout.FreeSpin)
             });
+            // the auto-spin drop-down's item: a text and an image that the group sets from its options
+            var autoSpin = Get<SelectableItemGroup>(normal.playBarInterface, "autoSpinDropDown");
+            Set(autoSpin, "itemTextPropertiesKey", "Text");
+            Set(autoSpin, "itemSpritePropertiesKey", "Image");
+            var item = Get<SelectableItem>(autoSpin, "itemPrefab");
+            Set(item.PropertiesSetter, "properties", new[]
+            {
+                new GenericPropertiesSetter.Properties { key = "Text", propertiesType = GenericPropertiesSetter.PropertiesType.Text, gameObject = new GameObject("Text", typeof(Text)) },
+                new GenericPropertiesSetter.Properties { key = "Image", propertiesType = GenericPropertiesSetter.PropertiesType.Image, gameObject = new GameObject("Image", typeof(Image)) }
+            });
+            foreach (var properties in item.PropertiesSetter.AllProperties) properties.gameObject.transform.SetParent(item.transform);
+        }
+
+        /// <summary>The slot's settings in the scene: its bets and auto-spin counts, and its result presentations ("Normal" lines, "Crucial" events then lines).</summary>
+        void BuildSpec()
+        {
+            var spec = Get<DefaultSpec>(Controller, "defaultSpec");
+            Set(Get<object>(spec, "betValue"), "availableBetValues", new long[] { 1, 2, 5, 10 });
+            Set(Get<object>(spec, "autoSpin"), "availableAutoSpinCount", new[] { 10, 50, 100 });
+            SlotMachineController.ResultPresentHandler.ActionPropertiesSet Presentation(string key, params SlotMachineController.ResultPresentHandler.ActionIdentifier[] actions)
+            {
+                var set = new SlotMachineController.ResultPresentHandler.ActionPropertiesSet { variantKey = key, maturedOnwardIndex = actions.Length - 1 };
+                set.propertieses = Array.ConvertAll(actions, a => new SlotMachineController.ResultPresentHandler.ActionPropertiesSet.Properties { actionIdentifier = a, skipable = true });
+                return set;
+            }
+            Set(Get<SlotMachineController.ResultPresentHandler>(Controller, "resultPresentHandler"), "actionPropertieses", new[]
+            {
+                Presentation("Normal", SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal),
+                Presentation("Crucial", SlotMachineController.ResultPresentHandler.ActionIdentifier.Jackpot, SlotMachineController.ResultPresentHandler.ActionIdentifier.BigWin,
+                    SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinRetrigger, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpin,
+                    SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinFinish, SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal)
+            });
+        }
+
+        /// <summary>The pop-outs the jobs raise: the free spins' starter and final panels and the big win's tiers.</summary>
+        void BuildPopOuts()
+        {
+            PopOutController.PopOutProperties PopOut(PopOutController.PopOutType type, Type panel)
+            {
+                var component = (PopOutBase)Add(panel);
+                component.gameObject.SetActive(false);
+                return new PopOutController.PopOutProperties { popOutType = type, popOutBase = component };
+            }
+            var popOuts = new[]
+            {
+                PopOut(PopOutController.PopOutType.FreeSpinStarter, typeof(FreeSpinStarterPopOutPanel)),
+                PopOut(PopOutController.PopOutType.FreeSpinFinal, typeof(FreeSpinFinalPopOutPanel)),
+                PopOut(PopOutController.PopOutType.BigWin, typeof(BigWinPopOutPanel))
+            };
+            var tiers = new List<BigWinPopOutPanel.BinWinProperties>();
+            foreach (var (type, ratio) in new[] { (BigWinType.BigWin, 5f), (BigWinType.SuperWin, 10f), (BigWinType.MegaWin, 20f), (BigWinType.UltraWin, 50f) })
+                tiers.Add(new BigWinPopOutPanel.BinWinProperties { bigWinType = type, ratio = ratio, duration = 3 });
+            Set(popOuts[2].popOutBase, "bigWinPropertieses", tiers.ToArray());
+            Set(Get<PopOutController>(Controller, "popOutHandler"), "popOutPropertieses", popOuts);
         }
 
         public void Start()
         {
             Root.SetActive(true);
             EngineLoop.Run(1);
+        }
+
+        /// <summary>The lobby's host after a game login, then the scene started: the controller hands itself to the host, which initializes it with the ticket, and the login answers.</summary>
+        public void Host(global::GameServer.GameHost host, string player)
+        {
+            GameManager.CurrentRunningGameData = new GameData { gameId = "700009" };
+            GameManager.LoginGameToken = host.IssueTicket(player, "slot");
+            GameManager.LoginGameUrl = DrataVik.StarterPack.Net.BaseConnector.ServerUrl + "/SlotService/";
+            Start();
+            GameServer.Loopback.Pump(() => Events.Contains(SlotMachineEvent.Generic_LoadingCompleted)); // logged in, the loading screen gone
         }
 
         public static T Get<T>(object target, string field)
@@ -79,8 +214,8 @@ namespace Program.Tests.SlotUI
             throw new MissingFieldException(type.Name, name);
         }
 
-        /// <summary>Creates what Unity's serializer creates for a loaded object: serializable class fields and empty arrays and lists.</summary>
-        public static void Fill(object target, Transform holder, bool createComponents = false, int depth = 0)
+        /// <summary>Creates what Unity's serializer creates for a loaded object: serializable class fields and empty arrays and lists; with createComponents the referenced components on child objects, with createObjects the referenced objects too.</summary>
+        public static void Fill(object target, Transform holder, bool createComponents = false, int depth = 0, bool createObjects = false)
         {
             if (depth > 6) return;
             for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -88,24 +223,30 @@ namespace Program.Tests.SlotUI
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField)))) continue;
-                    if (f.GetValue(target) != null) { if (!f.FieldType.IsValueType && f.FieldType.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(f.FieldType) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) Fill(f.GetValue(target), holder, createComponents, depth + 1); continue; }
-                    Type ft = f.FieldType == typeof(UnityEngine.UI.Graphic) ? typeof(UnityEngine.UI.Image) : f.FieldType;
+                    if (f.GetValue(target) != null) { if (!f.FieldType.IsValueType && f.FieldType.IsSerializable && !typeof(IEnumerable).IsAssignableFrom(f.FieldType) && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)) Fill(f.GetValue(target), holder, createComponents, depth + 1, createObjects); continue; }
+                    Type ft = f.FieldType == typeof(Graphic) ? typeof(Image) : f.FieldType == typeof(LayoutGroup) ? typeof(VerticalLayoutGroup) : f.FieldType;
                     if (ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                     else if (ft == typeof(string)) f.SetValue(target, "");
+                    else if (createObjects && ft == typeof(GameObject))
+                    {
+                        var child = new GameObject(f.Name);
+                        child.transform.SetParent(holder);
+                        f.SetValue(target, child);
+                    }
                     else if (createComponents && typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract && ft != typeof(Transform) && ft != typeof(RectTransform) && ft != typeof(Camera))
                     {
                         var child = new GameObject(f.Name);
                         child.transform.SetParent(holder);
                         Component component = child.AddComponent(ft);
                         f.SetValue(target, component);
-                        Fill(component, child.transform, createComponents, depth + 1);
+                        Fill(component, child.transform, createComponents, depth + 1, createObjects);
                     }
                     else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                     {
                         object value = Activator.CreateInstance(ft);
                         f.SetValue(target, value);
-                        Fill(value, holder, createComponents, depth + 1);
+                        Fill(value, holder, createComponents, depth + 1, createObjects);
                     }
                 }
             }
