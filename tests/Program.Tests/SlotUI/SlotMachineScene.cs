@@ -118,10 +118,9 @@ namespace Program.Tests.SlotUI
                 return new SlotMachineController.MainLayoutHandler.LayoutProperties { layout = layout, playBarInterface = bar, eventExecutor = events, objectsToEnable = new GameObject[0] };
             }
             var normal = Bar<NormalPlayBarInterface, NormalPlayBarEventExecutor>(SlotMachineController.MainLayoutHandler.Layout.Normal);
-            Set(Get<SlotMachineController.MainLayoutHandler>(Controller, "mainLayoutHandler"), "layoutPropertieses", new[]
-            {
-                normal, Bar<FreeSpinPlayBarInterface, FreeSpinPlayBarEventExecutor>(SlotMachineController.MainLayoutHandler.Layout.FreeSpin)
-            });
+            var freeSpin = Bar<FreeSpinPlayBarInterface, FreeSpinPlayBarEventExecutor>(SlotMachineController.MainLayoutHandler.Layout.FreeSpin);
+            Get<Text>(freeSpin.playBarInterface, "totalWinAmountText").gameObject.AddComponent<UITextNumberSlider>(); // the free spins' total win counts up
+            Set(Get<SlotMachineController.MainLayoutHandler>(Controller, "mainLayoutHandler"), "layoutPropertieses", new[] { normal, freeSpin });
             // the auto-spin drop-down's item: a text and an image that the group sets from its options
             var autoSpin = Get<SelectableItemGroup>(normal.playBarInterface, "autoSpinDropDown");
             Set(autoSpin, "itemTextPropertiesKey", "Text");
@@ -175,7 +174,48 @@ namespace Program.Tests.SlotUI
             foreach (var (type, ratio) in new[] { (BigWinType.BigWin, 5f), (BigWinType.SuperWin, 10f), (BigWinType.MegaWin, 20f), (BigWinType.UltraWin, 50f) })
                 tiers.Add(new BigWinPopOutPanel.BinWinProperties { bigWinType = type, ratio = ratio, duration = 3 });
             Set(popOuts[2].popOutBase, "bigWinPropertieses", tiers.ToArray());
+            // the big win counts its amount up, then collects itself; each tier's art is shown by its state key
+            var bigWin = popOuts[2].popOutBase;
+            Get<Text>(bigWin, "winAmountText").gameObject.AddComponent<UITextNumberSlider>();
+            Set(bigWin, "useSlider", true);
+            Set(bigWin, "hideAfterFinishSlide", true);
+            Set(Get<GenericUnityEventTriggerHandler>(bigWin, "stateTriggerHandler"), "eventPropertieses", tiers.ConvertAll(tier =>
+            {
+                var art = new GameObject(tier.bigWinType.ToString());
+                art.SetActive(false);
+                art.transform.SetParent(bigWin.transform);
+                var key = new GenericUnityEventTriggerHandler.EventProperties { key = "PreActivePanel/Target:" + tier.bigWinType, listener = new UnityEngine.Events.UnityEvent() };
+                key.listener.AddListener(() => art.SetActive(true));
+                return key;
+            }).ToArray());
+            // the final panel's collect button hides it
+            var final = (FreeSpinFinalPopOutPanel)popOuts[1].popOutBase;
+            Get<FreeSpinFinalPopOutPanel.FreeSpinFinalTriggerEvent>(final, "freeSpinFinalTriggerEvent").onCollectButtonClicked.AddListener(final.Hide);
+            // the crucial events that raise them: a normal spin's free spins, the last free spin, a win of 5 times the bet
+            var checker = Get<CrucialEventConditionChecker>(Controller, "crucialEventConditionChecker");
+            Set(checker, "crucialEventPropertieses", new List<CrucialEventConditionChecker.CrucialEventProperties>(Get<CrucialEventConditionChecker.CrucialEventProperties[]>(checker, "crucialEventPropertieses"))
+            {
+                Crucial(CrucialEventConditionChecker.CrucialEventType.FreeSpin, (CrucialEventConditionChecker.ConditionChecker.NetworkRequestType, CrucialEventConditionChecker.ConditionType.Equals, (int)NetworkRequestHandler.RequestType.Spin),
+                    (CrucialEventConditionChecker.ConditionChecker.TotalFreeSpinCount, CrucialEventConditionChecker.ConditionType.MoreThan, 0)),
+                Crucial(CrucialEventConditionChecker.CrucialEventType.FreeSpinFinish, (CrucialEventConditionChecker.ConditionChecker.NetworkRequestType, CrucialEventConditionChecker.ConditionType.Equals, (int)NetworkRequestHandler.RequestType.FreeSpin),
+                    (CrucialEventConditionChecker.ConditionChecker.CurrentFreeSpinCount, CrucialEventConditionChecker.ConditionType.MoreThan, CrucialEventConditionChecker.ConditionChecker.TotalFreeSpinCount)),
+                Crucial(CrucialEventConditionChecker.CrucialEventType.BigWin, (CrucialEventConditionChecker.ConditionChecker.WinAmountRatio, CrucialEventConditionChecker.ConditionType.MoreThanOrEquals, 5))
+            }.ToArray());
             Set(Get<PopOutController>(Controller, "popOutHandler"), "popOutPropertieses", popOuts);
+        }
+
+        /// <summary>A crucial event whose conditions all hold: each a checker compared with a value, or with another checker.</summary>
+        static CrucialEventConditionChecker.CrucialEventProperties Crucial(CrucialEventConditionChecker.CrucialEventType type, params (CrucialEventConditionChecker.ConditionChecker key, CrucialEventConditionChecker.ConditionType comparer, object right)[] conditions)
+        {
+            return new CrucialEventConditionChecker.CrucialEventProperties
+            {
+                crucialEvent = type,
+                conditions = Array.ConvertAll(conditions, c => new CrucialEventConditionChecker.CrucialEventProperties.ConditionProperties
+                {
+                    leftChecker = new CrucialEventConditionChecker.CheckerEntity(c.key, -1), comparer = c.comparer,
+                    rightChecker = c.right is CrucialEventConditionChecker.ConditionChecker other ? new CrucialEventConditionChecker.CheckerEntity(other, -1) : new CrucialEventConditionChecker.CheckerEntity(CrucialEventConditionChecker.ConditionChecker.Undefined, Convert.ToSingle(c.right))
+                })
+            };
         }
 
         public void Start()

@@ -335,10 +335,6 @@ namespace ValbeTia.SlotMachine.UnityUI
 
             Debug.Log(string.Format("{0} request {1}", this, requestType));
 
-            networkRequestHandler.SendRequest(requestType, parameter);
-            mainLayoutHandler.ExecuteEvent(EventType.SpinRequestSent, null);
-            eventDispatcher.UpdateEvent(this, SlotMachineEvent.Spin_SpinRequested, spinData);
-
             if (requestType == NetworkRequestHandler.RequestType.Spin)
             {
                 slotDataHandler.DeductCoin(slotDataHandler.TotalBet, this);
@@ -347,6 +343,10 @@ namespace ValbeTia.SlotMachine.UnityUI
                     UpdateDispatcherEvent(SlotMachineEvent.Generic_CoinsBalanceUpdated, slotDataHandler.CoinBalance);
                 }
             }
+
+            networkRequestHandler.SendRequest(requestType, parameter);
+            mainLayoutHandler.ExecuteEvent(EventType.SpinRequestSent, null);
+            eventDispatcher.UpdateEvent(this, SlotMachineEvent.Spin_SpinRequested, spinData);
         }
 
         private void RequestSpin(NetworkRequestHandler.RequestType requestType, object parameter)
