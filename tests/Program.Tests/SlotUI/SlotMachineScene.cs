@@ -119,7 +119,9 @@ namespace Program.Tests.SlotUI
             }
             var normal = Bar<NormalPlayBarInterface, NormalPlayBarEventExecutor>(SlotMachineController.MainLayoutHandler.Layout.Normal);
             var freeSpin = Bar<FreeSpinPlayBarInterface, FreeSpinPlayBarEventExecutor>(SlotMachineController.MainLayoutHandler.Layout.FreeSpin);
-            Get<Text>(freeSpin.playBarInterface, "totalWinAmountText").gameObject.AddComponent<UITextNumberSlider>(); // the free spins' total win counts up
+            // the free spins' total win counts up, as does each spin's win on the bar's bet info (whose count ending adds it to the total)
+            Get<Text>(freeSpin.playBarInterface, "totalWinAmountText").gameObject.AddComponent<UITextNumberSlider>();
+            Get<Text>(Get<BetInfoPanel>(freeSpin.playBarInterface, "betInfoPanel"), "winAmountText").gameObject.AddComponent<UITextNumberSlider>();
             Set(Get<SlotMachineController.MainLayoutHandler>(Controller, "mainLayoutHandler"), "layoutPropertieses", new[] { normal, freeSpin });
             // the auto-spin drop-down's item: a text and an image that the group sets from its options
             var autoSpin = Get<SelectableItemGroup>(normal.playBarInterface, "autoSpinDropDown");
@@ -191,7 +193,19 @@ namespace Program.Tests.SlotUI
             // the final panel's collect button hides it
             var final = (FreeSpinFinalPopOutPanel)popOuts[1].popOutBase;
             Get<FreeSpinFinalPopOutPanel.FreeSpinFinalTriggerEvent>(final, "freeSpinFinalTriggerEvent").onCollectButtonClicked.AddListener(final.Hide);
-            // the crucial events that raise them: a normal spin's free spins, the last free spin, a win of 5 times the bet
+            // the crucial events that raise them: a normal spin's free spins, the last free spin, a win of 5 times the bet (each condition a checker compared with a value or with another checker)
+            CrucialEventConditionChecker.CrucialEventProperties Crucial(CrucialEventConditionChecker.CrucialEventType type, params (CrucialEventConditionChecker.ConditionChecker key, CrucialEventConditionChecker.ConditionType comparer, object right)[] conditions)
+            {
+                return new CrucialEventConditionChecker.CrucialEventProperties
+                {
+                    crucialEvent = type,
+                    conditions = Array.ConvertAll(conditions, c => new CrucialEventConditionChecker.CrucialEventProperties.ConditionProperties
+                    {
+                        leftChecker = new CrucialEventConditionChecker.CheckerEntity(c.key, -1), comparer = c.comparer,
+                        rightChecker = c.right is CrucialEventConditionChecker.ConditionChecker other ? new CrucialEventConditionChecker.CheckerEntity(other, -1) : new CrucialEventConditionChecker.CheckerEntity(CrucialEventConditionChecker.ConditionChecker.Undefined, Convert.ToSingle(c.right))
+                    })
+                };
+            }
             var checker = Get<CrucialEventConditionChecker>(Controller, "crucialEventConditionChecker");
             Set(checker, "crucialEventPropertieses", new List<CrucialEventConditionChecker.CrucialEventProperties>(Get<CrucialEventConditionChecker.CrucialEventProperties[]>(checker, "crucialEventPropertieses"))
             {
@@ -202,20 +216,6 @@ namespace Program.Tests.SlotUI
                 Crucial(CrucialEventConditionChecker.CrucialEventType.BigWin, (CrucialEventConditionChecker.ConditionChecker.WinAmountRatio, CrucialEventConditionChecker.ConditionType.MoreThanOrEquals, 5))
             }.ToArray());
             Set(Get<PopOutController>(Controller, "popOutHandler"), "popOutPropertieses", popOuts);
-        }
-
-        /// <summary>A crucial event whose conditions all hold: each a checker compared with a value, or with another checker.</summary>
-        static CrucialEventConditionChecker.CrucialEventProperties Crucial(CrucialEventConditionChecker.CrucialEventType type, params (CrucialEventConditionChecker.ConditionChecker key, CrucialEventConditionChecker.ConditionType comparer, object right)[] conditions)
-        {
-            return new CrucialEventConditionChecker.CrucialEventProperties
-            {
-                crucialEvent = type,
-                conditions = Array.ConvertAll(conditions, c => new CrucialEventConditionChecker.CrucialEventProperties.ConditionProperties
-                {
-                    leftChecker = new CrucialEventConditionChecker.CheckerEntity(c.key, -1), comparer = c.comparer,
-                    rightChecker = c.right is CrucialEventConditionChecker.ConditionChecker other ? new CrucialEventConditionChecker.CheckerEntity(other, -1) : new CrucialEventConditionChecker.CheckerEntity(CrucialEventConditionChecker.ConditionChecker.Undefined, Convert.ToSingle(c.right))
-                })
-            };
         }
 
         public void Start()
