@@ -37,14 +37,6 @@ namespace Program.Tests.SlotUI
                 simulator.enabled = true;
                 simulator.involvedRequest = new[] { NetworkRequestHandler.RequestType.Spin, NetworkRequestHandler.RequestType.FreeSpin };
                 simulator.simulatedResult = new[] { Result(9975, 0, 1), Result(9985, 10, 2), Result(9985, 0, 3), Result(10000, 15, 4) };
-                // the wins shown all at once on the play bar (which sums the free spins' wins) before the lines one by one
-                foreach (var set in SlotMachineScene.Get<SlotMachineController.ResultPresentHandler.ActionPropertiesSet[]>(SlotMachineScene.Get<object>(scene.Controller, "resultPresentHandler"), "actionPropertieses"))
-                {
-                    var actions = set.propertieses.ToList();
-                    actions.Insert(set.variantKey == "Crucial" ? 2 : 0, new SlotMachineController.ResultPresentHandler.ActionPropertiesSet.Properties { actionIdentifier = SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, skipable = true });
-                    set.propertieses = actions.ToArray();
-                    set.maturedOnwardIndex = actions.Count - 1;
-                }
                 scene.Host(host, "P742");
                 var layout = scene.Controller.GetMainLayoutHandler;
                 var popOuts = SlotMachineScene.Get<PopOutController.PopOutProperties[]>(scene.Controller.GetPopOutHandler, "popOutPropertieses");

@@ -136,7 +136,7 @@ namespace Program.Tests.SlotUI
             foreach (var properties in item.PropertiesSetter.AllProperties) properties.gameObject.transform.SetParent(item.transform);
         }
 
-        /// <summary>The slot's settings in the scene: its bets and auto-spin counts, and its result presentations ("Normal" lines, "Crucial" events then lines).</summary>
+        /// <summary>The slot's settings in the scene: its bets and auto-spin counts, and its result presentations ("Normal": the wins shown all at once, then line by line; "Crucial": the events, the lines among them).</summary>
         void BuildSpec()
         {
             var spec = Get<DefaultSpec>(Controller, "defaultSpec");
@@ -150,10 +150,11 @@ namespace Program.Tests.SlotUI
             }
             Set(Get<SlotMachineController.ResultPresentHandler>(Controller, "resultPresentHandler"), "actionPropertieses", new[]
             {
-                Presentation("Normal", SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal),
+                Presentation("Normal", SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal),
                 Presentation("Crucial", SlotMachineController.ResultPresentHandler.ActionIdentifier.Jackpot, SlotMachineController.ResultPresentHandler.ActionIdentifier.BigWin,
-                    SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinRetrigger, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpin,
-                    SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinFinish, SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal)
+                    SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinRetrigger,
+                    SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpin, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinFinish,
+                    SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal)
             });
         }
 
