@@ -12,10 +12,10 @@ namespace Program.Tests.GameServer
     /// <summary>The game-server stand-in started in-process on free loopback ports, the client's settings pointed at it.</summary>
     static class Loopback
     {
-        public static global::GameServer.GameHost Start(double roundSeconds = 60, double betSeconds = 15)
+        public static global::GameServer.GameHost Start(double roundSeconds = 60, double betSeconds = 15, int seed = 7)
         {
             EngineLoop.Reset();
-            var host = new global::GameServer.GameHost { RoundSeconds = roundSeconds, BetSeconds = betSeconds }.Start(seed: 7);
+            var host = new global::GameServer.GameHost { RoundSeconds = roundSeconds, BetSeconds = betSeconds }.Start(seed: seed);
             SocketClient.ServerHost = "127.0.0.1";
             SocketClient.ServerPort = host.Socket.Port;
             BaseConnector.ServerUrl = host.Http.Url;
