@@ -49,7 +49,11 @@ namespace Program.Tests.SlotUI
             BuildSpec();
             ReelScene.Build(Get<ReelFlowHandler>(Controller, "reelFlowHandler"), Get<SlotMachineController.WinLineHandler>(Controller, "winLineHandler"), Get<DefaultSpec>(Controller, "defaultSpec"), Root.transform);
             BuildPopOuts();
-            SettingPanel(out Music, out Sound, out Language).transform.SetParent(Root.transform);
+            // the scene's one settings canvas, which the setting handler finds (not a second panel made for its field)
+            var settings = Get<SlotMachineController.SettingHandler>(Controller, "settingHandler");
+            UnityEngine.Object.DestroyImmediate(Get<SettingPanelControl>(settings, "panelControl").gameObject);
+            Set(settings, "panelControl", SettingPanel(out Music, out Sound, out Language));
+            Get<SettingPanelControl>(settings, "panelControl").transform.SetParent(Root.transform);
             var reactor = (EventDispatcherReactor)Add(typeof(EventDispatcherReactor)); // what the scene's reactors hear, in order
             Set(Get<EventDispatcherReactor.ListenerHandler>(reactor, "listenerHandler"), "listenerPropertieses", Array.ConvertAll((SlotMachineEvent[])Enum.GetValues(typeof(SlotMachineEvent)), id =>
             {
