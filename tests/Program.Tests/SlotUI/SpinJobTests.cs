@@ -14,7 +14,7 @@ namespace Program.Tests.SlotUI
     /// OnLoginSuccess; then the player's buttons drive it.
     /// </summary>
     [Collection("Engine")]
-    public class ControllerJobTests
+    public class SpinJobTests
     {
         [Fact]
         public void TheStartButtonSpinsTheReelsOntoTheServersResultAndPaysItsWin()
