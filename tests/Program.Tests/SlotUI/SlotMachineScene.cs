@@ -10,6 +10,7 @@ using ValbeTia.SlotMachine.UnityUI.ErrorMessage;
 using ValbeTia.SlotMachine.UnityUI.Jackpot;
 using ValbeTia.SlotMachine.UnityUI.PlayBar;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
+using ValbeTia.SlotMachine.UnityUI.PopOut.BonusGame;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.SlotMachine.UnityUI.Setting;
 using ValbeTia.SlotMachine.UnityUI.Utils;
@@ -155,14 +156,14 @@ namespace Program.Tests.SlotUI
             Set(Get<SlotMachineController.ResultPresentHandler>(Controller, "resultPresentHandler"), "actionPropertieses", new[]
             {
                 Presentation("Normal", SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal),
-                Presentation("Crucial", SlotMachineController.ResultPresentHandler.ActionIdentifier.Jackpot, SlotMachineController.ResultPresentHandler.ActionIdentifier.BigWin,
+                Presentation("Crucial", SlotMachineController.ResultPresentHandler.ActionIdentifier.Jackpot, SlotMachineController.ResultPresentHandler.ActionIdentifier.BonusGame, SlotMachineController.ResultPresentHandler.ActionIdentifier.BigWin,
                     SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinRetrigger,
                     SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpin, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinFinish,
                     SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal)
             });
         }
 
-        /// <summary>The pop-outs the jobs raise: the free spins' starter and final panels and the big win's tiers.</summary>
+        /// <summary>The pop-outs the jobs raise: the free spins' starter and final panels, the big win's tiers, the jackpot's starter, mini game and final panels, the bonus game's starter and pick game.</summary>
         void BuildPopOuts()
         {
             PopOutController.PopOutProperties PopOut(PopOutController.PopOutType type, Type panel)
@@ -175,7 +176,12 @@ namespace Program.Tests.SlotUI
             {
                 PopOut(PopOutController.PopOutType.FreeSpinStarter, typeof(FreeSpinStarterPopOutPanel)),
                 PopOut(PopOutController.PopOutType.FreeSpinFinal, typeof(FreeSpinFinalPopOutPanel)),
-                PopOut(PopOutController.PopOutType.BigWin, typeof(BigWinPopOutPanel))
+                PopOut(PopOutController.PopOutType.BigWin, typeof(BigWinPopOutPanel)),
+                PopOut(PopOutController.PopOutType.JackpotStarter, typeof(PopOutPanelWithButton)),
+                PopOut(PopOutController.PopOutType.MiniGame_Jackpot, typeof(DelayOnlyPopOut)),
+                PopOut(PopOutController.PopOutType.JackpotFinal, typeof(JackpotFinalPopOutPanelV2)),
+                PopOut(PopOutController.PopOutType.BonusGameStarter, typeof(PopOutPanelWithButton)),
+                PopOut(PopOutController.PopOutType.BonusGame, typeof(MultiplePickMultiplyBetBonusGame))
             };
             var tiers = new List<BigWinPopOutPanel.BinWinProperties>();
             foreach (var (type, ratio) in new[] { (BigWinType.BigWin, 5f), (BigWinType.SuperWin, 10f), (BigWinType.MegaWin, 20f), (BigWinType.UltraWin, 50f) })
@@ -198,7 +204,31 @@ namespace Program.Tests.SlotUI
             // the final panel's collect button hides it
             var final = (FreeSpinFinalPopOutPanel)popOuts[1].popOutBase;
             Get<FreeSpinFinalPopOutPanel.FreeSpinFinalTriggerEvent>(final, "freeSpinFinalTriggerEvent").onCollectButtonClicked.AddListener(final.Hide);
-            // the crucial events that raise them: a normal spin's free spins, the last free spin, a win of 5 times the bet (each condition a checker compared with a value or with another checker)
+            // the jackpot's mini game plays for a second; its final panel counts the amount up once revealed, its collect button skips the count, whose end hides it
+            Set(popOuts[4].popOutBase, "delayDuration", 1f);
+            var jackpotFinal = (JackpotFinalPopOutPanelV2)popOuts[5].popOutBase;
+            var collect = new GameObject("CollectButton").AddComponent<Button>();
+            collect.transform.SetParent(jackpotFinal.transform);
+            Set(jackpotFinal, "collectButtons", new[] { collect });
+            jackpotFinal.EventTriggerReference.reveal.AddListener(jackpotFinal.StartSlideNumber);
+            Get<JackpotFinalPopOutPanelV2.TriggerEvent>(jackpotFinal, "triggerEvent").onNumberSlideCompleted.AddListener(jackpotFinal.Hide);
+            // the bonus game: three picks of a 2 × total bet multiplier, its win shown, ending a second after the last pick
+            var bonusGame = popOuts[7].popOutBase;
+            Set(bonusGame, "items", Array.ConvertAll(new[] { 0, 1, 2 }, i =>
+            {
+                var holder = new GameObject("Item" + i);
+                holder.transform.SetParent(bonusGame.transform);
+                var item = holder.AddComponent<SelectableEventReactor>();
+                Fill(item, holder.transform);
+                return item;
+            }));
+            Set(bonusGame, "multiplierProperties", new[] { new MultiplePickMultiplyBetBonusGame.MultiplierProperties { multiplier = 2, eventKey = "x2", triggerEvent = new UnityEngine.Events.UnityEvent() } });
+            foreach (var count in new[] { "targetPickCount", "minPickCount", "maxPickCount" }) Set(bonusGame, count, 3);
+            Set(bonusGame, "delayBeforeEnd", 1f);
+            var bonusWin = new GameObject("WinAmountText").AddComponent<Text>();
+            bonusWin.transform.SetParent(bonusGame.transform);
+            Get<StringEvent>(bonusGame, "winAmountEvent").AddListener(text => bonusWin.text = text);
+            // the crucial events that raise them: a normal spin's free spins, the last free spin, a win of 5 times the bet, a jackpot win, a bonus win (each condition a checker compared with a value or with another checker)
             CrucialEventConditionChecker.CrucialEventProperties Crucial(CrucialEventConditionChecker.CrucialEventType type, params (CrucialEventConditionChecker.ConditionChecker key, CrucialEventConditionChecker.ConditionType comparer, object right)[] conditions)
             {
                 return new CrucialEventConditionChecker.CrucialEventProperties
@@ -218,7 +248,9 @@ namespace Program.Tests.SlotUI
                     (CrucialEventConditionChecker.ConditionChecker.TotalFreeSpinCount, CrucialEventConditionChecker.ConditionType.MoreThan, 0)),
                 Crucial(CrucialEventConditionChecker.CrucialEventType.FreeSpinFinish, (CrucialEventConditionChecker.ConditionChecker.NetworkRequestType, CrucialEventConditionChecker.ConditionType.Equals, (int)NetworkRequestHandler.RequestType.FreeSpin),
                     (CrucialEventConditionChecker.ConditionChecker.CurrentFreeSpinCount, CrucialEventConditionChecker.ConditionType.MoreThan, CrucialEventConditionChecker.ConditionChecker.TotalFreeSpinCount)),
-                Crucial(CrucialEventConditionChecker.CrucialEventType.BigWin, (CrucialEventConditionChecker.ConditionChecker.WinAmountRatio, CrucialEventConditionChecker.ConditionType.MoreThanOrEquals, 5))
+                Crucial(CrucialEventConditionChecker.CrucialEventType.BigWin, (CrucialEventConditionChecker.ConditionChecker.WinAmountRatio, CrucialEventConditionChecker.ConditionType.MoreThanOrEquals, 5)),
+                Crucial(CrucialEventConditionChecker.CrucialEventType.Jackpot, (CrucialEventConditionChecker.ConditionChecker.JackpotWinAmount, CrucialEventConditionChecker.ConditionType.MoreThan, 0)),
+                Crucial(CrucialEventConditionChecker.CrucialEventType.BonusGame, (CrucialEventConditionChecker.ConditionChecker.BonusWinAmount, CrucialEventConditionChecker.ConditionType.MoreThan, 0))
             }.ToArray());
             Set(Get<PopOutController>(Controller, "popOutHandler"), "popOutPropertieses", popOuts);
         }

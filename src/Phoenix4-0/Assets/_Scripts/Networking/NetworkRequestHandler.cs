@@ -1659,6 +1659,9 @@ namespace ValbeTia.SlotMachine.UnityUI
                 builder.Remove(builder.Length - 1);
                 builder += "],";
 
+                if (targetResult.jackPot != null)
+                    builder += string.Format("\"{0}\":{{\"{1}\":{2},\"{3}\":{4}}},", this.formatDefiner.jackPotRemark,
+                        this.formatDefiner.jackpotRemark_Type, targetResult.jackPot.type, this.formatDefiner.jackpotRemark_Amount, targetResult.jackPot.amount);
                 builder += string.Format("\"{0}\":\"{1}\",", this.formatDefiner.coinsWinRemark,
                     targetResult.coinsWin);
 
