@@ -22,9 +22,7 @@ namespace Program.Tests.SlotUI
             {
                 var scene = new SlotMachineScene();
                 var network = scene.Controller.GetNetworkRequestHandler;
-                var simulator = SlotMachineScene.Get<Simulator>(network, "resultSimulator"); // the spin's result from the simulator, as set in the scene
-                simulator.enabled = true;
-                simulator.involvedRequest = new[] { NetworkRequestHandler.RequestType.Spin };
+                var simulator = SlotMachineScene.Simulate(network, NetworkRequestHandler.RequestType.Spin); // the spin's result from the simulator, as set in the scene
                 var reels = Enumerable.Range(0, ReelScene.Reels).Select(reel => new Simulator.ResultProperties.SpinResult { reel = reel, symbols = new[] { 4, 5, 6 } }).ToArray();
                 simulator.simulatedResult = new[]
                 {
@@ -35,7 +33,7 @@ namespace Program.Tests.SlotUI
                     }
                 };
                 scene.Host(host, "P741");
-                var popOut = (BigWinPopOutPanel)SlotMachineScene.Get<PopOutController.PopOutProperties[]>(scene.Controller.GetPopOutHandler, "popOutPropertieses").First(p => p.popOutType == PopOutController.PopOutType.BigWin).popOutBase;
+                var popOut = (BigWinPopOutPanel)scene.PopOut(PopOutController.PopOutType.BigWin);
                 var winText = SlotMachineScene.Get<Text>(popOut, "winAmountText");
                 Assert.Equal(25L, scene.Controller.SlotDataHandler.TotalBet); // the logged-in line bet 1 on 25 lines
 

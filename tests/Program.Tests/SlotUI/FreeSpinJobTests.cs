@@ -33,14 +33,11 @@ namespace Program.Tests.SlotUI
             {
                 var scene = new SlotMachineScene();
                 var network = scene.Controller.GetNetworkRequestHandler;
-                var simulator = SlotMachineScene.Get<Simulator>(network, "resultSimulator"); // the spins' results from the simulator, as set in the scene
-                simulator.enabled = true;
-                simulator.involvedRequest = new[] { NetworkRequestHandler.RequestType.Spin, NetworkRequestHandler.RequestType.FreeSpin };
+                var simulator = SlotMachineScene.Simulate(network, NetworkRequestHandler.RequestType.Spin, NetworkRequestHandler.RequestType.FreeSpin); // the spins' results from the simulator, as set in the scene
                 simulator.simulatedResult = new[] { Result(9975, 0, 1), Result(9985, 10, 2), Result(9985, 0, 3), Result(10000, 15, 4) };
                 scene.Host(host, "P742");
                 var layout = scene.Controller.GetMainLayoutHandler;
-                var popOuts = SlotMachineScene.Get<PopOutController.PopOutProperties[]>(scene.Controller.GetPopOutHandler, "popOutPropertieses");
-                PopOutBase starter = popOuts.First(p => p.popOutType == PopOutController.PopOutType.FreeSpinStarter).popOutBase, final = popOuts.First(p => p.popOutType == PopOutController.PopOutType.FreeSpinFinal).popOutBase;
+                PopOutBase starter = scene.PopOut(PopOutController.PopOutType.FreeSpinStarter), final = scene.PopOut(PopOutController.PopOutType.FreeSpinFinal);
                 var bar = layout.FreeSpinPlayBar;
                 var left = SlotMachineScene.Get<Text>(bar, "freeSpinLeftText");
 

@@ -34,9 +34,7 @@ namespace Program.Tests.SlotUI
             var scene = new SlotMachineScene(withController: false);
             var network = scene.Root.AddComponent<NetworkRequestHandler>();
             SlotMachineScene.Fill(network, scene.Root.transform);
-            var simulator = SlotMachineScene.Get<Simulator>(network, "resultSimulator");
-            simulator.enabled = true;
-            simulator.involvedRequest = new[] { NetworkRequestHandler.RequestType.FreeSpin };
+            var simulator = SlotMachineScene.Simulate(network, NetworkRequestHandler.RequestType.FreeSpin);
             simulator.simulatedResult = new[] { FreeSpinReply(2, 40), FreeSpinReply(3, 0), FreeSpinReply(4, 60) };
 
             var barObject = new GameObject("FreeSpinPlayBar");

@@ -24,9 +24,7 @@ namespace Program.Tests.SlotUI
                 var scene = new SlotMachineScene();
                 var sent = new List<string>(); // the requests the connectors send and their answers, as they log them
                 Application.logMessageReceived += (text, trace, type) => { if (text.StartsWith("[")) sent.Add(text); };
-                var simulator = SlotMachineScene.Get<Simulator>(scene.Controller.GetNetworkRequestHandler, "resultSimulator"); // the spins' results from the simulator, as set in the scene
-                simulator.enabled = true;
-                simulator.involvedRequest = new[] { NetworkRequestHandler.RequestType.Spin };
+                var simulator = SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin); // the spins' results from the simulator, as set in the scene
                 simulator.simulatedResult = new[]
                 {
                     new Simulator.ResultProperties
@@ -42,7 +40,6 @@ namespace Program.Tests.SlotUI
                 scene.Host(host, "P743");
                 var layout = scene.Controller.GetMainLayoutHandler;
                 var popOuts = SlotMachineScene.Get<PopOutController.PopOutProperties[]>(scene.Controller.GetPopOutHandler, "popOutPropertieses");
-                PopOutBase PopOut(PopOutController.PopOutType type) => popOuts.First(p => p.popOutType == type).popOutBase;
                 var shown = new List<PopOutController.PopOutType>();
                 void Run(System.Func<bool> until) => Loopback.Pump(() =>
                 {
@@ -52,12 +49,12 @@ namespace Program.Tests.SlotUI
                 var betInfoWin = SlotMachineScene.Get<Text>(SlotMachineScene.Get<BetInfoPanel>(layout.NormalPlayBar, "betInfoPanel"), "winAmountText");
 
                 // the jackpot: the starter's button → the mini game's second → the final panel counting 5,000, collected
-                var starter = PopOut(PopOutController.PopOutType.JackpotStarter);
+                var starter = scene.PopOut(PopOutController.PopOutType.JackpotStarter);
                 layout.NormalPlayBar.StartSpinButton.onClick.Invoke();
                 Run(() => starter.gameObject.activeSelf && SlotMachineScene.Get<Button>(starter, "buttonReference").interactable);
                 Assert.Contains(SlotMachineEvent.Generic_CrucialEventTriggered, scene.Events);
                 SlotMachineScene.Get<Button>(starter, "buttonReference").onClick.Invoke();
-                var final = (JackpotFinalPopOutPanelV2)PopOut(PopOutController.PopOutType.JackpotFinal);
+                var final = (JackpotFinalPopOutPanelV2)scene.PopOut(PopOutController.PopOutType.JackpotFinal);
                 var collect = SlotMachineScene.Get<Button[]>(final, "collectButtons")[0];
                 Run(() => final.gameObject.activeSelf && collect.interactable);
                 collect.onClick.Invoke();
@@ -72,8 +69,8 @@ namespace Program.Tests.SlotUI
                 simulator.dataSimulateMethod = Simulator.DataSimulateMethod.RawString;
                 shown.Clear();
                 scene.Events.Clear();
-                var bonusStarter = PopOut(PopOutController.PopOutType.BonusGameStarter);
-                var bonusGame = PopOut(PopOutController.PopOutType.BonusGame);
+                var bonusStarter = scene.PopOut(PopOutController.PopOutType.BonusGameStarter);
+                var bonusGame = scene.PopOut(PopOutController.PopOutType.BonusGame);
                 layout.NormalPlayBar.StartSpinButton.onClick.Invoke();
                 Run(() => bonusStarter.gameObject.activeSelf && SlotMachineScene.Get<Button>(bonusStarter, "buttonReference").interactable);
                 SlotMachineScene.Get<Button>(bonusStarter, "buttonReference").onClick.Invoke();

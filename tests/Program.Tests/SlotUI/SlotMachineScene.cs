@@ -53,8 +53,7 @@ namespace Program.Tests.SlotUI
             // the scene's one settings canvas, which the setting handler finds (not a second panel made for its field)
             var settings = Get<SlotMachineController.SettingHandler>(Controller, "settingHandler");
             UnityEngine.Object.DestroyImmediate(Get<SettingPanelControl>(settings, "panelControl").gameObject);
-            Set(settings, "panelControl", SettingPanel(out Music, out Sound, out Language));
-            Get<SettingPanelControl>(settings, "panelControl").transform.SetParent(Root.transform);
+            Set(settings, "panelControl", BuildSettingPanel());
             var reactor = (EventDispatcherReactor)Add(typeof(EventDispatcherReactor)); // what the scene's reactors hear, in order
             Set(Get<EventDispatcherReactor.ListenerHandler>(reactor, "listenerHandler"), "listenerPropertieses", Array.ConvertAll((SlotMachineEvent[])Enum.GetValues(typeof(SlotMachineEvent)), id =>
             {
@@ -67,7 +66,7 @@ namespace Program.Tests.SlotUI
         }
 
         /// <summary>The settings canvas: music and sound toggles and the language drop-down (English, Chinese), bound to their options.</summary>
-        public static SettingPanelControl SettingPanel(out Toggle music, out Toggle sound, out Dropdown language)
+        SettingPanelControl BuildSettingPanel()
         {
             var panelObject = new GameObject("SettingCanvas");
             panelObject.SetActive(false);
@@ -81,12 +80,12 @@ namespace Program.Tests.SlotUI
                 return go.AddComponent<T>();
             }
             var bgm = Node<ToggleNode>("BGM");
-            Set(bgm, "toggleComponent", music = bgm.gameObject.AddComponent<Toggle>());
+            Set(bgm, "toggleComponent", Music = bgm.gameObject.AddComponent<Toggle>());
             var sfx = Node<ToggleNode>("SFX");
-            Set(sfx, "toggleComponent", sound = sfx.gameObject.AddComponent<Toggle>());
-            music.isOn = sound.isOn = false;
+            Set(sfx, "toggleComponent", Sound = sfx.gameObject.AddComponent<Toggle>());
+            Music.isOn = Sound.isOn = false;
             var locale = Node<StringDropDownNode>("Language");
-            Set(locale, "dropDown", language = locale.gameObject.AddComponent<Dropdown>());
+            Set(locale, "dropDown", Language = locale.gameObject.AddComponent<Dropdown>());
             Set(locale, "stringReferences", new List<StringDropDownNode.StringReference>
             {
                 new StringDropDownNode.StringReference { id = 0, stringKey = "English" },
@@ -99,6 +98,7 @@ namespace Program.Tests.SlotUI
                 new SettingPanelControl.NodeHandler.ReferenceProperties { optionType = OptionType.SelectLanguage, nodeControl = locale }
             });
             panelObject.SetActive(true);
+            panelObject.transform.SetParent(Root.transform);
             return panel;
         }
 
@@ -269,6 +269,21 @@ namespace Program.Tests.SlotUI
             GameManager.LoginGameUrl = DrataVik.StarterPack.Net.BaseConnector.ServerUrl + "/SlotService/";
             Start();
             GameServer.Loopback.Pump(() => Events.Contains(SlotMachineEvent.Generic_LoadingCompleted)); // logged in, the loading screen gone
+        }
+
+        /// <summary>The network handler's result simulator, answering these requests from its data as the scene sets it.</summary>
+        public static NetworkRequestHandler.ResultSimulator Simulate(NetworkRequestHandler network, params NetworkRequestHandler.RequestType[] requests)
+        {
+            var simulator = Get<NetworkRequestHandler.ResultSimulator>(network, "resultSimulator");
+            simulator.enabled = true;
+            simulator.involvedRequest = requests;
+            return simulator;
+        }
+
+        /// <summary>The scene's pop-out of that type.</summary>
+        public PopOutBase PopOut(PopOutController.PopOutType type)
+        {
+            return Array.Find(Get<PopOutController.PopOutProperties[]>(Controller.GetPopOutHandler, "popOutPropertieses"), p => p.popOutType == type).popOutBase;
         }
 
         public static T Get<T>(object target, string field)

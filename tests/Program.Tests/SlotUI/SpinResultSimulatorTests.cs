@@ -17,9 +17,7 @@ namespace Program.Tests.SlotUI
             var scene = new SlotMachineScene(withController: false);
             var network = scene.Root.AddComponent<NetworkRequestHandler>();
             SlotMachineScene.Fill(network, scene.Root.transform);
-            var simulator = SlotMachineScene.Get<Simulator>(network, "resultSimulator");
-            simulator.enabled = true;
-            simulator.involvedRequest = new[] { NetworkRequestHandler.RequestType.Spin };
+            var simulator = SlotMachineScene.Simulate(network, NetworkRequestHandler.RequestType.Spin);
             simulator.dataSimulateMethod = Simulator.DataSimulateMethod.CustomData;
             var reels = new List<Simulator.ResultProperties.SpinResult>();
             for (int reel = 0; reel < 5; reel++)
