@@ -2,14 +2,13 @@ using System.Reflection;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.Utils;
 using Xunit;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.Build
 {
     [Collection("Engine")]
     public class FrameLoopTests
     {
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
         [Fact]
         public void LoopScaleWaitsForItsStartDelayThenPulsesTheScale()

@@ -22,25 +22,25 @@ namespace Program.Tests.Fish
                 {
                     MonoBehaviour gun = scene.Guns[1];
                     // the scene's special fish and its drill: a bullet that flies through the fish, its net
-                    FishScene.Set(scene.Pool, "swPref", new[] { scene.FishGroupPrefab(201) });
+                    TestKit.Set(scene.Pool, "swPref", new[] { scene.FishGroupPrefab(201) });
                     GameObject drill = FishScene.Prefab("DrillBullet");
                     drill.AddComponent<Animator>();
                     var drillBullet = drill.AddComponent(scene.Script("Fish_DrillBulletBehavior"));
-                    FishScene.Set(drillBullet, "netPrefab", FishScene.Prefab("DrillNet"));
-                    FishScene.Set(FishScene.Get<object>(gun, "drillBase"), "BulletPrefab", drill);
-                    FishScene.Set(FishScene.Get<object>(gun, "drillBase"), "gv", gun);
+                    TestKit.Set(drillBullet, "netPrefab", FishScene.Prefab("DrillNet"));
+                    TestKit.Set(TestKit.Get<object>(gun, "drillBase"), "BulletPrefab", drill);
+                    TestKit.Set(TestKit.Get<object>(gun, "drillBase"), "gv", gun);
 
                     scene.Enter(1000, 201, 3);
                     System.Type fishBehavior = scene.Script("FishBehavior");
-                    Assert.True(FishScene.Pump(() => Object.FindObjectsOfType(fishBehavior).Count(f => FishScene.Get<object>(f, "fish") != null) == 2));
-                    GameObject[] guns = FishScene.Get<GameObject[]>(gun, "gunType");
-                    Button[] shot = FishScene.Get<Button[]>(gun, "shotButton");
+                    TestKit.Pump(() => Object.FindObjectsOfType(fishBehavior).Count(f => TestKit.Get<object>(f, "fish") != null) == 2);
+                    GameObject[] guns = TestKit.Get<GameObject[]>(gun, "gunType");
+                    Button[] shot = TestKit.Get<Button[]>(gun, "shotButton");
                     Assert.False(guns[3].activeSelf);
 
                     // fish status: the drill fish (201) caught by the player: the gun takes the drill and waits for the server's gun
                     scene.Deliver("{\"actionId\":5,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",1,1030,[[501,201,0,0,30,[]]],1]}");
                     Assert.True(guns[3].activeSelf);
-                    Assert.True(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    Assert.True(TestKit.Get<bool>(gun, "_isControlLocked"));
                     Assert.DoesNotContain(shot, b => b.gameObject.activeSelf);
                     scene.Deliver("{\"actionId\":9,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",4]}");
                     EngineLoop.Run(70);
@@ -71,16 +71,16 @@ namespace Program.Tests.Fish
                 {
                     MonoBehaviour gun = scene.Guns[1];
                     // the scene's bomb crab and its explosion
-                    FishScene.Set(scene.Pool, "swPref", new[] { scene.FishGroupPrefab(203) });
+                    TestKit.Set(scene.Pool, "swPref", new[] { scene.FishGroupPrefab(203) });
                     GameObject boom = FishScene.Prefab("Boom");
                     System.Type bombCrab = scene.Script("BombCrabBehavior");
                     new GameObject("Crab").AddComponent(bombCrab).transform.SetParent(boom.transform, false);
-                    foreach (MonoBehaviour g in scene.Guns) FishScene.Set(g, "boomEffect", boom);
+                    foreach (MonoBehaviour g in scene.Guns) TestKit.Set(g, "boomEffect", boom);
 
                     scene.Enter(1000, 203);
                     System.Type fishBehavior = scene.Script("FishBehavior");
-                    Assert.True(FishScene.Pump(() => Object.FindObjectsOfType(fishBehavior).Any(f => FishScene.Get<object>(f, "fish") != null)));
-                    Vector3 crab = ((Component)Object.FindObjectsOfType(fishBehavior).First(f => FishScene.Get<object>(f, "fish") != null)).transform.position;
+                    TestKit.Pump(() => Object.FindObjectsOfType(fishBehavior).Any(f => TestKit.Get<object>(f, "fish") != null));
+                    Vector3 crab = ((Component)Object.FindObjectsOfType(fishBehavior).First(f => TestKit.Get<object>(f, "fish") != null)).transform.position;
 
                     // fish status: the bomb crab (203) caught by the player, its explosion pattern 2: the gun fires the bomb (gun type 6)
                     scene.Send("{\"actionId\":5,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",1,1030,[[501,203,0,0,30,[0,0,2]]],1]}");
@@ -91,16 +91,16 @@ namespace Program.Tests.Fish
                     // where the crab died: further along its route (left to right across the middle), than when last seen
                     Assert.Equal(crab.y, explosion.transform.position.y, 3);
                     Assert.InRange(explosion.transform.position.x, crab.x, 1f);
-                    Assert.Same(gun, FishScene.Get<object>(explosion, "gv"));
-                    Assert.Equal(shotId, FishScene.Get<long>(explosion, "bulletId"));
-                    Assert.Equal(6, FishScene.Get<int>(explosion, "thisGunType"));
+                    Assert.Same(gun, TestKit.Get<object>(explosion, "gv"));
+                    Assert.Equal(shotId, TestKit.Get<long>(explosion, "bulletId"));
+                    Assert.Equal(6, TestKit.Get<int>(explosion, "thisGunType"));
 
                     // the gun stays locked while the pattern explodes (2 × 2 s), then takes control again
-                    Assert.True(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    Assert.True(TestKit.Get<bool>(gun, "_isControlLocked"));
                     EngineLoop.Run(200);
-                    Assert.True(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    Assert.True(TestKit.Get<bool>(gun, "_isControlLocked"));
                     EngineLoop.Run(60);
-                    Assert.False(FishScene.Get<bool>(gun, "_isControlLocked"));
+                    Assert.False(TestKit.Get<bool>(gun, "_isControlLocked"));
                     Assert.Empty(errors);
                 }
             }

@@ -49,7 +49,7 @@ namespace Program.Tests.Fish
             using (var scene = new FishScene())
             {
                 scene.Enter();
-                Assert.True(FishScene.Pump(() => Object.FindObjectsOfType<FishBehavior>().Any(f => f.fish != null && f.fish.targetId == 501)));
+                TestKit.Pump(() => Object.FindObjectsOfType<FishBehavior>().Any(f => f.fish != null && f.fish.targetId == 501));
                 FishBehavior fish = Object.FindObjectsOfType<FishBehavior>().Single(f => f.fish != null && f.fish.targetId == 501);
 
                 GunView gun = scene.guns[1];
@@ -75,14 +75,14 @@ namespace Program.Tests.Fish
             {
                 scene.Enter();
                 GunView gun = scene.guns[1];
-                Button plus = FishScene.Get<Button>(gun, "plusBetButton");
+                Button plus = TestKit.Get<Button>(gun, "plusBetButton");
                 plus.onClick.Invoke();
-                Assert.Equal("20", FishScene.Get<Text>(gun, "betText").text);
+                Assert.Equal("20", TestKit.Get<Text>(gun, "betText").text);
 
                 gun.ChangeWeapon();
                 Assert.Equal("{\"id\":2,\"actionId\":6,\"eventData\":[]}", scene.Receive());
                 scene.Deliver("{\"actionId\":9,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",2]}");
-                GameObject[] guns = FishScene.Get<GameObject[]>(gun, "gunType");
+                GameObject[] guns = TestKit.Get<GameObject[]>(gun, "gunType");
                 Assert.True(guns[1].activeSelf);
                 Assert.False(guns[0].activeSelf);
             }
@@ -95,7 +95,7 @@ namespace Program.Tests.Fish
             {
                 scene.Enter();
                 GunView gun = scene.guns[1];
-                Button[] shotButtons = FishScene.Get<Button[]>(gun, "shotButton");
+                Button[] shotButtons = TestKit.Get<Button[]>(gun, "shotButton");
                 Assert.DoesNotContain(shotButtons, b => b.gameObject.activeSelf);
 
                 scene.Deliver("{\"actionId\":9,\"id\":2,\"eventData\":[" + FishScene.PlayerId + "," + (int)Fish_GunType.Laser + "]}");

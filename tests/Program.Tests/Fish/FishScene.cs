@@ -15,6 +15,7 @@ using PoolView = MinoDex.Fish.PoolView;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.Fish
 {
@@ -185,7 +186,7 @@ namespace Program.Tests.Fish
         {
             Manager.GetType().GetMethod("InitGame", new[] { typeof(string), typeof(int), typeof(string) }).Invoke(Manager, new object[] { "203.0.113.10", 8800, Key + "##ticket" });
             Task<TcpClient> accept = server.AcceptTcpClientAsync();
-            Assert.True(Pump(() => accept.IsCompleted));
+            TestKit.Pump(() => accept.IsCompleted);
             reader = new StreamReader(accept.Result.GetStream());
             writer = new StreamWriter(accept.Result.GetStream()) { AutoFlush = true, NewLine = "\n" };
             Assert.Equal(Key + "##ticket", ReadLine());
@@ -207,7 +208,7 @@ namespace Program.Tests.Fish
         string ReadLine()
         {
             Task<string> line = reader.ReadLineAsync();
-            Assert.True(Pump(() => line.IsCompleted));
+            TestKit.Pump(() => line.IsCompleted);
             return line.Result;
         }
 
@@ -238,45 +239,6 @@ namespace Program.Tests.Fish
             Assert.Equal("{\"id\":2,\"actionId\":1,\"eventData\":[]}", Receive());
             // sit in: [code, [playerId, name, gunType, seatId, credit, angle, bet]]
             Deliver("{\"actionId\":2,\"id\":2,\"eventData\":[0,[" + PlayerId + ",\"Alice\",1,2," + credit + ",0,10]]}");
-        }
-
-        public static bool Pump(Func<bool> condition)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.ElapsedMilliseconds > 5000) return false;
-                EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-            return true;
-        }
-
-        public static bool Has(object target, string field)
-        {
-            for (Type t = target?.GetType(); t != null; t = t.BaseType)
-                if (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null) return true;
-            return false;
-        }
-
-        public static T Get<T>(object target, string field)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) return (T)f.GetValue(target);
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
-        }
-
-        public static void Set(object target, string field, object value)
-        {
-            for (Type t = target.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-                if (f != null) { f.SetValue(target, value); return; }
-            }
-            throw new MissingFieldException(target.GetType().Name, field);
         }
 
         /// <summary>

@@ -28,14 +28,14 @@ namespace Program.Tests.GameServer
                 EngineLoop.Run(2);
 
                 game.InitGame("203.0.113.20", 8800, host.IssueTicket("P400", "horseracing"), 1);
-                Loopback.Pump(() => System.Array.TrueForAll(scene.bet.betButtonComponent, b => Shown(b.multiplyObj) != "") && scene.credit.text == "10,000");
+                TestKit.Pump(() => System.Array.TrueForAll(scene.bet.betButtonComponent, b => Shown(b.multiplyObj) != "") && scene.credit.text == "10,000");
                 Assert.Equal("10,000", scene.credit.text);
                 string[] odds = System.Array.ConvertAll(scene.bet.betButtonComponent, b => Shown(b.multiplyObj));
                 Assert.All(odds, o => Assert.InRange(int.Parse(o), 3, 50));
 
                 Click(scene.bet.betButtonComponent[3].buttonObj);
                 Click(scene.bet.actionButton[2]);
-                Loopback.Pump(() => scene.main.finishRaceResult.activeSelf, 30000);
+                TestKit.Pump(() => scene.main.finishRaceResult.activeSelf, 30000);
 
                 string[] pair = scene.main.resultID.text.Split('-');
                 int low = System.Math.Min(int.Parse(pair[0]), int.Parse(pair[1])), high = System.Math.Max(int.Parse(pair[0]), int.Parse(pair[1]));
@@ -56,7 +56,7 @@ namespace Program.Tests.GameServer
                 EngineLoop.Reset();
                 FunkyMonkeyScene.Scene s = FunkyMonkeyScene.Build();
                 s.data.InitGame("203.0.113.20", 8800, host.IssueTicket("P500", "arcade"), 1);
-                Loopback.Pump(() => Shown(s.bet.betButtonComponent[17].multiplyObj) != "");
+                TestKit.Pump(() => Shown(s.bet.betButtonComponent[17].multiplyObj) != "");
                 Assert.Equal("10,000", s.credit.text);
                 int pairOdds = int.Parse(Shown(s.bet.betButtonComponent[5].multiplyObj).TrimStart('x'));
                 int sideOdds = int.Parse(Shown(s.bet.betButtonComponent[16].multiplyObj).TrimStart('x'));
@@ -65,15 +65,15 @@ namespace Program.Tests.GameServer
                 Click(s.bet.betButtonComponent[16].buttonObj);
                 Click(s.bet.actionButton[2]);
                 Assert.Equal("100", Shown(s.totalBet));
-                Loopback.Pump(() => Shown(s.history.historyComponent[0].winningTxt) != "");
+                TestKit.Pump(() => Shown(s.history.historyComponent[0].winningTxt) != "");
 
                 double balance = host.Accounts.Login("P500").Balance;
                 double payout = balance - 9900;
-                Loopback.Pump(() => Shown(s.totalWin) == payout.ToString(), 20000);
+                TestKit.Pump(() => Shown(s.totalWin) == payout.ToString(), 20000);
                 string[] pair = Shown(s.history.historyComponent[0].winningTxt).Split('-');
                 double sidePayout = payout - (pair[0] == "2" && pair[1] == "3" ? 50 * pairOdds : 0);
                 Assert.Contains(sidePayout, new double[] { 0, 50 * sideOdds });
-                Loopback.Pump(() => s.credit.text == balance.ToString("N0"));
+                TestKit.Pump(() => s.credit.text == balance.ToString("N0"));
             }
             finally { host.Stop(); }
         }

@@ -20,19 +20,19 @@ namespace Program.Tests.GameServer
             try
             {
                 var table = new GameObject("DataManager").AddComponent<Baccarat_DataManager>();
-                double Credit() => (double)SceneKit.Get(table, "_credit");
+                double Credit() => (double)TestKit.Get<object>(table, "_credit");
                 table.InitGame("203.0.113.30", 8000, host.IssueTicket("P600", "baccarat"));
-                Loopback.Pump(() => table.isConnected);
+                TestKit.Pump(() => table.isConnected);
                 Assert.Equal(10000, Credit());
 
                 table.OnRequestJoinTable(1);
-                Loopback.Pump(() => SceneKit.Get(table, "gameTableData") != null);
+                TestKit.Pump(() => TestKit.Get<object>(table, "gameTableData") != null);
                 table.OnRequestBet(new[] { 100, 0, 0, 0, 0 });
-                Loopback.Pump(() => Credit() == 9900);
+                TestKit.Pump(() => Credit() == 9900);
 
-                Loopback.Pump(() => Credit() != 9900 || host.Accounts.Login("P600").Rounds.Count == 1);
+                TestKit.Pump(() => Credit() != 9900 || host.Accounts.Login("P600").Rounds.Count == 1);
                 double balance = host.Accounts.Login("P600").Balance;
-                Loopback.Pump(() => Credit() == balance);
+                TestKit.Pump(() => Credit() == balance);
                 Assert.Contains(balance - 9900, new double[] { 0, 100, 195 });
                 Assert.Empty(errors);
             }

@@ -25,30 +25,30 @@ namespace Program.Tests.GameServer
                 var table = new BaccaratTableScene();
                 EngineLoop.Run(2);
                 table.game.OnInitialize(0, host.IssueTicket("P610", "baccarat"), 1f, 1f, 0, 1);
-                Loopback.Pump(() => table.data.isConnected);
+                TestKit.Pump(() => table.data.isConnected);
                 table.OpenTable();
                 EngineLoop.Run(2);
                 var bet = table.View<Landscape_BetView>();
                 var chips = table.View<Landscape_ChipsView>();
-                GameObject Bet(string name) => (GameObject)SceneKit.Get(bet, name);
+                GameObject Bet(string name) => (GameObject)TestKit.Get<object>(bet, name);
                 void Click(string name) => ExecuteEvents.Execute(Bet(name), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-                var myBanker = (GameObject)SceneKit.Get(chips, "myBankerBetText");
+                var myBanker = (GameObject)TestKit.Get<object>(chips, "myBankerBetText");
                 double Balance() => host.Accounts.Login("P610").Balance;
 
                 Bet("betGlowObject").SetActive(false);   // the scene holds the bet glow off until a round opens
                 Object.FindObjectOfType<Baccarat_GameController>().OnRequestJoinTable(1);
-                Loopback.Pump(() => Bet("betGlowObject").activeSelf);
+                TestKit.Pump(() => Bet("betGlowObject").activeSelf);
 
                 Click("bankerBetGameObject");
                 Assert.Equal("100", myBanker.GetComponentInChildren<Text>().text);
                 Click("confirmGameObject");
-                Loopback.Pump(() => Balance() == 9900);
+                TestKit.Pump(() => Balance() == 9900);
 
                 // the server's hand goes to the card view, which starts the deal; the next round opens with the last bet to repeat
-                var cards = (Animator)SceneKit.Get(table.View<Landscape_CardView>(), "cardAnimator");
-                Loopback.Pump(() => cards.GetCurrentAnimatorStateInfo(0).IsName("ShuffleCardAnimation"));
+                var cards = (Animator)TestKit.Get<object>(table.View<Landscape_CardView>(), "cardAnimator");
+                TestKit.Pump(() => cards.GetCurrentAnimatorStateInfo(0).IsName("ShuffleCardAnimation"));
                 Assert.False(Bet("betGlowObject").activeSelf);
-                Loopback.Pump(() => Bet("betGlowObject").activeSelf);
+                TestKit.Pump(() => Bet("betGlowObject").activeSelf);
                 Assert.True(Bet("rebetGameObject").activeSelf);
                 double before = Balance();
                 Click("rebetGameObject");
@@ -59,7 +59,7 @@ namespace Program.Tests.GameServer
                 Click("bankerBetGameObject");
                 Assert.Equal("200", myBanker.GetComponentInChildren<Text>().text);
                 Click("confirmGameObject");
-                Loopback.Pump(() => Balance() == before - 200);
+                TestKit.Pump(() => Balance() == before - 200);
                 Assert.Empty(errors);
             }
             finally

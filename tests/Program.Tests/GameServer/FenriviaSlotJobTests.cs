@@ -18,7 +18,7 @@ namespace Program.Tests.GameServer
             var scene = new FenriviaSlotScene();
             EngineLoop.Run(2);
             scene.game.OnInitialize(0, host.IssueTicket(player, "fenrivia"), 1f, 1f, 0, 1);
-            Loopback.Pump(() => scene.credit.text == "10,000");
+            TestKit.Pump(() => scene.credit.text == "10,000");
             return scene;
         }
 
@@ -39,7 +39,7 @@ namespace Program.Tests.GameServer
                 {
                     ExecuteEvents.Execute(scene.spin.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
                     Assert.False(scene.spin.interactable);
-                    Loopback.Pump(() => scene.spin.interactable, 20000);
+                    TestKit.Pump(() => scene.spin.interactable, 20000);
 
                     double before = balance;
                     balance = host.Accounts.Login("P700").Balance;

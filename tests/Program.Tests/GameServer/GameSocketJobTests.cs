@@ -62,13 +62,13 @@ namespace Program.Tests.GameServer
             try
             {
                 SocketDataManager stranger = SocketDataManager.Connect("K##not-issued");
-                Loopback.Pump(() => stranger.calls.Contains("VerifyFailed"));
+                TestKit.Pump(() => stranger.calls.Contains("VerifyFailed"));
 
                 string ticket = host.IssueTicket("P100", "fish");
                 SocketDataManager first = SocketDataManager.Connect(ticket);
                 first.Next(0, 1);
                 SocketDataManager second = SocketDataManager.Connect(ticket);
-                Loopback.Pump(() => second.calls.Contains("VerifyFailed"));
+                TestKit.Pump(() => second.calls.Contains("VerifyFailed"));
                 Assert.DoesNotContain("Verified", second.calls);
             }
             finally { host.Stop(); }

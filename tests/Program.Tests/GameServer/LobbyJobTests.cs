@@ -48,7 +48,7 @@ namespace Program.Tests.GameServer
             return answers.Run(lobby, gameLogin)["gameLogin"];
         }
 
-        static Text Shown(KioskLobbyManager lobby, string field) => (Text)LobbyScene.Get(lobby, field);
+        static Text Shown(KioskLobbyManager lobby, string field) => (Text)TestKit.Get<object>(lobby, field);
 
         static OneSGameRoom Room(KioskLobbyManager lobby, string id) => lobby.gameThumbObjectList.Find(r => r.gameData.id == id);
 
@@ -62,7 +62,7 @@ namespace Program.Tests.GameServer
                 LobbyScene.LogIn("P810");
                 host.Accounts.Login("P810").Favourites = "700002";
                 KioskLobbyManager lobby = LobbyScene.Kiosk(out LobbyScene scene);
-                Loopback.Pump(() => lobby.gameThumbObjectList.Count == LobbyService.Games.Length && Shown(lobby, "coinBalanceText").text != "");
+                TestKit.Pump(() => lobby.gameThumbObjectList.Count == LobbyService.Games.Length && Shown(lobby, "coinBalanceText").text != "");
                 Assert.Equal("10000", Shown(lobby, "coinBalanceText").text);
                 Assert.Equal("MYR 10,000.00", Shown(lobby, "currBalanceText").text);
                 Assert.Equal("P810", Shown(lobby, "userNameText").text);
@@ -71,22 +71,22 @@ namespace Program.Tests.GameServer
                 Assert.True(Room(lobby, "700002").gameData.isFavourite);
                 Assert.False(Room(lobby, "700004").gameData.isFavourite);
                 Room(lobby, "700004").favouriteToggle.isOn = true;
-                Loopback.Pump(() => host.Accounts.Login("P810").Favourites == "700002|700004");
+                TestKit.Pump(() => host.Accounts.Login("P810").Favourites == "700002|700004");
                 lobby.FilterGames((int)KioskLobbyManager.GameFilter.Favourite);
                 Assert.Equal(new[] { "700002", "700004" }, lobby.gameThumbObjectList.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.gameData.id));
 
                 // the balance refreshed after a bet elsewhere
                 host.Accounts.Login("P810").Bet(250);
                 lobby.RefreshUserBalance();
-                Loopback.Pump(() => Shown(lobby, "coinBalanceText").text == "9750");
+                TestKit.Pump(() => Shown(lobby, "coinBalanceText").text == "9750");
 
                 // a room not downloaded yet: the first tap fetches its bundle, the next one opens its scene
                 OneSGameRoom horses = Room(lobby, "700004");
                 Assert.Equal(GameRoomState.NeedDownload, horses.state);
                 horses.GetComponent<Button>().onClick.Invoke();
-                Loopback.Pump(() => horses.state == GameRoomState.Playable);
+                TestKit.Pump(() => horses.state == GameRoomState.Playable);
                 horses.GetComponent<Button>().onClick.Invoke();
-                Loopback.Pump(() => SceneManager.GetActiveScene().name == "HorseRacing");
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "HorseRacing");
                 Assert.Equal("700004", DataManager.Instance.gameId);
                 Assert.Equal("700004", PlayerPrefs.GetString("key_recently_played_games"));
                 Assert.Empty(scene.exceptions);
@@ -107,13 +107,13 @@ namespace Program.Tests.GameServer
                 account.Settle(250, 100);
                 KioskLobbyManager lobby = LobbyScene.Kiosk(out LobbyScene scene);
                 var jackpot = Object.FindObjectOfType<LobbyRunningJackpot>();
-                Loopback.Pump(() => (double)LobbyScene.Get(jackpot, "jackpotAmount") > 0);
-                Assert.InRange((double)LobbyScene.Get(jackpot, "jackpotAmount"), 111100, 112000);   // the four jackpots, each in whole coins
+                TestKit.Pump(() => (double)TestKit.Get<object>(jackpot, "jackpotAmount") > 0);
+                Assert.InRange((double)TestKit.Get<object>(jackpot, "jackpotAmount"), 111100, 112000);   // the four jackpots, each in whole coins
 
                 // the statement: seven days of the cash statement, today's turnover and win-lose from the rounds played
                 lobby.ToggleStatement();
-                var rows = ((GameObject)LobbyScene.Get(LobbyScene.Get(lobby, "statementManager"), "dataContainer")).transform;
-                Loopback.Pump(() => rows.childCount == 7);
+                var rows = ((GameObject)TestKit.Get<object>(TestKit.Get<object>(lobby, "statementManager"), "dataContainer")).transform;
+                TestKit.Pump(() => rows.childCount == 7);
                 Assert.Equal("-150.00", rows.GetChild(0).Find("WinLose").GetComponent<Text>().text);
                 Assert.Equal("250.00", rows.GetChild(0).Find("Turnover").GetComponent<Text>().text);
                 Assert.Equal("9,850.00", rows.GetChild(0).Find("Balance").GetComponent<Text>().text);
@@ -121,14 +121,14 @@ namespace Program.Tests.GameServer
                 // cash out: asked, confirmed (the panel's button), the amount shown; its confirmation logs the player out
                 var cashOut = Object.FindObjectOfType<CashOutController>();
                 lobby.CashOutButtonClicked();
-                var confirm = (ConfirmationPanel)LobbyScene.Get(cashOut, "confirmationPanel");
+                var confirm = (ConfirmationPanel)TestKit.Get<object>(cashOut, "confirmationPanel");
                 confirm.gameObject.SetActive(false);
                 cashOut.DoCashOut();
-                Loopback.Pump(() => confirm.gameObject.activeSelf);
-                Assert.Equal("MYR 9850", ((Text)LobbyScene.Get(confirm, "playerBalanceText")).text);
+                TestKit.Pump(() => confirm.gameObject.activeSelf);
+                Assert.Equal("MYR 9850", ((Text)TestKit.Get<object>(confirm, "playerBalanceText")).text);
                 Assert.Equal(0, account.Balance);
                 confirm.ConfirmButtonClicked();
-                Loopback.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
                 Assert.False(DataManager.isReadyAutoLogin);
                 Assert.Empty(scene.exceptions);
             }

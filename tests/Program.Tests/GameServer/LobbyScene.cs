@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.Lobby;
 using DataManager = ValbeTia.SlotMachine.DataManager;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.GameServer
 {
@@ -40,7 +41,7 @@ namespace Program.Tests.GameServer
             var scene = new LobbyScene("AppStart");
             scene.Add<ValbeTia.AppStartManager>("AppStartManager");
             scene.Start();
-            Loopback.Pump(() => DataManager.Instance.serviceManager.lobbyServiceApiDict.Count > 0 && !DataManager.Instance.isMaintenance);
+            TestKit.Pump(() => DataManager.Instance.serviceManager.lobbyServiceApiDict.Count > 0 && !DataManager.Instance.isMaintenance);
             return manager;
         }
 
@@ -67,10 +68,10 @@ namespace Program.Tests.GameServer
             scene = new LobbyScene("Logon");
             var logon = scene.Add<LogonManager>("LogonManager");
             foreach (string title in new[] { "titlePlayerId", "titlePassword", "titleRememberInfo", "titleSubmit" })
-                ((GameObject)Get(logon, title)).AddComponent<Text>();
+                ((GameObject)Get<object>(logon, title)).AddComponent<Text>();
             logon.loginButton.AddComponent<Button>();
             logon.saveUI.AddComponent<Toggle>();
-            prompt = (SecondaryIdRegistrationHandler)Get(logon, "secondaryRegistrationHandler");
+            prompt = (SecondaryIdRegistrationHandler)Get<object>(logon, "secondaryRegistrationHandler");
             prompt.gameObject.AddComponent<CanvasGroup>();
             scene.Start();
             return logon;
@@ -89,10 +90,10 @@ namespace Program.Tests.GameServer
             var thumb = room.AddComponent<ValbeTia.Lobby.Model.OneSGameRoom>();
             Fill(thumb, room.transform);
             foreach (string image in new[] { "bigThumbnail", "smallThumbnail", "bigThumbnailDim", "smallThumbnailDim" })
-                ((GameObject)Get(thumb, image)).AddComponent<Image>();
+                ((GameObject)Get<object>(thumb, image)).AddComponent<Image>();
             new GameObject("BG").AddComponent<Image>().transform.SetParent(thumb.downloadIcon.transform);
             thumb.progressText.AddComponent<Text>();
-            ((Text)Get(thumb, "textComingSoon")).transform.SetParent(new GameObject("ComingSoon").transform);
+            ((Text)Get<object>(thumb, "textComingSoon")).transform.SetParent(new GameObject("ComingSoon").transform);
 
             scene.Add<ValbeTia.SlotMachine.Sound.NewLobbyAudioManager>("LobbyAudio");
             scene.Add<LobbyRunningJackpot>("RunningJackpot");
@@ -100,15 +101,15 @@ namespace Program.Tests.GameServer
             foreach (string row in new[] { "targetHeader", "targetCloneRowData" })
             {
                 foreach (string cell in new[] { "Date", "WinLose", "Balance", "Turnover", "ValidTurnover", "Settlement" })
-                    new GameObject(cell).AddComponent<Text>().transform.SetParent(((GameObject)Get(statement, row)).transform);
-                new GameObject("_ImgBg").AddComponent<Image>().transform.SetParent(((GameObject)Get(statement, row)).transform);
+                    new GameObject(cell).AddComponent<Text>().transform.SetParent(((GameObject)Get<object>(statement, row)).transform);
+                new GameObject("_ImgBg").AddComponent<Image>().transform.SetParent(((GameObject)Get<object>(statement, row)).transform);
             }
             scene.Add<CashOutController>("CashOut");
             scene.Add<LobbyRecentlyPlayedManager>("RecentlyPlayed");
             var lobby = scene.Add<KioskLobbyManager>("LobbyManager", l => { Set(l, "gameThumb", room); Set(l, "statementManager", statement); });
-            foreach (Button category in (Button[])Get(lobby, "categoryButtons")) category.gameObject.AddComponent<Image>();
-            ((GameObject)Get(lobby, "dimmer")).AddComponent<Button>();
-            ((GameObject)Get(lobby, "statementCanvas")).AddComponent<CanvasGroup>();
+            foreach (Button category in (Button[])Get<object>(lobby, "categoryButtons")) category.gameObject.AddComponent<Image>();
+            ((GameObject)Get<object>(lobby, "dimmer")).AddComponent<Button>();
+            ((GameObject)Get<object>(lobby, "statementCanvas")).AddComponent<CanvasGroup>();
             scene.Start();
             return lobby;
         }
@@ -120,21 +121,7 @@ namespace Program.Tests.GameServer
             logon.playerIdInput.text = playerId;
             logon.playerPasswordInput.text = "pw";
             logon.loginButton.GetComponent<Button>().onClick.Invoke();
-            Loopback.Pump(() => DataManager.Instance.lobbyToken != "");
-        }
-
-        public static object Get(object target, string field) => Field(target.GetType(), field).GetValue(target);
-
-        public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
-
-        static FieldInfo Field(Type type, string name)
-        {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(type.Name, name);
+            TestKit.Pump(() => DataManager.Instance.lobbyToken != "");
         }
 
         /// <summary>What a scene holds for a script: each serialized reference to an object or component gets one under the holder

@@ -34,27 +34,27 @@ namespace Program.Tests.GameServer
                 logon.playerPasswordInput.text = "pw";
                 Click(login);
                 var canvas = prompt.GetComponent<CanvasGroup>();
-                Loopback.Pump(() => canvas.alpha == 1f);
+                TestKit.Pump(() => canvas.alpha == 1f);
                 Assert.Equal("P800", host.Accounts.BySession(DataManager.Instance.lobbyToken).LoginId);
                 Assert.Equal("P800", DataManager.Instance.playerId);
                 Assert.Equal("op1", DataManager.Instance.operatorId);
                 Assert.Equal(10000, DataManager.Instance.currencyBalance);
 
                 // the prompt sends what the field holds; the service refuses an empty name, the prompt shows why and lets the player retry
-                var field = (InputField)LobbyScene.Get(prompt, "txtPlayerId");
-                var status = (Text)LobbyScene.Get(prompt, "txtStatus");
-                var register = (Button)LobbyScene.Get(prompt, "btnRegister");
+                var field = (InputField)TestKit.Get<object>(prompt, "txtPlayerId");
+                var status = (Text)TestKit.Get<object>(prompt, "txtStatus");
+                var register = (Button)TestKit.Get<object>(prompt, "btnRegister");
                 Click(register);
-                Assert.True(((GameObject)LobbyScene.Get(prompt, "confirmationWin")).activeSelf);
-                Click((Button)LobbyScene.Get(prompt, "btnConfirmOk"));
-                Loopback.Pump(() => status.text != "");
+                Assert.True(((GameObject)TestKit.Get<object>(prompt, "confirmationWin")).activeSelf);
+                Click((Button)TestKit.Get<object>(prompt, "btnConfirmOk"));
+                TestKit.Pump(() => status.text != "");
                 Assert.Equal("Invalid secondary login id", status.text);
                 Assert.True(register.gameObject.activeSelf && field.enabled);
 
                 field.text = "Ace7";
                 Click(register);
-                Click((Button)LobbyScene.Get(prompt, "btnConfirmOk"));
-                Loopback.Pump(() => SceneManager.GetActiveScene().name == "AppLobby", 10000);
+                Click((Button)TestKit.Get<object>(prompt, "btnConfirmOk"));
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppLobby", 10000);
                 Assert.Equal("Ace7", host.Accounts.Login("P800").SecondaryLoginId);
                 Assert.Empty(scene.exceptions);
 
@@ -63,7 +63,7 @@ namespace Program.Tests.GameServer
                 logon.playerIdInput.text = "P800";
                 logon.playerPasswordInput.text = "pw";
                 Click(logon.loginButton.GetComponent<Button>());
-                Loopback.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
             }
             finally { host.Stop(); }
         }

@@ -22,17 +22,6 @@ namespace Program.Tests.GameServer
             return host;
         }
 
-        /// <summary>Runs frames until the condition holds, the network answering meanwhile in real time.</summary>
-        public static void Pump(Func<bool> condition, int milliseconds = 5000)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                Assert.True(clock.ElapsedMilliseconds < milliseconds, "timed out");
-                EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-        }
     }
 
     /// <summary>Collects a connector's answers by connector id, as the lobby's requesters do.</summary>
@@ -50,7 +39,7 @@ namespace Program.Tests.GameServer
             failed.Remove(connector.Id);
             connector.SetRequester(this);
             runner.StartCoroutine(connector.Connect());
-            Loopback.Pump(() => ok.ContainsKey(connector.Id) || failed.ContainsKey(connector.Id));
+            TestKit.Pump(() => ok.ContainsKey(connector.Id) || failed.ContainsKey(connector.Id));
             Assert.False(failed.ContainsKey(connector.Id), connector.Id + " failed");
             return SimpleJSON.JSON.Parse(ok[connector.Id]);
         }
@@ -72,7 +61,7 @@ namespace Program.Tests.GameServer
         public JSONNode Next(int id, int actionId)
         {
             JSONNode found = null;
-            Loopback.Pump(() => (found = messages.Find(m => m["id"].AsInt == id && m["actionId"].AsInt == actionId)) != null);
+            TestKit.Pump(() => (found = messages.Find(m => m["id"].AsInt == id && m["actionId"].AsInt == actionId)) != null);
             messages.Remove(found);
             return found;
         }

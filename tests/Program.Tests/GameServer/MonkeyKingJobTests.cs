@@ -36,15 +36,15 @@ namespace Program.Tests.GameServer
                 game.onBetSuccess += balance => betBalance = balance;
                 go.SetActive(true);
 
-                Loopback.Pump(() => states.Contains(MonkeyKingGameState.Ready));
+                TestKit.Pump(() => states.Contains(MonkeyKingGameState.Ready));
                 Assert.Equal(10000, game.gameData.balance);
                 Assert.Equal(12, game.gameData.payoutList.Count);
                 int icon = 4;
                 game.PlaceBet(new List<GameData.BetIconData> { new GameData.BetIconData(icon, 100) }, new List<GameData.SideBetData>());
-                Loopback.Pump(() => betBalance >= 0);
+                TestKit.Pump(() => betBalance >= 0);
                 Assert.Equal(9900, betBalance);
 
-                Loopback.Pump(() => states.Contains(MonkeyKingGameState.Result), 10000);
+                TestKit.Pump(() => states.Contains(MonkeyKingGameState.Result), 10000);
                 GameData.ResultPlayerWinData win = game.gameData.resultPlayerWin[0];
                 int drawn = game.gameData.resultIconList[0].Icon;
                 Assert.Equal(drawn == icon ? 100 * game.gameData.payoutList[icon].Payout : 0, win.Win);

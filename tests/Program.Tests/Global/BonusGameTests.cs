@@ -55,7 +55,7 @@ namespace Program.Tests.Global
             EngineLoop.Run(60);
             Assert.Equal(bonusAmount.ToString("###,###,###,##0"), bonus.selectableText[2].text);
 
-            try { GameServer.Loopback.Pump(() => scene.Spin.exitBonusMode, 15000); } // the others revealed, the bonus collected
+            try { TestKit.Pump(() => scene.Spin.exitBonusMode, 15000); } // the others revealed, the bonus collected
             finally { Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions)); }
             Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
             Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
@@ -97,7 +97,7 @@ namespace Program.Tests.Global
             Assert.Equal(bonusAmount, sum);
             Assert.True(bonus.giftAmountContent[2].activeSelf && bonus.giftAmountContent[4].activeSelf); // the others shown
 
-            GameServer.Loopback.Pump(() => scene.Spin.exitBonusMode, 15000);
+            TestKit.Pump(() => scene.Spin.exitBonusMode, 15000);
             Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
             Click(popUp.popUpBonusButton);
             EngineLoop.Run(60 * 2);
@@ -198,7 +198,7 @@ namespace Program.Tests.Global
 
             for (int guess = 0; guess < 14; guess++) // the player guesses, higher or lower as the number allows, until the game is over
             {
-                GameServer.Loopback.Pump(() => bonus.btnUp.interactable || bonus.btnDown.interactable || scene.Spin.exitBonusMode, 15000);
+                TestKit.Pump(() => bonus.btnUp.interactable || bonus.btnDown.interactable || scene.Spin.exitBonusMode, 15000);
                 if (scene.Spin.exitBonusMode) break;
                 (bonus.btnUp.interactable ? bonus.btnUp : bonus.btnDown).onClick.Invoke();
             }

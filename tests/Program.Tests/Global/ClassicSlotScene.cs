@@ -8,6 +8,7 @@ using UnityEngine.UI;
 using DrataVik.StarterPack.Net;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.Global
 {
@@ -98,7 +99,7 @@ namespace Program.Tests.Global
             Root.SetActive(true);
             EngineLoop.Run(2);
             if (Machine == null) return;
-            GameServer.Loopback.Pump(() => GameManager.loginData.coinBalance > 0);
+            TestKit.Pump(() => GameManager.loginData.coinBalance > 0);
             EngineLoop.Run(60 * 3); // the room opens for play
         }
 
@@ -129,20 +130,6 @@ namespace Program.Tests.Global
         }
 
         public void Dispose() => Server.Stop();
-
-        public static void Set(object target, string field, object value) => Field(target.GetType(), field).SetValue(target, value);
-
-        public static T Get<T>(object target, string field) => (T)Field(target.GetType(), field).GetValue(target);
-
-        static FieldInfo Field(Type type, string name)
-        {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(type.Name, name);
-        }
 
         /// <summary>Fills the serialized fields left empty, as a scene's data holds them.</summary>
         public static void Fill(object target, Transform holder, int depth = 0)

@@ -26,7 +26,7 @@ namespace Program.Tests.Global
             EasyFontTextMesh total = topBar.textTotalJackpot.GetComponent<EasyFontTextMesh>();
             scene.Start();
 
-            GameServer.Loopback.Pump(() => pool.grand > 0); // the first status a second after the start
+            TestKit.Pump(() => pool.grand > 0); // the first status a second after the start
             Assert.Equal(new long[] { 50000, 5000, 500, 50 }, new[] { pool.grand, pool.major, pool.minor, pool.mini });
             EngineLoop.Run(60 * 2);
             Assert.Equal("55,550", total.Text);
@@ -44,7 +44,7 @@ namespace Program.Tests.Global
             spin.SetParam(new SlotSpinConnector.SpinRequest { ProtocolVersion = "1.0", SessionId = slotSession, Client = 2, SlotId = 2400, BetValue = 10, LineBet = 10, TotalLines = 25 });
             answers.Run(pool, spin); // 2500 bet: 25 into the pool
             EngineLoop.Run((int)(60 * pool.jackpotUpdateIntervalSeconds));
-            GameServer.Loopback.Pump(() => pool.grand > 50000);
+            TestKit.Pump(() => pool.grand > 50000);
             Assert.Equal(50025, pool.grand);
             EngineLoop.Run(60 * 20);
             Assert.Equal("55,577", total.Text);

@@ -66,7 +66,7 @@ namespace Program.Tests.LobbyNet
             public string ReadLine()
             {
                 Task<string> line = reader.ReadLineAsync();
-                Assert.True(Pump(() => line.IsCompleted));
+                TestKit.Pump(() => line.IsCompleted);
                 return line.Result;
             }
             public void SendPlain(string text) => writer.WriteLine(text);
@@ -78,19 +78,6 @@ namespace Program.Tests.LobbyNet
                 Assert.StartsWith("[", line);
                 return AESEncryption.AES_Decrypt(AESEncryption.StringToByteArray(line.Trim('[', ']')), Key);
             }
-        }
-
-        /// <summary>Runs frames until the condition holds, the network meanwhile answering in real time.</summary>
-        static bool Pump(System.Func<bool> condition)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.ElapsedMilliseconds > 5000) return false;
-                EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-            return true;
         }
 
         static GameDataManager Start(out TcpListener server)
@@ -109,7 +96,7 @@ namespace Program.Tests.LobbyNet
         static Peer Accept(TcpListener server)
         {
             Task<TcpClient> accept = server.AcceptTcpClientAsync();
-            Assert.True(Pump(() => accept.IsCompleted));
+            TestKit.Pump(() => accept.IsCompleted);
             return new Peer(accept.Result);
         }
 
@@ -124,7 +111,7 @@ namespace Program.Tests.LobbyNet
 
                 Assert.Equal(Key + "##ticket-1", peer.ReadLine());
                 peer.SendSecret("{\"actionId\":1,\"id\":0,\"eventData\":[7,\"Alice\",150.5]}");
-                Assert.True(Pump(() => manager.messages.Count == 1));
+                TestKit.Pump(() => manager.messages.Count == 1);
                 Assert.Equal(new[] { "Connecting", "Connected", "Verified" }, manager.calls);
                 Assert.Equal("{\"actionId\":1,\"id\":0,\"eventData\":[7,\"Alice\",150.5]}", manager.messages[0]);
 
@@ -135,7 +122,7 @@ namespace Program.Tests.LobbyNet
                 Assert.Equal("{\"id\":2,\"actionId\":6,\"eventData\":[null,[1]]}", peer.ReadSecret());
 
                 peer.SendSecret("netty::-2");
-                Assert.True(Pump(() => manager.calls.Contains("Disconnect SESSION_EXPIRED")));
+                TestKit.Pump(() => manager.calls.Contains("Disconnect SESSION_EXPIRED"));
             }
             finally { server.Stop(); }
         }
@@ -152,7 +139,7 @@ namespace Program.Tests.LobbyNet
 
                 peer.SendPlain("netty::-1");
 
-                Assert.True(Pump(() => manager.calls.Contains("VerifyFailed")));
+                TestKit.Pump(() => manager.calls.Contains("VerifyFailed"));
                 Assert.DoesNotContain("Verified", manager.calls);
                 Assert.Null(peer.ReadLine());
             }
@@ -170,7 +157,7 @@ namespace Program.Tests.LobbyNet
                 Peer first = Accept(server);
                 first.ReadLine();
                 first.SendSecret("{\"actionId\":1,\"id\":0,\"eventData\":[]}");
-                Assert.True(Pump(() => manager.calls.Contains("Verified")));
+                TestKit.Pump(() => manager.calls.Contains("Verified"));
 
                 first.SendSecret("netty::-4");
                 Peer second = Accept(server);
@@ -180,7 +167,7 @@ namespace Program.Tests.LobbyNet
                 Assert.Contains("Reconnecting", manager.calls);
                 Assert.DoesNotContain(manager.calls, c => c.StartsWith("Disconnect"));
                 second.SendSecret("{\"actionId\":3,\"id\":0,\"eventData\":[1,99]}");
-                Assert.True(Pump(() => manager.messages.Count == 2));
+                TestKit.Pump(() => manager.messages.Count == 2);
                 Assert.Equal(2, manager.calls.FindAll(c => c == "Verified").Count);
             }
             finally { server.Stop(); }

@@ -29,19 +29,19 @@ namespace Program.Tests.LobbyNet
             var popup = prefab.AddComponent<PopupManager>();
             GameObject Child(string name, GameObject parent) { var go = new GameObject(name); go.transform.SetParent(parent.transform); return go; }
             GameObject panel = Child("PopupDefault", prefab);
-            SceneKit.Set(popup, "popupParent", Child("Popup", prefab).transform);
-            SceneKit.Set(popup, "loadingPanel", Child("Loading", prefab).transform);
-            SceneKit.Set(popup, "dimBg", Child("DimBg", prefab).AddComponent<Image>());
-            SceneKit.Set(popup, "popupDefaultPanel", panel.transform);
+            TestKit.Set(popup, "popupParent", Child("Popup", prefab).transform);
+            TestKit.Set(popup, "loadingPanel", Child("Loading", prefab).transform);
+            TestKit.Set(popup, "dimBg", Child("DimBg", prefab).AddComponent<Image>());
+            TestKit.Set(popup, "popupDefaultPanel", panel.transform);
             foreach (string button in new[] { "btnDefaultOne", "btnDefaultTwo" })
             {
                 GameObject go = Child(button, panel);
                 Child("Text", go).AddComponent<Text>();
-                SceneKit.Set(popup, button, go.AddComponent<Button>());
+                TestKit.Set(popup, button, go.AddComponent<Button>());
             }
-            SceneKit.Set(popup, "parentNormal", Child("LoadingNormal", prefab).AddComponent<CanvasGroup>());
-            SceneKit.Set(popup, "panelBlocker", Child("IphoneXBlocker", prefab).transform);
-            SceneKit.Set(popup, "excludeGameRoom", new List<string>());
+            TestKit.Set(popup, "parentNormal", Child("LoadingNormal", prefab).AddComponent<CanvasGroup>());
+            TestKit.Set(popup, "panelBlocker", Child("IphoneXBlocker", prefab).transform);
+            TestKit.Set(popup, "excludeGameRoom", new List<string>());
             Resources.Register("Prefabs/PopupParent", prefab);
         }
 
@@ -72,7 +72,7 @@ namespace Program.Tests.LobbyNet
                 Assert.Equal(1f, game.musicVolume);
                 Assert.Equal(0f, game.sfxVolume);
                 Assert.Equal((int)LocaleType.CN, game.languageCode);
-                Loopback.Pump(() => s.credit.text == "10,000");          // the ticket logged the player in at the table
+                TestKit.Pump(() => s.credit.text == "10,000");          // the ticket logged the player in at the table
 
                 // the player's changes at the host reach the game: the sound setting its audio follows, the locale its texts read
                 SoundSystem.OnSoundSettingChanged += follow;
@@ -98,7 +98,7 @@ namespace Program.Tests.LobbyNet
             try
             {
                 FunkyMonkeyScene.Scene s = Launch(host, "P511", out AdaptiveGameManager lobby);
-                Loopback.Pump(() => s.credit.text == "10,000");
+                TestKit.Pump(() => s.credit.text == "10,000");
                 var game = Object.FindObjectOfType<FunckyMonkeyArcadeImpl>();
 
                 lobby.ReloadScene();

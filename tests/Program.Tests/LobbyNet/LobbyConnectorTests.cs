@@ -40,22 +40,10 @@ namespace Program.Tests.LobbyNet
             return server;
         }
 
-        static bool Pump(System.Func<bool> condition)
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (!condition())
-            {
-                if (clock.ElapsedMilliseconds > 5000) return false;
-                EngineLoop.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-            return true;
-        }
-
         static HttpListenerContext Next(HttpListener server)
         {
             Task<HttpListenerContext> context = server.GetContextAsync();
-            Assert.True(Pump(() => context.IsCompleted));
+            TestKit.Pump(() => context.IsCompleted);
             return context.Result;
         }
 
@@ -83,12 +71,12 @@ namespace Program.Tests.LobbyNet
                 Assert.Equal("GET", context.Request.HttpMethod);
                 Assert.Equal("/LobbyService/MobileLobbyWS.svc/balance?t=T1&op=op7", context.Request.Url.PathAndQuery);
                 Answer(context, 200, "{\"details\":{\"status\":200},\"player\":{\"coinsBalance\":1500}}");
-                Assert.True(Pump(() => answers.Count == 1));
+                TestKit.Pump(() => answers.Count == 1);
                 Assert.Equal("PlayerBalanceConnector {\"details\":{\"status\":200},\"player\":{\"coinsBalance\":1500}}", answers[0]);
 
                 lobby.StartCoroutine(balance.Connect());
                 Answer(Next(server), 503, "");
-                Assert.True(Pump(() => answers.Count == 2));
+                TestKit.Pump(() => answers.Count == 2);
                 Assert.Equal("PlayerBalanceConnector failed 503", answers[1]);
             }
             finally { server.Stop(); }

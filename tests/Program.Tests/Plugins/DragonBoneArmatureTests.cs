@@ -5,14 +5,13 @@ using DragonBones;
 using UnityEngine;
 using ValbeTia.SlotMachine.UnityUI.Utils;
 using Xunit;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.Plugins
 {
     [Collection("Engine")]
     public class DragonBoneArmatureTests
     {
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
         /// <summary>An armature as the scene holds it: its animations at 30 frames a second.</summary>
         static UnityArmatureComponent Armature(GameObject go, params (string name, uint frames)[] animations)

@@ -114,7 +114,7 @@ namespace Program.Tests.SlotCore
             var topBar = Add<SM_TopUIBarManager>("TopBar");
             var mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
             mask.AddComponent<tk2dUIItem>();
-            Scene.Set(topBar, "goTransparentMask", mask);
+            TestKit.Set(topBar, "goTransparentMask", mask);
             Child(scene, "PopUpManager").AddComponent(parts.PopUps);
             foreach (Type extra in parts.Extra) Child(scene, extra.Name).AddComponent(extra);
             Add<ErrorMessageManager>("ErrorMessageManager");

@@ -26,7 +26,7 @@ namespace Program.Tests.SlotCore
                     if (text.StartsWith(id)) replies.Add(JSON.Parse(text.Substring(id.Length - 1)));
             };
             room.Open();
-            Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
+            TestKit.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
             return room;
         }
 
@@ -36,7 +36,7 @@ namespace Program.Tests.SlotCore
             int before = replies.Count;
             room.Spin.coResultPresentation = null;
             room.Room.DoSpin();
-            Loopback.Pump(() => room.NoFault() && replies.Count > before && room.Spin.coResultPresentation != null && !room.Spin.inSpinning && !room.Spin.inChecking, 20000);
+            TestKit.Pump(() => room.NoFault() && replies.Count > before && room.Spin.coResultPresentation != null && !room.Spin.inSpinning && !room.Spin.inChecking, 20000);
             return replies[replies.Count - 1];
         }
 
@@ -91,13 +91,13 @@ namespace Program.Tests.SlotCore
                 Press(room.Play.slotMachineAutoStartButton);
                 Assert.True(room.Play.autoSpinOptions[0].activeSelf);
                 Press(room.Play.autoSpinOptions[0]); // 10 spins
-                Loopback.Pump(() => room.NoFault() && replies.Count == 3, 20000);
+                TestKit.Pump(() => room.NoFault() && replies.Count == 3, 20000);
                 Assert.Equal(7, room.Spin.AutoSpinCount);
                 Assert.True(room.Play.slotMachineAutoStopButton.activeSelf);
 
                 Press(room.Play.slotMachineAutoStopButton);
                 Assert.Equal(0, room.Spin.AutoSpinCount);
-                Loopback.Pump(() => room.NoFault() && !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeSelf, 20000);
+                TestKit.Pump(() => room.NoFault() && !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeSelf, 20000);
                 EngineLoop.Run(600);
 
                 Assert.Equal(3, replies.Count);
@@ -183,7 +183,7 @@ namespace Program.Tests.SlotCore
                     ClassicSlotScene room = OpenRecordedRoom(service);
 
                     room.Room.DoSpin();
-                    Loopback.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
+                    TestKit.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
                     Assert.Equal(1, room.Spin.currentMode);
                     Assert.Equal(10, room.Spin.slotdata.freeSpinTotalCount);
                     var popUps = PopUpManagerV1.GetInstance();
@@ -191,14 +191,14 @@ namespace Program.Tests.SlotCore
 
                     Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
                     var bar = SM_FreeSpinControllerManager.Instance;
-                    Loopback.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
+                    TestKit.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
                     Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
-                    Loopback.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
+                    TestKit.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
                     Assert.Equal(10, freeSpins);
                     Assert.Equal(10075, AdaptiveGameManager.Instance.loginData.coinBalance);
 
                     Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
-                    Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
+                    TestKit.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
                     Assert.Equal(0, room.Spin.currentMode);
                     Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
                     Assert.True(room.Play.slotMachineStartButton.activeSelf);
@@ -211,7 +211,7 @@ namespace Program.Tests.SlotCore
         {
             var room = new ClassicSlotScene(service.Url, "ticket");
             room.Open();
-            Loopback.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
+            TestKit.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
             return room;
         }
 
@@ -226,20 +226,20 @@ namespace Program.Tests.SlotCore
             {
                 service.Write("Spin", RecordedSlotService.Spin(FiveFours, new[] { new[] { 0, 5, win, 4 } }, 9975 + win));
                 ClassicSlotScene room = OpenRecordedRoom(service);
-                GameObject content = SlotUI.SlotMachineScene.Get<GameObject>(room.BigWin, "bigWinContent");
-                GameObject amount = SlotUI.SlotMachineScene.Get<GameObject>(room.BigWin, "textBigWinAmount");
+                GameObject content = TestKit.Get<GameObject>(room.BigWin, "bigWinContent");
+                GameObject amount = TestKit.Get<GameObject>(room.BigWin, "textBigWinAmount");
 
                 room.Room.DoSpin();
-                Loopback.Pump(() => room.NoFault() && room.Spin.coResultPresentation != null && !room.Spin.inSpinning, 20000);
+                TestKit.Pump(() => room.NoFault() && room.Spin.coResultPresentation != null && !room.Spin.inSpinning, 20000);
                 EngineLoop.Run(600);
                 Assert.True(room.NoFault());
                 Assert.Equal(bigWin, room.Spin.inBigWin);
                 Assert.Equal(bigWin, content.activeSelf);
                 if (!bigWin) return;
-                Loopback.Pump(() => room.NoFault() && amount.GetComponent<tk2dTextMesh>().text == win.ToString(), 20000); // the coins won counted up
+                TestKit.Pump(() => room.NoFault() && amount.GetComponent<tk2dTextMesh>().text == win.ToString(), 20000); // the coins won counted up
 
-                Press(SlotUI.SlotMachineScene.Get<GameObject>(room.BigWin, "bigWinContinueBtn")); // collect
-                Loopback.Pump(() => room.NoFault() && !room.Spin.inBigWin, 20000);
+                Press(TestKit.Get<GameObject>(room.BigWin, "bigWinContinueBtn")); // collect
+                TestKit.Pump(() => room.NoFault() && !room.Spin.inBigWin, 20000);
                 Assert.False(content.activeSelf);
                 Assert.Equal(9975 + win, AdaptiveGameManager.Instance.loginData.coinBalance);
             }

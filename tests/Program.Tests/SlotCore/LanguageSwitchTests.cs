@@ -2,14 +2,13 @@ using System.Reflection;
 using UnityEngine;
 using ValbeTia.Utils;
 using Xunit;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.SlotCore
 {
     [Collection("Engine")]
     public class LanguageSwitchTests
     {
-        static void Set(object target, string field, object value) =>
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
 
         [Fact]
         public void SettingTheLocaleAndApplyingReachesEveryRegisteredView()

@@ -7,6 +7,7 @@ using Xunit;
 using Recorded = Program.Tests.SlotCore.ClassicSpinTests.RecordedSlotService;
 
 using static Program.Tests.SlotCore.ClassicSlotScene;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.SlotCore
 {
@@ -14,7 +15,6 @@ namespace Program.Tests.SlotCore
     [Collection("Engine")]
     public class RoomFeatureTests
     {
-        static T Get<T>(object target, string field) => SlotUI.SlotMachineScene.Get<T>(target, field);
 
         static readonly int[][] NoLines = new int[0][];
 
@@ -177,6 +177,6 @@ namespace Program.Tests.SlotCore
         }
 
         static void Loopback(ClassicSlotScene room, System.Func<bool> condition) =>
-            GameServer.Loopback.Pump(() => room.NoFault() && condition(), 20000);
+            TestKit.Pump(() => room.NoFault() && condition(), 20000);
     }
 }

@@ -6,6 +6,7 @@ using Xunit;
 using Recorded = Program.Tests.SlotCore.ClassicSpinTests.RecordedSlotService;
 
 using static Program.Tests.SlotCore.ClassicSlotScene;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.SlotCore
 {
@@ -73,10 +74,10 @@ namespace Program.Tests.SlotCore
                 Press(bar.freeSpinPressButton);
                 Loopback(room, () => room.Spin.coResultPresentation != null && !room.Spin.inSpinning);
                 var bigWinRoom = (CustomBigWinRoom303)room.BigWin;
-                Loopback(room, () => room.Spin.inBigWin || SlotUI.SlotMachineScene.Get<GameObject>(bigWinRoom, "multiplierContent").activeSelf);
+                Loopback(room, () => room.Spin.inBigWin || TestKit.Get<GameObject>(bigWinRoom, "multiplierContent").activeSelf);
                 Assert.Equal(bigWin, room.Spin.inBigWin);
                 if (bigWin) return;
-                Assert.Equal(150, SlotUI.SlotMachineScene.Get<long>(room.Spin, "totalCoinsWin")); // the win before the multiplier, while it shows
+                Assert.Equal(150, TestKit.Get<long>(room.Spin, "totalCoinsWin")); // the win before the multiplier, while it shows
                 Loopback(room, () => !room.Spin.inChecking);
                 Assert.Equal(450, room.Spin.slotdata.totalWin);
             }
@@ -94,7 +95,7 @@ namespace Program.Tests.SlotCore
                 object toast = Get<object>(Get<object>(scene.Room, "toast"), "toastAttribute"); // the room's toast lines
                 var lines = new GameObject[5];
                 for (int i = 0; i < lines.Length; i++) (lines[i] = ClassicSlotScene.Child(scene.Root.transform, "toast" + i)).AddComponent<UnityEngine.UI.Text>();
-                SlotUI.SlotMachineScene.Set(toast, "toastObj", lines);
+                TestKit.Set(toast, "toastObj", lines);
                 var selection = Object.FindObjectOfType<Room3900FreeSpinSelection>(true); // seven picks, the counts' and multipliers' art
                 selection.buttonEN = Objects(scene, "pickEN", 7, typeof(UnityEngine.UI.Button)).Select(o => o.GetComponent<UnityEngine.UI.Button>()).ToArray();
                 selection.buttonCN = Objects(scene, "pickCN", 7, typeof(UnityEngine.UI.Button)).Select(o => o.GetComponent<UnityEngine.UI.Button>()).ToArray();
@@ -105,8 +106,6 @@ namespace Program.Tests.SlotCore
                 selection.multiplyNum = Enumerable.Range(0, 5).Select(i => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero)).ToArray();
             },
         };
-
-        static T Get<T>(object target, string field) => SlotUI.SlotMachineScene.Get<T>(target, field);
 
         [Fact]
         public void TheMysteryFreeSpinPickShowsTheCountAndMultiplierTheServerDrew()
@@ -129,6 +128,6 @@ namespace Program.Tests.SlotCore
         static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
 
         static void Loopback(ClassicSlotScene room, System.Func<bool> condition) =>
-            GameServer.Loopback.Pump(() => room.NoFault() && condition(), 20000);
+            TestKit.Pump(() => room.NoFault() && condition(), 20000);
     }
 }

@@ -21,8 +21,8 @@ namespace Program.Tests.SlotGames
             scene.Spin.slotdata.totalWin = win * scene.Spin.slotdata.totalBet / 1000; // the win for a bet of 1000
             win = scene.Spin.slotdata.totalWin;
             scene.Spin.inBigWin = true;
-            tk2dTextMesh amount = ClassicSlotScene.Get<GameObject>(bigWin, "textBigWinAmount").GetComponent<tk2dTextMesh>();
-            GameObject content = ClassicSlotScene.Get<GameObject>(bigWin, "bigWinContent");
+            tk2dTextMesh amount = TestKit.Get<GameObject>(bigWin, "textBigWinAmount").GetComponent<tk2dTextMesh>();
+            GameObject content = TestKit.Get<GameObject>(bigWin, "bigWinContent");
             content.AddComponent<Animator>(); // plays the mega win
 
             scene.Machine.ShowBigWin();

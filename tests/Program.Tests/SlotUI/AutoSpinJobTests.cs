@@ -28,7 +28,7 @@ namespace Program.Tests.SlotUI
                 var account = host.Accounts.Login("P722");
                 var bar = scene.Controller.GetMainLayoutHandler.NormalPlayBar;
                 var bets = bar.BetAmountHandleComponent;
-                var betText = SlotMachineScene.Get<Text>(bar, "betAmountText");
+                var betText = TestKit.Get<Text>(bar, "betAmountText");
                 var click = new PointerEventData(EventSystem.current);
                 Assert.Equal(("25", 1L), (betText.text, scene.Controller.SlotDataHandler.LineBet)); // the server's line bets 1,2,3,5,10 × 25 lines
 
@@ -39,18 +39,18 @@ namespace Program.Tests.SlotUI
                 Assert.False(bets.IncreaseButton.interactable || bets.ToMaxButton.interactable);
 
                 // the drop-down opens on a click once the bar is ready, and the player picks "10"
-                var dropDown = SlotMachineScene.Get<SelectableItemGroup>(bar, "autoSpinDropDown");
+                var dropDown = TestKit.Get<SelectableItemGroup>(bar, "autoSpinDropDown");
                 EngineLoop.RunUntil(() => dropDown.GetSelectable().IsInteractable(), 60);
                 ((SelectableEventReactor)dropDown.GetSelectable()).OnPointerUp(click);
-                var items = SlotMachineScene.Get<LayoutGroup>(dropDown, "itemHolder").GetComponentsInChildren<SelectableItem>();
+                var items = TestKit.Get<LayoutGroup>(dropDown, "itemHolder").GetComponentsInChildren<SelectableItem>();
                 Assert.Equal(new[] { "10", "50", "100" }, items.Select(i => i.GetComponentInChildren<Text>().text));
-                SlotMachineScene.Get<SelectableEventReactor>(items[0], "selectableEventReactor").OnPointerUp(click);
+                TestKit.Get<SelectableEventReactor>(items[0], "selectableEventReactor").OnPointerUp(click);
                 Assert.Equal(10L, scene.Controller.SlotDataHandler.LineBet);
 
-                var countText = SlotMachineScene.Get<Text>(bar, "autoSpinRemainingCountText");
-                var stopButton = SlotMachineScene.Get<SelectableEventReactor>(bar, "stopAutoSpinButton");
+                var countText = TestKit.Get<Text>(bar, "autoSpinRemainingCountText");
+                var stopButton = TestKit.Get<SelectableEventReactor>(bar, "stopAutoSpinButton");
                 var countdown = new List<string>(); // what the stop-auto-spin button shows while it is up
-                Loopback.Pump(() =>
+                TestKit.Pump(() =>
                 {
                     if (stopButton.gameObject.activeSelf && (countdown.Count == 0 || countdown[^1] != countText.text)) countdown.Add(countText.text);
                     return !scene.Controller.GetAutoSpinHandler.IsAutoSpining();

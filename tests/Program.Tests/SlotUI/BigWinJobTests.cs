@@ -34,13 +34,13 @@ namespace Program.Tests.SlotUI
                 };
                 scene.Host(host, "P741");
                 var popOut = (BigWinPopOutPanel)scene.PopOut(PopOutController.PopOutType.BigWin);
-                var winText = SlotMachineScene.Get<Text>(popOut, "winAmountText");
+                var winText = TestKit.Get<Text>(popOut, "winAmountText");
                 Assert.Equal(25L, scene.Controller.SlotDataHandler.TotalBet); // the logged-in line bet 1 on 25 lines
 
                 scene.Events.Clear();
                 scene.Controller.GetMainLayoutHandler.NormalPlayBar.StartSpinButton.onClick.Invoke();
                 var counted = new List<string>();
-                Loopback.Pump(() =>
+                TestKit.Pump(() =>
                 {
                     if (popOut.gameObject.activeSelf && counted.LastOrDefault() != winText.text) counted.Add(winText.text);
                     return scene.Events.Contains(SlotMachineEvent.Spin_ResultPresentMatured);

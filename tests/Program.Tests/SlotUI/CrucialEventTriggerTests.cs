@@ -31,13 +31,13 @@ namespace Program.Tests.SlotUI
         {
             var scene = new SlotMachineScene(withController: false);
             var checker = scene.Root.AddComponent<Checker>();
-            SlotMachineScene.Set(checker, "crucialEventPropertieses", new[]
+            TestKit.Set(checker, "crucialEventPropertieses", new[]
             {
                 Event(Checker.CrucialEventType.BigWin, 1, Checker.ConditionChecker.WinAmountRatio, Checker.ConditionType.MoreThanOrEquals, 5),
                 Event(Checker.CrucialEventType.Jackpot, 2, Checker.ConditionChecker.JackpotType, Checker.ConditionType.MoreThanOrEquals, 0),
                 Event(Checker.CrucialEventType.FreeSpin, 3, Checker.ConditionChecker.TotalFreeSpinCount, Checker.ConditionType.MoreThan, 0)
             });
-            SlotMachineScene.Set(checker, "conditionCheckerPropertieses", new Checker.ConditionCheckerProperties[0]);
+            TestKit.Set(checker, "conditionCheckerPropertieses", new Checker.ConditionCheckerProperties[0]);
             scene.Root.SetActive(true);
             checker.Setup();
 

@@ -39,28 +39,28 @@ namespace Program.Tests.SlotUI
                 var layout = scene.Controller.GetMainLayoutHandler;
                 PopOutBase starter = scene.PopOut(PopOutController.PopOutType.FreeSpinStarter), final = scene.PopOut(PopOutController.PopOutType.FreeSpinFinal);
                 var bar = layout.FreeSpinPlayBar;
-                var left = SlotMachineScene.Get<Text>(bar, "freeSpinLeftText");
+                var left = TestKit.Get<Text>(bar, "freeSpinLeftText");
 
                 layout.NormalPlayBar.StartSpinButton.onClick.Invoke();
-                Loopback.Pump(() => starter.gameObject.activeSelf && SlotMachineScene.Get<Button>(starter, "continueButton").interactable, 30000);
-                Assert.Equal("3", SlotMachineScene.Get<Text>(starter, "freeSpinCounText").text);
-                SlotMachineScene.Get<Button>(starter, "continueButton").onClick.Invoke();
-                Loopback.Pump(() => !starter.gameObject.activeSelf && layout.CurrentLayout == SlotMachineController.MainLayoutHandler.Layout.FreeSpin, 30000);
+                TestKit.Pump(() => starter.gameObject.activeSelf && TestKit.Get<Button>(starter, "continueButton").interactable, 30000);
+                Assert.Equal("3", TestKit.Get<Text>(starter, "freeSpinCounText").text);
+                TestKit.Get<Button>(starter, "continueButton").onClick.Invoke();
+                TestKit.Pump(() => !starter.gameObject.activeSelf && layout.CurrentLayout == SlotMachineController.MainLayoutHandler.Layout.FreeSpin, 30000);
                 Assert.True(bar.gameObject.activeSelf && !layout.NormalPlayBar.gameObject.activeSelf, "the free-spin play bar in place of the normal one");
                 var shownLeft = new List<string> { left.text };
                 scene.Events.Clear();
                 bar.StartFreeSpinButton.onClick.Invoke();
-                Loopback.Pump(() =>
+                TestKit.Pump(() =>
                 {
                     if (shownLeft.LastOrDefault() != left.text) shownLeft.Add(left.text);
-                    return final.gameObject.activeSelf && SlotMachineScene.Get<Button>(final, "collectButton").interactable;
+                    return final.gameObject.activeSelf && TestKit.Get<Button>(final, "collectButton").interactable;
                 }, 60000);
                 Assert.Equal(new[] { "3", "2", "1", "0" }, shownLeft);
                 Assert.Equal(3, scene.Events.Count(e => e == SlotMachineEvent.Spin_SpinRequested));
-                Assert.Equal("25", SlotMachineScene.Get<Text>(final, "winAmountText").text);
+                Assert.Equal("25", TestKit.Get<Text>(final, "winAmountText").text);
 
-                SlotMachineScene.Get<Button>(final, "collectButton").onClick.Invoke();
-                Loopback.Pump(() => !final.gameObject.activeSelf, 30000);
+                TestKit.Get<Button>(final, "collectButton").onClick.Invoke();
+                TestKit.Pump(() => !final.gameObject.activeSelf, 30000);
                 Assert.Equal(SlotMachineController.MainLayoutHandler.Layout.Normal, layout.CurrentLayout);
                 Assert.True(layout.NormalPlayBar.gameObject.activeSelf && !bar.gameObject.activeSelf, "the normal play bar back");
                 Assert.Contains(SlotMachineEvent.Generic_FreeSpinEnded, scene.Events);

@@ -42,16 +42,16 @@ namespace Program.Tests.SlotUI
             var bar = barObject.AddComponent<FreeSpinPlayBarInterface>();
             SlotMachineScene.Fill(bar, barObject.transform);
             foreach (string button in new[] { "startSpinButton", "stopSpinButton", "startFreeSpinButton" })
-                SlotMachineScene.Set(bar, button, new GameObject(button).AddComponent<Button>());
+                TestKit.Set(bar, button, new GameObject(button).AddComponent<Button>());
             var freeSpinText = new GameObject("FreeSpinLeft").AddComponent<Text>();
             var totalWinText = new GameObject("TotalWin").AddComponent<Text>();
             totalWinText.gameObject.AddComponent<UITextNumberSlider>();
             var betInfoObject = new GameObject("BetInfo"); // the free-spin bar's win line panel, left hidden here
             betInfoObject.SetActive(false);
             var betInfo = betInfoObject.AddComponent<BetInfoPanel>();
-            SlotMachineScene.Set(bar, "freeSpinLeftText", freeSpinText);
-            SlotMachineScene.Set(bar, "totalWinAmountText", totalWinText);
-            SlotMachineScene.Set(bar, "betInfoPanel", betInfo);
+            TestKit.Set(bar, "freeSpinLeftText", freeSpinText);
+            TestKit.Set(bar, "totalWinAmountText", totalWinText);
+            TestKit.Set(bar, "betInfoPanel", betInfo);
             var barEvents = barObject.AddComponent<FreeSpinPlayBarEventExecutor>();
             SlotMachineScene.Fill(barEvents, barObject.transform);
 
@@ -60,8 +60,8 @@ namespace Program.Tests.SlotUI
             var final = finalObject.AddComponent<FreeSpinFinalPopOutPanel>();
             SlotMachineScene.Fill(final, finalObject.transform);
             var finalWinText = new GameObject("WinAmount").AddComponent<Text>();
-            SlotMachineScene.Set(final, "winAmountText", finalWinText);
-            SlotMachineScene.Set(final, "collectButton", new GameObject("Collect").AddComponent<Button>());
+            TestKit.Set(final, "winAmountText", finalWinText);
+            TestKit.Set(final, "collectButton", new GameObject("Collect").AddComponent<Button>());
             scene.Start();
             barObject.SetActive(true);
             barEvents.Setup(bar);
@@ -78,7 +78,7 @@ namespace Program.Tests.SlotUI
             data.ApplyFreeSpinData(freeSpins, network);
 
             var popOuts = new PopOutController();
-            SlotMachineScene.Set(popOuts, "popOutPropertieses", new[]
+            TestKit.Set(popOuts, "popOutPropertieses", new[]
             {
                 new PopOutController.PopOutProperties { popOutType = PopOutController.PopOutType.FreeSpinFinal, popOutBase = final }
             });
@@ -141,8 +141,8 @@ namespace Program.Tests.SlotUI
 
                 var network = new GameObject("Network").AddComponent<NetworkRequestHandler>();
                 SlotMachineScene.Fill(network, network.transform);
-                SlotMachineScene.Set(scene.Controller, "networkRequestHandler", network);
-                var data = SlotMachineScene.Get<SlotDataController>(scene.Controller, "slotDataHandler");
+                TestKit.Set(scene.Controller, "networkRequestHandler", network);
+                var data = TestKit.Get<SlotDataController>(scene.Controller, "slotDataHandler");
                 data.AuthorizeEventDispatcher((id, parameters) => { }, null);
                 data.Setup(false, (checker, value) => { }, scene.Controller);
                 object[] reply = null;
@@ -157,7 +157,7 @@ namespace Program.Tests.SlotUI
                 var panel = panelObject.AddComponent<PreFreeSpinPopOut>();
                 SlotMachineScene.Fill(panel, panelObject.transform);
                 var popOuts = new PopOutController();
-                SlotMachineScene.Set(popOuts, "popOutPropertieses", new[]
+                TestKit.Set(popOuts, "popOutPropertieses", new[]
                 {
                     new PopOutController.PopOutProperties { popOutType = PopOutController.PopOutType.MiniGame_PreFreeSpin, popOutBase = panel }
                 });
@@ -173,7 +173,7 @@ namespace Program.Tests.SlotUI
                 BaseConnector.AllowConnectionLog = true; // OneSlotConnectionManager turns the connectors' log off for the process; the check reads it
                 panel.FireCustomStringFunction("SetFreeType/3");
                 panel.SendRequest(3);
-                Loopback.Pump(() => reply != null);
+                TestKit.Pump(() => reply != null);
 
                 Assert.Equal(3, data.GetFreeSpinDataClone.freeType);
                 Assert.NotNull(posted);

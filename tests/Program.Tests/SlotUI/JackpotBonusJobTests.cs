@@ -39,28 +39,28 @@ namespace Program.Tests.SlotUI
                     string.Join(",", Enumerable.Range(0, ReelScene.Reels).Select(reel => "{\"Reel\":" + reel + ",\"Symbols\":[4,5,6]}")) + "],\"WinningLines\":[],\"WinningScatter\":[]}" };
                 scene.Host(host, "P743");
                 var layout = scene.Controller.GetMainLayoutHandler;
-                var popOuts = SlotMachineScene.Get<PopOutController.PopOutProperties[]>(scene.Controller.GetPopOutHandler, "popOutPropertieses");
+                var popOuts = TestKit.Get<PopOutController.PopOutProperties[]>(scene.Controller.GetPopOutHandler, "popOutPropertieses");
                 var shown = new List<PopOutController.PopOutType>();
-                void Run(System.Func<bool> until) => Loopback.Pump(() =>
+                void Run(System.Func<bool> until) => TestKit.Pump(() =>
                 {
                     foreach (var p in popOuts) if (p.popOutBase.gameObject.activeSelf && shown.LastOrDefault() != p.popOutType) shown.Add(p.popOutType);
                     return until();
                 }, 30000);
-                var betInfoWin = SlotMachineScene.Get<Text>(SlotMachineScene.Get<BetInfoPanel>(layout.NormalPlayBar, "betInfoPanel"), "winAmountText");
+                var betInfoWin = TestKit.Get<Text>(TestKit.Get<BetInfoPanel>(layout.NormalPlayBar, "betInfoPanel"), "winAmountText");
 
                 // the jackpot: the starter's button → the mini game's second → the final panel counting 5,000, collected
                 var starter = scene.PopOut(PopOutController.PopOutType.JackpotStarter);
                 layout.NormalPlayBar.StartSpinButton.onClick.Invoke();
-                Run(() => starter.gameObject.activeSelf && SlotMachineScene.Get<Button>(starter, "buttonReference").interactable);
+                Run(() => starter.gameObject.activeSelf && TestKit.Get<Button>(starter, "buttonReference").interactable);
                 Assert.Contains(SlotMachineEvent.Generic_CrucialEventTriggered, scene.Events);
-                SlotMachineScene.Get<Button>(starter, "buttonReference").onClick.Invoke();
+                TestKit.Get<Button>(starter, "buttonReference").onClick.Invoke();
                 var final = (JackpotFinalPopOutPanelV2)scene.PopOut(PopOutController.PopOutType.JackpotFinal);
-                var collect = SlotMachineScene.Get<Button[]>(final, "collectButtons")[0];
+                var collect = TestKit.Get<Button[]>(final, "collectButtons")[0];
                 Run(() => final.gameObject.activeSelf && collect.interactable);
                 collect.onClick.Invoke();
                 Run(() => !final.gameObject.activeSelf && scene.Events.Contains(SlotMachineEvent.Spin_ResultPresentMatured));
                 Assert.Equal(new[] { PopOutController.PopOutType.JackpotStarter, PopOutController.PopOutType.MiniGame_Jackpot, PopOutController.PopOutType.JackpotFinal }, shown);
-                Assert.Equal("5,000", SlotMachineScene.Get<Text>(SlotMachineScene.Get<UITextNumberSlider>(final, "winAmountSlider"), "textComponent").text);
+                Assert.Equal("5,000", TestKit.Get<Text>(TestKit.Get<UITextNumberSlider>(final, "winAmountSlider"), "textComponent").text);
                 Run(() => betInfoWin.text == "5000"); // the jackpot on the play bar
                 Assert.Equal(14975L, scene.Controller.SlotDataHandler.CoinBalance);
                 Assert.True(layout.NormalPlayBar.gameObject.activeSelf && layout.NormalPlayBar.StartSpinButton.interactable, "back to idle");
@@ -72,13 +72,13 @@ namespace Program.Tests.SlotUI
                 var bonusStarter = scene.PopOut(PopOutController.PopOutType.BonusGameStarter);
                 var bonusGame = scene.PopOut(PopOutController.PopOutType.BonusGame);
                 layout.NormalPlayBar.StartSpinButton.onClick.Invoke();
-                Run(() => bonusStarter.gameObject.activeSelf && SlotMachineScene.Get<Button>(bonusStarter, "buttonReference").interactable);
-                SlotMachineScene.Get<Button>(bonusStarter, "buttonReference").onClick.Invoke();
+                Run(() => bonusStarter.gameObject.activeSelf && TestKit.Get<Button>(bonusStarter, "buttonReference").interactable);
+                TestKit.Get<Button>(bonusStarter, "buttonReference").onClick.Invoke();
                 Run(() => bonusGame.gameObject.activeSelf);
                 Assert.Equal("50", bonusGame.GetComponentsInChildren<Text>(true).First(t => t.name == "WinAmountText").text);
                 DrataVik.StarterPack.Net.BaseConnector.AllowConnectionLog = true; // OneSlotConnectionManager turns it off for the process
                 sent.Clear();
-                foreach (var item in SlotMachineScene.Get<SelectableEventReactor[]>(bonusGame, "items"))
+                foreach (var item in TestKit.Get<SelectableEventReactor[]>(bonusGame, "items"))
                     item.OnPointerUp(new PointerEventData(EventSystem.current));
                 Run(() => !bonusGame.gameObject.activeSelf && scene.Events.Contains(SlotMachineEvent.Spin_ResultPresentMatured) && sent.Count >= 2);
                 Assert.Equal(new[] { PopOutController.PopOutType.BonusGameStarter, PopOutController.PopOutType.BonusGame }, shown);

@@ -6,6 +6,7 @@ using ValbeTia.SlotMachine.UnityUI.Line;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using static Program.Tests.SlotUI.SlotMachineScene;
 using Distribution = ValbeTia.SlotMachine.UnityUI.Reel.SymbolsDistributionHandler;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.SlotUI
 {

@@ -31,7 +31,7 @@ namespace Program.Tests.SlotUI
             SlotMachineScene.Fill(spec, scene.Root.transform);
             ReelScene.Build(flow, lines, spec, scene.Root.transform);
             scene.Start();
-            ReelController reels = SlotMachineScene.Get<ReelFlowHandler.ReelControllerHandler>(flow, "reelControllerHandler").reelControllers[0];
+            ReelController reels = TestKit.Get<ReelFlowHandler.ReelControllerHandler>(flow, "reelControllerHandler").reelControllers[0];
 
             // Awake: PreInitializeComponentChecking, SetupLine, SetupReel
             int linesCompleted = 0, reelsStarted = 0, readyToPresent = 0, displayFinished = 0;

@@ -25,7 +25,7 @@ namespace Program.Tests.SlotUI
                 LocalizationManager.Instance.UpdateLocaleWithLocaleType(LocaleType.CN);
                 // the slot's ambience, a sound effect that loops from the end of loading
                 var audio = scene.Controller.GetAudioHandler.AudioController;
-                var sounds = SlotMachineScene.Get<SlotMachineAudioController.AudioEntityHandler>(audio, "entityHandler");
+                var sounds = TestKit.Get<SlotMachineAudioController.AudioEntityHandler>(audio, "entityHandler");
                 sounds.entityPropertieses = new[] { new EntityProperties { entity = AudioEntity.Ambience, loop = true } };
                 sounds.clipReferences = new[] { new EntityClipReference { entity = AudioEntity.Ambience, clipReferences = new[] { new EntityClipReference.ClipReference("Normal", AudioClip.Create("Ambience", 44100, 1, 44100, false)) } } };
                 scene.Host(host, "P723");

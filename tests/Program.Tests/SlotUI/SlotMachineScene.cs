@@ -14,6 +14,7 @@ using ValbeTia.SlotMachine.UnityUI.PopOut.BonusGame;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.SlotMachine.UnityUI.Setting;
 using ValbeTia.SlotMachine.UnityUI.Utils;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.SlotUI
 {
@@ -268,7 +269,7 @@ namespace Program.Tests.SlotUI
             GameManager.LoginGameToken = host.IssueTicket(player, "slot");
             GameManager.LoginGameUrl = DrataVik.StarterPack.Net.BaseConnector.ServerUrl + "/SlotService/";
             Start();
-            GameServer.Loopback.Pump(() => Events.Contains(SlotMachineEvent.Generic_LoadingCompleted)); // logged in, the loading screen gone
+            TestKit.Pump(() => Events.Contains(SlotMachineEvent.Generic_LoadingCompleted)); // logged in, the loading screen gone
         }
 
         /// <summary>The network handler's result simulator, answering these requests from its data as the scene sets it.</summary>
@@ -284,26 +285,6 @@ namespace Program.Tests.SlotUI
         public PopOutBase PopOut(PopOutController.PopOutType type)
         {
             return Array.Find(Get<PopOutController.PopOutProperties[]>(Controller.GetPopOutHandler, "popOutPropertieses"), p => p.popOutType == type).popOutBase;
-        }
-
-        public static T Get<T>(object target, string field)
-        {
-            return (T)Field(target.GetType(), field).GetValue(target);
-        }
-
-        public static void Set(object target, string field, object value)
-        {
-            Field(target.GetType(), field).SetValue(target, value);
-        }
-
-        private static FieldInfo Field(Type type, string name)
-        {
-            for (Type t = type; t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (f != null) return f;
-            }
-            throw new MissingFieldException(type.Name, name);
         }
 
         /// <summary>Creates what Unity's serializer creates for a loaded object: serializable class fields and empty arrays and lists; with createComponents the referenced components on child objects, with createObjects the referenced objects too.</summary>

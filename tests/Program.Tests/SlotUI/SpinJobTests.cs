@@ -27,7 +27,7 @@ namespace Program.Tests.SlotUI
                 scene.Controller.GetNetworkRequestHandler.requestRespondedCallback = (type, raw) => { if (type == NetworkRequestHandler.RequestType.Spin) reply = raw; }; // as the scene's data sender listens
                 scene.Host(host, "P720");
                 var account = host.Accounts.Login("P720");
-                var flow = SlotMachineScene.Get<ReelFlowHandler>(scene.Controller, "reelFlowHandler");
+                var flow = TestKit.Get<ReelFlowHandler>(scene.Controller, "reelFlowHandler");
                 Assert.Equal(10000L, scene.Controller.SlotDataHandler.CoinBalance);
 
                 bool won = false;
@@ -37,7 +37,7 @@ namespace Program.Tests.SlotUI
                     scene.Events.Clear();
                     scene.Controller.GetMainLayoutHandler.NormalPlayBar.StartSpinButton.onClick.Invoke();
                     EngineLoop.Run(1);
-                    Loopback.Pump(() => scene.Events.Contains(SlotMachineEvent.Spin_ResultPresentMatured));
+                    TestKit.Pump(() => scene.Events.Contains(SlotMachineEvent.Spin_ResultPresentMatured));
 
                     JSONNode served = JSON.Parse(reply);
                     for (int reel = 0; reel < ReelScene.Reels; reel++)

@@ -41,8 +41,8 @@ namespace Program.Tests.TableArcade
             main = View<Landscape_GameMainView>();
             controller.landscapeMainView = main;
             // the prefabs the lists copy: the more-tables rows (a table's lobby tab) and the player list's row
-            SceneKit.Set(View<Landscape_MoreTableView>(), "tableListColumn", new[] { Prefab<Baccarat_GameLobbyTabView>(), Prefab<Baccarat_GameLobbyTabView>() });
-            SceneKit.Set(View<Landscape_PlayerListManager>(), "sidePlayer", Prefab<Landscape_PlayerListView>());
+            TestKit.Set(View<Landscape_MoreTableView>(), "tableListColumn", new[] { Prefab<Baccarat_GameLobbyTabView>(), Prefab<Baccarat_GameLobbyTabView>() });
+            TestKit.Set(View<Landscape_PlayerListManager>(), "sidePlayer", Prefab<Landscape_PlayerListView>());
             kit.Start();
         }
 

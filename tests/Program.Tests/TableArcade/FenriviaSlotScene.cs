@@ -25,23 +25,23 @@ namespace Program.Tests.TableArcade
             game = kit.Add<GameImpl>("GameImpl");
             data = kit.Add<SlotDataManager>("DataManager");
             var controller = kit.Add<BaseController>("Controller");
-            SceneKit.Set(controller, "loadingCanvas", kit.Child("Loading"));
+            TestKit.Set(controller, "loadingCanvas", kit.Child("Loading"));
 
             var top = kit.Add<BaseTopPanelMainView>("TopPanel");
-            SceneKit.Set(top, "playerNameText", kit.Text("Name", top.gameObject));
-            SceneKit.Set(top, "playerCreditText", credit = kit.Text("Credit", top.gameObject));
+            TestKit.Set(top, "playerNameText", kit.Text("Name", top.gameObject));
+            TestKit.Set(top, "playerCreditText", credit = kit.Text("Credit", top.gameObject));
 
             var panel = kit.Add<BasePanelMainView>("Panel");
             spin = kit.Add<Button>("Spin", panel.gameObject);
-            SceneKit.Set(panel, "spinBtn", spin.gameObject);
-            SceneKit.Set(panel, "maxBetBtn", (maxBet = kit.Add<Button>("MaxBet", panel.gameObject)).gameObject);
-            SceneKit.Set(panel, "autoSpinStopBtn", kit.Add<Button>("AutoSpinStop", panel.gameObject).gameObject);
-            SceneKit.Set(panel, "stopBtn", kit.Add<Button>("Stop", panel.gameObject).gameObject);
-            SceneKit.Set(panel, "fs_stopBtn", kit.Add<Button>("FreeSpinStop", panel.gameObject).gameObject);
-            SceneKit.Set(panel, "winPanelText", (win = kit.Text("Win", panel.gameObject)).gameObject);
-            SceneKit.Set(panel, "autoSpinTotal", new int[0]);
-            SceneKit.Set(panel, "betValue", new int[0]);
-            SceneKit.Set(panel, "betValueBtns", new GameObject[0]);
+            TestKit.Set(panel, "spinBtn", spin.gameObject);
+            TestKit.Set(panel, "maxBetBtn", (maxBet = kit.Add<Button>("MaxBet", panel.gameObject)).gameObject);
+            TestKit.Set(panel, "autoSpinStopBtn", kit.Add<Button>("AutoSpinStop", panel.gameObject).gameObject);
+            TestKit.Set(panel, "stopBtn", kit.Add<Button>("Stop", panel.gameObject).gameObject);
+            TestKit.Set(panel, "fs_stopBtn", kit.Add<Button>("FreeSpinStop", panel.gameObject).gameObject);
+            TestKit.Set(panel, "winPanelText", (win = kit.Text("Win", panel.gameObject)).gameObject);
+            TestKit.Set(panel, "autoSpinTotal", new int[0]);
+            TestKit.Set(panel, "betValue", new int[0]);
+            TestKit.Set(panel, "betValueBtns", new GameObject[0]);
 
             // five reels of four symbols, bottom to top one unit apart (the fourth scrolls in above the three shown)
             reels = kit.Add<BaseReelMainView>("Reels");
@@ -62,7 +62,7 @@ namespace Program.Tests.TableArcade
             }).ToArray();
             reels.climaxComponent = new BaseReelMainView.ClimaxComponent[0];
             reels.symbolStopIndex = new BaseReelMainView.ClimaxComponent[0];
-            SceneKit.Set(reels, "blurObject", new GameObject[0]);
+            TestKit.Set(reels, "blurObject", new GameObject[0]);
 
             lines = kit.Add<BaseLineMainView>("Lines");
             lines.lineComponent = new BaseLineMainView.LineComponent[0];

@@ -32,9 +32,9 @@ namespace Program.Tests.TableArcade
             kit.Add<FunckyMonkeyArcadeImpl>("GameImpl");
             s.data = kit.Add<ArcadeDataManager>("DataManager");
             var controller = kit.Add<FunkyMonkeyController>("Controller");
-            SceneKit.Set(controller, "loadingCanvas", kit.Child("Loading"));
+            TestKit.Set(controller, "loadingCanvas", kit.Child("Loading"));
             var topGo = kit.Child("TopPanel");
-            SceneKit.Set(topGo.AddComponent<BaseTopPanelMainView>(), "playerCreditText", s.credit = kit.Text("Credit", topGo));
+            TestKit.Set(topGo.AddComponent<BaseTopPanelMainView>(), "playerCreditText", s.credit = kit.Text("Credit", topGo));
 
             // the history board: a row for the last result and one for each result of the table
             var historyGo = kit.Child("History");
@@ -72,31 +72,31 @@ namespace Program.Tests.TableArcade
             var coin = kit.Child("Coin", betGo);
             coin.AddComponent<Button>();
             s.bet.coinObj = new[] { coin };
-            SceneKit.Set(s.bet, "coinText", kit.Text("CoinValue", betGo).gameObject);
+            TestKit.Set(s.bet, "coinText", kit.Text("CoinValue", betGo).gameObject);
             s.bet.actionButton = new[] { "Clear", "Rebet", "Confirm", "Undo" }.Select(n => { var b = kit.Child(n, betGo); b.AddComponent<Button>(); return b; }).ToArray();
             // the scene wires the action buttons to the panel (persistent onClick listeners)
             var actions = new UnityEngine.Events.UnityAction[] { s.bet.ClearBet, s.bet.RebetBet, s.bet.ConfirmBet, s.bet.UndoBet };
             for (int i = 0; i < 4; i++) s.bet.actionButton[i].GetComponent<Button>().onClick.AddListener(actions[i]);
-            SceneKit.Set(s.bet, "betButtonSprite", new Sprite[3]);
-            SceneKit.Set(s.bet, "totalBetObj", s.totalBet = kit.Text("TotalBet", betGo).gameObject);
-            SceneKit.Set(s.bet, "totalWinObj", s.totalWin = kit.Text("TotalWin", betGo).gameObject);
-            SceneKit.Set(s.bet, "minAmountObj", kit.Text("Min", betGo).gameObject);
-            SceneKit.Set(s.bet, "maxAmountObj", kit.Text("Max", betGo).gameObject);
-            SceneKit.Set(s.bet, "noMoreBetObj", s.noMoreBet = kit.Child("NoMoreBet", betGo));
+            TestKit.Set(s.bet, "betButtonSprite", new Sprite[3]);
+            TestKit.Set(s.bet, "totalBetObj", s.totalBet = kit.Text("TotalBet", betGo).gameObject);
+            TestKit.Set(s.bet, "totalWinObj", s.totalWin = kit.Text("TotalWin", betGo).gameObject);
+            TestKit.Set(s.bet, "minAmountObj", kit.Text("Min", betGo).gameObject);
+            TestKit.Set(s.bet, "maxAmountObj", kit.Text("Max", betGo).gameObject);
+            TestKit.Set(s.bet, "noMoreBetObj", s.noMoreBet = kit.Child("NoMoreBet", betGo));
             s.noMoreBet.SetActive(false);
-            SceneKit.Set(s.bet, "firstDisplayObj", Enumerable.Range(0, 6).Select(i => { var d = kit.Child("First" + i, betGo); kit.Child("Mark", d); return d; }).ToArray());
-            SceneKit.Set(s.bet, "secondDisplayObj", Enumerable.Range(0, 5).Select(i => { var d = kit.Child("Second" + i, betGo); kit.Child("Mark", d); return d; }).ToArray());
+            TestKit.Set(s.bet, "firstDisplayObj", Enumerable.Range(0, 6).Select(i => { var d = kit.Child("First" + i, betGo); kit.Child("Mark", d); return d; }).ToArray());
+            TestKit.Set(s.bet, "secondDisplayObj", Enumerable.Range(0, 5).Select(i => { var d = kit.Child("Second" + i, betGo); kit.Child("Mark", d); return d; }).ToArray());
 
             // the climbing game: six monkeys over two stages, the winner's pattern fastest
             var gameGo = kit.Child("Game");
             s.game = gameGo.AddComponent<GameMainView>();
-            SceneKit.Set(s.bet, "gameObj", gameGo);
-            SceneKit.Set(s.game, "uiObj", kit.Child("GameUI", gameGo));
-            SceneKit.Set(s.game, "gameObj", kit.Child("Stage", gameGo));
-            SceneKit.Set(s.game, "betObj", betGo);
-            SceneKit.Set(s.game, "stageYNum", new[] { 1f, 2f });
-            SceneKit.Set(s.game, "cameraObj", kit.Add<Camera>("GameCam", gameGo).gameObject);
-            SceneKit.Set(s.game, "startObj", kit.Child("Start", gameGo));
+            TestKit.Set(s.bet, "gameObj", gameGo);
+            TestKit.Set(s.game, "uiObj", kit.Child("GameUI", gameGo));
+            TestKit.Set(s.game, "gameObj", kit.Child("Stage", gameGo));
+            TestKit.Set(s.game, "betObj", betGo);
+            TestKit.Set(s.game, "stageYNum", new[] { 1f, 2f });
+            TestKit.Set(s.game, "cameraObj", kit.Add<Camera>("GameCam", gameGo).gameObject);
+            TestKit.Set(s.game, "startObj", kit.Child("Start", gameGo));
             s.game.monkeySpeedPattern = Enumerable.Range(0, 6).Select(p => new GameMainView.MonkeySpeedPattern { stageTime = new[] { 0.5f + 0.2f * p, 0.5f + 0.2f * p } }).ToArray();
             s.game.monkeys = Enumerable.Range(0, 6).Select(i => new GameMainView.Monkeys
             {

@@ -47,15 +47,15 @@ namespace Program.Tests.TableArcade
                 topGo.AddComponent<Canvas>();
                 var top = topGo.AddComponent<BaseTopPanelMainView>();
                 credit = kit.Text("Credit", topGo);
-                SceneKit.Set(top, "playerCreditText", credit);
+                TestKit.Set(top, "playerCreditText", credit);
 
                 currentHistory = History(kit, "CurrentHistory");
                 previousHistory = History(kit, "PreviousHistory");
 
                 controller = kit.Add<HorseRacingGameController>("Controller");
-                SceneKit.Set(controller, "isSimulation", simulation);
-                SceneKit.Set(controller, "loadingCanvas", kit.Child("Loading"));
-                SceneKit.Set(controller, "historyCurrentView", currentHistory);
+                TestKit.Set(controller, "isSimulation", simulation);
+                TestKit.Set(controller, "loadingCanvas", kit.Child("Loading"));
+                TestKit.Set(controller, "historyCurrentView", currentHistory);
 
                 // the bet panel: 15 pairs of horses, four action buttons (clear, rebet, confirm, undo), one coin
                 var betGo = kit.Child("BetPanel");
@@ -77,20 +77,20 @@ namespace Program.Tests.TableArcade
                 coin.AddComponent<Image>();
                 bet.coinObj = new[] { coin };
                 totalBet = kit.Text("TotalBet", betGo).gameObject;
-                SceneKit.Set(bet, "betButtonSprite", new Sprite[3]);
-                SceneKit.Set(bet, "totalBetObj", totalBet);
-                SceneKit.Set(bet, "firstDisplayObj", new GameObject[0]);
-                SceneKit.Set(bet, "secondDisplayObj", new GameObject[0]);
-                SceneKit.Set(bet, "noMoreBetObj", kit.Child("NoMoreBet", betGo));
-                SceneKit.Set(bet, "previousBetGo", kit.Child("PreviousBetButton", betGo));
+                TestKit.Set(bet, "betButtonSprite", new Sprite[3]);
+                TestKit.Set(bet, "totalBetObj", totalBet);
+                TestKit.Set(bet, "firstDisplayObj", new GameObject[0]);
+                TestKit.Set(bet, "secondDisplayObj", new GameObject[0]);
+                TestKit.Set(bet, "noMoreBetObj", kit.Child("NoMoreBet", betGo));
+                TestKit.Set(bet, "previousBetGo", kit.Child("PreviousBetButton", betGo));
                 bet.betPanelObj = kit.Child("Panel", betGo);
-                foreach (string label in new[] { "starterL", "finisherL", "sprinterL" }) SceneKit.Set(bet, label, kit.Text(label, betGo));
+                foreach (string label in new[] { "starterL", "finisherL", "sprinterL" }) TestKit.Set(bet, label, kit.Text(label, betGo));
 
                 // the previous bet view that slides in after the race
                 var prevGo = kit.Child("PreviousBet");
                 prev = prevGo.AddComponent<HorseRacingPreviousBetMainView>();
-                SceneKit.Set(prev, "previousHistoryMainView", previousHistory);
-                SceneKit.Set(prev, "previousBetContent", kit.Child("Content", prevGo));
+                TestKit.Set(prev, "previousHistoryMainView", previousHistory);
+                TestKit.Set(prev, "previousBetContent", kit.Child("Content", prevGo));
                 prev.offPos = kit.Child("Off", prevGo).GetComponent<RectTransform>();
                 prev.onPos = kit.Child("On", prevGo).GetComponent<RectTransform>();
                 prev.previousBetComponentArr = Enumerable.Range(0, 15).Select(i => new HorseRacingPreviousBetMainView.PreviousBetComponent
@@ -101,7 +101,7 @@ namespace Program.Tests.TableArcade
                 prev.newOddsBtn = newOdds.AddComponent<Button>();
                 prev.totalBetTxt = kit.Text("PrevTotalBet", prevGo);
                 prev.totalWinTxt = kit.Text("PrevTotalWin", prevGo);
-                foreach (string label in new[] { "starterL", "finisherL", "sprinterL" }) SceneKit.Set(prev, label, kit.Text(label, prevGo));
+                foreach (string label in new[] { "starterL", "finisherL", "sprinterL" }) TestKit.Set(prev, label, kit.Text(label, prevGo));
 
                 // the track: six horses, one race pattern, the cameras and the result board
                 var mainGo = kit.Child("Track");
@@ -136,15 +136,15 @@ namespace Program.Tests.TableArcade
                 };
                 main.patternArr = Enumerable.Repeat(pattern, 6).ToArray();
                 foreach (string border in new[] { "One", "Two", "Three", "Four", "Five", "Sixth", "Seventh" })
-                    SceneKit.Set(main, "stageBorder" + border, kit.Child("Border" + border, mainGo).transform);
-                SceneKit.Set(main, "winnerTime", 2f);
-                SceneKit.Set(main, "bonusMultiplierGo", kit.Child("Bonus", mainGo));
-                SceneKit.Set(main, "bonusMultiplierL", kit.Text("BonusText", mainGo));
-                SceneKit.Set(main, "trackBottomCanvas", kit.Child("TrackBottom", mainGo));
+                    TestKit.Set(main, "stageBorder" + border, kit.Child("Border" + border, mainGo).transform);
+                TestKit.Set(main, "winnerTime", 2f);
+                TestKit.Set(main, "bonusMultiplierGo", kit.Child("Bonus", mainGo));
+                TestKit.Set(main, "bonusMultiplierL", kit.Text("BonusText", mainGo));
+                TestKit.Set(main, "trackBottomCanvas", kit.Child("TrackBottom", mainGo));
                 winText = kit.Text("Win", mainGo);
-                SceneKit.Set(main, "coinL", kit.Text("Coin", mainGo));
-                SceneKit.Set(main, "winL", winText);
-                SceneKit.Set(main, "freeHorseL", kit.Text("FreeHorse", mainGo));
+                TestKit.Set(main, "coinL", kit.Text("Coin", mainGo));
+                TestKit.Set(main, "winL", winText);
+                TestKit.Set(main, "freeHorseL", kit.Text("FreeHorse", mainGo));
         }
     }
 }

@@ -68,9 +68,9 @@ namespace Program.Tests.TableArcade
             var kit = new SceneKit("MonkeyKingScene");
             var controller = kit.Add<MonkeyKingGameController>("GameController");
             controller.gameData = new GameData();
-            SceneKit.Set(controller, "gameMode", Mode.TestBattle);
-            SceneKit.Set(controller, "testBonusType", BonusType.DragonKing_SuperBigFour103);
-            SceneKit.Set(controller, "wukongWin", true);
+            TestKit.Set(controller, "gameMode", Mode.TestBattle);
+            TestKit.Set(controller, "testBonusType", BonusType.DragonKing_SuperBigFour103);
+            TestKit.Set(controller, "wukongWin", true);
             var states = new List<MonkeyKingGameState>();
             controller.onStateChanged += (state, data) => states.Add(state);
             kit.Start();
