@@ -1,5 +1,5 @@
 // Stand-in for Unity's legacy Animation component and its AnimationState: a clip plays for its length on the
-// engine's clock (looping clips play until stopped). Nothing is drawn.
+// engine's clock (looping clips play until stopped), raising its AnimationEvents as it passes them. Nothing is drawn.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,6 +58,18 @@ namespace UnityEngine
         public void Sample() { }
 
         public IEnumerator GetEnumerator() => states.ToList().GetEnumerator();
+
+        /// <summary>Each frame: the events of the clips played that the playing time passed since the last frame.</summary>
+        internal void RaiseEvents()
+        {
+            foreach (AnimationState s in states.ToList())
+                if (s.playing && s.clip != null)
+                {
+                    float now = s.time, from = s.sampled;
+                    s.sampled = now;
+                    s.clip.RaiseEvents(gameObject, from, now, s.Loops);
+                }
+        }
     }
 
     [System.Serializable]
@@ -67,6 +79,7 @@ namespace UnityEngine
         float startTime, startOffset;
         float speedValue = 1f;
         internal bool playing;
+        internal float sampled;
 
         AnimationState() { }
         internal AnimationState(Animation owner, AnimationClip clip, string name)
@@ -87,21 +100,21 @@ namespace UnityEngine
         public float speed
         {
             get => speedValue;
-            set { float t = time; speedValue = value; time = t; }
+            set { float t = time, passed = sampled; speedValue = value; time = t; sampled = passed; }
         }
         /// <summary>Seconds into the clip, advancing with the engine's clock while it plays.</summary>
         public float time
         {
             get => playing ? startOffset + (Time.time - startTime) * speedValue : startOffset;
-            set { startOffset = value; startTime = Time.time; }
+            set { startOffset = value; startTime = Time.time; sampled = value - AnimationClip.Epsilon; }
         }
         public float normalizedTime { get => length > 0f ? time / length : 0f; set => time = value * length; }
 
-        bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
+        internal bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
         internal bool IsRunning => playing && owner.enabled && (Loops || time < length);
         internal float Remaining => Loops ? 0f : Mathf.Max(0f, (length - time) / Mathf.Max(0.0001f, Mathf.Abs(speedValue)));
 
-        internal void Start() { playing = true; startOffset = 0f; startTime = Time.time; }
+        internal void Start() { playing = true; startOffset = 0f; startTime = Time.time; sampled = -AnimationClip.Epsilon; }
         internal void Stop() { playing = false; startOffset = 0f; }
     }
 
@@ -116,6 +129,25 @@ namespace UnityEngine
         public AnimationEvent[] events { get => eventList.ToArray(); set { eventList.Clear(); if (value != null) eventList.AddRange(value); } }
         public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
         public void SampleAnimation(GameObject go, float time) { }
+
+        internal const float Epsilon = 1e-4f;
+
+        /// <summary>
+        /// Sends the events whose time the playing passed, in (from, to] seconds of play: once for a clip that plays
+        /// once (up to its end), each round for a looping one.
+        /// </summary>
+        internal void RaiseEvents(GameObject target, float from, float to, bool loops)
+        {
+            if (eventList.Count == 0 || to <= from) return;
+            List<AnimationEvent> ordered = eventList.OrderBy(e => e.time).ToList();
+            if (!loops || length <= Epsilon)
+            {
+                foreach (AnimationEvent e in ordered) if (e.time > from && e.time <= to) e.Send(target);
+                return;
+            }
+            for (float round = Mathf.Floor(from / length) * length; round <= to; round += length)
+                foreach (AnimationEvent e in ordered) if (round + e.time > from && round + e.time <= to) e.Send(target);
+        }
     }
 
     public sealed class AnimationEvent
@@ -126,6 +158,18 @@ namespace UnityEngine
         public float floatParameter { get; set; }
         public int intParameter { get; set; }
         public Object objectReferenceParameter { get; set; }
+
+        /// <summary>Calls the event's function on the object's scripts, with the parameter its signature takes.</summary>
+        internal void Send(GameObject target)
+        {
+            foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+            {
+                System.Type p = EngineLoop.FindMethod(mb.GetType(), functionName, 1)?.GetParameters()[0].ParameterType;
+                object arg = p == null ? null : p == typeof(float) ? floatParameter : p == typeof(int) ? intParameter
+                    : p == typeof(string) ? stringParameter : p == typeof(AnimationEvent) ? this : (object)objectReferenceParameter;
+                EngineLoop.CallByName(mb, functionName, arg);
+            }
+        }
     }
 
     public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }

@@ -1,5 +1,6 @@
 // Stand-in for Unity's Animator (Mecanim): it holds its parameters and the state each layer plays; the state's
-// normalizedTime advances with the engine's clock. Nothing is drawn.
+// normalizedTime advances with the engine's clock, and the events of the state's clip (the controller's clip of the
+// state's name) are raised as the playing passes them. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +12,7 @@ namespace UnityEngine
         class LayerState
         {
             public string Name;
-            public float StartTime, StartNormalized, Length = DefaultStateLength;
+            public float StartTime, StartNormalized, Length = DefaultStateLength, Sampled;
         }
 
         readonly Dictionary<int, LayerState> layers = new Dictionary<int, LayerState>();
@@ -36,7 +37,7 @@ namespace UnityEngine
             get => speedValue;
             set
             {
-                foreach (int layer in new List<int>(layers.Keys)) Restart(layer, layers[layer].Name, Normalized(layers[layer]));
+                foreach (LayerState s in layers.Values) { s.StartNormalized = Normalized(s); s.StartTime = Time.time; }
                 speedValue = value;
             }
         }
@@ -61,7 +62,21 @@ namespace UnityEngine
             float length = DefaultStateLength;
             AnimationClip clip = FindClip(state);
             if (clip != null && clip.length > 0f) length = clip.length;
-            layers[layer] = new LayerState { Name = state, StartTime = Time.time, StartNormalized = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime, Length = length };
+            float start = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime;
+            layers[layer] = new LayerState { Name = state, StartTime = Time.time, StartNormalized = start, Length = length, Sampled = start * length - AnimationClip.Epsilon };
+        }
+
+        /// <summary>Each frame: the events of each layer's clip that the playing passed since the last frame.</summary>
+        internal void RaiseEvents()
+        {
+            foreach (LayerState s in new List<LayerState>(layers.Values))
+            {
+                AnimationClip clip = FindClip(s.Name);
+                if (clip == null) continue;
+                float now = Normalized(s) * s.Length, from = s.Sampled;
+                s.Sampled = now;
+                clip.RaiseEvents(gameObject, from, now, clip.isLooping);
+            }
         }
 
         AnimationClip FindClip(string state)

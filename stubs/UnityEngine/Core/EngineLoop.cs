@@ -1,5 +1,5 @@
 // Part of the Unity engine stand-in: the host's frame loop (Awake, OnEnable, Start, FixedUpdate, Update,
-// Invoke, coroutines, LateUpdate, end of frame, then the destroyed objects' OnDisable and OnDestroy).
+// Invoke, coroutines, the animation events, LateUpdate, end of frame, then the destroyed objects' OnDisable and OnDestroy).
 // Not a Unity type: the player and the tests drive the engine through it.
 using System;
 using System.Collections;
@@ -38,6 +38,7 @@ namespace UnityEngine
             lock (mainThreadQueue) mainThreadQueue.Clear();
             Time.Reset();
             Physics2D.Reset();
+            Input.Reset();
             QuitRequested = false;
         }
 
@@ -59,6 +60,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance(FrameTime);
+            Input.NextFrame();
             List<Action> posted;
             lock (mainThreadQueue) { posted = mainThreadQueue.ToList(); mainThreadQueue.Clear(); }
             foreach (Action a in posted) Safe(a);
@@ -74,6 +76,7 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
             RunTimers();
             RunCoroutines(false);
+            foreach (Behaviour b in Animated()) if (b.isActiveAndEnabled) { (b as Animator)?.RaiseEvents(); (b as Animation)?.RaiseEvents(); }
             foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             RunCoroutines(true);
             foreach (Action a in endOfFrame.ToList()) Safe(a);
@@ -83,6 +86,9 @@ namespace UnityEngine
         }
 
         internal static void AtEndOfFrame(Action a) => endOfFrame.Add(a);
+
+        static List<Behaviour> Animated() =>
+            objects.Where(g => !g.destroyed).SelectMany(g => g.components).Where(c => c is Animator || c is Animation).Cast<Behaviour>().ToList();
 
         static List<MonoBehaviour> Behaviours() =>
             objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(m => !m.destroyed).ToList();
