@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Fenrivia.Arcade;
 using Program.Tests.TableArcade;
 using TMPro;
@@ -7,7 +8,8 @@ using Xunit;
 
 namespace Program.Tests.GameServer
 {
-    /// <summary>The arcade games against the stand-in over the game socket, through their data managers and scenes.</summary>
+    /// <summary>The arcade games against the stand-in over the game socket, from their scenes' start under the lobby's host
+    /// (the data manager's start hands the game to the host, which initializes it with the ticket) and their bet panels.</summary>
     [Collection("Engine")]
     public class ArcadeJobTests
     {
@@ -22,12 +24,11 @@ namespace Program.Tests.GameServer
             var host = Loopback.Start();
             try
             {
+                SceneKit.Host(host, "P400", "horseracing");
                 var scene = new HorseRacingScene(false);
-                var game = scene.kit.Add<HorseRacingDataManager>("DataManager");
+                scene.kit.Add<Fenrivia.Slot.GameImpl>("GameImpl");
+                scene.kit.Add<HorseRacingDataManager>("DataManager");
                 scene.kit.Start();
-                EngineLoop.Run(2);
-
-                game.InitGame("203.0.113.20", 8800, host.IssueTicket("P400", "horseracing"), 1);
                 TestKit.Pump(() => System.Array.TrueForAll(scene.bet.betButtonComponent, b => Shown(b.multiplyObj) != "") && scene.credit.text == "10,000");
                 Assert.Equal("10,000", scene.credit.text);
                 string[] odds = System.Array.ConvertAll(scene.bet.betButtonComponent, b => Shown(b.multiplyObj));
@@ -53,29 +54,57 @@ namespace Program.Tests.GameServer
             var host = Loopback.Start();
             try
             {
-                EngineLoop.Reset();
+                SceneKit.Host(host, "P500", "arcade");
                 FunkyMonkeyScene.Scene s = FunkyMonkeyScene.Build();
-                s.data.InitGame("203.0.113.20", 8800, host.IssueTicket("P500", "arcade"), 1);
                 TestKit.Pump(() => Shown(s.bet.betButtonComponent[17].multiplyObj) != "");
                 Assert.Equal("10,000", s.credit.text);
                 int pairOdds = int.Parse(Shown(s.bet.betButtonComponent[5].multiplyObj).TrimStart('x'));
                 int sideOdds = int.Parse(Shown(s.bet.betButtonComponent[16].multiplyObj).TrimStart('x'));
 
-                Click(s.bet.betButtonComponent[5].buttonObj);
+                Click(s.bet.betButtonComponent[5].buttonObj);   // monkeys 2-3
                 Click(s.bet.betButtonComponent[16].buttonObj);
                 Click(s.bet.actionButton[2]);
                 Assert.Equal("100", Shown(s.totalBet));
+                Assert.True(s.noMoreBet.activeSelf);
+                Assert.False(s.bet.betButtonComponent[5].buttonObj.GetComponent<UnityEngine.UI.Button>().interactable);
                 TestKit.Pump(() => Shown(s.history.historyComponent[0].winningTxt) != "");
 
+                // the climb: the first two of the server's order climb first and second, then the bet panel shows the win
                 double balance = host.Accounts.Login("P500").Balance;
                 double payout = balance - 9900;
                 TestKit.Pump(() => Shown(s.totalWin) == payout.ToString(), 20000);
                 string[] pair = Shown(s.history.historyComponent[0].winningTxt).Split('-');
+                Assert.True(s.game.monkeys[int.Parse(pair[0]) - 1].isWinner && s.game.monkeys[int.Parse(pair[1]) - 1].isSecondWinner);
                 double sidePayout = payout - (pair[0] == "2" && pair[1] == "3" ? 50 * pairOdds : 0);
                 Assert.Contains(sidePayout, new double[] { 0, 50 * sideOdds });
                 TestKit.Pump(() => s.credit.text == balance.ToString("N0"));
             }
             finally { host.Stop(); }
+        }
+
+        [Fact]
+        public void AFunkyMonkeyBetOverTheBalanceIsRefusedAndReportedAsInsufficientCoins()
+        {
+            var host = Loopback.Start();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error) errors.Add(text); };
+            try
+            {
+                host.Accounts.Login("P501").Balance = 100;
+                SceneKit.Host(host, "P501", "arcade");
+                FunkyMonkeyScene.Scene s = FunkyMonkeyScene.Build();
+                TestKit.Pump(() => s.credit.text == "100");
+                Application.logMessageReceived += log;
+                for (int i = 0; i < 4; i++) Click(s.bet.betButtonComponent[0].buttonObj);
+
+                Assert.Equal("100", Shown(s.totalBet));   // the refused chip undoes the last one
+                Assert.Contains("Game Impl Receive Error : Insufficient Coins.", errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                host.Stop();
+            }
         }
     }
 }

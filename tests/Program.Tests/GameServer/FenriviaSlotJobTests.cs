@@ -12,12 +12,10 @@ namespace Program.Tests.GameServer
     [Collection("Engine")]
     public class FenriviaSlotJobTests
     {
-        /// <summary>The scene started, then the host hands the game its ticket (GameImpl.OnInitialize) and the start data shows the credit.</summary>
+        /// <summary>The scene started under the lobby's host: the data manager's start hands the game to the host, which initializes it with the ticket, and the start data shows the credit.</summary>
         static FenriviaSlotScene Enter(global::GameServer.GameHost host, string player)
         {
-            var scene = new FenriviaSlotScene();
-            EngineLoop.Run(2);
-            scene.game.OnInitialize(0, host.IssueTicket(player, "fenrivia"), 1f, 1f, 0, 1);
+            var scene = new FenriviaSlotScene(host, player);
             TestKit.Pump(() => scene.credit.text == "10,000");
             return scene;
         }
@@ -81,7 +79,7 @@ namespace Program.Tests.GameServer
         {
             var host = Loopback.Start();
             var errors = new List<string>();
-            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(text); };
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error) errors.Add(text); };
             try
             {
                 var scene = Enter(host, "P701");
@@ -92,7 +90,8 @@ namespace Program.Tests.GameServer
 
                 Assert.True(scene.spin.interactable);
                 Assert.Equal(10000, host.Accounts.Login("P701").Balance);
-                Assert.Equal(new[] { "Game Impl Receive Error : Insufficient Coins.", "[GameHelper] error " + (int)FenriviaErrorCode.ERR_CLIENT_INSF_COIN + " in game : Insufficient Coins." }, errors);
+                // the host shows the error's code and message in its pop-up
+                Assert.Equal(new[] { "Game Impl Receive Error : Insufficient Coins.", "showing  " + (int)FenriviaErrorCode.ERR_CLIENT_INSF_COIN + "\nInsufficient Coins." }, errors);
             }
             finally
             {

@@ -7,22 +7,21 @@ using UnityEngine.UI;
 
 namespace Program.Tests.TableArcade
 {
-    /// <summary>The Fenrivia socket slot's scene: data manager, controller, top bar, panel, 5 × 3 reels, lines and frames, sound; started.</summary>
+    /// <summary>The Fenrivia socket slot's scene: data manager, controller, top bar, panel, 5 × 3 reels, lines and frames, sound;
+    /// started under the lobby's host, which hands the game its ticket.</summary>
     class FenriviaSlotScene
     {
         public readonly SceneKit kit = new SceneKit("FenriviaSlotScene");
         public readonly SlotDataManager data;
         public readonly BaseReelMainView reels;
         public readonly BaseLineMainView lines;
-        public readonly GameImpl game;
         public readonly Button spin, maxBet;
         public readonly TextMeshProUGUI credit, win;
 
-        public FenriviaSlotScene()
+        public FenriviaSlotScene(global::GameServer.GameHost host, string player)
         {
-            var helper = kit.Add<DrataVik.StarterPack.SampleGameHelper>("GameMetadata");
-            helper.gameObject.tag = "GameMetadata";
-            game = kit.Add<GameImpl>("GameImpl");
+            SceneKit.Host(host, player, "fenrivia");
+            kit.Add<GameImpl>("GameImpl");
             data = kit.Add<SlotDataManager>("DataManager");
             var controller = kit.Add<BaseController>("Controller");
             TestKit.Set(controller, "loadingCanvas", kit.Child("Loading"));

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Program.Tests.TableArcade
 {
@@ -29,5 +30,16 @@ namespace Program.Tests.TableArcade
         public TextMeshProUGUI Text(string name, GameObject parent = null) => Add<TextMeshProUGUI>(name, parent);
 
         public void Start() => root.SetActive(true);
+
+        /// <summary>The lobby's host after a game login, before the game's scene loads: AdaptiveGameManager (the GameMetadata
+        /// object, kept across scenes) holding the ticket onto the game; its pop-ups in Resources, as the shell holds them.</summary>
+        public static Integrate.AdaptiveGameManager Host(global::GameServer.GameHost host, string player, string game)
+        {
+            LobbyNet.HostedGameTests.PutPopupParentInResources();
+            var lobby = new GameObject("AdaptiveGameManager").AddComponent<Integrate.AdaptiveGameManager>();
+            Object.DontDestroyOnLoad(lobby.gameObject);
+            lobby.LoginGameToken = host.IssueTicket(player, game);
+            return lobby;
+        }
     }
 }
