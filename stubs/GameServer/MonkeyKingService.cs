@@ -1,5 +1,7 @@
 // Stand-in for the game servers: the Monkey King arcade API (login, game, bet, result, betinfo: the statement). Each round draws
 // a random icon on the wheel and a side result (B, P, T); bets are taken from the balance and paid from the payout list.
+// Icons are numbered as the client numbers them: the character (1-4) then its colour (1-3), 11 to 43. The two bonus reels
+// stop on two different bonus icons (101-104): the stand-in plays no bonus battle.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,8 +12,9 @@ namespace GameServer
     public class MonkeyKingService : IHttpService
     {
         public const string ServicePath = "/MonkeyKing/";
-        const int Success = 200, BadToken = 401, NotEnoughCoins = 402, WrongRound = 403;
-        /// <summary>Icon → payout (the wheel holds each icon twice, 24 positions).</summary>
+        const int Success = 200, NotReady = 201, BadToken = 401, NotEnoughCoins = 402, WrongRound = 403;
+        /// <summary>The icons and their payouts; the wheel holds each icon twice, position p the icon p % 12.</summary>
+        static readonly int[] Icons = { 11, 12, 13, 21, 22, 23, 31, 32, 33, 41, 42, 43 };
         static readonly int[] Payouts = { 2, 3, 4, 5, 6, 8, 10, 12, 15, 20, 25, 40 };
         static readonly string[] Sides = { "B", "P", "T" };
         static readonly int[] SidePayouts = { 2, 2, 8 };
@@ -23,6 +26,7 @@ namespace GameServer
             public Dictionary<int, int> IconBets = new Dictionary<int, int>();
             public Dictionary<string, int> SideBets = new Dictionary<string, int>();
             public JObject Result;
+            public DateTime ResultTime;
             public readonly List<JObject> History = new List<JObject>();
             public readonly List<JObject> Statement = new List<JObject>();
         }
@@ -69,9 +73,11 @@ namespace GameServer
             return Reply(Success, token, new JObject { ["PlayerName"] = account.Name, ["Balance"] = (long)account.Balance, ["Currency"] = "MYR", ["ExchangeRate"] = "1" });
         }
 
-        /// <summary>The open round: its number, the time left to bet, the payouts and the last results.</summary>
+        /// <summary>The open round: its number, the time left to bet, the payouts and the last results. While the last result is
+        /// shown (BetSeconds after it was drawn) the next round is not open yet: "not ready", and the client asks again.</summary>
         JObject Game(Player player, int token)
         {
+            if (player.Result != null && (DateTime.UtcNow - player.ResultTime).TotalSeconds < BetSeconds) return Reply(NotReady, token, null);
             if (player.RoundId == 0 || player.Result != null)
             {
                 player.RoundId = nextRound++;
@@ -82,7 +88,7 @@ namespace GameServer
             return Reply(Success, token, new JObject
             {
                 ["RoundID"] = player.RoundId, ["RemainTime"] = BetSeconds, ["BetEndTime"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + BetSeconds,
-                ["PayoutList"] = new JArray(Payouts.Select((payout, icon) => new JObject { ["Icon"] = icon, ["Value"] = 0, ["Payout"] = payout })),
+                ["PayoutList"] = new JArray(Payouts.Select((payout, i) => new JObject { ["Icon"] = Icons[i], ["Value"] = 0, ["Payout"] = payout })),
                 ["SideBet"] = new JArray(Sides.Select((side, i) => new JObject { ["Type"] = side, ["Value"] = 0, ["Payout"] = SidePayouts[i] })),
                 ["HistoryList"] = new JArray(player.History)
             });
@@ -92,7 +98,7 @@ namespace GameServer
         JObject Bet(Player player, int token, JObject body)
         {
             if ((int?)body["RoundID"] != player.RoundId || player.Result != null) return Reply(WrongRound, token, null);
-            var icons = (body["BetIcon"] as JArray ?? new JArray()).Select(b => ((int)b["Icon"], (int)b["Value"])).Where(b => b.Item2 > 0 && b.Item1 >= 0 && b.Item1 < Payouts.Length).ToList();
+            var icons = (body["BetIcon"] as JArray ?? new JArray()).Select(b => ((int)b["Icon"], (int)b["Value"])).Where(b => b.Item2 > 0 && Array.IndexOf(Icons, b.Item1) >= 0).ToList();
             var sides = (body["SideBet"] as JArray ?? new JArray()).Select(b => ((string)b["Type"], (int)b["Value"])).Where(b => b.Item2 > 0 && Array.IndexOf(Sides, b.Item1) >= 0).ToList();
             int total = icons.Sum(b => b.Item2) + sides.Sum(b => b.Item2);
             if (!player.Account.Bet(total)) return Reply(NotEnoughCoins, token, new JObject { ["Balance"] = (long)player.Account.Balance });
@@ -106,10 +112,11 @@ namespace GameServer
         {
             if (roundId != player.RoundId) return Reply(WrongRound, token, null);
             if (player.Result != null) return player.Result;
-            int position = random.Next(Payouts.Length * 2);
-            int icon = position % Payouts.Length;
+            int position = random.Next(Icons.Length * 2);
+            int icon = Icons[position % Icons.Length];
             int side = random.Next(10) == 0 ? 2 : random.Next(2);
-            int iconWin = player.IconBets.GetValueOrDefault(icon) * Payouts[icon];
+            int bonus = 101 + random.Next(4), otherBonus = 101 + (bonus - 101 + 1 + random.Next(3)) % 4;
+            int iconWin = player.IconBets.GetValueOrDefault(icon) * Payouts[position % Icons.Length];
             int sideWin = player.SideBets.GetValueOrDefault(Sides[side]) * SidePayouts[side];
             int bet = player.IconBets.Values.Sum() + player.SideBets.Values.Sum();
             double balance = player.Account.Settle(bet, iconWin + sideWin);
@@ -119,13 +126,14 @@ namespace GameServer
                 player.Statement.Insert(0, new JObject
                 {
                     ["BetDateTime"] = DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss"), ["BetID"] = player.RoundId.ToString(), ["TotalBet"] = bet,
-                    ["TotalWin"] = iconWin + sideWin, ["Icon"] = icon, ["SideBet"] = Sides[side], ["BonusType"] = 0, ["IconPayout"] = Payouts[icon]
+                    ["TotalWin"] = iconWin + sideWin, ["Icon"] = icon, ["SideBet"] = Sides[side], ["BonusType"] = 0, ["IconPayout"] = Payouts[position % Icons.Length]
                 });
+            player.ResultTime = DateTime.UtcNow;
             player.Result = Reply(Success, token, new JObject
             {
                 ["IconList"] = new JArray(new JObject { ["Icon"] = icon, ["Position"] = position }),
                 ["PlayerWin"] = new JArray(new JObject { ["Icon"] = icon, ["Win"] = iconWin }),
-                ["SideBet"] = Sides[side], ["PlayerSideBet"] = sideWin, ["BonusIcon"] = new JArray(), ["BonusType"] = 0, ["BonusWin"] = 0,
+                ["SideBet"] = Sides[side], ["PlayerSideBet"] = sideWin, ["BonusIcon"] = new JArray(bonus, otherBonus), ["BonusType"] = 0, ["BonusWin"] = 0,
                 ["Balance"] = (long)balance
             });
             return player.Result;

@@ -1,57 +1,76 @@
-using System.Collections.Generic;
-using AdaptiveGameManager = Integrate.AdaptiveGameManager;
+using System.Linq;
+using Program.Tests.TableArcade;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using ValbeTia.Arcade.MonkeyKing;
 using Xunit;
 
 namespace Program.Tests.GameServer
 {
-    /// <summary>A Monkey King round against the stand-in's arcade API, through MonkeyKingGameController and its connectors.</summary>
+    /// <summary>A Monkey King round against the stand-in's arcade API, from the game's scene under the lobby's host and its bet panel.</summary>
     [Collection("Engine")]
     public class MonkeyKingJobTests
     {
+        static void Click(GameObject go) => ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+
+        static string Shown(GameObject go) => go.GetComponent<Text>().text;
+
+        /// <summary>The service opens the next round some seconds (its bet time, 3) after a result, so the test runs that long.</summary>
         [Fact]
-        public void AMonkeyKingRoundLogsInTakesTheBetAndPaysTheDrawnIcon()
+        public void ARoundBetOnAnIconAndASideStopsTheWheelOnTheServersIconAndPaysItToTheBalanceAndStatement()
         {
-            var host = Loopback.Start(betSeconds: 1);
+            var host = Loopback.Start(betSeconds: 3);
+            var exceptions = new System.Collections.Generic.List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Exception) exceptions.Add(text + trace); };
+            Application.logMessageReceived += log;
             try
             {
-                // the lobby's launch hands the game its service and ticket
-                AdaptiveGameManager.Instance.LoginGameUrl = host.Http.Url + global::GameServer.MonkeyKingService.ServicePath;
-                AdaptiveGameManager.Instance.LoginGameToken = host.IssueTicket("P700", "monkeyking");
+                // the lobby's launch leaves the game's service and ticket with the host
+                SceneKit.Host(host, "P700", "monkeyking").LoginGameUrl = host.Http.Url + global::GameServer.MonkeyKingService.ServicePath;
+                var scene = new MonkeyKingScene();
+                scene.kit.Start();
+                MonkeyKingBetPanelManager bet = scene.bet;
+                BetObject icon = scene.bets[5], player = scene.bets[14];   // icon 23, side P
+                TestKit.Pump(() => icon.PayTxt().text != "");
+                int payout = int.Parse(icon.PayTxt().text);
+                Assert.Equal("2", player.PayTxt().text);
+                Assert.Equal("10,000", Shown(bet.playerBalance));
 
-                var states = new List<MonkeyKingGameState>();
-                var go = new GameObject("MonkeyKing");
-                go.SetActive(false);
-                var game = go.AddComponent<MonkeyKingGameController>();
-                // the scene's serialized game data: its lists are there, empty
-                game.gameData = new GameData
-                {
-                    payoutList = new List<GameData.BetIconData>(), sideBetList = new List<GameData.SideBetData>(), historyList = new List<GameData.HistoryData>(),
-                    resultIconList = new List<GameData.ResultIconListData>(), resultPlayerWin = new List<GameData.ResultPlayerWinData>(), resultBonusIcon = new int[0],
-                };
-                game.onStateChanged += (state, data) => states.Add(state);
-                game.onTimerTick += second => { };
-                double betBalance = -1;
-                game.onBetSuccess += balance => betBalance = balance;
-                go.SetActive(true);
+                Click(bet.unitBet);   // the unit bet: 10 → 100
+                Click(icon.transform.Find("BetBaseBtn").gameObject);
+                Click(player.transform.Find("BetBaseBtn").gameObject);
+                Assert.Equal("200", Shown(bet.betTextObject));
+                Click(bet.comfirmBetBtn);
+                TestKit.Pump(() => Shown(bet.playerBalance) == "9,800");
 
-                TestKit.Pump(() => states.Contains(MonkeyKingGameState.Ready));
-                Assert.Equal(10000, game.gameData.balance);
-                Assert.Equal(12, game.gameData.payoutList.Count);
-                int icon = 4;
-                game.PlaceBet(new List<GameData.BetIconData> { new GameData.BetIconData(icon, 100) }, new List<GameData.SideBetData>());
-                TestKit.Pump(() => betBalance >= 0);
-                Assert.Equal(9900, betBalance);
+                // the bet time runs out, the wheel stops on the server's icon, the result panel shows it with its pay rate
+                GameObject shown = scene.result.currentResultPanel;
+                TestKit.Pump(() => shown.GetComponent<CanvasGroup>().alpha == 1, 10000);
+                GameData data = scene.game.gameData;
+                GameData.ResultIconListData drawn = data.resultIconList[0];
+                var stop = scene.roulette._rouletteGameCharacters[drawn.Position].GetComponent<MonkeyKingRingObject>();
+                Assert.True(stop.isNonDimmable);
+                Assert.Equal(drawn.Icon, stop.ringID);
+                Assert.Equal(data.GetPayoutForIcon(drawn.Icon).ToString(), Shown(scene.result.framePayText[0]));
 
-                TestKit.Pump(() => states.Contains(MonkeyKingGameState.Result), 10000);
-                GameData.ResultPlayerWinData win = game.gameData.resultPlayerWin[0];
-                int drawn = game.gameData.resultIconList[0].Icon;
-                Assert.Equal(drawn == icon ? 100 * game.gameData.payoutList[icon].Payout : 0, win.Win);
-                Assert.Equal(9900 + win.Win, game.gameData.balance);
-                Assert.Equal(game.gameData.balance, host.Accounts.Login("P700").Balance);
+                // the win on the bet panel, then counted into the balance, as the server paid it; the next round's statement holds the round
+                int win = (drawn.Icon == 23 ? 100 * payout : 0) + (data.resultSideBet == "P" ? 200 : 0);
+                TestKit.Pump(() => shown.GetComponent<CanvasGroup>().alpha == 0, 10000);
+                Assert.Equal(win.ToString("###,###,##0"), Shown(bet.winObject));
+                Assert.Equal(9800 + win, host.Accounts.Login("P700").Balance);
+                TestKit.Pump(() => Shown(bet.playerBalance) == (9800 + win).ToString("###,###,###,##0"));
+                Transform rows = scene.view.statementDataContainer.transform;
+                TestKit.Pump(() => rows.childCount == 1, 10000);
+                var row = rows.GetChild(0).GetComponent<MonkeyKingStatementObject>();
+                Assert.Equal(("200", win.ToString()), (row.txtTotalBet.text, row.txtTotalWin.text));
+                Assert.True(exceptions.Count == 0, string.Join("\n====\n", exceptions));
             }
-            finally { host.Stop(); }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                host.Stop();
+            }
         }
     }
 }
