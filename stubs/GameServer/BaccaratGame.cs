@@ -147,9 +147,9 @@ namespace GameServer
             if (bet > 0)
                 table.BetHistory.Add(new JArray(round.ToString(), Now(), bet, (int)Math.Round(payout - bet), (int)balance, table.Bets[Banker], winLose[Banker],
                     table.Bets[Player], winLose[Player], table.Bets[Tie], winLose[Tie], table.Bets[PlayerPair], winLose[PlayerPair], table.Bets[BankerPair],
-                    winLose[BankerPair], new JArray(banker), new JArray(player), table.TableId.ToString()));
+                    winLose[BankerPair], new JArray(banker.Select(Code)), new JArray(player.Select(Code)), table.TableId.ToString()));
 
-            var hand = new JArray(new JArray(banker.Select(c => c.ToString())), new JArray(player.Select(c => c.ToString())), new JArray(outcome),
+            var hand = new JArray(new JArray(banker.Select(Code)), new JArray(player.Select(Code)), new JArray(outcome),
                 new JArray(b, p), new JArray(new JArray(player), new JArray(banker)));
             var results = new JArray { new JArray(session.Account.Id, 1, 0, new JArray(winLose.Concat(new[] { (int)payout, (int)Math.Round(payout - bet) })), (int)balance) };
             session.Send(2, 9, new JArray(hand, results, (int)payout));
@@ -183,6 +183,8 @@ namespace GameServer
 
         /// <summary>A card 0..51: rank 1 (ace) to 13 (king) is card % 13 + 1, the suit card / 13.</summary>
         static int Rank(int card) => card % 13 + 1;
+        /// <summary>A card as the client names it: its rank (A, 2-9, T, J, Q, K), then its suit (S, H, C, D).</summary>
+        static string Code(int card) => "A23456789TJQK"[card % 13].ToString() + "SHCD"[card / 13];
         static int Value(int card) => Rank(card) >= 10 ? 0 : Rank(card);
         static int Points(List<int> hand) => hand.Sum(Value) % 10;
         static string Now() => DateTime.UtcNow.ToString("yyyy-MM-dd HH:mm:ss");
