@@ -15,7 +15,6 @@ namespace GameServer
     /// <summary>One HTTP request as a service sees it: the path's last part, the query and the JSON body.</summary>
     public class HttpCall
     {
-        public string Method;
         public string Path;
         public string Name;
         public System.Collections.Specialized.NameValueCollection Query;
@@ -80,7 +79,6 @@ namespace GameServer
                 string path = context.Request.Url.AbsolutePath;
                 var call = new HttpCall
                 {
-                    Method = context.Request.HttpMethod,
                     Path = path,
                     Name = path.Substring(path.LastIndexOf('/') + 1),
                     Query = context.Request.QueryString,

@@ -78,7 +78,6 @@ public static class LeanTween
         Add(rectTrans.gameObject, time, () => rectTrans.anchoredPosition3D, v => rectTrans.anchoredPosition3D = v, to);
     public static LTDescr moveX(GameObject gameObject, float to, float time) => Axis(gameObject, 0, to, time, false);
     public static LTDescr moveY(GameObject gameObject, float to, float time) => Axis(gameObject, 1, to, time, false);
-    public static LTDescr moveZ(GameObject gameObject, float to, float time) => Axis(gameObject, 2, to, time, false);
     public static LTDescr moveLocal(GameObject gameObject, Vector3 to, float time)
     {
         Transform t = gameObject.transform;
@@ -86,7 +85,6 @@ public static class LeanTween
     }
     public static LTDescr moveLocalX(GameObject gameObject, float to, float time) => Axis(gameObject, 0, to, time, true);
     public static LTDescr moveLocalY(GameObject gameObject, float to, float time) => Axis(gameObject, 1, to, time, true);
-    public static LTDescr moveLocalZ(GameObject gameObject, float to, float time) => Axis(gameObject, 2, to, time, true);
     public static LTDescr moveX(RectTransform rectTrans, float to, float time) => Anchored(rectTrans, 0, to, time);
     public static LTDescr moveY(RectTransform rectTrans, float to, float time) => Anchored(rectTrans, 1, to, time);
 
@@ -114,9 +112,7 @@ public static class LeanTween
         return Add(gameObject, time, () => t.localScale, v => t.localScale = v, to);
     }
     public static LTDescr scale(RectTransform rectTrans, Vector3 to, float time) => scale(rectTrans.gameObject, to, time);
-    public static LTDescr scaleX(GameObject gameObject, float to, float time) => ScaleAxis(gameObject, 0, to, time);
     public static LTDescr scaleY(GameObject gameObject, float to, float time) => ScaleAxis(gameObject, 1, to, time);
-    public static LTDescr scaleZ(GameObject gameObject, float to, float time) => ScaleAxis(gameObject, 2, to, time);
 
     static LTDescr ScaleAxis(GameObject gameObject, int axis, float to, float time)
     {

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Shader : Object
     {
         public static Shader Find(string name) => new Shader { name = name };
-        public static int PropertyToID(string name) => name.GetHashCode();
     }
 
     public class Material : Object
@@ -18,10 +17,7 @@ namespace UnityEngine
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
         public Vector2 mainTextureOffset { get; set; }
-        public Vector2 mainTextureScale { get; set; } = Vector2.one;
-        public int renderQueue { get; set; } = 2000;
         T Get<T>(string n, T d) => properties.TryGetValue(n, out object v) && v is T t ? t : d;
-        public bool HasProperty(string n) => properties.ContainsKey(n);
         public Color GetColor(string n) => Get(n, Color.white);
         public void SetColor(string n, Color c) => properties[n] = c;
         public float GetFloat(string n) => Get(n, 0f);
@@ -33,9 +29,6 @@ namespace UnityEngine
         public void SetTexture(string n, Texture t) => properties[n] = t;
         public Vector4 GetVector(string n) => Get(n, Vector4.zero);
         public void SetVector(string n, Vector4 v) => properties[n] = v;
-        public void EnableKeyword(string k) => properties["#" + k] = true;
-        public void DisableKeyword(string k) => properties.Remove("#" + k);
-        public bool IsKeywordEnabled(string k) => properties.ContainsKey("#" + k);
         public void SetTextureOffset(string n, Vector2 offset) { if (n == "_MainTex") mainTextureOffset = offset; else properties[n + "_Offset"] = offset; }
         public Vector2 GetTextureOffset(string n) => n == "_MainTex" ? mainTextureOffset : Get(n + "_Offset", Vector2.zero);
     }

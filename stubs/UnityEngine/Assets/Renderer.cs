@@ -7,7 +7,6 @@ namespace UnityEngine
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
         public Material material { get => material0 ?? (material0 = new Material((Shader)null)); set => material0 = value; }
-        public Material sharedMaterial { get => material; set => material = value; }
         public Material[] materials { get => new[] { material }; set => material0 = value != null && value.Length > 0 ? value[0] : null; }
         public Material[] sharedMaterials { get => materials; set => materials = value; }
         public int sortingOrder { get; set; }
@@ -16,17 +15,14 @@ namespace UnityEngine
         public Bounds bounds => new Bounds(transform.position, Vector3.zero);
     }
 
-    public enum SpriteDrawMode { Simple, Sliced, Tiled }
     public enum SpriteMaskInteraction { None, VisibleInsideMask, VisibleOutsideMask }
 
     public sealed class SpriteRenderer : Renderer
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
         public bool flipY { get; set; }
         public Vector2 size { get; set; } = Vector2.one;
-        public SpriteDrawMode drawMode { get; set; }
         public SpriteMaskInteraction maskInteraction { get; set; }
     }
 

@@ -1,6 +1,4 @@
-// Stand-in for Unity's Texture, Texture2D and RenderTexture: they keep their size and pixels; nothing is drawn.
-using System;
-
+// Stand-in for Unity's Texture, Texture2D and RenderTexture: they keep their size; nothing is drawn.
 namespace UnityEngine
 {
     public class Texture : Object
@@ -17,21 +15,13 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color[] pixels;
-        public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); for (int i = 0; i < t.pixels.Length; i++) t.pixels[i] = Color.white; return t; } }
-        public static Texture2D blackTexture => new Texture2D(4, 4);
-        public Color GetPixel(int x, int y) => pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)];
-        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
-        public Color[] GetPixels() => (Color[])pixels.Clone();
-        public void SetPixels(Color[] colors) => Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public bool LoadImage(byte[] data) => data != null && data.Length > 0;
-        public byte[] EncodeToPNG() => new byte[0];
         public byte[] EncodeToJPG() => new byte[0];
-        public void Resize(int w, int h) { width = w; height = h; pixels = new Color[w * h]; }
+        public void Resize(int w, int h) { width = w; height = h; }
         public void ReadPixels(Rect source, int destX, int destY) { }
     }
 

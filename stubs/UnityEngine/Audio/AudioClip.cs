@@ -11,9 +11,6 @@ namespace UnityEngine
         public int frequency { get; private set; } = 44100;
         public int channels { get; private set; } = 1;
         public float length => frequency > 0 ? (float)samples / frequency : 0f;
-        public AudioDataLoadState loadState => AudioDataLoadState.Loaded;
-        public bool preloadAudioData => true;
-        public bool loadInBackground => false;
 
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
@@ -23,8 +20,6 @@ namespace UnityEngine
             return clip;
         }
 
-        public bool LoadAudioData() => true;
-        public bool UnloadAudioData() => true;
         public bool GetData(float[] buffer, int offsetSamples)
         {
             int start = offsetSamples * channels;
@@ -40,6 +35,4 @@ namespace UnityEngine
             return true;
         }
     }
-
-    public enum AudioDataLoadState { Unloaded, Loading, Loaded, Failed }
 }

@@ -19,10 +19,7 @@ namespace UnityEngine
         public bool playOnAwake { get; set; } = true;
         public int priority { get; set; } = 128;
         public float spatialBlend { get; set; }
-        public float panStereo { get; set; }
         public bool ignoreListenerVolume { get; set; }
-        public bool ignoreListenerPause { get; set; }
-        public bool bypassEffects { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         public float pitch
@@ -60,12 +57,10 @@ namespace UnityEngine
         {
             playing = true; paused = false; offset = -delay; startTime = Now; scheduledEnd = double.PositiveInfinity;
         }
-        public void PlayScheduled(double time) => PlayDelayed((float)(time - AudioSettings.dspTime));
         public void Stop() { playing = false; paused = false; offset = 0f; }
         /// <summary>The clip stops when the audio clock (AudioSettings.dspTime) reaches the time.</summary>
         public void SetScheduledEndTime(double time) => scheduledEnd = time;
         public void Pause() { if (playing && !paused) { pausedAt = Elapsed; paused = true; } }
-        public void UnPause() { if (paused) { paused = false; offset = pausedAt; startTime = Now; } }
         public void PlayOneShot(AudioClip clip) { }
         public void PlayOneShot(AudioClip clip, float volumeScale) { }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
@@ -75,6 +70,5 @@ namespace UnityEngine
     public static class AudioSettings
     {
         public static double dspTime => Time.unscaledTime;
-        public static int outputSampleRate => 44100;
     }
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
         public Transform transform => transformValue;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool isStatic { get; set; }
         public GameObject gameObject => this;
         public Scene scene => SceneManager.GetActiveScene();
         public bool activeSelf => activeSelfValue;
@@ -47,7 +46,6 @@ namespace UnityEngine
             bool isActive = activeInHierarchy;
             if (wasActive != isActive) EngineLoop.ActiveChanged(this, isActive);
         }
-        [Obsolete] public void SetActiveRecursively(bool state) => SetActive(state);
 
         public Component AddComponent(Type componentType)
         {
@@ -143,7 +141,6 @@ namespace UnityEngine
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag) => EngineLoop.AllGameObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         public static GameObject[] FindGameObjectsWithTag(string tag) => EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
-        public static GameObject CreatePrimitive(PrimitiveType type) => new GameObject(type.ToString());
 
         // Like the engine, a script with no parameterless constructor is still created: its base's constructor runs.
         internal static object CreateComponent(Type type)
@@ -159,5 +156,4 @@ namespace UnityEngine
     }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 }

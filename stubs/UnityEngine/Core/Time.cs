@@ -9,16 +9,11 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static double realtimeSinceStartupAsDouble => unscaledTime;
         public static float timeSinceLevelLoad => time - levelLoadTime;
         public static float fixedTime => time;
         public static float fixedDeltaTime { get; set; } = EngineLoop.FrameTime;
-        public static float fixedUnscaledDeltaTime => EngineLoop.FrameTime;
-        public static float smoothDeltaTime => deltaTime;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get; private set; }
         public static float timeScale { get => scale; set => scale = value < 0f ? 0f : value; }
-        public static double timeAsDouble => time;
         static float levelLoadTime;
 
         internal static void Advance(float dt)

@@ -22,7 +22,6 @@ namespace UnityEngine
         Settings settings = new Settings();
         bool playing, paused;
         float startTime, offset, pausedAt, stopTime = float.NegativeInfinity;
-        int emitted;
 
         public MainModule main => new MainModule(settings);
         public EmissionModule emission => new EmissionModule(settings);
@@ -35,10 +34,7 @@ namespace UnityEngine
         /// <summary>Seconds into the current cycle.</summary>
         public float time { get => settings.loop && settings.duration > 0f ? Elapsed % settings.duration : Mathf.Min(Elapsed, settings.duration); set { offset = value; startTime = Time.time; pausedAt = value; } }
         public bool isPlaying => playing && !paused && (settings.loop || Elapsed < settings.duration + Lifetime);
-        public bool isEmitting => playing && !paused && settings.emissionEnabled && (settings.loop || Elapsed < settings.duration);
-        public bool isPaused => paused;
         public bool isStopped => !paused && !isPlaying && (Time.time - stopTime) * settings.simulationSpeed >= Lifetime;
-        public int particleCount => isPlaying || paused ? Mathf.Min(settings.maxParticles, Mathf.CeilToInt(settings.rateOverTime * Mathf.Min(Elapsed, Lifetime)) + emitted) : emitted;
 
         [System.Obsolete] public Color startColor { get => settings.startColor.color; set => settings.startColor = value; }
         [System.Obsolete] public float startSize { get => settings.startSize.constant; set => settings.startSize = value; }
@@ -46,8 +42,6 @@ namespace UnityEngine
         [System.Obsolete] public float startLifetime { get => settings.startLifetime.constant; set => settings.startLifetime = value; }
         [System.Obsolete] public float duration => settings.duration;
         [System.Obsolete] public bool loop { get => settings.loop; set => settings.loop = value; }
-        [System.Obsolete] public float playbackSpeed { get => settings.simulationSpeed; set => settings.simulationSpeed = value; }
-        [System.Obsolete] public bool enableEmission { get => settings.emissionEnabled; set => settings.emissionEnabled = value; }
 
         ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 
@@ -68,7 +62,6 @@ namespace UnityEngine
             {
                 bool clear = stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear;
                 if (p.playing) p.stopTime = clear ? float.NegativeInfinity : Time.time;
-                if (clear) p.emitted = 0;
                 p.playing = false; p.paused = false;
             }
         }
@@ -78,10 +71,9 @@ namespace UnityEngine
             foreach (ParticleSystem p in Systems(withChildren)) if (p.playing && !p.paused) { p.pausedAt = p.Elapsed; p.paused = true; }
         }
         public void Clear() => Clear(true);
-        public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.emitted = 0; p.stopTime = float.NegativeInfinity; } }
+        public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) { p.stopTime = float.NegativeInfinity; } }
         public bool IsAlive() => IsAlive(true);
         public bool IsAlive(bool withChildren) => Systems(withChildren).Any(p => !p.isStopped);
-        public void Emit(int count) => emitted += count;
         public void Simulate(float t) => Simulate(t, true, true);
         public void Simulate(float t, bool withChildren) => Simulate(t, withChildren, true);
         /// <summary>Advances the system by t seconds and leaves it paused there.</summary>

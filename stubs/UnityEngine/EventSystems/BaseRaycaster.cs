@@ -9,7 +9,6 @@ namespace UnityEngine.EventSystems
         public abstract void Raycast(PointerEventData eventData, List<RaycastResult> resultAppendList);
         public abstract Camera eventCamera { get; }
         public virtual int sortOrderPriority => int.MinValue;
-        public virtual int renderOrderPriority => int.MinValue;
         protected override void OnEnable() { base.OnEnable(); all.Add(this); }
         protected override void OnDisable() { all.Remove(this); base.OnDisable(); }
     }

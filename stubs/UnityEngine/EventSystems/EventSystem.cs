@@ -24,9 +24,6 @@ namespace UnityEngine.EventSystems
         /// <summary>The active event system if there is one, without making one.</summary>
         internal static EventSystem existing => currentValue != null ? currentValue : systems.Find(s => s != null);
 
-        public GameObject firstSelectedGameObject { get; set; }
-        public bool sendNavigationEvents { get; set; } = true;
-        public int pixelDragThreshold { get; set; } = 10;
         public GameObject currentSelectedGameObject => selected;
         public bool alreadySelecting => selecting;
         public bool isFocused => true;

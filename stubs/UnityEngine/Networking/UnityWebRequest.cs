@@ -38,11 +38,9 @@ namespace UnityEngine.Networking
         public bool isNetworkError => result == Result.ConnectionError;
         public bool isHttpError => result == Result.ProtocolError;
         public float downloadProgress => isDone ? 1f : 0f;
-        public float uploadProgress => isDone ? 1f : 0f;
 
         public void SetRequestHeader(string name, string value) => requestHeaders[name] = value;
         public string GetRequestHeader(string name) => requestHeaders.TryGetValue(name, out string v) ? v : null;
-        public string GetResponseHeader(string name) => responseHeaders != null && responseHeaders.TryGetValue(name, out string v) ? v : null;
         public Dictionary<string, string> GetResponseHeaders() => responseHeaders;
 
         public UnityWebRequestAsyncOperation SendWebRequest()
@@ -96,7 +94,6 @@ namespace UnityEngine.Networking
             op.isDone = true;
         }
 
-        public void Abort() { }
         public void Dispose() { downloadHandler?.Dispose(); uploadHandler?.Dispose(); }
 
         public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }

@@ -50,7 +50,6 @@ namespace UnityEngine
         }
         public void Dispose() => request.Dispose();
 
-        public static string EscapeURL(string s) => WebUtility.UrlEncode(s);
         public static string UnEscapeURL(string s) => WebUtility.UrlDecode(s);
     }
 }

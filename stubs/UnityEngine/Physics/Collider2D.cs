@@ -8,8 +8,6 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public bool usedByEffector { get; set; }
-        public float density { get; set; } = 1f;
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         public Bounds bounds
         {
@@ -43,14 +41,12 @@ namespace UnityEngine
             Bounds b = bounds;
             return point.x >= b.min.x && point.x <= b.max.x && point.y >= b.min.y && point.y <= b.max.y;
         }
-        public bool IsTouching(Collider2D collider) => collider != null && collider != this && Live && collider.Live && Overlaps2D(collider);
     }
 
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size { get; set; } = Vector2.one;
         public float edgeRadius { get; set; }
-        public bool autoTiling { get; set; }
         internal override Vector3[] LocalCorners() => Box(offset, size + Vector2.one * (2f * edgeRadius));
     }
 
@@ -71,7 +67,6 @@ namespace UnityEngine
     {
         Vector2[] pointsValue = Box(Vector2.zero, Vector2.one).Select(v => (Vector2)v).ToArray();
         public Vector2[] points { get => pointsValue; set => pointsValue = value ?? new Vector2[0]; }
-        public int pathCount => 1;
         internal override Vector3[] LocalCorners() => pointsValue.Length == 0 ? Box(offset, Vector2.zero) : pointsValue.Select(p => (Vector3)(p + offset)).ToArray();
     }
 

@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
         public static Vector2 gravity { get; set; } = new Vector2(0f, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
@@ -68,15 +67,6 @@ namespace UnityEngine
                 return dx * dx + dy * dy <= radius * radius;
             }).ToArray();
 
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) => OverlapBoxAll(point, size, angle, layerMask).FirstOrDefault();
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers) => OverlapAreaAll(point - size * 0.5f, point + size * 0.5f, layerMask);
-        public static Collider2D OverlapArea(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers) => OverlapAreaAll(pointA, pointB, layerMask).FirstOrDefault();
-        public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int layerMask = DefaultRaycastLayers)
-        {
-            Vector2 mn = Vector2.Min(pointA, pointB), mx = Vector2.Max(pointA, pointB);
-            return Colliders(layerMask).Where(c => { Bounds b = c.bounds; return b.min.x <= mx.x && b.max.x >= mn.x && b.min.y <= mx.y && b.max.y >= mn.y; }).ToArray();
-        }
-
         /// <summary>One physics step of the frame loop: moves the bodies, then sends the contact messages.</summary>
         internal static void Step(float dt)
         {
@@ -127,7 +117,6 @@ namespace UnityEngine
         public Vector2 normal { get; }
         public float distance { get; }
         public float fraction { get; }
-        public Vector2 centroid => point;
         public Transform transform => collider != null ? collider.transform : null;
         public Rigidbody2D rigidbody => collider != null ? collider.attachedRigidbody : null;
         public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
@@ -145,13 +134,9 @@ namespace UnityEngine
         public Collider2D collider { get; }
         public Collider2D otherCollider { get; }
         public Rigidbody2D rigidbody => collider.attachedRigidbody;
-        public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Vector2 relativeVelocity => (rigidbody != null ? rigidbody.velocity : Vector2.zero) - (otherRigidbody != null ? otherRigidbody.velocity : Vector2.zero);
         public ContactPoint2D[] contacts { get; }
-        public int contactCount => contacts.Length;
-        public ContactPoint2D GetContact(int index) => contacts[index];
     }
 
     public struct ContactPoint2D

@@ -9,7 +9,6 @@ namespace UnityEngine
         public float mass { get; set; } = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
-        public bool useGravity { get; set; } = true;
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 position { get => transform.position; set => transform.position = value; }
@@ -39,7 +38,6 @@ namespace UnityEngine
         public bool simulated { get; set; } = true;
         public bool freezeRotation { get; set; }
         public RigidbodyConstraints2D constraints { get; set; }
-        public bool IsSleeping() => sleeping;
         bool sleeping;
         public Vector2 position { get => transform.position; set => MovePosition(value); }
         public float rotation { get => transform.eulerAngles.z; set => MoveRotation(value); }

@@ -32,7 +32,6 @@ namespace UnityEngine
         public static ResourceRequest LoadAsync<T>(string path) where T : Object => new ResourceRequest(Find(path, typeof(T)));
         public static ResourceRequest LoadAsync(string path, Type type) => new ResourceRequest(Find(path, type));
         public static T[] FindObjectsOfTypeAll<T>() where T : Object => Object.FindObjectsOfType<T>(true);
-        public static void UnloadAsset(Object assetToUnload) { }
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
     }
 

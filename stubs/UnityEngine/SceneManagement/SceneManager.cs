@@ -11,11 +11,8 @@ namespace UnityEngine.SceneManagement
         internal int handle;
         public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool isLoaded => true;
         public bool IsValid() => name != null;
         public string path => "Assets/Scenes/" + name + ".unity";
-        public int rootCount => GetRootGameObjects().Length;
-        public GameObject[] GetRootGameObjects() => EngineLoop.AllGameObjects().Where(g => g.transform.parent == null).ToArray();
         public static bool operator ==(Scene a, Scene b) => a.handle == b.handle;
         public static bool operator !=(Scene a, Scene b) => a.handle != b.handle;
         public override bool Equals(object o) => o is Scene s && s == this;
@@ -28,15 +25,11 @@ namespace UnityEngine.SceneManagement
     {
         static Scene active = new Scene { handle = 1, name = "Main", buildIndex = 0 };
         static int nextHandle = 2;
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 1;
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
         public static event UnityAction<Scene, Scene> activeSceneChanged;
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneByName(string name) => active.name == name ? active : default;
-        public static Scene GetSceneAt(int index) => active;
-        public static bool SetActiveScene(Scene scene) => scene == active;
 
         public static void LoadScene(int sceneBuildIndex) => LoadScene("Scene" + sceneBuildIndex);
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);

@@ -7,27 +7,19 @@ namespace UnityEngine
 
     public sealed class Canvas : Behaviour
     {
-        public delegate void WillRenderCanvases();
-        public static event WillRenderCanvases willRenderCanvases;
-        public static void ForceUpdateCanvases() => willRenderCanvases?.Invoke();
-
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
         public string sortingLayerName { get; set; } = "Default";
         public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
-        public float planeDistance { get; set; } = 100f;
         public float scaleFactor { get; set; } = 1f;
         public float referencePixelsPerUnit { get; set; } = 100f;
-        public int targetDisplay { get; set; }
         public Canvas rootCanvas
         {
             get { Canvas root = this; for (Transform t = transform.parent; t != null; t = t.parent) { Canvas c = t.GetComponent<Canvas>(); if (c != null) root = c; } return root; }
         }
         public bool isRootCanvas => rootCanvas == this;
-        public int renderOrder => sortingOrder;
         public Rect pixelRect => new Rect(0f, 0f, Screen.width, Screen.height);
     }
 
@@ -58,22 +50,11 @@ namespace UnityEngine
         Color color = Color.white;
         float alpha = 1f;
         readonly List<Material> materials = new List<Material>();
-        public bool cull { get; set; }
-        public bool cullTransparentMesh { get; set; }
-        public bool hasMoved => false;
-        public int absoluteDepth => 0;
         public int materialCount { get => materials.Count; set { while (materials.Count < value) materials.Add(null); if (materials.Count > value) materials.RemoveRange(value, materials.Count - value); } }
         public Color GetColor() => color;
         public void SetColor(Color c) => color = c;
         public float GetAlpha() => alpha;
         public void SetAlpha(float a) => alpha = a;
-        public float GetInheritedAlpha()
-        {
-            float a = alpha;
-            for (Transform t = transform; t != null; t = t.parent)
-                foreach (CanvasGroup g in t.GetComponents<CanvasGroup>()) if (g.enabled) a *= g.alpha;
-            return a;
-        }
         public Material GetMaterial() => GetMaterial(0);
         public Material GetMaterial(int index) => index < materials.Count ? materials[index] : null;
         public void SetMaterial(Material material, int index) { if (materialCount <= index) materialCount = index + 1; materials[index] = material; }

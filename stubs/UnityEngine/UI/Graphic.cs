@@ -21,7 +21,6 @@ namespace UnityEngine.UI
         public virtual bool raycastTarget { get => m_RaycastTarget; set => m_RaycastTarget = value; }
         public virtual Material defaultMaterial => defaultGraphicMaterial;
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set { m_Material = value; SetMaterialDirty(); } }
-        public virtual Material materialForRendering => material;
         public virtual Texture mainTexture => null;
         public int depth => transform.GetSiblingIndex();
         public RectTransform rectTransform => transform as RectTransform;
@@ -53,7 +52,6 @@ namespace UnityEngine.UI
             vh.AddTriangle(2, 3, 0);
         }
         public Rect GetPixelAdjustedRect() => rectTransform != null ? rectTransform.rect : default;
-        public Vector2 PixelAdjustPoint(Vector2 point) => point;
 
         protected override void OnEnable() { base.OnEnable(); SetAllDirty(); }
 
@@ -92,14 +90,5 @@ namespace UnityEngine.UI
 
     public abstract class MaskableGraphic : Graphic
     {
-        [System.Serializable] public class CullStateChangedEvent : UnityEvent<bool> { }
-        public CullStateChangedEvent onCullStateChanged { get; set; } = new CullStateChangedEvent();
-        public bool maskable { get; set; } = true;
-        public bool isMaskingGraphic { get; set; }
-        public virtual Material GetModifiedMaterial(Material baseMaterial) => baseMaterial;
-        public virtual void RecalculateClipping() { }
-        public virtual void RecalculateMasking() { }
-        public virtual void SetClipRect(Rect value, bool validRect) { }
-        public virtual void Cull(Rect clipRect, bool validRect) { }
     }
 }

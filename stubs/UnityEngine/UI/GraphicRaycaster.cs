@@ -6,10 +6,6 @@ namespace UnityEngine.UI
 {
     public class GraphicRaycaster : BaseRaycaster
     {
-        public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-        public bool ignoreReversedGraphics { get; set; } = true;
-        public BlockingObjects blockingObjects { get; set; }
-
         Canvas canvas => GetComponent<Canvas>();
         /// <summary>None for an overlay canvas, else the canvas's camera (or the main camera).</summary>
         public override Camera eventCamera

@@ -36,14 +36,7 @@ namespace UnityEngine.UI
         public bool readOnly { get; set; }
         public bool multiLine => lineType != LineType.SingleLine;
         public char asteriskChar { get; set; } = '*';
-        public bool shouldHideMobileInput { get; set; }
-        public float caretBlinkRate { get; set; } = 0.85f;
-        public int caretWidth { get; set; } = 1;
-        public Color caretColor { get; set; } = Color.black;
-        public Color selectionColor { get; set; } = new Color(0.66f, 0.8f, 1f, 0.75f);
         public int caretPosition { get; set; }
-        public int selectionAnchorPosition { get; set; }
-        public int selectionFocusPosition { get; set; }
         public bool isFocused => focused;
         public bool wasCanceled { get; private set; }
 
@@ -72,7 +65,6 @@ namespace UnityEngine.UI
         }
 
         public string text { get => m_Text; set => SetText(value, true); }
-        public void SetTextWithoutNotify(string input) => SetText(input, false);
 
         void SetText(string value, bool sendCallback)
         {
@@ -119,7 +111,6 @@ namespace UnityEngine.UI
         }
 
         /// <summary>Shows the text (masked for passwords) in the text component, the placeholder when empty.</summary>
-        public void ForceLabelUpdate() => UpdateLabel();
         void UpdateLabel()
         {
             if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
@@ -137,8 +128,6 @@ namespace UnityEngine.UI
             focused = false;
             onEndEdit.Invoke(m_Text);
         }
-        public void MoveTextEnd(bool shift) { caretPosition = m_Text.Length; if (!shift) selectionAnchorPosition = caretPosition; selectionFocusPosition = caretPosition; }
-        public void MoveTextStart(bool shift) { caretPosition = 0; if (!shift) selectionAnchorPosition = 0; selectionFocusPosition = 0; }
 
         public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
         public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }

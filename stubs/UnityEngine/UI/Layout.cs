@@ -15,7 +15,6 @@ namespace UnityEngine.UI
         public virtual float preferredHeight { get; set; } = -1f;
         public virtual float flexibleWidth { get; set; } = -1f;
         public virtual float flexibleHeight { get; set; } = -1f;
-        public virtual int layoutPriority { get; set; } = 1;
     }
 
     public static class LayoutUtility
@@ -35,14 +34,11 @@ namespace UnityEngine.UI
             }
             return rect.sizeDelta[axis];
         }
-        public static float GetPreferredWidth(RectTransform rect) => GetPreferredSize(rect, 0);
-        public static float GetPreferredHeight(RectTransform rect) => GetPreferredSize(rect, 1);
     }
 
     public abstract class LayoutGroup : UIBehaviour
     {
         [SerializeField] protected TextAnchor m_ChildAlignment = TextAnchor.UpperLeft;
-        public TextAnchor childAlignment { get => m_ChildAlignment; set { m_ChildAlignment = value; SetDirty(); } }
         protected RectTransform rectTransform => transform as RectTransform;
 
         protected List<RectTransform> rectChildren =>
@@ -56,8 +52,6 @@ namespace UnityEngine.UI
 
         public virtual float preferredWidth => GetPreferred(0);
         public virtual float preferredHeight => GetPreferred(1);
-        public virtual void CalculateLayoutInputHorizontal() { }
-        public virtual void CalculateLayoutInputVertical() { }
         public virtual void SetLayoutHorizontal() => Arrange();
         public virtual void SetLayoutVertical() => Arrange();
         protected void SetDirty() { if (IsActive()) LayoutRebuilder.MarkLayoutForRebuild(rectTransform); }
@@ -90,8 +84,6 @@ namespace UnityEngine.UI
         public bool childForceExpandHeight { get; set; } = true;
         public bool childControlWidth { get; set; } = true;
         public bool childControlHeight { get; set; } = true;
-        public bool childScaleWidth { get; set; }
-        public bool childScaleHeight { get; set; }
         public bool reverseArrangement { get; set; }
         internal abstract int MainAxis { get; }
 
@@ -141,7 +133,6 @@ namespace UnityEngine.UI
         public Corner startCorner { get; set; }
         public Axis startAxis { get; set; }
         public Constraint constraint { get; set; }
-        public int constraintCount { get => m_ConstraintCount; set { m_ConstraintCount = Mathf.Max(1, value); SetDirty(); } }
 
         /// <summary>Columns and rows for the child count, by the constraint or by what fits the width.</summary>
         void Grid(int count, out int cols, out int rows)

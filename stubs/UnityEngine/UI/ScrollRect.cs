@@ -8,7 +8,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
     {
         public enum MovementType { Unrestricted, Elastic, Clamped }
-        public enum ScrollbarVisibility { Permanent, AutoHide, AutoHideAndExpandViewport }
         [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
 
         [SerializeField] RectTransform m_Content;
@@ -25,19 +24,11 @@ namespace UnityEngine.UI
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
         public bool horizontal { get => m_Horizontal; set => m_Horizontal = value; }
         public bool vertical { get => m_Vertical; set => m_Vertical = value; }
-        public MovementType movementType { get => m_MovementType; set => m_MovementType = value; }
-        public float elasticity { get; set; } = 0.1f;
         public bool inertia { get; set; } = true;
         public float decelerationRate { get; set; } = 0.135f;
         public float scrollSensitivity { get; set; } = 1f;
-        public ScrollbarVisibility horizontalScrollbarVisibility { get; set; }
-        public ScrollbarVisibility verticalScrollbarVisibility { get; set; }
-        public float horizontalScrollbarSpacing { get; set; }
-        public float verticalScrollbarSpacing { get; set; }
         public ScrollRectEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public Vector2 velocity { get; set; }
-        public Scrollbar horizontalScrollbar { get => hBar; set => hBar = value; }
-        public Scrollbar verticalScrollbar { get => vBar; set => vBar = value; }
 
         protected RectTransform viewRect => m_Viewport != null ? m_Viewport : (RectTransform)transform;
 
@@ -85,8 +76,6 @@ namespace UnityEngine.UI
             if (!m_Vertical) position.y = m_Content.anchoredPosition.y;
             if (position != m_Content.anchoredPosition) m_Content.anchoredPosition = position;
         }
-
-        public virtual void StopMovement() => velocity = Vector2.zero;
 
         /// <summary>Unless unrestricted, brings content that has gone past an end back to it and stops its motion on that axis.</summary>
         void ClampContent()

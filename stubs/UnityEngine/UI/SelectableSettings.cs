@@ -1,4 +1,4 @@
-// Stand-in for Unity's Selectable settings: ColorBlock, SpriteState, AnimationTriggers and Navigation.
+// Stand-in for Unity's Selectable settings: ColorBlock, SpriteState and Navigation.
 using System;
 
 namespace UnityEngine.UI
@@ -31,25 +31,10 @@ namespace UnityEngine.UI
     }
 
     [Serializable]
-    public class AnimationTriggers
-    {
-        public string normalTrigger { get; set; } = "Normal";
-        public string highlightedTrigger { get; set; } = "Highlighted";
-        public string pressedTrigger { get; set; } = "Pressed";
-        public string selectedTrigger { get; set; } = "Selected";
-        public string disabledTrigger { get; set; } = "Disabled";
-    }
-
-    [Serializable]
     public struct Navigation
     {
         [Flags] public enum Mode { None = 0, Horizontal = 1, Vertical = 2, Automatic = 3, Explicit = 4 }
         public Mode mode { get; set; }
-        public bool wrapAround { get; set; }
-        public Selectable selectOnUp { get; set; }
-        public Selectable selectOnDown { get; set; }
-        public Selectable selectOnLeft { get; set; }
-        public Selectable selectOnRight { get; set; }
         public static Navigation defaultNavigation => new Navigation { mode = Mode.Automatic };
     }
 }

@@ -14,13 +14,9 @@ namespace UnityEngine.UI
         }
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
-        public bool alignByGeometry { get; set; }
         public bool supportRichText { get; set; } = true;
         public bool resizeTextForBestFit { get; set; }
-        public int resizeTextMinSize { get; set; } = 10;
-        public int resizeTextMaxSize { get; set; } = 40;
         public float lineSpacing { get; set; } = 1f;
         public HorizontalWrapMode horizontalOverflow { get; set; }
         public VerticalWrapMode verticalOverflow { get; set; }
@@ -37,6 +33,5 @@ namespace UnityEngine.UI
         public virtual float flexibleWidth => -1f;
         public virtual float flexibleHeight => -1f;
         public override void SetNativeSize() { }
-        public void FontTextureChanged() => SetAllDirty();
     }
 }

@@ -10,7 +10,7 @@ namespace UnityEngine.UI
         public Vector3 normal;
         public Vector4 tangent;
         public Color32 color;
-        public Vector4 uv0, uv1, uv2, uv3;
+        public Vector4 uv0;
         public static UIVertex simpleVert = new UIVertex { position = Vector3.zero, normal = Vector3.back, tangent = new Vector4(1f, 0f, 0f, -1f), color = Color.white };
     }
 
@@ -20,7 +20,6 @@ namespace UnityEngine.UI
         readonly List<int> indices = new List<int>();
 
         public int currentVertCount => verts.Count;
-        public int currentIndexCount => indices.Count;
         public void Clear() { verts.Clear(); indices.Clear(); }
         public void Dispose() => Clear();
         public void PopulateUIVertex(ref UIVertex vertex, int i) => vertex = verts[i];
@@ -33,13 +32,6 @@ namespace UnityEngine.UI
             verts.Add(v);
         }
         public void AddTriangle(int idx0, int idx1, int idx2) { indices.Add(idx0); indices.Add(idx1); indices.Add(idx2); }
-        public void AddUIVertexQuad(UIVertex[] verts)
-        {
-            int start = currentVertCount;
-            foreach (UIVertex v in verts) AddVert(v);
-            AddTriangle(start, start + 1, start + 2);
-            AddTriangle(start + 2, start + 3, start);
-        }
         public void AddUIVertexTriangleStream(List<UIVertex> stream)
         {
             if (stream == null) return;
