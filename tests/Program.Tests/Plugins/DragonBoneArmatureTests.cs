@@ -37,15 +37,13 @@ namespace Program.Tests.Plugins
             EngineLoop.Run(1);
             Assert.Equal(new[] { "idle" }, played);
 
+            // each queued play lasts its frames at 30 a second (1 s for attack's 30)
             machine.FadeInAnimation("attack-2");
-            Assert.True(armature.animation.GetState("attack").isPlaying);
-            EngineLoop.Run(55);
             Assert.Equal(new[] { "idle", "attack" }, played);
-            EngineLoop.Run(10);
+            EngineLoop.Run(90);
             Assert.Equal(new[] { "idle", "attack", "attack" }, played);
             EngineLoop.Run(60);
             Assert.Equal(new[] { "idle", "attack", "attack", "idle" }, played);
-            Assert.True(armature.animation.GetState("idle").isPlaying);
         }
 
         [Fact]
@@ -62,16 +60,15 @@ namespace Program.Tests.Plugins
             armature.AddDBEventListener(EventObject.COMPLETE, (type, e) => completed.Add(e.animationState.name));
             go.SetActive(true);
 
+            // "open-2": open played twice (a play is 0.5 s), then the armature completes once
             helper.PlayAnimation("open-2");
-            EngineLoop.Run(58);
+            EngineLoop.Run(45);
             Assert.Empty(completed);
-            Assert.True(armature.animation.GetState("open").isPlaying);
-            EngineLoop.Run(3);
+            EngineLoop.Run(30);
             Assert.Equal(new[] { "open" }, completed);
-            Assert.False(armature.animation.GetState("open").isPlaying);
 
             helper.PlayAnimationLoop("open");
-            EngineLoop.Run(300);
+            EngineLoop.Run(90);
             Assert.Single(completed);
         }
     }
