@@ -12,9 +12,7 @@ namespace UnityEngine
         AnimationClip defaultClip;
 
         public AnimationClip clip { get => defaultClip; set { defaultClip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); } }
-        public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool animatePhysics { get; set; }
 
         public AnimationState this[string name] => states.FirstOrDefault(s => s.name == name);
         public bool isPlaying => states.Any(s => s.IsRunning);
@@ -28,7 +26,6 @@ namespace UnityEngine
         public void RemoveClip(AnimationClip clip) => states.RemoveAll(s => s.clip == clip);
         public void RemoveClip(string clipName) => states.RemoveAll(s => s.name == clipName);
         public AnimationClip GetClip(string name) => this[name]?.clip;
-        public int GetClipCount() => states.Count;
 
         public bool Play() => defaultClip != null && Play(defaultClip.name);
         public bool Play(string animation)
@@ -41,15 +38,6 @@ namespace UnityEngine
         }
         public void CrossFade(string animation) => Play(animation);
         public void CrossFade(string animation, float fadeLength) => Play(animation);
-        public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f) => this[animation]?.Start();
-        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers)
-        {
-            AnimationState s = this[animation];
-            if (s == null) return null;
-            if (queue == QueueMode.PlayNow || !isPlaying) s.Start();
-            else EngineLoop.AddTimer(Time.time + states.Where(o => o.IsRunning).Max(o => o.Remaining), () => s.Start());
-            return s;
-        }
 
         public void Stop() { foreach (AnimationState s in states) s.Stop(); }
         public void Stop(string name) => this[name]?.Stop();
@@ -94,7 +82,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public float weight { get; set; } = 1f;
         public int layer { get; set; }
-        public AnimationBlendMode blendMode { get; set; }
         public bool enabled { get => IsRunning; set { if (value) Start(); else playing = false; } }
 
         public float speed
@@ -112,7 +99,6 @@ namespace UnityEngine
 
         internal bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong || wrapMode == WrapMode.ClampForever;
         internal bool IsRunning => playing && owner.enabled && (Loops || time < length);
-        internal float Remaining => Loops ? 0f : Mathf.Max(0f, (length - time) / Mathf.Max(0.0001f, Mathf.Abs(speedValue)));
 
         internal void Start() { playing = true; startOffset = 0f; startTime = Time.time; sampled = -AnimationClip.Epsilon; }
         internal void Stop() { playing = false; startOffset = 0f; }
@@ -128,8 +114,6 @@ namespace UnityEngine
         public bool isLooping => wrapMode == WrapMode.Loop;
         public AnimationEvent[] events { get => eventList.ToArray(); set { eventList.Clear(); if (value != null) eventList.AddRange(value); } }
         public void AddEvent(AnimationEvent evt) => eventList.Add(evt);
-        public void SampleAnimation(GameObject go, float time) { }
-
         internal const float Epsilon = 1e-4f;
 
         /// <summary>
@@ -172,6 +156,4 @@ namespace UnityEngine
         }
     }
 
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
-    public enum AnimationBlendMode { Blend, Additive }
 }

@@ -20,16 +20,10 @@ namespace UnityEngine
         readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
-        readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         float speedValue = 1f;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool keepAnimatorStateOnDisable { get; set; }
-        public bool isInitialized => runtimeAnimatorController != null;
-        public int layerCount => runtimeAnimatorController == null ? 0 : 1;
 
         /// <summary>Changing the speed keeps the progress reached so far.</summary>
         public float speed
@@ -98,13 +92,11 @@ namespace UnityEngine
         public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer, float normalizedTime) => Play(NameOf(stateNameHash), layer, normalizedTime);
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, 0f);
 
         public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName, -1, 0f);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Play(stateName, layer, 0f);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => Play(stateName, layer, normalizedTimeOffset);
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateHashName, layer, normalizedTimeOffset);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, 0f);
 
         string NameOf(int hash) => hashNames.TryGetValue(hash, out string n) ? n : hash.ToString();
 
@@ -125,16 +117,12 @@ namespace UnityEngine
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => floats.TryGetValue(id, out float v) ? v : 0f;
-        public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (!layers.TryGetValue(layerIndex, out LayerState s)) return new AnimatorStateInfo(null, 0f, DefaultStateLength, speedValue);
             return new AnimatorStateInfo(s.Name, Normalized(s), s.Length, speedValue);
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(null, 0f, 0f, speedValue);
-        public bool IsInTransition(int layerIndex) => false;
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
@@ -167,10 +155,7 @@ namespace UnityEngine
         public bool loop => false;
         public int shortNameHash => Animator.StringToHash(name);
         public int fullPathHash => Animator.StringToHash("Base Layer." + name);
-        [System.Obsolete] public int nameHash => shortNameHash;
-        public int tagHash => 0;
         public bool IsName(string n) => name != null && (n == name || n == "Base Layer." + name);
-        public bool IsTag(string tag) => false;
     }
 
     public struct AnimatorClipInfo
@@ -186,5 +171,4 @@ namespace UnityEngine
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
 }
