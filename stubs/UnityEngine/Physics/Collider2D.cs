@@ -63,12 +63,5 @@ namespace UnityEngine
         internal override Vector3[] LocalCorners() => Box(offset, size);
     }
 
-    public class PolygonCollider2D : Collider2D
-    {
-        Vector2[] pointsValue = Box(Vector2.zero, Vector2.one).Select(v => (Vector2)v).ToArray();
-        public Vector2[] points { get => pointsValue; set => pointsValue = value ?? new Vector2[0]; }
-        internal override Vector3[] LocalCorners() => pointsValue.Length == 0 ? Box(offset, Vector2.zero) : pointsValue.Select(p => (Vector3)(p + offset)).ToArray();
-    }
-
     public enum CapsuleDirection2D { Vertical, Horizontal }
 }

@@ -103,8 +103,6 @@ namespace UnityEngine.UI
             }
         }
 
-        protected bool IsHighlighted() => IsActive() && IsInteractable() && pointerInside && !pointerDown && !hasSelection;
-        protected bool IsPressed() => IsActive() && IsInteractable() && pointerDown;
 
         public virtual void Select()
         {
