@@ -12,6 +12,8 @@ namespace GameServer
         public double Balance;
         /// <summary>The short login the player named (createShortLogin) and the favourite rooms ("id|id"), kept by the lobby service.</summary>
         public string SecondaryLoginId = "", Favourites = "";
+        /// <summary>The password the account was first logged in with.</summary>
+        public string Password;
         public readonly List<double[]> Rounds = new List<double[]>();
 
         /// <summary>Takes the bet when the balance holds it; false otherwise.</summary>
@@ -43,14 +45,15 @@ namespace GameServer
         }
     }
 
-    /// <summary>The accounts, made on a player's first login with the starting balance.</summary>
+    /// <summary>The accounts, made on a player's first login with the starting balance; the first password given stays the account's.</summary>
     public class Accounts
     {
         public double StartingBalance = 10000;
         readonly Dictionary<string, Account> byLogin = new Dictionary<string, Account>();
         readonly Dictionary<string, Account> byToken = new Dictionary<string, Account>();
 
-        public Account Login(string loginId)
+        /// <summary>The player's account; with a password, null when it is not the account's.</summary>
+        public Account Login(string loginId, string password = null)
         {
             lock (byLogin)
             {
@@ -59,7 +62,9 @@ namespace GameServer
                     account = new Account { Id = 1000 + byLogin.Count + 1, LoginId = loginId, Name = loginId, Balance = StartingBalance };
                     byLogin[loginId] = account;
                 }
-                return account;
+                if (password == null) return account;
+                account.Password = account.Password ?? password;
+                return account.Password == password ? account : null;
             }
         }
 

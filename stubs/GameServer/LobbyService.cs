@@ -116,7 +116,8 @@ namespace GameServer
             string loginId = (string)body["playerLoginId"];
             if (string.IsNullOrEmpty(loginId) || string.IsNullOrEmpty((string)body["playerPassword"]))
                 return Error(401, "Invalid login id or password");
-            Account account = host.Accounts.Login(loginId);
+            Account account = host.Accounts.Login(loginId, (string)body["playerPassword"]);
+            if (account == null) return Error(401, "Invalid login id or password");
             return Reply(200, host.Accounts.OpenSession(account), Player(account));
         }
 

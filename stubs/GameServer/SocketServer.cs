@@ -1,7 +1,8 @@
 // Stand-in for the game servers: the game socket (TCP on loopback). The client sends its ticket in plain text;
 // a refused ticket is answered "netty::-1" (unknown), "netty::0" (in use) or an encrypted "netty::-2" (expired)
 // and the connection closes; an accepted one gets the game's first messages, then requests and answers travel
-// as hex AES JSON lines, the ping {"id":0,"actionId":2} answered with a pong.
+// as hex AES JSON lines, the ping {"id":0,"actionId":2} answered with a pong. A session that outlives its
+// lifetime is timed out: an encrypted "netty::-4", and the connection closes.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,6 +21,8 @@ namespace GameServer
         readonly Tickets tickets;
         readonly Dictionary<string, IGameProtocol> games;
         int seed;
+        /// <summary>Seconds a session lasts from its ticket's acceptance until the server times it out; 0: no limit.</summary>
+        public double SessionSeconds;
 
         public SocketServer(int port, Tickets tickets, Dictionary<string, IGameProtocol> games, int seed)
         {
@@ -73,6 +76,7 @@ namespace GameServer
                     return;
                 }
                 session = new Session(client, writer, ticket, new Random(Interlocked.Increment(ref seed)));
+                if (SessionSeconds > 0) session.After(SessionSeconds, () => { session.SendSecret("netty::-4"); session.Close(); });
                 if (!games.TryGetValue(ticket.Game, out IGameProtocol game)) game = null;
                 lock (session) game?.Start(session);
                 while ((line = reader.ReadLine()) != null)

@@ -211,6 +211,7 @@ namespace ValbeTia
 
         private void LoginProcess()
         {
+            SceneManager.LoadSceneAsync(string.IsNullOrEmpty(DataManager.Instance.lobbyToken) ? "AppLogin" : "AppLobby");
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Application: Quit ends the stand-in's frame loop; persistentDataPath is a temp folder.
+// Stand-in for Unity's Application: Quit ends the stand-in's frame loop; persistentDataPath is kept across runs, the other folders are temp folders.
 using System;
 using System.IO;
 
@@ -24,7 +24,19 @@ namespace UnityEngine
             Directory.CreateDirectory(p);
             return p;
         }
-        public static string persistentDataPath => Folder("persistent");
+        static string persistentPath;
+        /// <summary>The player's data, kept across runs where Unity keeps it (~/.config/unity3d/company/product); a host (the tests)
+        /// may point it at a folder of its own, whose PlayerPrefs are then read as at a start.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                persistentPath = persistentPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "Program", "Program");
+                Directory.CreateDirectory(persistentPath);
+                return persistentPath;
+            }
+            set { persistentPath = value; PlayerPrefs.Forget(); }
+        }
         public static string temporaryCachePath => Folder("cache");
         public static string dataPath => Folder("data");
         public static string streamingAssetsPath => Folder("StreamingAssets");

@@ -54,24 +54,5 @@ namespace Program.Tests.GameServer
             }
             finally { host.Stop(); }
         }
-
-        [Fact]
-        public void AnUnknownTicketAndATicketInUseFailTheVerification()
-        {
-            var host = Loopback.Start();
-            try
-            {
-                SocketDataManager stranger = SocketDataManager.Connect("K##not-issued");
-                TestKit.Pump(() => stranger.calls.Contains("VerifyFailed"));
-
-                string ticket = host.IssueTicket("P100", "fish");
-                SocketDataManager first = SocketDataManager.Connect(ticket);
-                first.Next(0, 1);
-                SocketDataManager second = SocketDataManager.Connect(ticket);
-                TestKit.Pump(() => second.calls.Contains("VerifyFailed"));
-                Assert.DoesNotContain("Verified", second.calls);
-            }
-            finally { host.Stop(); }
-        }
     }
 }

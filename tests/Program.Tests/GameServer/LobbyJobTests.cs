@@ -59,7 +59,7 @@ namespace Program.Tests.GameServer
             try
             {
                 LobbyScene.AppStart();
-                LobbyScene.LogIn("P810");
+                LobbyScene.LogIn(host, "P810");
                 host.Accounts.Login("P810").Favourites = "700002";
                 KioskLobbyManager lobby = LobbyScene.Kiosk(out LobbyScene scene);
                 TestKit.Pump(() => lobby.gameThumbObjectList.Count == LobbyService.Games.Length && Shown(lobby, "coinBalanceText").text != "");
@@ -101,7 +101,7 @@ namespace Program.Tests.GameServer
             try
             {
                 LobbyScene.AppStart();
-                LobbyScene.LogIn("P820");
+                LobbyScene.LogIn(host, "P820");
                 Account account = host.Accounts.Login("P820");
                 account.Bet(250);
                 account.Settle(250, 100);
@@ -155,7 +155,7 @@ namespace Program.Tests.GameServer
         }
 
         [Fact]
-        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShowUntilLogoutEndsTheSession()
+        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShow()
         {
             var host = Loopback.Start();
             try
@@ -186,9 +186,6 @@ namespace Program.Tests.GameServer
                 JSONNode statement = answers.Run(lobby, new PlayerStatementConnector())["statement"][0];
                 Assert.Equal("50", (string)statement["TotalBetsAmount"]);
                 Assert.Equal(1, statement["TotalGames"].AsInt);
-
-                Assert.Equal(200, answers.Run(lobby, new PlayerLogoutConnector())["details"]["status"].AsInt);
-                Assert.Equal(401, answers.Run(lobby, new PlayerBalanceConnector())["details"]["status"].AsInt);
             }
             finally { host.Stop(); }
         }

@@ -3,9 +3,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using ValbeTia.Lobby;
 using DataManager = ValbeTia.SlotMachine.DataManager;
+using Xunit;
 using static Program.Tests.TestKit;
 
 namespace Program.Tests.GameServer
@@ -23,10 +25,11 @@ namespace Program.Tests.GameServer
             Application.logMessageReceived += (text, trace, type) => { if (type == LogType.Exception) exceptions.Add(text); };
         }
 
-        /// <summary>The app's first scene holds the DataManager (the game helper kept across scenes); its version call is AppStartManager's.</summary>
-        public static DataManager AppStart()
+        /// <summary>The app started on its data folder (a new one: a first start): the first scene holds the DataManager (the game helper
+        /// kept across scenes), then AppStartManager's checks lead on to the logon or the lobby.</summary>
+        public static DataManager AppStart(string dataFolder = null)
         {
-            PlayerPrefs.DeleteAll();
+            Application.persistentDataPath = dataFolder ?? System.IO.Directory.CreateTempSubdirectory("program-start-").FullName;
             Caching.ClearCache();
             DataManager.isReadyAutoLogin = true;
             var manager = new GameObject("_DataManagerGameHelper").AddComponent<DataManager>();
@@ -38,11 +41,19 @@ namespace Program.Tests.GameServer
             Fill(loading, loading.transform);
             loading.title.AddComponent<Text>();
             UnityEngine.Object.DontDestroyOnLoad(loading.gameObject);
+            StartScene();
+            return manager;
+        }
+
+        /// <summary>The AppStart scene (AppStartManager) as the app loads it: its version and status checks, then the scene it leads on to.</summary>
+        public static string StartScene()
+        {
+            Scene loaded = SceneManager.GetActiveScene();
             var scene = new LobbyScene("AppStart");
             scene.Add<ValbeTia.AppStartManager>("AppStartManager");
             scene.Start();
-            TestKit.Pump(() => DataManager.Instance.serviceManager.lobbyServiceApiDict.Count > 0 && !DataManager.Instance.isMaintenance);
-            return manager;
+            TestKit.Pump(() => SceneManager.GetActiveScene() != loaded);
+            return SceneManager.GetActiveScene().name;
         }
 
         /// <summary>A scene object with its component; what is set beforehand stays, the rest is filled.</summary>
@@ -110,18 +121,22 @@ namespace Program.Tests.GameServer
             foreach (Button category in (Button[])Get<object>(lobby, "categoryButtons")) category.gameObject.AddComponent<Image>();
             ((GameObject)Get<object>(lobby, "dimmer")).AddComponent<Button>();
             ((GameObject)Get<object>(lobby, "statementCanvas")).AddComponent<CanvasGroup>();
+            scene.Add<Button>("LogoutButton").onClick.AddListener(lobby.SendLogOutRequestToServer);   // the scene's persistent listener
             scene.Start();
             return lobby;
         }
 
-        /// <summary>Logs the player in through the logon scene; the session is the DataManager's.</summary>
-        public static void LogIn(string playerId)
+        /// <summary>A returning player (a secondary ID named before) logs in at the logon the start leads to, and comes back through
+        /// the start to the lobby; the session is the DataManager's.</summary>
+        public static void LogIn(global::GameServer.GameHost host, string playerId)
         {
+            host.Accounts.Login(playerId).SecondaryLoginId = playerId;
             LogonManager logon = Logon(out _, out _);
             logon.playerIdInput.text = playerId;
             logon.playerPasswordInput.text = "pw";
             logon.loginButton.GetComponent<Button>().onClick.Invoke();
-            TestKit.Pump(() => DataManager.Instance.lobbyToken != "");
+            TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+            Assert.Equal("AppLobby", StartScene());
         }
 
         /// <summary>What a scene holds for a script: each serialized reference to an object or component gets one under the holder

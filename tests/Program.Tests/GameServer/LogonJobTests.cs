@@ -8,19 +8,21 @@ using DataManager = ValbeTia.SlotMachine.DataManager;
 
 namespace Program.Tests.GameServer
 {
-    /// <summary>The lobby login against the stand-in: AppStartManager's version and status, LogonManager, the secondary-ID prompt.</summary>
+    /// <summary>The lobby login against the stand-in: AppStartManager's checks leading on to LogonManager, the secondary-ID prompt, the
+    /// way back through AppStart to the lobby, the lobby's logout, the login remembered.</summary>
     [Collection("Engine")]
     public class LogonJobTests
     {
         static void Click(Button button) => button.onClick.Invoke();
 
         [Fact]
-        public void APlayerLogsInKeepsTheDetailsAndNamesASecondaryIdOnlyOnce()
+        public void WithoutATokenTheStartShowsTheLogonWhoseLoginComesBackThroughTheStartToTheLobbyUntilALogoutEndsTheSession()
         {
             var host = Loopback.Start();
             try
             {
                 LobbyScene.AppStart();
+                Assert.Equal("AppLogin", SceneManager.GetActiveScene().name);
                 LogonManager logon = LobbyScene.Logon(out SecondaryIdRegistrationHandler prompt, out LobbyScene scene);
                 Button login = logon.loginButton.GetComponent<Button>();
 
@@ -58,12 +60,57 @@ namespace Program.Tests.GameServer
                 Assert.Equal("Ace7", host.Accounts.Login("P800").SecondaryLoginId);
                 Assert.Empty(scene.exceptions);
 
-                // the next login goes straight on to the app (a prompt would hold it in the logon scene)
+                // the lobby's logout: the server ends the session and the start leads back to the logon
+                string session = DataManager.Instance.lobbyToken;
+                KioskLobbyManager lobby = LobbyScene.Kiosk(out scene);
+                TestKit.Pump(() => lobby.gameThumbObjectList.Count > 0);
+                Click(scene.root.transform.Find("LogoutButton").GetComponent<Button>());
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+                Assert.Null(host.Accounts.BySession(session));
+                Assert.Equal("AppLogin", LobbyScene.StartScene());
+
+                // a wrong password gets the lobby's refusal; the next login goes straight on (no prompt) through the start to the lobby
                 logon = LobbyScene.Logon(out prompt, out scene);
                 logon.playerIdInput.text = "P800";
+                logon.playerPasswordInput.text = "pass";
+                Click(logon.loginButton.GetComponent<Button>());
+                TestKit.Pump(() => logon.popUpManager.activeSelf);
+                Assert.Equal("Invalid login id or password", logon.popUpMessage.text);
+                Assert.Equal("", DataManager.Instance.lobbyToken);
                 logon.playerPasswordInput.text = "pw";
                 Click(logon.loginButton.GetComponent<Button>());
                 TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+                Assert.Equal("AppLobby", LobbyScene.StartScene());
+                Assert.Empty(scene.exceptions);
+            }
+            finally { host.Stop(); }
+        }
+
+        [Fact]
+        public void ALoginRememberedFillsTheLogonAtTheNextStartWhichLogsInByItself()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                host.Accounts.Login("P801").SecondaryLoginId = "P801";
+                string data = System.IO.Directory.CreateTempSubdirectory("program-start-").FullName;
+                LobbyScene.AppStart(data);
+                LogonManager logon = LobbyScene.Logon(out _, out _);
+                logon.playerIdInput.text = "P801";
+                logon.saveUI.GetComponent<Toggle>().isOn = true;
+                logon.playerPasswordInput.text = "pw";
+                Click(logon.loginButton.GetComponent<Button>());
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+
+                // the program ends and starts again on the same data folder
+                EngineLoop.Reset();
+                LobbyScene.AppStart(data);
+                logon = LobbyScene.Logon(out _, out _);
+                Assert.Equal("P801", logon.playerIdInput.text);
+                Assert.Equal("pw", logon.playerPasswordInput.text);
+                Assert.True(logon.saveUI.GetComponent<Toggle>().isOn);
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
+                Assert.Equal("P801", host.Accounts.BySession(DataManager.Instance.lobbyToken).LoginId);
             }
             finally { host.Stop(); }
         }

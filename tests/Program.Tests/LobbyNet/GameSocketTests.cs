@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using System.Threading.Tasks;
 using GSLibrary.Common.Connection;
 using GSLibrary.Common.Data;
@@ -17,23 +18,18 @@ namespace Program.Tests.LobbyNet
     {
         const string Key = "k3y";
 
-        /// <summary>A game's data manager as the games write theirs: pings once verified, asks for a new ticket when told to retry.</summary>
+        /// <summary>A game's data manager as the games write theirs, reduced to the socket: pings once verified.</summary>
         class GameDataManager : DataManager
         {
             public readonly List<string> calls = new List<string>();
             public readonly List<string> messages = new List<string>();
-            public string reconnectTicket;
 
             public override void Register(IConnector connector) { }
             public override void Unregister(IConnector connector) { }
             public override void OnReceiveIncomingMessage(string data, bool restore = false) { messages.Add(data); }
             protected override bool isLoginScene() { return false; }
             public override void OnSuspend() { calls.Add("Suspend"); }
-            public override void OnRequestReconnect()
-            {
-                calls.Add("RequestReconnect");
-                socketManager.ReconnectSocket(ip, port, reconnectTicket);
-            }
+            public override void OnRequestReconnect() { }
             public override void OnCheckVersionFailed() { }
             public override void OnCheckVersionSuccess(int type, string version, string loginUrl, string mainFrom, string mainTo, string downloadLink) { }
             public override void LoginSuccess() { }
@@ -53,11 +49,13 @@ namespace Program.Tests.LobbyNet
         /// <summary>One client as the loopback game server sees it: lines in, lines out.</summary>
         class Peer
         {
+            readonly TcpClient client;
             readonly StreamReader reader;
             readonly StreamWriter writer;
 
             public Peer(TcpClient client)
             {
+                this.client = client;
                 reader = new StreamReader(client.GetStream());
                 writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
             }
@@ -70,6 +68,14 @@ namespace Program.Tests.LobbyNet
                 return line.Result;
             }
             public void SendPlain(string text) => writer.WriteLine(text);
+
+            /// <summary>Ends the server's side, then waits, no frame running, until the client's reader has closed its own.</summary>
+            public void CloseAndAwaitClient()
+            {
+                client.Client.Shutdown(SocketShutdown.Send);
+                Task<string> line = reader.ReadLineAsync();
+                Assert.True(SpinWait.SpinUntil(() => line.IsCompleted, 5000));
+            }
             public void SendSecret(string json) => writer.WriteLine(AESEncryption.ByteArrayToString(AESEncryption.AES_Encrypt(json, Key)));
 
             public string ReadSecret()
@@ -128,49 +134,31 @@ namespace Program.Tests.LobbyNet
         }
 
         [Fact]
-        public void ARefusedTicketFailsTheVerification()
+        public void ARefusedTicketFailsTheVerificationWithNoException()
         {
             var manager = Start(out TcpListener server);
+            var exceptions = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (text.Contains("Exception")) exceptions.Add(text); };
+            Application.logMessageReceived += log;
             try
             {
                 manager.socketManager.ConnectSocket(manager.ip, manager.port, Key + "##used-ticket");
                 Peer peer = Accept(server);
                 peer.ReadLine();
 
+                // the server refuses and closes; the client's reader has closed its end before a frame handles the refusal
                 peer.SendPlain("netty::-1");
+                peer.CloseAndAwaitClient();
 
                 TestKit.Pump(() => manager.calls.Contains("VerifyFailed"));
                 Assert.DoesNotContain("Verified", manager.calls);
-                Assert.Null(peer.ReadLine());
+                Assert.Empty(exceptions);
             }
-            finally { server.Stop(); }
-        }
-
-        [Fact]
-        public void ATimeOutAsksForANewTicketAndReconnectsWithIt()
-        {
-            var manager = Start(out TcpListener server);
-            try
+            finally
             {
-                manager.reconnectTicket = Key + "##ticket-2";
-                manager.socketManager.ConnectSocket(manager.ip, manager.port, Key + "##ticket-1");
-                Peer first = Accept(server);
-                first.ReadLine();
-                first.SendSecret("{\"actionId\":1,\"id\":0,\"eventData\":[]}");
-                TestKit.Pump(() => manager.calls.Contains("Verified"));
-
-                first.SendSecret("netty::-4");
-                Peer second = Accept(server);
-
-                Assert.Equal(Key + "##ticket-2", second.ReadLine());
-                Assert.Contains("RequestReconnect", manager.calls);
-                Assert.Contains("Reconnecting", manager.calls);
-                Assert.DoesNotContain(manager.calls, c => c.StartsWith("Disconnect"));
-                second.SendSecret("{\"actionId\":3,\"id\":0,\"eventData\":[1,99]}");
-                TestKit.Pump(() => manager.messages.Count == 2);
-                Assert.Equal(2, manager.calls.FindAll(c => c == "Verified").Count);
+                Application.logMessageReceived -= log;
+                server.Stop();
             }
-            finally { server.Stop(); }
         }
     }
 }

@@ -45,13 +45,14 @@ namespace Program.Tests.LobbyNet
             Resources.Register("Prefabs/PopupParent", prefab);
         }
 
-        /// <summary>The lobby's host after a game login (ticket kept, sound effects off, Chinese chosen), then the game's scene loaded.</summary>
+        /// <summary>The lobby's host after a game login (lobby session and ticket kept, sound effects off, Chinese chosen), then the game's scene loaded.</summary>
         static FunkyMonkeyScene.Scene Launch(global::GameServer.GameHost host, string player, out AdaptiveGameManager lobby)
         {
             PutPopupParentInResources();
             lobby = new GameObject("AdaptiveGameManager").AddComponent<AdaptiveGameManager>();
             Object.DontDestroyOnLoad(lobby.gameObject);
             lobby.CurrentRunningGameData = new GameData { gameId = "700003" };
+            lobby.LobbyServiceToken = host.Accounts.OpenSession(host.Accounts.Login(player));
             lobby.LoginGameToken = host.IssueTicket(player, "arcade");
             lobby.SetMusicVolume(1);
             lobby.SetSfxVolume(0);
@@ -85,6 +86,31 @@ namespace Program.Tests.LobbyNet
             finally
             {
                 SoundSystem.OnSoundSettingChanged -= follow;
+                LocalizationManager.Instance.UpdateLocaleWithLocaleType(LocaleType.EN);
+                Resources.Unregister("Prefabs/PopupParent");
+                host.Stop();
+            }
+        }
+
+        [Fact]
+        public void AGameWhoseSessionTimesOutGetsANewTicketThroughItsHostAndPlaysOn()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                host.Socket.SessionSeconds = 1;
+                FunkyMonkeyScene.Scene s = Launch(host, "P512", out AdaptiveGameManager lobby);
+                TestKit.Pump(() => s.credit.text == "10,000");
+                host.Socket.SessionSeconds = 0;
+                string first = lobby.LoginGameToken;
+
+                // the server times the session out (netty::-4); the game asks its host, whose game login gets the ticket it rejoins with
+                host.Accounts.Login("P512").Bet(500);
+                TestKit.Pump(() => s.credit.text == "9,500", 10000);
+                Assert.NotEqual(first, lobby.LoginGameToken);
+            }
+            finally
+            {
                 LocalizationManager.Instance.UpdateLocaleWithLocaleType(LocaleType.EN);
                 Resources.Unregister("Prefabs/PopupParent");
                 host.Stop();

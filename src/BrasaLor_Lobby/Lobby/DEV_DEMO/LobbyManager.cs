@@ -230,6 +230,7 @@ namespace ValbeTia.Lobby
             statementConnector.SetRequester(this);
             jackpotConnector.SetRequester(this);
             forwardConnector.SetRequester(this);
+            logoutConnector.SetRequester(this);
             favouriteConnector.SetRequester(this);
 
             recentlyPlayedManager = GameObject.FindObjectOfType<LobbyRecentlyPlayedManager>();

@@ -83,7 +83,7 @@ namespace GSLibrary.Common.Connection {
             stream = null;
             if (tcp != null) {
                 try {
-                    tcp.Client.Shutdown(SocketShutdown.Both);
+                    tcp.Client?.Shutdown(SocketShutdown.Both);
                 } catch (SocketException) {
                 } catch (ObjectDisposedException) {
                 }

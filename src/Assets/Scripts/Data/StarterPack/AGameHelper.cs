@@ -7,7 +7,7 @@ namespace DrataVik.StarterPack {
     /// player), the game being played and its settings, and hosts the game (IGame) that asks it
     /// for a ticket. One instance lives at a time (instance).
     /// </summary>
-    public abstract class AGameHelper : MonoBehaviour, IGameHelper {
+    public abstract class AGameHelper : MonoBehaviour, IGameHelper, Net.IRequester {
         public static AGameHelper instance;
         public static bool hasEnteredLobby;
 
@@ -23,6 +23,7 @@ namespace DrataVik.StarterPack {
         public string operatorId = "";
 
         protected IGame game;
+        private bool gameHasTicket;
 
         protected virtual void Awake() {
             if (instance == null || instance == this) {
@@ -66,11 +67,37 @@ namespace DrataVik.StarterPack {
                 this.gameId = gameId;
             }
             this.game = game;
+            gameHasTicket = false;
             RequestGameTicket();
         }
 
-        /// <summary>The host that holds a ticket hands it to the game (IGame.OnInitialize, or OnNewTicketArrived once it runs).</summary>
+        /// <summary>The host that holds a lobby session gets the game a ticket from the lobby service's game login and hands it
+        /// to the game (IGame.OnInitialize, or OnNewTicketArrived once it runs); a scene run on its own has no session to ask with.</summary>
         public virtual void RequestGameTicket() {
+            if (string.IsNullOrEmpty(lobbyToken)) {
+                return;
+            }
+            var gameLogin = new ValbeTia.Arcade.MonkeyKing.GameLoginConnector();
+            gameLogin.SetRequester(this);
+            gameLogin.SetGameData(lobbyToken, gameId, operatorId, (int)global::Shell.Data.Configuration.Instance.ClientPlatform);
+            StartCoroutine(gameLogin.Connect());
+        }
+
+        public void OnRequestSuccess(string response, string connectorId) {
+            SimpleJSON.JSONNode reply = SimpleJSON.JSON.Parse(response);
+            int code = reply["details"]["status"].AsInt;
+            if (code != 200) {
+                ReportError(code, reply["details"]["description"], gameId);
+            } else if (gameHasTicket) {
+                game.OnNewTicketArrived(code, reply["gameLogin"]["gameToken"]);
+            } else {
+                gameHasTicket = true;
+                game.OnInitialize(code, reply["gameLogin"]["gameToken"], GetMusicVolume(), GetSfxVolume(), GetLanguageCode(), (int)environment);
+            }
+        }
+
+        public void OnRequestFailed(int code, string message, string connectorId) {
+            ReportError(code, message, gameId);
         }
 
         public virtual void ReportError(int code, string message, string gameId) {

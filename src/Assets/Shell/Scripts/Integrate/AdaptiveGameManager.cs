@@ -13,7 +13,7 @@ using BriveMex.Language;
 
 namespace Integrate
 {
-    public class AdaptiveGameManager : Singleton<AdaptiveGameManager>, IGameHelper
+    public class AdaptiveGameManager : Singleton<AdaptiveGameManager>, IGameHelper, DrataVik.StarterPack.Net.IRequester
     {
         #region System Variables
 
@@ -530,8 +530,32 @@ namespace Integrate
 			}
         }
 
+        /// <summary>The running game's new ticket (its socket timed out or was refused): the lobby service's game login for the
+        /// lobby session; the host keeps it and hands it to the game.</summary>
         public void RequestGameTicket()
         {
+            var gameLogin = new ValbeTia.Arcade.MonkeyKing.GameLoginConnector();
+            gameLogin.SetRequester(this);
+            gameLogin.SetGameData(lobbyServiceToken, currentGameId, null, (int)Configuration.Instance.ClientPlatform);
+            StartCoroutine(gameLogin.Connect());
+        }
+
+        public void OnRequestSuccess(string response, string connectorId)
+        {
+            SimpleJSON.JSONNode reply = SimpleJSON.JSON.Parse(response);
+            int code = reply["details"]["status"].AsInt;
+            if (code != 200)
+            {
+                ReportError(code, reply["details"]["description"], currentGameId);
+                return;
+            }
+            loginGameToken = reply["gameLogin"]["gameToken"];
+            currentRunningGameSession.OnNewTicketArrived(code, loginGameToken);
+        }
+
+        public void OnRequestFailed(int code, string message, string connectorId)
+        {
+            ReportError(code, message, currentGameId);
         }
 
         public int EnvironmentCode()

@@ -450,6 +450,7 @@ namespace ValbeTia.Lobby
         {
             Debug.Log("OnReceivedLogout");
             DataManager.isReadyAutoLogin = false;
+            DataManager.Instance.lobbyToken = "";
             SceneManager.LoadSceneAsync("AppStart");
         }
 
