@@ -11,13 +11,14 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using ValbeTia.Lobby.Model;
 using GameServer;
+using Program.Tests.TableArcade;
 using Xunit;
 using DataManager = ValbeTia.SlotMachine.DataManager;
 using Lobby = ValbeTia.SlotMachine.DataManager;
 
 namespace Program.Tests.GameServer
 {
-    /// <summary>The lobby's jobs against the stand-in: the kiosk lobby (KioskLobbyManager, CashOutController) and, through the connectors, a game login and a slot spin.</summary>
+    /// <summary>The lobby's jobs against the stand-in: the kiosk lobby (KioskLobbyManager, CashOutController, a room launched and hosted) and, through the connectors, a slot spin.</summary>
     [Collection("Engine")]
     public class LobbyJobTests
     {
@@ -53,7 +54,7 @@ namespace Program.Tests.GameServer
         static OneSGameRoom Room(KioskLobbyManager lobby, string id) => lobby.gameThumbObjectList.Find(r => r.gameData.id == id);
 
         [Fact]
-        public void TheKioskLobbyShowsThePlayerAndTheRoomsKeepsFavouritesAndLaunchesAGame()
+        public void TheKioskLobbyShowsThePlayerAndTheRoomsKeepsFavouritesAndLaunchesARoomWhoseGameItGivesATicket()
         {
             var host = Loopback.Start();
             try
@@ -69,11 +70,11 @@ namespace Program.Tests.GameServer
 
                 // the favourites the service keeps mark their rooms; a room marked here goes to the service
                 Assert.True(Room(lobby, "700002").gameData.isFavourite);
-                Assert.False(Room(lobby, "700004").gameData.isFavourite);
-                Room(lobby, "700004").favouriteToggle.isOn = true;
-                TestKit.Pump(() => host.Accounts.Login("P810").Favourites == "700002|700004");
+                Assert.False(Room(lobby, "700003").gameData.isFavourite);
+                Room(lobby, "700003").favouriteToggle.isOn = true;
+                TestKit.Pump(() => host.Accounts.Login("P810").Favourites == "700002|700003");
                 lobby.FilterGames((int)KioskLobbyManager.GameFilter.Favourite);
-                Assert.Equal(new[] { "700002", "700004" }, lobby.gameThumbObjectList.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.gameData.id));
+                Assert.Equal(new[] { "700002", "700003" }, lobby.gameThumbObjectList.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.gameData.id));
 
                 // the balance refreshed after a bet elsewhere
                 host.Accounts.Login("P810").Bet(250);
@@ -81,15 +82,19 @@ namespace Program.Tests.GameServer
                 TestKit.Pump(() => Shown(lobby, "coinBalanceText").text == "9750");
 
                 // a room not downloaded yet: the first tap fetches its bundle, the next one opens its scene
-                OneSGameRoom horses = Room(lobby, "700004");
-                Assert.Equal(GameRoomState.NeedDownload, horses.state);
-                horses.GetComponent<Button>().onClick.Invoke();
-                TestKit.Pump(() => horses.state == GameRoomState.Playable);
-                horses.GetComponent<Button>().onClick.Invoke();
-                TestKit.Pump(() => SceneManager.GetActiveScene().name == "HorseRacing");
-                Assert.Equal("700004", DataManager.Instance.gameId);
-                Assert.Equal("700004", PlayerPrefs.GetString("key_recently_played_games"));
+                OneSGameRoom monkeys = Room(lobby, "700003");
+                Assert.Equal(GameRoomState.NeedDownload, monkeys.state);
+                monkeys.GetComponent<Button>().onClick.Invoke();
+                TestKit.Pump(() => monkeys.state == GameRoomState.Playable);
+                monkeys.GetComponent<Button>().onClick.Invoke();
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "FunkyMonkey");
+                Assert.Equal("700003", DataManager.Instance.gameId);
+                Assert.Equal("700003", PlayerPrefs.GetString("key_recently_played_games"));
                 Assert.Empty(scene.exceptions);
+
+                // the room's scene: its game asks the lobby's game helper, whose game login hands it the ticket it joins the table with
+                FunkyMonkeyScene.Scene game = FunkyMonkeyScene.Build();
+                TestKit.Pump(() => game.credit.text == "9,750");
             }
             finally { host.Stop(); }
         }
@@ -131,25 +136,6 @@ namespace Program.Tests.GameServer
                 TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
                 Assert.False(DataManager.isReadyAutoLogin);
                 Assert.Empty(scene.exceptions);
-            }
-            finally { host.Stop(); }
-        }
-
-        [Fact]
-        public void ALoggedInPlayerLaunchesAGameWhoseTicketOpensTheGameSocketWithTheLobbyBalance()
-        {
-            var host = Loopback.Start();
-            try
-            {
-                Lobby lobby = LogIn("P200");
-                JSONNode info = answers.Run(lobby, new PlayerInfoConnector());
-                Assert.Equal("P200", (string)info["player"]["playerId"]);
-
-                JSONNode gameLogin = GameLogin(lobby, "700001");
-
-                SocketDataManager game = SocketDataManager.Connect(gameLogin["gameToken"]);
-                Assert.Equal(info["player"]["coinsBalance"].AsDouble, game.Next(0, 1)["eventData"]["credit"].AsDouble);
-                Assert.Equal("127.0.0.1:" + host.Socket.Port, (string)gameLogin["url"]);
             }
             finally { host.Stop(); }
         }

@@ -32,7 +32,7 @@ namespace Program.Tests.GameServer
             Application.persistentDataPath = dataFolder ?? System.IO.Directory.CreateTempSubdirectory("program-start-").FullName;
             Caching.ClearCache();
             DataManager.isReadyAutoLogin = true;
-            var manager = new GameObject("_DataManagerGameHelper").AddComponent<DataManager>();
+            var manager = new GameObject("_DataManagerGameHelper") { tag = "GameMetadata" }.AddComponent<DataManager>();
             Fill(manager, manager.transform);
             UnityEngine.Object.DontDestroyOnLoad(manager.gameObject);
             var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
