@@ -31,7 +31,8 @@ namespace UnityEngine
         {
             get
             {
-                persistentPath = persistentPath ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "Program", "Program");
+                persistentPath = persistentPath ?? Path.Combine(
+                    Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify), "unity3d", "Program", "Program");
                 Directory.CreateDirectory(persistentPath);
                 return persistentPath;
             }
