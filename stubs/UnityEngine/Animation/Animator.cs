@@ -1,5 +1,6 @@
 // Stand-in for Unity's Animator (Mecanim): it holds its parameters and the state each layer plays; the state's
-// normalizedTime advances with the engine's clock. Nothing is drawn.
+// normalizedTime advances with the engine's clock, and the events of the state's clip (the controller's clip of the
+// state's name) are raised as the playing passes them. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -11,7 +12,7 @@ namespace UnityEngine
         class LayerState
         {
             public string Name;
-            public float StartTime, StartNormalized, Length = DefaultStateLength;
+            public float StartTime, StartNormalized, Length = DefaultStateLength, Sampled;
         }
 
         readonly Dictionary<int, LayerState> layers = new Dictionary<int, LayerState>();
@@ -19,16 +20,10 @@ namespace UnityEngine
         readonly Dictionary<int, int> ints = new Dictionary<int, int>();
         readonly Dictionary<int, bool> bools = new Dictionary<int, bool>();
         readonly Dictionary<int, string> hashNames = new Dictionary<int, string>();
-        readonly Dictionary<int, float> layerWeights = new Dictionary<int, float>();
         float speedValue = 1f;
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public bool applyRootMotion { get; set; }
         public AnimatorUpdateMode updateMode { get; set; }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool keepAnimatorStateOnDisable { get; set; }
-        public bool isInitialized => runtimeAnimatorController != null;
-        public int layerCount => runtimeAnimatorController == null ? 0 : 1;
 
         /// <summary>Changing the speed keeps the progress reached so far.</summary>
         public float speed
@@ -36,7 +31,7 @@ namespace UnityEngine
             get => speedValue;
             set
             {
-                foreach (int layer in new List<int>(layers.Keys)) Restart(layer, layers[layer].Name, Normalized(layers[layer]));
+                foreach (LayerState s in layers.Values) { s.StartNormalized = Normalized(s); s.StartTime = Time.time; }
                 speedValue = value;
             }
         }
@@ -61,7 +56,21 @@ namespace UnityEngine
             float length = DefaultStateLength;
             AnimationClip clip = FindClip(state);
             if (clip != null && clip.length > 0f) length = clip.length;
-            layers[layer] = new LayerState { Name = state, StartTime = Time.time, StartNormalized = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime, Length = length };
+            float start = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime;
+            layers[layer] = new LayerState { Name = state, StartTime = Time.time, StartNormalized = start, Length = length, Sampled = start * length - AnimationClip.Epsilon };
+        }
+
+        /// <summary>Each frame: the events of each layer's clip that the playing passed since the last frame.</summary>
+        internal void RaiseEvents()
+        {
+            foreach (LayerState s in new List<LayerState>(layers.Values))
+            {
+                AnimationClip clip = FindClip(s.Name);
+                if (clip == null) continue;
+                float now = Normalized(s) * s.Length, from = s.Sampled;
+                s.Sampled = now;
+                clip.RaiseEvents(gameObject, from, now, clip.isLooping);
+            }
         }
 
         AnimationClip FindClip(string state)
@@ -83,13 +92,11 @@ namespace UnityEngine
         public void Play(int stateNameHash) => Play(stateNameHash, -1, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer) => Play(stateNameHash, layer, float.NegativeInfinity);
         public void Play(int stateNameHash, int layer, float normalizedTime) => Play(NameOf(stateNameHash), layer, normalizedTime);
-        public void PlayInFixedTime(string stateName, int layer = -1, float fixedTime = 0f) => Play(stateName, layer, 0f);
 
         public void CrossFade(string stateName, float normalizedTransitionDuration) => Play(stateName, -1, 0f);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer) => Play(stateName, layer, 0f);
         public void CrossFade(string stateName, float normalizedTransitionDuration, int layer, float normalizedTimeOffset) => Play(stateName, layer, normalizedTimeOffset);
         public void CrossFade(int stateHashName, float normalizedTransitionDuration, int layer = -1, float normalizedTimeOffset = 0f) => Play(stateHashName, layer, normalizedTimeOffset);
-        public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) => Play(stateName, layer, 0f);
 
         string NameOf(int hash) => hashNames.TryGetValue(hash, out string n) ? n : hash.ToString();
 
@@ -110,16 +117,12 @@ namespace UnityEngine
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => SetFloat(name, value);
         public float GetFloat(string name) => GetFloat(StringToHash(name));
         public float GetFloat(int id) => floats.TryGetValue(id, out float v) ? v : 0f;
-        public void SetLayerWeight(int layerIndex, float weight) => layerWeights[layerIndex] = weight;
-        public float GetLayerWeight(int layerIndex) => layerWeights.TryGetValue(layerIndex, out float w) ? w : layerIndex == 0 ? 1f : 0f;
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
             if (!layers.TryGetValue(layerIndex, out LayerState s)) return new AnimatorStateInfo(null, 0f, DefaultStateLength, speedValue);
             return new AnimatorStateInfo(s.Name, Normalized(s), s.Length, speedValue);
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo(null, 0f, 0f, speedValue);
-        public bool IsInTransition(int layerIndex) => false;
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)
         {
@@ -152,10 +155,7 @@ namespace UnityEngine
         public bool loop => false;
         public int shortNameHash => Animator.StringToHash(name);
         public int fullPathHash => Animator.StringToHash("Base Layer." + name);
-        [System.Obsolete] public int nameHash => shortNameHash;
-        public int tagHash => 0;
         public bool IsName(string n) => name != null && (n == name || n == "Base Layer." + name);
-        public bool IsTag(string tag) => false;
     }
 
     public struct AnimatorClipInfo
@@ -171,5 +171,4 @@ namespace UnityEngine
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
-    public enum AnimatorCullingMode { AlwaysAnimate, CullUpdateTransforms, CullCompletely }
 }
