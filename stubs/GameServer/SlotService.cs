@@ -2,7 +2,8 @@
 // JackpotStatus, ServerInfo). A spin draws random symbols for the room's reels and rows, pays the lines the request
 // plays, and moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters
 // (symbol 2) start free spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet
-// on the BonusScale ladder, sent as BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open).
+// on the BonusScale ladder, credited in that spin and sent as BonusScale, BonusMultiplier and BonusCoinsWin while the
+// bonus is open), five wilds on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid in that spin).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -13,7 +14,7 @@ namespace GameServer
     {
         public const string ServicePath = "/SlotService/";
         public const int Success = 200, BadSession = 401, NotEnoughCoins = 402;
-        public const int Normal = 0, FreeSpin = 1, Bonus = 2, Jackpot = 3;
+        public const int Normal = 0, FreeSpin = 1, Bonus = 2;
         internal const int Reels = 5, Rows = 3, Symbols = 12, Wild = 1, Scatter = 2, BonusSymbol = 3;
         const string Protocol = "1.0";
 
@@ -66,7 +67,7 @@ namespace GameServer
                     case "FreeSpin": return FreeSpinRound(play, sessionId);
                     case "PreFreeSpin": return State(play, sessionId, Success);
                     case "Bonus": return BonusRound(play, sessionId);
-                    case "Jackpot": return JackpotRound(play, sessionId);
+                    case "Jackpot": return State(play, sessionId, Success); // no jackpot mode: the spin that wins a jackpot pays it
                     case "JackpotStatus": return JackpotStatus(sessionId);
                     default: return null;
                 }
@@ -133,12 +134,11 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>The bonus game pays the bonus amount drawn when it started.</summary>
+        /// <summary>The bonus game closes on the bonus amount drawn (and credited) in the spin that started it.</summary>
         JObject BonusRound(Play play, string sessionId)
         {
             if (play.Mode != Bonus) return State(play, sessionId, Success);
             double win = play.BonusAmount;
-            play.Account.Settle(0, win);
             play.Mode = Normal;
             JObject reply = State(play, sessionId, Success);
             reply["TotalCoinsWin"] = Coins(win);
@@ -147,20 +147,14 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>The jackpot game: a random one of the four jackpots, paid from the pool (grand the whole pool).</summary>
-        JObject JackpotRound(Play play, string sessionId)
+        /// <summary>A jackpot won: a random one of the four, taken from the pool (grand the whole pool) and listed among the winners; the type and the amount.</summary>
+        JObject DrawJackpot(Play play)
         {
-            if (play.Mode != Jackpot) return State(play, sessionId, Success);
             int category = random.Next(4);
             double win = Math.Floor(jackpotPool / new[] { 1, 10, 100, 1000 }[category]);
             jackpotPool -= win;
-            play.Account.Settle(0, win);
-            play.Mode = Normal;
             lock (jackpotWinners) jackpotWinners.Add(new JObject { ["Category"] = category, ["Amount"] = win.ToString("0"), ["Player"] = play.Account.Name, ["SlotId"] = play.SlotId.ToString(), ["TimeStamp"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() });
-            JObject reply = State(play, sessionId, Success);
-            reply["TotalCoinsWin"] = Coins(win);
-            reply["JackpotType"] = category;
-            return reply;
+            return new JObject { ["Type"] = category, ["Amount"] = Coins(win) };
         }
 
         JObject JackpotStatus(string sessionId)
@@ -177,7 +171,7 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game, five wilds on a line the jackpot.</summary>
+        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game (its amount paid now), five wilds on a line in a normal spin the jackpot (paid now, its amount in the win, as the rooms take it out of the win shown until their jackpot game ends).</summary>
         JObject Result(Play play, string sessionId, double totalBet, int multiplier = 1)
         {
             var reels = new int[Reels, Rows];
@@ -202,6 +196,8 @@ namespace GameServer
                 winningLines.Add(new JObject { ["Line"] = l, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
             }
             int addFreeSpins = 0;
+            double bonus = 0;
+            JObject jackpotWon = null;
             if (scatters >= 3 && play.Mode == Normal)
             {
                 addFreeSpins = 10;
@@ -211,12 +207,17 @@ namespace GameServer
             else if (bonuses >= 3 && play.Mode == Normal)
             {
                 play.Mode = Bonus;
-                play.BonusAmount = (double)play.LineBet * play.BetValue * play.TotalLines * random.Next(2, 11);
+                bonus = play.BonusAmount = (double)play.LineBet * play.BetValue * play.TotalLines * random.Next(2, 11);
             }
-            else if (jackpot && play.Mode == Normal) play.Mode = Jackpot;
-            play.Account.Settle(totalBet, win);
+            else if (jackpot && play.Mode == Normal)
+            {
+                jackpotWon = DrawJackpot(play);
+                win += (double)jackpotWon["Amount"];
+            }
+            play.Account.Settle(totalBet, win + bonus);
 
             JObject reply = State(play, sessionId, Success);
+            if (jackpotWon != null) reply["Jackpot"] = jackpotWon;
             reply["SpinResult"] = ReelSets(reels);
             reply["WinningLines"] = winningLines;
             reply["TotalCoinsWin"] = Coins(win);
@@ -276,7 +277,8 @@ namespace GameServer
             var state = new JObject
             {
                 ["Status"] = status, ["SessionId"] = sessionId, ["TotalCoins"] = Coins(play.Account.Balance), ["CurrentMode"] = play.Mode,
-                ["CurrentFreeSpins"] = play.FreeSpinsDone, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = Coins(play.BonusAmount),
+                // the free spin up next, counted from 1, as the clients show total − current + 1 left
+                ["CurrentFreeSpins"] = play.FreeSpinsTotal > 0 ? play.FreeSpinsDone + 1 : 0, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = Coins(play.BonusAmount),
                 ["TotalCoinsWin"] = 0, ["ReSpin"] = play.ReSpin, ["Multiplier"] = 1, ["AddFreeSpins"] = 0
             };
             if (play.Mode == Bonus) // the bonus drawn as the ladder's multiplier of the total bet, and the coins it pays

@@ -57,7 +57,7 @@ namespace Program.Tests.Global
 
             try { TestKit.Pump(() => scene.Spin.exitBonusMode, 15000); } // the others revealed, the bonus collected
             finally { Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions)); }
-            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
             Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
             Assert.Equal(0, scene.Spin.currentMode);
             EngineLoop.Run(60 * 2);
@@ -98,7 +98,7 @@ namespace Program.Tests.Global
             Assert.True(bonus.giftAmountContent[2].activeSelf && bonus.giftAmountContent[4].activeSelf); // the others shown
 
             TestKit.Pump(() => scene.Spin.exitBonusMode, 15000);
-            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
             Click(popUp.popUpBonusButton);
             EngineLoop.Run(60 * 2);
             Assert.False(bonus.bonusMode.activeSelf);
@@ -203,7 +203,7 @@ namespace Program.Tests.Global
                 (bonus.btnUp.interactable ? bonus.btnUp : bonus.btnDown).onClick.Invoke();
             }
             Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
-            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
             Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
             Assert.Equal(0, scene.Spin.currentMode);
             EngineLoop.Run(60 * 7); // the multiplier reached, the bonus counted up
