@@ -89,12 +89,6 @@ namespace ValbeTia.SlotMachine.Game
             ResetGame();
         }
 
-        protected override void PlayJackpotBGM()
-        {
-            if (audioManager != null)
-                audioManager.EnterJackpot();
-        }
-
         //called after each revealed pick
         protected virtual void CheckJackpotWin()
         {
@@ -113,31 +107,6 @@ namespace ValbeTia.SlotMachine.Game
                 jackpotAnimation.SetActive(true);
 
             DoJackpotWinHandler();
-        }
-
-        protected override void DoJackpotWinHandler()
-        {
-            IJackpotWinAnimation winAnimation = jackpotAnimation != null ? jackpotAnimation.GetComponent<IJackpotWinAnimation>() : null;
-            if (winAnimation == null)
-            {
-                HideJackpotGame();
-                if (onCompleteAction != null)
-                    onCompleteAction();
-                return;
-            }
-
-            winAnimation.SetCallBackOnExit(HideJackpotGame);
-            winAnimation.ActivateJackpotAnimation(jackpotType, jackpotWinAmount, onCompleteAction);
-        }
-
-        protected override void HideJackpotGame()
-        {
-            if (jackpotGame != null)
-                jackpotGame.SetActive(false);
-            if (jackpotBackground != null)
-                jackpotBackground.SetActive(false);
-            if (audioManager != null)
-                audioManager.EnterDefault();
         }
 
         //called when a new round of the game starts
