@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using Integrate;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI;
@@ -270,6 +271,24 @@ namespace Program.Tests.SlotUI
             GameManager.LoginGameUrl = DrataVik.StarterPack.Net.BaseConnector.ServerUrl + "/SlotService/";
             Start();
             TestKit.Pump(() => Events.Contains(SlotMachineEvent.Generic_LoadingCompleted)); // logged in, the loading screen gone
+        }
+
+        /// <summary>
+        /// The first seed of the game-server stand-in on which a player's first spin in the slot, after its login, is
+        /// answered as the test wants (free spins, a jackpot ...): found on the stand-in's own slot service, unstarted.
+        /// </summary>
+        public static int SeedWhere(string slotId, int totalLines, Func<JObject, bool> firstSpin)
+        {
+            for (int seed = 0; ; seed++)
+            {
+                var host = new global::GameServer.GameHost();
+                var service = new global::GameServer.SlotService(host, seed);
+                JToken Call(string name, JObject body) =>
+                    service.Answer(new global::GameServer.HttpCall { Path = global::GameServer.SlotService.ServicePath + name, Name = name, Body = body });
+                var login = Call("Login", new JObject { ["SessionId"] = host.IssueTicket("player", "slot"), ["SlotId"] = slotId });
+                if (firstSpin((JObject)Call("Spin", new JObject { ["SessionId"] = login["SessionId"], ["TotalLines"] = totalLines })))
+                    return seed;
+            }
         }
 
         /// <summary>The network handler's result simulator, answering these requests from its data as the scene sets it.</summary>
