@@ -69,12 +69,14 @@ namespace ValbeTia.SlotMachine
         public override void DispatchUpdateDisplayEvent()
         {
             SlotData globaldata = slotdata.CopyFromDataManager(Singleton<AdaptiveGameManager>.Instance);
+            long totalWin = globaldata.totalWin; // the data filled is slotdata itself: the jackpot comes out of the win shown only
             if (jackpotType != -1 && slotdata.jackpotAmount > 0)
             {
                 globaldata.totalWin = globaldata.totalWin - jackpotAmount;
             }
 
             SlotMachineEvent.DoUpdateDisplay(globaldata);
+            globaldata.totalWin = totalWin;
 
             if (SM_TopUIBarManager.Instance != null)
             {

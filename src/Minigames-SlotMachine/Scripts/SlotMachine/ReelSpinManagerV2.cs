@@ -431,11 +431,13 @@ namespace ValbeTia.SlotMachine
         public override void DispatchUpdateDisplayEvent()
         {
             var _slotData = slotdata.CopyFromDataManager(Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance);
+            long totalWin = _slotData.totalWin; // the data filled is slotdata itself: the jackpot comes out of the win shown only
             if (jackpotType != -1 && slotdata.jackpotAmount > 0)
             {
                 _slotData.totalWin -= jackpotAmount;
             }
             SlotMachineEvent.DoUpdateDisplay(_slotData);
+            _slotData.totalWin = totalWin;
         }
 
         protected virtual void DoJackpotTriggerEvent()

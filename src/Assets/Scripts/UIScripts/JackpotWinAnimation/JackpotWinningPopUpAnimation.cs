@@ -50,7 +50,7 @@ namespace ValbeTia.SlotMachine
 		/// </summary>
 		protected void OnEnable()
 		{
-			closeButtonObject.GetComponentInChildren<UnityEngine.UI.Button>().onClick.AddListener(SpeedUpJackpotWinAnimation);
+			closeButtonObject.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.AddListener(SpeedUpJackpotWinAnimation);
 
 			ActiveCollectButton(false);
 		}
@@ -60,7 +60,7 @@ namespace ValbeTia.SlotMachine
 		/// </summary>
 		protected void OnDisable()
 		{
-			closeButtonObject.GetComponentInChildren<UnityEngine.UI.Button>().onClick.RemoveAllListeners();
+			closeButtonObject.GetComponentInChildren<UnityEngine.UI.Button>(true).onClick.RemoveAllListeners();
 		}
 
 		/// <summary>
