@@ -279,7 +279,7 @@ namespace Program.Tests.SlotUI
         /// </summary>
         public static int SeedWhere(string slotId, int totalLines, Func<JObject, bool> firstSpin)
         {
-            for (int seed = 0; ; seed++)
+            for (int seed = 0; seed < 200000; seed++)
             {
                 var host = new global::GameServer.GameHost();
                 var service = new global::GameServer.SlotService(host, seed);
@@ -289,6 +289,7 @@ namespace Program.Tests.SlotUI
                 if (firstSpin((JObject)Call("Spin", new JObject { ["SessionId"] = login["SessionId"], ["TotalLines"] = totalLines })))
                     return seed;
             }
+            throw new InvalidOperationException("no seed of the stand-in gives that first spin");
         }
 
         /// <summary>The network handler's result simulator, answering these requests from its data as the scene sets it.</summary>
