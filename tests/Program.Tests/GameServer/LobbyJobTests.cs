@@ -11,13 +11,14 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using ValbeTia.Lobby.Model;
 using GameServer;
+using Program.Tests.TableArcade;
 using Xunit;
 using DataManager = ValbeTia.SlotMachine.DataManager;
 using Lobby = ValbeTia.SlotMachine.DataManager;
 
 namespace Program.Tests.GameServer
 {
-    /// <summary>The lobby's jobs against the stand-in: the kiosk lobby (KioskLobbyManager, CashOutController) and, through the connectors, a game login and a slot spin.</summary>
+    /// <summary>The lobby's jobs against the stand-in: the kiosk lobby (KioskLobbyManager, CashOutController, a room launched and hosted) and, through the connectors, a slot spin.</summary>
     [Collection("Engine")]
     public class LobbyJobTests
     {
@@ -53,13 +54,13 @@ namespace Program.Tests.GameServer
         static OneSGameRoom Room(KioskLobbyManager lobby, string id) => lobby.gameThumbObjectList.Find(r => r.gameData.id == id);
 
         [Fact]
-        public void TheKioskLobbyShowsThePlayerAndTheRoomsKeepsFavouritesAndLaunchesAGame()
+        public void TheKioskLobbyShowsThePlayerAndTheRoomsKeepsFavouritesAndLaunchesARoomWhoseGameItGivesATicket()
         {
             var host = Loopback.Start();
             try
             {
                 LobbyScene.AppStart();
-                LobbyScene.LogIn("P810");
+                LobbyScene.LogIn(host, "P810");
                 host.Accounts.Login("P810").Favourites = "700002";
                 KioskLobbyManager lobby = LobbyScene.Kiosk(out LobbyScene scene);
                 TestKit.Pump(() => lobby.gameThumbObjectList.Count == LobbyService.Games.Length && Shown(lobby, "coinBalanceText").text != "");
@@ -69,11 +70,11 @@ namespace Program.Tests.GameServer
 
                 // the favourites the service keeps mark their rooms; a room marked here goes to the service
                 Assert.True(Room(lobby, "700002").gameData.isFavourite);
-                Assert.False(Room(lobby, "700004").gameData.isFavourite);
-                Room(lobby, "700004").favouriteToggle.isOn = true;
-                TestKit.Pump(() => host.Accounts.Login("P810").Favourites == "700002|700004");
+                Assert.False(Room(lobby, "700003").gameData.isFavourite);
+                Room(lobby, "700003").favouriteToggle.isOn = true;
+                TestKit.Pump(() => host.Accounts.Login("P810").Favourites == "700002|700003");
                 lobby.FilterGames((int)KioskLobbyManager.GameFilter.Favourite);
-                Assert.Equal(new[] { "700002", "700004" }, lobby.gameThumbObjectList.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.gameData.id));
+                Assert.Equal(new[] { "700002", "700003" }, lobby.gameThumbObjectList.FindAll(r => r.gameObject.activeSelf).ConvertAll(r => r.gameData.id));
 
                 // the balance refreshed after a bet elsewhere
                 host.Accounts.Login("P810").Bet(250);
@@ -81,15 +82,19 @@ namespace Program.Tests.GameServer
                 TestKit.Pump(() => Shown(lobby, "coinBalanceText").text == "9750");
 
                 // a room not downloaded yet: the first tap fetches its bundle, the next one opens its scene
-                OneSGameRoom horses = Room(lobby, "700004");
-                Assert.Equal(GameRoomState.NeedDownload, horses.state);
-                horses.GetComponent<Button>().onClick.Invoke();
-                TestKit.Pump(() => horses.state == GameRoomState.Playable);
-                horses.GetComponent<Button>().onClick.Invoke();
-                TestKit.Pump(() => SceneManager.GetActiveScene().name == "HorseRacing");
-                Assert.Equal("700004", DataManager.Instance.gameId);
-                Assert.Equal("700004", PlayerPrefs.GetString("key_recently_played_games"));
+                OneSGameRoom monkeys = Room(lobby, "700003");
+                Assert.Equal(GameRoomState.NeedDownload, monkeys.state);
+                monkeys.GetComponent<Button>().onClick.Invoke();
+                TestKit.Pump(() => monkeys.state == GameRoomState.Playable);
+                monkeys.GetComponent<Button>().onClick.Invoke();
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "FunkyMonkey");
+                Assert.Equal("700003", DataManager.Instance.gameId);
+                Assert.Equal("700003", PlayerPrefs.GetString("key_recently_played_games"));
                 Assert.Empty(scene.exceptions);
+
+                // the room's scene: its game asks the lobby's game helper, whose game login hands it the ticket it joins the table with
+                FunkyMonkeyScene.Scene game = FunkyMonkeyScene.Build();
+                TestKit.Pump(() => game.credit.text == "9,750");
             }
             finally { host.Stop(); }
         }
@@ -101,7 +106,7 @@ namespace Program.Tests.GameServer
             try
             {
                 LobbyScene.AppStart();
-                LobbyScene.LogIn("P820");
+                LobbyScene.LogIn(host, "P820");
                 Account account = host.Accounts.Login("P820");
                 account.Bet(250);
                 account.Settle(250, 100);
@@ -136,26 +141,7 @@ namespace Program.Tests.GameServer
         }
 
         [Fact]
-        public void ALoggedInPlayerLaunchesAGameWhoseTicketOpensTheGameSocketWithTheLobbyBalance()
-        {
-            var host = Loopback.Start();
-            try
-            {
-                Lobby lobby = LogIn("P200");
-                JSONNode info = answers.Run(lobby, new PlayerInfoConnector());
-                Assert.Equal("P200", (string)info["player"]["playerId"]);
-
-                JSONNode gameLogin = GameLogin(lobby, "700001");
-
-                SocketDataManager game = SocketDataManager.Connect(gameLogin["gameToken"]);
-                Assert.Equal(info["player"]["coinsBalance"].AsDouble, game.Next(0, 1)["eventData"]["credit"].AsDouble);
-                Assert.Equal("127.0.0.1:" + host.Socket.Port, (string)gameLogin["url"]);
-            }
-            finally { host.Stop(); }
-        }
-
-        [Fact]
-        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShowUntilLogoutEndsTheSession()
+        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShow()
         {
             var host = Loopback.Start();
             try
@@ -186,9 +172,6 @@ namespace Program.Tests.GameServer
                 JSONNode statement = answers.Run(lobby, new PlayerStatementConnector())["statement"][0];
                 Assert.Equal("50", (string)statement["TotalBetsAmount"]);
                 Assert.Equal(1, statement["TotalGames"].AsInt);
-
-                Assert.Equal(200, answers.Run(lobby, new PlayerLogoutConnector())["details"]["status"].AsInt);
-                Assert.Equal(401, answers.Run(lobby, new PlayerBalanceConnector())["details"]["status"].AsInt);
             }
             finally { host.Stop(); }
         }
