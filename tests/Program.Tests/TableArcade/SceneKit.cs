@@ -94,12 +94,16 @@ namespace Program.Tests.TableArcade
         }
 
         /// <summary>The lobby's host after a game login, before the game's scene loads: AdaptiveGameManager (the GameMetadata
-        /// object, kept across scenes) holding the ticket onto the game; its pop-ups in Resources, as the shell holds them.</summary>
+        /// object, kept across scenes) holding the lobby session, the game's room and the ticket onto the game; its pop-ups in
+        /// Resources, as the shell holds them.</summary>
         public static Integrate.AdaptiveGameManager Host(global::GameServer.GameHost host, string player, string game)
         {
             LobbyNet.HostedGameTests.PutPopupParentInResources();
             var lobby = new GameObject("AdaptiveGameManager").AddComponent<Integrate.AdaptiveGameManager>();
             Object.DontDestroyOnLoad(lobby.gameObject);
+            string[] room = Array.Find(global::GameServer.LobbyService.Games, g => g[3] == game);
+            if (room != null) lobby.CurrentRunningGameData = new Integrate.GameData { gameId = room[0] };
+            lobby.LobbyServiceToken = host.Accounts.OpenSession(host.Accounts.Login(player));
             lobby.LoginGameToken = host.IssueTicket(player, game);
             return lobby;
         }
