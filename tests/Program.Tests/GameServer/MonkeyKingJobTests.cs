@@ -31,7 +31,7 @@ namespace Program.Tests.GameServer
                 var scene = new MonkeyKingScene();
                 scene.kit.Start();
                 MonkeyKingBetPanelManager bet = scene.bet;
-                BetObject icon = scene.bets[5], player = scene.bets[14];   // icon 23, side P
+                BetObject icon = scene.bets[0], player = scene.bets[14];   // icon 11, side P: on the stand-in's seed the wheel draws both
                 TestKit.Pump(() => icon.PayTxt().text != "");
                 int payout = int.Parse(icon.PayTxt().text);
                 Assert.Equal("2", player.PayTxt().text);
@@ -55,7 +55,7 @@ namespace Program.Tests.GameServer
                 Assert.Equal(data.GetPayoutForIcon(drawn.Icon).ToString(), Shown(scene.result.framePayText[0]));
 
                 // the win on the bet panel, then counted into the balance, as the server paid it; the next round's statement holds the round
-                int win = (drawn.Icon == 23 ? 100 * payout : 0) + (data.resultSideBet == "P" ? 200 : 0);
+                int win = (drawn.Icon == 11 ? 100 * payout : 0) + (data.resultSideBet == "P" ? 200 : 0);
                 TestKit.Pump(() => shown.GetComponent<CanvasGroup>().alpha == 0, 10000);
                 Assert.Equal(win.ToString("###,###,##0"), Shown(bet.winObject));
                 Assert.Equal(9800 + win, host.Accounts.Login("P700").Balance);
