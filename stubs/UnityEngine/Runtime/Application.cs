@@ -41,6 +41,7 @@ namespace UnityEngine
         public static void Quit(int exitCode)
         {
             quitting?.Invoke();
+            PlayerPrefs.Save();
             EngineLoop.QuitRequested = true;
         }
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);

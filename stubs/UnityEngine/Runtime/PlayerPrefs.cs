@@ -1,5 +1,5 @@
 // Stand-in for Unity's PlayerPrefs: kept on disk across runs as Unity keeps them, in one file (PlayerPrefs.json) under
-// Application.persistentDataPath: read at the start (the first use), written on Save and when the program ends.
+// Application.persistentDataPath: read at the start (the first use), written on Save, at Application.Quit and when the program ends.
 using System;
 using System.Collections.Generic;
 using System.IO;
