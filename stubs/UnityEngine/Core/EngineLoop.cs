@@ -18,7 +18,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<float, Action>> timers = new List<KeyValuePair<float, Action>>();
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly List<Action> endOfFrame = new List<Action>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
 
         class InvokeEntry { public MonoBehaviour Target; public string Method; public float Due; public float Repeat; }
 
@@ -162,11 +162,11 @@ namespace UnityEngine
         // ---- messages by name ----
         internal static MethodInfo FindMethod(Type type, string name, int argCount = 0)
         {
-            if (methods.TryGetValue((type, name + "/" + argCount), out MethodInfo m)) return m;
+            if (methods.TryGetValue((type, name, argCount), out MethodInfo m)) return m;
             for (Type t = type; t != null && m == null; t = t.BaseType)
                 m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(x => x.Name == name && x.GetParameters().Length == argCount);
-            methods[(type, name + "/" + argCount)] = m;
+            methods[(type, name, argCount)] = m;
             return m;
         }
 
