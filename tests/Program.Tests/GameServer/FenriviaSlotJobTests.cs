@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using BriveMex;
 using Fenrivia.Slot;
 using Program.Tests.TableArcade;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Program.Tests.GameServer
@@ -92,6 +94,7 @@ namespace Program.Tests.GameServer
                 Assert.Equal(10000, host.Accounts.Login("P701").Balance);
                 // the host shows the error's code and message in its pop-up
                 Assert.Equal(new[] { "Game Impl Receive Error : Insufficient Coins.", "showing  " + (int)FenriviaErrorCode.ERR_CLIENT_INSF_COIN + "\nInsufficient Coins." }, errors);
+                Assert.True(TestKit.Get<Button>(Object.FindObjectOfType<PopupManager>(), "btnDefaultOne").gameObject.activeInHierarchy);
             }
             finally
             {

@@ -35,7 +35,7 @@ namespace Program.Tests.LobbyNet
             TestKit.Set(popup, "popupDefaultPanel", panel.transform);
             foreach (string button in new[] { "btnDefaultOne", "btnDefaultTwo" })
             {
-                GameObject go = Child(button, panel);
+                GameObject go = Child(button, prefab); // beside the panel, which the pop-up hides while it sets the buttons' text
                 Child("Text", go).AddComponent<Text>();
                 TestKit.Set(popup, button, go.AddComponent<Button>());
             }
