@@ -20,12 +20,12 @@ namespace GameServer
         {
             var games = new Dictionary<string, IGameProtocol>
             {
-                ["fish"] = new FishGame(RoundSeconds),
                 ["baccarat"] = new BaccaratGame(BetSeconds),
                 ["arcade"] = new ArcadeGame(false),
                 ["horseracing"] = new ArcadeGame(true),
                 ["fenrivia"] = new FenriviaSlotGame(),
             };
+            foreach (KeyValuePair<string, FishGame.Client> fish in FishGame.Clients) games[fish.Key] = new FishGame(RoundSeconds, fish.Value);
             Socket = new SocketServer(socketPort, Tickets, games, seed);
             Http = new HttpServer(httpPort, new List<IHttpService> { new LobbyService(this), new SlotService(this, seed), new MonkeyKingService(this, seed) { BetSeconds = (int)BetSeconds } });
             Socket.Start();

@@ -1,121 +1,59 @@
 using System.Linq;
-using MinoDex;
 using MinoDex.Fish;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Program.Tests.TestKit;
 
 namespace Program.Tests.Fish
 {
-    /// <summary>The fish game's jobs (MinoDex.Fish), from its data manager's messages to its guns and fish and back.</summary>
+    /// <summary>
+    /// Each fish game's job from its FishGameController's start, hosted by AdaptiveGameManager with the ticket of the
+    /// stand-in's game login, against the game-server stand-in on loopback: enter, fire by pointer and by the auto
+    /// button, a kill paid, a gun change, the game's special weapon, leave. Each runs on the real clock for some seconds:
+    /// the stand-in's rounds last real seconds and the special fish must swim into view and be caught.
+    /// </summary>
     [Collection("Engine")]
     public class FishJobTests
     {
         [Fact]
-        public void EnteringARoomSeatsThePlayerAtItsOwnGun()
+        public void MinoDexFishEntersFiresPaysFiresItsDrillOrLaserChangesGunAndLeaves()
         {
-            using (var scene = new FishScene())
+            using (var scene = new FishScene("MinoDex.Fish", "fish", "P800", 16))
             {
-                scene.Enter();
-                GunView gun = scene.guns[1];
-                Assert.True(gun.myOwnGun);
-                Assert.Equal(2, gun.gunSeatNum);
-                Assert.False(scene.guns[0].myOwnGun);
-            }
-        }
+                var gun = (GunView)scene.Seated();
+                Assert.Equal(scene.Account.Id, scene.pool.ThisPlayerId);
 
-        [Fact]
-        public void FiringSendsTheShotAndABulletFlies()
-        {
-            using (var scene = new FishScene())
-            {
-                scene.Enter();
-                GunView gun = scene.guns[1];
-                gun.ToggleAutoShot();
-                string shot = scene.Receive();
-                gun.ToggleAutoShot();
+                // fire by pointer at the drill or laser fish until one dies: the shots' bets leave the credit, its payout comes
+                // back, and the gun takes its weapon, the server's next gun (2/9) its shot button
+                Button[] shot = Get<Button[]>(gun, "shotButton");
+                scene.FireAt(gun, new[] { 201, 202 }, () => shot[0].gameObject.activeSelf, 30000);
+                scene.Run(() => scene.Account.Rounds.Any(r => r[1] > 0) && scene.users[gun.gunSeatNum - 1].balance == scene.Account.Balance);
+                int weapon = Get<int>(gun, "thisGunType");
+                Assert.Contains(weapon, new[] { (int)Fish_GunType.Drill, (int)Fish_GunType.Laser });
 
-                Assert.StartsWith("{\"id\":2,\"actionId\":4,\"eventData\":[0,1,10,", shot);
-                Fish_BulletBehavior flying = Object.FindObjectsOfType<Fish_BulletBehavior>().First(b => b.gameObject.activeInHierarchy);
-                Vector3 start = flying.transform.position;
-                EngineLoop.Run(3);
-                Assert.True(flying == null || flying.transform.position != start);
-            }
-        }
+                // its shot (the drill flies through the fish, each hit answered); the server hands the gun back
+                scene.Aim(scene.Swimming());
+                int rounds = scene.Account.Rounds.Count;
+                double credit = scene.Account.Balance;
+                scene.Tap(shot[0], () => scene.Account.Balance < credit);
+                scene.Run(() => !shot[0].gameObject.activeSelf && Get<int>(gun, "thisGunType") == 1);
+                if (weapon == (int)Fish_GunType.Drill) scene.Run(() => scene.Account.Rounds.Count > rounds, 8000);
+                else Assert.Contains(Object.FindObjectsOfType<Fish_LaserBulletBehavior>(), b => b.gameObject.activeInHierarchy);
 
-        [Fact]
-        public void ABulletThatHitsAFishSendsTheHitAndTheServersStatusKillsItAndPaysOut()
-        {
-            using (var scene = new FishScene())
-            {
-                scene.Enter();
-                TestKit.Pump(() => Object.FindObjectsOfType<FishBehavior>().Any(f => f.fish != null && f.fish.targetId == 501));
-                FishBehavior fish = Object.FindObjectsOfType<FishBehavior>().Single(f => f.fish != null && f.fish.targetId == 501);
+                // the gun change: the server's next gun
+                scene.Tap(Get<GameObject>(gun, "weaponBase").GetComponent<Button>(), () => Get<GameObject[]>(gun, "gunType")[1].activeSelf);
 
-                GunView gun = scene.guns[1];
-                gun.ToggleAutoShot();
-                string hit = scene.Receive();
-                while (hit != null && hit.StartsWith("{\"id\":2,\"actionId\":4,")) hit = scene.Receive();
-                gun.ToggleAutoShot();
-                Assert.Matches("^\\{\"id\":2,\"actionId\":5,\"eventData\":\\[\\d+,\\[501\\]\\]\\}$", hit);
+                // the auto button fires on its own
+                credit = scene.Account.Balance;
+                Get<GameObject>(scene.Bottom, "autoObj").GetComponent<Button>().onClick.Invoke();
+                scene.Run(() => scene.Account.Balance < credit);
+                Get<GameObject>(scene.Bottom, "autoObj").GetComponent<Button>().onClick.Invoke();
 
-                // fish status: [player, shot, credit after the payout, [[id, type, life, alive, payout, special]], count]
-                scene.Deliver("{\"actionId\":5,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",1,1030,[[501,3,0,0,30,[]]],1]}");
-                Assert.True(fish.isDeath);
-                Assert.Equal(1030, scene.users[1].balance);
-                EngineLoop.Run(70);
-                Assert.Contains(Object.FindObjectsOfType<Text>(), t => t.text == "30");
-            }
-        }
-
-        [Fact]
-        public void TheBetButtonRaisesTheBetAndTheServersGunTypeChangesTheGun()
-        {
-            using (var scene = new FishScene())
-            {
-                scene.Enter();
-                GunView gun = scene.guns[1];
-                Button plus = TestKit.Get<Button>(gun, "plusBetButton");
-                plus.onClick.Invoke();
-                Assert.Equal("20", TestKit.Get<Text>(gun, "betText").text);
-
-                gun.ChangeWeapon();
-                Assert.Equal("{\"id\":2,\"actionId\":6,\"eventData\":[]}", scene.Receive());
-                scene.Deliver("{\"actionId\":9,\"id\":2,\"eventData\":[" + FishScene.PlayerId + ",2]}");
-                GameObject[] guns = TestKit.Get<GameObject[]>(gun, "gunType");
-                Assert.True(guns[1].activeSelf);
-                Assert.False(guns[0].activeSelf);
-            }
-        }
-
-        [Fact]
-        public void TheServersLaserShowsTheShotButtonsAndItsShotIsSentAsALaserShot()
-        {
-            using (var scene = new FishScene())
-            {
-                scene.Enter();
-                GunView gun = scene.guns[1];
-                Button[] shotButtons = TestKit.Get<Button[]>(gun, "shotButton");
-                Assert.DoesNotContain(shotButtons, b => b.gameObject.activeSelf);
-
-                scene.Deliver("{\"actionId\":9,\"id\":2,\"eventData\":[" + FishScene.PlayerId + "," + (int)Fish_GunType.Laser + "]}");
-                Assert.All(shotButtons, b => Assert.True(b.gameObject.activeSelf));
-
-                shotButtons[0].onClick.Invoke();
-                Assert.StartsWith("{\"id\":2,\"actionId\":4,\"eventData\":[0," + (int)Fish_GunType.Laser + ",10,", scene.Receive());
-                Assert.Contains(Object.FindObjectsOfType<Fish_LaserBulletBehavior>(), b => b.gameObject.activeInHierarchy);
-            }
-        }
-
-        [Fact]
-        public void LeavingSendsLeaveAndDisconnects()
-        {
-            using (var scene = new FishScene())
-            {
-                scene.Enter();
-                scene.manager.CleanUp();
-                Assert.Equal("{\"id\":2,\"actionId\":3,\"eventData\":[]}", scene.Receive());
-                Assert.Null(scene.Receive());
+                // leave: the home button leaves the table and the connection
+                Get<GameObject>(scene.Bottom, "homeObj").GetComponent<Button>().onClick.Invoke();
+                scene.Run(() => scene.Manager == null && scene.TicketReleased());
+                Assert.Empty(scene.Errors);
             }
         }
     }

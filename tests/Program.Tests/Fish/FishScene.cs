@@ -1,13 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading.Tasks;
-using GSLibrary.Common.Connection;
-using GSLibrary.Common.Security;
+using Integrate;
 using MinoDex;
 using MinoDex.Fish;
 using FrameView = MinoDex.Fish.FrameView;
@@ -20,41 +15,50 @@ using static Program.Tests.TestKit;
 namespace Program.Tests.Fish
 {
     /// <summary>
-    /// The MinoDex.Fish game's scene as the tests build it (the scene's data set by reflection), and a loopback
-    /// game server that speaks the GSSocketManager protocol: the ticket line, then AES messages a line.
+    /// A fish game's scene as its prefabs hold it, built in code (the scene's data set by reflection) under the lobby's
+    /// host: AdaptiveGameManager (tagged GameMetadata) holds the ticket of the stand-in's game login, the game's
+    /// GameImpl hands itself to it from the FishGameController's start, and the game plays against the game-server
+    /// stand-in on loopback.
     /// </summary>
     sealed class FishScene : IDisposable
     {
-        public const string Key = "k3y";
-        public const int PlayerId = 7;
-
-        public readonly TcpListener server;
+        public readonly global::GameServer.GameHost Host;
+        public readonly string Player, Ticket;
         /// <summary>The game's namespace: its scripts of the same names (MinoDex.Fish, MinoDex.Fish4...).</summary>
         readonly string game;
-        public MonoBehaviour Manager, Controller, Pool;
+        public MonoBehaviour Manager, Controller, Pool, Bottom;
         public MonoBehaviour[] Guns, Users;
+        public readonly List<string> Errors = new List<string>();
         public FishDataManager manager => (FishDataManager)Manager;
         public FishGameController controller => (FishGameController)Controller;
         public PoolView pool => (PoolView)Pool;
         public GunView[] guns => Guns.Cast<GunView>().ToArray();
         public UserInfoView[] users => Users.Cast<UserInfoView>().ToArray();
-        StreamReader reader;
-        StreamWriter writer;
 
         /// <summary>The game's script of a name.</summary>
         public Type Script(string name) => typeof(PoolView).Assembly.GetType(game + "." + name, true);
 
-        public FishScene(string game = "MinoDex.Fish", int fishType = 3)
+        /// <summary>The fish types the stand-in serves (1-14 but 8) and its special fish (201 drill, 202 laser, 203 bomb crab).</summary>
+        public static readonly int[] FishTypes = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14 }, Specials = { 201, 202, 203 };
+
+        /// <summary>The game's scene under the host, the host holding a ticket of the stand-in's game (fish, fish4...) for the player.</summary>
+        public FishScene(string game, string server, string player, double roundSeconds = 30)
         {
             this.game = game;
-            EngineLoop.Reset();
+            Player = player;
+            Host = Program.Tests.GameServer.Loopback.Start(roundSeconds);
             prefabs = null;
-            server = new TcpListener(IPAddress.Loopback, 0);
-            server.Start();
-            SocketClient.ServerHost = "127.0.0.1";
-            SocketClient.ServerPort = ((IPEndPoint)server.LocalEndpoint).Port;
+            Application.logMessageReceived += Log;
+            Program.Tests.LobbyNet.HostedGameTests.PutPopupParentInResources();
+            var lobby = new GameObject("AdaptiveGameManager").AddComponent<AdaptiveGameManager>();
+            UnityEngine.Object.DontDestroyOnLoad(lobby.gameObject);
+            lobby.CurrentRunningGameData = new GameData { gameId = "700001" };
+            lobby.LoginGameToken = Ticket = Host.IssueTicket(player, server);
 
-            new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            // a 2D sea: the orthographic camera sees 17.8 x 10 units around the origin
+            var camera = new GameObject("Main Camera") { tag = "MainCamera" }.AddComponent<Camera>();
+            camera.orthographic = true;
+            camera.transform.position = new Vector3(0f, 0f, -10f);
             // the scene's objects come to life together, once their data is set
             var root = new GameObject("Game");
             root.SetActive(false);
@@ -66,47 +70,87 @@ namespace Program.Tests.Fish
             Users = new MonoBehaviour[4];
             for (int i = 0; i < 4; i++)
             {
-                Guns[i] = Fill(Add(root, "Gun" + (i + 1), "GunView"));
+                Guns[i] = Add(root, "Gun" + (i + 1), "GunView");
+                // a gun of each type the game changes to (the normal ones, then the lightning, drill, laser, bomb...)
+                if (Has(Guns[i], "gunType"))
+                    Set(Guns[i], "gunType", Enumerable.Range(1, 8).Select(n => (GameObject)Blank(typeof(GameObject), Guns[i].transform, "GunType" + n, 0)).ToArray());
+                Fill(Guns[i]);
+                // seats 1 and 2 at the bottom, 3 and 4 at the top
+                Guns[i].transform.position = new Vector3(i == 0 || i == 3 ? -4f : 4f, i < 2 ? -4.5f : 4.5f, 0f);
                 Users[i] = Fill(Add(root, "User" + (i + 1), "UserInfoView"));
             }
             Pool = Add(root, "Pool", "PoolView");
             Set(Pool, "gunList", Typed(Guns, Script("GunView")));
             Set(Pool, "userList", Typed(Users, Script("UserInfoView")));
-            Set(Pool, "group1Pref", new[] { FishGroupPrefab(fishType) });
+            Set(Pool, "group1Pref", FishTypes.Select(FishGroupPrefab).ToArray());
+            Set(Pool, "swPref", Specials.Select(FishGroupPrefab).ToArray());
             var payoutText = Prefab("PayoutText");
             payoutText.AddComponent<Text>();
             Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
+            if (Has(Pool, "specialEffectMain")) Set(Pool, "specialEffectMain", new[] { ChainPrefab(), ChainPrefab() });
             Fill(Pool);
-            // the route L0 runs from left to right across the middle of the sea
+            // the routes: from the sea's edges, just outside the camera's view
             object routes = Get<object>(Pool, "rc");
-            Get<Transform>(routes, "leftPoint").localPosition = new Vector3(-1f, 0f, 0f);
-            Get<Transform>(routes, "rightPoint").localPosition = new Vector3(1f, 0f, 0f);
+            foreach (var (point, at) in new[] { ("left", new Vector3(-10f, 0f)), ("right", new Vector3(10f, 0f)), ("top", new Vector3(0f, 6f)), ("btm", new Vector3(0f, -6f)) })
+            {
+                Get<Transform>(routes, point + "Point").localPosition = at;
+                Get<Transform>(routes, "long" + char.ToUpper(point[0]) + point.Substring(1) + "Point").localPosition = at * 1.5f;
+            }
             // the sea: fish inside it can be hit
-            area.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(100f, 100f);
+            area.gameObject.AddComponent<BoxCollider2D>().size = new Vector2(17.8f, 10f);
             area.GetComponent<BoxCollider2D>().isTrigger = true;
             area.gameObject.AddComponent<Rigidbody2D>().isKinematic = true;
+            // its walls, off which bullets bounce back to the inner edge (the wall's marker)
+            foreach (var (name, at, size) in new[] { ("LeftWall", new Vector2(-9.4f, 0f), new Vector2(1f, 12f)), ("RightWall", new Vector2(9.4f, 0f), new Vector2(1f, 12f)),
+                ("TopWall", new Vector2(0f, 6f), new Vector2(20f, 1f)), ("BottomWall", new Vector2(0f, -6f), new Vector2(20f, 1f)) })
+            {
+                var wall = new GameObject(name) { tag = "Wall" };
+                wall.transform.SetParent(area.transform, false);
+                wall.transform.position = at;
+                wall.AddComponent<BoxCollider2D>().size = size;
+                var edge = new GameObject("Edge");
+                edge.transform.SetParent(wall.transform, false);
+                edge.transform.position = at - at.normalized;
+            }
             // each gun fires bullets whose net collects the fish it touches
             GameObject bullet = Prefab("Bullet");
             bullet.AddComponent<SpriteRenderer>();
-            Set(bullet.AddComponent(Script("Fish_BulletBehavior")), "speed", 5f);
+            Set(bullet.AddComponent(Script("Fish_BulletBehavior")), "speed", BulletSpeed);
             GameObject net = Prefab("Net");
             net.AddComponent(Script("NetBehavior"));
             Set(bullet.GetComponent(Script("Fish_BulletBehavior")), "explosivePrefab", net);
+            // the drill: a bullet that flies through the fish, its net
+            GameObject drill = Prefab("DrillBullet");
+            drill.AddComponent<Animator>();
+            Component drillBullet = drill.AddComponent(Script("Fish_DrillBulletBehavior"));
+            Set(drillBullet, "netPrefab", Prefab("DrillNet"));
+            Fill((MonoBehaviour)drillBullet);
             GameObject laser = Prefab("LaserBullet");
             Type laserBullet = typeof(PoolView).Assembly.GetType(game + ".Fish_LaserBulletBehavior");
             if (laserBullet != null) laser.AddComponent(laserBullet);
+            GameObject boom = BoomPrefab(net);
             foreach (MonoBehaviour gun in Guns)
             {
                 Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
+                if (Has(gun, "boomEffect")) Set(gun, "boomEffect", boom);
+                if (Has(gun, "drillBase"))
+                {
+                    Set(Get<object>(gun, "drillBase"), "BulletPrefab", drill);
+                    Set(Get<object>(gun, "drillBase"), "gv", gun);
+                }
                 if (!Has(gun, "laserBase") || !Has(Get<object>(gun, "laserBase"), "bulletPerfab")) continue;
                 Set(Get<object>(gun, "laserBase"), "bulletPerfab", laser);
                 Set(Get<object>(gun, "laserBase"), "gv", gun);
             }
-            Manager = Fill(Add(root, "FishDataManager", "FishDataManager"));
+            Manager = Add(root, "FishDataManager", "FishDataManager");
+            Set(Manager, "integrateWithOneS", true);
+            Fill(Manager);
+            Fill(Add(root, "GameImpl", "GameImpl"));
             Controller = Fill((MonoBehaviour)root.AddComponent(Script("FishGameController")));
             Set(Controller, "pv", Pool);
             Set(Controller, "fv", Fill(Add(root, "Frame", "FrameView")));
             Set(Controller, "ev", Fill(Add(root, "Error", "Fish_ErrorView")));
+            Bottom = Fill(Add(root, "BottomFeatures", "Fish_BottomFeaturesController"));
             // the scene's references between its main scripts (the pool's game area, the background's pool...)
             MonoBehaviour[] main = Guns.Concat(Users).Concat(new[] { background, area, Pool, Manager, Controller }).ToArray();
             foreach (MonoBehaviour script in main)
@@ -114,6 +158,148 @@ namespace Program.Tests.Fish
             root.SetActive(true);
             EngineLoop.RunFrame();
         }
+
+        void Log(string text, string trace, LogType type)
+        {
+            if (type == LogType.Error || type == LogType.Exception) Errors.Add(text + trace);
+        }
+
+        readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+
+        /// <summary>
+        /// Runs frames until the condition holds, the engine's clock kept to the real one: the stand-in's rounds last
+        /// real seconds, the game's fish swim on the frames' clock, and the two keep step as they do on a device.
+        /// </summary>
+        public void Run(Func<bool> until, int milliseconds = 5000)
+        {
+            TestKit.Pump(() =>
+            {
+                while (Time.time > clock.Elapsed.TotalSeconds) System.Threading.Thread.Sleep(1);
+                return until();
+            }, milliseconds);
+        }
+
+        /// <summary>The player turns the gun to the fish: the pointer held on it a moment.</summary>
+        public void Aim(Component fish)
+        {
+            PointAt(fish);
+            Input.Hold(KeyCode.Mouse0, true);
+            Wait(0.1f);
+            Input.Hold(KeyCode.Mouse0, false);
+            EngineLoop.RunFrame();
+        }
+
+        /// <summary>The player taps the button, again every third of a second while nothing comes of it, until the condition holds.</summary>
+        public void Tap(Button button, Func<bool> until, int milliseconds = 5000)
+        {
+            float next = 0f;
+            Run(() =>
+            {
+                if (Time.time >= next) { button.onClick.Invoke(); next = Time.time + 0.33f; }
+                return until();
+            }, milliseconds);
+        }
+
+        /// <summary>Lets the game run for the seconds, as a player waits a moment.</summary>
+        public void Wait(float seconds)
+        {
+            float until = Time.time + seconds;
+            Run(() => Time.time >= until);
+        }
+
+        /// <summary>The player's gun once seated at the table (its start data, the sit-in).</summary>
+        public MonoBehaviour Seated()
+        {
+            Run(() => Guns.Any(g => Get<bool>(g, "_myOwnGun")));
+            return Guns.First(g => Get<bool>(g, "_myOwnGun"));
+        }
+
+        /// <summary>The player's account at the stand-in.</summary>
+        public global::GameServer.Account Account => Host.Accounts.Login(Player);
+
+        /// <summary>The fish swimming in the camera's view that a bullet can hit.</summary>
+        public IEnumerable<Component> InView() => UnityEngine.Object.FindObjectsOfType(Script("FishBehavior")).Cast<Component>().Where(f =>
+            Get<object>(f, "fish") != null && f.gameObject.activeInHierarchy && f.GetComponent<Collider2D>().enabled
+            && Math.Abs(f.transform.position.x) < 8f && Math.Abs(f.transform.position.y) < 4f);
+
+        /// <summary>A fish of the type (0: any of the normal ones) in view, once one swims there.</summary>
+        public Component Swimming(int fishType = 0)
+        {
+            Component found = null;
+            Run(() => (found = InView().FirstOrDefault(f => Is(f, fishType))) != null, 20000);
+            return found;
+        }
+
+        static bool Is(Component fish, int fishType) => fishType == 0 ? Get<int>(fish, "fishType") < 100 : Get<int>(fish, "fishType") == fishType;
+
+        /// <summary>A special fish: a weapon fish, a boss, or one whose death takes others along (its specialType).</summary>
+        static bool Special(Component fish) => Get<int>(fish, "fishType") > 100 || (int)Get<object>(fish, "fish").GetType().GetProperty("specialType").GetValue(Get<object>(fish, "fish")) > 0;
+
+        /// <summary>
+        /// The player holds the pointer down on a fish of the type (0: any normal one) with a clear line of fire, following
+        /// it, until the condition holds; while there is none the pointer is let go.
+        /// </summary>
+        public void FireAt(MonoBehaviour gun, int fishType, Func<bool> until, int milliseconds = 20000) => FireAt(gun, new[] { fishType }, until, milliseconds);
+
+        /// <summary>The same at a fish of any of the types.</summary>
+        public void FireAt(MonoBehaviour gun, int[] fishTypes, Func<bool> until, int milliseconds = 20000)
+        {
+            var seen = new Dictionary<Component, Vector3>();
+            var fired = new Dictionary<UnityEngine.Object, float>();
+            Run(() =>
+            {
+                List<Component> fish = InView().ToList();
+                // where each fish will be when a bullet reaches it (it swims on a straight route)
+                var known = new HashSet<Component>(seen.Keys);
+                var ahead = fish.ToDictionary(f => f, f =>
+                {
+                    Vector3 at = f.transform.position, speed = seen.TryGetValue(f, out Vector3 last) ? (at - last) / Time.deltaTime : Vector3.zero;
+                    Vector3 lead = at;
+                    for (int i = 0; i < 3; i++) lead = at + speed * ((lead - gun.transform.position).magnitude / BulletSpeed);
+                    return lead;
+                });
+                seen = fish.ToDictionary(f => f, f => f.transform.position);
+                Component target = fish.FirstOrDefault(f => known.Contains(f) && fishTypes.Any(t => Is(f, t) && (t > 0 || !Special(f)))
+                    && fish.All(other => other == f || Clear(gun.transform.position, ahead[f], ahead[other], Special(other))));
+                // one bullet at a time, so that none is left flying (and bouncing off the walls) once the condition holds;
+                // one that missed and still bounces after a second is let be
+                foreach (UnityEngine.Object bullet in UnityEngine.Object.FindObjectsOfType(Script("Fish_BulletBehavior")))
+                    if (!fired.ContainsKey(bullet)) fired[bullet] = Time.time;
+                bool flying = fired.Any(b => b.Key != null && Time.time - b.Value < 1f);
+                Input.Hold(KeyCode.Mouse0, target != null && !flying);
+                if (target != null) Input.mousePosition = Camera.main.WorldToScreenPoint(ahead[target]);
+                return until();
+            }, milliseconds);
+            Input.Hold(KeyCode.Mouse0, false);
+            EngineLoop.RunFrame();
+        }
+
+        /// <summary>The speed of the scene's bullets (units a second).</summary>
+        const float BulletSpeed = 20f;
+
+        /// <summary>
+        /// Whether a fish at the point leaves the line of fire from the gun to its target free: none stands before the
+        /// target but right at it (in the same net), and a special fish not beside it either (the net would take it).
+        /// </summary>
+        static bool Clear(Vector2 gun, Vector2 target, Vector2 point, bool special)
+        {
+            Vector2 line = target - gun;
+            float along = Vector2.Dot(point - gun, line) / line.sqrMagnitude;
+            float off = (gun + line * Mathf.Max(0f, along) - point).magnitude;
+            float near = (point - target).magnitude;
+            return special ? (along > 1f || off > 1.1f) && near > 1.5f : along > 1f || off > 1.1f || near < 1f;
+        }
+
+        /// <summary>Whether the stand-in has let the game's ticket go (its connection closed).</summary>
+        public bool TicketReleased()
+        {
+            var check = Host.Tickets.Check(Ticket, out global::GameServer.Ticket ticket);
+            if (check == global::GameServer.TicketCheck.Accepted) Host.Tickets.Release(ticket);
+            return check == global::GameServer.TicketCheck.Accepted;
+        }
+
+        /// <summary>The pointer over the object, as the player moves it there.</summary>
+        public static void PointAt(Component target) => Input.mousePosition = Camera.main.WorldToScreenPoint(target.transform.position);
 
         /// <summary>The scene's references to one of its main scripts: each empty serialized field of its type.</summary>
         static void Refer(MonoBehaviour script, MonoBehaviour target)
@@ -131,7 +317,21 @@ namespace Program.Tests.Fish
             return array;
         }
 
-        public void Dispose() => server.Stop();
+        /// <summary>The scene the engine ran before the game's (leaving the game loads the lobby's in its place).</summary>
+        readonly string before = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+
+        public void Dispose()
+        {
+            Input.Hold(KeyCode.Mouse0, false);
+            if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().name != before)
+            {
+                UnityEngine.SceneManagement.SceneManager.LoadScene(before);
+                EngineLoop.RunFrame();
+            }
+            Application.logMessageReceived -= Log;
+            Resources.Unregister("Prefabs/PopupParent");
+            Host.Stop();
+        }
 
         static GameObject prefabs;
 
@@ -150,6 +350,64 @@ namespace Program.Tests.Fish
             return go;
         }
 
+        /// <summary>
+        /// The bomb crab's explosion: its animator plays the pattern (a state a pattern, "1" to "3"), each a blank clip
+        /// whose events explode the crab as many times (Boom, its blast a net of the bomb's gun) and end it.
+        /// </summary>
+        GameObject BoomPrefab(GameObject net)
+        {
+            GameObject boom = Prefab("Boom");
+            var clips = Enumerable.Range(1, 3).Select(pattern =>
+            {
+                var clip = new AnimationClip { name = pattern.ToString(), length = pattern * 1.2f };
+                for (int i = 0; i < pattern; i++) clip.AddEvent(new AnimationEvent { functionName = "Boom", time = 0.5f + i * 1.2f });
+                return clip;
+            }).ToArray();
+            boom.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
+            var area = new GameObject("Area");
+            area.transform.SetParent(boom.transform, false);
+            area.AddComponent<SpriteRenderer>();
+            Type crab = typeof(PoolView).Assembly.GetType(game + ".BombCrabBehavior");
+            if (crab == null) return boom;
+            Component behavior = boom.AddComponent(crab);
+            GameObject blast = Prefab("Blast");
+            blast.GetComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+            blast.AddComponent(net.GetComponent<MonoBehaviour>().GetType());
+            if (Has(behavior, "boomExpEffect")) Set(behavior, "boomExpEffect", blast);
+            Fill((MonoBehaviour)behavior);
+            return boom;
+        }
+
+        /// <summary>
+        /// The chain's show (a fish whose death takes others along): each fish taken flies to the gun as a unit of its
+        /// type, one after another, and the win is counted up.
+        /// </summary>
+        GameObject ChainPrefab()
+        {
+            Type show = typeof(PoolView).Assembly.GetType(game + ".SpecialFishBehavior");
+            GameObject chain = Prefab("Chain");
+            if (show == null) return chain;
+            Component behavior = chain.AddComponent(show);
+            Type unitType = typeof(PoolView).Assembly.GetType(game + ".SpecialFishUnitBehavior");
+            GameObject unit = Prefab("ChainUnit");
+            if (unitType != null) Fill((MonoBehaviour)unit.AddComponent(unitType));
+            Type entry = show.GetNestedType("FishType");
+            if (entry != null)
+            {
+                Array entries = Array.CreateInstance(entry, FishTypes.Length);
+                for (int i = 0; i < FishTypes.Length; i++)
+                {
+                    object e = Activator.CreateInstance(entry);
+                    Set(e, "prefab", unit);
+                    Set(e, "fishType", FishTypes[i]);
+                    entries.SetValue(e, i);
+                }
+                Set(behavior, "fishType", entries);
+            }
+            Fill((MonoBehaviour)behavior);
+            return chain;
+        }
+
         /// <summary>A group of one fish of the type, its collider tagged Fish.</summary>
         public GameObject FishGroupPrefab(int fishType)
         {
@@ -161,7 +419,7 @@ namespace Program.Tests.Fish
             fish.transform.SetParent(group.transform, false);
             fish.AddComponent<Animator>();
             fish.AddComponent<SpriteRenderer>();
-            fish.AddComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
+            fish.AddComponent<BoxCollider2D>().size = fishType > 100 ? new Vector2(1.5f, 1.5f) : new Vector2(1f, 1f);   // the special ones larger
             Component fishBehavior = fish.AddComponent(Script("FishBehavior"));
             Set(fishBehavior, "fishType", fishType);
             // its serialized arrays (special effects...) the prefab holds empty
@@ -179,66 +437,6 @@ namespace Program.Tests.Fish
             var go = new GameObject(name);
             go.transform.SetParent(parent.transform, false);
             return (MonoBehaviour)go.AddComponent(Script(script));
-        }
-
-        /// <summary>The game connects with its ticket (as GameImpl.OnInitialize does) and the server takes it.</summary>
-        public void Connect()
-        {
-            Manager.GetType().GetMethod("InitGame", new[] { typeof(string), typeof(int), typeof(string) }).Invoke(Manager, new object[] { "203.0.113.10", 8800, Key + "##ticket" });
-            Task<TcpClient> accept = server.AcceptTcpClientAsync();
-            TestKit.Pump(() => accept.IsCompleted);
-            reader = new StreamReader(accept.Result.GetStream());
-            writer = new StreamWriter(accept.Result.GetStream()) { AutoFlush = true, NewLine = "\n" };
-            Assert.Equal(Key + "##ticket", ReadLine());
-        }
-
-        public void Send(string json)
-        {
-            writer.WriteLine(AESEncryption.ByteArrayToString(AESEncryption.AES_Encrypt(json, Key)));
-        }
-
-        /// <summary>Sends one message and runs frames while the data manager takes it.</summary>
-        public void Deliver(string json)
-        {
-            Send(json);
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            Pump(() => clock.ElapsedMilliseconds > 150);
-        }
-
-        string ReadLine()
-        {
-            Task<string> line = reader.ReadLineAsync();
-            TestKit.Pump(() => line.IsCompleted);
-            return line.Result;
-        }
-
-        /// <summary>The next request the game sends, pings left aside; null once the socket is closed.</summary>
-        public string Receive()
-        {
-            var clock = System.Diagnostics.Stopwatch.StartNew();
-            while (clock.ElapsedMilliseconds < 3000)
-            {
-                string line = ReadLine();
-                if (line == null) return null;
-                string json = AESEncryption.AES_Decrypt(AESEncryption.StringToByteArray(line.Trim('[', ']')), Key);
-                if (json != "{\"id\":0,\"actionId\":2,\"eventData\":[]}") return json;
-            }
-            return "(nothing but pings)";
-        }
-
-        /// <summary>Enters the room: verified, the table list answered by a join, the start data, the seat.</summary>
-        public void Enter(int credit = 1000, params int[] fishTypes)
-        {
-            Connect();
-            Deliver("{\"actionId\":1,\"id\":0,\"eventData\":{\"id\":" + PlayerId + ",\"username\":\"Alice\",\"credit\":" + credit
-                + ",\"serverDateTime\":\"2026-01-01\",\"setting\":[1],\"baseCurrType\":1,\"baseCurrRate\":1,\"playerCurrType\":1,\"playerCurrRate\":1,\"ctryCode\":\"MY\"}}");
-            Deliver("{\"actionId\":1,\"id\":1,\"eventData\":[]}");
-            Assert.Equal("{\"id\":1,\"actionId\":1,\"eventData\":[1,-1]}", Receive());
-            // start data: [table, ?, players (-1: none), [[roundStart, now, map], fish]]
-            Deliver("{\"actionId\":1,\"id\":2,\"eventData\":[[0,1],0,-1,[[100,110,1],[" + string.Join(",", (fishTypes.Length == 0 ? new[] { 3 } : fishTypes).Select((t, i) => "[1,\"L0\",[0,0],10.05,30,[[" + (501 + i) + "," + t + ",2,0,[0]]]]")) + "]]]}");
-            Assert.Equal("{\"id\":2,\"actionId\":1,\"eventData\":[]}", Receive());
-            // sit in: [code, [playerId, name, gunType, seatId, credit, angle, bet]]
-            Deliver("{\"actionId\":2,\"id\":2,\"eventData\":[0,[" + PlayerId + ",\"Alice\",1,2," + credit + ",0,10]]}");
         }
 
         /// <summary>
