@@ -1,6 +1,7 @@
 // Stand-in for the game servers: the slot game service (Login, Spin, ReSpin, FreeSpin, PreFreeSpin, Bonus, Jackpot,
 // JackpotStatus, ServerInfo). A spin draws random symbols for the room's reels and rows, pays the lines the request
-// plays, and moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters
+// plays on the room's line table (RoomShape: as the client's class for the room the request names defines them), and
+// moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters
 // (symbol 2) start free spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet
 // on the BonusScale ladder, sent as BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open).
 using System;
@@ -31,6 +32,7 @@ namespace GameServer
         {
             public Account Account;
             public int SlotId;
+            public RoomShape Shape;
             public int BetValue = 1, LineBet = 1, TotalLines = 25;
             public int Mode;
             public int FreeSpinsTotal, FreeSpinsDone;
@@ -81,6 +83,8 @@ namespace GameServer
             if (account == null && host.Tickets.Check(token, out Ticket ticket) == TicketCheck.Accepted) account = ticket.Account;
             if (account == null) return new JObject { ["Status"] = BadSession, ["ProtocolVersion"] = Protocol };
             var play = new Play { Account = account, SlotId = int.TryParse((string)body["SlotId"], out int slot) ? slot : 0 };
+            play.Shape = RoomShape.Of(play.SlotId);
+            play.TotalLines = play.Shape.Lines.Length;
             string sessionId = Guid.NewGuid().ToString("N");
             plays[sessionId] = play;
             JObject reply = State(play, sessionId, Success);
@@ -95,9 +99,9 @@ namespace GameServer
             reply["PBV"] = "1,2,5,10";
             reply["SLBMax"] = 10;
             reply["SBVMax"] = 10;
-            var face = new int[Reels, Rows];
-            for (int c = 0; c < Reels; c++)
-                for (int r = 0; r < Rows; r++) face[c, r] = random.Next(Symbols);
+            var face = new int[play.Shape.Reels, play.Shape.Rows];
+            for (int c = 0; c < face.GetLength(0); c++)
+                for (int r = 0; r < face.GetLength(1); r++) face[c, r] = random.Next(Symbols);
             reply["LastSpinResult"] = ReelSets(face); // the reels the UnityUI rooms show before the first spin
             reply["Mdata"] = new JObject { ["PLB"] = "1,2,3,5,10", ["PBV"] = "1,2,5,10", ["SLBMax"] = 10, ["SBVMax"] = 10 };
             return reply;
@@ -109,7 +113,7 @@ namespace GameServer
             {
                 play.BetValue = (int?)body["BetValue"] ?? play.BetValue;
                 play.LineBet = (int?)body["LineBet"] ?? play.LineBet;
-                play.TotalLines = Math.Clamp((int?)body["TotalLines"] ?? play.TotalLines, 1, Lines.Length);
+                play.TotalLines = Math.Clamp((int?)body["TotalLines"] ?? play.TotalLines, 1, play.Shape.Lines.Length);
             }
             double totalBet = reSpin ? 0 : (double)play.BetValue * play.LineBet * play.TotalLines;
             if (play.Mode != Normal && !reSpin) return State(play, sessionId, Success);
@@ -180,10 +184,10 @@ namespace GameServer
         /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game, five wilds on a line the jackpot.</summary>
         JObject Result(Play play, string sessionId, double totalBet, int multiplier = 1)
         {
-            var reels = new int[Reels, Rows];
+            var reels = new int[play.Shape.Reels, play.Shape.Rows];
             int scatters = 0, bonuses = 0;
-            for (int c = 0; c < Reels; c++)
-                for (int r = 0; r < Rows; r++)
+            for (int c = 0; c < reels.GetLength(0); c++)
+                for (int r = 0; r < reels.GetLength(1); r++)
                 {
                     reels[c, r] = random.Next(Symbols);
                     if (reels[c, r] == Scatter) scatters++;
@@ -194,10 +198,10 @@ namespace GameServer
             bool jackpot = false;
             for (int l = 0; l < play.TotalLines; l++)
             {
-                int count = LineCount(reels, Lines[l], out int symbol);
+                int count = LineCount(reels, play.Shape.Lines[l], out int symbol);
                 if (count < 3) continue;
                 double lineWin = Pay(symbol, count) * play.LineBet * play.BetValue * multiplier;
-                if (symbol == Wild && count == Reels) jackpot = true;
+                if (symbol == Wild && count == reels.GetLength(0)) jackpot = true;
                 win += lineWin;
                 winningLines.Add(new JObject { ["Line"] = l, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
             }
@@ -244,7 +248,7 @@ namespace GameServer
         {
             symbol = Wild;
             int count = 0;
-            for (int c = 0; c < Reels; c++)
+            for (int c = 0; c < reels.GetLength(0); c++)
             {
                 int s = reels[c, line[c]];
                 if (s == Scatter || s == BonusSymbol) break;

@@ -136,7 +136,7 @@ namespace Program.Tests.Global
         [Fact]
         public void TheGuessGameClimbsToTheServersMultiplierAndPaysItsBonus()
         {
-            var scene = new ClassicSlotScene("700").Room<IntrepidSpinManager, SlotMachineIntrepid, GameAudioManager>();
+            var scene = new ClassicSlotScene("700").Room<IntrepidSpinManager, SlotRoom700PharaohWays, GameAudioManager>();
             using var _ = scene;
             scene.Add<SM_AudioManager>("SlotAudio");
             scene.Machine.initialSymbolsPresenter = scene.Machine.gameObject.AddComponent<InitialSymbolsPresenter>();
@@ -144,10 +144,10 @@ namespace Program.Tests.Global
             GameObject reels = ClassicSlotScene.Child("Reels", scene.Root); // the login shows its last result on them; no spin turns them here
             var symbols = ClassicSlotScene.Child("Symbols", scene.Root).AddComponent<tk2dSpriteCollectionData>();
             symbols.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "101" } };
-            spin700.slotReelsObject = Enumerable.Range(0, 5).Select(c =>
+            spin700.slotReelsObject = Enumerable.Range(0, scene.Machine.Cols()).Select(c =>
             {
                 GameObject reel = ClassicSlotScene.Child("Reel" + c, reels);
-                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, 4).Select(r =>
+                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, scene.Machine.Rows() + 1).Select(r =>
                 {
                     GameObject icon = ClassicSlotScene.Child("Icon" + r, reel);
                     (icon.GetComponent<tk2dSprite>() ?? icon.AddComponent<tk2dSprite>()).SetSprite(symbols, 0);

@@ -1,0 +1,87 @@
+// Stand-in for the game servers: the shape of a classic slot room (its reels, rows and line table), read from the
+// client's own class for the room that a request names, as the real service holds each room's configuration.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.CompilerServices;
+using System.Text.RegularExpressions;
+using ValbeTia.SlotMachine;
+
+namespace GameServer
+{
+    public class RoomShape
+    {
+        /// <summary>Reels, rows and the rows of each line reel by reel; another client's slot (no classic room) gets the common 5 × 3 on 25 lines.</summary>
+        public int Reels = SlotService.Reels, Rows = SlotService.Rows;
+        public int[][] Lines = SlotService.Lines;
+
+        static readonly Dictionary<int, RoomShape> shapes = new Dictionary<int, RoomShape>();
+
+        public static RoomShape Of(int slotId)
+        {
+            lock (shapes)
+            {
+                if (shapes.TryGetValue(slotId, out RoomShape shape)) return shape;
+                shape = new RoomShape();
+                Type room = slotId > 0 ? Room(slotId) : null;
+                if (room != null) // the room's own definition, which needs nothing of the scene
+                {
+                    var machine = (SlotMachineCore)RuntimeHelpers.GetUninitializedObject(room);
+                    shape.Reels = machine.Cols();
+                    shape.Rows = machine.Rows();
+                    shape.Lines = machine.LineDefinition();
+                }
+                return shapes[slotId] = shape;
+            }
+        }
+
+        /// <summary>The room's root: the SlotMachineCore named with the room's number (SlotRoom1400Safari, Room4500ThreeStarGod), else the machine that the room's own classes (Room6000SpinManager ...) cast to.</summary>
+        public static Type Room(int slotId)
+        {
+            var number = new Regex("(?<![0-9])" + slotId + "(?![0-9])");
+            Type[] own = typeof(SlotMachineCore).Assembly.GetTypes().Where(t => number.IsMatch(t.Name)).ToArray();
+            return own.FirstOrDefault(IsRoot) ?? own.SelectMany(Code).Select(i => i.Operand).OfType<Type>().FirstOrDefault(IsRoot);
+        }
+
+        static bool IsRoot(Type t) => typeof(SlotMachineCore).IsAssignableFrom(t) && !t.IsAbstract;
+
+        static readonly Dictionary<short, OpCode> opCodes = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
+            .Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
+
+        /// <summary>A class's code, instruction by instruction, with what each names: the type, method or field, the string, the whole number (its coroutines and lambdas included).</summary>
+        public static IEnumerable<(OpCode Op, object Operand)> Code(Type type)
+        {
+            const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+            foreach (Type nested in type.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
+                foreach (var instruction in Code(nested)) yield return instruction;
+            foreach (MethodBase method in type.GetMethods(all).Cast<MethodBase>().Concat(type.GetConstructors(all)))
+            {
+                byte[] il = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
+                for (int i = 0; i < il.Length;)
+                {
+                    OpCode op = opCodes[il[i] == 0xFE ? (short)(0xFE00 | il[i + 1]) : il[i]];
+                    i += op.Size;
+                    int size = op.OperandType == OperandType.InlineNone ? 0
+                        : op.OperandType == OperandType.ShortInlineBrTarget || op.OperandType == OperandType.ShortInlineI || op.OperandType == OperandType.ShortInlineVar ? 1
+                        : op.OperandType == OperandType.InlineVar ? 2
+                        : op.OperandType == OperandType.InlineI8 || op.OperandType == OperandType.InlineR ? 8
+                        : op.OperandType == OperandType.InlineSwitch ? 4 + 4 * BitConverter.ToInt32(il, i) : 4;
+                    yield return (op, op.OperandType == OperandType.InlineString ? method.Module.ResolveString(BitConverter.ToInt32(il, i))
+                        : op.OperandType == OperandType.InlineType || op.OperandType == OperandType.InlineMethod || op.OperandType == OperandType.InlineField || op.OperandType == OperandType.InlineTok ? Resolve(method, BitConverter.ToInt32(il, i))
+                        : op.OperandType == OperandType.ShortInlineI ? (int)(sbyte)il[i]
+                        : op.OperandType == OperandType.InlineI ? BitConverter.ToInt32(il, i)
+                        : op.Value >= OpCodes.Ldc_I4_M1.Value && op.Value <= OpCodes.Ldc_I4_8.Value ? op.Value - OpCodes.Ldc_I4_0.Value : (object)null);
+                    i += size;
+                }
+            }
+        }
+
+        static MemberInfo Resolve(MethodBase method, int token)
+        {
+            try { return method.Module.ResolveMember(token, method.DeclaringType.GetGenericArguments(), method.IsGenericMethod ? method.GetGenericArguments() : null); }
+            catch (ArgumentException) { return null; }
+        }
+    }
+}

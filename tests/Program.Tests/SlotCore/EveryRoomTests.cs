@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Integrate;
+using SimpleJSON;
+using ValbeTia.SlotMachine;
+using Xunit;
+
+namespace Program.Tests.SlotCore
+{
+    /// <summary>Every classic room, started from its root and spun from its play bar against the game-server stand-in.</summary>
+    [Collection("Engine")]
+    public class EveryRoomTests
+    {
+        /// <summary>Every concrete room root (a SlotMachineCore that no other derives from).</summary>
+        public static IEnumerable<object[]> Rooms()
+        {
+            Type[] roots = typeof(SlotMachineCore).Assembly.GetTypes().Where(t => typeof(SlotMachineCore).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+            return roots.Where(t => !roots.Any(u => u.BaseType == t) && !NotYet.Contains(t.Name)).OrderBy(t => t.Name).Select(t => new object[] { t.Name });
+        }
+
+        /// <summary>The rooms that do not run yet (README, "Not run").</summary>
+        static readonly string[] NotYet =
+        {
+            "Room4500ThreeStarGod", "SlotMachineP061", "SlotRoom104KaratePig", "SlotRoom1500Moon", "SlotRoom1700GoldenHarvest", "SlotRoom1900Rhino", "SlotRoom2000Dragon",
+            "SlotRoom2100Piggie2", "SlotRoom2200Shanghai", "SlotRoom2300GoldMiner", "SlotRoom2400Leopard", "SlotRoom2500FortuneLion", "SlotRoom2700Panda", "SlotRoom2800ThreeDragon",
+            "SlotRoom2900WhiteSnake", "SlotRoom3000FuMan", "SlotRoom3100FiveElement", "SlotRoom3400MoonBear", "SlotRoom3500Mulan", "SlotRoom3600GoldFish", "SlotRoom3700Sparta",
+            "SlotRoom3900FiveMonkey", "SlotRoom3901DreamsOfAmerican", "SlotRoom4700LakeOfMysteryPearl", "SlotRoom4900RaLegend", "SlotRoom5000Buffalo", "SlotRoom5100Gorilla",
+            "SlotRoom5300PopKitten", "SlotRoom5400PanJinLian", "SlotRoom5401SexyBeachParty", "SlotRoom5402LaughingBuddha", "SlotRoom5500GodOfWealth", "SlotRoom5600SacredRelics",
+            "SlotRoom5800HighwayKing", "SlotRoom5900MoneyBangBang", "SlotRoom600FuXing", "SlotRoom6100RoaringStripes", "SlotRoom6300DiegoZ", "SlotRoom700PharaohWays",
+        };
+
+        [Theory]
+        [MemberData(nameof(Rooms))]
+        public void TheRoomStartsAndSpinsThreeTimesOnTheServersResults(string root)
+        {
+            Type type = typeof(SlotMachineCore).Assembly.GetTypes().Single(t => t.Name == root);
+            using (var room = new RoomScene(type))
+            {
+                room.Open();
+                for (int spin = 0; spin < 3; spin++)
+                {
+                    int before = room.Replies.Count;
+                    TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
+                    room.Play.slotMachineStartButton.GetComponent<tk2dUIItem>().SimulateClick();
+                    try { TestKit.Pump(() => room.NoFault() && room.Replies.Count > before && !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeInHierarchy, 20000); }
+                    catch (Xunit.Sdk.XunitException) { room.NoFault(); Assert.Fail($"spin {spin}: replies {room.Replies.Count - before} spinning {room.Spin.inSpinning} checking {room.Spin.inChecking} start {room.Play.slotMachineStartButton.activeSelf} mode {room.Spin.currentMode}\n" + string.Join("\n", room.Log.Skip(room.Log.Count - 40))); }
+                    JSONNode reply = room.Replies[room.Replies.Count - 1];
+                    Assert.Equal(reply["TotalCoinsWin"].AsLong, room.Spin.slotdata.totalWin);
+                    Assert.Equal(reply["TotalCoins"].AsDouble, AdaptiveGameManager.Instance.loginData.coinBalance);
+                }
+                Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+            }
+        }
+    }
+}
