@@ -67,6 +67,8 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
+        /// <summary>The class's FixedUpdate, Update and LateUpdate (null where it has none), found once for the frame loop.</summary>
+        internal System.Reflection.MethodInfo[] frameMethods;
         public static void print(object message) => Debug.Log(message);
 
         public Coroutine StartCoroutine(IEnumerator routine) => EngineLoop.StartCoroutine(this, routine, null);

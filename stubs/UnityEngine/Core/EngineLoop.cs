@@ -64,20 +64,25 @@ namespace UnityEngine
             List<Action> posted;
             lock (mainThreadQueue) { posted = mainThreadQueue.ToList(); mainThreadQueue.Clear(); }
             foreach (Action a in posted) Safe(a);
-            List<MonoBehaviour> live = Behaviours();
+            objects.RemoveAll(g => g.destroyed);
+            var components = new List<Component>(objects.Count * 4);
+            var live = new List<MonoBehaviour>(objects.Count * 2);
+            foreach (GameObject g in objects)
+                foreach (Component c in g.components)
+                    if (!c.destroyed) { components.Add(c); if (c is MonoBehaviour mb) live.Add(mb); }
             foreach (MonoBehaviour mb in live)
                 if (!mb.started && mb.awoken && mb.isActiveAndEnabled)
                 {
                     mb.started = true;
                     if (Call(mb, "Start") is IEnumerator routine) StartCoroutine(mb, routine, "Start");
                 }
-            foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled) Call(mb, "FixedUpdate");
-            Physics2D.Step(Time.deltaTime);
-            foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
+            CallEach(live, 0);
+            Physics2D.Step(Time.deltaTime, components);
+            CallEach(live, 1);
             RunTimers();
             RunCoroutines(false);
-            foreach (Behaviour b in Animated()) if (b.isActiveAndEnabled) { (b as Animator)?.RaiseEvents(); (b as Animation)?.RaiseEvents(); }
-            foreach (MonoBehaviour mb in live) if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
+            foreach (Component c in components) if (c is Behaviour b && (b is Animator || b is Animation) && b.isActiveAndEnabled) { (b as Animator)?.RaiseEvents(); (b as Animation)?.RaiseEvents(); }
+            CallEach(live, 2);
             RunCoroutines(true);
             foreach (Action a in endOfFrame.ToList()) Safe(a);
             endOfFrame.Clear();
@@ -87,11 +92,17 @@ namespace UnityEngine
 
         internal static void AtEndOfFrame(Action a) => endOfFrame.Add(a);
 
-        static List<Behaviour> Animated() =>
-            objects.Where(g => !g.destroyed).SelectMany(g => g.components).Where(c => c is Animator || c is Animation).Cast<Behaviour>().ToList();
+        static readonly string[] frameMethodNames = { "FixedUpdate", "Update", "LateUpdate" };
 
-        static List<MonoBehaviour> Behaviours() =>
-            objects.Where(g => !g.destroyed).SelectMany(g => g.components).OfType<MonoBehaviour>().Where(m => !m.destroyed).ToList();
+        /// <summary>Calls FixedUpdate (0), Update (1) or LateUpdate (2) on each started, active and enabled behaviour whose class has it.</summary>
+        static void CallEach(List<MonoBehaviour> live, int which)
+        {
+            foreach (MonoBehaviour mb in live)
+            {
+                MethodInfo m = (mb.frameMethods ??= frameMethodNames.Select(n => FindMethod(mb.GetType(), n)).ToArray())[which];
+                if (m != null && mb.started && mb.isActiveAndEnabled) Invoke(m, mb, null);
+            }
+        }
 
         // ---- lifecycle ----
         internal static void ComponentAdded(Component c)

@@ -68,11 +68,10 @@ namespace UnityEngine
             }).ToArray();
 
         /// <summary>One physics step of the frame loop: moves the bodies, then sends the contact messages.</summary>
-        internal static void Step(float dt)
+        internal static void Step(float dt, List<Component> components)
         {
-            List<GameObject> live = EngineLoop.AllGameObjects().Where(g => g.activeInHierarchy).ToList();
-            foreach (Rigidbody2D body in live.SelectMany(g => g.GetComponents<Rigidbody2D>()).ToList()) if (!body.destroyed) body.Step(dt);
-            List<Collider2D> all = live.SelectMany(g => g.GetComponents<Collider2D>()).Where(c => c.Live).ToList();
+            foreach (Rigidbody2D body in components.OfType<Rigidbody2D>().Where(b => b.gameObject.activeInHierarchy).ToList()) if (!body.destroyed) body.Step(dt);
+            List<Collider2D> all = components.OfType<Collider2D>().Where(c => c.Live).ToList();
             if (all.Count == 0 && contacts.Count == 0) return;
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
