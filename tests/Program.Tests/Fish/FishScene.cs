@@ -85,7 +85,7 @@ namespace Program.Tests.Fish
             Set(Pool, "group1Pref", FishTypes.Select(FishGroupPrefab).ToArray());
             Set(Pool, "swPref", Specials.Select(FishGroupPrefab).ToArray());
             var payoutText = Prefab("PayoutText");
-            payoutText.AddComponent<Text>();
+            payoutText.AddComponent<Text>().gameObject.AddComponent<Animator>();
             Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
             if (Has(Pool, "specialEffectMain")) Set(Pool, "specialEffectMain", new[] { ChainPrefab(), ChainPrefab() });
             Fill(Pool);
@@ -152,7 +152,7 @@ namespace Program.Tests.Fish
             Set(Controller, "ev", Fill(Add(root, "Error", "Fish_ErrorView")));
             Bottom = Fill(Add(root, "BottomFeatures", "Fish_BottomFeaturesController"));
             // the scene's references between its main scripts (the pool's game area, the background's pool...)
-            MonoBehaviour[] main = Guns.Concat(Users).Concat(new[] { background, area, Pool, Manager, Controller }).ToArray();
+            MonoBehaviour[] main = Guns.Concat(Users).Concat(new[] { background, area, Pool, Manager, Controller, Bottom }).ToArray();
             foreach (MonoBehaviour script in main)
                 foreach (MonoBehaviour target in new[] { area, Pool, Controller, Manager }) Refer(script, target);
             root.SetActive(true);
@@ -512,6 +512,7 @@ namespace Program.Tests.Fish
             if (type == typeof(Transform)) return go.transform;
             if (IsPart(type)) { go.AddComponent<Animator>(); go.AddComponent<AudioSource>(); }
             if (type == typeof(Button)) go.AddComponent<Image>();   // its target graphic
+            if (type == typeof(Text)) go.AddComponent<Animator>();   // a count that plays as it changes
             Component c = go.GetComponent(type) ?? go.AddComponent(type);
             if (c is MonoBehaviour script && IsPart(type)) Fill(script, depth + 1);
             return c;
