@@ -18,7 +18,7 @@ namespace GameServer
             public int[] Guns = { 1, 2, 3 };
             /// <summary>Special fish type → the gun 2/9 equips when it dies (the drill and laser fish).</summary>
             public Dictionary<int, int> Equips = new Dictionary<int, int> { { 201, 4 }, { 202, 5 } };
-            /// <summary>The special fish served: the weapon fish (201 drill, 202 laser, 203 bomb crab) and the client's own.</summary>
+            /// <summary>The special fish served, those the client spawns: the weapon fish (201 drill, 202 laser, 203 bomb crab) and its own.</summary>
             public int[] Specials = { 201, 202, 203 };
             /// <summary>The specialType that marks a fish whose death takes others along (its shot's gun, its rows' specialParam[0]).</summary>
             public int Chain = 7;
@@ -33,11 +33,11 @@ namespace GameServer
         {
             ["fish"] = new Client(),
             ["fish4"] = new Client(),
-            ["fish5"] = new Client { Chain = 10 },
-            ["fish9"] = new Client { Chain = 10 },
+            ["fish5"] = new Client { Specials = new[] { 203 }, Chain = 10 },
+            ["fish9"] = new Client { Specials = new int[0], Chain = 10 },
             ["fish10"] = new Client { Guns = new[] { 1, 4, 13 }, Equips = new Dictionary<int, int> { { 201, 4 }, { 202, 13 } }, Specials = new[] { 201, 202 }, Chain = 0, BulletCount = true, NestedRoundEnd = true },
             ["microfish"] = new Client(),
-            ["branonex"] = new Client(),
+            ["branonex"] = new Client { Specials = new[] { 203 } },
         };
 
         /// <summary>Fish type → multiple of the bet it pays.</summary>

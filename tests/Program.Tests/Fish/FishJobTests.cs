@@ -1,6 +1,8 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using UnityEngine.UI;
 using Xunit;
 using static Program.Tests.TestKit;
@@ -17,62 +19,96 @@ namespace Program.Tests.Fish
     public class FishJobTests
     {
         [Fact]
-        public void MinoDexFishEntersFiresPaysFiresItsDrillOrLaserChangesGunAndLeaves() => DrillOrLaserJob("MinoDex.Fish", "fish", "P800");
+        public void MinoDexFishEntersFiresPaysChangesGunFiresItsDrillOrLaserAndLeaves() => Job("MinoDex.Fish", "fish", "P800", 16, DrillOrLaser);
 
         [Fact]
-        public void Fish4EntersFiresPaysFiresItsDrillOrLaserChangesGunAndLeaves() => DrillOrLaserJob("MinoDex.Fish4", "fish4", "P801", 24);
+        public void Fish4EntersFiresPaysChangesGunFiresItsDrillOrLaserAndLeaves() => Job("MinoDex.Fish4", "fish4", "P801", 24, DrillOrLaser);
+
+        [Fact]
+        public void Fish5EntersFiresPaysChangesGunAndItsLightningCatchesAFishItPicks() => Job("MinoDex.Fish5", "fish5", "P802", 20, Lightning);
 
         /// <summary>
-        /// The job of the games whose weapon fish hand the gun a drill (gun 4) or a laser (gun 5), fired by the gun's shot
-        /// button: fire by pointer at one until it dies, fire its weapon, change gun, fire by the auto button, leave.
+        /// A game's job from its start (the games' rounds last 16 s; Fish4's 24 and Fish5's 20, as they lock the guns for a
+        /// round's last 8 and 5 s):
+        /// seated, fire by pointer at a fish until one dies and pays, change gun, fire by the auto button, the game's special
+        /// weapon, leave by the home button. A weapon fish that a bullet takes on the way hands the gun its weapon, fired in turn.
         /// </summary>
-        static void DrillOrLaserJob(string game, string server, string player, double roundSeconds = 16)
+        static void Job(string game, string server, string player, double roundSeconds, Action<FishScene, MonoBehaviour> special)
         {
             using (var scene = new FishScene(game, server, player, roundSeconds))
             {
                 MonoBehaviour gun = scene.Seated();
                 Assert.Equal(scene.Account.Id, Get<int>(scene.Pool, "thisPlayerId"));
 
-                // fire by pointer at the drill or laser fish until one dies: the shots' bets leave the credit, its payout comes
-                // back, and the gun takes its weapon, the server's next gun (2/9) its shot button
-                Button[] shot = Get<Button[]>(gun, "shotButton");
-                scene.FireAt(gun, new[] { 201, 202 }, () => shot[0].gameObject.activeSelf, 45000);
+                // fire by pointer at a fish until one dies: the shots' bets leave the credit, the payout comes back
+                scene.FireAt(gun, 0, () => scene.Account.Rounds.Any(r => r[1] > 0), 30000);
                 MonoBehaviour user = scene.Users[Get<int>(gun, "_gunSeatNum") - 1];
-                scene.Run(() => scene.Account.Rounds.Any(r => r[1] > 0) && Get<double>(user, "balance") == scene.Account.Balance);
-
-                // its shot (the drill flies through the fish, each hit answered), and the server hands the gun back; a second
-                // weapon fish that died meanwhile hands the gun its weapon in turn
-                var weapons = new List<int>();
-                int rounds = scene.Account.Rounds.Count;
-                while (shot[0].gameObject.activeSelf)
-                {
-                    int weapon = Get<int>(gun, "thisGunType");
-                    Assert.Contains(weapon, new[] { 4, 5 });
-                    weapons.Add(weapon);
-                    scene.Aim(scene.Swimming());
-                    double balance = scene.Account.Balance;
-                    scene.Tap(shot[0], () => scene.Account.Balance < balance, 12000);
-                    scene.Run(() => Get<int>(gun, "thisGunType") != weapon);
-                    scene.Wait(0.2f);
-                }
-                Assert.Equal(1, Get<int>(gun, "thisGunType"));
-                if (weapons.Contains(4)) scene.Run(() => scene.Account.Rounds.Count > rounds, 8000);
-                if (weapons.Contains(5)) Assert.Contains(Object.FindObjectsOfType(scene.Script("Fish_LaserBulletBehavior")), b => ((Component)b).gameObject.activeInHierarchy);
+                scene.Run(() => Get<double>(user, "balance") == scene.Account.Balance);
+                scene.UseWeapons(gun);
 
                 // the gun change: the server's next gun
-                scene.Tap(Get<GameObject>(gun, "weaponBase").GetComponent<Button>(), () => Get<GameObject[]>(gun, "gunType")[1].activeSelf);
+                scene.Tap(Get<GameObject>(gun, "weaponBase").GetComponent<Button>(), () => Get<int>(gun, "thisGunType") == 2 && Get<GameObject[]>(gun, "gunType")[1].activeSelf);
 
                 // the auto button fires on its own
                 double credit = scene.Account.Balance;
-                Get<GameObject>(scene.Bottom, "autoObj").GetComponent<Button>().onClick.Invoke();
+                Button auto = scene.BottomButton("autoObj", "autoShootButton");
+                auto.onClick.Invoke();
                 scene.Run(() => scene.Account.Balance < credit, 12000);
-                Get<GameObject>(scene.Bottom, "autoObj").GetComponent<Button>().onClick.Invoke();
+                scene.BottomButton("autoObj", "stopShootButton").onClick.Invoke();
+                scene.UseWeapons(gun);
+
+                special(scene, gun);
 
                 // leave: the home button leaves the table and the connection
-                Get<GameObject>(scene.Bottom, "homeObj").GetComponent<Button>().onClick.Invoke();
+                scene.BottomButton("homeObj", "homeButton").onClick.Invoke();
                 scene.Run(() => scene.Manager == null && scene.TicketReleased());
                 Assert.True(scene.Errors.Count == 0, string.Join("\n", scene.Errors));
             }
+        }
+
+        /// <summary>
+        /// Fire by pointer at the drill or laser fish until one dies: the gun takes its weapon, the server's next gun (2/9)
+        /// its shot button; its shot (the drill flies through the fish, each hit answered), the server hands the gun back.
+        /// </summary>
+        static void DrillOrLaser(FishScene scene, MonoBehaviour gun)
+        {
+            Button[] shot = Get<Button[]>(gun, "shotButton");
+            scene.FireAt(gun, new[] { 201, 202 }, () => shot[0].gameObject.activeSelf, 45000);
+            int rounds = scene.Account.Rounds.Count;
+            List<int> weapons = scene.UseWeapons(gun);
+            Assert.NotEmpty(weapons);
+            Assert.All(weapons, w => Assert.Contains(w, new[] { 4, 5 }));
+            Assert.Equal(2, Get<int>(gun, "thisGunType"));
+            if (weapons.Contains(4)) scene.Run(() => scene.Account.Rounds.Count > rounds, 8000);
+            if (weapons.Contains(5)) Assert.Contains(Object.FindObjectsOfType(scene.Script("Fish_LaserBulletBehavior")), b => ((Component)b).gameObject.activeInHierarchy);
+        }
+
+        /// <summary>
+        /// The lightning (gun 3, the gun change's next): the player touches a fish, which the lightning picks (a ray cast
+        /// from the pointer); held, its bolts (shots of gun 3 at that fish) hit it until it dies and pays.
+        /// </summary>
+        static void Lightning(FishScene scene, MonoBehaviour gun)
+        {
+            scene.Tap(Get<GameObject>(gun, "weaponBase").GetComponent<Button>(), () => Get<int>(gun, "thisGunType") == 3);
+            Component fish = null;
+            int rounds = scene.Account.Rounds.Count;
+            Input.Hold(KeyCode.Mouse0, true);
+            scene.Run(() =>
+            {
+                // the touched fish, again when it has swum off (the pointer let go and pressed anew)
+                if (fish == null || !fish.GetComponent<Collider2D>().enabled || Mathf.Abs(fish.transform.position.x) > 7f)
+                {
+                    fish = scene.InView().FirstOrDefault(f => Get<int>(f, "fishType") < 100 && Mathf.Abs(f.transform.position.x) < 5f);
+                    Input.Hold(KeyCode.Mouse0, false);
+                    if (fish == null) return false;
+                }
+                else Input.Hold(KeyCode.Mouse0, true);
+                FishScene.PointAt(fish);
+                if (Get<int>(gun, "selectedFishId") == 0) rounds = scene.Account.Rounds.Count;   // what is won once it has picked one
+                return scene.Account.Rounds.Skip(rounds).Any(r => r[1] > 0);
+            }, 30000);
+            Input.Hold(KeyCode.Mouse0, false);
+            Assert.NotEqual(0, Get<int>(gun, "selectedFishId"));
         }
     }
 }

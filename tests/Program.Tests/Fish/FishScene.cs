@@ -38,8 +38,8 @@ namespace Program.Tests.Fish
         /// <summary>The game's script of a name.</summary>
         public Type Script(string name) => typeof(PoolView).Assembly.GetType(game + "." + name, true);
 
-        /// <summary>The fish types the stand-in serves (1-14 but 8) and its special fish (201 drill, 202 laser, 203 bomb crab).</summary>
-        public static readonly int[] FishTypes = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14 }, Specials = { 201, 202, 203 };
+        /// <summary>The fish types the stand-in serves (1-14 but 8); the game's special fish are those of its profile there.</summary>
+        public static readonly int[] FishTypes = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14 };
 
         /// <summary>The game's scene under the host, the host holding a ticket of the stand-in's game (fish, fish4...) for the player.</summary>
         public FishScene(string game, string server, string player, double roundSeconds = 30)
@@ -77,13 +77,17 @@ namespace Program.Tests.Fish
                 Fill(Guns[i]);
                 // seats 1 and 2 at the bottom, 3 and 4 at the top
                 Guns[i].transform.position = new Vector3(i == 0 || i == 3 ? -4f : 4f, i < 2 ? -4.5f : 4.5f, 0f);
-                Users[i] = Fill(Add(root, "User" + (i + 1), "UserInfoView"));
+                Users[i] = Add(root, "User" + (i + 1), "UserInfoView");
+                // the coins that count up a win beside the player
+                if (Has(Users[i], "coinPrefab"))
+                    Set(Users[i], "coinPrefab", Enumerable.Range(0, 4).Select(n => { GameObject coin = Prefab("Coin" + n); coin.AddComponent<Text>(); return coin; }).ToArray());
+                Fill(Users[i]);
             }
             Pool = Add(root, "Pool", "PoolView");
             Set(Pool, "gunList", Typed(Guns, Script("GunView")));
             Set(Pool, "userList", Typed(Users, Script("UserInfoView")));
             Set(Pool, "group1Pref", FishTypes.Select(FishGroupPrefab).ToArray());
-            Set(Pool, "swPref", Specials.Select(FishGroupPrefab).ToArray());
+            Set(Pool, "swPref", global::GameServer.FishGame.Clients[server].Specials.Select(FishGroupPrefab).ToArray());
             var payoutText = Prefab("PayoutText");
             payoutText.AddComponent<Text>().gameObject.AddComponent<Animator>();
             Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
@@ -200,6 +204,32 @@ namespace Program.Tests.Fish
             }, milliseconds);
         }
 
+        /// <summary>The bottom bar's button of the first of the names the game gives it.</summary>
+        public Button BottomButton(params string[] names) => Get<GameObject>(Bottom, names.First(n => Has(Bottom, n))).GetComponent<Button>();
+
+        /// <summary>
+        /// The weapons that weapon fish killed on the way handed the gun: while its shot button shows (the drill's, the
+        /// laser's), the player aims at a fish and taps it until the shot goes and the server hands the gun back; the
+        /// locks of a bomb crab's explosion or a chain's show are waited out. The weapons fired, in turn.
+        /// </summary>
+        public List<int> UseWeapons(MonoBehaviour gun)
+        {
+            var used = new List<int>();
+            Button[] shot = Get<Button[]>(gun, "shotButton");
+            Run(() => shot[0].gameObject.activeSelf || !Get<bool>(gun, "_isControlLocked") && !Get<bool>(gun, "shootLocked"), 25000);
+            while (shot[0].gameObject.activeSelf)
+            {
+                int weapon = Get<int>(gun, "thisGunType");
+                used.Add(weapon);
+                Aim(Swimming());
+                double balance = Account.Balance;
+                Tap(shot[0], () => Account.Balance < balance, 12000);
+                Run(() => Get<int>(gun, "thisGunType") != weapon);
+                Wait(0.2f);
+            }
+            return used;
+        }
+
         /// <summary>Lets the game run for the seconds, as a player waits a moment.</summary>
         public void Wait(float seconds)
         {
@@ -259,7 +289,8 @@ namespace Program.Tests.Fish
                     return lead;
                 });
                 seen = fish.ToDictionary(f => f, f => f.transform.position);
-                Component target = fish.FirstOrDefault(f => known.Contains(f) && fishTypes.Any(t => Is(f, t) && (t > 0 || !Special(f)))
+                // the smallest fish first, which die the soonest
+                Component target = fish.OrderBy(f => Get<int>(f, "fishType")).FirstOrDefault(f => known.Contains(f) && fishTypes.Any(t => Is(f, t) && (t > 0 || !Special(f)))
                     && fish.All(other => other == f || Clear(gun.transform.position, ahead[f], ahead[other], Special(other))));
                 // one bullet at a time, so that none is left flying (and bouncing off the walls) once the condition holds;
                 // one that missed and still bounces after a second is let be
@@ -452,6 +483,7 @@ namespace Program.Tests.Fish
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (f.GetValue(script) != null) continue;
                     Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    if (type == typeof(AudioClip) && !f.FieldType.IsArray) { f.SetValue(script, AudioClip.Create(f.Name, 4410, 1, 44100, false)); continue; }
                     if (!IsBlank(type) && !(depth < 2 && IsPart(type)))
                     {
                         // a serialized array of anything else the scene holds, never missing: sprites and sounds four blank ones, the rest empty
