@@ -7,7 +7,7 @@ namespace ValbeTia.SlotMachine
     /// The machine of Room6000: 3 rows of 5 reels; nothing shows its own line count, so it pays the 9 lines of its
     /// sibling machine P060 (Room5900). The room's spin manager hides and shows its toast.
     /// </summary>
-    public class SlotMachineP061 : SlotMachineCore
+    public class SlotMachineP061 : ReelClimaxSlotMachine
     {
         [SerializeField]
         private SlotGameToast toast;

@@ -22,12 +22,9 @@ namespace Program.Tests.SlotCore
         /// <summary>The rooms that do not run yet (README, "Not run").</summary>
         static readonly string[] NotYet =
         {
-            "Room4500ThreeStarGod", "SlotMachineP061", "SlotRoom104KaratePig", "SlotRoom1500Moon", "SlotRoom1700GoldenHarvest", "SlotRoom1900Rhino", "SlotRoom2000Dragon",
-            "SlotRoom2100Piggie2", "SlotRoom2200Shanghai", "SlotRoom2300GoldMiner", "SlotRoom2400Leopard", "SlotRoom2500FortuneLion", "SlotRoom2700Panda", "SlotRoom2800ThreeDragon",
-            "SlotRoom2900WhiteSnake", "SlotRoom3000FuMan", "SlotRoom3100FiveElement", "SlotRoom3400MoonBear", "SlotRoom3500Mulan", "SlotRoom3600GoldFish", "SlotRoom3700Sparta",
-            "SlotRoom3900FiveMonkey", "SlotRoom3901DreamsOfAmerican", "SlotRoom4700LakeOfMysteryPearl", "SlotRoom4900RaLegend", "SlotRoom5000Buffalo", "SlotRoom5100Gorilla",
-            "SlotRoom5300PopKitten", "SlotRoom5400PanJinLian", "SlotRoom5401SexyBeachParty", "SlotRoom5402LaughingBuddha", "SlotRoom5500GodOfWealth", "SlotRoom5600SacredRelics",
-            "SlotRoom5800HighwayKing", "SlotRoom5900MoneyBangBang", "SlotRoom600FuXing", "SlotRoom6100RoaringStripes", "SlotRoom6300DiegoZ", "SlotRoom700PharaohWays",
+            "SlotMachineP061", "SlotRoom104KaratePig", "SlotRoom1900Rhino", "SlotRoom2000Dragon", "SlotRoom2500FortuneLion", "SlotRoom2900WhiteSnake",
+            "SlotRoom3600GoldFish", "SlotRoom3900FiveMonkey", "SlotRoom4100Samurai", "SlotRoom4900RaLegend", "SlotRoom5300PopKitten",
+            "SlotRoom5400PanJinLian", "SlotRoom5500GodOfWealth", "SlotRoom5600SacredRelics", "SlotRoom5900MoneyBangBang",
         };
 
         [Theory]

@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Text.RegularExpressions;
 using Integrate;
+using Newtonsoft.Json.Linq;
 using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Audio;
@@ -44,11 +45,12 @@ namespace Program.Tests.SlotCore
         readonly Type[] own;
         readonly tk2dSpriteCollectionData symbols;
 
-        public RoomScene(Type room, int seed = 7)
+        /// <summary>The room's scene on the stand-in started with the seed (by default the first whose next spins are plain ones).</summary>
+        public RoomScene(Type room, int? seed = null, int plainSpins = 3)
         {
             GameId = IdOf(room);
             own = OwnTypes(room, GameId);
-            Server = GameServer.Loopback.Start(seed: seed);
+            Server = GameServer.Loopback.Start(seed: seed ?? PlainSeed(int.Parse(GameId), plainSpins));
             Application.logMessageReceived += (text, trace, type) =>
             {
                 if (type == LogType.Exception) Exceptions.Add(text + "\n" + trace);
@@ -67,7 +69,9 @@ namespace Program.Tests.SlotCore
             Child(scene, "FadeBackground").AddComponent<tk2dSprite>(); // found by name
             Root = Child(scene, room.Name);
             Room = (SlotMachineCore)Root.AddComponent(room);
+            named.UnionWith(Named(room));
             Spin = (SpinManager)Root.AddComponent(Own(typeof(SpinManager), typeof(ReelSpinManager)));
+            named.UnionWith(Named(Spin.GetType()));
             Lines = (ReelsLineManager)Root.AddComponent(Own(typeof(ReelsLineManager), typeof(ReelsLineManager)));
             Spin.slotdata = new ValbeTia.SlotMachine.Model.SlotData();
             symbols = Child(scene, "SymbolCollection").AddComponent<tk2dSpriteCollectionData>();
@@ -80,8 +84,8 @@ namespace Program.Tests.SlotCore
             {
                 reels[c] = Child(scene, "reel" + (c + 1));
                 Reels[c] = (ReelManager)reels[c].AddComponent(reelType);
-                Reels[c].slotReels = new GameObject[rows + 1];
-                for (int r = 0; r <= rows; r++)
+                Reels[c].slotReels = new GameObject[2 * rows + 2]; // the rows shown, one between and the rows spun in above them, one more above (ReelManagerV3 takes the result from row 2 × rows + 1)
+                for (int r = 0; r < Reels[c].slotReels.Length; r++)
                 {
                     GameObject icon = Reels[c].slotReels[r] = Child(reels[c].transform, "icon" + r);
                     icon.AddComponent<tk2dSprite>().SetSprite(symbols, 0);
@@ -114,10 +118,14 @@ namespace Program.Tests.SlotCore
             GameObject mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
             mask.AddComponent<tk2dUIItem>();
             TestKit.Set(topBar, "goTransparentMask", mask);
-            foreach (Type part in own) // the rest of the room's own objects
+            foreach (Type part in own) // the rest of the room's own objects, on the object of a part that gets it from itself
                 if (typeof(MonoBehaviour).IsAssignableFrom(part) && !part.IsAbstract && !part.ContainsGenericParameters && scene.GetComponentInChildren(part, true) == null
                     && !typeof(SlotMachineCore).IsAssignableFrom(part) && !typeof(SpinManager).IsAssignableFrom(part) && !typeof(BaseReelManager).IsAssignableFrom(part) && !typeof(SlotIconManager).IsAssignableFrom(part))
-                    Add(part);
+                {
+                    MonoBehaviour getter = scene.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Assembly == room.Assembly && GetsFromItself(c.GetType(), part));
+                    if (getter != null) getter.gameObject.AddComponent(part);
+                    else Add(part);
+                }
 
             var wired = new HashSet<MonoBehaviour>();
             for (bool more = true; more;)
@@ -130,7 +138,8 @@ namespace Program.Tests.SlotCore
             foreach (MonoBehaviour component in wired) // the objects each one finds by name: anywhere in the scene, or under its own objects (the reels' managers: under each icon)
             {
                 object[] data = Data(component).ToArray();
-                var holders = data.SelectMany(d => Fields(d).Select(f => f.GetValue(d))).SelectMany(v => v as GameObject[] ?? new[] { v as GameObject }).Where(o => o != null).Append(component.gameObject);
+                var holders = data.SelectMany(d => Fields(d).Select(f => f.GetValue(d))).SelectMany(v => v is Array items ? items.Cast<object>() : new[] { v })
+                    .Select(v => v as GameObject ?? (v as Component)?.gameObject).Where(o => o != null).Append(component.gameObject).Distinct();
                 if (component is SlotMachineCore || component is SpinManager || component is ReelsLineManager || component is BaseReelManager || component is SlotIconManager) holders = holders.Concat(icons);
                 object[] lookedUp = data.SelectMany(LookedUp).Distinct().ToArray();
                 var found = new List<GameObject>();
@@ -138,10 +147,20 @@ namespace Program.Tests.SlotCore
                     if (anywhere) { if (GameObject.Find(name) == null) found.Add(Path(scene, name)); }
                     else foreach (GameObject holder in holders.ToArray())
                         found.Add(holder.transform.Find(name) ? holder.transform.Find(name).gameObject : Path(holder.transform, name));
+                foreach (int children in lookedUp.OfType<int>()) // the children it takes by index, two levels down
+                    foreach (GameObject holder in holders.ToArray())
+                        for (int c = holder.transform.childCount; c < children; c++)
+                        {
+                            GameObject byIndex = Kit(Child(holder.transform, "child" + c));
+                            found.Add(byIndex);
+                            for (int g = 0; g < 2; g++) found.Add(Kit(Child(byIndex.transform, "child" + g)));
+                        }
                 foreach (Type got in lookedUp.OfType<Type>()) // the engine's and plug-ins' components it gets from them
                     foreach (GameObject holder in holders.Concat(found))
                         if (holder.GetComponent(got) == null) holder.AddComponent(got);
             }
+            foreach (UnityEngine.UI.Button button in scene.GetComponentsInChildren<UnityEngine.UI.Button>(true)) // a button with its image
+                button.image = button.image ?? (UnityEngine.UI.Image)Part(button.gameObject, typeof(UnityEngine.UI.Image));
             foreach (UnityEngine.UI.Image image in scene.GetComponentsInChildren<UnityEngine.UI.Image>(true)) image.sprite = image.sprite ?? Blank(image.name);
             foreach (SpriteRenderer renderer in scene.GetComponentsInChildren<SpriteRenderer>(true)) renderer.sprite = renderer.sprite ?? Blank(renderer.name);
         }
@@ -170,6 +189,8 @@ namespace Program.Tests.SlotCore
                     else if (uses[i] is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got
                         && typeof(Component).IsAssignableFrom(got) && !got.IsAbstract && got.Assembly != typeof(SlotMachineCore).Assembly && !typeof(Transform).IsAssignableFrom(got))
                         yield return got;
+                    else if (uses[i] is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
+                        yield return Math.Max(3, uses[i - 1] is int index ? index + 1 : 0);
                     else if (uses[i] is MethodInfo held && held.IsGenericMethod && held.Name == "GetComponent" && uses[i - 1] is FieldInfo holder && holder.FieldType == typeof(GameObject))
                         yield return (holder, held.GetGenericArguments()[0]);
             }
@@ -185,16 +206,18 @@ namespace Program.Tests.SlotCore
 
         /// <summary>
         /// How many items the scene gives an array field: past the highest index the code takes of it (F[k]; F[i + k], i under the
-        /// length of the class's own fixed arrays), else as many as those arrays hold or past the highest index the class takes of
-        /// any array, else ten (and at least a reel each).
+        /// shortest of its class's own fixed arrays); else as many as the shortest of those arrays that reaches past the highest
+        /// index the class takes of any array; else past that index; else twelve (a symbol each); and at least a reel each.
         /// </summary>
         int Count(object holder, FieldInfo field)
         {
-            int fixedLength = 0;
-            for (Type t = holder.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.GetValue(holder) is Array own && !Fields(holder).Contains(f)) fixedLength = Math.Max(fixedLength, own.Length);
-            int indexed = 0, anyIndexed = 0;
+            var fixedLengths = new List<int>(); // the field initializers' arrays and the new T[k] of the class's code
+            foreach (FieldInfo f in field.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) && f.GetValue(f.IsStatic ? null : holder) is Array own && own.Length > 0) fixedLengths.Add(own.Length);
+            var declared = Code(field.DeclaringType);
+            for (int j = 0; j + 1 < declared.Length; j++)
+                if (declared[j].Operand is int made && made > 0 && declared[j + 1].Op == OpCodes.Newarr) fixedLengths.Add(made);
+            int shortest = fixedLengths.DefaultIfEmpty(1).Min(), indexed = 0, anyIndexed = 0;
             for (Type t = holder.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
             {
                 var ins = Code(t);
@@ -202,12 +225,13 @@ namespace Program.Tests.SlotCore
                 {
                     if (!(ins[j].Operand is FieldInfo array && array.FieldType.IsArray)) continue;
                     int past = ins[j + 1].Operand is int k && IsElement(ins[j + 2].Op) ? k + 1
-                        : j + 4 < ins.Length && ins[j + 1].Op.Name.StartsWith("ldloc") && ins[j + 2].Operand is int offset && ins[j + 3].Op == OpCodes.Add && IsElement(ins[j + 4].Op) ? offset + Math.Max(fixedLength, 1) : 0;
-                    anyIndexed = Math.Max(anyIndexed, past);
+                        : j + 4 < ins.Length && ins[j + 1].Op.Name.StartsWith("ldloc") && ins[j + 2].Operand is int offset && ins[j + 3].Op == OpCodes.Add && IsElement(ins[j + 4].Op) ? offset + shortest : 0;
                     if (array == field) indexed = Math.Max(indexed, past);
+                    if (t == field.DeclaringType) anyIndexed = Math.Max(anyIndexed, past);
                 }
             }
-            return Math.Max(Room.Cols(), indexed > 0 ? indexed : Math.Max(fixedLength, anyIndexed) > 0 ? Math.Max(fixedLength, anyIndexed) : 10);
+            int fitting = fixedLengths.Where(l => l >= anyIndexed).DefaultIfEmpty(0).Min();
+            return Math.Max(Room.Cols(), indexed > 0 ? indexed : fitting > 0 ? fitting : anyIndexed > 0 ? anyIndexed : 12);
         }
 
         static bool IsElement(OpCode op) => op.Name.StartsWith("ldelem") || op.Name.StartsWith("stelem");
@@ -218,6 +242,25 @@ namespace Program.Tests.SlotCore
             foreach (string name in path.Split('/'))
                 parent = parent.Find(name) ?? Kit(Child(parent, name)).transform;
             return parent.gameObject;
+        }
+
+        /// <summary>
+        /// The first seed on which the slot service, after a login, answers the room's next spins with no feature (free spins,
+        /// bonus, jackpot, re-spin), found by playing them on a service of its own beforehand: the features have their own tests.
+        /// </summary>
+        static int PlainSeed(int slotId, int spins)
+        {
+            for (int seed = 1; ; seed++)
+            {
+                var host = new global::GameServer.GameHost();
+                var service = new global::GameServer.SlotService(host, seed);
+                JToken Call(string name, JObject body) => service.Answer(new global::GameServer.HttpCall { Path = global::GameServer.SlotService.ServicePath + name, Name = name, Body = body });
+                JToken reply = Call("Login", new JObject { ["SessionId"] = host.Accounts.OpenSession(host.Accounts.Login("dry run")), ["SlotId"] = slotId.ToString() });
+                int plain = 0;
+                while (plain < spins && (reply = Call("Spin", new JObject { ["SessionId"] = reply["SessionId"], ["SlotId"] = slotId })) != null && (int)reply["CurrentMode"] == 0 && (int)reply["ReSpin"] == 0 && reply["Jackpot"] == null)
+                    plain++;
+                if (plain == spins) return seed;
+            }
         }
 
         /// <summary>The room's id, as the lobby names the game: the number in the root's name, else the room whose own classes use the machine.</summary>
@@ -240,11 +283,43 @@ namespace Program.Tests.SlotCore
                 .Where(t => own.IsMatch(t.Name) && (t.Namespace == null || t.Namespace.StartsWith("ValbeTia.SlotMachine") && !t.Namespace.StartsWith("ValbeTia.SlotMachine.UnityUI"))).ToArray();
         }
 
-        /// <summary>The room's own class in the role (the most derived), else the framework's.</summary>
+        /// <summary>The room's own class in the role (the most derived), else the most derived one that the code of its root and spin manager names, else the framework's.</summary>
         Type Own(Type role, Type framework)
         {
-            Type[] candidates = own.Where(t => role.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            return candidates.FirstOrDefault(t => !candidates.Any(u => u != t && t.IsAssignableFrom(u))) ?? framework;
+            foreach (IEnumerable<Type> source in new IEnumerable<Type>[] { own, named })
+            {
+                Type[] candidates = source.Where(t => role.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+                Type part = candidates.FirstOrDefault(t => !candidates.Any(u => u != t && t.IsAssignableFrom(u)));
+                if (part != null) return part;
+            }
+            return framework;
+        }
+
+        readonly HashSet<Type> named = new HashSet<Type>();
+
+        /// <summary>The classes that a class's code (its bases' too) names: its fields' types, the types it casts to and finds.</summary>
+        static IEnumerable<Type> Named(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                foreach ((OpCode _, object operand) in Code(t))
+                    if (operand is Type used) yield return used;
+                    else if (operand is MethodInfo m && m.IsGenericMethod) foreach (Type argument in m.GetGenericArguments()) yield return argument;
+            }
+        }
+
+        /// <summary>True when the class's code gets the component from its own object (GetComponent&lt;T&gt;() on itself).</summary>
+        static bool GetsFromItself(Type type, Type component)
+        {
+            for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                var ins = Code(t);
+                for (int j = 0; j + 1 < ins.Length; j++)
+                    if (ins[j].Op == OpCodes.Ldarg_0 && ins[j + 1].Operand is MethodInfo get && get.IsGenericMethod && get.Name == "GetComponent" && get.GetGenericArguments()[0] == component) return true;
+            }
+            return false;
         }
 
         /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in; waits until it is ready to play.</summary>
@@ -295,16 +370,27 @@ namespace Program.Tests.SlotCore
                     continue;
                 }
                 if (ft == typeof(GameObject)) // the scene's object of the component the code gets from it, else one of its own
-                    f.SetValue(target, LookedUp(target).OfType<(FieldInfo, Type)>().Where(h => h.Item1 == f).Select(h => scene.GetComponentInChildren(h.Item2, true)).FirstOrDefault(c => c != null)?.gameObject ?? Kit(Child(holder, f.Name)));
+                {
+                    Type[] held = LookedUp(target).OfType<(FieldInfo, Type)>().Where(h => h.Item1 == f).Select(h => h.Item2).ToArray();
+                    GameObject go = held.Select(h => scene.GetComponentInChildren(h, true)).FirstOrDefault(c => c != null)?.gameObject ?? Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)); // on a parent of its own, which the code may hide
+                    foreach (Type h in held) if (go.GetComponent(h) == null && !h.IsAbstract && typeof(Component).IsAssignableFrom(h)) go.AddComponent(h);
+                    f.SetValue(target, go);
+                }
                 else if (ft == typeof(Sprite)) f.SetValue(target, Blank(f.Name));
                 else if (ft == typeof(AudioClip)) f.SetValue(target, AudioClip.Create(f.Name, 4410, 1, 44100, false));
                 else if (ft == typeof(AudioMixer)) f.SetValue(target, Mixer);
                 else if (ft == typeof(AudioMixerGroup)) f.SetValue(target, Mixer.FindMatchingGroups(f.Name)[0]);
                 else if (ft == typeof(string)) f.SetValue(target, "");
+                else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(MonoBehaviour).IsAssignableFrom(ft.GetElementType()) && scene.GetComponentsInChildren(ft.GetElementType(), true) is Component[] held && held.Length > 0)
+                {
+                    var items = Array.CreateInstance(ft.GetElementType(), held.Length); // the scene's own (its reels' managers ...)
+                    Array.Copy(held, items, held.Length);
+                    f.SetValue(target, items);
+                }
                 else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Items(ft.GetElementType(), Count(target, f), f.Name, holder, depth));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                 else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && ft != typeof(RectTransform))
-                    f.SetValue(target, scene.GetComponentInChildren(ft, true) ?? (ft.IsAbstract ? null : Child(holder, f.Name).AddComponent(ft)));
+                    f.SetValue(target, scene.GetComponentInChildren(ft, true) ?? (ft.IsAbstract ? null : Part(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), ft)));
                 else if (depth < 4 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(IEnumerable).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     object inner = Activator.CreateInstance(ft);
@@ -318,9 +404,10 @@ namespace Program.Tests.SlotCore
         Array Items(Type item, int count, string name, Transform holder, int depth)
         {
             var items = Array.CreateInstance(item, count);
+            holder = Child(holder, name).transform; // the items under a parent of their own
             for (int i = 0; i < items.Length; i++)
                 if (item == typeof(GameObject)) items.SetValue(Kit(Child(holder, name + i)), i);
-                else if (typeof(Component).IsAssignableFrom(item) && !item.IsAbstract && item != typeof(Transform) && item != typeof(RectTransform)) items.SetValue(Child(holder, name + i).AddComponent(item), i);
+                else if (typeof(Component).IsAssignableFrom(item) && !item.IsAbstract && item != typeof(Transform) && item != typeof(RectTransform)) items.SetValue(Part(Kit(Child(holder, name + i)), item), i);
                 else if (item == typeof(AudioClip)) items.SetValue(AudioClip.Create(name + i, 4410, 1, 44100, false), i);
                 else if (item == typeof(Sprite)) items.SetValue(Blank(name + i), i);
                 else if (item == typeof(string)) items.SetValue("", i);
@@ -333,6 +420,8 @@ namespace Program.Tests.SlotCore
                 else if (item.IsValueType) break; // numbers, vectors, colours: the defaults of new items
             return items;
         }
+
+        static Component Part(GameObject go, Type component) => go.GetComponent(component) ?? go.AddComponent(component);
 
         /// <summary>Blank placeholder art.</summary>
         static Sprite Blank(string name)

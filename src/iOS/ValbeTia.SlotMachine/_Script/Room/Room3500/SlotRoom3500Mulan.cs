@@ -4,7 +4,7 @@ namespace ValbeTia.SlotMachine
     /// The root of Room3500 (Mulan), machine P036. Nothing shows its rows or line count: it has the framework's
     /// 3 rows of 5 reels and the 25 lines of the shared table. Its spin manager cancels the coin music through it.
     /// </summary>
-    public class SlotRoom3500Mulan : SlotMachineCore
+    public class SlotRoom3500Mulan : ReelClimaxSlotMachine
     {
         protected override string[] GetSlotMachineRequiredObjects()
         {

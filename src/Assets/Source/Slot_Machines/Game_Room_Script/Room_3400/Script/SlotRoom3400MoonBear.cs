@@ -5,7 +5,7 @@ namespace ValbeTia.SlotMachine
     /// 3 rows of 5 reels and the 25 lines of the shared table, as SlotRoom3500Mulan. Its spin manager cancels the coin
     /// music through it.
     /// </summary>
-    public class SlotRoom3400MoonBear : SlotMachineCore
+    public class SlotRoom3400MoonBear : ReelClimaxSlotMachine
     {
         protected override string[] GetSlotMachineRequiredObjects()
         {

@@ -7,7 +7,7 @@ namespace ValbeTia.SlotMachine
     /// The root of Room4700 (Lake of Mystery Pearl), machine P048: 3 rows of 5 reels. Nothing shows its line count:
     /// it pays the 9 lines of its sibling machine P046 (Room4500). Its spin manager hides and shows its toast.
     /// </summary>
-    public class SlotRoom4700LakeOfMysteryPearl : SlotMachineCore
+    public class SlotRoom4700LakeOfMysteryPearl : ReelClimaxSlotMachine
     {
         [SerializeField]
         private SlotGameToast toast;
