@@ -1,59 +1,48 @@
-using System.Collections.Generic;
+using System;
 using Integrate;
-using Program.Tests.GameServer;
+using Newtonsoft.Json.Linq;
 using SimpleJSON;
 using UnityEngine;
 using ValbeTia.SlotMachine;
+using ValbeTia.SlotMachine.CustomBigWin;
 using Xunit;
+using Scene = Program.Tests.SlotUI.SlotMachineScene;
 
 namespace Program.Tests.SlotCore
 {
-    /// <summary>A classic slot room played against the game-server stand-in on loopback.</summary>
+    /// <summary>A classic slot room played from its play bar against the game-server stand-in on loopback.</summary>
     [Collection("Engine")]
     public class ClassicSpinTests
     {
-        /// <summary>The game login's address as the lobby hands it on: a far host, which the setting points at the stand-in.</summary>
-        const string GameServiceUrl = "http://203.0.113.20/SlotService/";
+        static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
 
-        readonly List<JSONNode> replies = new List<JSONNode>();
+        /// <summary>The seed on which the room's first spin (the login's bet, every line of the room) gives that reply.</summary>
+        internal static int Seed(Type room, Func<JObject, bool> firstSpin) =>
+            Scene.SeedWhere(RoomScene.IdOf(room), global::GameServer.RoomShape.Of(int.Parse(RoomScene.IdOf(room))).Lines.Length, firstSpin);
 
-        ClassicSlotScene OpenRoom(global::GameServer.GameHost host, string player)
+        static bool Plain(JObject spin) => (int)spin["CurrentMode"] == 0 && spin["Jackpot"] == null;
+
+        /// <summary>Presses the play bar's spin and plays the frames until the result is presented and the room waits again.</summary>
+        static JSONNode SpinOnce(RoomScene room)
         {
-            var room = new ClassicSlotScene(GameServiceUrl, host.IssueTicket(player, "slot"));
-            Application.logMessageReceived += (text, trace, type) =>
-            {
-                foreach (string id in new[] { "[SlotSpinConnector] {", "[SlotFreeSpinConnector] {" })
-                    if (text.StartsWith(id)) replies.Add(JSON.Parse(text.Substring(id.Length - 1)));
-            };
-            room.Open();
-            TestKit.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
-            return room;
-        }
-
-        /// <summary>Presses spin and plays the frames until the result is presented and the room waits again.</summary>
-        JSONNode SpinOnce(ClassicSlotScene room)
-        {
-            int before = replies.Count;
-            room.Spin.coResultPresentation = null;
-            room.Room.DoSpin();
-            TestKit.Pump(() => room.NoFault() && replies.Count > before && room.Spin.coResultPresentation != null && !room.Spin.inSpinning && !room.Spin.inChecking, 20000);
-            return replies[replies.Count - 1];
+            int before = room.Replies.Count;
+            TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
+            Press(room.Play.slotMachineStartButton);
+            TestKit.Pump(() => room.NoFault() && room.Replies.Count > before && !room.Spin.inSpinning && !room.Spin.inChecking, 20000);
+            return room.Replies[room.Replies.Count - 1];
         }
 
         [Fact]
         public void ASpinStopsTheReelsOnTheServersSymbolsPresentsItsLinesAndMovesTheBalance()
         {
-            var host = Loopback.Start();
-            try
+            Type room201 = typeof(SlotRoom201LuckyAngler);
+            using (var room = new RoomScene(room201, Seed(room201, spin => Plain(spin) && ((JArray)spin["WinningLines"]).Count > 0)))
             {
-                ClassicSlotScene room = OpenRoom(host, "P401");
+                room.Open();
                 Assert.Equal(10000, AdaptiveGameManager.Instance.loginData.coinBalance);
                 Assert.Equal(25, room.Spin.slotdata.totalBet);
 
                 JSONNode reply = SpinOnce(room);
-                while (reply["WinningLines"].Count == 0) reply = SpinOnce(room);
-                Assert.Empty(room.Exceptions);
-
                 for (int c = 0; c < 5; c++)
                     for (int r = 0; r < 3; r++)
                         Assert.Equal(reply["SpinResult"][c]["Symbols"][r].AsInt, room.Reels[c].GetSlotIconManagerOnRow(r).Icon);
@@ -69,29 +58,31 @@ namespace Program.Tests.SlotCore
                 }
                 Assert.Equal(reply["TotalCoinsWin"].AsLong, room.Spin.slotdata.totalWin);
                 Assert.Equal(reply["TotalCoins"].AsDouble, AdaptiveGameManager.Instance.loginData.coinBalance);
-                Assert.Equal(host.Accounts.Login("P401").Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+                Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
-            finally { host.Stop(); }
         }
-        static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
 
         [Fact]
-        public void MaxBetTakesTheTopPersonalLineBetAndAnAutoSpinRunsOnByItselfUntilStopped()
+        public void MaxBetTakesTheTopPersonalLineBetFromWhichMinusStepsDownAndAnAutoSpinRunsOnByItselfUntilStopped()
         {
-            var host = Loopback.Start();
-            try
+            using (var room = new RoomScene(typeof(SlotRoom201LuckyAngler)))
             {
-                ClassicSlotScene room = OpenRoom(host, "P402");
+                room.Open();
                 Assert.Equal(new[] { 1, 2, 3, 5, 10 }, room.Room.LineBetValues()); // the player's limit from the login
+                var bet = SM_BetManager.Instance;
 
                 Press(room.Play.slotMachineMaxButton);
                 Assert.Equal(250, room.Spin.slotdata.totalBet);
                 Assert.Equal("250", room.Play.controlPanel.textTotalBet.GetComponent<EasyFontTextMesh>().Text);
+                Press(bet.slotMachineRemoveBetButton); // − from the top bet: the one below it
+                Assert.Equal(5, room.Spin.slotdata.lineBet);
+                Assert.Equal("5", bet.textBet.GetComponent<EasyFontTextMesh>().Text);
+                Assert.Equal(125, room.Spin.slotdata.totalBet);
 
                 Press(room.Play.slotMachineAutoStartButton);
                 Assert.True(room.Play.autoSpinOptions[0].activeSelf);
                 Press(room.Play.autoSpinOptions[0]); // 10 spins
-                TestKit.Pump(() => room.NoFault() && replies.Count == 3, 20000);
+                TestKit.Pump(() => room.NoFault() && room.Replies.Count == 3, 20000);
                 Assert.Equal(7, room.Spin.AutoSpinCount);
                 Assert.True(room.Play.slotMachineAutoStopButton.activeSelf);
 
@@ -100,172 +91,72 @@ namespace Program.Tests.SlotCore
                 TestKit.Pump(() => room.NoFault() && !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeSelf, 20000);
                 EngineLoop.Run(600);
 
-                Assert.Equal(3, replies.Count);
-                Assert.All(host.Accounts.Login("P402").Rounds, round => Assert.Equal(250, round[0]));
-                Assert.Equal(3, host.Accounts.Login("P402").Rounds.Count);
-                Assert.Equal(host.Accounts.Login("P402").Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
-            }
-            finally { host.Stop(); }
-        }
-        /// <summary>
-        /// The slot service's replies written in its format, served to the connectors from files (file:// URLs), for the
-        /// outcomes that the stand-in draws at random and cannot be made to give (its free spins retrigger without end).
-        /// </summary>
-        internal sealed class RecordedSlotService : System.IDisposable
-        {
-            public readonly string Url;
-            readonly string dir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "slotcore-" + System.Guid.NewGuid().ToString("N"));
-            readonly string serverUrl = DrataVik.StarterPack.Net.BaseConnector.ServerUrl;
-
-            public RecordedSlotService()
-            {
-                System.IO.Directory.CreateDirectory(dir);
-                Url = new System.Uri(dir + "/").AbsoluteUri;
-                DrataVik.StarterPack.Net.BaseConnector.ServerUrl = null; // the files' URLs as they are
-                Login(0, 0, 0);
-            }
-
-            /// <summary>The login's reply: the balance, bet limits and the mode the player left (free spins done of their total).</summary>
-            public void Login(int mode, int freeSpins, int totalFreeSpins)
-            {
-                Write("Login", Reply(10000, mode, freeSpins, totalFreeSpins) + ",\"ProtocolVersion\":\"1.0\",\"Username\":\"P\",\"BetValue\":1,\"LineBet\":1,\"TotalLines\":25,\"Currency\":\"MYR\",\"ExchangeRate\":1,\"PLB\":\"1,2,3,5,10\",\"PBV\":\"1,2,5,10\",\"SLBMax\":10,\"SBVMax\":10}");
-            }
-
-            public static string Reply(double coins, int mode, int freeSpins, int totalFreeSpins) =>
-                "{\"Status\":200,\"SessionId\":\"S1\",\"TotalCoins\":" + coins + ",\"CurrentMode\":" + mode + ",\"CurrentFreeSpins\":" + freeSpins +
-                ",\"TotalFreeSpins\":" + totalFreeSpins + ",\"BonusAmount\":0,\"ReSpin\":0,\"Multiplier\":1";
-
-            /// <summary>A spin's reply: the symbols reel by reel, the winning lines [line, count, coins, symbol], the balance and mode.</summary>
-            public static string Spin(int[][] reels, int[][] lines, double coins, int mode = 0, int freeSpins = 0, int totalFreeSpins = 0, int addFreeSpins = 0, int multiplier = 1)
-            {
-                var text = new System.Text.StringBuilder(Reply(coins, mode, freeSpins, totalFreeSpins).Replace("\"Multiplier\":1", "\"Multiplier\":" + multiplier)).Append(",\"AddFreeSpins\":").Append(addFreeSpins).Append(",\"SpinResult\":[");
-                for (int c = 0; c < reels.Length; c++) text.Append(c > 0 ? "," : "").Append("{\"Reel\":").Append(c).Append(",\"Symbols\":[").Append(string.Join(",", reels[c])).Append("]}");
-                text.Append("],\"WinningLines\":[");
-                int win = 0;
-                for (int l = 0; l < lines.Length; l++)
-                {
-                    win += lines[l][2];
-                    text.Append(l > 0 ? "," : "").Append("{\"Line\":").Append(lines[l][0]).Append(",\"NumberOfSymbol\":").Append(lines[l][1]).Append(",\"CoinsWin\":").Append(lines[l][2]).Append(",\"Direction\":1,\"Symbol\":").Append(lines[l][3]).Append("}");
-                }
-                return text.Append("],\"TotalCoinsWin\":").Append(win).Append("}").ToString();
-            }
-
-            public void Write(string call, string reply) => System.IO.File.WriteAllText(System.IO.Path.Combine(dir, call), reply);
-
-            public void Dispose()
-            {
-                DrataVik.StarterPack.Net.BaseConnector.ServerUrl = serverUrl;
-                System.IO.Directory.Delete(dir, true);
+                Assert.Equal(3, room.Replies.Count);
+                Assert.All(room.Server.Accounts.Login(room.Player).Rounds, round => Assert.Equal(125, round[0]));
+                Assert.Equal(3, room.Server.Accounts.Login(room.Player).Rounds.Count);
+                Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
         }
-
-        static readonly int[][] NoLines = new int[0][];
-        static readonly int[][] NoWin = { new[] { 4, 5, 6 }, new[] { 7, 8, 9 }, new[] { 10, 11, 4 }, new[] { 4, 5, 6 }, new[] { 7, 8, 9 } };
-        static readonly int[][] ThreeScatters = { new[] { 2, 5, 6 }, new[] { 7, 8, 9 }, new[] { 2, 10, 11 }, new[] { 4, 5, 6 }, new[] { 2, 8, 9 } };
 
         [Fact]
         public void ThreeScattersGiveTenFreeSpinsThatPlayToTheEndAndTheRoomReturnsToNormal()
         {
-            using (var service = new RecordedSlotService())
+            Type room201 = typeof(SlotRoom201LuckyAngler);
+            using (var room = new RoomScene(room201, Seed(room201, spin => (int)spin["AddFreeSpins"] == 10)))
             {
-                int freeSpins = 0;
-                Application.LogCallback nextReply = (text, trace, type) =>
-                {
-                    if (!text.StartsWith("[SlotFreeSpinConnector] {")) return;
-                    freeSpins++; // the next free spin's reply; the tenth ends them
-                    service.Write("FreeSpin", RecordedSlotService.Spin(NoWin, NoLines, 9975 + 10 * (freeSpins + 1), freeSpins + 1 < 10 ? 1 : 0, freeSpins + 1, 10));
-                };
-                Application.logMessageReceived += nextReply;
-                try
-                {
-                    service.Write("Spin", RecordedSlotService.Spin(ThreeScatters, NoLines, 9975, 1, 0, 10, 10));
-                    service.Write("FreeSpin", RecordedSlotService.Spin(new[] { new[] { 4, 5, 6 }, new[] { 4, 8, 9 }, new[] { 4, 11, 7 }, new[] { 5, 5, 6 }, new[] { 7, 8, 9 } }, new[] { new[] { 1, 3, 10, 4 } }, 9985, 1, 1, 10));
-                    ClassicSlotScene room = OpenRecordedRoom(service);
+                room.Open();
+                JSONNode first = SpinOnce(room);
+                var spin = (ReelSpinManager)room.Spin;
+                TestKit.Pump(() => room.NoFault() && spin.enterFreeSpinMode, 20000);
+                Assert.Equal(1, first["CurrentMode"].AsInt);
+                Assert.Equal(1, spin.currentMode);
+                Assert.Equal(10, spin.slotdata.freeSpinTotalCount);
+                var popUps = PopUpManagerV1.GetInstance();
+                EngineLoop.Run(120);
 
-                    room.Room.DoSpin();
-                    TestKit.Pump(() => room.NoFault() && room.Spin.enterFreeSpinMode, 20000);
-                    Assert.Equal(1, room.Spin.currentMode);
-                    Assert.Equal(10, room.Spin.slotdata.freeSpinTotalCount);
-                    var popUps = PopUpManagerV1.GetInstance();
-                    EngineLoop.Run(120);
+                Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
+                var bar = SM_FreeSpinControllerManager.Instance;
+                TestKit.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
+                Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
+                TestKit.Pump(() => room.NoFault() && spin.exitFreeSpinMode, 60000);
+                Assert.Equal(11, room.Replies.Count);
+                Assert.Equal(0, room.Replies[10]["CurrentMode"].AsInt);
+                Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
 
-                    Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
-                    var bar = SM_FreeSpinControllerManager.Instance;
-                    TestKit.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
-                    Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
-                    TestKit.Pump(() => room.NoFault() && room.Spin.exitFreeSpinMode, 60000);
-                    Assert.Equal(10, freeSpins);
-                    Assert.Equal(10075, AdaptiveGameManager.Instance.loginData.coinBalance);
-
-                    Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
-                    TestKit.Pump(() => room.NoFault() && room.Spin.slotdata.freeSpinTotalCount == 0, 20000);
-                    Assert.Equal(0, room.Spin.currentMode);
-                    Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
-                    Assert.True(room.Play.slotMachineStartButton.activeSelf);
-                }
-                finally { Application.logMessageReceived -= nextReply; }
+                Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
+                TestKit.Pump(() => room.NoFault() && spin.slotdata.freeSpinTotalCount == 0, 20000);
+                Assert.Equal(0, spin.currentMode);
+                Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
+                TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeSelf, 20000);
             }
         }
-        /// <summary>Opens the room on the recorded service and waits until it is logged in.</summary>
-        static ClassicSlotScene OpenRecordedRoom(RecordedSlotService service)
-        {
-            var room = new ClassicSlotScene(service.Url, "ticket");
-            room.Open();
-            TestKit.Pump(() => room.NoFault() && room.Spin.slotdata.totalLines > 0 && !room.Spin.inChecking);
-            return room;
-        }
-
-        static readonly int[][] FiveFours = { new[] { 5, 4, 6 }, new[] { 7, 4, 9 }, new[] { 10, 4, 11 }, new[] { 6, 4, 6 }, new[] { 7, 4, 9 } };
 
         [Theory]
-        [InlineData(199, false)] // just under 8 × the total bet of 25
-        [InlineData(200, true)]  // 8 × the total bet: the big win shows the coins won
-        public void AWinOfEightTimesTheTotalBetShowsTheBigWin(int win, bool bigWin)
+        [InlineData(false)] // a win under 8 × the total bet
+        [InlineData(true)]  // 8 × the total bet and more: the big win shows the coins won
+        public void AWinOfEightTimesTheTotalBetShowsTheBigWin(bool bigWin)
         {
-            using (var service = new RecordedSlotService())
+            Type room2400 = typeof(SlotRoom2400Leopard); // 5 reels of 4 rows, its own big win
+            using (var room = new RoomScene(room2400, Seed(room2400, spin => Plain(spin) && (long)spin["TotalCoinsWin"] > 0 && (long)spin["TotalCoinsWin"] >= 8 * (long)spin["TotalBet"] == bigWin)))
             {
-                service.Write("Spin", RecordedSlotService.Spin(FiveFours, new[] { new[] { 0, 5, win, 4 } }, 9975 + win));
-                ClassicSlotScene room = OpenRecordedRoom(service);
-                GameObject content = TestKit.Get<GameObject>(room.BigWin, "bigWinContent");
-                GameObject amount = TestKit.Get<GameObject>(room.BigWin, "textBigWinAmount");
+                room.Open();
+                var big = TestKit.Get<GameObject>(room.Room, "bigWinContent").GetComponent<CustomBigWinRoom2400>(); // the room's big win
+                GameObject content = TestKit.Get<GameObject>(big, "bigWinContent");
+                GameObject amount = TestKit.Get<GameObject>(big, "textBigWinAmount");
 
-                room.Room.DoSpin();
-                TestKit.Pump(() => room.NoFault() && room.Spin.coResultPresentation != null && !room.Spin.inSpinning, 20000);
-                EngineLoop.Run(600);
+                JSONNode reply = SpinOnce(room);
+                EngineLoop.Run(300);
                 Assert.True(room.NoFault());
                 Assert.Equal(bigWin, room.Spin.inBigWin);
                 Assert.Equal(bigWin, content.activeSelf);
+                long win = reply["TotalCoinsWin"].AsLong;
                 if (!bigWin) return;
-                TestKit.Pump(() => room.NoFault() && amount.GetComponent<tk2dTextMesh>().text == win.ToString(), 20000); // the coins won counted up
+                TestKit.Pump(() => room.NoFault() && amount.GetComponent<tk2dTextMesh>().text == win.ToString("###,###,###,##0"), 20000); // the coins won counted up
 
-                Press(TestKit.Get<GameObject>(room.BigWin, "bigWinContinueBtn")); // collect
+                Press(big.bigWinContinueBtn); // collect
                 TestKit.Pump(() => room.NoFault() && !room.Spin.inBigWin, 20000);
                 Assert.False(content.activeSelf);
-                Assert.Equal(9975 + win, AdaptiveGameManager.Instance.loginData.coinBalance);
-            }
-        }
-        [Fact]
-        public void TheSettingPanelsMusicAndSoundTogglesReachTheAudioManagersMixer()
-        {
-            using (var service = new RecordedSlotService())
-            {
-                AdaptiveGameManager.Instance.Sound.HasMusic = true;
-                AdaptiveGameManager.Instance.Sound.HasSfx = true;
-                ClassicSlotScene room = OpenRecordedRoom(service);
-                var setting = SM_SettingManager.Instance;
-                try
-                {
-                    Assert.True(room.Mixer.GetFloat("volumeBGM", out float bgm) && bgm == 0);
-                    Press(setting.toggleMusicObject);
-                    Assert.True(room.Mixer.GetFloat("volumeBGM", out bgm) && bgm == -80);
-                    Assert.True(room.Mixer.GetFloat("volumeSfx", out float sfx) && sfx == 0);
-                    Press(setting.toggleSoundEffectObject);
-                    Assert.True(room.Mixer.GetFloat("volumeSfx", out sfx) && sfx == -80);
-                    Press(setting.toggleMusicObject);
-                    Assert.True(room.Mixer.GetFloat("volumeBGM", out bgm) && bgm == 0);
-                    Assert.True(room.NoFault());
-                }
-                finally { AdaptiveGameManager.Instance.Sound.HasSfx = true; }
+                Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
         }
     }

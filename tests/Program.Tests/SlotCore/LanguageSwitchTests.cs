@@ -1,5 +1,8 @@
-using System.Reflection;
+using Program.Tests.GameServer;
 using UnityEngine;
+using UnityEngine.UI;
+using ValbeTia;
+using ValbeTia.SlotMachine.Sound;
 using ValbeTia.Utils;
 using Xunit;
 using static Program.Tests.TestKit;
@@ -11,7 +14,7 @@ namespace Program.Tests.SlotCore
     {
 
         [Fact]
-        public void SettingTheLocaleAndApplyingReachesEveryRegisteredView()
+        public void TheLanguageButtonsReachEveryRegisteredView()
         {
             EngineLoop.Reset();
             LanguageManager.Locale = LocaleCode.EN;
@@ -33,12 +36,19 @@ namespace Program.Tests.SlotCore
                 new LanguageController.TextFieldObject { key = "error703_InsufficientCoin", targetObject = lose },
             });
             view.SetActive(true);
+            var lobby = new LobbyScene("Lobby"); // the lobby's language buttons (EN, CN), their art and the lobby's audio
+            lobby.Add<NewLobbyAudioManager>("LobbyAudio");
+            Button[] flags = { Flag("EN", lobby), Flag("CN", lobby) };
+            lobby.Add<LanguageSelectionManagerV2>("LanguageSelection", selection =>
+            {
+                Set(selection, "languageOption", flags);
+                selection.buttonImage = new Sprite[4];
+            });
+            lobby.Start();
             EngineLoop.Run(1);
             Assert.Equal("Total Bet", text.text);
 
-            LanguageManager.Locale = LocaleCode.CN;
-            LanguageManager.Instance.ApplyChanges();
-
+            flags[1].onClick.Invoke();
             Assert.True(chinese.activeSelf);
             Assert.False(english.activeSelf);
             Assert.Equal("总押注", text.text);
@@ -46,10 +56,18 @@ namespace Program.Tests.SlotCore
             Assert.Equal(LocaleCode.CN, LanguageManager.CurrentLocaleData().localeCode);
             Assert.Equal("Way 243", LanguageManager.CurrentLocaleData().way243); // a key CN lacks falls back to EN
 
-            LanguageManager.Locale = LocaleCode.EN;
-            LanguageManager.Instance.ApplyChanges();
+            flags[0].onClick.Invoke();
             Assert.True(english.activeSelf);
             Assert.Equal("Total Bet", text.text);
+            Assert.True(lobby.exceptions.Count == 0, string.Join("\n", lobby.exceptions));
+        }
+
+        static Button Flag(string name, LobbyScene lobby)
+        {
+            var flag = new GameObject(name);
+            flag.transform.SetParent(lobby.root.transform);
+            flag.AddComponent<Image>();
+            return flag.AddComponent<Button>();
         }
     }
 }

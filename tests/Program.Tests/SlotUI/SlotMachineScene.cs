@@ -276,8 +276,9 @@ namespace Program.Tests.SlotUI
         /// <summary>
         /// The first seed of the game-server stand-in on which a player's first spin in the slot, after its login, is
         /// answered as the test wants (free spins, a jackpot ...): found on the stand-in's own slot service, unstarted.
+        /// (then: the calls that follow it on the session, by name, answer as the test wants too.)
         /// </summary>
-        public static int SeedWhere(string slotId, int totalLines, Func<JObject, bool> firstSpin)
+        public static int SeedWhere(string slotId, int totalLines, Func<JObject, bool> firstSpin, Func<Func<string, JObject>, bool> then = null)
         {
             for (int seed = 0; seed < 200000; seed++)
             {
@@ -286,7 +287,8 @@ namespace Program.Tests.SlotUI
                 JToken Call(string name, JObject body) =>
                     service.Answer(new global::GameServer.HttpCall { Path = global::GameServer.SlotService.ServicePath + name, Name = name, Body = body });
                 var login = Call("Login", new JObject { ["SessionId"] = host.IssueTicket("player", "slot"), ["SlotId"] = slotId });
-                if (firstSpin((JObject)Call("Spin", new JObject { ["SessionId"] = login["SessionId"], ["TotalLines"] = totalLines })))
+                if (firstSpin((JObject)Call("Spin", new JObject { ["SessionId"] = login["SessionId"], ["TotalLines"] = totalLines }))
+                    && (then == null || then(name => (JObject)Call(name, new JObject { ["SessionId"] = login["SessionId"] }))))
                     return seed;
             }
             throw new InvalidOperationException("no seed of the stand-in gives that first spin");

@@ -208,6 +208,7 @@ public class SM_PlayControllerManager : PanelController, ILanguageManager
         spinManager.slotdata.lineBet = lineBets[lineBets.Length - 1];
         spinManager.slotdata.totalLines = currentSlotMachine.TotalLines();
         spinManager.slotdata.betValue = multiplyAmount[multiplyAmount.Length - 1];
+        SM_BetManager.Instance.UpdateTotalBetIndex(spinManager.slotdata.lineBet * spinManager.slotdata.totalLines * spinManager.slotdata.betValue);
         spinManager.CalTotalBet();
     }
 
