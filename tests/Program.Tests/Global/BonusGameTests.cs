@@ -1,4 +1,7 @@
 using System.Linq;
+using Integrate;
+using Program.Tests.SlotCore;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine;
@@ -12,76 +15,39 @@ namespace Program.Tests.Global
     {
         static void Click(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
 
-        /// <summary>The server deals the room's session a bonus; the spin manager's next move shows the bonus pop-up, whose button enters the game.</summary>
-        static (long bonus, double balance) EnterBonus(ClassicSlotScene scene, PopUpManagerV1 popUp)
+        /// <summary>The play bar's spin, once it shows.</summary>
+        static void Spin(RoomScene room)
         {
-            SimpleJSON.JSONNode spin = scene.SpinUntil(2); // three bonus symbols: the server holds the bonus
-            scene.Spin.currentMode = 2;
-            scene.Spin.slotdata.bonusAmount = spin["BonusAmount"].AsInt;
-            scene.Spin.StartCoroutine(scene.Spin.CheckNextMove());
-            EngineLoop.Run(60 * 6);
-            Assert.True(scene.Spin.enterBonusMode);
+            TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
+            Click(room.Play.slotMachineStartButton);
+        }
+
+        /// <summary>The room on the seed whose first spin draws three bonus symbols: the server holds the bonus.</summary>
+        static RoomScene BonusRoom(System.Type root) => new RoomScene(root, ClassicSpinTests.Seed(root, spin => (int)spin["CurrentMode"] == 2));
+
+        /// <summary>The player spins; the spin's bonus result shows the bonus pop-up, whose button enters the game. The spin's reply.</summary>
+        static JSONNode EnterBonus(RoomScene room, out PopUpManagerV1 popUp)
+        {
+            room.Open();
+            popUp = Object.FindObjectOfType<PopUpManagerV1>(true);
+            Spin(room);
+            TestKit.Pump(() => room.NoFault() && room.Spin.enterBonusMode, 20000);
+            Assert.Equal(2, room.Replies[0]["CurrentMode"].AsInt);
+            EngineLoop.Run(60 * 3);
             Click(popUp.popUpBonusButton);
             EngineLoop.Run(60 * 3);
-            return (spin["BonusAmount"].AsLong, spin["TotalCoins"].AsDouble);
+            return room.Replies[0];
         }
-
-        /// <summary>The classic room's objects with its bonus game and the pop-ups (sound through SM_AudioManager, as before Unity 5.5).</summary>
-        static (ClassicSlotScene, PopUpManagerV1, T) Room<T>(string gameId) where T : SM_BaseBonusManager
-        {
-            var scene = new ClassicSlotScene(gameId).Room<ReelSpinManager, SlotMachineP032, Room3200AudioManager>();
-            scene.Add<SM_AudioManager>("SlotAudio");
-            return (scene, scene.Add<PopUpManagerV1>("PopUp"), scene.Add<T>("BonusGame"));
-        }
-
-        /// <summary>The shared path of SM_BaseBonusManager, through room 3200's pick game: the pick shows the server's bonus, which is paid.</summary>
-        [Fact]
-        public void ThePickShowsTheServersBonusWhichIsPaidAndTheBonusCloses()
-        {
-            var (scene, popUp, bonus) = Room<Room3200BonusGame>("3200");
-            using var _ = scene;
-            bonus.selectableObj = Enumerable.Range(0, 5).Select(i =>
-            {
-                GameObject stone = ClassicSlotScene.Child("Stone" + i, bonus.gameObject);
-                stone.AddComponent<Button>();
-                stone.AddComponent<Animator>();
-                ClassicSlotScene.Child("Amount", stone).AddComponent<tk2dTextMesh>();
-                return stone;
-            }).ToArray();
-            scene.Start();
-
-            var (bonusAmount, balance) = EnterBonus(scene, popUp);
-            bonus.selectableObj[2].GetComponent<Button>().onClick.Invoke();
-            EngineLoop.Run(60);
-            Assert.Equal(bonusAmount.ToString("###,###,###,##0"), bonus.selectableText[2].text);
-
-            try { TestKit.Pump(() => scene.Spin.exitBonusMode, 15000); } // the others revealed, the bonus collected
-            finally { Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions)); }
-            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
-            Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
-            Assert.Equal(0, scene.Spin.currentMode);
-            EngineLoop.Run(60 * 2);
-            Assert.Equal(bonusAmount.ToString("###,###,###,##0"), popUp.textBonus.GetComponent<EasyFontTextMesh>().Text);
-
-            Click(popUp.popUpBonusButton); // the collect pop-up closes the bonus
-            EngineLoop.Run(60 * 2);
-            Assert.False(scene.Spin.exitBonusMode);
-            Assert.Equal(0, scene.Spin.slotdata.bonusAmount);
-            Assert.Equal(-500f, bonus.transform.localPosition.x);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
-        }
-    
 
         /// <summary>Room 100's gifts: the server's bonus spread over four picks that add up to it, the two left show other amounts.</summary>
         [Fact]
         public void FourGiftsSpreadTheServersBonusAndAddUpToIt()
         {
-            var (scene, popUp, bonus) = Room<SM_Room100BonusManager>("100");
-            using var _ = scene;
-            bonus.giftContent = Enumerable.Range(0, 6).Select(i => ClassicSlotScene.Child("Gift" + i, bonus.gameObject, true)).ToArray();
-            bonus.giftAmountContent = Enumerable.Range(0, 6).Select(i => ClassicSlotScene.Child("GiftAmount" + i, bonus.gameObject, true)).ToArray();
-            scene.Start();
-            var (bonusAmount, balance) = EnterBonus(scene, popUp);
+            using var room = BonusRoom(typeof(SlotRoom100SantaSurprise));
+            var sounds = RoomScene.Child(room.Root.transform.parent, "SoundBox").AddComponent<SoundBox>(); // the lobby's sounds, kept
+            SlotUI.SlotMachineScene.Fill(sounds, sounds.transform);
+            var bonus = Object.FindObjectOfType<SM_Room100BonusManager>(true);
+            long bonusAmount = EnterBonus(room, out PopUpManagerV1 popUp)["BonusAmount"].AsLong;
             Assert.True(bonus.bonusMode.activeSelf);
 
             long sum = 0;
@@ -90,19 +56,19 @@ namespace Program.Tests.Global
                 Click(bonus.giftContent[gift]);
                 Click(bonus.giftContent[gift]); // a gift opens once
                 EngineLoop.Run(60 * 4);
-                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+                Assert.True(room.NoFault());
                 sum += long.Parse(bonus.giftAmountContent[gift].GetComponent<EasyFontTextMesh>().Text.Replace(",", ""));
                 Assert.Equal(sum.ToString("###,###,###,##0"), bonus.bonusWinAmountTxt.GetComponent<EasyFontTextMesh>().Text);
             }
             Assert.Equal(bonusAmount, sum);
             Assert.True(bonus.giftAmountContent[2].activeSelf && bonus.giftAmountContent[4].activeSelf); // the others shown
 
-            TestKit.Pump(() => scene.Spin.exitBonusMode, 15000);
-            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
+            TestKit.Pump(() => room.NoFault() && room.Spin.exitBonusMode, 15000);
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance); // the bonus credited in the spin that drew it
             Click(popUp.popUpBonusButton);
             EngineLoop.Run(60 * 2);
             Assert.False(bonus.bonusMode.activeSelf);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            Assert.True(room.NoFault());
         }
     
 

@@ -5,6 +5,7 @@ using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Controller;
 using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.Sound;
+using Program.Tests.SlotCore;
 using Xunit;
 
 namespace Program.Tests.Global
@@ -13,13 +14,14 @@ namespace Program.Tests.Global
     [Collection("Engine")]
     public class PlayBarTests
     {
-        static ClassicSlotScene Room(out SM_BetManager bet)
+        /// <summary>Room 2400 (SlotRoom2400Leopard on SlotMachineP025) opened on the stand-in, music and sound on as at a first start.</summary>
+        static RoomScene Room(out SM_BetManager bet)
         {
-            PlayerPrefs.DeleteAll(); // music and sound on, as a first start
-            var scene = new ClassicSlotScene("2400").Room<ReelSpinManager, SlotMachineP025>();
-            bet = scene.Add<SM_BetManager>("BetPanel");
-            scene.Start();
-            return scene;
+            PlayerPrefs.DeleteAll();
+            var room = new RoomScene(typeof(SlotRoom2400Leopard));
+            room.Open();
+            bet = SM_BetManager.Instance;
+            return room;
         }
 
         static void Click(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
@@ -27,12 +29,12 @@ namespace Program.Tests.Global
         [Fact]
         public void TheBetButtonsStepTheLineBetThroughTheRoomsBetsAndTheTotalBetFollows()
         {
-            using var scene = Room(out SM_BetManager bet);
+            using var room = Room(out SM_BetManager bet);
             var totals = new List<double>();
             SlotMachineEvent.OnTotalBetChange += totals.Add;
             try
             {
-                SlotData data = scene.Spin.slotdata;
+                SlotData data = room.Spin.slotdata;
                 Assert.Equal(1, data.lineBet); // the login's line bet, the first of the player's
 
                 Click(bet.slotMachineAddBetButton);
@@ -46,38 +48,33 @@ namespace Program.Tests.Global
                 Click(bet.slotMachineAddBetButton); // above the top: the first again
                 Assert.Equal(1, data.lineBet);
 
-                scene.Spin.inSpinning = true; // no change while the reels spin
+                room.Spin.inSpinning = true; // no change while the reels spin
                 Click(bet.slotMachineAddBetButton);
                 Assert.Equal(1, data.lineBet);
                 Assert.Equal(4, totals.Count);
-                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+                Assert.True(room.NoFault());
             }
             finally { SlotMachineEvent.OnTotalBetChange -= totals.Add; }
         }
 
         [Fact]
-        public void TheMusicAndSoundTogglesMuteAndUnmuteTheRoomsAudio()
+        public void TheSettingPanelsMusicAndSoundTogglesReachTheAudioManagersMixer()
         {
-            using var scene = Room(out _);
-            var setting = Object.FindObjectOfType<SM_SettingManager>();
-            var audio = Object.FindObjectOfType<GameAudioManager>();
-            Assert.False(audio.baseAudio.asBGM.mute);
-
+            using var room = Room(out _);
+            var setting = SM_SettingManager.Instance;
+            Assert.True(room.Mixer.GetFloat("volumeBGM", out float bgm) && bgm == 0);
             Click(setting.toggleMusicObject);
-            Assert.True(audio.baseAudio.asBGM.mute);
-            Assert.False(audio.baseAudio.asSfx.mute);
+            Assert.True(room.Mixer.GetFloat("volumeBGM", out bgm) && bgm == -80);
             Assert.False(Shell.Stucture.Singleton<AdaptiveGameManager>.Instance.Sound.HasMusic);
+            Assert.True(room.Mixer.GetFloat("volumeSfx", out float sfx) && sfx == 0);
 
             Click(setting.toggleSoundEffectObject);
-            Assert.True(audio.baseAudio.asSfx.mute);
-            audio.baseAudio.mixerGroupSfx_Win.audioMixer.GetFloat("sfxSendWinLevel", out float win);
-            Assert.Equal(-80, win);
-
+            Assert.True(room.Mixer.GetFloat("volumeSfx", out sfx) && sfx == -80);
             Click(setting.toggleMusicObject);
             Click(setting.toggleSoundEffectObject);
-            Assert.False(audio.baseAudio.asBGM.mute);
-            Assert.False(audio.baseAudio.asSfx.mute);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            Assert.True(room.Mixer.GetFloat("volumeBGM", out bgm) && bgm == 0);
+            Assert.True(room.Mixer.GetFloat("volumeSfx", out sfx) && sfx == 0);
+            Assert.True(room.NoFault());
         }
     }
 }

@@ -1,9 +1,9 @@
+using System;
 using System.Linq;
-using Program.Tests.Global;
+using Newtonsoft.Json.Linq;
+using Program.Tests.SlotCore;
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.Controller;
-using ValbeTia.SlotMachine.Model;
 using ValbeTia.SlotMachine.PayTable;
 using Xunit;
 
@@ -15,34 +15,41 @@ namespace Program.Tests.SlotGames
         [Fact]
         public void ThePayTableShowsEachSymbolsPayForTheBetAndLightsTheWinningLinesCount()
         {
-            using var scene = new ClassicSlotScene("5400").Room<ReelSpinManager, SlotMachineP025>(); // 50 lines
-            GameObject help = ClassicSlotScene.Child("HelpPayTable", scene.Root);
+            Type room201 = typeof(SlotRoom201LuckyAngler);
+            int seed = ClassicSpinTests.Seed(room201, spin => (int)spin["CurrentMode"] == 0 && spin["Jackpot"] == null
+                && spin["WinningLines"] is JArray won && won.Count == 1 && (int)won[0]["Symbol"] == 8); // one line of symbol 8
+            using var room = new RoomScene(room201, seed);
+            GameObject help = RoomScene.Child(room.Root.transform, "HelpPayTable"); // the help's pay table: a symbol paid by line, one by ways
             DynamicPaySymbolV2 Symbol(string name, bool isWay, params int[] multiplier)
             {
-                var symbol = scene.Add<DynamicPaySymbolV2>(name, help);
+                var symbol = RoomScene.Child(help.transform, name).AddComponent<DynamicPaySymbolV2>();
                 symbol.isWay = isWay;
                 symbol.multiplier = multiplier;
-                symbol.winIndicator = symbol.count.Select(n => ClassicSlotScene.Child("Indicator" + n, symbol.gameObject)).ToArray();
+                symbol.txtCount = RoomScene.Child(symbol.transform, "Count").AddComponent<EasyFontTextMesh>();
+                symbol.txtMultiplier = RoomScene.Child(symbol.transform, "Multiplier").AddComponent<EasyFontTextMesh>();
+                symbol.winIndicator = Enumerable.Range(3, 3).Select(n => RoomScene.Child(symbol.transform, "Indicator" + n)).ToArray(); // 3, 4, 5 of a kind
                 return symbol;
             }
             DynamicPaySymbolV2 lines = Symbol("Symbol7", false, 500, 100, 25), ways = Symbol("Symbol8", true, 200, 50, 10);
             var payTable = help.AddComponent<Room5400DynamicPayManager>();
             payTable.paySymbolArray = new DynamicPaySymbol[] { lines, ways };
             payTable.symbolCodeSequences = new[] { 7, 8 };
-            scene.Start();
+            room.Open();
 
-            int bet = scene.Spin.slotdata.totalBet; // the login's bet
-            Assert.Equal(string.Join("\n", new[] { 500, 100, 25 }.Select(m => (bet / 50.0 * m).ToString("###,###,##0"))), lines.txtMultiplier.Text);
+            Assert.Equal(25, room.Spin.slotdata.totalBet); // the login's bet
+            Assert.Equal("500\n100\n25", lines.txtMultiplier.Text); // per line: bet / 25 lines
 
-            SlotMachineEvent.DoUpdateTotalBet(1000); // the player changes the bet
-            Assert.Equal("10,000\n2,000\n500", lines.txtMultiplier.Text); // per line: bet / 50 lines
-            Assert.Equal("2,000\n500\n100", ways.txtMultiplier.Text); // ways: bet / 100
+            SM_BetManager.Instance.slotMachineAddBetButton.GetComponent<tk2dUIItem>().SimulateClick(); // the player raises the line bet
+            Assert.Equal(50, room.Spin.slotdata.totalBet);
+            Assert.Equal("1,000\n200\n50", lines.txtMultiplier.Text);
+            Assert.Equal("100\n25\n5", ways.txtMultiplier.Text); // ways: bet / 100
             Assert.Equal("5\n4\n3", lines.txtCount.Text);
 
-            SlotMachineEvent.DoUpdateWinLinePayTableIndicator(new WinningLine(3, 4, 40, 8), 8); // four of symbol 8 on a line
-            Assert.Equal(new[] { false, true, false }, ways.winIndicator.Select(i => i.activeSelf));
+            room.Play.slotMachineStartButton.GetComponent<tk2dUIItem>().SimulateClick(); // the spin's one line of symbol 8 shows
+            TestKit.Pump(() => room.NoFault() && ways.winIndicator.Any(i => i.activeSelf), 20000);
+            int count = room.Replies[0]["WinningLines"][0]["NumberOfSymbol"].AsInt;
+            Assert.Equal(Enumerable.Range(3, 3).Select(n => n == count), ways.winIndicator.Select(i => i.activeSelf));
             Assert.DoesNotContain(lines.winIndicator, i => i.activeSelf);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
         }
     }
 }
