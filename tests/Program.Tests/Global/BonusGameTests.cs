@@ -102,77 +102,52 @@ namespace Program.Tests.Global
         [Fact]
         public void TheGuessGameClimbsToTheServersMultiplierAndPaysItsBonus()
         {
-            var scene = new ClassicSlotScene("700").Room<IntrepidSpinManager, SlotRoom700PharaohWays, GameAudioManager>();
-            using var _ = scene;
-            scene.Add<SM_AudioManager>("SlotAudio");
-            scene.Machine.initialSymbolsPresenter = scene.Machine.gameObject.AddComponent<InitialSymbolsPresenter>();
-            var spin700 = (IntrepidSpinManager)scene.Spin;
-            GameObject reels = ClassicSlotScene.Child("Reels", scene.Root); // the login shows its last result on them; no spin turns them here
-            var symbols = ClassicSlotScene.Child("Symbols", scene.Root).AddComponent<tk2dSpriteCollectionData>();
-            symbols.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "101" } };
-            spin700.slotReelsObject = Enumerable.Range(0, scene.Machine.Cols()).Select(c =>
+            using var room = BonusRoom(typeof(SlotRoom700PharaohWays));
+            var bonus = Object.FindObjectOfType<ValbeTia.SlotMachine.Game.Room700BonusGame>(true);
+            Button Own(string name) // the game's own buttons: higher, lower, reset, continue
             {
-                GameObject reel = ClassicSlotScene.Child("Reel" + c, reels);
-                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, scene.Machine.Rows() + 1).Select(r =>
-                {
-                    GameObject icon = ClassicSlotScene.Child("Icon" + r, reel);
-                    (icon.GetComponent<tk2dSprite>() ?? icon.AddComponent<tk2dSprite>()).SetSprite(symbols, 0);
-                    icon.AddComponent<tk2dSpriteAnimator>();
-                    icon.AddComponent<SlotIconManager>();
-                    return icon;
-                }).ToArray();
-                return reel;
-            }).ToArray();
-            ClassicSlotScene.Fill(scene.Machine.gameObject.AddComponent<IntrepidLineManager>(), scene.Machine.transform);
-            var bonus = scene.Add<ValbeTia.SlotMachine.Game.Room700BonusGame>("BonusGame");
-            bonus.gameObject.AddComponent<CanvasGroup>();
-            spin700.bonusGame = bonus;
-            foreach (Button button in new[] { bonus.btnUp, bonus.btnDown, bonus.btnContinue })
-                button.image = button.gameObject.AddComponent<Image>();
-            GameObject Kit(string name, GameObject parent) => ClassicSlotScene.Child(name, parent, true);
-            foreach (GameObject text in new[] { bonus.txtTotalBetAmount, bonus.bonusMultiplierValue, bonus.earnedBonusAmount })
-                text.AddComponent<Text>();
-            bonus.numbers = Enumerable.Range(0, 21).Select(i => Kit("Number" + i, bonus.numberScroll)).ToArray();
-            bonus.progressGems = Enumerable.Range(0, 13).Select(i =>
+                GameObject button = RoomScene.Child(bonus.transform, name);
+                button.AddComponent<Button>().image = button.AddComponent<Image>();
+                return button.GetComponent<Button>();
+            }
+            (bonus.btnUp, bonus.btnDown, bonus.btnReset, bonus.btnContinue) = (Own("Up"), Own("Down"), Own("Reset"), Own("Continue"));
+            bonus.progressGems = Enumerable.Range(0, 13).Select(i => // the ladder's thirteen steps, a gem each with its multiplier's text
             {
-                GameObject gem = Kit("Gem" + i, bonus.gameObject);
-                gem.AddComponent<Button>();
-                Kit("Text", gem).AddComponent<Text>();
+                GameObject gem = Own("Gem" + i).gameObject;
+                RoomScene.Child(gem.transform, "Text").AddComponent<Text>();
                 return gem;
             }).ToArray();
             bonus.bonusLevelValue = new float[13];
-            foreach (ParticleSystem effect in new[] { bonus.imbueEffectGreen, bonus.imbueEffectPurple, bonus.imbueEffectRed })
-                effect.gameObject.AddComponent<RectTransform>();
-            var locale = bonus.locale;
-            locale.imageProgressStone = locale.imageGameTitle = locale.imageContinue = locale.imageContinueClicked = locale.imageYouWin = new Sprite[2];
-            locale.btnContinue.image = locale.btnContinue.gameObject.AddComponent<Image>();
-            scene.Start();
-
-            SimpleJSON.JSONNode spin = scene.SpinUntil(2); // three bonus symbols: the server holds the bonus, its ladder and multiplier
+            bonus.numbers = Enumerable.Range(0, 21).Select(i => // the scroll's numbers
+            {
+                GameObject number = RoomScene.Child(bonus.numberScroll.transform, "Number" + i);
+                number.AddComponent<RectTransform>();
+                number.AddComponent<Image>();
+                return number;
+            }).ToArray();
+            room.Open();
+            Spin(room); // three bonus symbols: the server holds the bonus, its ladder and multiplier
+            TestKit.Pump(() => room.NoFault() && room.Spin.enterBonusMode, 20000);
+            JSONNode spin = room.Replies[0];
             int multiplier = spin["BonusMultiplier"].AsInt;
-            long bonusAmount = spin["BonusAmount"].AsLong, balance = spin["TotalCoins"].AsLong;
+            long bonusAmount = spin["BonusAmount"].AsLong;
             Assert.Equal(bonusAmount, spin["BonusCoinsWin"].AsLong);
-            scene.Spin.currentMode = 2;
-            scene.Spin.slotdata.bonusAmount = (int)bonusAmount;
-            spin700.ProcessLoginLastResult(spin.ToString()); // the room's hook that keeps the reply's bonus data (the reels not turned here)
-            scene.Spin.StartCoroutine(scene.Spin.CheckNextMove());
             EngineLoop.Run(60 * 9);
-            Assert.True(scene.Spin.enterBonusMode);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            Assert.True(room.NoFault());
             Assert.Equal(1f, bonus.GetComponent<CanvasGroup>().alpha);
             Assert.Equal(spin["BonusScale"][12].AsInt.ToString(), bonus.progressGems[12].transform.Find("Text").GetComponent<Text>().text);
 
             for (int guess = 0; guess < 14; guess++) // the player guesses, higher or lower as the number allows, until the game is over
             {
-                TestKit.Pump(() => bonus.btnUp.interactable || bonus.btnDown.interactable || scene.Spin.exitBonusMode, 15000);
-                if (scene.Spin.exitBonusMode) break;
+                TestKit.Pump(() => room.NoFault() && (bonus.btnUp.interactable || bonus.btnDown.interactable || room.Spin.currentMode == 0), 15000);
+                if (room.Spin.currentMode == 0) break; // the game over, its bonus collected from the server
                 (bonus.btnUp.interactable ? bonus.btnUp : bonus.btnDown).onClick.Invoke();
             }
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
-            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
-            Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
-            Assert.Equal(0, scene.Spin.currentMode);
             EngineLoop.Run(60 * 7); // the multiplier reached, the bonus counted up
+            Assert.True(room.NoFault());
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance); // the bonus credited in the spin that drew it
+            Assert.Equal(bonusAmount, room.Spin.slotdata.totalWin);
+            Assert.Equal(0, room.Spin.currentMode);
             int step = 0; // each right guess lit a step of the ladder, up to the server's multiplier
             while (spin["BonusScale"][step].AsInt != multiplier) step++;
             Assert.All(bonus.progressGems, gem => Assert.Equal(System.Array.IndexOf(bonus.progressGems, gem) <= step, gem.GetComponent<Button>().interactable));
@@ -183,7 +158,7 @@ namespace Program.Tests.Global
             EngineLoop.Run(60);
             Assert.Equal(0f, bonus.GetComponent<CanvasGroup>().alpha);
             Assert.False(bonus.GetComponent<CanvasGroup>().interactable);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            Assert.True(room.NoFault());
         }
     }
 }

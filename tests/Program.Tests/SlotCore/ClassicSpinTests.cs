@@ -4,7 +4,6 @@ using Newtonsoft.Json.Linq;
 using SimpleJSON;
 using UnityEngine;
 using ValbeTia.SlotMachine;
-using ValbeTia.SlotMachine.CustomBigWin;
 using Xunit;
 using Scene = Program.Tests.SlotUI.SlotMachineScene;
 
@@ -15,6 +14,8 @@ namespace Program.Tests.SlotCore
     public class ClassicSpinTests
     {
         static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
+
+        static string Text(GameObject text) => text.GetComponent<EasyFontTextMesh>().Text;
 
         /// <summary>The seed on which the room's first spin (the login's bet, every line of the room) gives that reply.</summary>
         internal static int Seed(Type room, Func<JObject, bool> firstSpin) =>
@@ -117,10 +118,20 @@ namespace Program.Tests.SlotCore
                 Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
                 var bar = SM_FreeSpinControllerManager.Instance;
                 TestKit.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
+                TestKit.Pump(() => room.NoFault() && Text(bar.textFreeSpinLeft) == "10", 5000); // the free-spin panel: the spins left, their total win, the bet
+                Assert.Equal("0", Text(bar.textFreeSpinTotalWin));
+                Assert.Equal(spin.slotdata.totalBet.ToString("###,###,###,##0"), Text(bar.textFreeSpinTotalBet));
                 Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
+                TestKit.Pump(() => room.NoFault() && room.Replies.Count == 3 && !spin.inSpinning && !spin.inChecking, 20000);
+                Assert.Equal("8", Text(bar.textFreeSpinLeft));
+                Assert.Equal(room.Replies[2]["TotalCoinsWin"].AsLong.ToString("###,###,###,##0"), Text(bar.textFreeSpinWin));
                 TestKit.Pump(() => room.NoFault() && spin.exitFreeSpinMode, 60000);
                 Assert.Equal(11, room.Replies.Count);
                 Assert.Equal(0, room.Replies[10]["CurrentMode"].AsInt);
+                long won = 0;
+                for (int r = 1; r <= 10; r++) won += room.Replies[r]["TotalCoinsWin"].AsLong;
+                Assert.Equal(won, spin.slotdata.freeSpinsTotalCoinsWin); // the free spins' wins added up
+                Assert.Equal(won.ToString("###,###,###,##0"), Text(bar.textFreeSpinTotalWin));
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
 
                 Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
@@ -128,35 +139,6 @@ namespace Program.Tests.SlotCore
                 Assert.Equal(0, spin.currentMode);
                 Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
                 TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeSelf, 20000);
-            }
-        }
-
-        [Theory]
-        [InlineData(false)] // a win under 8 × the total bet
-        [InlineData(true)]  // 8 × the total bet and more: the big win shows the coins won
-        public void AWinOfEightTimesTheTotalBetShowsTheBigWin(bool bigWin)
-        {
-            Type room2400 = typeof(SlotRoom2400Leopard); // 5 reels of 4 rows, its own big win
-            using (var room = new RoomScene(room2400, Seed(room2400, spin => Plain(spin) && (long)spin["TotalCoinsWin"] > 0 && (long)spin["TotalCoinsWin"] >= 8 * (long)spin["TotalBet"] == bigWin)))
-            {
-                room.Open();
-                var big = TestKit.Get<GameObject>(room.Room, "bigWinContent").GetComponent<CustomBigWinRoom2400>(); // the room's big win
-                GameObject content = TestKit.Get<GameObject>(big, "bigWinContent");
-                GameObject amount = TestKit.Get<GameObject>(big, "textBigWinAmount");
-
-                JSONNode reply = SpinOnce(room);
-                EngineLoop.Run(300);
-                Assert.True(room.NoFault());
-                Assert.Equal(bigWin, room.Spin.inBigWin);
-                Assert.Equal(bigWin, content.activeSelf);
-                long win = reply["TotalCoinsWin"].AsLong;
-                if (!bigWin) return;
-                TestKit.Pump(() => room.NoFault() && amount.GetComponent<tk2dTextMesh>().text == win.ToString("###,###,###,##0"), 20000); // the coins won counted up
-
-                Press(big.bigWinContinueBtn); // collect
-                TestKit.Pump(() => room.NoFault() && !room.Spin.inBigWin, 20000);
-                Assert.False(content.activeSelf);
-                Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
         }
     }

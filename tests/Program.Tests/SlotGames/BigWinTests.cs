@@ -1,4 +1,6 @@
-using Program.Tests.Global;
+using System;
+using Integrate;
+using Program.Tests.SlotCore;
 using UnityEngine;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.CustomBigWin;
@@ -9,37 +11,48 @@ namespace Program.Tests.SlotGames
     [Collection("Engine")]
     public class BigWinTests
     {
-        /// <summary>The room shows its big win (the machine's ShowBigWin, as the spin manager calls it): room 2800's content.</summary>
+        static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
+
+        /// <summary>Room 2400's big win (CustomBigWinRoom2400, the room's bigWinContent) after a spin whose win is that many times the total bet or more (its seed).</summary>
         [Theory]
-        [InlineData(5000, 13.7f)]   // a big win counts for 13.5 s
-        [InlineData(50000, 28.7f)]  // over 20 × the bet: a mega win, 28.5 s
-        public void TheBigWinCountsUpToTheWinAndCloses(long win, float countSeconds)
+        [InlineData(0, 0f)]     // under 8 × the total bet: no big win
+        [InlineData(8, 12.2f)]  // 8 × to 20 ×: the big win counts for 12 s and closes by itself
+        [InlineData(20, 24.2f)] // over 20 ×: a mega win, 24 s; collect shows the whole win at once
+        public void TheBigWinCountsUpToTheWinAndCloses(int times, float countSeconds)
         {
-            using var scene = new ClassicSlotScene("2800").Room<ReelSpinManager, SlotMachineP025>();
-            var bigWin = scene.Add<CustomBigWinRoom2800>("BigWin", scene.Machine.gameObject);
-            scene.Start();
-            scene.Spin.slotdata.totalWin = win * scene.Spin.slotdata.totalBet / 1000; // the win for a bet of 1000
-            win = scene.Spin.slotdata.totalWin;
-            scene.Spin.inBigWin = true;
-            tk2dTextMesh amount = TestKit.Get<GameObject>(bigWin, "textBigWinAmount").GetComponent<tk2dTextMesh>();
+            Type room2400 = typeof(SlotRoom2400Leopard);
+            using var room = new RoomScene(room2400, ClassicSpinTests.Seed(room2400, spin =>
+            {
+                long won = (long)spin["TotalCoinsWin"], bet = (long)spin["TotalBet"];
+                return (int)spin["CurrentMode"] == 0 && spin["Jackpot"] == null && won > 0 && (won > 20 * bet ? 20 : won >= 8 * bet ? 8 : 0) == times;
+            }));
+            room.Open();
+            var bigWin = TestKit.Get<GameObject>(room.Room, "bigWinContent").GetComponent<CustomBigWinRoom2400>();
             GameObject content = TestKit.Get<GameObject>(bigWin, "bigWinContent");
-            content.AddComponent<Animator>(); // plays the mega win
+            tk2dTextMesh amount = TestKit.Get<GameObject>(bigWin, "textBigWinAmount").GetComponent<tk2dTextMesh>();
 
-            scene.Machine.ShowBigWin();
+            TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
+            Press(room.Play.slotMachineStartButton);
+            TestKit.Pump(() => room.NoFault() && room.Replies.Count == 1 && (content.activeSelf || !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeInHierarchy), 20000);
+            long win = room.Replies[0]["TotalCoinsWin"].AsLong;
+            Assert.Equal(times > 0, room.Spin.inBigWin);
+            if (times == 0)
+            {
+                EngineLoop.Run(300);
+                Assert.False(content.activeSelf);
+                return;
+            }
+
             EngineLoop.Run((int)(60 * countSeconds / 2));
-            long shown = long.Parse(amount.text.Replace(",", ""));
-            Assert.InRange(shown, win / 4, win * 3 / 4);
-            Assert.True(scene.Spin.inChecking); // the slot waits
-
-            EngineLoop.Run((int)(60 * countSeconds / 2) + 6);
+            Assert.InRange(long.Parse(amount.text.Replace(",", "")), win / 4, win * 3 / 4);
+            Assert.True(room.Spin.inChecking); // the slot waits
+            if (times == 20) Press(bigWin.bigWinContinueBtn);
+            else EngineLoop.Run((int)(60 * countSeconds / 2) + 6);
             Assert.Equal(win.ToString("###,###,###,##0"), amount.text);
-            Assert.True(content.activeSelf);
 
-            EngineLoop.Run(60 * 2);
-            Assert.False(content.activeSelf);
-            Assert.False(scene.Spin.inBigWin);
-            Assert.False(scene.Spin.inChecking);
-            Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            TestKit.Pump(() => room.NoFault() && !content.activeSelf && !room.Spin.inBigWin, 20000);
+            TestKit.Pump(() => room.NoFault() && !room.Spin.inChecking, 20000);
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
         }
     }
 }
