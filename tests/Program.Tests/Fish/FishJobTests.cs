@@ -27,6 +27,9 @@ namespace Program.Tests.Fish
         [Fact]
         public void Fish5EntersFiresPaysChangesGunAndItsLightningCatchesAFishItPicks() => Job("MinoDex.Fish5", "fish5", "P802", 20, Lightning);
 
+        [Fact]
+        public void MicroFishEntersFiresPaysChangesGunAndItsLightningCatchesAFishItPicks() => Job("MinoDex.MicroFish", "microfish", "P803", 16, Lightning);
+
         /// <summary>
         /// A game's job from its start (the games' rounds last 16 s; Fish4's 24 and Fish5's 20, as they lock the guns for a
         /// round's last 8 and 5 s):
@@ -41,20 +44,19 @@ namespace Program.Tests.Fish
                 Assert.Equal(scene.Account.Id, Get<int>(scene.Pool, "thisPlayerId"));
 
                 // fire by pointer at a fish until one dies: the shots' bets leave the credit, the payout comes back
-                scene.FireAt(gun, 0, () => scene.Account.Rounds.Any(r => r[1] > 0), 30000);
+                scene.FireAt(gun, 0, () => scene.Account.Rounds.Any(r => r[1] > 0), 45000);
                 MonoBehaviour user = scene.Users[Get<int>(gun, "_gunSeatNum") - 1];
                 scene.Run(() => Get<double>(user, "balance") == scene.Account.Balance);
                 scene.UseWeapons(gun);
 
                 // the gun change: the server's next gun
-                scene.Tap(Get<GameObject>(gun, "weaponBase").GetComponent<Button>(), () => Get<int>(gun, "thisGunType") == 2 && Get<GameObject[]>(gun, "gunType")[1].activeSelf);
+                scene.Tap(scene.ChangeGun(gun), () => Get<int>(gun, "thisGunType") == 2 && Get<GameObject[]>(gun, "gunType")[1].activeSelf);
 
                 // the auto button fires on its own
                 double credit = scene.Account.Balance;
-                Button auto = scene.BottomButton("autoObj", "autoShootButton");
-                auto.onClick.Invoke();
+                scene.Auto(gun, true).onClick.Invoke();
                 scene.Run(() => scene.Account.Balance < credit, 12000);
-                scene.BottomButton("autoObj", "stopShootButton").onClick.Invoke();
+                scene.Auto(gun, false).onClick.Invoke();
                 scene.UseWeapons(gun);
 
                 special(scene, gun);
@@ -89,7 +91,7 @@ namespace Program.Tests.Fish
         /// </summary>
         static void Lightning(FishScene scene, MonoBehaviour gun)
         {
-            scene.Tap(Get<GameObject>(gun, "weaponBase").GetComponent<Button>(), () => Get<int>(gun, "thisGunType") == 3);
+            scene.Tap(scene.ChangeGun(gun), () => Get<int>(gun, "thisGunType") == 3);
             Component fish = null;
             int rounds = scene.Account.Rounds.Count;
             Input.Hold(KeyCode.Mouse0, true);

@@ -71,6 +71,20 @@ namespace Program.Tests.Fish
             for (int i = 0; i < 4; i++)
             {
                 Guns[i] = Add(root, "Gun" + (i + 1), "GunView");
+                // the lightning's marks of the fish it picks: one a fish type, then the bosses' and the weapon fish's
+                if (Has(Guns[i], "gun03SelectedObj"))
+                {
+                    Type mark = Script("GunView").GetNestedType("FishType");
+                    Array marks = Array.CreateInstance(mark, 24);
+                    for (int n = 0; n < 24; n++)
+                    {
+                        object m = Activator.CreateInstance(mark);
+                        Set(m, "type", n < 18 ? n + 1 : 0);
+                        Set(m, "obj", Blank(typeof(GameObject), Guns[i].transform, "Mark" + n, 0));
+                        marks.SetValue(m, n);
+                    }
+                    Set(Guns[i], "gun03SelectedObj", marks);
+                }
                 // a gun of each type the game changes to (the normal ones, then the lightning, drill, laser, bomb...)
                 if (Has(Guns[i], "gunType"))
                     Set(Guns[i], "gunType", Enumerable.Range(1, 8).Select(n => (GameObject)Blank(typeof(GameObject), Guns[i].transform, "GunType" + n, 0)).ToArray());
@@ -131,11 +145,22 @@ namespace Program.Tests.Fish
             Fill((MonoBehaviour)drillBullet);
             GameObject laser = Prefab("LaserBullet");
             Type laserBullet = typeof(PoolView).Assembly.GetType(game + ".Fish_LaserBulletBehavior");
-            if (laserBullet != null) laser.AddComponent(laserBullet);
+            if (laserBullet != null)
+            {
+                Component laserBehavior = laser.AddComponent(laserBullet);
+                Set(laserBehavior, "netPerfab", net);
+                Fill((MonoBehaviour)laserBehavior);
+            }
             GameObject boom = BoomPrefab(net);
             foreach (MonoBehaviour gun in Guns)
             {
                 Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
+                // MicroFish: its own bullets from a set of their own; the weapons fire themselves, with no shot button
+                if (Has(gun, "myBulletPrefs"))
+                {
+                    Set(gun, "myBulletPrefs", new[] { bullet, bullet, bullet, bullet });
+                    Set(gun, "shotButton", new Button[0]);
+                }
                 if (Has(gun, "boomEffect")) Set(gun, "boomEffect", boom);
                 if (Has(gun, "drillBase"))
                 {
@@ -204,20 +229,28 @@ namespace Program.Tests.Fish
             }, milliseconds);
         }
 
+        /// <summary>The gun change's button: the bottom bar's where it has one (MicroFish's gun holds none), else the gun's own.</summary>
+        public Button ChangeGun(MonoBehaviour gun) => Has(Bottom, "changeWeaponObj") ? BottomButton("changeWeaponObj") : Get<GameObject>(gun, "weaponBase").GetComponent<Button>();
+
+        /// <summary>The auto shot's button, to start it or stop it: the gun's own where it has one (MicroFish's), else the bottom bar's.</summary>
+        public Button Auto(MonoBehaviour gun, bool start) => Has(gun, "autoBtn") ? Get<Button>(gun, "autoBtn") : start ? BottomButton("autoObj", "autoShootButton") : BottomButton("autoObj", "stopShootButton");
+
         /// <summary>The bottom bar's button of the first of the names the game gives it.</summary>
         public Button BottomButton(params string[] names) => Get<GameObject>(Bottom, names.First(n => Has(Bottom, n))).GetComponent<Button>();
 
         /// <summary>
         /// The weapons that weapon fish killed on the way handed the gun: while its shot button shows (the drill's, the
-        /// laser's), the player aims at a fish and taps it until the shot goes and the server hands the gun back; the
-        /// locks of a bomb crab's explosion or a chain's show are waited out. The weapons fired, in turn.
+        /// laser's), the player aims at a fish and taps it until the shot goes and the server hands the gun back; a game
+        /// whose gun fires its weapon itself (MicroFish, no shot button) and the locks of a bomb crab's explosion or a
+        /// chain's show are waited out. The weapons fired by the button, in turn.
         /// </summary>
         public List<int> UseWeapons(MonoBehaviour gun)
         {
             var used = new List<int>();
             Button[] shot = Get<Button[]>(gun, "shotButton");
-            Run(() => shot[0].gameObject.activeSelf || !Get<bool>(gun, "_isControlLocked") && !Get<bool>(gun, "shootLocked"), 25000);
-            while (shot[0].gameObject.activeSelf)
+            bool Armed() => shot.Length > 0 && shot[0].gameObject.activeSelf;
+            Run(() => Armed() || !Get<bool>(gun, "_isControlLocked") && !Get<bool>(gun, "shootLocked") && Get<int>(gun, "thisGunType") <= 3, 25000);
+            while (Armed())
             {
                 int weapon = Get<int>(gun, "thisGunType");
                 used.Add(weapon);
@@ -458,6 +491,7 @@ namespace Program.Tests.Fish
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     if (f.FieldType.IsArray && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) && f.GetValue(fishBehavior) == null)
                         f.SetValue(fishBehavior, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+            Fill((MonoBehaviour)fishBehavior);   // its lock icon, its animators...
             group.AddComponent(Script("GroupBehavior"));
             group.SetActive(true);
             return group;
