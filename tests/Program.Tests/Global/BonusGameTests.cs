@@ -57,7 +57,7 @@ namespace Program.Tests.Global
 
             try { TestKit.Pump(() => scene.Spin.exitBonusMode, 15000); } // the others revealed, the bonus collected
             finally { Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions)); }
-            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
             Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
             Assert.Equal(0, scene.Spin.currentMode);
             EngineLoop.Run(60 * 2);
@@ -98,7 +98,7 @@ namespace Program.Tests.Global
             Assert.True(bonus.giftAmountContent[2].activeSelf && bonus.giftAmountContent[4].activeSelf); // the others shown
 
             TestKit.Pump(() => scene.Spin.exitBonusMode, 15000);
-            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
             Click(popUp.popUpBonusButton);
             EngineLoop.Run(60 * 2);
             Assert.False(bonus.bonusMode.activeSelf);
@@ -136,7 +136,7 @@ namespace Program.Tests.Global
         [Fact]
         public void TheGuessGameClimbsToTheServersMultiplierAndPaysItsBonus()
         {
-            var scene = new ClassicSlotScene("700").Room<IntrepidSpinManager, SlotMachineIntrepid, GameAudioManager>();
+            var scene = new ClassicSlotScene("700").Room<IntrepidSpinManager, SlotRoom700PharaohWays, GameAudioManager>();
             using var _ = scene;
             scene.Add<SM_AudioManager>("SlotAudio");
             scene.Machine.initialSymbolsPresenter = scene.Machine.gameObject.AddComponent<InitialSymbolsPresenter>();
@@ -144,10 +144,10 @@ namespace Program.Tests.Global
             GameObject reels = ClassicSlotScene.Child("Reels", scene.Root); // the login shows its last result on them; no spin turns them here
             var symbols = ClassicSlotScene.Child("Symbols", scene.Root).AddComponent<tk2dSpriteCollectionData>();
             symbols.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "101" } };
-            spin700.slotReelsObject = Enumerable.Range(0, 5).Select(c =>
+            spin700.slotReelsObject = Enumerable.Range(0, scene.Machine.Cols()).Select(c =>
             {
                 GameObject reel = ClassicSlotScene.Child("Reel" + c, reels);
-                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, 4).Select(r =>
+                reel.AddComponent<IntrepidReelManager>().slotReels = Enumerable.Range(0, scene.Machine.Rows() + 1).Select(r =>
                 {
                     GameObject icon = ClassicSlotScene.Child("Icon" + r, reel);
                     (icon.GetComponent<tk2dSprite>() ?? icon.AddComponent<tk2dSprite>()).SetSprite(symbols, 0);
@@ -203,7 +203,7 @@ namespace Program.Tests.Global
                 (bonus.btnUp.interactable ? bonus.btnUp : bonus.btnDown).onClick.Invoke();
             }
             Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
-            Assert.Equal(balance + bonusAmount, scene.GameManager.loginData.coinBalance);
+            Assert.Equal(balance, scene.GameManager.loginData.coinBalance); // the bonus credited in the spin that drew it: the Bonus call gives back the same balance
             Assert.Equal(bonusAmount, scene.Spin.slotdata.totalWin);
             Assert.Equal(0, scene.Spin.currentMode);
             EngineLoop.Run(60 * 7); // the multiplier reached, the bonus counted up

@@ -1,0 +1,445 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Text.RegularExpressions;
+using Integrate;
+using Newtonsoft.Json.Linq;
+using SimpleJSON;
+using UnityEngine;
+using UnityEngine.Audio;
+using ValbeTia.SlotMachine;
+using ValbeTia.SlotMachine.Sound;
+
+namespace Program.Tests.SlotCore
+{
+    /// <summary>
+    /// A classic slot room's scene, as Unity would load it, built in code from the room's own classes: the room root
+    /// with its spin and line managers, a reel manager on each of its reels (Cols) holding an icon manager for each row
+    /// and one above, its play and free-spin bars, audio, pop-ups, help and every other component of the room's own files
+    /// (the classes named with its number, or with its machine's name), beside the framework's bars, settings and
+    /// managers and the lobby's AdaptiveGameManager with the game login's URL and ticket. Serialized fields are filled as
+    /// the scene's objects fill them. The game server stand-in runs on loopback; its replies to the room are kept.
+    /// </summary>
+    internal sealed class RoomScene : IDisposable
+    {
+        /// <summary>The game login's address as the lobby hands it on: a far host, which the setting points at the stand-in.</summary>
+        const string GameServiceUrl = "http://203.0.113.20/SlotService/";
+
+        public readonly List<string> Exceptions = new List<string>();
+        public readonly List<JSONNode> Replies = new List<JSONNode>();
+        public readonly List<string> Log = new List<string>();
+        public readonly global::GameServer.GameHost Server;
+        public readonly string Player = "P401", GameId;
+        public readonly GameObject Root;
+        public readonly SlotMachineCore Room;
+        public readonly SpinManager Spin;
+        public readonly ReelsLineManager Lines;
+        public readonly ReelManager[] Reels;
+        public readonly GameAudioManager Audio;
+        public readonly SM_PlayControllerManager Play;
+        public readonly AudioMixer Mixer = new AudioMixer();
+        readonly Transform scene;
+        readonly Type[] own;
+        readonly tk2dSpriteCollectionData symbols;
+
+        /// <summary>The room's scene on the stand-in started with the seed (by default the first whose next spins are plain ones).</summary>
+        public RoomScene(Type room, int? seed = null, int plainSpins = 3)
+        {
+            GameId = IdOf(room);
+            own = OwnTypes(room, GameId);
+            Server = GameServer.Loopback.Start(seed: seed ?? PlainSeed(int.Parse(GameId), plainSpins));
+            Application.logMessageReceived += (text, trace, type) =>
+            {
+                if (type == LogType.Exception) Exceptions.Add(text + "\n" + trace);
+                Log.Add(text.Length > 300 ? text.Substring(0, 300) : text);
+                foreach (string id in new[] { "[SlotSpinConnector] {", "[SlotFreeSpinConnector] {" })
+                    if (text.StartsWith(id)) Replies.Add(JSON.Parse(text.Substring(id.Length - 1)));
+            };
+            var game = new GameObject("AdaptiveGameManager").AddComponent<AdaptiveGameManager>();
+            game.LoginGameUrl = GameServiceUrl;
+            game.LoginGameToken = Server.IssueTicket(Player, "slot");
+            game.CurrentRunningGameData = new GameData { gameId = GameId };
+
+            scene = new GameObject("Scene").transform;
+            scene.gameObject.SetActive(false);
+            Child(scene, "Main Camera").AddComponent<Camera>().tag = "MainCamera";
+            Child(scene, "FadeBackground").AddComponent<tk2dSprite>(); // found by name
+            Root = Child(scene, room.Name);
+            Room = (SlotMachineCore)Root.AddComponent(room);
+            named.UnionWith(Named(room));
+            Spin = (SpinManager)Root.AddComponent(Own(typeof(SpinManager), typeof(ReelSpinManager)));
+            named.UnionWith(Named(Spin.GetType()));
+            Lines = (ReelsLineManager)Root.AddComponent(Own(typeof(ReelsLineManager), typeof(ReelsLineManager)));
+            Spin.slotdata = new ValbeTia.SlotMachine.Model.SlotData();
+            symbols = Child(scene, "SymbolCollection").AddComponent<tk2dSpriteCollectionData>();
+            symbols.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "101" } };
+            int cols = Room.Cols(), rows = Room.Rows();
+            Reels = new ReelManager[cols];
+            var reels = new GameObject[cols];
+            Type reelType = Own(typeof(ReelManager), typeof(ReelManager)), iconType = Own(typeof(SlotIconManager), typeof(SlotIconManager));
+            for (int c = 0; c < cols; c++)
+            {
+                reels[c] = Child(scene, "reel" + (c + 1));
+                Reels[c] = (ReelManager)reels[c].AddComponent(reelType);
+                Reels[c].slotReels = new GameObject[2 * rows + 2]; // the rows shown, one between and the rows spun in above them, one more above (ReelManagerV3 takes the result from row 2 × rows + 1)
+                for (int r = 0; r < Reels[c].slotReels.Length; r++)
+                {
+                    GameObject icon = Reels[c].slotReels[r] = Child(reels[c].transform, "icon" + r);
+                    icon.AddComponent<tk2dSprite>().SetSprite(symbols, 0);
+                    icon.AddComponent<tk2dSpriteAnimator>();
+                    icon.AddComponent(iconType);
+                }
+            }
+            if (Spin is ReelSpinManager reelSpin) reelSpin.slotReelsObject = reels;
+            Lines.reelsLine = Enumerable.Range(0, Room.TotalLines() + 1).Select(l => Child(Root.transform, "line" + l)).ToArray();
+            Lines.reelsSymbols = Enumerable.Range(0, Lines.reelsLine.Length).Select(l => Kit(Child(Root.transform, "lineNumber" + l))).ToArray();
+
+            Audio = (GameAudioManager)Child(scene, "GameAudioManager").AddComponent(Own(typeof(GameAudioManager), typeof(GameAudioManager)));
+            Audio.asReels = Enumerable.Range(0, cols).Select(c => Child(Audio.transform, "asReel" + c).AddComponent<AudioSource>()).ToArray();
+            Add(typeof(SM_AudioManager));
+            Play = (SM_PlayControllerManager)Add(Own(typeof(SM_PlayControllerManager), typeof(SM_PlayControllerManager)));
+            Play.autoSpinOptions = Play.autoSpinValues.Select(value =>
+            {
+                GameObject option = Child(Play.transform, "autoSpin" + value);
+                option.AddComponent<tk2dUIItem>();
+                option.AddComponent<tk2dSprite>().SetSprite(symbols, 0);
+                Child(option.transform, "TitleSpin").AddComponent<EasyFontTextMesh>();
+                return option;
+            }).ToArray();
+            foreach (Type part in new[] { typeof(SM_ControlPanel), typeof(SM_FreeSpinManager), typeof(SM_SettingManager), typeof(SM_BetManager), typeof(ErrorMessageManager), typeof(LoadingIndicatorManager) })
+                Add(part);
+            Add(Own(typeof(SM_FreeSpinControllerManager), typeof(SM_FreeSpinControllerManager)));
+            Add(Own(typeof(HelpManager), typeof(HelpManagerV1)));
+            Add(Own(typeof(PopUpManager), typeof(PopUpManagerV1)));
+            var topBar = (SM_TopUIBarManager)Add(typeof(SM_TopUIBarManager));
+            GameObject mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
+            mask.AddComponent<tk2dUIItem>();
+            TestKit.Set(topBar, "goTransparentMask", mask);
+            foreach (Type part in own) // the rest of the room's own objects, on the object of a part that gets it from itself
+                if (typeof(MonoBehaviour).IsAssignableFrom(part) && !part.IsAbstract && !part.ContainsGenericParameters && scene.GetComponentInChildren(part, true) == null
+                    && !typeof(SlotMachineCore).IsAssignableFrom(part) && !typeof(SpinManager).IsAssignableFrom(part) && !typeof(BaseReelManager).IsAssignableFrom(part) && !typeof(SlotIconManager).IsAssignableFrom(part))
+                {
+                    MonoBehaviour getter = scene.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Assembly == room.Assembly && GetsFromItself(c.GetType(), part));
+                    if (getter != null) getter.gameObject.AddComponent(part);
+                    else Add(part);
+                }
+
+            var wired = new HashSet<MonoBehaviour>();
+            for (bool more = true; more;)
+            {
+                more = false;
+                foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true))
+                    if (component.GetType().Assembly == room.Assembly && wired.Add(component)) { Wire(component, component.transform); more = true; }
+            }
+            GameObject[] icons = Reels.SelectMany(r => r.slotReels).ToArray();
+            foreach (MonoBehaviour component in wired) // the objects each one finds by name: anywhere in the scene, or under its own objects (the reels' managers: under each icon)
+            {
+                object[] data = Data(component).ToArray();
+                var holders = data.SelectMany(d => Fields(d).Select(f => f.GetValue(d))).SelectMany(v => v is Array items ? items.Cast<object>() : new[] { v })
+                    .Select(v => v as GameObject ?? (v as Component)?.gameObject).Where(o => o != null).Append(component.gameObject).Distinct();
+                if (component is SlotMachineCore || component is SpinManager || component is ReelsLineManager || component is BaseReelManager || component is SlotIconManager) holders = holders.Concat(icons);
+                object[] lookedUp = data.SelectMany(LookedUp).Distinct().ToArray();
+                var found = new List<GameObject>();
+                foreach ((bool anywhere, string name) in lookedUp.OfType<(bool, string)>())
+                    if (anywhere) { if (GameObject.Find(name) == null) found.Add(Path(scene, name)); }
+                    else foreach (GameObject holder in holders.ToArray())
+                        found.Add(holder.transform.Find(name) ? holder.transform.Find(name).gameObject : Path(holder.transform, name));
+                foreach (int children in lookedUp.OfType<int>()) // the children it takes by index, two levels down
+                    foreach (GameObject holder in holders.ToArray())
+                        for (int c = holder.transform.childCount; c < children; c++)
+                        {
+                            GameObject byIndex = Kit(Child(holder.transform, "child" + c));
+                            found.Add(byIndex);
+                            for (int g = 0; g < 2; g++) found.Add(Kit(Child(byIndex.transform, "child" + g)));
+                        }
+                foreach (Type got in lookedUp.OfType<Type>()) // the engine's and plug-ins' components it gets from them
+                    foreach (GameObject holder in holders.Concat(found))
+                        if (holder.GetComponent(got) == null) holder.AddComponent(got);
+            }
+            foreach (UnityEngine.UI.Button button in scene.GetComponentsInChildren<UnityEngine.UI.Button>(true)) // a button with its image
+                button.image = button.image ?? (UnityEngine.UI.Image)Part(button.gameObject, typeof(UnityEngine.UI.Image));
+            foreach (UnityEngine.UI.Image image in scene.GetComponentsInChildren<UnityEngine.UI.Image>(true)) image.sprite = image.sprite ?? Blank(image.name);
+            foreach (SpriteRenderer renderer in scene.GetComponentsInChildren<SpriteRenderer>(true)) renderer.sprite = renderer.sprite ?? Blank(renderer.name);
+        }
+
+        /// <summary>A component and the serializable objects its fields hold (their code runs on its objects too).</summary>
+        static IEnumerable<object> Data(object target, int depth = 0)
+        {
+            yield return target;
+            if (depth < 4)
+                foreach (FieldInfo f in Fields(target))
+                    foreach (object value in f.GetValue(target) is Array array ? array.Cast<object>() : new[] { f.GetValue(target) })
+                        if (value != null && !(value is UnityEngine.Object) && !(value is IEnumerable) && !(value is Delegate) && !value.GetType().IsValueType && value.GetType().IsSerializable)
+                            foreach (object inner in Data(value, depth + 1)) yield return inner;
+        }
+
+        /// <summary>What a class's code (its bases' too) looks up: the names of GameObject.Find (anywhere) and Transform.Find (under an object), the engine's and plug-ins' components of GetComponent(InChildren).</summary>
+        static IEnumerable<object> LookedUp(object target)
+        {
+            for (Type t = target.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                object[] uses = Code(t).Select(i => i.Operand).ToArray();
+                for (int i = 1; i < uses.Length; i++)
+                    if (uses[i] is MethodInfo m && m.Name == "Find" && (m.DeclaringType == typeof(GameObject) || m.DeclaringType == typeof(Transform))
+                        && (uses[i - 1] as string ?? (uses[i - 1] is FieldInfo f && f.FieldType == typeof(string) && f.DeclaringType.IsInstanceOfType(target) ? (string)f.GetValue(target) : null)) is string name)
+                        yield return (m.DeclaringType == typeof(GameObject), name);
+                    else if (uses[i] is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got
+                        && typeof(Component).IsAssignableFrom(got) && !got.IsAbstract && got.Assembly != typeof(SlotMachineCore).Assembly && !typeof(Transform).IsAssignableFrom(got))
+                        yield return got;
+                    else if (uses[i] is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
+                        yield return Math.Max(3, uses[i - 1] is int index ? index + 1 : 0);
+                    else if (uses[i] is MethodInfo held && held.IsGenericMethod && held.Name == "GetComponent" && uses[i - 1] is FieldInfo holder && holder.FieldType == typeof(GameObject))
+                        yield return (holder, held.GetGenericArguments()[0]);
+            }
+        }
+
+        static readonly Dictionary<Type, (OpCode Op, object Operand)[]> code = new Dictionary<Type, (OpCode, object)[]>();
+
+        static (OpCode Op, object Operand)[] Code(Type type)
+        {
+            if (!code.TryGetValue(type, out var instructions)) code[type] = instructions = global::GameServer.RoomShape.Code(type).ToArray();
+            return instructions;
+        }
+
+        /// <summary>
+        /// How many items the scene gives an array field: past the highest index the code takes of it (F[k]; F[i + k], i under the
+        /// shortest of its class's own fixed arrays); else as many as the shortest of those arrays that reaches past the highest
+        /// index the class takes of any array; else past that index; else twelve (a symbol each); and at least a reel each.
+        /// </summary>
+        int Count(object holder, FieldInfo field)
+        {
+            var fixedLengths = new List<int>(); // the field initializers' arrays and the new T[k] of the class's code
+            foreach (FieldInfo f in field.DeclaringType.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (!f.IsPublic && !f.IsDefined(typeof(SerializeField)) && f.GetValue(f.IsStatic ? null : holder) is Array own && own.Length > 0) fixedLengths.Add(own.Length);
+            var declared = Code(field.DeclaringType);
+            for (int j = 0; j + 1 < declared.Length; j++)
+                if (declared[j].Operand is int made && made > 0 && declared[j + 1].Op == OpCodes.Newarr) fixedLengths.Add(made);
+            int shortest = fixedLengths.DefaultIfEmpty(1).Min(), indexed = 0, anyIndexed = 0;
+            for (Type t = holder.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                var ins = Code(t);
+                for (int j = 0; j + 2 < ins.Length; j++)
+                {
+                    if (!(ins[j].Operand is FieldInfo array && array.FieldType.IsArray)) continue;
+                    int past = ins[j + 1].Operand is int k && IsElement(ins[j + 2].Op) ? k + 1
+                        : j + 4 < ins.Length && ins[j + 1].Op.Name.StartsWith("ldloc") && ins[j + 2].Operand is int offset && ins[j + 3].Op == OpCodes.Add && IsElement(ins[j + 4].Op) ? offset + shortest : 0;
+                    if (array == field) indexed = Math.Max(indexed, past);
+                    if (t == field.DeclaringType) anyIndexed = Math.Max(anyIndexed, past);
+                }
+            }
+            int fitting = fixedLengths.Where(l => l >= anyIndexed).DefaultIfEmpty(0).Min();
+            return Math.Max(Room.Cols(), indexed > 0 ? indexed : fitting > 0 ? fitting : anyIndexed > 0 ? anyIndexed : 12);
+        }
+
+        static bool IsElement(OpCode op) => op.Name.StartsWith("ldelem") || op.Name.StartsWith("stelem");
+
+        /// <summary>The objects of a path (a/b/c) under the parent, made where missing; the last.</summary>
+        GameObject Path(Transform parent, string path)
+        {
+            foreach (string name in path.Split('/'))
+                parent = parent.Find(name) ?? Kit(Child(parent, name)).transform;
+            return parent.gameObject;
+        }
+
+        /// <summary>
+        /// The first seed on which the slot service, after a login, answers the room's next spins with no feature (free spins,
+        /// bonus, jackpot, re-spin), found by playing them on a service of its own beforehand: the features have their own tests.
+        /// </summary>
+        static int PlainSeed(int slotId, int spins)
+        {
+            for (int seed = 1; ; seed++)
+            {
+                var host = new global::GameServer.GameHost();
+                var service = new global::GameServer.SlotService(host, seed);
+                JToken Call(string name, JObject body) => service.Answer(new global::GameServer.HttpCall { Path = global::GameServer.SlotService.ServicePath + name, Name = name, Body = body });
+                JToken reply = Call("Login", new JObject { ["SessionId"] = host.Accounts.OpenSession(host.Accounts.Login("dry run")), ["SlotId"] = slotId.ToString() });
+                int plain = 0;
+                while (plain < spins && (reply = Call("Spin", new JObject { ["SessionId"] = reply["SessionId"], ["SlotId"] = slotId })) != null && (int)reply["CurrentMode"] == 0 && (int)reply["ReSpin"] == 0 && reply["Jackpot"] == null)
+                    plain++;
+                if (plain == spins) return seed;
+            }
+        }
+
+        /// <summary>The room's id, as the lobby names the game: the number in the root's name, else the room whose own classes use the machine.</summary>
+        public static string IdOf(Type room)
+        {
+            Match named = Regex.Match(room.Name, "Room([0-9]+)");
+            if (named.Success) return named.Groups[1].Value;
+            return typeof(SlotMachineCore).Assembly.GetTypes().SelectMany(t => Regex.Matches(t.Name, "Room([0-9]+)").Select(m => int.Parse(m.Groups[1].Value)))
+                .Distinct().First(id => global::GameServer.RoomShape.Room(id) == room).ToString();
+        }
+
+        /// <summary>The classes of the room's own files: named with its number (Room1400SpinManager, Slot1400SymbolManager, CustomBigWinRoom1400 ...) or with its machine's name (GodzillaReelSpinManager).</summary>
+        static Type[] OwnTypes(Type room, string id)
+        {
+            var names = new List<string> { "(?<![0-9])" + id + "(?![0-9])" };
+            for (Type t = room; t != typeof(SlotMachineCore); t = t.BaseType)
+                if (Regex.Match(t.Name, "^SlotMachine([A-Z][a-z]+)$") is Match machine && machine.Success) names.Add("^" + machine.Groups[1].Value + "[A-Z]");
+            var own = new Regex(string.Join("|", names));
+            return typeof(SlotMachineCore).Assembly.GetTypes()
+                .Where(t => own.IsMatch(t.Name) && (t.Namespace == null || t.Namespace.StartsWith("ValbeTia.SlotMachine") && !t.Namespace.StartsWith("ValbeTia.SlotMachine.UnityUI"))).ToArray();
+        }
+
+        /// <summary>The room's own class in the role (the most derived), else the most derived one that the code of its root and spin manager names, else the framework's.</summary>
+        Type Own(Type role, Type framework)
+        {
+            foreach (IEnumerable<Type> source in new IEnumerable<Type>[] { own, named })
+            {
+                Type[] candidates = source.Where(t => role.IsAssignableFrom(t) && !t.IsAbstract).ToArray();
+                Type part = candidates.FirstOrDefault(t => !candidates.Any(u => u != t && t.IsAssignableFrom(u)));
+                if (part != null) return part;
+            }
+            return framework;
+        }
+
+        readonly HashSet<Type> named = new HashSet<Type>();
+
+        /// <summary>The classes that a class's code (its bases' too) names: its fields' types, the types it casts to and finds.</summary>
+        static IEnumerable<Type> Named(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    yield return f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                foreach ((OpCode _, object operand) in Code(t))
+                    if (operand is Type used) yield return used;
+                    else if (operand is MethodInfo m && m.IsGenericMethod) foreach (Type argument in m.GetGenericArguments()) yield return argument;
+            }
+        }
+
+        /// <summary>True when the class's code gets the component from its own object (GetComponent&lt;T&gt;() on itself).</summary>
+        static bool GetsFromItself(Type type, Type component)
+        {
+            for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                var ins = Code(t);
+                for (int j = 0; j + 1 < ins.Length; j++)
+                    if (ins[j].Op == OpCodes.Ldarg_0 && ins[j + 1].Operand is MethodInfo get && get.IsGenericMethod && get.Name == "GetComponent" && get.GetGenericArguments()[0] == component) return true;
+            }
+            return false;
+        }
+
+        /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in; waits until it is ready to play.</summary>
+        public void Open()
+        {
+            scene.gameObject.SetActive(true);
+            try { TestKit.Pump(() => NoFault() && Spin.slotdata.totalLines > 0 && !Spin.inChecking, 20000); }
+            catch (Xunit.Sdk.XunitException) { NoFault(); Xunit.Assert.Fail($"open: lines {Spin.slotdata.totalLines} checking {Spin.inChecking} mode {Spin.currentMode}"); }
+        }
+
+        /// <summary>True while no script has thrown; the first fault fails the test with its trace.</summary>
+        public bool NoFault()
+        {
+            Xunit.Assert.True(Exceptions.Count == 0, string.Join("\n", Exceptions));
+            return true;
+        }
+
+        public void Dispose() => Server.Stop();
+
+        Component Add(Type type) => Child(scene, type.Name).AddComponent(type);
+
+        internal static GameObject Child(Transform parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent);
+            return go;
+        }
+
+        static IEnumerable<FieldInfo> Fields(object target)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute)) && (f.IsPublic || f.IsDefined(typeof(SerializeField)))) yield return f;
+        }
+
+        /// <summary>Fills the serialized fields a scene fills: components (the scene's own where it holds one), objects (texts, buttons, sprites), clips and mixer groups, serializable classes.</summary>
+        void Wire(object target, Transform holder, int depth = 0)
+        {
+            foreach (FieldInfo f in Fields(target))
+            {
+                Type ft = f.FieldType;
+                object value = f.GetValue(target);
+                if (value is Array array && ft.GetArrayRank() == 1 && (array.Length == 0 || !ft.GetElementType().IsValueType && array.Cast<object>().All(v => v == null)))
+                    value = null; // an empty list in the scene's data is one the scene fills
+                if (value is UnityEngine.Object o ? o : value != null)
+                {
+                    if (depth < 4 && !ft.IsValueType && ft.IsSerializable && !(value is UnityEngine.Object) && !(value is IEnumerable) && !(value is Delegate)) Wire(value, holder, depth + 1);
+                    continue;
+                }
+                if (ft == typeof(GameObject)) // the scene's object of the component the code gets from it, else one of its own
+                {
+                    Type[] held = LookedUp(target).OfType<(FieldInfo, Type)>().Where(h => h.Item1 == f).Select(h => h.Item2).ToArray();
+                    GameObject go = held.Select(h => scene.GetComponentInChildren(h, true)).FirstOrDefault(c => c != null)?.gameObject ?? Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)); // on a parent of its own, which the code may hide
+                    foreach (Type h in held) if (go.GetComponent(h) == null && !h.IsAbstract && typeof(Component).IsAssignableFrom(h)) go.AddComponent(h);
+                    f.SetValue(target, go);
+                }
+                else if (ft == typeof(Sprite)) f.SetValue(target, Blank(f.Name));
+                else if (ft == typeof(AudioClip)) f.SetValue(target, AudioClip.Create(f.Name, 4410, 1, 44100, false));
+                else if (ft == typeof(AudioMixer)) f.SetValue(target, Mixer);
+                else if (ft == typeof(AudioMixerGroup)) f.SetValue(target, Mixer.FindMatchingGroups(f.Name)[0]);
+                else if (ft == typeof(string)) f.SetValue(target, "");
+                else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(MonoBehaviour).IsAssignableFrom(ft.GetElementType()) && scene.GetComponentsInChildren(ft.GetElementType(), true) is Component[] held && held.Length > 0)
+                {
+                    var items = Array.CreateInstance(ft.GetElementType(), held.Length); // the scene's own (its reels' managers ...)
+                    Array.Copy(held, items, held.Length);
+                    f.SetValue(target, items);
+                }
+                else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Items(ft.GetElementType(), Count(target, f), f.Name, holder, depth));
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && ft != typeof(RectTransform))
+                    f.SetValue(target, scene.GetComponentInChildren(ft, true) ?? (ft.IsAbstract ? null : Part(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), ft)));
+                else if (depth < 4 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(IEnumerable).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object inner = Activator.CreateInstance(ft);
+                    f.SetValue(target, inner);
+                    Wire(inner, holder, depth + 1);
+                }
+            }
+        }
+
+        /// <summary>An array's items, as many as the room has reels (the objects, texts, clips and sounds that the rooms hold a reel, a card, a line of text each): objects and components on children, clips, strings, serializable classes filled.</summary>
+        Array Items(Type item, int count, string name, Transform holder, int depth)
+        {
+            var items = Array.CreateInstance(item, count);
+            holder = Child(holder, name).transform; // the items under a parent of their own
+            for (int i = 0; i < items.Length; i++)
+                if (item == typeof(GameObject)) items.SetValue(Kit(Child(holder, name + i)), i);
+                else if (typeof(Component).IsAssignableFrom(item) && !item.IsAbstract && item != typeof(Transform) && item != typeof(RectTransform)) items.SetValue(Part(Kit(Child(holder, name + i)), item), i);
+                else if (item == typeof(AudioClip)) items.SetValue(AudioClip.Create(name + i, 4410, 1, 44100, false), i);
+                else if (item == typeof(Sprite)) items.SetValue(Blank(name + i), i);
+                else if (item == typeof(string)) items.SetValue("", i);
+                else if (depth < 4 && item.IsClass && !item.IsAbstract && item.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(item) && !typeof(IEnumerable).IsAssignableFrom(item) && item.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    object inner = Activator.CreateInstance(item);
+                    Wire(inner, holder, depth + 1);
+                    items.SetValue(inner, i);
+                }
+                else if (item.IsValueType) break; // numbers, vectors, colours: the defaults of new items
+            return items;
+        }
+
+        static Component Part(GameObject go, Type component) => go.GetComponent(component) ?? go.AddComponent(component);
+
+        /// <summary>Blank placeholder art.</summary>
+        static Sprite Blank(string name)
+        {
+            Sprite sprite = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
+            sprite.name = name;
+            return sprite;
+        }
+
+        /// <summary>An object as the scene's objects are: a 2D Toolkit sprite and button, its text meshes, an animator.</summary>
+        GameObject Kit(GameObject go)
+        {
+            go.AddComponent<tk2dSprite>().SetSprite(symbols, 0);
+            go.AddComponent<tk2dSpriteAnimator>();
+            go.AddComponent<tk2dUIItem>();
+            go.AddComponent<tk2dTextMesh>();
+            go.AddComponent<EasyFontTextMesh>();
+            return go;
+        }
+    }
+}
