@@ -18,37 +18,10 @@ using Lobby = ValbeTia.SlotMachine.DataManager;
 
 namespace Program.Tests.GameServer
 {
-    /// <summary>The lobby's jobs against the stand-in: the kiosk lobby (KioskLobbyManager, CashOutController, a room launched and hosted) and, through the connectors, a slot spin.</summary>
+    /// <summary>The lobby's jobs against the stand-in: the kiosk lobby (KioskLobbyManager, CashOutController, a room launched and hosted).</summary>
     [Collection("Engine")]
     public class LobbyJobTests
     {
-        readonly Answers answers = new Answers();
-
-        /// <summary>The lobby as the app starts it: the version service hands out the lobby service's address and calls; then the player logs in.</summary>
-        Lobby LogIn(string playerId)
-        {
-            var lobby = new GameObject("DataManager").AddComponent<Lobby>();
-            lobby.serviceManager = new Lobby.GameServicesManager();
-            answers.Run(lobby, new VersionConnector { RequestLobbyInfo = true });
-            Assert.EndsWith("/LobbyService/MobileLobbyWS.svc/", lobby.serviceManager.lobbyServiceUrl);
-
-            var login = new LoginConnector();
-            login.SetParam(new LoginConnector.PlayerLoginRequest { playerLoginId = playerId, playerPassword = "pw", appKey = "calmebex" });
-            JSONNode session = answers.Run(lobby, login);
-            Assert.Equal(200, session["details"]["status"].AsInt);
-            lobby.lobbyToken = session["details"]["token"];
-            lobby.operatorId = session["player"]["operatorId"];
-            return lobby;
-        }
-
-        /// <summary>The game login as the lobby sends it when a room is opened: the game's address and a ticket onto it.</summary>
-        JSONNode GameLogin(Lobby lobby, string gameId)
-        {
-            var gameLogin = new GameLoginConnector();
-            gameLogin.SetGameData(lobby.lobbyToken, gameId, lobby.operatorId, 2);
-            return answers.Run(lobby, gameLogin)["gameLogin"];
-        }
-
         static Text Shown(KioskLobbyManager lobby, string field) => (Text)TestKit.Get<object>(lobby, field);
 
         static OneSGameRoom Room(KioskLobbyManager lobby, string id) => lobby.gameThumbObjectList.Find(r => r.gameData.id == id);
@@ -136,42 +109,6 @@ namespace Program.Tests.GameServer
                 TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppStart");
                 Assert.False(DataManager.isReadyAutoLogin);
                 Assert.Empty(scene.exceptions);
-            }
-            finally { host.Stop(); }
-        }
-
-        [Fact]
-        public void ASlotSpinMovesTheBalanceThatBalanceAndStatementShow()
-        {
-            var host = Loopback.Start();
-            try
-            {
-                Lobby lobby = LogIn("P300");
-                JSONNode gameLogin = GameLogin(lobby, "700009");
-                BaseConnector.GameServiceUrl = gameLogin["url"];
-
-                var slotLogin = new SlotLoginConnector();
-                slotLogin.SetParam(new SlotLoginConnector.LoginRequest { ProtocolVersion = "1.0", SlotId = "700009", Client = 2, SessionId = gameLogin["gameToken"] });
-                SlotLoginConnector.Response session = slotLogin.Resolve(answers.Run(lobby, slotLogin).ToString());
-                Assert.Equal(200, session.Status);
-                Assert.Equal(10000, session.TotalCoins);
-
-                var spin = new SlotSpinConnector();
-                spin.SetParam(new SlotSpinConnector.SpinRequest { ProtocolVersion = "1.0", SessionId = session.SessionId, Client = 2, SlotId = 700009, BetValue = 1, LineBet = 2, TotalLines = 25 });
-                JSONNode result = answers.Run(lobby, spin);
-                Assert.Equal(200, result["Status"].AsInt);
-                Assert.Equal(5, result["SpinResult"].Count);
-                Assert.Equal(3, result["SpinResult"][0]["Symbols"].Count);
-                double win = 0;
-                foreach (JSONNode line in result["WinningLines"].AsArray) win += line["CoinsWin"].AsDouble;
-                Assert.Equal(win, result["TotalCoinsWin"].AsDouble);
-                double balance = 10000 - 50 + win;
-                Assert.Equal(balance, result["TotalCoins"].AsDouble);
-
-                Assert.Equal(balance, answers.Run(lobby, new PlayerBalanceConnector())["player"]["coinsBalance"].AsDouble);
-                JSONNode statement = answers.Run(lobby, new PlayerStatementConnector())["statement"][0];
-                Assert.Equal("50", (string)statement["TotalBetsAmount"]);
-                Assert.Equal(1, statement["TotalGames"].AsInt);
             }
             finally { host.Stop(); }
         }

@@ -275,6 +275,7 @@ namespace Fenrivia.Arcade
 
         public override void OnRequestReconnect()
         {
+            gameImpl.RequestNewToken();
         }
 
         public override void OnCheckVersionSuccess(int type, string version, string loginUrl, string mainFrom,

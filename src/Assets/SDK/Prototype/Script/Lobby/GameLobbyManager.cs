@@ -147,6 +147,7 @@ namespace ValbeTia.Lobby
         protected override void OnReceivedLogout(bool isSuccess)
         {
             DataManager.isReadyAutoLogin = false;
+            DataManager.Instance.lobbyToken = "";
             SceneManager.LoadSceneAsync("AppStart");
         }
 
