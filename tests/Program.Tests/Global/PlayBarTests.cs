@@ -48,7 +48,9 @@ namespace Program.Tests.Global
                 Click(bet.slotMachineAddBetButton); // above the top: the first again
                 Assert.Equal(1, data.lineBet);
 
-                room.Spin.inSpinning = true; // no change while the reels spin
+                TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy);
+                Click(room.Play.slotMachineStartButton); // no change while the reels spin
+                TestKit.Pump(() => room.NoFault() && room.Spin.inSpinning);
                 Click(bet.slotMachineAddBetButton);
                 Assert.Equal(1, data.lineBet);
                 Assert.Equal(4, totals.Count);

@@ -27,7 +27,8 @@ namespace Program.Tests.SlotGames
                 return (int)spin["CurrentMode"] == 0 && spin["Jackpot"] == null && won > 0 && (won > 20 * bet ? 20 : won >= 8 * bet ? 8 : 0) == times;
             }));
             room.Open();
-            var bigWin = TestKit.Get<GameObject>(room.Room, "bigWinContent").GetComponent<CustomBigWinRoom2400>();
+            var bigWin = (MonoBehaviour)TestKit.Get<GameObject>(room.Room, "bigWinContent").GetComponent<ICustomBigWin>(); // the room's big win, as it shows it
+            Assert.IsType<CustomBigWinRoom2400>(bigWin);
             GameObject content = TestKit.Get<GameObject>(bigWin, "bigWinContent");
             tk2dTextMesh amount = TestKit.Get<GameObject>(bigWin, "textBigWinAmount").GetComponent<tk2dTextMesh>();
 
@@ -46,7 +47,7 @@ namespace Program.Tests.SlotGames
             EngineLoop.Run((int)(60 * countSeconds / 2));
             Assert.InRange(long.Parse(amount.text.Replace(",", "")), win / 4, win * 3 / 4);
             Assert.True(room.Spin.inChecking); // the slot waits
-            if (times == 20) Press(bigWin.bigWinContinueBtn);
+            if (times == 20) Press(TestKit.Get<GameObject>(bigWin, "bigWinContinueBtn"));
             else EngineLoop.Run((int)(60 * countSeconds / 2) + 6);
             Assert.Equal(win.ToString("###,###,###,##0"), amount.text);
 
