@@ -1,5 +1,6 @@
-// Stand-in for the game servers: the shape of a classic slot room (its reels, rows and line table), read from the
-// client's own class for the room that a request names, as the real service holds each room's configuration.
+// Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table and whether it pays
+// ways), read from the client's own classes for the room that a request names, as the real service holds each room's
+// configuration.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,8 @@ namespace GameServer
         /// <summary>Reels, rows and the rows of each line reel by reel; another client's slot (no classic room) gets the common 5 × 3 on 25 lines.</summary>
         public int Reels = SlotService.Reels, Rows = SlotService.Rows;
         public int[][] Lines = SlotService.Lines;
+        /// <summary>A room of one line (TotalLines) whose spin manager reads its wins as winning symbols (WinningSymbols, each way's rows) pays ways.</summary>
+        public bool Ways;
 
         static readonly Dictionary<int, RoomShape> shapes = new Dictionary<int, RoomShape>();
 
@@ -32,6 +35,8 @@ namespace GameServer
                     shape.Reels = machine.Cols();
                     shape.Rows = machine.Rows();
                     shape.Lines = machine.LineDefinition();
+                    shape.Ways = machine.TotalLines() == 1 && Own(slotId).Any(t => typeof(SpinManager).IsAssignableFrom(t) && ReadsWinningSymbols(t));
+                    if (shape.Ways) shape.Lines = shape.Lines.Take(1).ToArray(); // played on one line
                 }
                 return shapes[slotId] = shape;
             }
@@ -47,6 +52,23 @@ namespace GameServer
 
         static bool IsRoot(Type t) => typeof(SlotMachineCore).IsAssignableFrom(t) && !t.IsAbstract;
 
+        /// <summary>The room's own classes: named with its number (Room1400SpinManager, Slot1400SymbolManager ...) or with its machine's name (SlotMachineGodzilla: GodzillaReelSpinManager).</summary>
+        public static Type[] Own(int slotId)
+        {
+            var names = new List<string> { "(?<![0-9])" + slotId + "(?![0-9])" };
+            for (Type t = Room(slotId); t != null && t != typeof(SlotMachineCore); t = t.BaseType)
+                if (Regex.Match(t.Name, "^SlotMachine([A-Z][a-z]+)$") is Match machine && machine.Success) names.Add("^" + machine.Groups[1].Value + "[A-Z]");
+            var own = new Regex(string.Join("|", names));
+            return typeof(SlotMachineCore).Assembly.GetTypes().Where(t => own.IsMatch(t.Name) && (t.Namespace == null || t.Namespace.StartsWith("ValbeTia.SlotMachine") && !t.Namespace.StartsWith("ValbeTia.SlotMachine.UnityUI"))).ToArray();
+        }
+
+        static bool ReadsWinningSymbols(Type spinManager)
+        {
+            for (Type t = spinManager; t != typeof(SpinManager); t = t.BaseType)
+                if (Code(t).Any(i => i.Operand is MethodInfo m && m.Name == "ProcessWinSymbols")) return true;
+            return false;
+        }
+
         static readonly Dictionary<short, OpCode> opCodes = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)
             .Select(f => (OpCode)f.GetValue(null)).ToDictionary(o => o.Value);
 
@@ -57,6 +79,12 @@ namespace GameServer
             foreach (Type nested in type.GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic))
                 foreach (var instruction in Code(nested)) yield return instruction;
             foreach (MethodBase method in type.GetMethods(all).Cast<MethodBase>().Concat(type.GetConstructors(all)))
+                foreach (var instruction in Code(method)) yield return instruction;
+        }
+
+        /// <summary>A method's code, instruction by instruction, as Code(Type) reads it.</summary>
+        public static IEnumerable<(OpCode Op, object Operand)> Code(MethodBase method)
+        {
             {
                 byte[] il = method.GetMethodBody()?.GetILAsByteArray() ?? new byte[0];
                 for (int i = 0; i < il.Length;)

@@ -1,12 +1,13 @@
 // Stand-in for the game servers: the slot game service (Login, Spin, ReSpin, FreeSpin, PreFreeSpin, Bonus, Jackpot,
 // JackpotStatus, ServerInfo). A spin draws random symbols for the room's reels and rows, pays the lines the request
-// plays on the room's line table (RoomShape: as the client's class for the room the request names defines them), and
-// moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters
-// (symbol 2) start free spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet
+// plays on the room's line table, or its ways (RoomShape: as the client's classes for the room the request names
+// define them), and moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin
+// scatters (symbol 2) start free spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet
 // on the BonusScale ladder, credited in that spin and sent as BonusScale, BonusMultiplier and BonusCoinsWin while the
 // bonus is open), five wilds on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid in that spin).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 namespace GameServer
@@ -190,7 +191,7 @@ namespace GameServer
             var winningLines = new JArray();
             double win = 0;
             bool jackpot = false;
-            for (int l = 0; l < play.TotalLines; l++)
+            for (int l = 0; l < play.TotalLines && !play.Shape.Ways; l++)
             {
                 int count = LineCount(reels, play.Shape.Lines[l], out int symbol);
                 if (count < 3) continue;
@@ -199,6 +200,8 @@ namespace GameServer
                 win += lineWin;
                 winningLines.Add(new JObject { ["Line"] = l, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
             }
+            var winningSymbols = new JArray();
+            if (play.Shape.Ways) win += Ways(reels, play.LineBet * play.BetValue * multiplier, winningSymbols);
             int addFreeSpins = 0;
             double bonus = 0;
             JObject jackpotWon = null;
@@ -224,6 +227,7 @@ namespace GameServer
             if (jackpotWon != null) reply["Jackpot"] = jackpotWon;
             reply["SpinResult"] = ReelSets(reels);
             reply["WinningLines"] = winningLines;
+            if (play.Shape.Ways) reply["WinningSymbols"] = winningSymbols;
             reply["TotalCoinsWin"] = Coins(win);
             reply["TotalBet"] = Coins(totalBet);
             reply["AddFreeSpins"] = addFreeSpins;
@@ -263,6 +267,30 @@ namespace GameServer
             return count;
         }
 
+        /// <summary>A ways room's wins: each symbol on adjacent reels from the left (wilds standing in), paid a run a way, with the rows of every way ("Pos", reel by reel).</summary>
+        static double Ways(int[,] reels, double lineBet, JArray winning)
+        {
+            double win = 0;
+            for (int symbol = 0; symbol < Symbols; symbol++)
+            {
+                if (symbol == Wild || symbol == Scatter || symbol == BonusSymbol) continue;
+                var ways = new List<List<int>> { new List<int>() };
+                for (int c = 0; c < reels.GetLength(0); c++)
+                {
+                    var rows = Enumerable.Range(0, reels.GetLength(1)).Where(r => reels[c, r] == symbol || reels[c, r] == Wild).ToList();
+                    if (rows.Count == 0) break;
+                    ways = ways.SelectMany(way => rows.Select(r => way.Append(r).ToList())).ToList();
+                }
+                int kind = ways[0].Count;
+                ways.RemoveAll(way => way.Select((r, c) => reels[c, r]).All(s => s == Wild)); // wilds alone pay no symbol
+                if (kind < 3 || ways.Count == 0) continue;
+                double coins = Pay(symbol, kind) * ways.Count * lineBet;
+                win += coins;
+                winning.Add(new JObject { ["Symbol"] = symbol, ["Pos"] = new JArray(ways.Select(way => new JArray(way))), ["CoinsWin"] = Coins(coins), ["Multiplier"] = new JArray(1) });
+            }
+            return win;
+        }
+
         /// <summary>What a run pays, in line bets: the rarer (lower) symbols more.</summary>
         internal static double Pay(int symbol, int count)
         {
@@ -283,7 +311,8 @@ namespace GameServer
                 ["Status"] = status, ["SessionId"] = sessionId, ["TotalCoins"] = Coins(play.Account.Balance), ["CurrentMode"] = play.Mode,
                 // the free spin up next, counted from 1, as the clients show total − current + 1 left
                 ["CurrentFreeSpins"] = play.FreeSpinsTotal > 0 ? play.FreeSpinsDone + 1 : 0, ["TotalFreeSpins"] = play.FreeSpinsTotal, ["BonusAmount"] = Coins(play.BonusAmount),
-                ["TotalCoinsWin"] = 0, ["ReSpin"] = play.ReSpin, ["Multiplier"] = 1, ["AddFreeSpins"] = 0
+                ["TotalCoinsWin"] = 0, ["ReSpin"] = play.ReSpin, ["Multiplier"] = 1, ["AddFreeSpins"] = 0,
+                ["ReelMultiplier"] = string.Join(",", Enumerable.Repeat(1, play.Shape?.Reels ?? Reels)) // each reel's multiplier, as room 5300 reads a list: none drawn, 1
             };
             if (play.Mode == Bonus) // the bonus drawn as the ladder's multiplier of the total bet, and the coins it pays
             {

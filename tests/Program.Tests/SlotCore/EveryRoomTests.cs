@@ -20,12 +20,7 @@ namespace Program.Tests.SlotCore
         }
 
         /// <summary>The rooms that do not run yet (README, "Not run").</summary>
-        static readonly string[] NotYet =
-        {
-            "SlotMachineP061", "SlotRoom104KaratePig", "SlotRoom1900Rhino", "SlotRoom2000Dragon", "SlotRoom2500FortuneLion", "SlotRoom2900WhiteSnake",
-            "SlotRoom3600GoldFish", "SlotRoom3900FiveMonkey", "SlotRoom4100Samurai", "SlotRoom4900RaLegend", "SlotRoom5300PopKitten",
-            "SlotRoom5400PanJinLian", "SlotRoom5500GodOfWealth", "SlotRoom5600SacredRelics", "SlotRoom5900MoneyBangBang",
-        };
+        static readonly string[] NotYet = { "SlotMachineP061", "SlotRoom2000Dragon", "SlotRoom2500FortuneLion", "SlotRoom4100Samurai", "SlotRoom5300PopKitten" };
 
         [Theory]
         [MemberData(nameof(Rooms))]

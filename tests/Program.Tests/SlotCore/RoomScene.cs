@@ -49,7 +49,7 @@ namespace Program.Tests.SlotCore
         public RoomScene(Type room, int? seed = null, int plainSpins = 3)
         {
             GameId = IdOf(room);
-            own = OwnTypes(room, GameId);
+            own = global::GameServer.RoomShape.Own(int.Parse(GameId));
             Server = GameServer.Loopback.Start(seed: seed ?? PlainSeed(int.Parse(GameId), plainSpins));
             Application.logMessageReceived += (text, trace, type) =>
             {
@@ -84,7 +84,7 @@ namespace Program.Tests.SlotCore
             {
                 reels[c] = Child(scene, "reel" + (c + 1));
                 Reels[c] = (ReelManager)reels[c].AddComponent(reelType);
-                Reels[c].slotReels = new GameObject[2 * rows + 2]; // the rows shown, one between and the rows spun in above them, one more above (ReelManagerV3 takes the result from row 2 × rows + 1)
+                Reels[c].slotReels = new GameObject[2 * rows + Above(reelType)]; // the rows shown, the spacing and the rows spun in above them, and those its code takes above (ReelManagerV3 takes the result from row 2 × rows + spacing)
                 for (int r = 0; r < Reels[c].slotReels.Length; r++)
                 {
                     GameObject icon = Reels[c].slotReels[r] = Child(reels[c].transform, "icon" + r);
@@ -94,6 +94,7 @@ namespace Program.Tests.SlotCore
                 }
             }
             if (Spin is ReelSpinManager reelSpin) reelSpin.slotReelsObject = reels;
+            if (Spin is ReelSpinManagerV3 ways) ways.isWaySlot = global::GameServer.RoomShape.Of(int.Parse(GameId)).Ways; // set in the scene of a room that pays ways
             Lines.reelsLine = Enumerable.Range(0, Room.TotalLines() + 1).Select(l => Child(Root.transform, "line" + l)).ToArray();
             Lines.reelsSymbols = Enumerable.Range(0, Lines.reelsLine.Length).Select(l => Kit(Child(Root.transform, "lineNumber" + l))).ToArray();
 
@@ -131,32 +132,49 @@ namespace Program.Tests.SlotCore
             for (bool more = true; more;)
             {
                 more = false;
-                foreach (MonoBehaviour component in scene.GetComponentsInChildren<MonoBehaviour>(true))
-                    if (component.GetType().Assembly == room.Assembly && wired.Add(component)) { Wire(component, component.transform); more = true; }
+                MonoBehaviour[] parts = scene.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == room.Assembly && !wired.Contains(c)).ToArray();
+                foreach (MonoBehaviour component in parts) LearnGets(component.GetType());
+                foreach (MonoBehaviour component in parts)
+                    if (wired.Add(component)) { Wire(component, component.transform); more = true; }
             }
             GameObject[] icons = Reels.SelectMany(r => r.slotReels).ToArray();
-            foreach (MonoBehaviour component in wired) // the objects each one finds by name: anywhere in the scene, or under its own objects (the reels' managers: under each icon)
+            foreach (MonoBehaviour component in wired) // the objects each one finds by name or index and the components it gets from them
             {
                 object[] data = Data(component).ToArray();
-                var holders = data.SelectMany(d => Fields(d).Select(f => f.GetValue(d))).SelectMany(v => v is Array items ? items.Cast<object>() : new[] { v })
-                    .Select(v => v as GameObject ?? (v as Component)?.gameObject).Where(o => o != null).Append(component.gameObject).Distinct();
-                if (component is SlotMachineCore || component is SpinManager || component is ReelsLineManager || component is BaseReelManager || component is SlotIconManager) holders = holders.Concat(icons);
-                object[] lookedUp = data.SelectMany(LookedUp).Distinct().ToArray();
+                var held = new Dictionary<FieldInfo, GameObject[]>();
+                foreach (object d in data)
+                    for (Type t = d.GetType(); t != null && t.Assembly == room.Assembly; t = t.BaseType)
+                        foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                            held[f] = (f.GetValue(d) is Array items ? items.Cast<object>() : new[] { f.GetValue(d) }).Select(v => v as GameObject ?? (v as Component)?.gameObject).Where(o => o != null).ToArray();
+                // a method that hands on one of its fields' objects (FreeSpinBackground() ...), as the component's own override has it
+                FieldInfo Returned(MethodInfo m) => global::GameServer.RoomShape.Code(component.GetType().GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) ?? m)
+                    .Select(i => i.Operand).OfType<FieldInfo>().FirstOrDefault(f => held.ContainsKey(f) && held[f].Length > 0);
+                bool reelPart = component is SlotMachineCore || component is SpinManager || component is ReelsLineManager || component is BaseReelManager || component is SlotIconManager;
+                GameObject[] own = { component.gameObject }, all = held.Values.SelectMany(o => o).Append(component.gameObject).Concat(reelPart ? icons : new GameObject[0]).Distinct().ToArray();
+                GameObject[] unknown = reelPart ? icons.Append(component.gameObject).ToArray() : all; // where it finds by name what it holds elsewhere: the reels' managers, under the icons
                 var found = new List<GameObject>();
-                foreach ((bool anywhere, string name) in lookedUp.OfType<(bool, string)>())
-                    if (anywhere) { if (GameObject.Find(name) == null) found.Add(Path(scene, name)); }
-                    else foreach (GameObject holder in holders.ToArray())
-                        found.Add(holder.transform.Find(name) ? holder.transform.Find(name).gameObject : Path(holder.transform, name));
-                foreach (int children in lookedUp.OfType<int>()) // the children it takes by index, two levels down
-                    foreach (GameObject holder in holders.ToArray())
-                        for (int c = holder.transform.childCount; c < children; c++)
-                        {
-                            GameObject byIndex = Kit(Child(holder.transform, "child" + c));
-                            found.Add(byIndex);
-                            for (int g = 0; g < 2; g++) found.Add(Kit(Child(byIndex.transform, "child" + g)));
-                        }
-                foreach (Type got in lookedUp.OfType<Type>()) // the engine's and plug-ins' components it gets from them
-                    foreach (GameObject holder in holders.Concat(found))
+                var last = new List<GameObject>(); // what the code's last Find or GetChild gave
+                var gotten = new List<(Type, IEnumerable<GameObject>)>();
+                // where the code looks: the objects of the field it names (all it looks at and found while the field is one the code fills itself; none where it is
+                // another component's, whose objects hold what the code gets from them already), what a method of its own hands on, its own object, what it just found, else all it looks at
+                // (what it may have found counts for the components it gets, not for the objects it looks under, which would grow with each lookup)
+                IEnumerable<GameObject> On(object on, IEnumerable<GameObject> elsewhere) => on is FieldInfo f ? (held.TryGetValue(f, out GameObject[] objects) && objects.Length > 0 ? objects : held.ContainsKey(f) || !typeof(Component).IsAssignableFrom(f.DeclaringType) ? elsewhere : new GameObject[0])
+                    : on is MethodInfo m ? (Returned(m) is FieldInfo r ? held[r] : elsewhere) : on == Self ? own : on == Found ? last : elsewhere;
+                foreach (Lookup lookup in data.SelectMany(LookedUp).ToArray())
+                    if (lookup.Anywhere) { if (GameObject.Find(lookup.Name) == null) Path(scene, lookup.Name); }
+                    else if (lookup.Name != null)
+                        found.AddRange(last = On(lookup.On, unknown).Select(holder => holder.transform.Find(lookup.Name) ? holder.transform.Find(lookup.Name).gameObject : Path(holder.transform, lookup.Name)).ToList());
+                    else if (lookup.Children > 0)
+                    {
+                        last = new List<GameObject>();
+                        foreach (GameObject holder in On(lookup.On, unknown))
+                            for (int c = 0; c < Math.Max(lookup.Children, Math.Max(Room.Cols(), Room.Rows())); c++) last.Add(c < holder.transform.childCount ? holder.transform.GetChild(c).gameObject : Kit(Child(holder.transform, "child" + c)));
+                        found.AddRange(last);
+                    }
+                    else if (lookup.Component.Assembly != typeof(SlotMachineCore).Assembly && !lookup.Component.IsAbstract) // the engine's and plug-ins' components, once all is found
+                        gotten.Add((lookup.Component, On(lookup.On, null)?.ToArray()));
+                foreach ((Type got, IEnumerable<GameObject> on) in gotten)
+                    foreach (GameObject holder in on ?? all.Concat(found).Distinct()) // elsewhere: on whatever it holds or found
                         if (holder.GetComponent(got) == null) holder.AddComponent(got);
             }
             foreach (UnityEngine.UI.Button button in scene.GetComponentsInChildren<UnityEngine.UI.Button>(true)) // a button with its image
@@ -176,24 +194,101 @@ namespace Program.Tests.SlotCore
                             foreach (object inner in Data(value, depth + 1)) yield return inner;
         }
 
-        /// <summary>What a class's code (its bases' too) looks up: the names of GameObject.Find (anywhere) and Transform.Find (under an object), the engine's and plug-ins' components of GetComponent(InChildren).</summary>
-        static IEnumerable<object> LookedUp(object target)
+        /// <summary>A lookup in a class's code: a name (anywhere, or under the object), children by index or a component, and on which object.</summary>
+        sealed class Lookup
+        {
+            public string Name;
+            public bool Anywhere;
+            public int Children;
+            public Type Component;
+            /// <summary>The field holding the object, a method of the class handing it on, Self (the component's own), Found (what a Find or GetChild just gave), or null (elsewhere).</summary>
+            public object On;
+        }
+
+        static readonly object Self = new object(), Found = new object();
+
+        /// <summary>What a class's code (its bases' too) looks up: GameObject.Find, Transform.Find, GetChild and GetComponent (InChildren).</summary>
+        static IEnumerable<Lookup> LookedUp(object target)
         {
             for (Type t = target.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
             {
-                object[] uses = Code(t).Select(i => i.Operand).ToArray();
-                for (int i = 1; i < uses.Length; i++)
-                    if (uses[i] is MethodInfo m && m.Name == "Find" && (m.DeclaringType == typeof(GameObject) || m.DeclaringType == typeof(Transform))
-                        && (uses[i - 1] as string ?? (uses[i - 1] is FieldInfo f && f.FieldType == typeof(string) && f.DeclaringType.IsInstanceOfType(target) ? (string)f.GetValue(target) : null)) is string name)
-                        yield return (m.DeclaringType == typeof(GameObject), name);
-                    else if (uses[i] is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got
-                        && typeof(Component).IsAssignableFrom(got) && !got.IsAbstract && got.Assembly != typeof(SlotMachineCore).Assembly && !typeof(Transform).IsAssignableFrom(got))
-                        yield return got;
-                    else if (uses[i] is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
-                        yield return Math.Max(3, uses[i - 1] is int index ? index + 1 : 0);
-                    else if (uses[i] is MethodInfo held && held.IsGenericMethod && held.Name == "GetComponent" && uses[i - 1] is FieldInfo holder && holder.FieldType == typeof(GameObject))
-                        yield return (holder, held.GetGenericArguments()[0]);
+                var ins = Code(t);
+                for (int i = 1; i < ins.Length; i++)
+                    if (ins[i].Operand is MethodInfo m && m.Name == "Find" && (m.DeclaringType == typeof(GameObject) || m.DeclaringType == typeof(Transform))
+                        && (ins[i - 1].Operand is string ? new[] { (string)ins[i - 1].Operand } : ins[i - 1].Operand is FieldInfo f && f.FieldType == typeof(string) && f.DeclaringType.IsInstanceOfType(target) ? Set(target, f) : null) is string[] names)
+                        foreach (string name in names) yield return new Lookup { Name = name, Anywhere = m.DeclaringType == typeof(GameObject), On = Receiver(ins, i) };
+                    else if (ins[i].Operand is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
+                        yield return new Lookup { Children = ins[i - 1].Operand is int index ? index + 1 : 1, On = Receiver(ins, i - 1) }; // past its index
+                    else if (Got(ins[i].Operand) is Type got)
+                        yield return new Lookup { Component = got, On = Receiver(ins, i) };
             }
+        }
+
+        /// <summary>The names a string field holds: its value, and those the code of the object's class sets (SYMBOL_FRAME = "WinFrame" in an Awake).</summary>
+        static string[] Set(object target, FieldInfo field)
+        {
+            var names = new List<string> { (string)field.GetValue(target) };
+            for (Type t = target.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                var ins = Code(t);
+                for (int j = 1; j < ins.Length; j++)
+                    if (ins[j].Op == OpCodes.Stfld && ins[j].Operand == (object)field && ins[j - 1].Operand is string name) names.Add(name);
+            }
+            return names.Where(n => n != null).Distinct().ToArray();
+        }
+
+        /// <summary>The component a GetComponent (InChildren, InParent) gets.</summary>
+        static Type Got(object operand) =>
+            operand is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got && typeof(Component).IsAssignableFrom(got) && !typeof(Transform).IsAssignableFrom(got) ? got : null;
+
+        /// <summary>The object a call at i is made on, read back over its arguments: the field holding it (F, F[i]), Self, Found (a Find or GetChild), else null.</summary>
+        static object Receiver((OpCode Op, object Operand)[] ins, int i)
+        {
+            for (int j = i - 1; j >= Math.Max(0, i - 8); j--)
+            {
+                (OpCode op, object operand) = ins[j];
+                if (operand is string || operand is int || op.Name.StartsWith("ldelem") || operand is FieldInfo s && (s.FieldType == typeof(string) || s.FieldType.IsPrimitive)
+                    || (op.Name.StartsWith("ldloc") || op.Name.StartsWith("ldarg") && op != OpCodes.Ldarg_0) && Index(ins[j + 1].Op) || Index(op)
+                    || operand is MethodInfo property && (property.Name == "get_transform" || property.Name == "get_gameObject"))
+                    continue; // an argument, an index, the object's transform
+                if (operand is MethodInfo lookup && (lookup.Name == "Find" || lookup.Name == "GetChild")) return Found;
+                if (operand is FieldInfo f) return f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsArray ? f : null;
+                if (operand is MethodInfo getter && !getter.IsStatic && getter.GetParameters().Length == 0 && getter.DeclaringType.Assembly == typeof(SlotMachineCore).Assembly
+                    && (getter.ReturnType == typeof(GameObject) || typeof(Component).IsAssignableFrom(getter.ReturnType))) return getter;
+                if (op == OpCodes.Ldarg_0) { if (ins[j + 1].Operand is MethodInfo) return Self; continue; }
+                return null;
+            }
+            return null;
+        }
+
+        /// <summary>The components that the scene's code gets from the objects each field holds.</summary>
+        readonly Dictionary<FieldInfo, HashSet<Type>> gets = new Dictionary<FieldInfo, HashSet<Type>>();
+
+        void LearnGets(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly && learnt.Add(t); t = t.BaseType)
+            {
+                var ins = Code(t);
+                for (int i = 1; i < ins.Length; i++)
+                    if (Got(ins[i].Operand) is Type got && Receiver(ins, i) is FieldInfo holder)
+                        (gets.TryGetValue(holder, out var types) ? types : gets[holder] = new HashSet<Type>()).Add(got);
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type data = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    if (data.IsClass && data.IsSerializable && data.Assembly == typeof(SlotMachineCore).Assembly && !typeof(UnityEngine.Object).IsAssignableFrom(data)) LearnGets(data);
+                }
+            }
+        }
+
+        readonly HashSet<Type> learnt = new HashSet<Type>();
+
+        /// <summary>The components the code gets from the objects of the field, on the object: the scene's own parts are not made twice.</summary>
+        GameObject Holding(GameObject go, FieldInfo field)
+        {
+            if (gets.TryGetValue(field, out var types))
+                foreach (Type t in types)
+                    if (!t.IsAbstract && go.GetComponent(t) == null && (t.Assembly != typeof(SlotMachineCore).Assembly || scene.GetComponentInChildren(t, true) == null)) go.AddComponent(t);
+            return go;
         }
 
         static readonly Dictionary<Type, (OpCode Op, object Operand)[]> code = new Dictionary<Type, (OpCode, object)[]>();
@@ -206,8 +301,9 @@ namespace Program.Tests.SlotCore
 
         /// <summary>
         /// How many items the scene gives an array field: past the highest index the code takes of it (F[k]; F[i + k], i under the
-        /// shortest of its class's own fixed arrays); else as many as the shortest of those arrays that reaches past the highest
-        /// index the class takes of any array; else past that index; else twelve (a symbol each); and at least a reel each.
+        /// shortest of its class's own fixed arrays; F[reel × Rows() + row], a cell each), at least a reel each; else as many as the
+        /// shortest of those arrays that reaches past the highest index the class takes of any array; else past that index, else
+        /// twelve (a symbol each), at least a reel each; where a loop over its length takes one of those arrays along, as many as that one holds (past its own indexes).
         /// </summary>
         int Count(object holder, FieldInfo field)
         {
@@ -225,14 +321,75 @@ namespace Program.Tests.SlotCore
                 {
                     if (!(ins[j].Operand is FieldInfo array && array.FieldType.IsArray)) continue;
                     int past = ins[j + 1].Operand is int k && IsElement(ins[j + 2].Op) ? k + 1
-                        : j + 4 < ins.Length && ins[j + 1].Op.Name.StartsWith("ldloc") && ins[j + 2].Operand is int offset && ins[j + 3].Op == OpCodes.Add && IsElement(ins[j + 4].Op) ? offset + shortest : 0;
+                        : j + 4 < ins.Length && ins[j + 1].Op.Name.StartsWith("ldloc") && ins[j + 2].Operand is int offset && ins[j + 3].Op == OpCodes.Add && IsElement(ins[j + 4].Op) ? offset + shortest
+                        : ins.Skip(j + 1).Take(8).TakeWhile(x => !IsElement(x.Op)).Any(x => x.Operand is MethodInfo rows && rows.Name == "Rows") ? Room.Cols() * Room.Rows() : 0; // F[reel × Rows() + row]: a cell each
                     if (array == field) indexed = Math.Max(indexed, past);
                     if (t == field.DeclaringType) anyIndexed = Math.Max(anyIndexed, past);
                 }
             }
             int fitting = fixedLengths.Where(l => l >= anyIndexed).DefaultIfEmpty(0).Min();
+            if (indexed == 0 && Alongside(field) is Transform[] cells) return cells.Length;
+            if (Bound(holder, field) is int bound) return Math.Max(bound, indexed);
             return Math.Max(Room.Cols(), indexed > 0 ? indexed : fitting > 0 ? fitting : anyIndexed > 0 ? anyIndexed : 12);
         }
+
+        /// <summary>
+        /// The icons a reel holds above twice its rows: its result spacing (the constant its code sets, else ReelManagerV3's one) and one
+        /// more, and the most its code takes past them (Rows() × 2 + slotResultSpacing + k).
+        /// </summary>
+        static int Above(Type reel)
+        {
+            int spacing = 0, past = 0;
+            for (Type t = reel; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                var ins = Code(t);
+                for (int j = 1; j + 3 < ins.Length; j++)
+                    if (ins[j].Operand is FieldInfo f && f.Name == "slotResultSpacing")
+                    {
+                        if (ins[j].Op == OpCodes.Stfld && ins[j - 1].Operand is int set && spacing == 0) spacing = set;
+                        else if (ins[j + 1].Op == OpCodes.Add && ins[j + 2].Operand is int k && ins[j + 3].Op == OpCodes.Add) past = Math.Max(past, k);
+                    }
+            }
+            return Math.Max(spacing, 1) + 1 + past;
+        }
+
+        /// <summary>
+        /// The length of the shortest of the class's own fixed arrays (set where declared, or a new T[k] of its code) that a method
+        /// of the class takes by the same index in a loop over the field's length (the items copied into it, a name each), else null.
+        /// </summary>
+        static int? Bound(object holder, FieldInfo field)
+        {
+            var declared = Code(field.DeclaringType);
+            int? Length(FieldInfo f) => f.GetValue(f.IsStatic ? null : holder) is Array set && set.Length > 0 ? set.Length
+                : declared.Select((x, j) => j >= 2 && x.Op == OpCodes.Stfld && x.Operand == (object)f && declared[j - 1].Op == OpCodes.Newarr && declared[j - 2].Operand is int k ? k : 0).Where(k => k > 0).Cast<int?>().FirstOrDefault();
+            var lengths = new List<int?>();
+            foreach (MethodInfo m in field.DeclaringType.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var ins = global::GameServer.RoomShape.Code(m).ToArray();
+                if (!ins.Where((x, j) => x.Operand == (object)field && j + 1 < ins.Length && ins[j + 1].Op == OpCodes.Ldlen).Any()) continue;
+                var indexes = Enumerable.Range(0, ins.Length - 1).Where(j => ins[j].Operand is FieldInfo && ins[j + 1].Op.Name.StartsWith("ldloc")).Select(j => ((FieldInfo)ins[j].Operand, ins[j + 1])).ToArray();
+                foreach ((FieldInfo f, var local) in indexes) // F[i] beside field[i], over field.Length
+                    if (f != field && f.FieldType.IsArray && !f.IsPublic && !f.IsDefined(typeof(SerializeField)) && indexes.Contains((field, local))) lengths.Add(Length(f));
+            }
+            return lengths.Where(l => l != null).DefaultIfEmpty(null).Min();
+        }
+
+        /// <summary>The cells of an array that a method of the field's class indexes by the same argument as the field (blurSymbols[index], room5500Symbols[index]), else null.</summary>
+        Transform[] Alongside(FieldInfo field)
+        {
+            foreach (MethodInfo m in field.DeclaringType.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var ins = global::GameServer.RoomShape.Code(m).ToArray();
+                var byArgument = Enumerable.Range(0, Math.Max(0, ins.Length - 2)).Where(j => ins[j].Operand is FieldInfo && ins[j + 1].Op.Name.StartsWith("ldarg") && IsElement(ins[j + 2].Op))
+                    .Select(j => ((FieldInfo)ins[j].Operand, ins[j + 1].Op)).ToArray();
+                foreach ((FieldInfo other, OpCode argument) in byArgument)
+                    if (other != field && byArgument.Contains((field, argument)) && Parents(other) is Transform[] cells && cells.Length > 0) return cells;
+            }
+            return null;
+        }
+
+        /// <summary>An element load or the arithmetic of an index.</summary>
+        static bool Index(OpCode op) => op.Name.StartsWith("ldelem") || op.Name.StartsWith("add") || op.Name.StartsWith("sub") || op.Name.StartsWith("mul") || op.Name.StartsWith("conv");
 
         static bool IsElement(OpCode op) => op.Name.StartsWith("ldelem") || op.Name.StartsWith("stelem");
 
@@ -246,7 +403,8 @@ namespace Program.Tests.SlotCore
 
         /// <summary>
         /// The first seed on which the slot service, after a login, answers the room's next spins with no feature (free spins,
-        /// bonus, jackpot, re-spin), found by playing them on a service of its own beforehand: the features have their own tests.
+        /// bonus, jackpot, re-spin) and no big win (8 × the bet, the framework's ratio), found by playing them on a service of its
+        /// own beforehand: the features and the big win have their own tests.
         /// </summary>
         static int PlainSeed(int slotId, int spins)
         {
@@ -257,7 +415,8 @@ namespace Program.Tests.SlotCore
                 JToken Call(string name, JObject body) => service.Answer(new global::GameServer.HttpCall { Path = global::GameServer.SlotService.ServicePath + name, Name = name, Body = body });
                 JToken reply = Call("Login", new JObject { ["SessionId"] = host.Accounts.OpenSession(host.Accounts.Login("dry run")), ["SlotId"] = slotId.ToString() });
                 int plain = 0;
-                while (plain < spins && (reply = Call("Spin", new JObject { ["SessionId"] = reply["SessionId"], ["SlotId"] = slotId })) != null && (int)reply["CurrentMode"] == 0 && (int)reply["ReSpin"] == 0 && reply["Jackpot"] == null)
+                while (plain < spins && (reply = Call("Spin", new JObject { ["SessionId"] = reply["SessionId"], ["SlotId"] = slotId })) != null && (int)reply["CurrentMode"] == 0 && (int)reply["ReSpin"] == 0 && reply["Jackpot"] == null
+                    && (double)reply["TotalCoinsWin"] < 8 * (double)reply["TotalBet"])
                     plain++;
                 if (plain == spins) return seed;
             }
@@ -270,17 +429,6 @@ namespace Program.Tests.SlotCore
             if (named.Success) return named.Groups[1].Value;
             return typeof(SlotMachineCore).Assembly.GetTypes().SelectMany(t => Regex.Matches(t.Name, "Room([0-9]+)").Select(m => int.Parse(m.Groups[1].Value)))
                 .Distinct().First(id => global::GameServer.RoomShape.Room(id) == room).ToString();
-        }
-
-        /// <summary>The classes of the room's own files: named with its number (Room1400SpinManager, Slot1400SymbolManager, CustomBigWinRoom1400 ...) or with its machine's name (GodzillaReelSpinManager).</summary>
-        static Type[] OwnTypes(Type room, string id)
-        {
-            var names = new List<string> { "(?<![0-9])" + id + "(?![0-9])" };
-            for (Type t = room; t != typeof(SlotMachineCore); t = t.BaseType)
-                if (Regex.Match(t.Name, "^SlotMachine([A-Z][a-z]+)$") is Match machine && machine.Success) names.Add("^" + machine.Groups[1].Value + "[A-Z]");
-            var own = new Regex(string.Join("|", names));
-            return typeof(SlotMachineCore).Assembly.GetTypes()
-                .Where(t => own.IsMatch(t.Name) && (t.Namespace == null || t.Namespace.StartsWith("ValbeTia.SlotMachine") && !t.Namespace.StartsWith("ValbeTia.SlotMachine.UnityUI"))).ToArray();
         }
 
         /// <summary>The room's own class in the role (the most derived), else the most derived one that the code of its root and spin manager names, else the framework's.</summary>
@@ -370,27 +518,24 @@ namespace Program.Tests.SlotCore
                     continue;
                 }
                 if (ft == typeof(GameObject)) // the scene's object of the component the code gets from it, else one of its own
-                {
-                    Type[] held = LookedUp(target).OfType<(FieldInfo, Type)>().Where(h => h.Item1 == f).Select(h => h.Item2).ToArray();
-                    GameObject go = held.Select(h => scene.GetComponentInChildren(h, true)).FirstOrDefault(c => c != null)?.gameObject ?? Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)); // on a parent of its own, which the code may hide
-                    foreach (Type h in held) if (go.GetComponent(h) == null && !h.IsAbstract && typeof(Component).IsAssignableFrom(h)) go.AddComponent(h);
-                    f.SetValue(target, go);
-                }
+                    f.SetValue(target, (gets.TryGetValue(f, out var held) ? held.Where(h => h.Assembly == typeof(SlotMachineCore).Assembly).Select(h => scene.GetComponentInChildren(h, true)).FirstOrDefault(c => c != null)?.gameObject : null)
+                        ?? Holding(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), f)); // the scene's part the code gets from it, else an object on a parent of its own, which the code may hide
                 else if (ft == typeof(Sprite)) f.SetValue(target, Blank(f.Name));
                 else if (ft == typeof(AudioClip)) f.SetValue(target, AudioClip.Create(f.Name, 4410, 1, 44100, false));
                 else if (ft == typeof(AudioMixer)) f.SetValue(target, Mixer);
                 else if (ft == typeof(AudioMixerGroup)) f.SetValue(target, Mixer.FindMatchingGroups(f.Name)[0]);
                 else if (ft == typeof(string)) f.SetValue(target, "");
-                else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(MonoBehaviour).IsAssignableFrom(ft.GetElementType()) && scene.GetComponentsInChildren(ft.GetElementType(), true) is Component[] held && held.Length > 0)
+                else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(MonoBehaviour).IsAssignableFrom(ft.GetElementType()) && scene.GetComponentsInChildren(ft.GetElementType(), true) is Component[] held && held.Length > 0
+                    && (held.Length >= Room.Cols() || !own.Contains(ft.GetElementType()))) // else the room's own part a reel each
                 {
                     var items = Array.CreateInstance(ft.GetElementType(), held.Length); // the scene's own (its reels' managers ...)
                     Array.Copy(held, items, held.Length);
                     f.SetValue(target, items);
                 }
-                else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Items(ft.GetElementType(), Count(target, f), f.Name, holder, depth));
+                else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Items(ft.GetElementType(), Count(target, f), f, holder, depth));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                 else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && ft != typeof(RectTransform))
-                    f.SetValue(target, scene.GetComponentInChildren(ft, true) ?? (ft.IsAbstract ? null : Part(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), ft)));
+                    f.SetValue(target, scene.GetComponentInChildren(ft, true) ?? (ft.IsAbstract ? null : Part(Holding(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), f), ft)));
                 else if (depth < 4 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(IEnumerable).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     object inner = Activator.CreateInstance(ft);
@@ -401,13 +546,15 @@ namespace Program.Tests.SlotCore
         }
 
         /// <summary>An array's items, as many as the room has reels (the objects, texts, clips and sounds that the rooms hold a reel, a card, a line of text each): objects and components on children, clips, strings, serializable classes filled.</summary>
-        Array Items(Type item, int count, string name, Transform holder, int depth)
+        Array Items(Type item, int count, FieldInfo field, Transform holder, int depth)
         {
-            var items = Array.CreateInstance(item, count);
-            holder = Child(holder, name).transform; // the items under a parent of their own
+            string name = field.Name;
+            Transform[] parents = Parents(field);
+            var items = Array.CreateInstance(item, parents.Length > 0 ? parents.Length : count);
+            holder = Child(holder, name).transform; // the items under a parent of their own, or under those whose component the code gets from the items' parents
             for (int i = 0; i < items.Length; i++)
-                if (item == typeof(GameObject)) items.SetValue(Kit(Child(holder, name + i)), i);
-                else if (typeof(Component).IsAssignableFrom(item) && !item.IsAbstract && item != typeof(Transform) && item != typeof(RectTransform)) items.SetValue(Part(Kit(Child(holder, name + i)), item), i);
+                if (item == typeof(GameObject)) items.SetValue(Holding(Kit(Child(parents.Length > 0 ? parents[i] : holder, name + i)), field), i);
+                else if (typeof(Component).IsAssignableFrom(item) && !item.IsAbstract && item != typeof(Transform) && item != typeof(RectTransform)) items.SetValue(Part(Holding(Kit(Child(parents.Length > 0 ? parents[i] : holder, name + i)), field), item), i);
                 else if (item == typeof(AudioClip)) items.SetValue(AudioClip.Create(name + i, 4410, 1, 44100, false), i);
                 else if (item == typeof(Sprite)) items.SetValue(Blank(name + i), i);
                 else if (item == typeof(string)) items.SetValue("", i);
@@ -419,6 +566,20 @@ namespace Program.Tests.SlotCore
                 }
                 else if (item.IsValueType) break; // numbers, vectors, colours: the defaults of new items
             return items;
+        }
+
+        /// <summary>The objects holding the component that the code gets from the field's items' parents (GetComponentInParent&lt;T&gt;()), the reels' cells first, reel by reel.</summary>
+        Transform[] Parents(FieldInfo field)
+        {
+            var ins = Code(field.DeclaringType);
+            for (int i = 1; i < ins.Length; i++)
+                if (ins[i].Operand is MethodInfo get && get.IsGenericMethod && get.Name == "GetComponentInParent" && Receiver(ins, i) == (object)field)
+                {
+                    Type got = get.GetGenericArguments()[0];
+                    var cells = Reels.SelectMany(r => r.slotReels.Take(Room.Rows())).Where(icon => icon.GetComponent(got) != null).Select(icon => icon.transform).ToArray();
+                    return cells.Length > 0 ? cells : scene.GetComponentsInChildren(got, true).Select(c => c.transform).ToArray();
+                }
+            return new Transform[0];
         }
 
         static Component Part(GameObject go, Type component) => go.GetComponent(component) ?? go.AddComponent(component);
@@ -435,10 +596,6 @@ namespace Program.Tests.SlotCore
         GameObject Kit(GameObject go)
         {
             go.AddComponent<tk2dSprite>().SetSprite(symbols, 0);
-            go.AddComponent<tk2dSpriteAnimator>();
-            go.AddComponent<tk2dUIItem>();
-            go.AddComponent<tk2dTextMesh>();
-            go.AddComponent<EasyFontTextMesh>();
             return go;
         }
     }

@@ -150,7 +150,7 @@ namespace ValbeTia.SlotMachine {
             bool isFirstTime = true;
 
 
-            while (true) {
+            while (winningSymbolList.Count > 0) { // a spin without a win shows no symbols (the loop never yielded)
                 for (int i = 0; i < winningSymbolList.Count; i++) {
                     StopIconAnimate();
                     ShowWinAtPosition(winningSymbolList[i].Position);
