@@ -323,7 +323,7 @@ namespace MinoDex.BranoNex
             pv.RoundUpdate(fishList, curGame);
 
             FindObjectOfType<Fish_BackgroundBehavior>().CheckBackground(curGame.mapId);
-            
+            pv.PlayerShootStatus(false);
             fv.Init(curGame);
             StartGame();            
         }

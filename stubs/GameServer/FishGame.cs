@@ -35,7 +35,7 @@ namespace GameServer
             ["fish4"] = new Client(),
             ["fish5"] = new Client { Specials = new[] { 203 }, Chain = 10 },
             ["fish9"] = new Client { Specials = new int[0], Chain = 10 },
-            ["fish10"] = new Client { Guns = new[] { 1, 4, 13 }, Equips = new Dictionary<int, int> { { 201, 4 }, { 202, 13 } }, Specials = new[] { 201, 202 }, Chain = 0, BulletCount = true, NestedRoundEnd = true },
+            ["fish10"] = new Client { Guns = new[] { 1, 4, 13 }, Equips = new Dictionary<int, int> { { 201, 4 }, { 206, 13 } }, Specials = new[] { 201, 206 }, Chain = 0, BulletCount = true, NestedRoundEnd = true },
             ["microfish"] = new Client(),
             ["branonex"] = new Client { Specials = new[] { 203 } },
         };
@@ -44,7 +44,7 @@ namespace GameServer
         static readonly Dictionary<int, int> Multiples = new Dictionary<int, int>
         {
             { 1, 2 }, { 2, 3 }, { 3, 4 }, { 4, 5 }, { 5, 6 }, { 6, 8 }, { 7, 10 }, { 9, 15 }, { 10, 20 }, { 11, 25 }, { 12, 30 }, { 13, 40 }, { 14, 50 },
-            { 201, 5 }, { 202, 5 }, { 203, 5 }
+            { 201, 5 }, { 202, 5 }, { 203, 5 }, { 206, 5 }
         };
         static readonly int[] Types = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14 };
         /// <summary>The bet a seat starts with before its first shot (the clients' smallest).</summary>
@@ -76,6 +76,8 @@ namespace GameServer
             public int GunType = 1;
             /// <summary>The gun of the gun change, which a special gun hands back to.</summary>
             public int NormalGun = 1;
+            /// <summary>The shots left to the special gun before it hands back (one where the death row names none).</summary>
+            public int Bullets;
             public double LastBet;
             /// <summary>Fish id → [type, specialType].</summary>
             public readonly Dictionary<int, int[]> Fish = new Dictionary<int, int[]>();
@@ -138,7 +140,7 @@ namespace GameServer
 
         /// <summary>
         /// A shot [angle, gunType, bet, bulletId]: the bet leaves the credit; echoed [player, angle, gun, bet, bullet, credit].
-        /// The shot of a special gun that 2/9 equipped hands the seat back its gun; the shot a chain fish's death sends
+        /// The last shot of a special gun that 2/9 equipped (its one, or the bullets its death row gave) hands the seat back its gun; the shot a chain fish's death sends
         /// (its specialType as the gun) takes other fish of the round along.
         /// </summary>
         void Shoot(Session session, Table table, JArray eventData)
@@ -152,7 +154,7 @@ namespace GameServer
                 table.LastBet = bet;
             }
             session.Send(2, 4, new JArray(session.Account.Id, eventData[0], eventData[1], bet, eventData[3], session.Account.Balance));
-            if (gun == table.GunType && gun != table.NormalGun && client.Equips.ContainsValue(gun)) Equip(session, table, table.NormalGun);
+            if (gun == table.GunType && gun != table.NormalGun && client.Equips.ContainsValue(gun) && --table.Bullets <= 0) Equip(session, table, table.NormalGun);
             if (client.Chain > 0 && gun == client.Chain && table.Shots.ContainsKey(bullet)) Chain(session, table, bullet);
         }
 
@@ -178,18 +180,21 @@ namespace GameServer
                     if (client.Equips.TryGetValue(type, out int gun)) equip = gun;
                 }
                 win += payout;
-                results.Add(new JArray(fishId, type, 0, dies ? 0 : 1, payout, dies ? DeathRow(session, type) : new JArray()));
+                results.Add(new JArray(fishId, type, 0, dies ? 0 : 1, payout, dies ? DeathRow(session, table, type) : new JArray()));
             }
             Settle(session, table, shotId, shot, results, win);
             if (equip > 0) Equip(session, table, equip);
         }
 
         /// <summary>The special row of a dead fish as its client reads it: the bomb crab's pattern at [2], a weapon fish's bullets at [0] (Fish10).</summary>
-        JArray DeathRow(Session session, int type)
+        JArray DeathRow(Session session, Table table, int type)
         {
             if (type == 203) return new JArray(0, 0, session.Random.Next(1, 4));
-            if (client.BulletCount && client.Equips.ContainsKey(type)) return new JArray(session.Random.Next(10, 31).ToString());
-            return new JArray();
+            if (!client.BulletCount || !client.Equips.ContainsKey(type)) return new JArray();
+            // the bullets go to the gun, added to those left where it holds that weapon already
+            int bullets = session.Random.Next(10, 31);
+            table.Bullets = (table.GunType == client.Equips[type] ? table.Bullets : 0) + bullets;
+            return new JArray(bullets.ToString());
         }
 
         /// <summary>The fish a chain fish takes along: a few of the round's fish die, each row marked with the chain's type.</summary>
@@ -245,7 +250,10 @@ namespace GameServer
             return fish;
         }
 
-        /// <summary>At the round's end: the round update (ingame 3) and the next round's fish (ingame 7): [[state, time left, round time, map, ...], fish].</summary>
+        /// <summary>
+        /// At the round's end: the round update (ingame 3) and the next round's fish (ingame 7): [[state, time left, round time,
+        /// map, status, its start, its sustain (no stun or freeze: 0)], fish].
+        /// </summary>
         void ScheduleRound(Session session, Table table)
         {
             int round = table.Round;
@@ -254,7 +262,7 @@ namespace GameServer
                 if (table.Round != round) return;
                 session.Send(2, 3, new JArray(table.Round + 1));
                 JArray fish = NewRound(session, table);
-                var info = new JArray(0, roundSeconds, roundSeconds, table.MapId, 1, 0, roundSeconds);
+                var info = new JArray(0, roundSeconds, roundSeconds, table.MapId, 0, 0, 0);
                 session.Send(2, 7, new JArray(client.NestedRoundEnd ? new JArray { info } : info, fish));
                 ScheduleRound(session, table);
             });

@@ -60,9 +60,11 @@ namespace UnityEngine
             layers[layer] = new LayerState { Name = state, StartTime = Time.time, StartNormalized = start, Length = length, Sampled = start * length - AnimationClip.Epsilon };
         }
 
-        /// <summary>Each frame: the events of each layer's clip that the playing passed since the last frame.</summary>
+        /// <summary>Each frame: the events of each layer's clip that the playing passed since the last frame; an animator that no
+        /// script has played enters its controller's default state, where it has one, as Unity's does once enabled.</summary>
         internal void RaiseEvents()
         {
+            if (layers.Count == 0 && runtimeAnimatorController?.defaultState != null) Restart(0, runtimeAnimatorController.defaultState, 0f);
             foreach (LayerState s in new List<LayerState>(layers.Values))
             {
                 AnimationClip clip = FindClip(s.Name);
@@ -168,6 +170,8 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        /// <summary>The state a layer enters before any script plays one (the controller's default state; none: it waits).</summary>
+        public string defaultState { get; set; }
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }

@@ -30,11 +30,17 @@ namespace Program.Tests.Fish
         [Fact]
         public void MicroFishEntersFiresPaysChangesGunAndItsLightningCatchesAFishItPicks() => Job("MinoDex.MicroFish", "microfish", "P803", 16, Lightning);
 
+        [Fact]
+        public void BranoNexEntersFiresPaysChangesGunAndItsBombCrabExplodesWhereItDied() => Job("MinoDex.BranoNex", "branonex", "P804", 16, BombCrab);
+
+        [Fact]
+        public void Fish10EntersFiresPaysChangesGunByTheBetAndFiresTheDrillOrMachineGunAWeaponFishGives() => Job("MinoDex.Fish10", "fish10", "P805", 16, SuperWeapon);
+
         /// <summary>
         /// A game's job from its start (the games' rounds last 16 s; Fish4's 24 and Fish5's 20, as they lock the guns for a
-        /// round's last 8 and 5 s):
-        /// seated, fire by pointer at a fish until one dies and pays, change gun, fire by the auto button, the game's special
-        /// weapon, leave by the home button. A weapon fish that a bullet takes on the way hands the gun its weapon, fired in turn.
+        /// round's last 8 and 5 s): seated, fire by pointer at a fish until one dies and pays, fire by the auto button, the
+        /// game's special weapon, change gun, leave by the home button. A weapon fish that a bullet takes on the way hands
+        /// the gun its weapon, fired in turn.
         /// </summary>
         static void Job(string game, string server, string player, double roundSeconds, Action<FishScene, MonoBehaviour> special)
         {
@@ -49,17 +55,33 @@ namespace Program.Tests.Fish
                 scene.Run(() => Get<double>(user, "balance") == scene.Account.Balance);
                 scene.UseWeapons(gun);
 
-                // the gun change: the server's next gun
-                scene.Tap(scene.ChangeGun(gun), () => Get<int>(gun, "thisGunType") == 2 && Get<GameObject[]>(gun, "gunType")[1].activeSelf);
-
-                // the auto button fires on its own
-                double credit = scene.Account.Balance;
-                scene.Auto(gun, true).onClick.Invoke();
-                scene.Run(() => scene.Account.Balance < credit, 12000);
+                // the auto button fires on its own (Fish10's where the player last touched the sea: a tap): a bet taken; should a
+                // weapon fish its bullets take hand the gun its weapon first (which stops Fish10's auto), that is fired, and again
+                for (int attempt = 0; ; attempt++)
+                {
+                    scene.Auto(gun, true).onClick.Invoke();
+                    if (Has(gun, "autoShootTargetSelected"))
+                    {
+                        scene.Aim(scene.Swimming());
+                        scene.Wait(0.5f);
+                    }
+                    double credit = scene.Account.Balance;
+                    int type = FishScene.GunType(gun);
+                    bool bet = false;
+                    scene.Run(() => { bet = scene.Account.Balance < credit; credit = scene.Account.Balance; return bet || FishScene.GunType(gun) != type; }, 12000);
+                    if (bet || attempt == 2) { Assert.True(bet); break; }
+                    scene.UseWeapons(gun);
+                }
                 scene.Auto(gun, false).onClick.Invoke();
                 scene.UseWeapons(gun);
 
                 special(scene, gun);
+                scene.UseWeapons(gun);
+
+                // the gun change: the server's next gun (BranoNex's client asks twice from the first, passing the second; Fish10's
+                // gun changes its look at the next range of bets)
+                GameObject before = FishScene.GunObject(gun);
+                scene.Tap(scene.ChangeGun(gun), () => FishScene.GunObject(gun) != before && FishScene.GunObject(gun).activeSelf && !before.activeSelf);
 
                 // leave: the home button leaves the table and the connection
                 scene.BottomButton("homeObj", "homeButton").onClick.Invoke();
@@ -80,9 +102,54 @@ namespace Program.Tests.Fish
             List<int> weapons = scene.UseWeapons(gun);
             Assert.NotEmpty(weapons);
             Assert.All(weapons, w => Assert.Contains(w, new[] { 4, 5 }));
-            Assert.Equal(2, Get<int>(gun, "thisGunType"));
+            Assert.True(Get<int>(gun, "thisGunType") <= 3);
             if (weapons.Contains(4)) scene.Run(() => scene.Account.Rounds.Count > rounds, 8000);
             if (weapons.Contains(5)) Assert.Contains(Object.FindObjectsOfType(scene.Script("Fish_LaserBulletBehavior")), b => ((Component)b).gameObject.activeInHierarchy);
+        }
+
+        /// <summary>
+        /// Fire by pointer at the bomb crab until it dies: its death row's pattern (2/5) sends the bomb's shot (gun 6), and
+        /// the bomb explodes where the crab died, the gun locked for the pattern (2 s a blast); the blasts' hits answered.
+        /// </summary>
+        static void BombCrab(FishScene scene, MonoBehaviour gun)
+        {
+            Type bomb = scene.Script("BombCrabBehavior");
+            double credit = 0;
+            Vector3 crab = Vector3.zero;
+            scene.FireAt(gun, new[] { 203 }, () =>
+            {
+                Component alive = Object.FindObjectsOfType(scene.Script("FishBehavior")).Cast<Component>().FirstOrDefault(f => Get<int>(f, "fishType") == 203 && f.transform.position.x < 1000f && f.GetComponent<Collider2D>().enabled);
+                if (alive != null) crab = alive.transform.position;
+                credit = scene.Account.Balance;
+                return Object.FindObjectsOfType(bomb).Any(b => ((Component)b).gameObject.activeInHierarchy);
+            }, 45000);
+            var explosion = (MonoBehaviour)Object.FindObjectsOfType(bomb).Single(b => ((Component)b).gameObject.activeInHierarchy);
+            Assert.Same(gun, Get<object>(explosion, "gv"));
+            Assert.Equal(6, Get<int>(explosion, "thisGunType"));
+            Assert.True(Vector3.Distance(crab, explosion.transform.position) < 1f);
+            Assert.True(Get<bool>(gun, "_isControlLocked"));
+            int rounds = scene.Account.Rounds.Count;
+            scene.Run(() => !Get<bool>(gun, "_isControlLocked"), 10000);
+            Assert.True(scene.Account.Rounds.Count > rounds);
+        }
+
+        /// <summary>
+        /// Fish10's: fire by pointer at the drill or machine-gun fish until one dies: its death row's bullets go to the gun, which
+        /// the server's 2/9 makes the drill (4) or machine gun (13); fired by pointer (their hits answered) until they are spent,
+        /// when the server hands back the normal gun.
+        /// </summary>
+        static void SuperWeapon(FishScene scene, MonoBehaviour gun)
+        {
+            scene.FireAt(gun, new[] { 201, 206 }, () => FishScene.GunType(gun) > 1, 45000);
+            Assert.Contains(FishScene.GunType(gun), new[] { 4, 13 });
+            object weapon = FishScene.Selected(gun);
+            int bullets = Get<int>(weapon, "bulletCount");
+            Assert.True(bullets >= 10);
+            int rounds = scene.Account.Rounds.Count;
+            Assert.NotEmpty(scene.UseWeapons(gun));
+            Assert.Equal(1, FishScene.GunType(gun));
+            Assert.True(Get<int>(weapon, "bulletCount") < bullets);
+            Assert.True(scene.Account.Rounds.Count > rounds);
         }
 
         /// <summary>

@@ -26,7 +26,7 @@ namespace Program.Tests.Fish
         public readonly string Player, Ticket;
         /// <summary>The game's namespace: its scripts of the same names (MinoDex.Fish, MinoDex.Fish4...).</summary>
         readonly string game;
-        public MonoBehaviour Manager, Controller, Pool, Bottom;
+        public MonoBehaviour Manager, Controller, Pool, Bottom, Side;
         public MonoBehaviour[] Guns, Users;
         public readonly List<string> Errors = new List<string>();
         public FishDataManager manager => (FishDataManager)Manager;
@@ -37,6 +37,9 @@ namespace Program.Tests.Fish
 
         /// <summary>The game's script of a name.</summary>
         public Type Script(string name) => typeof(PoolView).Assembly.GetType(game + "." + name, true);
+
+        /// <summary>The game's script of a name, where the game has one.</summary>
+        Type Optional(string name) => typeof(PoolView).Assembly.GetType(game + "." + name);
 
         /// <summary>The fish types the stand-in serves (1-14 but 8); the game's special fish are those of its profile there.</summary>
         public static readonly int[] FishTypes = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14 };
@@ -89,12 +92,19 @@ namespace Program.Tests.Fish
                 if (Has(Guns[i], "gunType"))
                     Set(Guns[i], "gunType", Enumerable.Range(1, 8).Select(n => (GameObject)Blank(typeof(GameObject), Guns[i].transform, "GunType" + n, 0)).ToArray());
                 Fill(Guns[i]);
+                if (Has(Guns[i], "gunTypeHandler")) GunSets(Guns[i]);
                 // seats 1 and 2 at the bottom, 3 and 4 at the top
                 Guns[i].transform.position = new Vector3(i == 0 || i == 3 ? -4f : 4f, i < 2 ? -4.5f : 4.5f, 0f);
                 Users[i] = Add(root, "User" + (i + 1), "UserInfoView");
                 // the coins that count up a win beside the player
                 if (Has(Users[i], "coinPrefab"))
                     Set(Users[i], "coinPrefab", Enumerable.Range(0, 4).Select(n => { GameObject coin = Prefab("Coin" + n); coin.AddComponent<Text>(); return coin; }).ToArray());
+                if (Has(Users[i], "CoinPrefab"))   // BranoNex's: a coin that shows the amount
+                {
+                    GameObject coin = Prefab("Coin");
+                    Fill((MonoBehaviour)coin.AddComponent(Script("CoinChild")));
+                    Set(Users[i], "CoinPrefab", coin);
+                }
                 Fill(Users[i]);
             }
             Pool = Add(root, "Pool", "PoolView");
@@ -104,7 +114,7 @@ namespace Program.Tests.Fish
             Set(Pool, "swPref", global::GameServer.FishGame.Clients[server].Specials.Select(FishGroupPrefab).ToArray());
             var payoutText = Prefab("PayoutText");
             payoutText.AddComponent<Text>().gameObject.AddComponent<Animator>();
-            Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
+            if (Has(Pool, "payoutTextPrefab")) Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
             if (Has(Pool, "specialEffectMain")) Set(Pool, "specialEffectMain", new[] { ChainPrefab(), ChainPrefab() });
             Fill(Pool);
             // the routes: from the sea's edges, just outside the camera's view
@@ -133,16 +143,22 @@ namespace Program.Tests.Fish
             // each gun fires bullets whose net collects the fish it touches
             GameObject bullet = Prefab("Bullet");
             bullet.AddComponent<SpriteRenderer>();
-            Set(bullet.AddComponent(Script("Fish_BulletBehavior")), "speed", BulletSpeed);
+            var bulletBehavior = (MonoBehaviour)bullet.AddComponent(Script("Fish_BulletBehavior"));
+            Set(bulletBehavior, "speed", BulletSpeed);
             GameObject net = Prefab("Net");
-            net.AddComponent(Script("NetBehavior"));
-            Set(bullet.GetComponent(Script("Fish_BulletBehavior")), "explosivePrefab", net);
+            Fill((MonoBehaviour)net.AddComponent(Script("NetBehavior")));
+            if (Has(bulletBehavior, "explosivePrefab")) Set(bulletBehavior, "explosivePrefab", net);
+            if (Has(bulletBehavior, "rb")) Set(bulletBehavior, "rb", bullet.GetComponent<Rigidbody2D>());   // BranoNex's bullet moves its body
+            Fill(bulletBehavior);
             // the drill: a bullet that flies through the fish, its net
             GameObject drill = Prefab("DrillBullet");
             drill.AddComponent<Animator>();
-            Component drillBullet = drill.AddComponent(Script("Fish_DrillBulletBehavior"));
-            Set(drillBullet, "netPrefab", Prefab("DrillNet"));
-            Fill((MonoBehaviour)drillBullet);
+            if (Optional("Fish_DrillBulletBehavior") != null)
+            {
+                Component drillBullet = drill.AddComponent(Script("Fish_DrillBulletBehavior"));
+                Set(drillBullet, "netPrefab", Prefab("DrillNet"));
+                Fill((MonoBehaviour)drillBullet);
+            }
             GameObject laser = Prefab("LaserBullet");
             Type laserBullet = typeof(PoolView).Assembly.GetType(game + ".Fish_LaserBulletBehavior");
             if (laserBullet != null)
@@ -154,6 +170,7 @@ namespace Program.Tests.Fish
             GameObject boom = BoomPrefab(net);
             foreach (MonoBehaviour gun in Guns)
             {
+                if (!Has(gun, "bulletPrefs")) continue;   // Fish10's guns: their gun sets' pools
                 Set(gun, "bulletPrefs", new[] { bullet, bullet, bullet, bullet });
                 // MicroFish: its own bullets from a set of their own; the weapons fire themselves, with no shot button
                 if (Has(gun, "myBulletPrefs"))
@@ -174,16 +191,42 @@ namespace Program.Tests.Fish
             Manager = Add(root, "FishDataManager", "FishDataManager");
             Set(Manager, "integrateWithOneS", true);
             Fill(Manager);
-            Fill(Add(root, "GameImpl", "GameImpl"));
+            // the bottom bar (Fish10's: its auto and lock nodes, the side bar's home button)
+            MonoBehaviour side = Side = null;
+            if (Optional("Fish_BottomFeaturesController") != null) Bottom = Fill(Add(root, "BottomFeatures", "Fish_BottomFeaturesController"));
+            else
+            {
+                Bottom = Add(root, "BottomBar", "BottomBarController");
+                Type node = Script("BottomBarController").GetNestedType("NodeProperties");
+                Array nodes = Array.CreateInstance(node, 2);
+                for (int n = 0; n < 2; n++)
+                {
+                    object properties = Activator.CreateInstance(node);
+                    Set(properties, "nodeType", Enum.ToObject(Script("BottomBarNode").GetNestedType("NodeType"), n + 1));
+                    Set(properties, "node", Fill(Add(Bottom.gameObject, "Node" + n, "BottomBarNode")));
+                    nodes.SetValue(properties, n);
+                }
+                Set(Bottom, "nodeProperties", nodes);
+                Fill(Bottom);
+                side = Side = Fill(Add(root, "SideBar", "SideBarController"));
+                // its help panel's one tab
+                MonoBehaviour help = Get<MonoBehaviour>(side, "helpPanelView");
+                Array tabs = Array.CreateInstance(help.GetType().GetNestedType("TabProperties"), 1);
+                tabs.SetValue(Activator.CreateInstance(tabs.GetType().GetElementType()), 0);
+                Fill(tabs.GetValue(0), help.transform, 1);
+                Set(help, "tabProperties", tabs);
+            }
+            MonoBehaviour impl = Add(root, "GameImpl", "GameImpl");
+            if (side != null) Set(impl, "sideBarController", side);
+            Fill(impl);
             Controller = Fill((MonoBehaviour)root.AddComponent(Script("FishGameController")));
             Set(Controller, "pv", Pool);
             Set(Controller, "fv", Fill(Add(root, "Frame", "FrameView")));
             Set(Controller, "ev", Fill(Add(root, "Error", "Fish_ErrorView")));
-            Bottom = Fill(Add(root, "BottomFeatures", "Fish_BottomFeaturesController"));
             // the scene's references between its main scripts (the pool's game area, the background's pool...)
-            MonoBehaviour[] main = Guns.Concat(Users).Concat(new[] { background, area, Pool, Manager, Controller, Bottom }).ToArray();
+            MonoBehaviour[] main = Guns.Concat(Users).Concat(new[] { background, area, Pool, Manager, Controller, Bottom, side, impl }.Where(m => m != null)).ToArray();
             foreach (MonoBehaviour script in main)
-                foreach (MonoBehaviour target in new[] { area, Pool, Controller, Manager }) Refer(script, target);
+                foreach (MonoBehaviour target in new[] { area, Pool, Controller, Manager, impl }) Refer(script, target);
             root.SetActive(true);
             EngineLoop.RunFrame();
         }
@@ -229,14 +272,28 @@ namespace Program.Tests.Fish
             }, milliseconds);
         }
 
-        /// <summary>The gun change's button: the bottom bar's where it has one (MicroFish's gun holds none), else the gun's own.</summary>
-        public Button ChangeGun(MonoBehaviour gun) => Has(Bottom, "changeWeaponObj") ? BottomButton("changeWeaponObj") : Get<GameObject>(gun, "weaponBase").GetComponent<Button>();
+        /// <summary>
+        /// The gun change's button: the bottom bar's where it has one (MicroFish's gun holds none), else the gun's own; Fish10's
+        /// gun changes its look with the bet (its plus button).
+        /// </summary>
+        public Button ChangeGun(MonoBehaviour gun) => Has(gun, "gunTypeHandler") ? Get<Button>(gun, "plusBetButton")
+            : Has(Bottom, "changeWeaponObj") ? BottomButton("changeWeaponObj") : Get<GameObject>(gun, "weaponBase").GetComponent<Button>();
 
-        /// <summary>The auto shot's button, to start it or stop it: the gun's own where it has one (MicroFish's), else the bottom bar's.</summary>
-        public Button Auto(MonoBehaviour gun, bool start) => Has(gun, "autoBtn") ? Get<Button>(gun, "autoBtn") : start ? BottomButton("autoObj", "autoShootButton") : BottomButton("autoObj", "stopShootButton");
+        /// <summary>
+        /// The auto shot's button, to start it or stop it: the gun's own where it has one (MicroFish's), Fish10's bottom bar's
+        /// auto node (a toggle), else the bottom bar's.
+        /// </summary>
+        public Button Auto(MonoBehaviour gun, bool start) => Has(gun, "autoBtn") ? Get<Button>(gun, "autoBtn")
+            : Has(Bottom, "nodeProperties") ? Get<Button>(Get<object>(Get<Array>(Bottom, "nodeProperties").GetValue(0), "node"), "buttonObject")
+            : start ? BottomButton("autoObj", "autoShootButton") : BottomButton("autoObj", "stopShootButton");
 
-        /// <summary>The bottom bar's button of the first of the names the game gives it.</summary>
-        public Button BottomButton(params string[] names) => Get<GameObject>(Bottom, names.First(n => Has(Bottom, n))).GetComponent<Button>();
+        /// <summary>The bottom bar's button of the first of the names the game gives it (Fish10's: its side bar's).</summary>
+        public Button BottomButton(params string[] names)
+        {
+            MonoBehaviour bar = new[] { Bottom, Side }.First(b => b != null && names.Any(n => Has(b, n)));
+            object button = Get<object>(bar, names.First(n => Has(bar, n)));
+            return button as Button ?? ((GameObject)button).GetComponent<Button>();
+        }
 
         /// <summary>
         /// The weapons that weapon fish killed on the way handed the gun: while its shot button shows (the drill's, the
@@ -247,21 +304,33 @@ namespace Program.Tests.Fish
         public List<int> UseWeapons(MonoBehaviour gun)
         {
             var used = new List<int>();
-            Button[] shot = Get<Button[]>(gun, "shotButton");
+            Button[] shot = Has(gun, "shotButton") ? Get<Button[]>(gun, "shotButton") : new Button[0];
             bool Armed() => shot.Length > 0 && shot[0].gameObject.activeSelf;
-            Run(() => Armed() || !Get<bool>(gun, "_isControlLocked") && !Get<bool>(gun, "shootLocked") && Get<int>(gun, "thisGunType") <= 3, 25000);
+            // Fish10's weapons fire by pointer until their bullets are spent and the server hands the normal gun back
+            bool ByPointer() => Has(gun, "gunTypeHandler") && GunType(gun) > 1;
+            Run(() => Armed() || ByPointer() || Ready(gun) && GunType(gun) <= 3, 25000);
+            while (ByPointer())
+            {
+                int weapon = GunType(gun);
+                used.Add(weapon);
+                FireAt(gun, 0, () => GunType(gun) != weapon, 30000);
+                Run(() => ByPointer() || Ready(gun));
+            }
             while (Armed())
             {
-                int weapon = Get<int>(gun, "thisGunType");
+                int weapon = GunType(gun);
                 used.Add(weapon);
                 Aim(Swimming());
                 double balance = Account.Balance;
                 Tap(shot[0], () => Account.Balance < balance, 12000);
-                Run(() => Get<int>(gun, "thisGunType") != weapon);
+                Run(() => GunType(gun) != weapon);
                 Wait(0.2f);
             }
             return used;
         }
+
+        /// <summary>Whether the gun fires: not locked by a weapon's explosion or show, nor the round's end, nor (Fish10's) its gun set's swap.</summary>
+        static bool Ready(MonoBehaviour gun) => !Get<bool>(gun, "_isControlLocked") && !Get<bool>(gun, "shootLocked") && (!Has(gun, "gunTypeHandler") || !Get<bool>(Selected(gun), "gunLocked"));
 
         /// <summary>Lets the game run for the seconds, as a player waits a moment.</summary>
         public void Wait(float seconds)
@@ -415,8 +484,72 @@ namespace Program.Tests.Fish
         }
 
         /// <summary>
-        /// The bomb crab's explosion: its animator plays the pattern (a state a pattern, "1" to "3"), each a blank clip
-        /// whose events explode the crab as many times (Boom, its blast a net of the bomb's gun) and end it.
+        /// Fish10's gun sets, one a gun of its controller's list (1 the normal gun, 4 the drill, 13 the machine gun): the normal
+        /// gun a look a range of bets, the weapons the bullets a weapon fish's death counts out; each look its gun object, its
+        /// launcher, and its pools of bullets (of the gun's id) and nets.
+        /// </summary>
+        void GunSets(MonoBehaviour gun)
+        {
+            object handler = Get<object>(gun, "gunTypeHandler");
+            Type setType = handler.GetType().GetNestedType("GunSetProperties"), lookType = setType.GetNestedType("GunProperties");
+            int[] ids = { 1, 4, 13 };
+            Array sets = Array.CreateInstance(setType, ids.Length);
+            for (int i = 0; i < ids.Length; i++)
+            {
+                object set = Activator.CreateInstance(setType);
+                Set(set, "gunId", ids[i]);
+                Set(set, "bulletMechanism", Enum.Parse(setType.GetNestedType("BulletMechanism", BindingFlags.NonPublic), ids[i] == 1 ? "Infinite" : "Limited"));
+                GameObject bullet = Prefab("Bullet" + ids[i]);
+                bullet.AddComponent<SpriteRenderer>();
+                Component behavior = bullet.AddComponent(Script("Fish_BulletBehavior"));
+                Set(behavior, "speed", BulletSpeed);
+                Set(behavior, "_bulletType", ids[i]);
+                GameObject net = Prefab("Net" + ids[i]);
+                Set(Fill((MonoBehaviour)net.AddComponent(Script("NetBehavior"))), "aliveTime", 0.5f);
+                Array looks = Array.CreateInstance(lookType, ids[i] == 1 ? 3 : 1);
+                for (int n = 0; n < looks.Length; n++)
+                {
+                    object look = Activator.CreateInstance(lookType);
+                    var gunObject = (GameObject)Blank(typeof(GameObject), gun.transform, "Gun" + ids[i] + "_" + n, 0);
+                    Set(look, "gunObject", gunObject);
+                    Set(look, "launcher", gunObject.transform);
+                    Set(look, "bulletPooling", ObjectPool(gunObject.transform, bullet));
+                    Set(look, "explosionPooling", ObjectPool(gunObject.transform, net));
+                    Fill(look, gunObject.transform, 1);
+                    looks.SetValue(look, n);
+                }
+                Set(set, "gunProperties", looks);
+                Fill(set, gun.transform, 1);
+                sets.SetValue(set, i);
+            }
+            Set(handler, "gunSetProperties", sets);
+        }
+
+        /// <summary>A pool of clones of the prefab (Fish10's), a few made ahead, kept under it.</summary>
+        MonoBehaviour ObjectPool(Transform parent, GameObject prefab)
+        {
+            var go = new GameObject(prefab.name + "Pool");
+            go.transform.SetParent(parent, false);
+            var pool = (MonoBehaviour)go.AddComponent(Script("ObjectPool"));
+            Set(pool, "prefab", prefab);
+            Set(pool, "initialCount", 2);
+            Set(pool, "holder", go.transform);
+            return pool;
+        }
+
+        /// <summary>The gun's type: its thisGunType, or Fish10's selected gun set's id.</summary>
+        public static int GunType(MonoBehaviour gun) => Has(gun, "thisGunType") ? Get<int>(gun, "thisGunType") : Get<int>(Selected(gun), "gunId");
+
+        public static object Selected(MonoBehaviour gun) => Get<object>(Get<object>(gun, "gunTypeHandler"), "currentSelectedGunSetProp");
+
+        /// <summary>The gun's object that shows: that of its type, or of Fish10's selected gun set and look.</summary>
+        public static GameObject GunObject(MonoBehaviour gun) => Has(gun, "gunType") ? Get<GameObject[]>(gun, "gunType")[GunType(gun) - 1]
+            : Get<GameObject>(Get<object>(Selected(gun), "selectedGunProperties"), "gunObject");
+
+        /// <summary>
+        /// The bomb crab's explosion: its animator plays the pattern (a state a pattern, "1" to "3"; BranoNex's plays its
+        /// default, the first), each a blank clip whose events explode the crab as many times (Boom, its blast a net of the
+        /// bomb's gun) and end it (Destroy).
         /// </summary>
         GameObject BoomPrefab(GameObject net)
         {
@@ -425,9 +558,10 @@ namespace Program.Tests.Fish
             {
                 var clip = new AnimationClip { name = pattern.ToString(), length = pattern * 1.2f };
                 for (int i = 0; i < pattern; i++) clip.AddEvent(new AnimationEvent { functionName = "Boom", time = 0.5f + i * 1.2f });
+                clip.AddEvent(new AnimationEvent { functionName = "Destroy", time = clip.length });
                 return clip;
             }).ToArray();
-            boom.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
+            boom.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips, defaultState = "1" };
             var area = new GameObject("Area");
             area.transform.SetParent(boom.transform, false);
             area.AddComponent<SpriteRenderer>();
@@ -435,8 +569,8 @@ namespace Program.Tests.Fish
             if (crab == null) return boom;
             Component behavior = boom.AddComponent(crab);
             GameObject blast = Prefab("Blast");
-            blast.GetComponent<BoxCollider2D>().size = new Vector2(4f, 4f);
-            blast.AddComponent(net.GetComponent<MonoBehaviour>().GetType());
+            blast.GetComponent<BoxCollider2D>().size = new Vector2(10f, 10f);
+            Fill((MonoBehaviour)blast.AddComponent(net.GetComponent<MonoBehaviour>().GetType()));
             if (Has(behavior, "boomExpEffect")) Set(behavior, "boomExpEffect", blast);
             Fill((MonoBehaviour)behavior);
             return boom;
@@ -510,13 +644,31 @@ namespace Program.Tests.Fish
         /// </summary>
         public T Fill<T>(T script, int depth = 0) where T : MonoBehaviour
         {
-            for (Type t = script.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+            Fill(script, script.transform, depth);
+            return script;
+        }
+
+        /// <summary>
+        /// The same for the data of a script or of a serializable class it holds, its blank objects under the transform;
+        /// the serializable classes and events it holds are there, as Unity gives them (their arrays empty).
+        /// </summary>
+        void Fill(object script, Transform at, int depth)
+        {
+            for (Type t = script.GetType(); t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
                     if (f.GetValue(script) != null) continue;
                     Type type = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType;
+                    if (!f.FieldType.IsArray && type.IsClass && !type.IsAbstract && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type != typeof(string)
+                        && (type.IsSerializable || typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type)) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    {
+                        object data = Activator.CreateInstance(type, true);
+                        if (depth < 4) Fill(data, at, depth + 1);
+                        f.SetValue(script, data);
+                        continue;
+                    }
                     if (type == typeof(AudioClip) && !f.FieldType.IsArray) { f.SetValue(script, AudioClip.Create(f.Name, 4410, 1, 44100, false)); continue; }
                     if (!IsBlank(type) && !(depth < 2 && IsPart(type)))
                     {
@@ -531,16 +683,15 @@ namespace Program.Tests.Fish
                     if (f.FieldType.IsArray)
                     {
                         Array items = Array.CreateInstance(type, 4);
-                        for (int i = 0; i < 4; i++) items.SetValue(Blank(type, script.transform, f.Name + i, depth), i);
+                        for (int i = 0; i < 4; i++) items.SetValue(Blank(type, at, f.Name + i, depth), i);
                         f.SetValue(script, items);
                     }
                     else
                     {
-                        f.SetValue(script, Blank(type, script.transform, f.Name, depth));
+                        f.SetValue(script, Blank(type, at, f.Name, depth));
                     }
                 }
             }
-            return script;
         }
 
         static bool IsBlank(Type type)
@@ -555,7 +706,7 @@ namespace Program.Tests.Fish
         bool IsPart(Type type)
         {
             return typeof(MonoBehaviour).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly.GetName().Name == "Assembly-CSharp"
-                && !new[] { "PoolView", "GunView", "UserInfoView", "FishGameController", "FishDataManager", "Fish_GameAreaBehavior" }.Contains(type.Name);
+                && !new[] { "PoolView", "GunView", "UserInfoView", "FishGameController", "FishDataManager", "Fish_GameAreaBehavior", "GameImpl", "SideBarController", "BottomBarController" }.Contains(type.Name);
         }
 
         object Blank(Type type, Transform parent, string name, int depth)

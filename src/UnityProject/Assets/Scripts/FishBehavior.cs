@@ -19,6 +19,7 @@ namespace MinoDex.Fish10
         public Action<FishBehavior> onRemovedCallback;
 
         private GroupBehavior gb;
+        private PoolView pv;
 
         public int FishType { get { return fishType; } }
 
@@ -28,6 +29,7 @@ namespace MinoDex.Fish10
         {
             fish = fishInfo;
             gb = groupBehavior;
+            pv = poolView;
             IsDeath = false;
         }
 
@@ -47,6 +49,11 @@ namespace MinoDex.Fish10
             }
             IsDeath = true;
             fish = deathInfo;
+            // a weapon fish hands the gun that killed it its super weapon's bullets (the server's 2/9 then equips it)
+            if (deathInfo.targetType > 200 && deathInfo.targetType < 300 && pv != null && pv.GetGunView(playerId) != null)
+            {
+                pv.GetGunView(playerId).EquipSuperWeapon(deathInfo);
+            }
             if (fishAnimator != null)
             {
                 fishAnimator.SetTrigger("Death");
