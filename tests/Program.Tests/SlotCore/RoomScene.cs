@@ -359,19 +359,36 @@ namespace Program.Tests.SlotCore
         /// </summary>
         static int? Bound(object holder, FieldInfo field)
         {
-            var declared = Code(field.DeclaringType);
-            int? Length(FieldInfo f) => f.GetValue(f.IsStatic ? null : holder) is Array set && set.Length > 0 ? set.Length
-                : declared.Select((x, j) => j >= 2 && x.Op == OpCodes.Stfld && x.Operand == (object)f && declared[j - 1].Op == OpCodes.Newarr && declared[j - 2].Operand is int k ? k : 0).Where(k => k > 0).Cast<int?>().FirstOrDefault();
             var lengths = new List<int?>();
-            foreach (MethodInfo m in field.DeclaringType.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            for (Type t = holder.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
             {
-                var ins = global::GameServer.RoomShape.Code(m).ToArray();
-                if (!ins.Where((x, j) => x.Operand == (object)field && j + 1 < ins.Length && ins[j + 1].Op == OpCodes.Ldlen).Any()) continue;
-                var indexes = Enumerable.Range(0, ins.Length - 1).Where(j => ins[j].Operand is FieldInfo && ins[j + 1].Op.Name.StartsWith("ldloc")).Select(j => ((FieldInfo)ins[j].Operand, ins[j + 1])).ToArray();
-                foreach ((FieldInfo f, var local) in indexes) // F[i] beside field[i], over field.Length
-                    if (f != field && f.FieldType.IsArray && !f.IsPublic && !f.IsDefined(typeof(SerializeField)) && indexes.Contains((field, local))) lengths.Add(Length(f));
+                var declared = Code(t);
+                int? Length(FieldInfo f) => !f.IsStatic && !f.DeclaringType.IsInstanceOfType(holder) ? null : f.GetValue(f.IsStatic ? null : holder) is Array set && set.Length > 0 ? set.Length // a fixed array, else a list the scene fills past its indexes (names a language)
+                    : declared.Select((x, j) => j >= 2 && x.Op == OpCodes.Stfld && x.Operand == (object)f && declared[j - 1].Op == OpCodes.Newarr && declared[j - 2].Operand is int k ? k : 0).Where(k => k > 0).Cast<int?>().FirstOrDefault()
+                    ?? (f.IsPublic || f.IsDefined(typeof(SerializeField)) ? Indexed(holder, f) : null);
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var ins = global::GameServer.RoomShape.Code(m).ToArray();
+                    if (!ins.Where((x, j) => x.Operand == (object)field && j + 1 < ins.Length && ins[j + 1].Op == OpCodes.Ldlen).Any()) continue;
+                    var indexes = Enumerable.Range(0, ins.Length - 1).Where(j => ins[j].Operand is FieldInfo && ins[j + 1].Op.Name.StartsWith("ldloc")).Select(j => ((FieldInfo)ins[j].Operand, ins[j + 1])).ToArray();
+                    foreach ((FieldInfo f, var local) in indexes) // F[i] beside field[i], over field.Length
+                        if (f != field && f.FieldType.IsArray && indexes.Contains((field, local))) lengths.Add(Length(f));
+                }
             }
             return lengths.Where(l => l != null).DefaultIfEmpty(null).Min();
+        }
+
+        /// <summary>Past the highest constant index the code of the holder's classes takes of the array (F[k]), else null.</summary>
+        static int? Indexed(object holder, FieldInfo field)
+        {
+            int past = 0;
+            for (Type t = holder.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+            {
+                var ins = Code(t);
+                for (int j = 0; j + 2 < ins.Length; j++)
+                    if (ins[j].Operand == (object)field && ins[j + 1].Operand is int k && IsElement(ins[j + 2].Op)) past = Math.Max(past, k + 1);
+            }
+            return past > 0 ? past : (int?)null;
         }
 
         /// <summary>The cells of an array that a method of the field's class indexes by the same argument as the field (blurSymbols[index], room5500Symbols[index]), else null.</summary>
@@ -525,7 +542,7 @@ namespace Program.Tests.SlotCore
                 else if (ft == typeof(AudioMixer)) f.SetValue(target, Mixer);
                 else if (ft == typeof(AudioMixerGroup)) f.SetValue(target, Mixer.FindMatchingGroups(f.Name)[0]);
                 else if (ft == typeof(string)) f.SetValue(target, "");
-                else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(MonoBehaviour).IsAssignableFrom(ft.GetElementType()) && scene.GetComponentsInChildren(ft.GetElementType(), true) is Component[] held && held.Length > 0
+                else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(MonoBehaviour).IsAssignableFrom(ft.GetElementType()) && ft.GetElementType().Assembly == typeof(SlotMachineCore).Assembly && scene.GetComponentsInChildren(ft.GetElementType(), true) is Component[] held && held.Length > 0
                     && (held.Length >= Room.Cols() || !own.Contains(ft.GetElementType()))) // else the room's own part a reel each
                 {
                     var items = Array.CreateInstance(ft.GetElementType(), held.Length); // the scene's own (its reels' managers ...)
@@ -550,6 +567,8 @@ namespace Program.Tests.SlotCore
         {
             string name = field.Name;
             Transform[] parents = Parents(field);
+            if (parents.Length == 0 && own.Any(t => Code(t).Any(x => x.Operand is MethodInfo get && get.IsGenericMethod && get.Name == "GetComponentInChildren" && get.GetGenericArguments()[0] == item)))
+                parents = Reels.Select(r => r.transform).ToArray(); // a reel each of a part that the code gets from a reel's children
             var items = Array.CreateInstance(item, parents.Length > 0 ? parents.Length : count);
             holder = Child(holder, name).transform; // the items under a parent of their own, or under those whose component the code gets from the items' parents
             for (int i = 0; i < items.Length; i++)
