@@ -158,21 +158,27 @@ namespace Program.Tests.SlotCore
                 // where the code looks: the objects of the field it names (all it looks at and found while the field is one the code fills itself; none where it is
                 // another component's, whose objects hold what the code gets from them already), what a method of its own hands on, its own object, what it just found, else all it looks at
                 // (what it may have found counts for the components it gets, not for the objects it looks under, which would grow with each lookup)
-                IEnumerable<GameObject> On(object on, IEnumerable<GameObject> elsewhere) => on is FieldInfo f ? (held.TryGetValue(f, out GameObject[] objects) && objects.Length > 0 ? objects : held.ContainsKey(f) || !typeof(Component).IsAssignableFrom(f.DeclaringType) ? elsewhere : new GameObject[0])
+                var assigned = new Dictionary<FieldInfo, List<GameObject>>(); // the fields of objects its code makes, set to what a lookup gave (selection[i].result = holder.GetChild(k))
+                IEnumerable<GameObject> On(object on, IEnumerable<GameObject> elsewhere) => on is FieldInfo a && assigned.TryGetValue(a, out List<GameObject> made) ? made.Distinct() : on is FieldInfo f ? (held.TryGetValue(f, out GameObject[] objects) && objects.Length > 0 ? objects : held.ContainsKey(f) || !typeof(Component).IsAssignableFrom(f.DeclaringType) ? elsewhere : new GameObject[0])
                     : on is MethodInfo m ? (Returned(m) is FieldInfo r ? held[r] : elsewhere) : on == Self ? own : on == Found ? last : elsewhere;
-                foreach (Lookup lookup in data.SelectMany(LookedUp).ToArray())
-                    if (lookup.Anywhere) { if (GameObject.Find(lookup.Name) == null) Path(scene, lookup.Name); }
-                    else if (lookup.Name != null)
-                        found.AddRange(last = On(lookup.On, unknown).Select(holder => holder.transform.Find(lookup.Name) ? holder.transform.Find(lookup.Name).gameObject : Path(holder.transform, lookup.Name)).ToList());
-                    else if (lookup.Children > 0)
+                Lookup[] lookups = data.SelectMany(LookedUp).ToArray();
+                for (int pass = 0; pass == 0 || pass == 1 && assigned.Count > 0; pass++) // again where the code looks under what it set such a field to
+                    foreach (Lookup lookup in lookups)
                     {
-                        last = new List<GameObject>();
-                        foreach (GameObject holder in On(lookup.On, unknown))
-                            for (int c = 0; c < Math.Max(lookup.Children, Math.Max(Room.Cols(), Room.Rows())); c++) last.Add(c < holder.transform.childCount ? holder.transform.GetChild(c).gameObject : Kit(Child(holder.transform, "child" + c)));
-                        found.AddRange(last);
+                        if (lookup.Anywhere) { if (GameObject.Find(lookup.Name) == null) Path(scene, lookup.Name); }
+                        else if (lookup.Name != null)
+                            found.AddRange(last = On(lookup.On, unknown).Select(holder => holder.transform.Find(lookup.Name) ? holder.transform.Find(lookup.Name).gameObject : Path(holder.transform, lookup.Name)).ToList());
+                        else if (lookup.Children > 0)
+                        {
+                            last = new List<GameObject>();
+                            foreach (GameObject holder in On(lookup.On, unknown))
+                                for (int c = 0; c < Math.Max(lookup.Children, Math.Max(Room.Cols(), Room.Rows())); c++) last.Add(c < holder.transform.childCount ? holder.transform.GetChild(c).gameObject : Kit(Child(holder.transform, "child" + c)));
+                            found.AddRange(last);
+                        }
+                        else if (lookup.Component.Assembly != typeof(SlotMachineCore).Assembly && !lookup.Component.IsAbstract) // the engine's and plug-ins' components, once all is found
+                            gotten.Add((lookup.Component, On(lookup.On, null)?.ToArray()));
+                        if (lookup.Into != null) (assigned.TryGetValue(lookup.Into, out List<GameObject> into) ? into : assigned[lookup.Into] = new List<GameObject>()).AddRange(last);
                     }
-                    else if (lookup.Component.Assembly != typeof(SlotMachineCore).Assembly && !lookup.Component.IsAbstract) // the engine's and plug-ins' components, once all is found
-                        gotten.Add((lookup.Component, On(lookup.On, null)?.ToArray()));
                 foreach ((Type got, IEnumerable<GameObject> on) in gotten)
                     foreach (GameObject holder in on ?? all.Concat(found).Distinct()) // elsewhere: on whatever it holds or found
                         if (holder.GetComponent(got) == null) holder.AddComponent(got);
@@ -203,6 +209,8 @@ namespace Program.Tests.SlotCore
             public Type Component;
             /// <summary>The field holding the object, a method of the class handing it on, Self (the component's own), Found (what a Find or GetChild just gave), or null (elsewhere).</summary>
             public object On;
+            /// <summary>The field of an object of the code's own that the object found is set to, else null.</summary>
+            public FieldInfo Into;
         }
 
         static readonly object Self = new object(), Found = new object();
@@ -216,9 +224,9 @@ namespace Program.Tests.SlotCore
                 for (int i = 1; i < ins.Length; i++)
                     if (ins[i].Operand is MethodInfo m && m.Name == "Find" && (m.DeclaringType == typeof(GameObject) || m.DeclaringType == typeof(Transform))
                         && (ins[i - 1].Operand is string ? new[] { (string)ins[i - 1].Operand } : ins[i - 1].Operand is FieldInfo f && f.FieldType == typeof(string) && f.DeclaringType.IsInstanceOfType(target) ? Set(target, f) : null) is string[] names)
-                        foreach (string name in names) yield return new Lookup { Name = name, Anywhere = m.DeclaringType == typeof(GameObject), On = Receiver(ins, i) };
+                        foreach (string name in names) yield return new Lookup { Name = name, Anywhere = m.DeclaringType == typeof(GameObject), On = Receiver(ins, i), Into = Into(ins, i) };
                     else if (ins[i].Operand is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
-                        yield return new Lookup { Children = ins[i - 1].Operand is int index ? index + 1 : 1, On = Receiver(ins, i - 1) }; // past its index
+                        yield return new Lookup { Children = ins[i - 1].Operand is int index ? index + 1 : 1, On = Receiver(ins, i - 1), Into = Into(ins, i) }; // past its index
                     else if (Got(ins[i].Operand) is Type got)
                         yield return new Lookup { Component = got, On = Receiver(ins, i) };
             }
@@ -235,6 +243,13 @@ namespace Program.Tests.SlotCore
                     if (ins[j].Op == OpCodes.Stfld && ins[j].Operand == (object)field && ins[j - 1].Operand is string name) names.Add(name);
             }
             return names.Where(n => n != null).Distinct().ToArray();
+        }
+
+        /// <summary>The field of a class of the code's own (not a component's) that the lookup at i is stored into (F = ....Find(n).gameObject), else null.</summary>
+        static FieldInfo Into((OpCode Op, object Operand)[] ins, int i)
+        {
+            int j = i + 1 < ins.Length && ins[i + 1].Operand is MethodInfo get && get.Name == "get_gameObject" ? i + 2 : i + 1;
+            return j < ins.Length && ins[j].Op == OpCodes.Stfld && ins[j].Operand is FieldInfo f && f.FieldType == typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.DeclaringType) ? f : null;
         }
 
         /// <summary>The component a GetComponent (InChildren, InParent) gets.</summary>
