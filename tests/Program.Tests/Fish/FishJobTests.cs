@@ -34,6 +34,9 @@ namespace Program.Tests.Fish
         public void BranoNexEntersFiresPaysChangesGunAndItsBombCrabExplodesWhereItDied() => Job("MinoDex.BranoNex", "branonex", "P804", 16, BombCrab);
 
         [Fact]
+        public void Fish9EntersFiresPaysChangesGunAndItsSlashBladeCutsFishTheDragCrosses() => Job("MinoDex.Fish9", "fish9", "P806", 16, Slash);
+
+        [Fact]
         public void Fish10EntersFiresPaysChangesGunByTheBetAndFiresTheDrillOrMachineGunAWeaponFishGives() => Job("MinoDex.Fish10", "fish10", "P805", 16, SuperWeapon);
 
         /// <summary>
@@ -150,6 +153,32 @@ namespace Program.Tests.Fish
             Assert.Equal(1, FishScene.GunType(gun));
             Assert.True(Get<int>(weapon, "bulletCount") < bullets);
             Assert.True(scene.Account.Rounds.Count > rounds);
+        }
+
+        /// <summary>
+        /// Fish9's slash blade (gun 3, two gun changes on): the player presses on the sea and drags the pointer to and fro across
+        /// a fish; the blade follows the pointer, and each fish it cuts is hit (a shot of gun 3 a cut) until one dies and pays.
+        /// </summary>
+        static void Slash(FishScene scene, MonoBehaviour gun)
+        {
+            scene.Tap(scene.ChangeGun(gun), () => Get<int>(gun, "thisGunType") == 3);
+            int rounds = scene.Account.Rounds.Count, frame = 0;
+            Component fish = null;
+            bool cut = false;
+            scene.Run(() =>
+            {
+                // the fish dragged across died (its collider off) in view, or swam off: another
+                if (fish != null && !fish.GetComponent<Collider2D>().enabled && Mathf.Abs(fish.transform.position.x) < 7f) cut = true;
+                if (fish == null || !fish.GetComponent<Collider2D>().enabled || Mathf.Abs(fish.transform.position.x) > 7f)
+                    fish = scene.InView().FirstOrDefault(f => Get<int>(f, "fishType") < 100 && Mathf.Abs(f.transform.position.x) < 5f);
+                Input.Hold(KeyCode.Mouse0, fish != null);
+                if (fish != null) Input.mousePosition = Camera.main.WorldToScreenPoint(fish.transform.position + new Vector3(++frame % 2 * 1.5f, 0f));
+                return cut && scene.Account.Rounds.Skip(rounds).Any(r => r[1] > 0);
+            }, 30000);
+            Input.Hold(KeyCode.Mouse0, false);
+            MonoBehaviour blade = Get<MonoBehaviour>(scene.Pool, "sb");
+            Assert.Same(gun, Get<object>(blade, "gv"));
+            Assert.Equal(3, Get<int>(blade, "gunType"));
         }
 
         /// <summary>

@@ -116,6 +116,14 @@ namespace Program.Tests.Fish
             payoutText.AddComponent<Text>().gameObject.AddComponent<Animator>();
             if (Has(Pool, "payoutTextPrefab")) Set(Pool, "payoutTextPrefab", new[] { payoutText, payoutText, payoutText, payoutText });
             if (Has(Pool, "specialEffectMain")) Set(Pool, "specialEffectMain", new[] { ChainPrefab(), ChainPrefab() });
+            if (Has(Pool, "sb"))   // Fish9's slash blade: a trigger circle on a body that follows the pointer
+            {
+                var blade = new GameObject("SlashBlade");
+                blade.transform.SetParent(root.transform, false);
+                blade.AddComponent<Rigidbody2D>().isKinematic = true;
+                blade.AddComponent<CircleCollider2D>().isTrigger = true;
+                Set(Pool, "sb", Fill((MonoBehaviour)blade.AddComponent(Script("Fish_SlashBehavior"))));
+            }
             Fill(Pool);
             // the routes: from the sea's edges, just outside the camera's view
             object routes = Get<object>(Pool, "rc");
