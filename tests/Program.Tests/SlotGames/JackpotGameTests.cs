@@ -33,11 +33,31 @@ namespace Program.Tests.SlotGames
             Scene.Fill(game, prefab.transform, true, createObjects: true);
             TestKit.Set(game, "selectionObjects", Enumerable.Range(0, 12).Select(i => Kit(game.jackpotGame, "IceBlock" + i, typeof(tk2dSprite), typeof(tk2dUIItem))).ToArray());
             TestKit.Set(game, "statusProgressObjects", Enumerable.Range(0, 12).Select(i => Kit(game.jackpotGame, "Medal" + i, typeof(tk2dSprite))).ToArray());
-            var win = game.jackpotAnimation.AddComponent<JackpotWinningPopUpAnimation>();
+            WinPopUp(game.jackpotAnimation);
+            ((SlotRoom400YetiXmas)scene.Room).jackpotGamePrefab = prefab;
+        }
+
+        /// <summary>The jackpot win pop-up on the game's jackpot animation: its texts, titles and collect button.</summary>
+        static void WinPopUp(GameObject animation)
+        {
+            var win = animation.AddComponent<JackpotWinningPopUpAnimation>();
             Scene.Fill(win, win.transform, true, createObjects: true);
             win.jackpotAmountTxt.AddComponent<tk2dTextMesh>();
             win.closeButtonObject.AddComponent<UnityEngine.UI.Button>();
-            ((SlotRoom400YetiXmas)scene.Room).jackpotGamePrefab = prefab;
+        }
+
+        /// <summary>
+        /// Room 3600 (SlotRoom3600GoldFish on SlotMachineP037, 5 reels × 4 rows) on its Room3600SpinManager (a ReelSpinManagerV2),
+        /// whose jackpot game (Room3600PickOneJackpotGame, a PickOneJackpotGame) is in the room's scene: the scene's help is the
+        /// HelpManagerV3 whose page the game opens, and the game's jackpot animation holds the win pop-up.
+        /// </summary>
+        static void Room3600(RoomScene scene)
+        {
+            HelpManager help = UnityEngine.Object.FindObjectOfType<HelpManager>(true);
+            GameObject helpObject = help.gameObject;
+            UnityEngine.Object.DestroyImmediate(help);
+            Scene.Fill(helpObject.AddComponent<HelpManagerV3>(), helpObject.transform, true, createObjects: true);
+            WinPopUp(((SlotRoom3600GoldFish)scene.Room).jackpotGame.jackpotAnimation);
         }
 
         static GameObject Kit(GameObject parent, string name, params System.Type[] components)
@@ -47,37 +67,31 @@ namespace Program.Tests.SlotGames
             return go;
         }
 
-        [Fact]
-        public void AJackpotSpinStartsTheRoomsJackpotGameWhosePicksMakeTheServersJackpotShownAndPaidAndTheNextSpinIsNormal()
+        /// <summary>
+        /// The room's play bar spins; the stand-in answers with a jackpot; the room's jackpot game starts (the one its jackpotGame
+        /// holds, dealt the server's jackpot); the player's picks (pick: on the game and the server's type) end on the server's
+        /// jackpot; the win pop-up shows its title and, collected, the whole amount; the game hands back to the slot with the win
+        /// and the balance the server's; the next spin is a normal one, with its reels.
+        /// </summary>
+        static void PlayJackpot(Type roomType, Action<RoomScene> setup, Action<JackpotGameManager, int> pick)
         {
-            Type room400 = typeof(SlotRoom400YetiXmas);
-            using (var room = new RoomScene(room400, SlotCore.ClassicSpinTests.Seed(room400, spin => spin["Jackpot"] != null))) // the first spin draws five wilds on a line
+            using (var room = new RoomScene(roomType, SlotCore.ClassicSpinTests.Seed(roomType, spin => spin["Jackpot"] != null))) // the first spin draws five wilds on a line
             {
-                Room400(room);
+                setup(room);
                 room.Open();
-                Room400FlipThreeJackpotGame inScene = TestKit.Get<Room400FlipThreeJackpotGame>(room.Room, "jackpotGame");
 
+                TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
                 room.Play.slotMachineStartButton.GetComponent<tk2dUIItem>().SimulateClick();
-                Room400FlipThreeJackpotGame game = null; // the one the room instantiates from its prefab
-                TestKit.Pump(() => room.NoFault() && (game = TestKit.Get<Room400FlipThreeJackpotGame>(room.Room, "jackpotGame")) != inScene && game.jackpotGame.activeSelf, 30000);
+                JackpotGameManager game = null;
+                TestKit.Pump(() => room.NoFault() && (game = TestKit.Get<JackpotGameManager>(room.Room, "jackpotGame")) != null && TestKit.Get<int>(game, "jackpotType") != -1 && game.jackpotGame.activeSelf, 30000); // dealt the server's jackpot
                 JSONNode reply = room.Replies.Single();
                 int type = reply["Jackpot"]["Type"].AsInt;
                 long amount = reply["Jackpot"]["Amount"].AsLong;
                 Assert.Equal(0, reply["CurrentMode"].AsInt); // the jackpot is the spin's: no jackpot mode follows
 
-                var blocks = TestKit.Get<GameObject[]>(game, "selectionObjects");
-                var medals = TestKit.Get<GameObject[]>(game, "statusProgressObjects");
                 var win = game.jackpotAnimation.GetComponent<JackpotWinningPopUpAnimation>();
-                foreach (GameObject block in blocks) // the player breaks the ice until the third medal of a type wins
-                {
-                    if (win.gameObject.activeSelf) break;
-                    block.GetComponent<tk2dUIItem>().SimulateClick();
-                    EngineLoop.Run(30);
-                }
+                pick(game, type);
                 TestKit.Pump(() => room.NoFault() && win.gameObject.activeSelf, 10000);
-                int Filled(int medalType) => Enumerable.Range(medalType * 3, 3).Count(i => medals[i].activeSelf);
-                Assert.Equal(3, Filled(type)); // the server's jackpot filled its three medals, no other type did
-                Assert.All(Enumerable.Range(0, 4).Where(t => t != type), t => Assert.True(Filled(t) < 3));
                 Assert.True(new[] { win.jackpotTitle_grand, win.jackpotTitle_major, win.jackpotTitle_minor, win.jackpotTitle_mini }[type].activeSelf);
 
                 TestKit.Pump(() => room.NoFault() && win.closeButtonObject.activeSelf, 20000); // the collect button shows while the amount counts up
@@ -88,13 +102,42 @@ namespace Program.Tests.SlotGames
                 Assert.Equal(reply["TotalCoinsWin"].AsLong.ToString("###,###,###,##0"), room.Play.controlPanel.textTotalWin.GetComponent<EasyFontTextMesh>().Text); // the lines and the jackpot
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance.ToString(), topBar.textTotalBalance.GetComponent<EasyFontTextMesh>().Text);
                 Assert.Equal(reply["TotalCoins"].AsDouble, room.Server.Accounts.Login(room.Player).Balance);
-                TestKit.Pump(() => room.NoFault() && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeSelf, 20000);
+                TestKit.Pump(() => room.NoFault() && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
 
                 room.Play.slotMachineStartButton.GetComponent<tk2dUIItem>().SimulateClick(); // the next spin is a normal one, with its reels
                 TestKit.Pump(() => room.NoFault() && room.Replies.Count == 2, 20000);
                 Assert.Equal(0, room.Replies[1]["CurrentMode"].AsInt);
-                Assert.Equal(5, room.Replies[1]["SpinResult"].Count);
+                Assert.Equal(room.Room.Cols(), room.Replies[1]["SpinResult"].Count);
             }
         }
+
+        [Fact]
+        public void AJackpotSpinStartsTheRoomsJackpotGameWhosePicksMakeTheServersJackpotShownAndPaidAndTheNextSpinIsNormal() =>
+            PlayJackpot(typeof(SlotRoom400YetiXmas), Room400, (game, type) => // room 400 instantiates its flip-three game from its prefab
+            {
+                var blocks = TestKit.Get<GameObject[]>(game, "selectionObjects");
+                var medals = TestKit.Get<GameObject[]>(game, "statusProgressObjects");
+                foreach (GameObject block in blocks) // the player breaks the ice until the third medal of a type wins
+                {
+                    if (game.jackpotAnimation.activeSelf) break;
+                    block.GetComponent<tk2dUIItem>().SimulateClick();
+                    EngineLoop.Run(30);
+                }
+                TestKit.Pump(() => game.jackpotAnimation.activeSelf, 10000);
+                int Filled(int medalType) => Enumerable.Range(medalType * 3, 3).Count(i => medals[i].activeSelf);
+                Assert.Equal(3, Filled(type)); // the server's jackpot filled its three medals, no other type did
+                Assert.All(Enumerable.Range(0, 4).Where(t => t != type), t => Assert.True(Filled(t) < 3));
+            });
+
+        [Fact]
+        public void OnReelSpinManagerV2TheSpinsJackpotStartsThePickOneGameWhosePickShowsTheServersJackpotShownAndPaid() =>
+            PlayJackpot(typeof(SlotRoom3600GoldFish), Room3600, (game, type) => // room 3600's pick-one game is in its scene
+            {
+                var pickOne = (Room3600PickOneJackpotGame)game;
+                pickOne.selectionHolder[0].transform.GetChild(0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the player picks a fish
+                PickOneJackpotGame.CollectableSprite shown = pickOne.englishCollectableSprite;
+                Assert.Same(new[] { shown.grandSprite, shown.majorSprite, shown.minorSprite, shown.miniSprite }[type], pickOne.categeoryObj.GetComponent<UnityEngine.UI.Image>().sprite); // the server's jackpot
+                TestKit.Pump(() => pickOne.PopupObj.activeSelf, 10000); // the jackpot complete pop-up
+            });
     }
 }
