@@ -3,11 +3,12 @@ namespace UnityEngine
 {
     public class Renderer : Component
     {
-        Material material0;
+        Material[] materials0;
         public bool enabled { get; set; } = true;
         public bool isVisible => enabled && gameObject.activeInHierarchy;
-        public Material material { get => material0 ?? (material0 = new Material((Shader)null)); set => material0 = value; }
-        public Material[] materials { get => new[] { material }; set => material0 = value != null && value.Length > 0 ? value[0] : null; }
+        public Material material { get => Materials()[0]; set => Materials()[0] = value; }
+        public Material[] materials { get => (Material[])Materials().Clone(); set => materials0 = value != null && value.Length > 0 ? (Material[])value.Clone() : null; }
+        Material[] Materials() => materials0 ?? (materials0 = new[] { new Material((Shader)null) });
         public Material[] sharedMaterials { get => materials; set => materials = value; }
         public int sortingOrder { get; set; }
         public string sortingLayerName { get; set; } = "Default";

@@ -20,7 +20,7 @@ namespace Program.Tests.SlotCore
         }
 
         /// <summary>The rooms that do not run yet (README, "Not run").</summary>
-        static readonly string[] NotYet = { "SlotRoom2000Dragon", "SlotRoom2500FortuneLion" };
+        static readonly string[] NotYet = { "SlotRoom2500FortuneLion" };
 
         [Theory]
         [MemberData(nameof(Rooms))]

@@ -183,6 +183,10 @@ namespace Program.Tests.SlotCore
                     foreach (GameObject holder in on ?? all.Concat(found).Distinct()) // elsewhere: on whatever it holds or found
                         if (holder.GetComponent(got) == null) holder.AddComponent(got);
             }
+            foreach (MonoBehaviour component in wired) // the materials its code takes of its renderers (materials[k])
+                if (Enumerable.Range(0, 8).Select(k => 8 - k).FirstOrDefault(count => TakesMaterial(component.GetType(), count - 1)) is int materials && materials > 1)
+                    foreach (Renderer renderer in component.GetComponentsInChildren<Renderer>(true))
+                        renderer.materials = Enumerable.Range(0, materials).Select(k => new Material((Shader)null)).ToArray();
             foreach (UnityEngine.UI.Button button in scene.GetComponentsInChildren<UnityEngine.UI.Button>(true)) // a button with its image
                 button.image = button.image ?? (UnityEngine.UI.Image)Part(button.gameObject, typeof(UnityEngine.UI.Image));
             foreach (UnityEngine.UI.Image image in scene.GetComponentsInChildren<UnityEngine.UI.Image>(true)) image.sprite = image.sprite ?? Blank(image.name);
@@ -250,6 +254,13 @@ namespace Program.Tests.SlotCore
         {
             int j = i + 1 < ins.Length && ins[i + 1].Operand is MethodInfo get && get.Name == "get_gameObject" ? i + 2 : i + 1;
             return j < ins.Length && ins[j].Op == OpCodes.Stfld && ins[j].Operand is FieldInfo f && f.FieldType == typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.DeclaringType) ? f : null;
+        }
+
+        /// <summary>True when the class's code takes a renderer's material k (renderer.materials[k]).</summary>
+        static bool TakesMaterial(Type type, int k)
+        {
+            var ins = Code(type);
+            return type.Assembly == typeof(SlotMachineCore).Assembly && Enumerable.Range(0, Math.Max(0, ins.Length - 2)).Any(j => ins[j].Operand is MethodInfo get && get.Name == "get_materials" && ins[j + 1].Operand is int index && index == k && IsElement(ins[j + 2].Op));
         }
 
         /// <summary>The component a GetComponent (InChildren, InParent) gets.</summary>
@@ -552,6 +563,7 @@ namespace Program.Tests.SlotCore
                 if (ft == typeof(GameObject)) // the scene's object of the component the code gets from it, else one of its own
                     f.SetValue(target, (gets.TryGetValue(f, out var held) ? held.Where(h => h.Assembly == typeof(SlotMachineCore).Assembly).Select(h => scene.GetComponentInChildren(h, true)).FirstOrDefault(c => c != null)?.gameObject : null)
                         ?? Holding(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), f)); // the scene's part the code gets from it, else an object on a parent of its own, which the code may hide
+                else if (ft == typeof(Transform)) f.SetValue(target, Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)).transform); // a place (a position to take)
                 else if (ft == typeof(Sprite)) f.SetValue(target, Blank(f.Name));
                 else if (ft == typeof(AudioClip)) f.SetValue(target, AudioClip.Create(f.Name, 4410, 1, 44100, false));
                 else if (ft == typeof(AudioMixer)) f.SetValue(target, Mixer);
