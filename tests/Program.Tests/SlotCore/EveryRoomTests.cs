@@ -16,11 +16,8 @@ namespace Program.Tests.SlotCore
         public static IEnumerable<object[]> Rooms()
         {
             Type[] roots = typeof(SlotMachineCore).Assembly.GetTypes().Where(t => typeof(SlotMachineCore).IsAssignableFrom(t) && !t.IsAbstract).ToArray();
-            return roots.Where(t => !roots.Any(u => u.BaseType == t) && !NotYet.Contains(t.Name)).OrderBy(t => t.Name).Select(t => new object[] { t.Name });
+            return roots.Where(t => !roots.Any(u => u.BaseType == t)).OrderBy(t => t.Name).Select(t => new object[] { t.Name });
         }
-
-        /// <summary>The rooms that do not run yet (README, "Not run").</summary>
-        static readonly string[] NotYet = { "SlotRoom2500FortuneLion" };
 
         [Theory]
         [MemberData(nameof(Rooms))]

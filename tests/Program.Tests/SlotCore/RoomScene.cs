@@ -183,6 +183,15 @@ namespace Program.Tests.SlotCore
                     foreach (GameObject holder in on ?? all.Concat(found).Distinct()) // elsewhere: on whatever it holds or found
                         if (holder.GetComponent(got) == null) holder.AddComponent(got);
             }
+            foreach (MonoBehaviour component in wired) // the room's number lists that a part copies (multiplyAmount = customOption.multiplyAmount) and takes beside its objects, a number each (1, 2, 3 ...)
+                for (Type t = component.GetType(); t != null && t.Assembly == room.Assembly; t = t.BaseType)
+                {
+                    var ins = Code(t);
+                    for (int j = 1; j < ins.Length; j++)
+                        if (ins[j].Op == OpCodes.Stfld && ins[j].Operand is FieldInfo copy && copy.FieldType == typeof(int[]) && ins[j - 1].Operand is FieldInfo list && list.FieldType == typeof(int[])
+                            && Data(Room).FirstOrDefault(d => list.DeclaringType.IsInstanceOfType(d)) is object options && Beside(component, copy) is int objects && ((int[])list.GetValue(options))?.Length < objects)
+                            list.SetValue(options, Enumerable.Range(1, objects).ToArray());
+                }
             foreach (MonoBehaviour component in wired) // the materials its code takes of its renderers (materials[k])
                 if (Enumerable.Range(0, 8).Select(k => 8 - k).FirstOrDefault(count => TakesMaterial(component.GetType(), count - 1)) is int materials && materials > 1)
                     foreach (Renderer renderer in component.GetComponentsInChildren<Renderer>(true))
@@ -254,6 +263,22 @@ namespace Program.Tests.SlotCore
         {
             int j = i + 1 < ins.Length && ins[i + 1].Operand is MethodInfo get && get.Name == "get_gameObject" ? i + 2 : i + 1;
             return j < ins.Length && ins[j].Op == OpCodes.Stfld && ins[j].Operand is FieldInfo f && f.FieldType == typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.DeclaringType) ? f : null;
+        }
+
+        /// <summary>How many objects a loop of the component's code goes over (O.Length) while it takes the array by the same index (O[i], F[i]), else null.</summary>
+        static int? Beside(MonoBehaviour component, FieldInfo field)
+        {
+            for (Type t = component.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var ins = global::GameServer.RoomShape.Code(m).ToArray();
+                    var indexes = Enumerable.Range(0, Math.Max(0, ins.Length - 1)).Where(j => ins[j].Operand is FieldInfo && ins[j + 1].Op.Name.StartsWith("ldloc")).Select(j => ((FieldInfo)ins[j].Operand, ins[j + 1])).ToArray();
+                    foreach ((FieldInfo objects, var local) in indexes)
+                        if (objects != field && !objects.FieldType.GetElementType()?.IsValueType == true && objects.DeclaringType.IsInstanceOfType(component) && indexes.Contains((field, local))
+                            && ins.Where((x, j) => x.Operand == (object)objects && j + 1 < ins.Length && ins[j + 1].Op == OpCodes.Ldlen).Any() && objects.GetValue(component) is Array held)
+                            return held.Length;
+                }
+            return null;
         }
 
         /// <summary>True when the class's code takes a renderer's material k (renderer.materials[k]).</summary>
