@@ -134,7 +134,8 @@ namespace GameServer
             {
                 play.Mode = Normal;
                 play.FreeSpinsDone = play.FreeSpinsTotal = 0;
-                reply["CurrentMode"] = Normal;
+                reply["CurrentMode"] = Normal; // the state after the last one: no free spins
+                reply["CurrentFreeSpins"] = reply["TotalFreeSpins"] = 0;
             }
             return reply;
         }

@@ -121,11 +121,16 @@ namespace Program.Tests.SlotCore
                 TestKit.Pump(() => room.NoFault() && Text(bar.textFreeSpinLeft) == "10", 5000); // the free-spin panel: the spins left, their total win, the bet
                 Assert.Equal("0", Text(bar.textFreeSpinTotalWin));
                 Assert.Equal(spin.slotdata.totalBet.ToString("###,###,###,##0"), Text(bar.textFreeSpinTotalBet));
+                var left = new System.Collections.Generic.List<string> { Text(bar.textFreeSpinLeft) }; // the count the bar shows, as it changes
+                bool Counting() { if (Text(bar.textFreeSpinLeft) != left[left.Count - 1]) left.Add(Text(bar.textFreeSpinLeft)); return room.NoFault(); }
                 Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
-                TestKit.Pump(() => room.NoFault() && room.Replies.Count == 3 && !spin.inSpinning && !spin.inChecking, 20000);
+                TestKit.Pump(() => Counting() && room.Replies.Count == 3 && !spin.inSpinning && !spin.inChecking, 20000);
                 Assert.Equal("8", Text(bar.textFreeSpinLeft));
                 Assert.Equal(room.Replies[2]["TotalCoinsWin"].AsLong.ToString("###,###,###,##0"), Text(bar.textFreeSpinWin));
-                TestKit.Pump(() => room.NoFault() && spin.exitFreeSpinMode, 60000);
+                TestKit.Pump(() => Counting() && spin.exitFreeSpinMode, 60000);
+                EngineLoop.Run(60);
+                Counting();
+                Assert.Equal(new[] { "10", "9", "8", "7", "6", "5", "4", "3", "2", "1", "0" }, left); // down to the last, never below
                 Assert.Equal(11, room.Replies.Count);
                 Assert.Equal(0, room.Replies[10]["CurrentMode"].AsInt);
                 long won = 0;
@@ -135,9 +140,9 @@ namespace Program.Tests.SlotCore
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
 
                 Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
-                TestKit.Pump(() => room.NoFault() && spin.slotdata.freeSpinTotalCount == 0, 20000);
+                TestKit.Pump(() => room.NoFault() && bar.transform.position.y == -3f, 20000); // the free-spin bar hidden again
                 Assert.Equal(0, spin.currentMode);
-                Assert.Equal(-3f, bar.transform.position.y);    // the free-spin bar hidden again
+                Assert.Equal(0, spin.slotdata.freeSpinTotalCount);
                 TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeSelf, 20000);
             }
         }

@@ -27,6 +27,7 @@ namespace Program.Tests.SlotCore
             using (var room = new RoomScene(type))
             {
                 room.Open();
+                int won = 0;
                 for (int spin = 0; spin < 3; spin++)
                 {
                     int before = room.Replies.Count;
@@ -37,7 +38,12 @@ namespace Program.Tests.SlotCore
                     JSONNode reply = room.Replies[room.Replies.Count - 1];
                     Assert.Equal(reply["TotalCoinsWin"].AsLong, room.Spin.slotdata.totalWin);
                     Assert.Equal(reply["TotalCoins"].AsDouble, AdaptiveGameManager.Instance.loginData.coinBalance);
+                    int[] paid = new[] { reply["WinningLines"], reply["WinningSymbols"] }.SelectMany(wins => Enumerable.Range(0, wins.Count).Select(w => wins[w]["Symbol"].AsInt)).Append(1).ToArray(); // the paid symbols, and the wild
+                    foreach (SlotIconManager cell in room.Reels.SelectMany(reel => reel.slotReels).Select(icon => icon.GetComponent<SlotIconManager>()).Where(icon => icon.isWinningSymbol))
+                        Assert.True(paid.Contains(cell.Icon), $"spin {spin}: the cell {cell.name} of {cell.transform.parent.name} marked winning holds {cell.Icon}, paid {string.Join(", ", paid)}");
+                    won += reply["TotalCoinsWin"].AsLong > 0 ? 1 : 0;
                 }
+                Assert.True(won > 0); // the seed's spins win
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
             }
         }

@@ -72,14 +72,15 @@ namespace Program.Tests.SlotCore
             named.UnionWith(Named(room));
             Spin = (SpinManager)Root.AddComponent(Own(typeof(SpinManager), typeof(ReelSpinManager)));
             named.UnionWith(Named(Spin.GetType()));
-            Lines = (ReelsLineManager)Root.AddComponent(Own(typeof(ReelsLineManager), typeof(ReelsLineManager)));
+            Type reelType = Own(typeof(ReelManager), typeof(ReelManager)), iconType = Own(typeof(SlotIconManager), typeof(SlotIconManager));
+            Type lines = typeof(ReelManagerV3).IsAssignableFrom(reelType) ? typeof(LineManagerV3) : typeof(ReelsLineManager); // on V3 reels, one that reads their rows as they place them
+            Lines = (ReelsLineManager)Root.AddComponent(Own(lines, lines));
             Spin.slotdata = new ValbeTia.SlotMachine.Model.SlotData();
             symbols = Child(scene, "SymbolCollection").AddComponent<tk2dSpriteCollectionData>();
             symbols.spriteDefinitions = new[] { new tk2dSpriteDefinition { name = "101" } };
             int cols = Room.Cols(), rows = Room.Rows();
             Reels = new ReelManager[cols];
             var reels = new GameObject[cols];
-            Type reelType = Own(typeof(ReelManager), typeof(ReelManager)), iconType = Own(typeof(SlotIconManager), typeof(SlotIconManager));
             for (int c = 0; c < cols; c++)
             {
                 reels[c] = Child(scene, "reel" + (c + 1));
@@ -145,10 +146,19 @@ namespace Program.Tests.SlotCore
                 foreach (object d in data)
                     for (Type t = d.GetType(); t != null && t.Assembly == room.Assembly; t = t.BaseType)
                         foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                            held[f] = (f.GetValue(d) is Array items ? items.Cast<object>() : new[] { f.GetValue(d) }).Select(v => v as GameObject ?? (v as Component)?.gameObject).Where(o => o != null).ToArray();
+                            held[f] = (held.TryGetValue(f, out GameObject[] others) ? others : new GameObject[0]) // each item's own (payoutReel[i].textPayout)
+                                .Concat((f.GetValue(d) is Array items ? items.Cast<object>() : new[] { f.GetValue(d) }).Select(v => v as GameObject ?? (v as Component)?.gameObject).Where(o => o != null)).ToArray();
                 // a method that hands on one of its fields' objects (FreeSpinBackground() ...), as the component's own override has it
                 FieldInfo Returned(MethodInfo m) => global::GameServer.RoomShape.Code(component.GetType().GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) ?? m)
                     .Select(i => i.Operand).OfType<FieldInfo>().FirstOrDefault(f => held.ContainsKey(f) && held[f].Length > 0);
+                // where a method of its own finds the object it hands on under the component's object (animateSymbol => transform.Find(animatePrefabName))
+                GameObject[] FoundBy(MethodInfo m)
+                {
+                    var ins = global::GameServer.RoomShape.Code(component.GetType().GetMethod(m.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) ?? m).ToArray();
+                    string[] names = Enumerable.Range(1, Math.Max(0, ins.Length - 1)).Where(i => ins[i].Operand is MethodInfo find && find.Name == "Find" && find.DeclaringType == typeof(Transform))
+                        .SelectMany(i => ins[i - 1].Operand is string name ? new[] { name } : ins[i - 1].Operand is FieldInfo f && f.FieldType == typeof(string) ? Set(component, f) : new string[0]).Where(name => name != "").ToArray();
+                    return names.Length > 0 ? names.Select(name => Path(component.transform, name)).ToArray() : null;
+                }
                 bool reelPart = component is SlotMachineCore || component is SpinManager || component is ReelsLineManager || component is BaseReelManager || component is SlotIconManager;
                 GameObject[] own = { component.gameObject }, all = held.Values.SelectMany(o => o).Append(component.gameObject).Concat(reelPart ? icons : new GameObject[0]).Distinct().ToArray();
                 GameObject[] unknown = reelPart ? icons.Append(component.gameObject).ToArray() : all; // where it finds by name what it holds elsewhere: the reels' managers, under the icons
@@ -160,14 +170,18 @@ namespace Program.Tests.SlotCore
                 // (what it may have found counts for the components it gets, not for the objects it looks under, which would grow with each lookup)
                 var assigned = new Dictionary<FieldInfo, List<GameObject>>(); // the fields of objects its code makes, set to what a lookup gave (selection[i].result = holder.GetChild(k))
                 IEnumerable<GameObject> On(object on, IEnumerable<GameObject> elsewhere) => on is FieldInfo a && assigned.TryGetValue(a, out List<GameObject> made) ? made.Distinct() : on is FieldInfo f ? (held.TryGetValue(f, out GameObject[] objects) && objects.Length > 0 ? objects : held.ContainsKey(f) || !typeof(Component).IsAssignableFrom(f.DeclaringType) ? elsewhere : new GameObject[0])
-                    : on is MethodInfo m ? (Returned(m) is FieldInfo r ? held[r] : elsewhere) : on == Self ? own : on == Found ? last : elsewhere;
+                    : on is MethodInfo m ? (Returned(m) is FieldInfo r ? held[r] : FoundBy(m) ?? elsewhere) : on == Self ? own : on == Found ? last : elsewhere;
                 Lookup[] lookups = data.SelectMany(LookedUp).ToArray();
                 for (int pass = 0; pass == 0 || pass == 1 && assigned.Count > 0; pass++) // again where the code looks under what it set such a field to
                     foreach (Lookup lookup in lookups)
                     {
                         if (lookup.Anywhere) { if (GameObject.Find(lookup.Name) == null) Path(scene, lookup.Name); }
                         else if (lookup.Name != null)
-                            found.AddRange(last = On(lookup.On, unknown).Select(holder => holder.transform.Find(lookup.Name) ? holder.transform.Find(lookup.Name).gameObject : Path(holder.transform, lookup.Name)).ToList());
+                        {
+                            var now = On(lookup.On, unknown).Select(holder => holder.transform.Find(lookup.Name) ? holder.transform.Find(lookup.Name).gameObject : Path(holder.transform, lookup.Name)).ToList();
+                            found.AddRange(now);
+                            last = lookup.Also ? last.Concat(now).ToList() : now;
+                        }
                         else if (lookup.Children > 0)
                         {
                             last = new List<GameObject>();
@@ -222,6 +236,8 @@ namespace Program.Tests.SlotCore
             public Type Component;
             /// <summary>The field holding the object, a method of the class handing it on, Self (the component's own), Found (what a Find or GetChild just gave), or null (elsewhere).</summary>
             public object On;
+            /// <summary>True for a name computed beside the one before (what the Find gave is either).</summary>
+            public bool Also;
             /// <summary>The field of an object of the code's own that the object found is set to, else null.</summary>
             public FieldInfo Into;
         }
@@ -229,7 +245,7 @@ namespace Program.Tests.SlotCore
         static readonly object Self = new object(), Found = new object();
 
         /// <summary>What a class's code (its bases' too) looks up: GameObject.Find, Transform.Find, GetChild and GetComponent (InChildren).</summary>
-        static IEnumerable<Lookup> LookedUp(object target)
+        IEnumerable<Lookup> LookedUp(object target)
         {
             for (Type t = target.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
             {
@@ -238,11 +254,39 @@ namespace Program.Tests.SlotCore
                     if (ins[i].Operand is MethodInfo m && m.Name == "Find" && (m.DeclaringType == typeof(GameObject) || m.DeclaringType == typeof(Transform))
                         && (ins[i - 1].Operand is string ? new[] { (string)ins[i - 1].Operand } : ins[i - 1].Operand is FieldInfo f && f.FieldType == typeof(string) && f.DeclaringType.IsInstanceOfType(target) ? Set(target, f) : null) is string[] names)
                         foreach (string name in names) yield return new Lookup { Name = name, Anywhere = m.DeclaringType == typeof(GameObject), On = Receiver(ins, i), Into = Into(ins, i) };
+                    else if (ins[i].Operand is MethodInfo find && find.Name == "Find" && find.DeclaringType == typeof(Transform) && Computed(ins, i, out int start) is string[] computed)
+                        foreach (string name in computed) yield return new Lookup { Name = name, On = Receiver(ins, start), Into = Into(ins, i), Also = name != computed[0] };
                     else if (ins[i].Operand is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
                         yield return new Lookup { Children = ins[i - 1].Operand is int index ? index + 1 : 1, On = Receiver(ins, i - 1), Into = Into(ins, i) }; // past its index
                     else if (Got(ins[i].Operand) is Type got)
                         yield return new Lookup { Component = got, On = Receiver(ins, i) };
             }
+        }
+
+        /// <summary>
+        /// The names a name computed for the Find at i can take, and where its computation starts: a symbol's number (Icon.ToString(),
+        /// a symbol each), a prefix and a string argument ("Line" + code: the rows of a run of 3 reels or more, a digit a reel), else null.
+        /// </summary>
+        string[] Computed((OpCode Op, object Operand)[] ins, int i, out int start)
+        {
+            start = i - 3;
+            if (i >= 3 && ins[i - 1].Operand is MethodInfo concat && concat.Name == "Concat" && ins[i - 3].Operand is string prefix && ins[i - 2].Op.Name.StartsWith("ldarg"))
+            {
+                IEnumerable<string> codes = new[] { "" }, runs = new string[0];
+                for (int reel = 0; reel < Room.Cols(); reel++)
+                {
+                    codes = codes.SelectMany(code => Enumerable.Range(0, Room.Rows()).Select(row => code + row)).ToArray();
+                    if (reel >= 2) runs = runs.Concat(codes);
+                }
+                return runs.Select(code => prefix + code).ToArray();
+            }
+            for (start = i - 2; start > 0 && (ins[start].Op.Name.StartsWith("ldloca") || ins[start].Op.Name.StartsWith("stloc")); start--) { }
+            if (ins[i - 1].Operand is MethodInfo text && text.Name == "ToString" && text.DeclaringType == typeof(int) && ins[start].Operand is MethodInfo getter && getter.GetParameters().Length == 0 && ins[start - 1].Op == OpCodes.Ldarg_0)
+            {
+                start--;
+                return Enumerable.Range(0, 12).Select(symbol => symbol.ToString()).ToArray();
+            }
+            return null;
         }
 
         /// <summary>The names a string field holds: its value, and those the code of the object's class sets (SYMBOL_FRAME = "WinFrame" in an Awake).</summary>
@@ -381,7 +425,7 @@ namespace Program.Tests.SlotCore
             int fitting = fixedLengths.Where(l => l >= anyIndexed).DefaultIfEmpty(0).Min();
             if (indexed == 0 && Alongside(field) is Transform[] cells) return cells.Length;
             if (Bound(holder, field) is int bound) return Math.Max(bound, indexed);
-            return Math.Max(Room.Cols(), indexed > 0 ? indexed : fitting > 0 ? fitting : anyIndexed > 0 ? anyIndexed : 12);
+            return Math.Max(Math.Max(Room.Cols(), Passed(holder, field)), indexed > 0 ? indexed : fitting > 0 ? fitting : anyIndexed > 0 ? anyIndexed : 12);
         }
 
         /// <summary>
@@ -429,6 +473,40 @@ namespace Program.Tests.SlotCore
             return lengths.Where(l => l != null).DefaultIfEmpty(null).Min();
         }
 
+        /// <summary>
+        /// Past the highest constant that the room's own classes pass to a method of the holder's classes taking the array by that
+        /// argument (F[clipIndex], PlaySymbolSfx(11); a local or coroutine field set to constants, then passed), else 0.
+        /// </summary>
+        int Passed(object holder, FieldInfo field)
+        {
+            var takers = new List<MethodInfo>();
+            for (Type t = holder.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    var ins = global::GameServer.RoomShape.Code(m).ToArray();
+                    string last = "ldarg." + m.GetParameters().Length; // the method's last argument
+                    if (m.GetParameters().Length > 0 && Enumerable.Range(0, Math.Max(0, ins.Length - 2)).Any(j => ins[j].Operand == (object)field && ins[j + 1].Op.Name == last && IsElement(ins[j + 2].Op))) takers.Add(m);
+                }
+            int past = 0;
+            foreach (Type caller in own)
+                foreach (MethodBase method in caller.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Cast<MethodBase>()
+                    .Concat(caller.GetNestedTypes(BindingFlags.NonPublic).SelectMany(n => n.GetMethods(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))))
+                {
+                    var ins = global::GameServer.RoomShape.Code(method).ToArray();
+                    for (int i = 1; i < ins.Length; i++)
+                        if (ins[i].Operand is MethodInfo called && takers.Any(m => m.MetadataToken == called.MetadataToken && m.Module == called.Module))
+                        {
+                            (OpCode op, object operand) = ins[i - 1];
+                            bool Stores((OpCode Op, object Operand) x) => operand is FieldInfo ? x.Op == OpCodes.Stfld && x.Operand == operand : op.Name.StartsWith("ldloc.") && char.IsDigit(op.Name.Last()) && x.Op.Name == "st" + op.Name.Substring(2); // a local by its number
+                            IEnumerable<object> values = op.Name.StartsWith("ldc.i4") ? new[] { operand } // the constant passed, or those the local or field passed is set to
+                                : ins.Where((x, j) => j > 0 && Stores(x)).All(x => ins[Array.IndexOf(ins, x) - 1].Op.Name.StartsWith("ldc.i4")) // set only to constants (not a loop's index)
+                                    ? ins.Where((x, j) => j + 1 < ins.Length && x.Op.Name.StartsWith("ldc.i4") && Stores(ins[j + 1])).Select(x => x.Operand) : new object[0];
+                            foreach (int passed in values.OfType<int>()) past = Math.Max(past, passed + 1);
+                        }
+                }
+            return past;
+        }
+
         /// <summary>Past the highest constant index the code of the holder's classes takes of the array (F[k]), else null.</summary>
         static int? Indexed(object holder, FieldInfo field)
         {
@@ -471,8 +549,8 @@ namespace Program.Tests.SlotCore
 
         /// <summary>
         /// The first seed on which the slot service, after a login, answers the room's next spins with no feature (free spins,
-        /// bonus, jackpot, re-spin) and no big win (8 × the bet, the framework's ratio), found by playing them on a service of its
-        /// own beforehand: the features and the big win have their own tests.
+        /// bonus, jackpot, re-spin) and no big win (8 × the bet, the framework's ratio), one of them at least winning, found by playing
+        /// them on a service of its own beforehand: the features and the big win have their own tests.
         /// </summary>
         static int PlainSeed(int slotId, int spins)
         {
@@ -482,11 +560,14 @@ namespace Program.Tests.SlotCore
                 var service = new global::GameServer.SlotService(host, seed);
                 JToken Call(string name, JObject body) => service.Answer(new global::GameServer.HttpCall { Path = global::GameServer.SlotService.ServicePath + name, Name = name, Body = body });
                 JToken reply = Call("Login", new JObject { ["SessionId"] = host.Accounts.OpenSession(host.Accounts.Login("dry run")), ["SlotId"] = slotId.ToString() });
-                int plain = 0;
+                int plain = 0, won = 0;
                 while (plain < spins && (reply = Call("Spin", new JObject { ["SessionId"] = reply["SessionId"], ["SlotId"] = slotId })) != null && (int)reply["CurrentMode"] == 0 && (int)reply["ReSpin"] == 0 && reply["Jackpot"] == null
                     && (double)reply["TotalCoinsWin"] < 8 * (double)reply["TotalBet"])
+                {
                     plain++;
-                if (plain == spins) return seed;
+                    if ((double)reply["TotalCoinsWin"] > 0) won++;
+                }
+                if (plain == spins && won > 0) return seed;
             }
         }
 

@@ -296,11 +296,13 @@ namespace ValbeTia.SlotMachine
 		public override void DispatchUpdateDisplayEvent()
 		{
 			SlotData slotData = slotdata.CopyFromDataManager(AdaptiveGameManager.Instance);
+			long totalWin = slotData.totalWin; // the data filled is slotdata itself: the jackpot comes out of the win shown only
 			if (jackpotType != -1 && slotdata.jackpotAmount > 0)
 			{
 				slotData.totalWin = slotData.totalWin - jackpotAmount;
 			}
 			SlotMachineEvent.DoUpdateDisplay(slotData);
+			slotData.totalWin = totalWin;
 		}
 
 		protected override IEnumerator OnReelStopped(SpinManager.Type spinType)
