@@ -40,6 +40,24 @@ namespace Program.Tests.Fish
         public void Fish10EntersFiresPaysChangesGunByTheBetAndFiresTheDrillOrMachineGunAWeaponFishGives() => Job("MinoDex.Fish10", "fish10", "P805", 16, SuperWeapon);
 
         /// <summary>
+        /// MicroFish from its start under the host with a ticket that has expired: the server refuses it, and the game's error view
+        /// shows the refusal, with no button.
+        /// </summary>
+        [Fact]
+        public void MicroFishShowsTheRefusalOfAnExpiredTicket()
+        {
+            using (var scene = new FishScene("MinoDex.MicroFish", "microfish", "P807", ticketExpired: true))
+            {
+                MonoBehaviour error = Get<MonoBehaviour>(scene.Controller, "ev");
+                Text message = Get<GameObject>(error, "errorMessage").GetComponent<Text>();
+                scene.Run(() => message.text == "Verify Failed");
+                Assert.True(error.gameObject.activeSelf);
+                Assert.False(Get<GameObject>(error, "exitButton").activeSelf);
+                Assert.True(scene.Errors.Count == 0, string.Join("\n", scene.Errors));
+            }
+        }
+
+        /// <summary>
         /// A game's job from its start (the games' rounds last 16 s; Fish4's 24 and Fish5's 20, as they lock the guns for a
         /// round's last 8 and 5 s): seated, fire by pointer at a fish until one dies and pays, fire by the auto button, the
         /// game's special weapon, change gun, leave by the home button. A weapon fish that a bullet takes on the way hands
@@ -94,21 +112,34 @@ namespace Program.Tests.Fish
         }
 
         /// <summary>
-        /// Fire by pointer at the drill or laser fish until one dies: the gun takes its weapon, the server's next gun (2/9)
-        /// its shot button; its shot (the drill flies through the fish, each hit answered), the server hands the gun back.
+        /// Fire by pointer at the drill and laser fish until each has died: the gun takes its weapon, the server's next gun (2/9)
+        /// its shot button; its shot, the server hands the gun back. The drill flies through the fish (each hit answered) until it
+        /// stops, drops its net and is gone; the laser's clip casts its beam's net, whose hit the server settles, and ends it.
         /// </summary>
         static void DrillOrLaser(FishScene scene, MonoBehaviour gun)
         {
             Button[] shot = Get<Button[]>(gun, "shotButton");
-            scene.FireAt(gun, new[] { 201, 202 }, () => shot[0].gameObject.activeSelf, 45000);
-            int rounds = scene.Account.Rounds.Count;
-            List<int> weapons = scene.UseWeapons(gun);
-            Assert.NotEmpty(weapons);
-            Assert.All(weapons, w => Assert.Contains(w, new[] { 4, 5 }));
-            Assert.True(Get<int>(gun, "thisGunType") <= 3);
-            if (weapons.Contains(4)) scene.Run(() => scene.Account.Rounds.Count > rounds, 8000);
-            if (weapons.Contains(5)) Assert.Contains(Object.FindObjectsOfType(scene.Script("Fish_LaserBulletBehavior")), b => ((Component)b).gameObject.activeInHierarchy);
+            var used = new List<int>();
+            while (!used.Contains(4) || !used.Contains(5))
+            {
+                scene.FireAt(gun, new[] { 201, 202 }.Where(f => !used.Contains(f == 201 ? 4 : 5)).ToArray(), () => shot[0].gameObject.activeSelf, 45000);
+                int rounds = scene.Account.Rounds.Count;
+                List<int> weapons = scene.UseWeapons(gun);
+                Assert.NotEmpty(weapons);
+                Assert.All(weapons, w => Assert.Contains(w, new[] { 4, 5 }));
+                Assert.True(Get<int>(gun, "thisGunType") <= 3);
+                if (weapons.Contains(5))
+                    scene.Run(() => scene.Account.Rounds.Skip(rounds).Any(r => r[0] > 0) && !Alive(scene, "Fish_LaserBulletBehavior"), 8000);
+                if (weapons.Contains(4))
+                {
+                    scene.Run(() => scene.Account.Rounds.Count > rounds, 8000);
+                    scene.Run(() => !Alive(scene, "Fish_DrillBulletBehavior"), 15000);
+                }
+                used.AddRange(weapons);
+            }
         }
+
+        static bool Alive(FishScene scene, string script) => Object.FindObjectsOfType(scene.Script(script)).Any(b => ((Component)b).gameObject.activeInHierarchy);
 
         /// <summary>
         /// Fire by pointer at the bomb crab until it dies: its death row's pattern (2/5) sends the bomb's shot (gun 6), and

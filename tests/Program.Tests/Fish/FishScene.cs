@@ -44,12 +44,13 @@ namespace Program.Tests.Fish
         /// <summary>The fish types the stand-in serves (1-14 but 8); the game's special fish are those of its profile there.</summary>
         public static readonly int[] FishTypes = { 1, 2, 3, 4, 5, 6, 7, 9, 10, 11, 12, 13, 14 };
 
-        /// <summary>The game's scene under the host, the host holding a ticket of the stand-in's game (fish, fish4...) for the player.</summary>
-        public FishScene(string game, string server, string player, double roundSeconds = 30)
+        /// <summary>The game's scene under the host, the host holding a ticket of the stand-in's game (fish, fish4...) for the player (or one expired at once).</summary>
+        public FishScene(string game, string server, string player, double roundSeconds = 30, bool ticketExpired = false)
         {
             this.game = game;
             Player = player;
             Host = Program.Tests.GameServer.Loopback.Start(roundSeconds);
+            if (ticketExpired) Host.Tickets.Lifetime = TimeSpan.Zero;
             prefabs = null;
             Application.logMessageReceived += Log;
             Program.Tests.LobbyNet.HostedGameTests.PutPopupParentInResources();
@@ -164,7 +165,9 @@ namespace Program.Tests.Fish
             if (Optional("Fish_DrillBulletBehavior") != null)
             {
                 Component drillBullet = drill.AddComponent(Script("Fish_DrillBulletBehavior"));
-                Set(drillBullet, "netPrefab", Prefab("DrillNet"));
+                GameObject drillNet = Prefab("DrillNet");
+                if (Optional("Fish_DrillNetBehavior") != null) Fill((MonoBehaviour)drillNet.AddComponent(Script("Fish_DrillNetBehavior")));
+                Set(drillBullet, "netPrefab", drillNet);
                 Fill((MonoBehaviour)drillBullet);
             }
             GameObject laser = Prefab("LaserBullet");
@@ -172,7 +175,12 @@ namespace Program.Tests.Fish
             if (laserBullet != null)
             {
                 Component laserBehavior = laser.AddComponent(laserBullet);
-                Set(laserBehavior, "netPerfab", net);
+                Set(laserBehavior, "netPerfab", LaserNet(net));
+                // its blank clip: the beam's net, then its end
+                var beam = new AnimationClip { name = "Laser", length = 1f };
+                beam.AddEvent(new AnimationEvent { functionName = "CreateNet", time = 0.3f });
+                beam.AddEvent(new AnimationEvent { functionName = "FireEnd", time = 1f });
+                laser.AddComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { animationClips = new[] { beam }, defaultState = "Laser" };
                 Fill((MonoBehaviour)laserBehavior);
             }
             GameObject boom = BoomPrefab(net);
@@ -230,7 +238,13 @@ namespace Program.Tests.Fish
             Controller = Fill((MonoBehaviour)root.AddComponent(Script("FishGameController")));
             Set(Controller, "pv", Pool);
             Set(Controller, "fv", Fill(Add(root, "Frame", "FrameView")));
-            Set(Controller, "ev", Fill(Add(root, "Error", "Fish_ErrorView")));
+            // the error view's message: a Text of its own
+            MonoBehaviour error = Add(root, "Error", "Fish_ErrorView");
+            var message = new GameObject("ErrorMessage");
+            message.transform.SetParent(error.transform, false);
+            message.AddComponent<Text>();
+            Set(error, "errorMessage", message);
+            Set(Controller, "ev", Fill(error));
             // the scene's references between its main scripts (the pool's game area, the background's pool...)
             MonoBehaviour[] main = Guns.Concat(Users).Concat(new[] { background, area, Pool, Manager, Controller, Bottom, side, impl }.Where(m => m != null)).ToArray();
             foreach (MonoBehaviour script in main)
@@ -582,6 +596,17 @@ namespace Program.Tests.Fish
             if (Has(behavior, "boomExpEffect")) Set(behavior, "boomExpEffect", blast);
             Fill((MonoBehaviour)behavior);
             return boom;
+        }
+
+        /// <summary>The laser's net: the beam, a long trigger from the bullet along its way (its up), collecting the fish it crosses.</summary>
+        GameObject LaserNet(GameObject net)
+        {
+            GameObject beam = Prefab("LaserNet");
+            var box = beam.GetComponent<BoxCollider2D>();
+            box.size = new Vector2(2f, 20f);
+            box.offset = new Vector2(0f, 10f);
+            Fill((MonoBehaviour)beam.AddComponent(net.GetComponent<MonoBehaviour>().GetType()));
+            return beam;
         }
 
         /// <summary>
