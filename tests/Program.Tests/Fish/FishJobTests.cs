@@ -31,7 +31,12 @@ namespace Program.Tests.Fish
         public void MicroFishEntersFiresPaysChangesGunAndItsLightningCatchesAFishItPicks() => Job("MinoDex.MicroFish", "microfish", "P803", 16, Lightning);
 
         [Fact]
-        public void BranoNexEntersFiresPaysChangesGunAndItsBombCrabExplodesWhereItDied() => Job("MinoDex.BranoNex", "branonex", "P804", 16, BombCrab);
+        public void BranoNexEntersFiresPaysChangesGunItsBombCrabExplodesWhereItDiedAndItsLightningCatchesAFishItPicks() => Job("MinoDex.BranoNex", "branonex", "P804", 16, (scene, gun) =>
+        {
+            BombCrab(scene, gun);
+            scene.UseWeapons(gun);
+            Lightning(scene, gun);
+        });
 
         [Fact]
         public void Fish9EntersFiresPaysChangesGunAndItsSlashBladeCutsFishTheDragCrosses() => Job("MinoDex.Fish9", "fish9", "P806", 16, Slash);

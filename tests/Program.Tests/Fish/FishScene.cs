@@ -75,6 +75,7 @@ namespace Program.Tests.Fish
             for (int i = 0; i < 4; i++)
             {
                 Guns[i] = Add(root, "Gun" + (i + 1), "GunView");
+                Guns[i].gameObject.AddComponent<Canvas>();   // the gun's UI, in whose scale the lightning's beam is sized
                 // the lightning's marks of the fish it picks: one a fish type, then the bosses' and the weapon fish's
                 if (Has(Guns[i], "gun03SelectedObj"))
                 {
