@@ -154,18 +154,19 @@ namespace Program.Tests.Fish
         {
             Type bomb = scene.Script("BombCrabBehavior");
             double credit = 0;
-            Vector3 crab = Vector3.zero;
+            // where each bomb crab swimming was last seen alive (a round's crab may still swim into the next's)
+            var crabs = new Dictionary<Component, Vector3>();
             scene.FireAt(gun, new[] { 203 }, () =>
             {
-                Component alive = Object.FindObjectsOfType(scene.Script("FishBehavior")).Cast<Component>().FirstOrDefault(f => Get<int>(f, "fishType") == 203 && f.transform.position.x < 1000f && f.GetComponent<Collider2D>().enabled);
-                if (alive != null) crab = alive.transform.position;
+                foreach (Component alive in Object.FindObjectsOfType(scene.Script("FishBehavior")).Cast<Component>().Where(f => Get<int>(f, "fishType") == 203 && f.transform.position.x < 1000f && f.GetComponent<Collider2D>().enabled))
+                    crabs[alive] = alive.transform.position;
                 credit = scene.Account.Balance;
                 return Object.FindObjectsOfType(bomb).Any(b => ((Component)b).gameObject.activeInHierarchy);
             }, 45000);
             var explosion = (MonoBehaviour)Object.FindObjectsOfType(bomb).Single(b => ((Component)b).gameObject.activeInHierarchy);
             Assert.Same(gun, Get<object>(explosion, "gv"));
             Assert.Equal(6, Get<int>(explosion, "thisGunType"));
-            Assert.True(Vector3.Distance(crab, explosion.transform.position) < 1f);
+            Assert.Contains(crabs.Values, crab => Vector3.Distance(crab, explosion.transform.position) < 1f);
             Assert.True(Get<bool>(gun, "_isControlLocked"));
             int rounds = scene.Account.Rounds.Count;
             scene.Run(() => !Get<bool>(gun, "_isControlLocked"), 10000);
