@@ -43,17 +43,19 @@ namespace Program.Tests.Global
                 Assert.Equal(new double[] { 2 * data.totalLines * data.betValue }, totals);
 
                 Click(bet.slotMachineRemoveBetButton);
-                Click(bet.slotMachineRemoveBetButton); // below the first: the room's top bet
-                Assert.Equal(10, data.lineBet); // the top of the player's line bets (the login's PLB)
-                Click(bet.slotMachineAddBetButton); // above the top: the first again
+                Click(bet.slotMachineRemoveBetButton); // the room's SM_BetManagerV2 stops at the first
                 Assert.Equal(1, data.lineBet);
+                for (int step = 0; step < 5; step++) Click(bet.slotMachineAddBetButton); // and at the top
+                Assert.Equal(10, data.lineBet); // the top of the player's line bets (the login's PLB)
+                Click(bet.slotMachineRemoveBetButton);
+                Assert.Equal(5, data.lineBet);
 
                 TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy);
                 Click(room.Play.slotMachineStartButton); // no change while the reels spin
                 TestKit.Pump(() => room.NoFault() && room.Spin.inSpinning);
                 Click(bet.slotMachineAddBetButton);
-                Assert.Equal(1, data.lineBet);
-                Assert.Equal(4, totals.Count);
+                Assert.Equal(5, data.lineBet);
+                Assert.Equal(7, totals.Count);
                 Assert.True(room.NoFault());
             }
             finally { SlotMachineEvent.OnTotalBetChange -= totals.Add; }

@@ -111,11 +111,11 @@ namespace Program.Tests.SlotCore
                 Child(option.transform, "TitleSpin").AddComponent<EasyFontTextMesh>();
                 return option;
             }).ToArray();
-            foreach (Type part in new[] { typeof(SM_ControlPanel), typeof(SM_FreeSpinManager), typeof(SM_SettingManager), typeof(SM_BetManager), typeof(ErrorMessageManager), typeof(LoadingIndicatorManager) })
+            foreach (Type part in new[] { typeof(SM_ControlPanel), typeof(SM_FreeSpinManager), typeof(SM_SettingManager), Finds(typeof(SM_BetManager), typeof(SM_BetManager)), typeof(ErrorMessageManager), typeof(LoadingIndicatorManager) })
                 Add(part);
             Add(Own(typeof(SM_FreeSpinControllerManager), typeof(SM_FreeSpinControllerManager)));
-            Add(Own(typeof(HelpManager), typeof(HelpManagerV1)));
-            Add(Own(typeof(PopUpManager), typeof(PopUpManagerV1)));
+            Add(Finds(typeof(HelpManager), typeof(HelpManagerV1)));
+            Add(Finds(typeof(PopUpManager), typeof(PopUpManagerV1)));
             var topBar = (SM_TopUIBarManager)Add(typeof(SM_TopUIBarManager));
             GameObject mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
             mask.AddComponent<tk2dUIItem>();
@@ -128,6 +128,10 @@ namespace Program.Tests.SlotCore
                     if (getter != null) getter.gameObject.AddComponent(part);
                     else Add(part);
                 }
+            for (var reaching = new Queue<Type>(own); reaching.Count > 0;) // the managers the room's own code, and theirs, reach through their instance (SM_JackpotManager.Instance)
+                foreach (Type manager in Bases(reaching.Dequeue()).SelectMany(Instances).Distinct().ToArray())
+                    if (manager.BaseType == typeof(MonoBehaviour) && manager.Assembly == room.Assembly && !manager.IsAbstract && scene.GetComponentInChildren(manager, true) == null)
+                        reaching.Enqueue(Add(manager).GetType());
 
             var wired = new HashSet<MonoBehaviour>();
             for (bool more = true; more;)
@@ -580,7 +584,7 @@ namespace Program.Tests.SlotCore
                 .Distinct().First(id => global::GameServer.RoomShape.Room(id) == room).ToString();
         }
 
-        /// <summary>The room's own class in the role (the most derived), else the most derived one that the code of its root and spin manager names, else the framework's.</summary>
+        /// <summary>The room's own class in the role (the most derived), else the most derived one that the code of its root, spin manager and play bar names, else the framework's.</summary>
         Type Own(Type role, Type framework)
         {
             foreach (IEnumerable<Type> source in new IEnumerable<Type>[] { own, named })
@@ -593,6 +597,30 @@ namespace Program.Tests.SlotCore
         }
 
         readonly HashSet<Type> named = new HashSet<Type>();
+
+        /// <summary>
+        /// The class in a framework part's role that the code finds, not a sibling: the room's own one, else the most derived that the
+        /// room's own classes or its play bar (its bases too) name or reach through its instance (PopUpManagerV2.GetInstance(),
+        /// FindObjectOfType&lt;SM_BetManagerV2&gt;()), else as Own.
+        /// </summary>
+        Type Finds(Type role, Type framework)
+        {
+            Type[] candidates = own.SelectMany(Direct).Concat(Named(Play.GetType())).Concat(Instances(Play.GetType())).Where(t => role.IsAssignableFrom(t) && !t.IsAbstract).Distinct().ToArray();
+            return own.Any(t => role.IsAssignableFrom(t) && !t.IsAbstract) ? Own(role, framework)
+                : candidates.FirstOrDefault(t => !candidates.Any(u => u != t && t.IsAssignableFrom(u))) ?? Own(role, framework);
+        }
+
+        /// <summary>The classes a class's own code (not its bases') names or reaches through their instance.</summary>
+        static IEnumerable<Type> Direct(Type type) => Code(type).Select(i => i.Operand).SelectMany(o => o is Type t ? new[] { t } : o is MethodInfo m && m.IsGenericMethod ? m.GetGenericArguments() : new Type[0]).Concat(Instances(type));
+
+        /// <summary>A class and its bases in the program.</summary>
+        static IEnumerable<Type> Bases(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType) yield return t;
+        }
+
+        /// <summary>The classes whose static instance (Instance, GetInstance()) a class's code reaches.</summary>
+        static IEnumerable<Type> Instances(Type type) => Code(type).Select(i => i.Operand).OfType<MethodInfo>().Where(m => m.IsStatic && (m.Name == "get_Instance" || m.Name == "GetInstance")).Select(m => m.DeclaringType);
 
         /// <summary>The classes that a class's code (its bases' too) names: its fields' types, the types it casts to and finds.</summary>
         static IEnumerable<Type> Named(Type type)
@@ -685,7 +713,8 @@ namespace Program.Tests.SlotCore
                 else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Items(ft.GetElementType(), Count(target, f), f, holder, depth));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                 else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && ft != typeof(RectTransform))
-                    f.SetValue(target, scene.GetComponentInChildren(ft, true) ?? (ft.IsAbstract ? null : Part(Holding(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), f), ft)));
+                    f.SetValue(target, (ft.Assembly == typeof(SlotMachineCore).Assembly || ft.Assembly == typeof(Component).Assembly ? scene.GetComponentInChildren(ft, true) : null) // a plug-in's part (a button, a text) its own
+                        ?? (ft.IsAbstract ? null : Part(Holding(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), f), ft)));
                 else if (depth < 4 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(IEnumerable).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     object inner = Activator.CreateInstance(ft);

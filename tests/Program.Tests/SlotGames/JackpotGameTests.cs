@@ -49,16 +49,9 @@ namespace Program.Tests.SlotGames
         /// <summary>
         /// Room 3600 (SlotRoom3600GoldFish on SlotMachineP037, 5 reels × 4 rows) on its Room3600SpinManager (a ReelSpinManagerV2),
         /// whose jackpot game (Room3600PickOneJackpotGame, a PickOneJackpotGame) is in the room's scene: the scene's help is the
-        /// HelpManagerV3 whose page the game opens, and the game's jackpot animation holds the win pop-up.
+        /// HelpManagerV3 whose page the game opens (the room scene's), and the game's jackpot animation holds the win pop-up.
         /// </summary>
-        static void Room3600(RoomScene scene)
-        {
-            HelpManager help = UnityEngine.Object.FindObjectOfType<HelpManager>(true);
-            GameObject helpObject = help.gameObject;
-            UnityEngine.Object.DestroyImmediate(help);
-            Scene.Fill(helpObject.AddComponent<HelpManagerV3>(), helpObject.transform, true, createObjects: true);
-            WinPopUp(((SlotRoom3600GoldFish)scene.Room).jackpotGame.jackpotAnimation);
-        }
+        static void Room3600(RoomScene scene) => WinPopUp(((SlotRoom3600GoldFish)scene.Room).jackpotGame.jackpotAnimation);
 
         static GameObject Kit(GameObject parent, string name, params System.Type[] components)
         {
