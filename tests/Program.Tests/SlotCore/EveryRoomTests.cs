@@ -27,6 +27,8 @@ namespace Program.Tests.SlotCore
             using (var room = new RoomScene(type))
             {
                 room.Open();
+                SM_BetManager.Instance.slotMachineAddBetButton.GetComponent<tk2dUIItem>().SimulateClick(); // the bet panel's +: the player's next line bet
+                Assert.Equal(room.Room.LineBetValues()[1], room.Spin.slotdata.lineBet);
                 int won = 0;
                 for (int spin = 0; spin < 3; spin++)
                 {
@@ -36,6 +38,7 @@ namespace Program.Tests.SlotCore
                     try { TestKit.Pump(() => room.NoFault() && room.Replies.Count > before && !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeInHierarchy, 20000); }
                     catch (Xunit.Sdk.XunitException) { room.NoFault(); Assert.Fail($"spin {spin}: replies {room.Replies.Count - before} spinning {room.Spin.inSpinning} checking {room.Spin.inChecking} start {room.Play.slotMachineStartButton.activeSelf} mode {room.Spin.currentMode}\n" + string.Join("\n", room.Log.Skip(room.Log.Count - 40))); }
                     JSONNode reply = room.Replies[room.Replies.Count - 1];
+                    Assert.Equal(room.Spin.slotdata.totalBet, reply["TotalBet"].AsLong); // played at the panel's bet
                     Assert.Equal(reply["TotalCoinsWin"].AsLong, room.Spin.slotdata.totalWin);
                     Assert.Equal(reply["TotalCoins"].AsDouble, AdaptiveGameManager.Instance.loginData.coinBalance);
                     int[] paid = new[] { reply["WinningLines"], reply["WinningSymbols"] }.SelectMany(wins => Enumerable.Range(0, wins.Count).Select(w => wins[w]["Symbol"].AsInt)).Append(1).ToArray(); // the paid symbols, and the wild

@@ -126,6 +126,7 @@ namespace Program.Tests.SlotCore
                 {
                     MonoBehaviour getter = scene.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Assembly == room.Assembly && GetsFromItself(c.GetType(), part));
                     if (getter != null) getter.gameObject.AddComponent(part);
+                    else if (GetsFromItself(room, part, "GetComponentInChildren")) Child(Root.transform, part.Name).AddComponent(part); // under the root that looks for it in its children (its ICustomBigWin)
                     else Add(part);
                 }
             for (var reaching = new Queue<Type>(own); reaching.Count > 0;) // the managers the room's own code, and theirs, reach through their instance (SM_JackpotManager.Instance)
@@ -338,7 +339,7 @@ namespace Program.Tests.SlotCore
 
         /// <summary>The component a GetComponent (InChildren, InParent) gets.</summary>
         static Type Got(object operand) =>
-            operand is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got && typeof(Component).IsAssignableFrom(got) && !typeof(Transform).IsAssignableFrom(got) ? got : null;
+            operand is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got && (typeof(Component).IsAssignableFrom(got) || got.IsInterface) && !typeof(Transform).IsAssignableFrom(got) ? got : null;
 
         /// <summary>The object a call at i is made on, read back over its arguments: the field holding it (F, F[i]), Self, Found (a Find or GetChild), else null.</summary>
         static object Receiver((OpCode Op, object Operand)[] ins, int i)
@@ -386,8 +387,15 @@ namespace Program.Tests.SlotCore
         {
             if (gets.TryGetValue(field, out var types))
                 foreach (Type t in types)
-                    if (!t.IsAbstract && go.GetComponent(t) == null && (t.Assembly != typeof(SlotMachineCore).Assembly || scene.GetComponentInChildren(t, true) == null)) go.AddComponent(t);
+                    if ((t.IsInterface ? Implementation(t) : t) is Type part && !part.IsAbstract && go.GetComponent(t) == null && (t.Assembly != typeof(SlotMachineCore).Assembly || scene.GetComponentInChildren(t, true) == null)) go.AddComponent(part);
             return go;
+        }
+
+        /// <summary>The program's one MonoBehaviour that implements the interface and names no room (CustomBigWinV2 for ICustomBigWin), else null.</summary>
+        static Type Implementation(Type contract)
+        {
+            Type[] framework = typeof(SlotMachineCore).Assembly.GetTypes().Where(t => contract.IsAssignableFrom(t) && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.Name.Any(char.IsDigit)).ToArray();
+            return framework.Length == 1 ? framework[0] : null;
         }
 
         static readonly Dictionary<Type, (OpCode Op, object Operand)[]> code = new Dictionary<Type, (OpCode, object)[]>();
@@ -635,24 +643,28 @@ namespace Program.Tests.SlotCore
             }
         }
 
-        /// <summary>True when the class's code gets the component from its own object (GetComponent&lt;T&gt;() on itself).</summary>
-        static bool GetsFromItself(Type type, Type component)
+        /// <summary>True when the class's code gets the component from its own object (GetComponent&lt;T&gt;() on itself), or one it is from its children (get: GetComponentInChildren).</summary>
+        static bool GetsFromItself(Type type, Type component, string get = "GetComponent")
         {
             for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
             {
                 var ins = Code(t);
                 for (int j = 0; j + 1 < ins.Length; j++)
-                    if (ins[j].Op == OpCodes.Ldarg_0 && ins[j + 1].Operand is MethodInfo get && get.IsGenericMethod && get.Name == "GetComponent" && get.GetGenericArguments()[0] == component) return true;
+                    if (ins[j].Op == OpCodes.Ldarg_0 && ins[j + 1].Operand is MethodInfo m && m.IsGenericMethod && m.Name == get && (get == "GetComponent" ? m.GetGenericArguments()[0] == component : m.GetGenericArguments()[0].IsAssignableFrom(component))) return true;
             }
             return false;
         }
 
-        /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in; waits until it is ready to play.</summary>
+        /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in; waits until it tells it is ready to play.</summary>
         public void Open()
         {
+            bool ready = false; // the room tells it is ready (room 6300 after its opening), its bet panel then set up
+            ValbeTia.SlotMachine.Controller.SlotMachineEvent.OnSlotMachineReady Ready = core => ready = true;
+            ValbeTia.SlotMachine.Controller.SlotMachineEvent.OnSlotMachineReadyEvent += Ready;
             scene.gameObject.SetActive(true);
-            try { TestKit.Pump(() => NoFault() && Spin.slotdata.totalLines > 0 && !Spin.inChecking, 20000); }
-            catch (Xunit.Sdk.XunitException) { NoFault(); Xunit.Assert.Fail($"open: lines {Spin.slotdata.totalLines} checking {Spin.inChecking} mode {Spin.currentMode}"); }
+            try { TestKit.Pump(() => NoFault() && ready && Spin.slotdata.totalLines > 0 && !Spin.inChecking, 20000); }
+            catch (Xunit.Sdk.XunitException) { NoFault(); Xunit.Assert.Fail($"open: ready {ready} lines {Spin.slotdata.totalLines} checking {Spin.inChecking} mode {Spin.currentMode}"); }
+            finally { ValbeTia.SlotMachine.Controller.SlotMachineEvent.OnSlotMachineReadyEvent -= Ready; }
         }
 
         /// <summary>True while no script has thrown; the first fault fails the test with its trace.</summary>

@@ -26,9 +26,9 @@ namespace Program.Tests.SlotGames
                 long won = (long)spin["TotalCoinsWin"], bet = (long)spin["TotalBet"];
                 return (int)spin["CurrentMode"] == 0 && spin["Jackpot"] == null && won > 0 && (won > 20 * bet ? 20 : won >= 8 * bet ? 8 : 0) == times;
             }));
-            var bigWin = UnityEngine.Object.FindObjectOfType<CustomBigWinRoom2400>(true); // the room's big win, on the object its bigWinContent names, as the room's prefab links them
-            TestKit.Set(room.Room, "bigWinContent", bigWin.gameObject);
             room.Open();
+            var bigWin = (MonoBehaviour)TestKit.Get<GameObject>(room.Room, "bigWinContent").GetComponent<ICustomBigWin>(); // the room's big win, as it shows it
+            Assert.IsType<CustomBigWinRoom2400>(bigWin);
             GameObject content = TestKit.Get<GameObject>(bigWin, "bigWinContent");
             tk2dTextMesh amount = TestKit.Get<GameObject>(bigWin, "textBigWinAmount").GetComponent<tk2dTextMesh>();
 
