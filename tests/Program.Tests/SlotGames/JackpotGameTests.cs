@@ -25,16 +25,32 @@ namespace Program.Tests.SlotGames
             var featured = ((FrozenReelSpinManager)scene.Spin).featureIcon.GetComponent<tk2dSpriteAnimator>(); // the jackpot symbol's clips
             featured.Library = RoomScene.Child(scene.Root.transform, "JackpotSymbolClips").AddComponent<tk2dSpriteAnimation>();
             featured.Library.clips = new[] { "5", "5-Animate" }.Select(name => new tk2dSpriteAnimationClip { name = name, frames = new tk2dSpriteAnimationFrame[30], wrapMode = tk2dSpriteAnimationClip.WrapMode.Once }).ToArray();
-            UnityEngine.Object.FindObjectOfType<SM_AudioManager>(true).customJackpotSound = Enumerable.Range(0, 4).Select(i => AudioClip.Create("jackpot" + i, 4410, 1, 44100, false)).ToArray(); // a sound each jackpot
-            GameObject prefabs = RoomScene.Child(scene.Root.transform, "Prefabs"); // assets, not in the scene
-            prefabs.SetActive(false);
-            GameObject prefab = RoomScene.Child(prefabs.transform, "JackpotGame");
-            var game = prefab.AddComponent<Room400FlipThreeJackpotGame>();
-            Scene.Fill(game, prefab.transform, true, createObjects: true);
+            var game = Prefab<Room400FlipThreeJackpotGame>(scene);
             TestKit.Set(game, "selectionObjects", Enumerable.Range(0, 12).Select(i => Kit(game.jackpotGame, "IceBlock" + i, typeof(tk2dSprite), typeof(tk2dUIItem))).ToArray());
             TestKit.Set(game, "statusProgressObjects", Enumerable.Range(0, 12).Select(i => Kit(game.jackpotGame, "Medal" + i, typeof(tk2dSprite))).ToArray());
             WinPopUp(game.jackpotAnimation);
-            ((SlotRoom400YetiXmas)scene.Room).jackpotGamePrefab = prefab;
+            ((SlotRoom400YetiXmas)scene.Room).jackpotGamePrefab = game.gameObject;
+        }
+
+        /// <summary>The room's jackpot prefab (an asset, not in the scene) holding the part, filled; a sound each jackpot on the audio manager.</summary>
+        static T Prefab<T>(RoomScene scene) where T : MonoBehaviour
+        {
+            UnityEngine.Object.FindObjectOfType<SM_AudioManager>(true).customJackpotSound = Enumerable.Range(0, 4).Select(i => AudioClip.Create("jackpot" + i, 4410, 1, 44100, false)).ToArray();
+            GameObject prefabs = RoomScene.Child(scene.Root.transform, "Prefabs");
+            prefabs.SetActive(false);
+            var part = RoomScene.Child(prefabs.transform, typeof(T).Name).AddComponent<T>();
+            Scene.Fill(part, part.transform, true, createObjects: true);
+            return part;
+        }
+
+        /// <summary>Room 500 (SlotRoom500UltimateZeus on GodzillaReelSpinManager), which instantiates its jackpot win animation (JackpotWinAnimationZeus) from its prefab.</summary>
+        static void Room500(RoomScene scene)
+        {
+            var animation = Prefab<JackpotWinAnimationZeus>(scene);
+            animation.jackpotAmountTxt.AddComponent<EasyFontTextMesh>(); // its texts and sprites
+            foreach (GameObject sprite in new[] { animation.jackpotWinTxt, animation.jackpotTitle }) if (sprite.GetComponent<tk2dSprite>() == null) sprite.AddComponent<tk2dSprite>();
+            TestKit.Set(TestKit.Get<object>(animation, "burstSprite"), "prefabGemObject", Enumerable.Range(0, 2).Select(i => Kit(animation.transform.parent.gameObject, "Gem" + i, typeof(ConstantForce))).ToArray()); // the gems it bursts, two kinds
+            ((SlotRoom500UltimateZeus)scene.Room).jackpotGamePrefab = animation.gameObject;
         }
 
         /// <summary>The jackpot win pop-up on the game's jackpot animation: its texts, titles and collect button.</summary>
@@ -61,12 +77,10 @@ namespace Program.Tests.SlotGames
         }
 
         /// <summary>
-        /// The room's play bar spins; the stand-in answers with a jackpot; the room's jackpot game starts (the one its jackpotGame
-        /// holds, dealt the server's jackpot); the player's picks (pick: on the game and the server's type) end on the server's
-        /// jackpot; the win pop-up shows its title and, collected, the whole amount; the game hands back to the slot with the win
-        /// and the balance the server's; the next spin is a normal one, with its reels.
+        /// The room's play bar spins; the stand-in answers with a jackpot; the room plays its jackpot (play) until it hands back to
+        /// the slot; the win shown (the lines and the jackpot) and the balance are the server's; the next spin is a normal one, with its reels.
         /// </summary>
-        static void PlayJackpot(Type roomType, Action<RoomScene> setup, Action<JackpotGameManager, int> pick)
+        static void PlayJackpot(Type roomType, Action<RoomScene> setup, Action<RoomScene, JSONNode> play)
         {
             using (var room = new RoomScene(roomType, SlotCore.ClassicSpinTests.Seed(roomType, spin => spin["Jackpot"] != null))) // the first spin draws five wilds on a line
             {
@@ -75,22 +89,11 @@ namespace Program.Tests.SlotGames
 
                 TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
                 room.Play.slotMachineStartButton.GetComponent<tk2dUIItem>().SimulateClick();
-                JackpotGameManager game = null;
-                TestKit.Pump(() => room.NoFault() && (game = TestKit.Get<JackpotGameManager>(room.Room, "jackpotGame")) != null && TestKit.Get<int>(game, "jackpotType") != -1 && game.jackpotGame.activeSelf, 30000); // dealt the server's jackpot
+                TestKit.Pump(() => room.NoFault() && room.Replies.Count == 1, 20000);
                 JSONNode reply = room.Replies.Single();
-                int type = reply["Jackpot"]["Type"].AsInt;
-                long amount = reply["Jackpot"]["Amount"].AsLong;
                 Assert.Equal(0, reply["CurrentMode"].AsInt); // the jackpot is the spin's: no jackpot mode follows
+                play(room, reply);
 
-                var win = game.jackpotAnimation.GetComponent<JackpotWinningPopUpAnimation>();
-                pick(game, type);
-                TestKit.Pump(() => room.NoFault() && win.gameObject.activeSelf, 10000);
-                Assert.True(new[] { win.jackpotTitle_grand, win.jackpotTitle_major, win.jackpotTitle_minor, win.jackpotTitle_mini }[type].activeSelf);
-
-                TestKit.Pump(() => room.NoFault() && win.closeButtonObject.activeSelf, 20000); // the collect button shows while the amount counts up
-                win.closeButtonObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
-                Assert.Equal(amount.ToString("###,###,###,##0"), win.jackpotAmountTxt.GetComponent<tk2dTextMesh>().text); // collected: the whole amount at once
-                TestKit.Pump(() => room.NoFault() && !win.gameObject.activeSelf && !game.jackpotGame.activeSelf, 20000); // the game hands back to the slot
                 var topBar = SM_TopUIBarManager.Instance;
                 Assert.Equal(reply["TotalCoinsWin"].AsLong.ToString("###,###,###,##0"), room.Play.controlPanel.textTotalWin.GetComponent<EasyFontTextMesh>().Text); // the lines and the jackpot
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance.ToString(), topBar.textTotalBalance.GetComponent<EasyFontTextMesh>().Text);
@@ -104,9 +107,39 @@ namespace Program.Tests.SlotGames
             }
         }
 
+        /// <summary>
+        /// The room's jackpot game (the one its jackpotGame holds) starts, dealt the server's jackpot; the player's picks (pick: on the
+        /// game and the server's type) end on it; the win pop-up shows its title and, collected, the whole amount; the game hands back.
+        /// </summary>
+        static Action<RoomScene, JSONNode> Picks(Action<JackpotGameManager, int> pick) => (room, reply) =>
+        {
+            JackpotGameManager game = null;
+            TestKit.Pump(() => room.NoFault() && (game = TestKit.Get<JackpotGameManager>(room.Room, "jackpotGame")) != null && TestKit.Get<int>(game, "jackpotType") != -1 && game.jackpotGame.activeSelf, 30000); // dealt the server's jackpot
+            int type = reply["Jackpot"]["Type"].AsInt;
+            var win = game.jackpotAnimation.GetComponent<JackpotWinningPopUpAnimation>();
+            pick(game, type);
+            TestKit.Pump(() => room.NoFault() && win.gameObject.activeSelf, 10000);
+            Assert.True(new[] { win.jackpotTitle_grand, win.jackpotTitle_major, win.jackpotTitle_minor, win.jackpotTitle_mini }[type].activeSelf);
+
+            TestKit.Pump(() => room.NoFault() && win.closeButtonObject.activeSelf, 20000); // the collect button shows while the amount counts up
+            win.closeButtonObject.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            Assert.Equal(reply["Jackpot"]["Amount"].AsLong.ToString("###,###,###,##0"), win.jackpotAmountTxt.GetComponent<tk2dTextMesh>().text); // collected: the whole amount at once
+            TestKit.Pump(() => room.NoFault() && !win.gameObject.activeSelf && !game.jackpotGame.activeSelf, 20000); // the game hands back to the slot
+        };
+
+        [Fact]
+        public void OnGodzillaReelSpinManagerTheSpinsJackpotCountsUpInItsWinAnimationAndTheWinShownKeepsIt() =>
+            PlayJackpot(typeof(SlotRoom500UltimateZeus), Room500, (room, reply) => // room 500 instantiates its jackpot win animation from its prefab
+            {
+                JackpotWinAnimationZeus shown = null;
+                TestKit.Pump(() => room.NoFault() && (shown = UnityEngine.Object.FindObjectsOfType<JackpotWinAnimationZeus>().FirstOrDefault(a => a.jackpotAnimationPanel.activeSelf)) != null, 30000);
+                TestKit.Pump(() => room.NoFault() && shown.jackpotAmountTxt.GetComponent<EasyFontTextMesh>().Text == reply["Jackpot"]["Amount"].AsLong.ToString("###,###,###,##0"), 60000); // counted up to the server's jackpot
+                TestKit.Pump(() => room.NoFault() && !shown.jackpotAnimationPanel.activeSelf && !room.Spin.inChecking, 30000); // it hands back to the slot
+            });
+
         [Fact]
         public void AJackpotSpinStartsTheRoomsJackpotGameWhosePicksMakeTheServersJackpotShownAndPaidAndTheNextSpinIsNormal() =>
-            PlayJackpot(typeof(SlotRoom400YetiXmas), Room400, (game, type) => // room 400 instantiates its flip-three game from its prefab
+            PlayJackpot(typeof(SlotRoom400YetiXmas), Room400, Picks((game, type) => // room 400 instantiates its flip-three game from its prefab
             {
                 var blocks = TestKit.Get<GameObject[]>(game, "selectionObjects");
                 var medals = TestKit.Get<GameObject[]>(game, "statusProgressObjects");
@@ -120,17 +153,17 @@ namespace Program.Tests.SlotGames
                 int Filled(int medalType) => Enumerable.Range(medalType * 3, 3).Count(i => medals[i].activeSelf);
                 Assert.Equal(3, Filled(type)); // the server's jackpot filled its three medals, no other type did
                 Assert.All(Enumerable.Range(0, 4).Where(t => t != type), t => Assert.True(Filled(t) < 3));
-            });
+            }));
 
         [Fact]
         public void OnReelSpinManagerV2TheSpinsJackpotStartsThePickOneGameWhosePickShowsTheServersJackpotShownAndPaid() =>
-            PlayJackpot(typeof(SlotRoom3600GoldFish), Room3600, (game, type) => // room 3600's pick-one game is in its scene
+            PlayJackpot(typeof(SlotRoom3600GoldFish), Room3600, Picks((game, type) => // room 3600's pick-one game is in its scene
             {
                 var pickOne = (Room3600PickOneJackpotGame)game;
                 pickOne.selectionHolder[0].transform.GetChild(0).GetComponent<UnityEngine.UI.Button>().onClick.Invoke(); // the player picks a fish
                 PickOneJackpotGame.CollectableSprite shown = pickOne.englishCollectableSprite;
                 Assert.Same(new[] { shown.grandSprite, shown.majorSprite, shown.minorSprite, shown.miniSprite }[type], pickOne.categeoryObj.GetComponent<UnityEngine.UI.Image>().sprite); // the server's jackpot
                 TestKit.Pump(() => pickOne.PopupObj.activeSelf, 10000); // the jackpot complete pop-up
-            });
+            }));
     }
 }

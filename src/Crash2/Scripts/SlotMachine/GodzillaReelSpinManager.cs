@@ -305,6 +305,15 @@ namespace ValbeTia.SlotMachine
 			slotData.totalWin = totalWin;
 		}
 
+		protected override void OnFinishPlayWinLineAnimation()
+		{
+			base.OnFinishPlayWinLineAnimation();
+			if (jackpotType != -1 && slotdata.jackpotAmount > 0) // after the jackpot's animation, the win shown holds it, as FrozenReelSpinManager's does
+			{
+				base.DispatchUpdateDisplayEvent();
+			}
+		}
+
 		protected override IEnumerator OnReelStopped(SpinManager.Type spinType)
 		{
 			ResetTotalWin();
