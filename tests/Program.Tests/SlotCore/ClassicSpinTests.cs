@@ -63,22 +63,25 @@ namespace Program.Tests.SlotCore
             }
         }
 
-        [Fact]
-        public void MaxBetTakesTheTopPersonalLineBetFromWhichMinusStepsDownAndAnAutoSpinRunsOnByItselfUntilStopped()
+        [Theory]
+        [InlineData(typeof(SlotRoom201LuckyAngler))] // the play bar and SM_BetManager
+        [InlineData(typeof(SlotRoom3500Mulan))]      // PlayControllerManagerV3's and SM_BetManagerV2
+        public void MaxBetTakesTheTopPersonalLineBetFromWhichMinusStepsDownAndAnAutoSpinRunsOnByItselfUntilStopped(Type roomType)
         {
-            using (var room = new RoomScene(typeof(SlotRoom201LuckyAngler)))
+            using (var room = new RoomScene(roomType))
             {
                 room.Open();
                 Assert.Equal(new[] { 1, 2, 3, 5, 10 }, room.Room.LineBetValues()); // the player's limit from the login
                 var bet = SM_BetManager.Instance;
+                long lines = room.Spin.slotdata.totalLines;
 
                 Press(room.Play.slotMachineMaxButton);
-                Assert.Equal(250, room.Spin.slotdata.totalBet);
-                Assert.Equal("250", room.Play.controlPanel.textTotalBet.GetComponent<EasyFontTextMesh>().Text);
+                Assert.Equal(10 * lines, room.Spin.slotdata.totalBet);
+                Assert.Equal((10 * lines).ToString("###,###,###,##0"), room.Play.controlPanel.textTotalBet.GetComponent<EasyFontTextMesh>().Text);
                 Press(bet.slotMachineRemoveBetButton); // − from the top bet: the one below it
                 Assert.Equal(5, room.Spin.slotdata.lineBet);
                 Assert.Equal("5", bet.textBet.GetComponent<EasyFontTextMesh>().Text);
-                Assert.Equal(125, room.Spin.slotdata.totalBet);
+                Assert.Equal(5 * lines, room.Spin.slotdata.totalBet);
 
                 Press(room.Play.slotMachineAutoStartButton);
                 Assert.True(room.Play.autoSpinOptions[0].activeSelf);
@@ -93,7 +96,7 @@ namespace Program.Tests.SlotCore
                 EngineLoop.Run(600);
 
                 Assert.Equal(3, room.Replies.Count);
-                Assert.All(room.Server.Accounts.Login(room.Player).Rounds, round => Assert.Equal(125, round[0]));
+                Assert.All(room.Server.Accounts.Login(room.Player).Rounds, round => Assert.Equal(5 * lines, round[0]));
                 Assert.Equal(3, room.Server.Accounts.Login(room.Player).Rounds.Count);
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
             }

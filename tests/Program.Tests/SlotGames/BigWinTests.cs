@@ -13,22 +13,21 @@ namespace Program.Tests.SlotGames
     {
         static void Press(GameObject button) => button.GetComponent<tk2dUIItem>().SimulateClick();
 
-        /// <summary>Room 2400's big win (CustomBigWinRoom2400, the room's bigWinContent) after a spin whose win is that many times the total bet or more (its seed).</summary>
+        /// <summary>The room's big win (room 2400's CustomBigWinRoom2400 on its bigWinContent, room 3500's under its root) after a spin whose win is that many times the total bet or more (its seed).</summary>
         [Theory]
-        [InlineData(0, 0f)]     // under 8 × the total bet: no big win
-        [InlineData(8, 12.2f)]  // 8 × to 20 ×: the big win counts for 12 s and closes by itself
-        [InlineData(20, 24.2f)] // over 20 ×: a mega win, 24 s; collect shows the whole win at once
-        public void TheBigWinCountsUpToTheWinAndCloses(int times, float countSeconds)
+        [InlineData(typeof(SlotRoom2400Leopard), 0, 0f)]     // under 8 × the total bet: no big win
+        [InlineData(typeof(SlotRoom2400Leopard), 8, 12.2f)]  // 8 × to 20 ×: the big win counts for 12 s and closes by itself
+        [InlineData(typeof(SlotRoom2400Leopard), 20, 24.2f)] // over 20 ×: a mega win, 24 s; collect shows the whole win at once
+        [InlineData(typeof(SlotRoom3500Mulan), 8, 12.2f)]    // room 3500's CustomBigWinRoom3500, which its root finds in its children
+        public void TheBigWinCountsUpToTheWinAndCloses(Type roomType, int times, float countSeconds)
         {
-            Type room2400 = typeof(SlotRoom2400Leopard);
-            using var room = new RoomScene(room2400, ClassicSpinTests.Seed(room2400, spin =>
+            using var room = new RoomScene(roomType, ClassicSpinTests.Seed(roomType, spin =>
             {
                 long won = (long)spin["TotalCoinsWin"], bet = (long)spin["TotalBet"];
                 return (int)spin["CurrentMode"] == 0 && spin["Jackpot"] == null && won > 0 && (won > 20 * bet ? 20 : won >= 8 * bet ? 8 : 0) == times;
             }));
             room.Open();
-            var bigWin = (MonoBehaviour)TestKit.Get<GameObject>(room.Room, "bigWinContent").GetComponent<ICustomBigWin>(); // the room's big win, as it shows it
-            Assert.IsType<CustomBigWinRoom2400>(bigWin);
+            var bigWin = (MonoBehaviour)room.Root.GetComponentInChildren<ICustomBigWin>(true); // the room's big win (room 2400's, on its bigWinContent)
             GameObject content = TestKit.Get<GameObject>(bigWin, "bigWinContent");
             tk2dTextMesh amount = TestKit.Get<GameObject>(bigWin, "textBigWinAmount").GetComponent<tk2dTextMesh>();
 
