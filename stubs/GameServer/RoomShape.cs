@@ -19,6 +19,8 @@ namespace GameServer
         public int[][] Lines = SlotService.Lines;
         /// <summary>A room of one line (TotalLines) whose spin manager reads its wins as winning symbols (WinningSymbols, each way's rows) pays ways.</summary>
         public bool Ways;
+        /// <summary>A classic room (its root found among the client's classes), not another client's slot.</summary>
+        public bool Classic;
 
         static readonly Dictionary<int, RoomShape> shapes = new Dictionary<int, RoomShape>();
 
@@ -31,6 +33,7 @@ namespace GameServer
                 Type room = slotId > 0 ? Room(slotId) : null;
                 if (room != null) // the room's own definition, which needs nothing of the scene
                 {
+                    shape.Classic = true;
                     var machine = (SlotMachineCore)RuntimeHelpers.GetUninitializedObject(room);
                     shape.Reels = machine.Cols();
                     shape.Rows = machine.Rows();

@@ -134,8 +134,8 @@ namespace GameServer
             {
                 play.Mode = Normal;
                 play.FreeSpinsDone = play.FreeSpinsTotal = 0;
-                reply["CurrentMode"] = Normal; // the state after the last one: no free spins
-                reply["CurrentFreeSpins"] = reply["TotalFreeSpins"] = 0;
+                reply["CurrentMode"] = Normal;
+                if (play.Shape.Classic) reply["CurrentFreeSpins"] = reply["TotalFreeSpins"] = 0; // a classic room reads the state after the last one (no free spins); another client's slot counts total − current + 1 = 0 left
             }
             return reply;
         }

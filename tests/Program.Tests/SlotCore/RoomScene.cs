@@ -116,10 +116,12 @@ namespace Program.Tests.SlotCore
             Add(Own(typeof(SM_FreeSpinControllerManager), typeof(SM_FreeSpinControllerManager)));
             Add(Finds(typeof(HelpManager), typeof(HelpManagerV1)));
             Add(Finds(typeof(PopUpManager), typeof(PopUpManagerV1)));
-            var topBar = (SM_TopUIBarManager)Add(typeof(SM_TopUIBarManager));
-            GameObject mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
+            Add(typeof(SM_TopUIBarManager));
+            GameObject prefabs = new GameObject("Prefabs"); // assets, not in the scene
+            prefabs.SetActive(false);
+            GameObject mask = Child(prefabs.transform, "TransparentMask"); // the Resources prefab the top bar loads
             mask.AddComponent<tk2dUIItem>();
-            TestKit.Set(topBar, "goTransparentMask", mask);
+            Resources.Register("TransparentMask", mask);
             foreach (Type part in own) // the rest of the room's own objects, on the object of a part that gets it from itself
                 if (typeof(MonoBehaviour).IsAssignableFrom(part) && !part.IsAbstract && !part.ContainsGenericParameters && scene.GetComponentInChildren(part, true) == null
                     && !typeof(SlotMachineCore).IsAssignableFrom(part) && !typeof(SpinManager).IsAssignableFrom(part) && !typeof(BaseReelManager).IsAssignableFrom(part) && !typeof(SlotIconManager).IsAssignableFrom(part))
@@ -674,7 +676,11 @@ namespace Program.Tests.SlotCore
             return true;
         }
 
-        public void Dispose() => Server.Stop();
+        public void Dispose()
+        {
+            Resources.Unregister("TransparentMask");
+            Server.Stop();
+        }
 
         Component Add(Type type) => Child(scene, type.Name).AddComponent(type);
 
