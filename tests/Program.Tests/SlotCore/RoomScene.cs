@@ -111,23 +111,30 @@ namespace Program.Tests.SlotCore
                 Child(option.transform, "TitleSpin").AddComponent<EasyFontTextMesh>();
                 return option;
             }).ToArray();
-            foreach (Type part in new[] { typeof(SM_ControlPanel), typeof(SM_FreeSpinManager), typeof(SM_SettingManager), typeof(SM_BetManager), typeof(ErrorMessageManager), typeof(LoadingIndicatorManager) })
+            foreach (Type part in new[] { typeof(SM_ControlPanel), typeof(SM_FreeSpinManager), typeof(SM_SettingManager), Finds(typeof(SM_BetManager), typeof(SM_BetManager)), typeof(ErrorMessageManager), typeof(LoadingIndicatorManager) })
                 Add(part);
             Add(Own(typeof(SM_FreeSpinControllerManager), typeof(SM_FreeSpinControllerManager)));
-            Add(Own(typeof(HelpManager), typeof(HelpManagerV1)));
-            Add(Own(typeof(PopUpManager), typeof(PopUpManagerV1)));
-            var topBar = (SM_TopUIBarManager)Add(typeof(SM_TopUIBarManager));
-            GameObject mask = Child(topBar.transform, "TransparentMask"); // the Resources prefab the top bar loads
+            Add(Finds(typeof(HelpManager), typeof(HelpManagerV1)));
+            Add(Finds(typeof(PopUpManager), typeof(PopUpManagerV1)));
+            Add(typeof(SM_TopUIBarManager));
+            GameObject prefabs = new GameObject("Prefabs"); // assets, not in the scene
+            prefabs.SetActive(false);
+            GameObject mask = Child(prefabs.transform, "TransparentMask"); // the Resources prefab the top bar loads
             mask.AddComponent<tk2dUIItem>();
-            TestKit.Set(topBar, "goTransparentMask", mask);
+            Resources.Register("TransparentMask", mask);
             foreach (Type part in own) // the rest of the room's own objects, on the object of a part that gets it from itself
                 if (typeof(MonoBehaviour).IsAssignableFrom(part) && !part.IsAbstract && !part.ContainsGenericParameters && scene.GetComponentInChildren(part, true) == null
                     && !typeof(SlotMachineCore).IsAssignableFrom(part) && !typeof(SpinManager).IsAssignableFrom(part) && !typeof(BaseReelManager).IsAssignableFrom(part) && !typeof(SlotIconManager).IsAssignableFrom(part))
                 {
                     MonoBehaviour getter = scene.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Assembly == room.Assembly && GetsFromItself(c.GetType(), part));
                     if (getter != null) getter.gameObject.AddComponent(part);
+                    else if (GetsFromItself(room, part, "GetComponentInChildren")) Child(Root.transform, part.Name).AddComponent(part); // under the root that looks for it in its children (its ICustomBigWin)
                     else Add(part);
                 }
+            for (var reaching = new Queue<Type>(own); reaching.Count > 0;) // the managers the room's own code, and theirs, reach through their instance (SM_JackpotManager.Instance)
+                foreach (Type manager in Bases(reaching.Dequeue()).SelectMany(Instances).Distinct().ToArray())
+                    if (manager.BaseType == typeof(MonoBehaviour) && manager.Assembly == room.Assembly && !manager.IsAbstract && scene.GetComponentInChildren(manager, true) == null)
+                        reaching.Enqueue(Add(manager).GetType());
 
             var wired = new HashSet<MonoBehaviour>();
             for (bool more = true; more;)
@@ -334,7 +341,7 @@ namespace Program.Tests.SlotCore
 
         /// <summary>The component a GetComponent (InChildren, InParent) gets.</summary>
         static Type Got(object operand) =>
-            operand is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got && typeof(Component).IsAssignableFrom(got) && !typeof(Transform).IsAssignableFrom(got) ? got : null;
+            operand is MethodInfo get && get.IsGenericMethod && get.Name.StartsWith("GetComponent") && get.GetGenericArguments()[0] is Type got && (typeof(Component).IsAssignableFrom(got) || got.IsInterface) && !typeof(Transform).IsAssignableFrom(got) ? got : null;
 
         /// <summary>The object a call at i is made on, read back over its arguments: the field holding it (F, F[i]), Self, Found (a Find or GetChild), else null.</summary>
         static object Receiver((OpCode Op, object Operand)[] ins, int i)
@@ -382,8 +389,15 @@ namespace Program.Tests.SlotCore
         {
             if (gets.TryGetValue(field, out var types))
                 foreach (Type t in types)
-                    if (!t.IsAbstract && go.GetComponent(t) == null && (t.Assembly != typeof(SlotMachineCore).Assembly || scene.GetComponentInChildren(t, true) == null)) go.AddComponent(t);
+                    if ((t.IsInterface ? Implementation(t) : t) is Type part && !part.IsAbstract && go.GetComponent(t) == null && (t.Assembly != typeof(SlotMachineCore).Assembly || scene.GetComponentInChildren(t, true) == null)) go.AddComponent(part);
             return go;
+        }
+
+        /// <summary>The program's one MonoBehaviour that implements the interface and names no room (CustomBigWinV2 for ICustomBigWin), else null.</summary>
+        static Type Implementation(Type contract)
+        {
+            Type[] framework = typeof(SlotMachineCore).Assembly.GetTypes().Where(t => contract.IsAssignableFrom(t) && typeof(MonoBehaviour).IsAssignableFrom(t) && !t.IsAbstract && !t.Name.Any(char.IsDigit)).ToArray();
+            return framework.Length == 1 ? framework[0] : null;
         }
 
         static readonly Dictionary<Type, (OpCode Op, object Operand)[]> code = new Dictionary<Type, (OpCode, object)[]>();
@@ -580,7 +594,7 @@ namespace Program.Tests.SlotCore
                 .Distinct().First(id => global::GameServer.RoomShape.Room(id) == room).ToString();
         }
 
-        /// <summary>The room's own class in the role (the most derived), else the most derived one that the code of its root and spin manager names, else the framework's.</summary>
+        /// <summary>The room's own class in the role (the most derived), else the most derived one that the code of its root, spin manager and play bar names, else the framework's.</summary>
         Type Own(Type role, Type framework)
         {
             foreach (IEnumerable<Type> source in new IEnumerable<Type>[] { own, named })
@@ -593,6 +607,30 @@ namespace Program.Tests.SlotCore
         }
 
         readonly HashSet<Type> named = new HashSet<Type>();
+
+        /// <summary>
+        /// The class in a framework part's role that the code finds, not a sibling: the room's own one, else the most derived that the
+        /// room's own classes or its play bar (its bases too) name or reach through its instance (PopUpManagerV2.GetInstance(),
+        /// FindObjectOfType&lt;SM_BetManagerV2&gt;()), else as Own.
+        /// </summary>
+        Type Finds(Type role, Type framework)
+        {
+            Type[] candidates = own.SelectMany(Direct).Concat(Named(Play.GetType())).Concat(Instances(Play.GetType())).Where(t => role.IsAssignableFrom(t) && !t.IsAbstract).Distinct().ToArray();
+            return own.Any(t => role.IsAssignableFrom(t) && !t.IsAbstract) ? Own(role, framework)
+                : candidates.FirstOrDefault(t => !candidates.Any(u => u != t && t.IsAssignableFrom(u))) ?? Own(role, framework);
+        }
+
+        /// <summary>The classes a class's own code (not its bases') names or reaches through their instance.</summary>
+        static IEnumerable<Type> Direct(Type type) => Code(type).Select(i => i.Operand).SelectMany(o => o is Type t ? new[] { t } : o is MethodInfo m && m.IsGenericMethod ? m.GetGenericArguments() : new Type[0]).Concat(Instances(type));
+
+        /// <summary>A class and its bases in the program.</summary>
+        static IEnumerable<Type> Bases(Type type)
+        {
+            for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType) yield return t;
+        }
+
+        /// <summary>The classes whose static instance (Instance, GetInstance()) a class's code reaches.</summary>
+        static IEnumerable<Type> Instances(Type type) => Code(type).Select(i => i.Operand).OfType<MethodInfo>().Where(m => m.IsStatic && (m.Name == "get_Instance" || m.Name == "GetInstance")).Select(m => m.DeclaringType);
 
         /// <summary>The classes that a class's code (its bases' too) names: its fields' types, the types it casts to and finds.</summary>
         static IEnumerable<Type> Named(Type type)
@@ -607,24 +645,28 @@ namespace Program.Tests.SlotCore
             }
         }
 
-        /// <summary>True when the class's code gets the component from its own object (GetComponent&lt;T&gt;() on itself).</summary>
-        static bool GetsFromItself(Type type, Type component)
+        /// <summary>True when the class's code gets the component from its own object (GetComponent&lt;T&gt;() on itself), or one it is from its children (get: GetComponentInChildren).</summary>
+        static bool GetsFromItself(Type type, Type component, string get = "GetComponent")
         {
             for (Type t = type; t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
             {
                 var ins = Code(t);
                 for (int j = 0; j + 1 < ins.Length; j++)
-                    if (ins[j].Op == OpCodes.Ldarg_0 && ins[j + 1].Operand is MethodInfo get && get.IsGenericMethod && get.Name == "GetComponent" && get.GetGenericArguments()[0] == component) return true;
+                    if (ins[j].Op == OpCodes.Ldarg_0 && ins[j + 1].Operand is MethodInfo m && m.IsGenericMethod && m.Name == get && (get == "GetComponent" ? m.GetGenericArguments()[0] == component : m.GetGenericArguments()[0].IsAssignableFrom(component))) return true;
             }
             return false;
         }
 
-        /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in; waits until it is ready to play.</summary>
+        /// <summary>Opens the room: Awake, OnEnable and Start run, the room logs in; waits until it tells it is ready to play.</summary>
         public void Open()
         {
+            bool ready = false; // the room tells it is ready (room 6300 after its opening), its bet panel then set up
+            ValbeTia.SlotMachine.Controller.SlotMachineEvent.OnSlotMachineReady Ready = core => ready = true;
+            ValbeTia.SlotMachine.Controller.SlotMachineEvent.OnSlotMachineReadyEvent += Ready;
             scene.gameObject.SetActive(true);
-            try { TestKit.Pump(() => NoFault() && Spin.slotdata.totalLines > 0 && !Spin.inChecking, 20000); }
-            catch (Xunit.Sdk.XunitException) { NoFault(); Xunit.Assert.Fail($"open: lines {Spin.slotdata.totalLines} checking {Spin.inChecking} mode {Spin.currentMode}"); }
+            try { TestKit.Pump(() => NoFault() && ready && Spin.slotdata.totalLines > 0 && !Spin.inChecking, 20000); }
+            catch (Xunit.Sdk.XunitException) { NoFault(); Xunit.Assert.Fail($"open: ready {ready} lines {Spin.slotdata.totalLines} checking {Spin.inChecking} mode {Spin.currentMode}"); }
+            finally { ValbeTia.SlotMachine.Controller.SlotMachineEvent.OnSlotMachineReadyEvent -= Ready; }
         }
 
         /// <summary>True while no script has thrown; the first fault fails the test with its trace.</summary>
@@ -634,7 +676,11 @@ namespace Program.Tests.SlotCore
             return true;
         }
 
-        public void Dispose() => Server.Stop();
+        public void Dispose()
+        {
+            Resources.Unregister("TransparentMask");
+            Server.Stop();
+        }
 
         Component Add(Type type) => Child(scene, type.Name).AddComponent(type);
 
@@ -685,7 +731,8 @@ namespace Program.Tests.SlotCore
                 else if (ft.IsArray && ft.GetArrayRank() == 1) f.SetValue(target, Items(ft.GetElementType(), Count(target, f), f, holder, depth));
                 else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
                 else if (typeof(Component).IsAssignableFrom(ft) && ft != typeof(Transform) && ft != typeof(RectTransform))
-                    f.SetValue(target, scene.GetComponentInChildren(ft, true) ?? (ft.IsAbstract ? null : Part(Holding(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), f), ft)));
+                    f.SetValue(target, (ft.Assembly == typeof(SlotMachineCore).Assembly || ft.Assembly == typeof(Component).Assembly ? scene.GetComponentInChildren(ft, true) : null) // a plug-in's part (a button, a text) its own
+                        ?? (ft.IsAbstract ? null : Part(Holding(Kit(Child(Child(holder, f.Name + "Parent").transform, f.Name)), f), ft)));
                 else if (depth < 4 && ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft) && !typeof(IEnumerable).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
                     object inner = Activator.CreateInstance(ft);
