@@ -1,6 +1,6 @@
-// Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table and whether it pays
-// ways), read from the client's own classes for the room that a request names, as the real service holds each room's
-// configuration.
+// Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table, whether it pays ways
+// and the free spins of the free types its choice offers), read from the client's own classes for the room that a
+// request names, as the real service holds each room's configuration.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,8 @@ namespace GameServer
         public bool Ways;
         /// <summary>A classic room (its root found among the client's classes), not another client's slot.</summary>
         public bool Classic;
+        /// <summary>The free spins of each free type the room's choice offers, as its spin manager counts them (freeSpinType = choice + k, freeSpinTotalCount = counts[choice]: room 3500's types 5, 6, 7 play 12, 8, 5).</summary>
+        public Dictionary<int, int> FreeSpinsOfType = new Dictionary<int, int>();
 
         static readonly Dictionary<int, RoomShape> shapes = new Dictionary<int, RoomShape>();
 
@@ -40,6 +42,7 @@ namespace GameServer
                     shape.Lines = machine.LineDefinition();
                     shape.Ways = machine.TotalLines() == 1 && Own(slotId).Any(t => typeof(SpinManager).IsAssignableFrom(t) && ReadsWinningSymbols(t));
                     if (shape.Ways) shape.Lines = shape.Lines.Take(1).ToArray(); // played on one line
+                    foreach (Type spinManager in Own(slotId).Where(t => typeof(SpinManager).IsAssignableFrom(t))) ReadFreeTypes(spinManager, shape.FreeSpinsOfType);
                 }
                 return shapes[slotId] = shape;
             }
@@ -70,6 +73,21 @@ namespace GameServer
             for (Type t = spinManager; t != typeof(SpinManager); t = t.BaseType)
                 if (Code(t).Any(i => i.Operand is MethodInfo m && m.Name == "ProcessWinSymbols")) return true;
             return false;
+        }
+
+        /// <summary>A choice of free spins, a method taking it: freeSpinType = choice + k, and freeSpinTotalCount = counts[choice] of a fixed list; the count of each type into counts.</summary>
+        static void ReadFreeTypes(Type spinManager, Dictionary<int, int> counts)
+        {
+            foreach (MethodInfo m in spinManager.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var ins = Code(m).ToArray();
+                int type = Array.FindIndex(ins, x => x.Op == OpCodes.Stfld && x.Operand is FieldInfo f && f.Name == "freeSpinType"), list = Array.FindIndex(ins, x => x.Operand is MethodInfo c && c.Name == "InitializeArray");
+                if (type < 3 || ins[type - 3].Op != OpCodes.Ldarg_1 || !(ins[type - 2].Operand is int k) || ins[type - 1].Op != OpCodes.Add
+                    || list < 4 || !(ins[list - 4].Operand is int length) || !(ins[list - 1].Operand is FieldInfo data) || !ins.Any(x => x.Op == OpCodes.Stfld && x.Operand is FieldInfo f && f.Name == "freeSpinTotalCount")) continue;
+                var spins = new int[length];
+                RuntimeHelpers.InitializeArray(spins, data.FieldHandle);
+                for (int choice = 0; choice < length; choice++) counts[k + choice] = spins[choice];
+            }
         }
 
         static readonly Dictionary<short, OpCode> opCodes = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)

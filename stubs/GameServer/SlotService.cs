@@ -67,7 +67,7 @@ namespace GameServer
                 {
                     case "Spin": return Spin(play, sessionId, call.Body, false);
                     case "ReSpin": return Spin(play, sessionId, call.Body, true);
-                    case "FreeSpin": return FreeSpinRound(play, sessionId);
+                    case "FreeSpin": return FreeSpinRound(play, sessionId, call.Body);
                     case "PreFreeSpin": return State(play, sessionId, Success);
                     case "Bonus": return BonusRound(play, sessionId);
                     case "Jackpot": return State(play, sessionId, Success); // no jackpot mode: the spin that wins a jackpot pays it
@@ -124,10 +124,11 @@ namespace GameServer
             return Result(play, sessionId, totalBet);
         }
 
-        /// <summary>A free spin: no bet, the win doubled; the mode goes back to normal after the last one.</summary>
-        JObject FreeSpinRound(Play play, string sessionId)
+        /// <summary>A free spin: no bet, the win doubled; the mode goes back to normal after the last one. The first of a room's choice plays the count of the free type chosen.</summary>
+        JObject FreeSpinRound(Play play, string sessionId, JObject body)
         {
             if (play.Mode != FreeSpin) return State(play, sessionId, Success);
+            if (play.FreeSpinsDone == 0 && play.Shape.FreeSpinsOfType.TryGetValue((int?)body["FreeType"] ?? 0, out int chosen)) play.FreeSpinsTotal = chosen;
             play.FreeSpinsDone++;
             JObject reply = Result(play, sessionId, 0, 2);
             if (play.FreeSpinsDone >= play.FreeSpinsTotal && (int)reply["AddFreeSpins"] == 0)

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Integrate;
 using Newtonsoft.Json.Linq;
 using SimpleJSON;
@@ -102,47 +103,52 @@ namespace Program.Tests.SlotCore
             }
         }
 
-        [Fact]
-        public void ThreeScattersGiveTenFreeSpinsThatPlayToTheEndAndTheRoomReturnsToNormal()
+        [Theory]
+        [InlineData(typeof(SlotRoom201LuckyAngler), 10)] // PopUpManagerV1's free-spin button, SM_FreeSpinControllerManager: the server's ten
+        [InlineData(typeof(SlotRoom3500Mulan), 5)]       // PopUpManagerV2's selection (Room3500ChooseFreeSpin: its third choice, five), Room3500FreeSpinController
+        public void ThreeScattersGiveFreeSpinsThatPlayToTheEndAndTheRoomReturnsToNormal(Type roomType, int spins)
         {
-            Type room201 = typeof(SlotRoom201LuckyAngler);
-            using (var room = new RoomScene(room201, Seed(room201, spin => (int)spin["AddFreeSpins"] == 10)))
+            using (var room = new RoomScene(roomType, Seed(roomType, spin => (int)spin["AddFreeSpins"] == 10)))
             {
                 room.Open();
                 JSONNode first = SpinOnce(room);
-                var spin = (ReelSpinManager)room.Spin;
+                SpinManager spin = room.Spin;
                 TestKit.Pump(() => room.NoFault() && spin.enterFreeSpinMode, 20000);
                 Assert.Equal(1, first["CurrentMode"].AsInt);
                 Assert.Equal(1, spin.currentMode);
-                Assert.Equal(10, spin.slotdata.freeSpinTotalCount);
-                var popUps = PopUpManagerV1.GetInstance();
+                PopUpManager popUps = PopUpManager.GetInstance();
                 EngineLoop.Run(120);
 
-                Press(popUps.popUpFreeSpinButton);              // the pop-up: into the free spins
+                if (popUps is PopUpManagerV1 v1)
+                {
+                    Assert.Equal(10, spin.slotdata.freeSpinTotalCount);
+                    Press(v1.popUpFreeSpinButton);              // the pop-up: into the free spins
+                }
+                else // the pop-up's selection: the choice, a button under the pop-up, which moves it on into the free spins
+                    ((PopUpManagerV2)popUps).fs_selectionPopup.GetComponent<Room3500ChooseFreeSpin>().option[2].GetComponentInChildren<UnityEngine.UI.Button>().onClick.Invoke();
                 var bar = SM_FreeSpinControllerManager.Instance;
                 TestKit.Pump(() => room.NoFault() && bar.transform.position.y == 0f, 20000);
-                TestKit.Pump(() => room.NoFault() && Text(bar.textFreeSpinLeft) == "10", 5000); // the free-spin panel: the spins left, their total win, the bet
+                TestKit.Pump(() => room.NoFault() && Text(bar.textFreeSpinLeft) == spins.ToString(), 5000); // the free-spin panel: the spins left, their total win, the bet
                 Assert.Equal("0", Text(bar.textFreeSpinTotalWin));
                 Assert.Equal(spin.slotdata.totalBet.ToString("###,###,###,##0"), Text(bar.textFreeSpinTotalBet));
                 var left = new System.Collections.Generic.List<string> { Text(bar.textFreeSpinLeft) }; // the count the bar shows, as it changes
                 bool Counting() { if (Text(bar.textFreeSpinLeft) != left[left.Count - 1]) left.Add(Text(bar.textFreeSpinLeft)); return room.NoFault(); }
                 Press(bar.freeSpinPressButton);                 // the free-spin bar's spin: the rest run by themselves
-                TestKit.Pump(() => Counting() && room.Replies.Count == 3 && !spin.inSpinning && !spin.inChecking, 20000);
-                Assert.Equal("8", Text(bar.textFreeSpinLeft));
-                Assert.Equal(room.Replies[2]["TotalCoinsWin"].AsLong.ToString("###,###,###,##0"), Text(bar.textFreeSpinWin));
+                TestKit.Pump(() => Counting() && room.Replies.Count == 3 && !spin.inSpinning && Text(bar.textFreeSpinWin) == room.Replies[2]["TotalCoinsWin"].AsLong.ToString("###,###,###,##0"), 20000); // the second's win shown (rolled up on 3500's bar)
+                Assert.Equal((spins - 2).ToString(), Text(bar.textFreeSpinLeft));
                 TestKit.Pump(() => Counting() && spin.exitFreeSpinMode, 60000);
                 EngineLoop.Run(60);
                 Counting();
-                Assert.Equal(new[] { "10", "9", "8", "7", "6", "5", "4", "3", "2", "1", "0" }, left); // down to the last, never below
-                Assert.Equal(11, room.Replies.Count);
-                Assert.Equal(0, room.Replies[10]["CurrentMode"].AsInt);
+                Assert.Equal(Enumerable.Range(0, spins + 1).Reverse().Select(n => n.ToString()), left); // down to the last, never below
+                Assert.Equal(spins + 1, room.Replies.Count);
+                Assert.Equal(0, room.Replies[spins]["CurrentMode"].AsInt);
                 long won = 0;
-                for (int r = 1; r <= 10; r++) won += room.Replies[r]["TotalCoinsWin"].AsLong;
+                for (int r = 1; r <= spins; r++) won += room.Replies[r]["TotalCoinsWin"].AsLong;
                 Assert.Equal(won, spin.slotdata.freeSpinsTotalCoinsWin); // the free spins' wins added up
                 Assert.Equal(won.ToString("###,###,###,##0"), Text(bar.textFreeSpinTotalWin));
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
 
-                Press(popUps.popUpFreeSpinButton);              // the pop-up: back to the normal game
+                Press(popUps is PopUpManagerV1 back ? back.popUpFreeSpinButton : popUps.gameObject); // the pop-up: back to the normal game
                 TestKit.Pump(() => room.NoFault() && bar.transform.position.y == -3f, 20000); // the free-spin bar hidden again
                 Assert.Equal(0, spin.currentMode);
                 Assert.Equal(0, spin.slotdata.freeSpinTotalCount);

@@ -128,6 +128,9 @@ namespace Program.Tests.SlotCore
                 {
                     MonoBehaviour getter = scene.GetComponentsInChildren<MonoBehaviour>(true).FirstOrDefault(c => c.GetType().Assembly == room.Assembly && GetsFromItself(c.GetType(), part));
                     if (getter != null) getter.gameObject.AddComponent(part);
+                    else if (Code(Spin.GetType()).Any(i => i.Operand is MethodInfo show && show.Name == nameof(PopUpManagerV2.PlayFreeSpinSelection)) && scene.GetComponentInChildren<PopUpManagerV2>(true) is PopUpManagerV2 popUps
+                        && Code(Spin.GetType()).Any(i => i.Operand is MethodInfo add && add.Name.StartsWith("add_") && add.DeclaringType == part))
+                        popUps.fs_selectionPopup = Child(popUps.transform, part.Name).AddComponent(part).gameObject; // the part whose choice the spin manager takes as it shows the pop-up's free-spin selection: that selection, under the pop-up, whose buttons move it on
                     else if (GetsFromItself(room, part, "GetComponentInChildren")) Child(Root.transform, part.Name).AddComponent(part); // under the root that looks for it in its children (its ICustomBigWin)
                     else Add(part);
                 }
