@@ -1,6 +1,6 @@
-// Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table and whether it pays
-// ways), read from the client's own classes for the room that a request names, as the real service holds each room's
-// configuration.
+// Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table, whether it pays ways
+// and whether its bonus game holds a jackpot pick), read from the client's own classes for the room that a request
+// names, as the real service holds each room's configuration.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -21,6 +21,8 @@ namespace GameServer
         public bool Ways;
         /// <summary>A classic room (its root found among the client's classes), not another client's slot.</summary>
         public bool Classic;
+        /// <summary>A room whose bonus game holds a jackpot pick: its own bonus manager asks the Jackpot call in mode 3 (SM_JackpotManager.Instance, or VerifyJackpotMode, which does).</summary>
+        public bool JackpotPick;
 
         static readonly Dictionary<int, RoomShape> shapes = new Dictionary<int, RoomShape>();
 
@@ -40,6 +42,8 @@ namespace GameServer
                     shape.Lines = machine.LineDefinition();
                     shape.Ways = machine.TotalLines() == 1 && Own(slotId).Any(t => typeof(SpinManager).IsAssignableFrom(t) && ReadsWinningSymbols(t));
                     if (shape.Ways) shape.Lines = shape.Lines.Take(1).ToArray(); // played on one line
+                    shape.JackpotPick = Own(slotId).Any(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t)
+                        && Code(t).Any(i => i.Operand is MethodInfo m && (m.DeclaringType == typeof(SM_JackpotManager) || m.Name == nameof(SM_BaseBonusManager.VerifyJackpotMode))));
                 }
                 return shapes[slotId] = shape;
             }

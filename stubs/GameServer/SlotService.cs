@@ -4,7 +4,10 @@
 // define them), and moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin
 // scatters (symbol 2) start free spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet
 // on the BonusScale ladder, credited in that spin and sent as BonusScale, BonusMultiplier and BonusCoinsWin while the
-// bonus is open), five wilds on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid in that spin).
+// bonus is open), five wilds on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid in that spin). In a
+// room whose bonus game holds a jackpot pick (RoomShape.JackpotPick), four bonus symbols or more open it in mode 3 (its
+// bonus amount drawn and paid as the bonus's): its pick's Jackpot call draws the jackpot from the pool and pays it
+// (JackpotType, TotalCoinsWin), and the game closes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,7 +19,7 @@ namespace GameServer
     {
         public const string ServicePath = "/SlotService/";
         public const int Success = 200, BadSession = 401, NotEnoughCoins = 402;
-        public const int Normal = 0, FreeSpin = 1, Bonus = 2;
+        public const int Normal = 0, FreeSpin = 1, Bonus = 2, JackpotGame = 3, NoJackpot = 4;
         internal const int Reels = 5, Rows = 3, Symbols = 12, Wild = 1, Scatter = 2, BonusSymbol = 3;
         const string Protocol = "1.0";
 
@@ -70,7 +73,7 @@ namespace GameServer
                     case "FreeSpin": return FreeSpinRound(play, sessionId);
                     case "PreFreeSpin": return State(play, sessionId, Success);
                     case "Bonus": return BonusRound(play, sessionId);
-                    case "Jackpot": return State(play, sessionId, Success); // no jackpot mode: the spin that wins a jackpot pays it
+                    case "Jackpot": return JackpotRound(play, sessionId);
                     case "JackpotStatus": return JackpotStatus(sessionId);
                     default: return null;
                 }
@@ -153,6 +156,22 @@ namespace GameServer
             return reply;
         }
 
+        /// <summary>The bonus game's jackpot pick: in mode 3 the jackpot it holds, drawn from the pool and paid, and the game closes (mode 0, its bonus paid with the spin); else no jackpot (type 4): back to the bonus game, its amount and mode.</summary>
+        JObject JackpotRound(Play play, string sessionId)
+        {
+            JObject jackpot = play.Mode == JackpotGame ? DrawJackpot(play) : null;
+            if (jackpot != null)
+            {
+                play.Account.Settle(0, (double)jackpot["Amount"]);
+                play.Mode = Normal;
+                play.BonusAmount = 0;
+            }
+            JObject reply = State(play, sessionId, Success);
+            reply["JackpotType"] = jackpot?["Type"] ?? NoJackpot;
+            reply["TotalCoinsWin"] = jackpot?["Amount"] ?? Coins(play.BonusAmount);
+            return reply;
+        }
+
         /// <summary>A jackpot won: a random one of the four, taken from the pool (grand the whole pool) and listed among the winners; the type and the amount.</summary>
         JObject DrawJackpot(Play play)
         {
@@ -177,7 +196,7 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game (its amount paid now), five wilds on a line in a normal spin the jackpot (paid now, its amount in the win, as the rooms take it out of the win shown until their jackpot game ends).</summary>
+        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game (its amount paid now; 4+ in mode 3 where the room's bonus game has the jackpot pick), five wilds on a line in a normal spin the jackpot (paid now, its amount in the win, as the rooms take it out of the win shown until their jackpot game ends).</summary>
         JObject Result(Play play, string sessionId, double totalBet, int multiplier = 1)
         {
             var reels = new int[play.Shape.Reels, play.Shape.Rows];
@@ -214,7 +233,7 @@ namespace GameServer
             }
             else if (bonuses >= 3 && play.Mode == Normal)
             {
-                play.Mode = Bonus;
+                play.Mode = bonuses > 3 && play.Shape.JackpotPick ? JackpotGame : Bonus;
                 bonus = play.BonusAmount = (double)play.LineBet * play.BetValue * play.TotalLines * random.Next(2, 11);
             }
             else if (jackpot && play.Mode == Normal)

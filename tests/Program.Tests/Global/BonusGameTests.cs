@@ -22,17 +22,17 @@ namespace Program.Tests.Global
             Click(room.Play.slotMachineStartButton);
         }
 
-        /// <summary>The room on the seed whose first spin draws three bonus symbols: the server holds the bonus.</summary>
-        static RoomScene BonusRoom(System.Type root) => new RoomScene(root, ClassicSpinTests.Seed(root, spin => (int)spin["CurrentMode"] == 2));
+        /// <summary>The room on the seed whose first spin draws the bonus game: three bonus symbols, the server holding the bonus (mode 2), or four and more where the room has the jackpot pick (3).</summary>
+        static RoomScene BonusRoom(System.Type root, int mode = 2) => new RoomScene(root, ClassicSpinTests.Seed(root, spin => (int)spin["CurrentMode"] == mode));
 
         /// <summary>The player spins; the spin's bonus result shows the bonus pop-up, whose button enters the game. The spin's reply.</summary>
-        static JSONNode EnterBonus(RoomScene room, out PopUpManagerV1 popUp)
+        static JSONNode EnterBonus(RoomScene room, out PopUpManagerV1 popUp, int mode = 2)
         {
             room.Open();
             popUp = Object.FindObjectOfType<PopUpManagerV1>(true);
             Spin(room);
             TestKit.Pump(() => room.NoFault() && room.Spin.enterBonusMode, 20000);
-            Assert.Equal(2, room.Replies[0]["CurrentMode"].AsInt);
+            Assert.Equal(mode, room.Replies[0]["CurrentMode"].AsInt);
             EngineLoop.Run(60 * 3);
             Click(popUp.popUpBonusButton);
             EngineLoop.Run(60 * 3);
@@ -70,7 +70,45 @@ namespace Program.Tests.Global
             Assert.False(bonus.bonusMode.activeSelf);
             Assert.True(room.NoFault());
         }
-    
+
+        /// <summary>Room 100's jackpot game (mode 3): the bonus game opens, a gift asks the Jackpot call, the jackpot exit counts the server's
+        /// jackpot, credited as the server credits it; its button closes the game, and the next spin is a plain one.</summary>
+        [Fact]
+        public void AGiftInTheJackpotGameWinsTheServersJackpot()
+        {
+            using var room = BonusRoom(typeof(SlotRoom100SantaSurprise), 3);
+            var sounds = RoomScene.Child(room.Root.transform.parent, "SoundBox").AddComponent<SoundBox>(); // the lobby's sounds, kept
+            SlotUI.SlotMachineScene.Fill(sounds, sounds.transform);
+            sounds.jackpotPanelSfx.jackpotDangSfx = AudioClip.Create("jackpotDangSfx", 4410, 1, 44100, false); // its jackpot panel's clips
+            sounds.jackpotPanelSfx.jackpotCoinLoop = AudioClip.Create("jackpotCoinLoop", 4410, 1, 44100, false);
+            var bonus = Object.FindObjectOfType<SM_Room100BonusManager>(true);
+            var jackpot = Object.FindObjectOfType<SM_JackpotManager>(true);
+            EnterBonus(room, out PopUpManagerV1 _, 3);
+            Assert.True(bonus.bonusMode.activeSelf);
+            double before = room.Server.Accounts.Login(room.Player).Balance;
+
+            Click(bonus.giftContent[2]);
+            TestKit.Pump(() => room.NoFault() && room.Spin.currentMode == 0, 15000); // the Jackpot call answered: the game over
+            EngineLoop.Run(60 * 3);
+            Assert.True(room.NoFault());
+            long won = (long)(room.Server.Accounts.Login(room.Player).Balance - before);
+            Assert.True(won > 0);
+            Assert.Equal(won, room.Spin.slotdata.totalWin);
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+            Assert.Equal(Vector3.one, jackpot.exitJackpotPopUp[3].transform.localScale); // the jackpot exit shown
+
+            Click(jackpot.exitJackpotButton.gameObject);
+            Assert.Equal(won.ToString("###,###,###,##0"), jackpot.exitJackpotPopUp[3].GetComponent<EasyFontTextMesh>().Text);
+            EngineLoop.Run(60 * 2);
+            Assert.True(room.NoFault());
+            Assert.False(bonus.bonusMode.activeSelf);
+            Assert.Equal(Vector3.zero, jackpot.exitJackpotPopUp[3].transform.localScale);
+
+            Spin(room);
+            TestKit.Pump(() => room.NoFault() && room.Replies.Count > 1 && !room.Spin.inSpinning && !room.Spin.inChecking, 20000);
+            Assert.Equal(0, room.Replies[1]["CurrentMode"].AsInt);
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+        }
 
         /// <summary>The spread the bonus families use (SM_Room101 to 303): the shares add up to the server's total.</summary>
         [Theory]

@@ -310,7 +310,7 @@ namespace ValbeTia.SlotMachine {
 
 			if (currentMode == SlotMachineCore.GameMode.FREE || currentMode == SlotMachineCore.GameMode.INIT_FREE) {
 				StartCoroutine (EnterFreeSpinEffect (callFromLogin));
-			} else if (currentMode == SlotMachineCore.GameMode.BONUS || currentMode == SlotMachineCore.GameMode.BONUS_RESPIN) {
+			} else if (currentMode == SlotMachineCore.GameMode.BONUS || currentMode == SlotMachineCore.GameMode.BONUS_RESPIN || currentMode == SlotMachineCore.GameMode.JACKPOT) {
 				StartCoroutine (EnterBonusGameEffect ());
 			} else if (CheckRespin ()) { // RESPIN SPIN from Server result
 				inRespin = true;
