@@ -1,6 +1,6 @@
 // Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table, whether it pays ways
-// and the free spins of the free types its choice offers), read from the client's own classes for the room that a
-// request names, as the real service holds each room's configuration.
+// and the free spins of the free types its choice offers, whether its bonus game holds a jackpot pick), read from the
+// client's own classes for the room that a request names, as the real service holds each room's configuration.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -23,6 +23,8 @@ namespace GameServer
         public bool Classic;
         /// <summary>The free spins of each free type the room's choice offers, as its spin manager counts them (freeSpinType = choice + k, freeSpinTotalCount = counts[choice]: room 3500's types 5, 6, 7 play 12, 8, 5).</summary>
         public Dictionary<int, int> FreeSpinsOfType = new Dictionary<int, int>();
+        /// <summary>A room whose bonus game holds a jackpot pick: its own bonus manager asks the Jackpot call in mode 3 (SM_JackpotManager.Instance, or VerifyJackpotMode, which does).</summary>
+        public bool JackpotPick;
 
         static readonly Dictionary<int, RoomShape> shapes = new Dictionary<int, RoomShape>();
 
@@ -43,6 +45,8 @@ namespace GameServer
                     shape.Ways = machine.TotalLines() == 1 && Own(slotId).Any(t => typeof(SpinManager).IsAssignableFrom(t) && ReadsWinningSymbols(t));
                     if (shape.Ways) shape.Lines = shape.Lines.Take(1).ToArray(); // played on one line
                     foreach (Type spinManager in Own(slotId).Where(t => typeof(SpinManager).IsAssignableFrom(t))) ReadFreeTypes(spinManager, shape.FreeSpinsOfType);
+                    shape.JackpotPick = Own(slotId).Any(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t)
+                        && Code(t).Any(i => i.Operand is MethodInfo m && (m.DeclaringType == typeof(SM_JackpotManager) || m.Name == nameof(SM_BaseBonusManager.VerifyJackpotMode))));
                 }
                 return shapes[slotId] = shape;
             }
