@@ -33,6 +33,7 @@ namespace Program.Tests.SlotCore
                 for (int spin = 0; spin < 3; spin++)
                 {
                     int before = room.Replies.Count;
+                    object shown = TestKit.Get<object>(room.Lines, "coWinLinesAnimation");
                     TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
                     room.Play.slotMachineStartButton.GetComponent<tk2dUIItem>().SimulateClick();
                     try { TestKit.Pump(() => room.NoFault() && room.Replies.Count > before && !room.Spin.inSpinning && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeInHierarchy, 20000); }
@@ -45,6 +46,9 @@ namespace Program.Tests.SlotCore
                     foreach (SlotIconManager cell in room.Reels.SelectMany(reel => reel.slotReels).Select(icon => icon.GetComponent<SlotIconManager>()).Where(icon => icon.isWinningSymbol))
                         Assert.True(paid.Contains(cell.Icon), $"spin {spin}: the cell {cell.name} of {cell.transform.parent.name} marked winning holds {cell.Icon}, paid {string.Join(", ", paid)}");
                     won += reply["TotalCoinsWin"].AsLong > 0 ? 1 : 0;
+                    float end = UnityEngine.Time.time + 4; // its line-by-line win animation, once the spin manager starts it (within 4 s), shows each winning line once: its pass ends on hasPlayFeaturedIcon, the spin manager then checks its next move
+                    if (reply["WinningLines"].Count > 0)
+                        TestKit.Pump(() => room.NoFault() && (TestKit.Get<object>(room.Lines, "coWinLinesAnimation") == shown ? UnityEngine.Time.time > end : TestKit.Get<bool>(room.Lines, "hasPlayFeaturedIcon") && !room.Spin.inChecking), 20000);
                 }
                 Assert.True(won > 0); // the seed's spins win
                 Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);

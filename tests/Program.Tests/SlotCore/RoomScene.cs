@@ -264,7 +264,7 @@ namespace Program.Tests.SlotCore
                     if (ins[i].Operand is MethodInfo m && m.Name == "Find" && (m.DeclaringType == typeof(GameObject) || m.DeclaringType == typeof(Transform))
                         && (ins[i - 1].Operand is string ? new[] { (string)ins[i - 1].Operand } : ins[i - 1].Operand is FieldInfo f && f.FieldType == typeof(string) && f.DeclaringType.IsInstanceOfType(target) ? Set(target, f) : null) is string[] names)
                         foreach (string name in names) yield return new Lookup { Name = name, Anywhere = m.DeclaringType == typeof(GameObject), On = Receiver(ins, i), Into = Into(ins, i) };
-                    else if (ins[i].Operand is MethodInfo find && find.Name == "Find" && find.DeclaringType == typeof(Transform) && Computed(ins, i, out int start) is string[] computed)
+                    else if (ins[i].Operand is MethodInfo find && find.Name == "Find" && find.DeclaringType == typeof(Transform) && Computed(t, ins, i, out int start) is string[] computed)
                         foreach (string name in computed) yield return new Lookup { Name = name, On = Receiver(ins, start), Into = Into(ins, i), Also = name != computed[0] };
                     else if (ins[i].Operand is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
                         yield return new Lookup { Children = ins[i - 1].Operand is int index ? index + 1 : 1, On = Receiver(ins, i - 1), Into = Into(ins, i) }; // past its index
@@ -274,14 +274,23 @@ namespace Program.Tests.SlotCore
         }
 
         /// <summary>
-        /// The names a name computed for the Find at i can take, and where its computation starts: a symbol's number (Icon.ToString(),
-        /// a symbol each), a prefix and a string argument ("Line" + code: the rows of a run of 3 reels or more, a digit a reel), else null.
+        /// The names a name computed for the Find at i in the class's code can take, and where its computation starts: a symbol's number (Icon.ToString(),
+        /// a symbol each), a prefix and a string argument ("Line" + code: where the class hands it a winning line's number (winningLine.Line.ToString()),
+        /// a line each as the scene's lines (0 to TotalLines), in the format the method sets its argument to before ("00"); else the rows of a run of
+        /// 3 reels or more, a digit a reel), else null.
         /// </summary>
-        string[] Computed((OpCode Op, object Operand)[] ins, int i, out int start)
+        string[] Computed(Type type, (OpCode Op, object Operand)[] ins, int i, out int start)
         {
             start = i - 3;
             if (i >= 3 && ins[i - 1].Operand is MethodInfo concat && concat.Name == "Concat" && ins[i - 3].Operand is string prefix && ins[i - 2].Op.Name.StartsWith("ldarg"))
             {
+                MethodInfo[] finding = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Where(m => global::GameServer.RoomShape.Code(m).Any(x => x.Operand as string == prefix)).ToArray();
+                if (Enumerable.Range(4, Math.Max(0, ins.Length - 4)).Any(j => finding.Contains(ins[j].Operand) && ins[j - 1].Operand is MethodInfo text && text.Name == "ToString" && text.DeclaringType == typeof(int) && ins[j - 4].Operand is MethodInfo number && number.Name == "get_Line"))
+                {
+                    int set = Array.FindLastIndex(ins, i - 3, Math.Min(8, i - 2), x => x.Op.Name.StartsWith("starg"));
+                    string format = set > 1 && ins[set - 1].Operand is MethodInfo formatted && formatted.Name == "ToString" && ins[set - 2].Operand is string f ? f : "";
+                    return Enumerable.Range(0, Room.TotalLines() + 1).Select(line => prefix + line.ToString(format)).ToArray();
+                }
                 IEnumerable<string> codes = new[] { "" }, runs = new string[0];
                 for (int reel = 0; reel < Room.Cols(); reel++)
                 {
