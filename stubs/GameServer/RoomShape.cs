@@ -1,6 +1,7 @@
 // Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table, whether it pays ways
-// and the free spins of the free types its choice offers, whether its bonus game holds a jackpot pick), read from the
-// client's own classes for the room that a request names, as the real service holds each room's configuration.
+// and the free spins of the free types its choice offers, whether its bonus game holds a jackpot pick, its own symbols
+// and wild, a blank between its reels' symbols), read from the client's own classes for the room that a request names,
+// as the real service holds each room's configuration.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,6 +26,11 @@ namespace GameServer
         public Dictionary<int, int> FreeSpinsOfType = new Dictionary<int, int>();
         /// <summary>A room whose bonus game holds a jackpot pick: its own bonus manager asks the Jackpot call in mode 3 (SM_JackpotManager.Instance, or VerifyJackpotMode, which does).</summary>
         public bool JackpotPick;
+        /// <summary>The symbols a spin draws and the wild among them: 0 to 11, wild 1, but in a room whose line manager names its own (room 2800: 70101, 70102, 70103, 8201, 201, 202, wild 8201), with the scatter and the bonus symbol.</summary>
+        public int[] Symbols = Enumerable.Range(0, SlotService.Symbols).ToArray();
+        public int Wild = SlotService.Wild;
+        /// <summary>A room of its own symbols whose reels hold a blank (0) between each two: its own reel manager sets the rows between them to 0 (room 2800; among 0 to 11, 0 is a symbol).</summary>
+        public bool Blanks;
 
         static readonly Dictionary<int, RoomShape> shapes = new Dictionary<int, RoomShape>();
 
@@ -47,6 +53,8 @@ namespace GameServer
                     foreach (Type spinManager in Own(slotId).Where(t => typeof(SpinManager).IsAssignableFrom(t))) ReadFreeTypes(spinManager, shape.FreeSpinsOfType);
                     shape.JackpotPick = Own(slotId).Any(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t)
                         && Code(t).Any(i => i.Operand is MethodInfo m && (m.DeclaringType == typeof(SM_JackpotManager) || m.Name == nameof(SM_BaseBonusManager.VerifyJackpotMode))));
+                    foreach (Type lineManager in Own(slotId).Where(t => typeof(ReelsLineManager).IsAssignableFrom(t))) ReadSymbols(lineManager, shape);
+                    shape.Blanks = shape.Wild != SlotService.Wild && Own(slotId).Any(t => typeof(ReelManager).IsAssignableFrom(t) && Code(t).Zip(Code(t).Skip(1)).Any(i => i.First.Operand is int blank && blank == 0 && i.Second.Operand is MethodInfo m && m.Name == "set_Icon"));
                 }
                 return shapes[slotId] = shape;
             }
@@ -92,6 +100,19 @@ namespace GameServer
                 RuntimeHelpers.InitializeArray(spins, data.FieldHandle);
                 for (int choice = 0; choice < length; choice++) counts[k + choice] = spins[choice];
             }
+        }
+
+        /// <summary>A line manager that reads a line's winning symbol among a fixed list of the room's symbols (DetermineWinningIcon): the list, with the scatter and the bonus symbol, and as the wild the code it compares a cell's Icon with.</summary>
+        static void ReadSymbols(Type lineManager, RoomShape shape)
+        {
+            MethodInfo determine = lineManager.GetMethod("DetermineWinningIcon", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            var ins = determine == null ? new (OpCode Op, object Operand)[0] : Code(determine).ToArray();
+            int list = Array.FindIndex(ins, x => x.Operand is MethodInfo c && c.Name == "InitializeArray"), icon = Array.FindIndex(ins, x => x.Operand is MethodInfo c && c.Name == "get_Icon");
+            if (list < 4 || !(ins[list - 4].Operand is int length) || !(ins[list - 1].Operand is FieldInfo data) || icon < 0 || !(ins[icon + 1].Operand is int wild)) return;
+            var symbols = new int[length];
+            RuntimeHelpers.InitializeArray(symbols, data.FieldHandle);
+            shape.Symbols = symbols.Union(new[] { SlotService.Scatter, SlotService.BonusSymbol }).ToArray();
+            shape.Wild = wild;
         }
 
         static readonly Dictionary<short, OpCode> opCodes = typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static)

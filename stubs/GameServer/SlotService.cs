@@ -1,13 +1,14 @@
 // Stand-in for the game servers: the slot game service (Login, Spin, ReSpin, FreeSpin, PreFreeSpin, Bonus, Jackpot,
-// JackpotStatus, ServerInfo). A spin draws random symbols for the room's reels and rows, pays the lines the request
-// plays on the room's line table, or its ways (RoomShape: as the client's classes for the room the request names
-// define them), and moves the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin
-// scatters (symbol 2) start free spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet
-// on the BonusScale ladder, credited in that spin and sent as BonusScale, BonusMultiplier and BonusCoinsWin while the
-// bonus is open), five wilds on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid in that spin). In a
-// room whose bonus game holds a jackpot pick (RoomShape.JackpotPick), four bonus symbols or more open it in mode 3 (its
-// bonus amount drawn and paid as the bonus's): its pick's Jackpot call draws the jackpot from the pool and pays it
-// (JackpotType, TotalCoinsWin), and the game closes.
+// JackpotStatus, ServerInfo). A spin draws random symbols for the room's reels and rows (its own symbols and wild where
+// its classes name them, a blank between them where its reels hold one), pays the lines the request plays on the room's
+// line table, or its ways (RoomShape: as the client's classes for the room the request names define them), and moves
+// the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters (symbol 2) start free
+// spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet on the BonusScale ladder,
+// credited in that spin and sent as BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open), five wilds
+// on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid in that spin). In a room whose bonus game
+// holds a jackpot pick (RoomShape.JackpotPick), four bonus symbols or more open it in mode 3 (its bonus amount drawn
+// and paid as the bonus's): its pick's Jackpot call draws the jackpot from the pool and pays it (JackpotType,
+// TotalCoinsWin), and the game closes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -104,10 +105,7 @@ namespace GameServer
             reply["PBV"] = "1,2,5,10";
             reply["SLBMax"] = 10;
             reply["SBVMax"] = 10;
-            var face = new int[play.Shape.Reels, play.Shape.Rows];
-            for (int c = 0; c < face.GetLength(0); c++)
-                for (int r = 0; r < face.GetLength(1); r++) face[c, r] = random.Next(Symbols);
-            reply["LastSpinResult"] = ReelSets(face); // the reels the UnityUI rooms show before the first spin
+            reply["LastSpinResult"] = ReelSets(Draw(play.Shape)); // the reels the UnityUI rooms show before the first spin
             reply["Mdata"] = new JObject { ["PLB"] = "1,2,3,5,10", ["PBV"] = "1,2,5,10", ["SLBMax"] = 10, ["SBVMax"] = 10 };
             return reply;
         }
@@ -200,26 +198,21 @@ namespace GameServer
         /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game (its amount paid now; 4+ in mode 3 where the room's bonus game has the jackpot pick), five wilds on a line in a normal spin the jackpot (paid now, its amount in the win, as the rooms take it out of the win shown until their jackpot game ends).</summary>
         JObject Result(Play play, string sessionId, double totalBet, int multiplier = 1)
         {
-            var reels = new int[play.Shape.Reels, play.Shape.Rows];
-            int scatters = 0, bonuses = 0;
-            for (int c = 0; c < reels.GetLength(0); c++)
-                for (int r = 0; r < reels.GetLength(1); r++)
-                {
-                    reels[c, r] = random.Next(Symbols);
-                    if (reels[c, r] == Scatter) scatters++;
-                    if (reels[c, r] == BonusSymbol) bonuses++;
-                }
+            int[,] reels = Draw(play.Shape);
+            int scatters = reels.Cast<int>().Count(s => s == Scatter), bonuses = reels.Cast<int>().Count(s => s == BonusSymbol);
             var winningLines = new JArray();
             double win = 0;
             bool jackpot = false;
             for (int l = 0; l < play.TotalLines && !play.Shape.Ways; l++)
             {
-                int count = LineCount(reels, play.Shape.Lines[l], out int symbol);
+                int count = LineCount(reels, play.Shape.Lines[l], out int symbol, play.Shape);
                 if (count < 3) continue;
-                double lineWin = Pay(symbol, count) * play.LineBet * play.BetValue * multiplier;
-                if (symbol == Wild && count == reels.GetLength(0)) jackpot = true;
+                double lineWin = Pay(symbol, count, play.Shape) * play.LineBet * play.BetValue * multiplier;
+                if (symbol == play.Shape.Wild && count == reels.GetLength(0)) jackpot = true;
                 win += lineWin;
-                winningLines.Add(new JObject { ["Line"] = l, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol });
+                int[] line = play.Shape.Lines[l]; // MetaData: each reel's symbol of the run, -1 past it (room 2800 reads it)
+                winningLines.Add(new JObject { ["Line"] = l, ["NumberOfSymbol"] = count, ["CoinsWin"] = lineWin, ["Direction"] = 1, ["Symbol"] = symbol,
+                    ["MetaData"] = string.Join(",", line.Select((row, c) => c < count ? reels[c, row] : -1)) });
             }
             var winningSymbols = new JArray();
             if (play.Shape.Ways) win += Ways(reels, play.LineBet * play.BetValue * multiplier, winningSymbols);
@@ -256,6 +249,18 @@ namespace GameServer
             return reply;
         }
 
+        /// <summary>A spin's symbols, reel by reel, drawn from the room's; on reels with a blank between each two symbols, a symbol on every other row from the first or the second, blanks (0) between.</summary>
+        int[,] Draw(RoomShape shape)
+        {
+            var reels = new int[shape.Reels, shape.Rows];
+            for (int c = 0; c < shape.Reels; c++)
+            {
+                int blank = shape.Blanks ? random.Next(2) : -1; // the rows of the blanks: odd or even
+                for (int r = 0; r < shape.Rows; r++) reels[c, r] = r % 2 == blank ? 0 : shape.Symbols[random.Next(shape.Symbols.Length)];
+            }
+            return reels;
+        }
+
         /// <summary>The reels as the clients read them: [{Reel, Symbols: [row 0, row 1, ...]}].</summary>
         static JArray ReelSets(int[,] reels)
         {
@@ -269,18 +274,19 @@ namespace GameServer
             return sets;
         }
 
-        /// <summary>The run of one symbol from the left along the line, wilds standing in for it.</summary>
-        internal static int LineCount(int[,] reels, int[] line, out int symbol)
+        /// <summary>The run of one symbol from the left along the line, wilds (the room's) standing in for it; a blank ends it.</summary>
+        internal static int LineCount(int[,] reels, int[] line, out int symbol, RoomShape shape = null)
         {
-            symbol = Wild;
+            int wild = shape?.Wild ?? Wild;
+            symbol = wild;
             int count = 0;
             for (int c = 0; c < reels.GetLength(0); c++)
             {
                 int s = reels[c, line[c]];
-                if (s == Scatter || s == BonusSymbol) break;
-                if (s != Wild)
+                if (s == Scatter || s == BonusSymbol || s == 0 && shape?.Blanks == true) break;
+                if (s != wild)
                 {
-                    if (symbol == Wild) symbol = s;
+                    if (symbol == wild) symbol = s;
                     else if (s != symbol) break;
                 }
                 count++;
@@ -312,10 +318,11 @@ namespace GameServer
             return win;
         }
 
-        /// <summary>What a run pays, in line bets: the rarer (lower) symbols more.</summary>
-        internal static double Pay(int symbol, int count)
+        /// <summary>What a run pays, in line bets: the rarer (lower, earlier among the room's) symbols more.</summary>
+        internal static double Pay(int symbol, int count, RoomShape shape = null)
         {
-            double three = symbol == Wild ? 50 : 2 + (Symbols - symbol) * 2;
+            int rank = shape == null ? symbol : Array.IndexOf(shape.Symbols, symbol);
+            double three = symbol == (shape?.Wild ?? Wild) ? 50 : 2 + ((shape?.Symbols.Length ?? Symbols) - rank) * 2;
             return count == 3 ? three : count == 4 ? three * 3 : three * 10;
         }
 

@@ -41,7 +41,7 @@ namespace Program.Tests.SlotCore
                     Assert.Equal(room.Spin.slotdata.totalBet, reply["TotalBet"].AsLong); // played at the panel's bet
                     Assert.Equal(reply["TotalCoinsWin"].AsLong, room.Spin.slotdata.totalWin);
                     Assert.Equal(reply["TotalCoins"].AsDouble, AdaptiveGameManager.Instance.loginData.coinBalance);
-                    int[] paid = new[] { reply["WinningLines"], reply["WinningSymbols"] }.SelectMany(wins => Enumerable.Range(0, wins.Count).Select(w => wins[w]["Symbol"].AsInt)).Append(1).ToArray(); // the paid symbols, and the wild
+                    int[] paid = new[] { reply["WinningLines"], reply["WinningSymbols"] }.SelectMany(wins => Enumerable.Range(0, wins.Count).Select(w => wins[w]["Symbol"].AsInt)).Append(global::GameServer.RoomShape.Of(int.Parse(room.GameId)).Wild).ToArray(); // the paid symbols, and the room's wild
                     foreach (SlotIconManager cell in room.Reels.SelectMany(reel => reel.slotReels).Select(icon => icon.GetComponent<SlotIconManager>()).Where(icon => icon.isWinningSymbol))
                         Assert.True(paid.Contains(cell.Icon), $"spin {spin}: the cell {cell.name} of {cell.transform.parent.name} marked winning holds {cell.Icon}, paid {string.Join(", ", paid)}");
                     won += reply["TotalCoinsWin"].AsLong > 0 ? 1 : 0;
