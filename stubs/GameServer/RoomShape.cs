@@ -145,6 +145,7 @@ namespace GameServer
                     yield return (op, op.OperandType == OperandType.InlineString ? method.Module.ResolveString(BitConverter.ToInt32(il, i))
                         : op.OperandType == OperandType.InlineType || op.OperandType == OperandType.InlineMethod || op.OperandType == OperandType.InlineField || op.OperandType == OperandType.InlineTok ? Resolve(method, BitConverter.ToInt32(il, i))
                         : op.OperandType == OperandType.ShortInlineI ? (int)(sbyte)il[i]
+                        : op.OperandType == OperandType.ShortInlineVar ? il[i]
                         : op.OperandType == OperandType.InlineI ? BitConverter.ToInt32(il, i)
                         : op.Value >= OpCodes.Ldc_I4_M1.Value && op.Value <= OpCodes.Ldc_I4_8.Value ? op.Value - OpCodes.Ldc_I4_0.Value : (object)null);
                     i += size;

@@ -448,10 +448,30 @@ namespace Program.Tests.SlotCore
                     if (t == field.DeclaringType) anyIndexed = Math.Max(anyIndexed, past);
                 }
             }
+            indexed = Math.Max(indexed, Switched(holder, field));
             int fitting = fixedLengths.Where(l => l >= anyIndexed).DefaultIfEmpty(0).Min();
             if (indexed == 0 && Alongside(field) is Transform[] cells) return cells.Length;
             if (Bound(holder, field) is int bound) return Math.Max(bound, indexed);
             return Math.Max(Math.Max(Room.Cols(), Passed(holder, field)), indexed > 0 ? indexed : fitting > 0 ? fitting : anyIndexed > 0 ? anyIndexed : 12);
+        }
+
+        /// <summary>Past the highest index a method of the holder's classes takes of the array through a local that it sets to constants only (F[index], index = 0 ... 6 by a switch).</summary>
+        static int Switched(object holder, FieldInfo field)
+        {
+            int past = 0;
+            for (Type type = holder.GetType(); type != null && type.Assembly == typeof(SlotMachineCore).Assembly; type = type.BaseType)
+            foreach (MethodInfo method in type.GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var ins = global::GameServer.RoomShape.Code(method).ToArray();
+                int Local(int j) => ins[j].Operand is byte slot ? slot : ins[j].Op.Name[ins[j].Op.Name.Length - 1] - '0';
+                for (int j = 0; j + 2 < ins.Length; j++)
+                    if (ins[j].Operand is FieldInfo array && array.MetadataToken == field.MetadataToken && array.Module == field.Module && ins[j + 1].Op.Name.StartsWith("ldloc") && IsElement(ins[j + 2].Op))
+                    {
+                        var stores = Enumerable.Range(1, ins.Length - 1).Where(s => ins[s].Op.Name.StartsWith("stloc") && Local(s) == Local(j + 1)).ToArray();
+                        if (stores.All(s => ins[s - 1].Operand is int)) past = Math.Max(past, stores.Select(s => (int)ins[s - 1].Operand + 1).DefaultIfEmpty(0).Max());
+                    }
+            }
+            return past;
         }
 
         /// <summary>
@@ -734,7 +754,7 @@ namespace Program.Tests.SlotCore
                 else if (ft == typeof(AudioMixerGroup)) f.SetValue(target, Mixer.FindMatchingGroups(f.Name)[0]);
                 else if (ft == typeof(string)) f.SetValue(target, "");
                 else if (ft.IsArray && ft.GetArrayRank() == 1 && typeof(MonoBehaviour).IsAssignableFrom(ft.GetElementType()) && ft.GetElementType().Assembly == typeof(SlotMachineCore).Assembly && scene.GetComponentsInChildren(ft.GetElementType(), true) is Component[] held && held.Length > 0
-                    && (held.Length >= Room.Cols() || !own.Contains(ft.GetElementType()))) // else the room's own part a reel each
+                    && (held.Length >= Room.Cols() || !own.Contains(ft.GetElementType())) && held.Length >= Switched(target, f)) // else the room's own part a reel each, or as many as it indexes
                 {
                     var items = Array.CreateInstance(ft.GetElementType(), held.Length); // the scene's own (its reels' managers ...)
                     Array.Copy(held, items, held.Length);
