@@ -1,7 +1,7 @@
 // Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table, whether it pays ways
-// and the free spins of the free types its choice offers, whether its bonus game holds a jackpot pick, its own symbols
-// and wild, a blank between its reels' symbols), read from the client's own classes for the room that a request names,
-// as the real service holds each room's configuration.
+// and the free spins of the free types its choice offers, whether it holds a bonus game and whether that holds a jackpot
+// pick, its own symbols and wild, a blank between its reels' symbols), read from the client's own classes for the room
+// that a request names, as the real service holds each room's configuration.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -24,6 +24,8 @@ namespace GameServer
         public bool Classic;
         /// <summary>The free spins of each free type the room's choice offers, as its spin manager counts them (freeSpinType = choice + k, freeSpinTotalCount = counts[choice]: room 3500's types 5, 6, 7 play 12, 8, 5).</summary>
         public Dictionary<int, int> FreeSpinsOfType = new Dictionary<int, int>();
+        /// <summary>A room whose own classes hold a bonus game (a class derived from SM_BaseBonusManager): only there do three bonus symbols open one.</summary>
+        public bool BonusGame;
         /// <summary>A room whose bonus game holds a jackpot pick: its own bonus manager asks the Jackpot call in mode 3 (SM_JackpotManager.Instance, or VerifyJackpotMode, which does).</summary>
         public bool JackpotPick;
         /// <summary>The symbols a spin draws and the wild among them: 0 to 11, wild 1, but in a room whose line manager names its own (room 2800: 70101, 70102, 70103, 8201, 201, 202, wild 8201), with the scatter and the bonus symbol.</summary>
@@ -51,6 +53,7 @@ namespace GameServer
                     shape.Ways = machine.TotalLines() == 1 && Own(slotId).Any(t => typeof(SpinManager).IsAssignableFrom(t) && ReadsWinningSymbols(t));
                     if (shape.Ways) shape.Lines = shape.Lines.Take(1).ToArray(); // played on one line
                     foreach (Type spinManager in Own(slotId).Where(t => typeof(SpinManager).IsAssignableFrom(t))) ReadFreeTypes(spinManager, shape.FreeSpinsOfType);
+                    shape.BonusGame = Own(slotId).Any(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t));
                     shape.JackpotPick = Own(slotId).Any(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t)
                         && Code(t).Any(i => i.Operand is MethodInfo m && (m.DeclaringType == typeof(SM_JackpotManager) || m.Name == nameof(SM_BaseBonusManager.VerifyJackpotMode))));
                     foreach (Type lineManager in Own(slotId).Where(t => typeof(ReelsLineManager).IsAssignableFrom(t))) ReadSymbols(lineManager, shape);

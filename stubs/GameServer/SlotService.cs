@@ -3,12 +3,13 @@
 // its classes name them, a blank between them where its reels hold one), pays the lines the request plays on the room's
 // line table, or its ways (RoomShape: as the client's classes for the room the request names define them), and moves
 // the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters (symbol 2) start free
-// spins, three bonus symbols (3) the bonus game (its amount a multiplier of the total bet on the BonusScale ladder,
-// credited in that spin and sent as BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open), five wilds
-// on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid in that spin). In a room whose bonus game
-// holds a jackpot pick (RoomShape.JackpotPick), four bonus symbols or more open it in mode 3 (its bonus amount drawn
-// and paid as the bonus's): its pick's Jackpot call draws the jackpot from the pool and pays it (JackpotType,
-// TotalCoinsWin), and the game closes.
+// spins, three bonus symbols (3) the bonus game in a room whose own classes hold one (RoomShape.BonusGame) or another
+// client's slot (its amount a multiplier of the total bet on the BonusScale ladder, credited in that spin and sent as
+// BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open; in any other classic room they pay nothing and
+// the spin stays in the normal game), five wilds on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid
+// in that spin). In a room whose bonus game holds a jackpot pick (RoomShape.JackpotPick), four bonus symbols or more
+// open it in mode 3 (its bonus amount drawn and paid as the bonus's): its pick's Jackpot call draws the jackpot from the
+// pool and pays it (JackpotType, TotalCoinsWin), and the game closes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -195,7 +196,7 @@ namespace GameServer
             return reply;
         }
 
-        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game (its amount paid now; 4+ in mode 3 where the room's bonus game has the jackpot pick), five wilds on a line in a normal spin the jackpot (paid now, its amount in the win, as the rooms take it out of the win shown until their jackpot game ends).</summary>
+        /// <summary>Draws the reels, pays the lines and moves the mode: 3+ scatters in a normal spin give 10 free spins (none more during them, so they end), 3+ bonus symbols the bonus game where the room holds one (its amount paid now; 4+ in mode 3 where the room's bonus game has the jackpot pick), five wilds on a line in a normal spin the jackpot (paid now, its amount in the win, as the rooms take it out of the win shown until their jackpot game ends).</summary>
         JObject Result(Play play, string sessionId, double totalBet, int multiplier = 1)
         {
             int[,] reels = Draw(play.Shape);
@@ -225,7 +226,7 @@ namespace GameServer
                 play.FreeSpinsTotal += addFreeSpins;
                 play.Mode = FreeSpin;
             }
-            else if (bonuses >= 3 && play.Mode == Normal)
+            else if (bonuses >= 3 && play.Mode == Normal && (play.Shape.BonusGame || !play.Shape.Classic)) // a classic room that holds no bonus game stays in the normal game
             {
                 play.Mode = bonuses > 3 && play.Shape.JackpotPick ? JackpotGame : Bonus;
                 bonus = play.BonusAmount = (double)play.LineBet * play.BetValue * play.TotalLines * random.Next(2, 11);

@@ -64,6 +64,22 @@ namespace Program.Tests.SlotCore
             }
         }
 
+        [Fact]
+        public void ThreeBonusSymbolsInARoomThatHoldsNoBonusGameKeepTheNormalGameAndBringBackItsSpin()
+        {
+            Type room400 = typeof(SlotRoom400YetiXmas); // its own classes hold no bonus game: its pop-up's bonus button has none to enter
+            using (var room = new RoomScene(room400, Seed(room400, spin => spin["SpinResult"].SelectMany(reel => reel["Symbols"]).Count(s => (int)s == 3) >= 3 && (int)spin["AddFreeSpins"] == 0 && spin["Jackpot"] == null)))
+            {
+                room.Open();
+                JSONNode reply = SpinOnce(room);
+                TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
+                Assert.Equal(0, reply["CurrentMode"].AsInt);
+                Assert.Equal(0, room.Spin.currentMode);
+                Assert.False(room.Spin.enterBonusMode);
+                Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+            }
+        }
+
         [Theory]
         [InlineData(typeof(SlotRoom201LuckyAngler))] // the play bar and SM_BetManager
         [InlineData(typeof(SlotRoom3500Mulan))]      // PlayControllerManagerV3's and SM_BetManagerV2
