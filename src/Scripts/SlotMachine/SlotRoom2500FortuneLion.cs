@@ -55,6 +55,8 @@ namespace ValbeTia.SlotMachine
             LeanTween.delayedCall(jackpotTransition, 6f, () =>
             { 
                 jackpotTransition.SetActive(false);
+                inJackpotMode = false;
+                onFinishedAction();
             });
         }
 

@@ -127,6 +127,18 @@ namespace Program.Tests.SlotGames
             TestKit.Pump(() => room.NoFault() && !win.gameObject.activeSelf && !game.jackpotGame.activeSelf, 20000); // the game hands back to the slot
         };
 
+        [Theory]
+        [InlineData(typeof(SlotRoom2500FortuneLion))]
+        [InlineData(typeof(SlotRoom2800ThreeDragon))]
+        public void TheRoomsJackpotPlaysItsTransitionThenHandsBackToTheSlot(Type roomType) =>
+            PlayJackpot(roomType, room => { }, (room, reply) => // the room shows its jackpot transition, then its spin manager goes on
+            {
+                var transition = TestKit.Get<GameObject>(room.Room, "jackpotTransition");
+                TestKit.Pump(() => room.NoFault() && transition.activeSelf, 20000);
+                TestKit.Pump(() => room.NoFault() && !transition.activeSelf && !room.Spin.inChecking && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
+                Assert.False(TestKit.Get<bool>(room.Room, "inJackpotMode"));
+            });
+
         [Fact]
         public void OnGodzillaReelSpinManagerTheSpinsJackpotCountsUpInItsWinAnimationAndTheWinShownKeepsIt() =>
             PlayJackpot(typeof(SlotRoom500UltimateZeus), Room500, (room, reply) => // room 500 instantiates its jackpot win animation from its prefab

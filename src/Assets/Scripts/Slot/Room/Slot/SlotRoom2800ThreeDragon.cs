@@ -60,6 +60,8 @@ namespace ValbeTia.SlotMachine
 
 			LeanTween.delayedCall(jackpotTransition, 6f, ()=>{
 				jackpotTransition.SetActive(false);
+				inJackpotMode = false;
+				onFinishedAction();
 			});
 		}
 

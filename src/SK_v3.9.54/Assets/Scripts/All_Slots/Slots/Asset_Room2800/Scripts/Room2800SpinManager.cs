@@ -120,6 +120,11 @@ namespace ValbeTia.SlotMachine
             return delayEnableSpinTime;
         }
 
+        protected override void DoJackpotTriggerEvent()
+        {
+            OnTriggerJackpotEventRoom2800(jackpotType, slotdata.jackpotAmount, OnFinishPlayWinLineAnimation);
+        }
+
         protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
         {
             SpecialEventChecking(spinType);
