@@ -71,6 +71,19 @@ namespace Program.Tests.Global
             Assert.True(room.NoFault());
         }
 
+        /// <summary>Room 201's lucky angler, on the pop-up's button: its earnings text, which it finds by its tag, counts from 0 as the fishes swim in.</summary>
+        [Fact]
+        public void TheLuckyAnglerOpensWithItsEarningsAtNoneAndFishesSwimIn()
+        {
+            using var room = BonusRoom(typeof(SlotRoom201LuckyAngler));
+            var bonus = Object.FindObjectOfType<SM_Room201BonusManager>(true);
+            EnterBonus(room, out PopUpManagerV1 _);
+            Assert.True(room.NoFault());
+            Assert.True(bonus.bonusMode.activeSelf);
+            Assert.Equal("0", GameObject.FindGameObjectWithTag("Bonus/AmountEarned").GetComponent<EasyFontTextMesh>().Text);
+            Assert.True(bonus.config.fishSwimmingArea.childCount > 0);
+        }
+
         /// <summary>Room 100's jackpot game (mode 3): the bonus game opens, a gift asks the Jackpot call, the jackpot exit counts the server's
         /// jackpot, credited as the server credits it; its button closes the game, and the next spin is a plain one.</summary>
         [Fact]

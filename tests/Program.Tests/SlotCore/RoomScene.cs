@@ -185,7 +185,13 @@ namespace Program.Tests.SlotCore
                 for (int pass = 0; pass == 0 || pass == 1 && assigned.Count > 0; pass++) // again where the code looks under what it set such a field to
                     foreach (Lookup lookup in lookups)
                     {
-                        if (lookup.Anywhere) { if (GameObject.Find(lookup.Name) == null) Path(scene, lookup.Name); }
+                        if (lookup.Tagged) // the object of the tag, on the component's object where the scene holds none
+                        {
+                            GameObject tagged = scene.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.CompareTag(lookup.Name))?.gameObject ?? Kit(Child(component.transform, lookup.Name));
+                            tagged.tag = lookup.Name;
+                            found.Add(tagged);
+                        }
+                        else if (lookup.Anywhere) { if (GameObject.Find(lookup.Name) == null) Path(scene, lookup.Name); }
                         else if (lookup.Name != null)
                         {
                             var now = On(lookup.On, unknown).Select(holder => holder.transform.Find(lookup.Name) ? holder.transform.Find(lookup.Name).gameObject : Path(holder.transform, lookup.Name)).ToList();
@@ -242,6 +248,8 @@ namespace Program.Tests.SlotCore
         {
             public string Name;
             public bool Anywhere;
+            /// <summary>True for a tag (Name) the code finds its object by and gets a component of straight away, with no check that one is there.</summary>
+            public bool Tagged;
             public int Children;
             public Type Component;
             /// <summary>The field holding the object, a method of the class handing it on, Self (the component's own), Found (what a Find or GetChild just gave), or null (elsewhere).</summary>
@@ -254,7 +262,7 @@ namespace Program.Tests.SlotCore
 
         static readonly object Self = new object(), Found = new object();
 
-        /// <summary>What a class's code (its bases' too) looks up: GameObject.Find, Transform.Find, GetChild and GetComponent (InChildren).</summary>
+        /// <summary>What a class's code (its bases' too) looks up: GameObject.Find, Transform.Find, FindGameObjectWithTag, GetChild and GetComponent (InChildren).</summary>
         IEnumerable<Lookup> LookedUp(object target)
         {
             for (Type t = target.GetType(); t != null && t.Assembly == typeof(SlotMachineCore).Assembly; t = t.BaseType)
@@ -264,6 +272,9 @@ namespace Program.Tests.SlotCore
                     if (ins[i].Operand is MethodInfo m && m.Name == "Find" && (m.DeclaringType == typeof(GameObject) || m.DeclaringType == typeof(Transform))
                         && (ins[i - 1].Operand is string ? new[] { (string)ins[i - 1].Operand } : ins[i - 1].Operand is FieldInfo f && f.FieldType == typeof(string) && f.DeclaringType.IsInstanceOfType(target) ? Set(target, f) : null) is string[] names)
                         foreach (string name in names) yield return new Lookup { Name = name, Anywhere = m.DeclaringType == typeof(GameObject), On = Receiver(ins, i), Into = Into(ins, i) };
+                    else if (ins[i].Operand is MethodInfo tagged && tagged.Name == "FindGameObjectWithTag" && ins[i - 1].Operand is string tag && ins[i + 1].Op == OpCodes.Stfld
+                        && Enumerable.Range(i + 2, 4).Any(j => j + 1 < ins.Length && ins[j].Operand == ins[i + 1].Operand && Got(ins[j + 1].Operand) != null)) // stored, then a component got of it
+                        yield return new Lookup { Name = tag, Tagged = true };
                     else if (ins[i].Operand is MethodInfo find && find.Name == "Find" && find.DeclaringType == typeof(Transform) && Computed(t, ins, i, out int start) is string[] computed)
                         foreach (string name in computed) yield return new Lookup { Name = name, On = Receiver(ins, start), Into = Into(ins, i), Also = name != computed[0] };
                     else if (ins[i].Operand is MethodInfo child && child.Name == "GetChild" && child.DeclaringType == typeof(Transform))
@@ -774,7 +785,7 @@ namespace Program.Tests.SlotCore
             }
         }
 
-        /// <summary>An array's items, as many as the room has reels (the objects, texts, clips and sounds that the rooms hold a reel, a card, a line of text each): objects and components on children, clips, strings, serializable classes filled.</summary>
+        /// <summary>An array's items, as many as the room has reels (the objects, texts, clips and sounds that the rooms hold a reel, a card, a line of text each): objects and components on children, places, clips, strings, serializable classes filled.</summary>
         Array Items(Type item, int count, FieldInfo field, Transform holder, int depth)
         {
             string name = field.Name;
@@ -786,6 +797,7 @@ namespace Program.Tests.SlotCore
             for (int i = 0; i < items.Length; i++)
                 if (item == typeof(GameObject)) items.SetValue(Holding(Kit(Child(parents.Length > 0 ? parents[i] : holder, name + i)), field), i);
                 else if (typeof(Component).IsAssignableFrom(item) && !item.IsAbstract && item != typeof(Transform) && item != typeof(RectTransform)) items.SetValue(Part(Holding(Kit(Child(parents.Length > 0 ? parents[i] : holder, name + i)), field), item), i);
+                else if (item == typeof(Transform)) items.SetValue(Kit(Child(parents.Length > 0 ? parents[i] : holder, name + i)).transform, i); // places
                 else if (item == typeof(AudioClip)) items.SetValue(AudioClip.Create(name + i, 4410, 1, 44100, false), i);
                 else if (item == typeof(Sprite)) items.SetValue(Blank(name + i), i);
                 else if (item == typeof(string)) items.SetValue("", i);
