@@ -146,6 +146,8 @@ namespace UnityEngine
             if (ReferenceEquals(obj, null) || obj.destroyed) return;
             if (obj is GameObject go)
             {
+                foreach (MonoBehaviour mb in go.SelfAndDescendants(true).SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList()) // the whole hierarchy is disabled before any of it is destroyed
+                    if (mb.enableCalled) { mb.enableCalled = false; Call(mb, "OnDisable"); }
                 foreach (Transform child in go.transform.children.ToList()) DestroyNow(child.gameObject);
                 foreach (Component c in go.components.ToList()) DestroyComponent(c);
                 go.destroyed = true;
