@@ -568,7 +568,8 @@ namespace ValbeTia.SlotMachine
 
             spinManager.exitBonusMode = false;
             SM_TopUIBarManager.Instance.TopInfoIntegration(null);
-            spinManager.CheckNextMove();
+            if (!spinManager.inChecking) // the bonus manager's ExitBonusMode may have started it
+                StartCoroutine(spinManager.CheckNextMove());
         }
         #endregion
     }

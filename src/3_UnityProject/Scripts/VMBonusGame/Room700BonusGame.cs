@@ -201,6 +201,8 @@ namespace ValbeTia.SlotMachine.Game
             {
                 SM_PlayControllerManager.Show(true);
                 SM_AudioManager.Instance.EnterDefault();
+                spinManager.exitBonusMode = false;
+                StartCoroutine(SM_ReelSpinManager.Instance.CheckNextMove(false));
             });
         }
 

@@ -283,7 +283,8 @@ namespace ValbeTia.SlotMachine
 			SM_TopUIBarManager.EnableSettingButtonAndHelpButton ();
 			spinManager.exitBonusMode = false;
 			SM_TopUIBarManager.Instance.TopInfoIntegration (null);
-			spinManager.CheckNextMove (false);
+			if (!spinManager.inChecking) // the bonus manager's ExitBonusMode may have started it
+				StartCoroutine (spinManager.CheckNextMove (false));
 		}
 
 		public virtual void ChangeLanguage (LanguageData data) {
