@@ -149,7 +149,7 @@ namespace Program.Tests.Global
         }
 
         /// <summary>Room 700's guess game (BaseBonusGameV2): each right guess climbs the server's BonusScale to its BonusMultiplier,
-        /// the step reached shows that multiplier and counts up to BonusCoinsWin (the server's bonus), which is paid; continue closes it.</summary>
+        /// the step reached shows that multiplier and counts up to BonusCoinsWin (the server's bonus), which is paid; continue closes it, and the spin button comes back.</summary>
         [Fact]
         public void TheGuessGameClimbsToTheServersMultiplierAndPaysItsBonus()
         {
@@ -209,7 +209,9 @@ namespace Program.Tests.Global
             EngineLoop.Run(60);
             Assert.Equal(0f, bonus.GetComponent<CanvasGroup>().alpha);
             Assert.False(bonus.GetComponent<CanvasGroup>().interactable);
-            Assert.True(room.NoFault());
+            TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 10000); // the spin button back
+            Assert.False(room.Spin.exitBonusMode);
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
         }
     }
 }
