@@ -1,6 +1,7 @@
-// Stand-in for Unity's Animator (Mecanim): it holds its parameters and the state each layer plays; the state's
-// normalizedTime advances with the engine's clock, and the events of the state's clip (the controller's clip of the
-// state's name) are raised as the playing passes them. Nothing is drawn.
+// Stand-in for Unity's Animator (Mecanim): it holds its parameters and the state each layer plays; a trigger with a
+// transition in its controller enters the transition's state; the state's normalizedTime advances with the engine's
+// clock, and the events of the state's clip (the controller's clip of the state's name) are raised as the playing
+// passes them. Nothing is drawn.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -102,8 +103,14 @@ namespace UnityEngine
 
         string NameOf(int hash) => hashNames.TryGetValue(hash, out string n) ? n : hash.ToString();
 
-        public void SetTrigger(string name) => bools[Hash(name)] = true;
-        public void SetTrigger(int id) => bools[id] = true;
+        public void SetTrigger(string name) => SetTrigger(Hash(name));
+        /// <summary>A trigger that the controller has a transition on enters the transition's state (the transition takes it); else it stays set.</summary>
+        public void SetTrigger(int id)
+        {
+            foreach (KeyValuePair<string, string> transition in runtimeAnimatorController?.triggers ?? new Dictionary<string, string>())
+                if (StringToHash(transition.Key) == id) { Restart(0, transition.Value, 0f); return; }
+            bools[id] = true;
+        }
         public void ResetTrigger(string name) => bools[Hash(name)] = false;
         public void ResetTrigger(int id) => bools[id] = false;
         public void SetBool(string name, bool value) => bools[Hash(name)] = value;
@@ -172,6 +179,8 @@ namespace UnityEngine
         public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
         /// <summary>The state a layer enters before any script plays one (the controller's default state; none: it waits).</summary>
         public string defaultState { get; set; }
+        /// <summary>The controller's transitions on a trigger: the state each trigger leads to, from any state.</summary>
+        public Dictionary<string, string> triggers { get; } = new Dictionary<string, string>();
     }
 
     public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }

@@ -71,6 +71,36 @@ namespace Program.Tests.Global
             Assert.True(room.NoFault());
         }
 
+        /// <summary>Room 204's muses (three, as its code counts them): picks lift their curtains until one is lifted five times; that muse's end animation,
+        /// which its animator's trigger "show" plays, collects the server's bonus; the pop-up's button leaves the game and the spin button comes back.</summary>
+        [Fact]
+        public void TheMusesPlayToTheirEndAndTheSpinButtonComesBack()
+        {
+            using var room = BonusRoom(typeof(SlotRoom204Muse));
+            var bonus = Object.FindObjectOfType<SM_Room204BonusManager>(true);
+            var show = new RuntimeAnimatorController { animationClips = new[] { TableArcade.SceneKit.Clip("MuseShow", 1f, ("NotifyEndAnimation", 1f)) }, triggers = { ["show"] = "MuseShow" } };
+            (bonus.muses.muses, bonus.muses.museAnimators) = (bonus.muses.muses.Take(3).ToArray(), bonus.muses.museAnimators.Take(3).ToArray());
+            foreach (GameObject muse in bonus.muses.museAnimators)
+            {
+                muse.GetComponent<Animator>().runtimeAnimatorController = show;
+                muse.AddComponent<MuseEndAnimation>().bonusManager = bonus;
+            }
+            long bonusAmount = EnterBonus(room, out PopUpManagerV1 popUp)["BonusAmount"].AsLong;
+            Assert.True(bonus.bonusMode.activeSelf);
+
+            for (int pick = 0; pick < 15 && !bonus.muses.hasWon; pick++)
+            {
+                Click(bonus.pickButton.gameObject);
+                EngineLoop.Run(60 * 2);
+            }
+            TestKit.Pump(() => room.NoFault() && room.Spin.exitBonusMode, 15000); // the muse shown, the bonus collected
+            Assert.Equal(bonusAmount, room.Spin.slotdata.totalWin);
+            Click(popUp.popUpBonusButton);
+            TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 15000);
+            Assert.False(bonus.bonusMode.activeSelf);
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+        }
+
         /// <summary>Room 201's lucky angler, on the pop-up's button: its earnings text, which it finds by its tag, counts from 0 as the fishes swim in.</summary>
         [Fact]
         public void TheLuckyAnglerOpensWithItsEarningsAtNoneAndFishesSwimIn()
