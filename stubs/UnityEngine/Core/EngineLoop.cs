@@ -38,6 +38,7 @@ namespace UnityEngine
             lock (mainThreadQueue) mainThreadQueue.Clear();
             Time.Reset();
             Physics2D.Reset();
+            Physics.Reset();
             Input.Reset();
             QuitRequested = false;
         }
@@ -78,6 +79,7 @@ namespace UnityEngine
                 }
             CallEach(live, 0);
             Physics2D.Step(Time.deltaTime, components);
+            Physics.Step(components);
             CallEach(live, 1);
             RunTimers();
             RunCoroutines(false);

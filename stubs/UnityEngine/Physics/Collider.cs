@@ -1,4 +1,5 @@
-// Stand-in for Unity's 3D colliders: they hold their shape and give their world bounds.
+// Stand-in for Unity's 3D colliders: they hold their shape and give their world bounds, which Physics's ray casts
+// and the frame loop's trigger messages use.
 namespace UnityEngine
 {
     public class Collider : Component
@@ -15,6 +16,13 @@ namespace UnityEngine
                 Vector3 s = Vector3.Scale(LocalSize, transform.lossyScale);
                 return new Bounds(transform.TransformPoint(LocalCenter), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
             }
+        }
+
+        internal bool Live => enabled && gameObject != null && gameObject.activeInHierarchy && !destroyed;
+        internal bool Overlaps(Collider other)
+        {
+            Bounds a = bounds, b = other.bounds;
+            return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y && a.min.z <= b.max.z && a.max.z >= b.min.z;
         }
     }
 

@@ -1,4 +1,6 @@
-// Stand-in for Unity's Physics, Ray, Ray2D and RaycastHit: ray casts against the 3D colliders' world bounds.
+// Stand-in for Unity's Physics, Ray, Ray2D and RaycastHit: ray casts against the 3D colliders' world bounds, and the
+// step the frame loop runs each frame: overlapping colliders, one a trigger, get OnTriggerEnter/Stay/Exit (at least
+// one of the two has a Rigidbody, as in Unity).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,6 +41,42 @@ namespace UnityEngine
                 if (hit && enter <= maxDistance) hits.Add(new RaycastHit(c, ray.GetPoint(enter), enter));
             }
             return hits.OrderBy(h => h.distance).ToArray();
+        }
+
+        static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
+
+        /// <summary>One physics step of the frame loop: sends the trigger messages of the colliders that overlap.</summary>
+        internal static void Step(List<Component> components)
+        {
+            List<Collider> all = components.OfType<Collider>().Where(c => c.Live).ToList();
+            if (all.Count == 0 && contacts.Count == 0) return;
+            var now = new HashSet<(Collider, Collider)>();
+            for (int i = 0; i < all.Count; i++)
+                for (int j = i + 1; j < all.Count; j++)
+                {
+                    Collider a = all[i], b = all[j];
+                    if (!a.isTrigger && !b.isTrigger) continue;
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if ((ra == null && rb == null) || (ra != null && ra == rb) || !a.Overlaps(b)) continue;
+                    now.Add((a, b));
+                }
+            foreach (var pair in contacts.Where(p => !now.Contains(p)).ToList()) { contacts.Remove(pair); Send(pair, "Exit"); }
+            foreach (var pair in now) Send(pair, contacts.Add(pair) ? "Enter" : "Stay");
+        }
+
+        internal static void Reset() => contacts.Clear();
+
+        static void Send((Collider a, Collider b) pair, string phase)
+        {
+            Deliver(pair.a, pair.b, "OnTrigger" + phase);
+            Deliver(pair.b, pair.a, "OnTrigger" + phase);
+        }
+
+        static void Deliver(Collider self, Collider other, string message)
+        {
+            if (self.gameObject == null || self.gameObject.destroyed) return;
+            foreach (MonoBehaviour mb in self.gameObject.GetComponents<MonoBehaviour>())
+                if (!mb.destroyed && EngineLoop.FindMethod(mb.GetType(), message, 1) != null) EngineLoop.CallByName(mb, message, other);
         }
     }
 

@@ -84,6 +84,42 @@ namespace Program.Tests.Global
             Assert.True(bonus.config.fishSwimmingArea.childCount > 0);
         }
 
+        /// <summary>Room 301's pick: the tornado goes to the animal picked and sweeps the animals it reaches (its trigger over theirs);
+        /// at the end the animals left show an amount each, the swept ones none.</summary>
+        [Fact]
+        public void TheTornadoSweepsTheAnimalsItReachesAndTheyShowNoAmount()
+        {
+            using var room = BonusRoom(typeof(SlotRoom301TornadoFarmEscape));
+            var bonus = Object.FindObjectOfType<SM_Room301BonusManager>(true);
+            GameObject tornado = bonus.GetComponentInChildren<SphereCollider>(true).gameObject; // the prefab's tornado: a kinematic body, its sphere a trigger
+            tornado.tag = "Collider";
+            tornado.GetComponent<SphereCollider>().isTrigger = true;
+            tornado.AddComponent<Rigidbody>().isKinematic = true;
+            BonusRoom301[] animals = bonus.GetComponentsInChildren<BonusRoom301>(true);
+            for (int i = 0; i < animals.Length; i++) // each animal with its collider in a holder of its own, on a grid, its amountTxt beside it
+            {
+                Transform holder = RoomScene.Child(animals[i].transform.parent, "holder" + i).transform;
+                holder.localPosition = new Vector3(2f * (i % 4) - 3f, 2f * (i / 4) - 2f, 0f);
+                animals[i].transform.SetParent(holder, false);
+                animals[i].gameObject.AddComponent<BoxCollider>();
+                RoomScene.Child(holder, "amountTxt").AddComponent<EasyFontTextMesh>();
+            }
+            EnterBonus(room, out PopUpManagerV1 _);
+            Assert.True(bonus.bonusMode.activeSelf);
+
+            BonusRoom301[] picked = { animals[0], animals[animals.Length - 1] };
+            foreach (BonusRoom301 pick in picked) // the game's two picks
+            {
+                Click(pick.gameObject);
+                EngineLoop.Run(60 * 9); // the tornado there, the sweep, the amount counted
+                Assert.True(room.NoFault());
+                Assert.True(pick.isGone);
+            }
+            Assert.All(animals, animal => Assert.Equal(picked.Contains(animal), animal.isGone)); // those it reached on the way are left
+            Assert.All(animals, animal => Assert.Equal(!animal.isGone, animal.transform.parent.Find("amountTxt").gameObject.activeSelf));
+            Assert.Equal(Vector3.zero, picked[0].transform.localScale);
+        }
+
         /// <summary>Room 100's jackpot game (mode 3): the bonus game opens, a gift asks the Jackpot call, the jackpot exit counts the server's
         /// jackpot, credited as the server credits it; its button closes the game, and the next spin is a plain one.</summary>
         [Fact]
