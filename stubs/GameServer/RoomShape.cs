@@ -1,7 +1,7 @@
 // Stand-in for the game servers: the shape of a classic slot room (its reels, rows, line table, whether it pays ways
 // and the free spins of the free types its choice offers, whether it holds a bonus game and whether that holds a jackpot
-// pick, its own symbols and wild, a blank between its reels' symbols), read from the client's own classes for the room
-// that a request names, as the real service holds each room's configuration.
+// pick, how its pick reads the bonus, its own symbols and wild, a blank between its reels' symbols), read from the
+// client's own classes for the room that a request names, as the real service holds each room's configuration.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,6 +28,8 @@ namespace GameServer
         public bool BonusGame;
         /// <summary>A room whose bonus game holds a jackpot pick: its own bonus manager asks the Jackpot call in mode 3 (SM_JackpotManager.Instance, or VerifyJackpotMode, which does).</summary>
         public bool JackpotPick;
+        /// <summary>A bonus game that reads its bonus as the total bet × the multiplier of the reels holding a bonus symbol × one of its picks (room 3500's: 10, 5, 3 for five, four, else, × 1 to 8): that multiplier by the count of those reels, and the picks; none where its bonus game reads no such thing.</summary>
+        public int[] BonusOfReels, BonusPicks;
         /// <summary>The symbols a spin draws and the wild among them: 0 to 11, wild 1, but in a room whose line manager names its own (room 2800: 70101, 70102, 70103, 8201, 201, 202, wild 8201), with the scatter and the bonus symbol.</summary>
         public int[] Symbols = Enumerable.Range(0, SlotService.Symbols).ToArray();
         public int Wild = SlotService.Wild;
@@ -56,6 +58,7 @@ namespace GameServer
                     shape.BonusGame = Own(slotId).Any(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t));
                     shape.JackpotPick = Own(slotId).Any(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t)
                         && Code(t).Any(i => i.Operand is MethodInfo m && (m.DeclaringType == typeof(SM_JackpotManager) || m.Name == nameof(SM_BaseBonusManager.VerifyJackpotMode))));
+                    foreach (Type bonusGame in Own(slotId).Where(t => typeof(SM_BaseBonusManager).IsAssignableFrom(t))) ReadBonusPicks(bonusGame, shape);
                     foreach (Type lineManager in Own(slotId).Where(t => typeof(ReelsLineManager).IsAssignableFrom(t))) ReadSymbols(lineManager, shape);
                     shape.Blanks = shape.Wild != SlotService.Wild && Own(slotId).Any(t => typeof(ReelManager).IsAssignableFrom(t) && Code(t).Zip(Code(t).Skip(1)).Any(i => i.First.Operand is int blank && blank == 0 && i.Second.Operand is MethodInfo m && m.Name == "set_Icon"));
                 }
@@ -102,6 +105,30 @@ namespace GameServer
                 var spins = new int[length];
                 RuntimeHelpers.InitializeArray(spins, data.FieldHandle);
                 for (int choice = 0; choice < length; choice++) counts[k + choice] = spins[choice];
+            }
+        }
+
+        /// <summary>A method of the bonus game that reads the bonus (bonusAmount) with a list of picks (new List&lt;int&gt; { 1, 2 ... }) and a multiplier of a count it compares
+        /// (count == a ? x : count == b ? y : z): the picks, and the multiplier of each count of reels (the last, z, of any count it does not name).</summary>
+        static void ReadBonusPicks(Type bonusGame, RoomShape shape)
+        {
+            foreach (MethodInfo m in bonusGame.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                var ins = Code(m).ToArray();
+                int[] picks = Enumerable.Range(1, Math.Max(0, ins.Length - 1)).Where(i => ins[i].Operand is MethodInfo add && add.Name == "Add" && add.DeclaringType == typeof(List<int>)).Select(i => ins[i - 1].Operand).OfType<int>().ToArray();
+                if (picks.Length == 0 || !ins.Any(i => i.Operand is FieldInfo f && f.Name == "bonusAmount")) continue;
+                for (int first = 0; first < ins.Length; first++)
+                {
+                    int compared = 0; // the count compared with each value (ldfld count, ldc value, beq), then the multipliers: the last, then those of the values from the last, each after a br
+                    while (first + 4 * compared + 2 < ins.Length && ins[first + 4 * compared].Op == OpCodes.Ldfld && Equals(ins[first + 4 * compared].Operand, ins[first].Operand)
+                        && ins[first + 4 * compared + 1].Operand is int count && count >= 0 && count <= shape.Reels && (ins[first + 4 * compared + 2].Op == OpCodes.Beq || ins[first + 4 * compared + 2].Op == OpCodes.Beq_S)) compared++;
+                    int last = first + 4 * compared - 1;
+                    if (compared == 0 || last + 2 * compared >= ins.Length || Enumerable.Range(0, compared + 1).Any(k => !(ins[last + 2 * k].Operand is int))) continue;
+                    shape.BonusOfReels = Enumerable.Repeat((int)ins[last].Operand, shape.Reels + 1).ToArray();
+                    for (int c = 0; c < compared; c++) shape.BonusOfReels[(int)ins[first + 4 * c + 1].Operand] = (int)ins[last + 2 * (compared - c)].Operand;
+                    shape.BonusPicks = picks;
+                    break;
+                }
             }
         }
 

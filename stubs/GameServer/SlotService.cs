@@ -4,12 +4,13 @@
 // line table, or its ways (RoomShape: as the client's classes for the room the request names define them), and moves
 // the balance by the total bet (lineBet × lines × betValue) and the win; three free-spin scatters (symbol 2) start free
 // spins, three bonus symbols (3) the bonus game in a room whose own classes hold one (RoomShape.BonusGame) or another
-// client's slot (its amount a multiplier of the total bet on the BonusScale ladder, credited in that spin and sent as
-// BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open; in any other classic room they pay nothing and
-// the spin stays in the normal game), five wilds on a line a jackpot from the pool (sent as Jackpot {Type, Amount}, paid
-// in that spin). In a room whose bonus game holds a jackpot pick (RoomShape.JackpotPick), four bonus symbols or more
-// open it in mode 3 (its bonus amount drawn and paid as the bonus's): its pick's Jackpot call draws the jackpot from the
-// pool and pays it (JackpotType, TotalCoinsWin), and the game closes.
+// client's slot (its amount a multiplier of the total bet: on the BonusScale ladder, or as the room's pick reads it,
+// RoomShape.BonusPicks: room 3500's 10, 5 or 3 for the reels holding the bonus symbol × one of 1 to 8; credited in that
+// spin and sent as BonusScale, BonusMultiplier and BonusCoinsWin while the bonus is open; in any other classic room they
+// pay nothing and the spin stays in the normal game), five wilds on a line a jackpot from the pool (sent as Jackpot
+// {Type, Amount}, paid in that spin). In a room whose bonus game holds a jackpot pick (RoomShape.JackpotPick), four
+// bonus symbols or more open it in mode 3 (its bonus amount drawn and paid as the bonus's): its pick's Jackpot call
+// draws the jackpot from the pool and pays it (JackpotType, TotalCoinsWin), and the game closes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -229,7 +230,9 @@ namespace GameServer
             else if (bonuses >= 3 && play.Mode == Normal && (play.Shape.BonusGame || !play.Shape.Classic)) // a classic room that holds no bonus game stays in the normal game
             {
                 play.Mode = bonuses > 3 && play.Shape.JackpotPick ? JackpotGame : Bonus;
-                bonus = play.BonusAmount = (double)play.LineBet * play.BetValue * play.TotalLines * random.Next(2, 11);
+                int bonusReels = Enumerable.Range(0, reels.GetLength(0)).Count(c => Enumerable.Range(0, reels.GetLength(1)).Any(r => reels[c, r] == BonusSymbol)); // as the room's bonus game counts them
+                bonus = play.BonusAmount = (double)play.LineBet * play.BetValue * play.TotalLines
+                    * (play.Shape.BonusPicks == null ? random.Next(2, 11) : play.Shape.BonusOfReels[bonusReels] * play.Shape.BonusPicks[random.Next(play.Shape.BonusPicks.Length)]);
             }
             else if (jackpot && play.Mode == Normal)
             {

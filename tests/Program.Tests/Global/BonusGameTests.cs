@@ -3,6 +3,7 @@ using Integrate;
 using Program.Tests.SlotCore;
 using SimpleJSON;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine;
 using ValbeTia.SlotMachine.Sound;
@@ -120,6 +121,34 @@ namespace Program.Tests.Global
             Spin(room);
             TestKit.Pump(() => room.NoFault() && room.Replies.Count > 1 && !room.Spin.inSpinning && !room.Spin.inChecking, 20000);
             Assert.Equal(0, room.Replies[1]["CurrentMode"].AsInt);
+            Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
+        }
+
+        /// <summary>Room 3500's pick, on the pop-up's button: a symbol's button shows the server's bonus as its amount × the multiplier of the reels
+        /// holding a bonus symbol (10, 5, 3), the pick counting up to that amount; the bonus credited in the spin that drew it.</summary>
+        [Fact]
+        public void Room3500sPickShowsTheServersBonus()
+        {
+            using var room = new RoomScene(typeof(SlotRoom3500Mulan), ClassicSpinTests.Seed(typeof(SlotRoom3500Mulan), spin => (int)spin["CurrentMode"] == 2
+                && spin["SpinResult"].Count(reel => reel["Symbols"].Any(s => (int)s == 3)) >= 4)); // four reels or more holding the bonus symbol: 5 or 10
+            var bonus = Object.FindObjectOfType<Room3500BonusGame>(true);
+            room.Open();
+            Spin(room);
+            TestKit.Pump(() => room.NoFault() && room.Spin.enterBonusMode, 20000);
+            long bonusAmount = room.Replies[0]["BonusAmount"].AsLong;
+            EngineLoop.Run(60 * 3);
+            Click(PopUpManager.GetInstance().gameObject); // the pop-up's button (PopUpManagerV2)
+            EngineLoop.Run(60 * 3);
+            Button pick = bonus.GetComponentsInChildren<Button>().First(b => b.name == bonus.buttonPrefab.name + "(Clone)"); // a symbol's, shown on a reel holding one
+            ExecuteEvents.Execute(pick.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+            EngineLoop.Run(60 * 7);
+            Assert.True(room.NoFault());
+            long amount = long.Parse(bonus.chooseAmount.text.Replace(",", ""));
+            Assert.Equal(bonusAmount, amount * int.Parse(bonus.multiplyAmount.text.Replace(" x ", "")));
+            Assert.Equal(bonus.chooseAmount.text, pick.transform.GetChild(1).GetComponent<Text>().text);
+
+            TestKit.Pump(() => room.NoFault() && room.Spin.exitBonusMode, 15000);
+            Assert.Equal(bonusAmount, room.Spin.slotdata.totalWin);
             Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
         }
 
