@@ -278,6 +278,7 @@ namespace ValbeTia.SlotMachine
 	    public void ExitBonusChangeScene ()
 		{
 			LoadingIndicatorManager.Show ();
+			spinManager.inChecking = false; // held while the exit pop-up showed (ShowBonus)
 			bonusManager.ExitBonusMode ();
 			LoadingIndicatorManager.Hide ();
 			SM_TopUIBarManager.EnableSettingButtonAndHelpButton ();
