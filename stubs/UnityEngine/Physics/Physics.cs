@@ -48,20 +48,11 @@ namespace UnityEngine
         /// <summary>One physics step of the frame loop: sends the trigger messages of the colliders that overlap.</summary>
         internal static void Step(List<Component> components)
         {
-            List<Collider> all = components.OfType<Collider>().Where(c => c.Live).ToList();
-            if (all.Count == 0 && contacts.Count == 0) return;
-            var now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Count; i++)
-                for (int j = i + 1; j < all.Count; j++)
-                {
-                    Collider a = all[i], b = all[j];
-                    if (!a.isTrigger && !b.isTrigger) continue;
-                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || (ra != null && ra == rb) || !a.Overlaps(b)) continue;
-                    now.Add((a, b));
-                }
-            foreach (var pair in contacts.Where(p => !now.Contains(p)).ToList()) { contacts.Remove(pair); Send(pair, "Exit"); }
-            foreach (var pair in now) Send(pair, contacts.Add(pair) ? "Enter" : "Stay");
+            Physics2D.StepContacts(contacts, components.OfType<Collider>().Where(c => c.Live).ToList(), (a, b) =>
+            {
+                Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                return (a.isTrigger || b.isTrigger) && (ra != null || rb != null) && (ra == null || ra != rb) && a.Overlaps(b);
+            }, Send);
         }
 
         internal static void Reset() => contacts.Clear();

@@ -71,19 +71,23 @@ namespace UnityEngine
         internal static void Step(float dt, List<Component> components)
         {
             foreach (Rigidbody2D body in components.OfType<Rigidbody2D>().Where(b => b.gameObject.activeInHierarchy).ToList()) if (!body.destroyed) body.Step(dt);
-            List<Collider2D> all = components.OfType<Collider2D>().Where(c => c.Live).ToList();
+            StepContacts(contacts, components.OfType<Collider2D>().Where(c => c.Live).ToList(), (a, b) =>
+            {
+                Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                return (ra != null || rb != null) && (ra == null || ra != rb) && a.Overlaps2D(b);
+            }, Send);
+        }
+
+        /// <summary>The pairs of colliders that touch this step, each sent its phase: Exit where it touched the step before and no longer does, Enter where it is new, else Stay; the contacts kept for the next step.</summary>
+        internal static void StepContacts<T>(HashSet<(T, T)> contacts, List<T> all, Func<T, T, bool> touch, Action<(T, T), string> send)
+        {
             if (all.Count == 0 && contacts.Count == 0) return;
-            var now = new HashSet<(Collider2D, Collider2D)>();
+            var now = new HashSet<(T, T)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
-                {
-                    Collider2D a = all[i], b = all[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || (ra != null && ra == rb) || !a.Overlaps2D(b)) continue;
-                    now.Add((a, b));
-                }
-            foreach (var pair in contacts.Where(p => !now.Contains(p)).ToList()) { contacts.Remove(pair); Send(pair, "Exit"); }
-            foreach (var pair in now) Send(pair, contacts.Add(pair) ? "Enter" : "Stay");
+                    if (touch(all[i], all[j])) now.Add((all[i], all[j]));
+            foreach (var pair in contacts.Where(p => !now.Contains(p)).ToList()) { contacts.Remove(pair); send(pair, "Exit"); }
+            foreach (var pair in now) send(pair, contacts.Add(pair) ? "Enter" : "Stay");
         }
 
         internal static void Reset() => contacts.Clear();
