@@ -277,7 +277,7 @@ namespace ValbeTia.SlotMachine.Game
                 isProcessing = false;
                 if (!isInitialRun)
                 {
-                    if (gameEngine.currentClick == gameEngine.maxOfScale)
+                    if (gameEngine.currentClick == gameEngine.maxOfScale && !gameEngine.isGameOver)
                     {
                         Debug.Log("we reach the maximum playable game..");
                         SetProgress();
