@@ -126,6 +126,7 @@ namespace ValbeTia.Lobby
             txtPlayerId.onValueChanged.AddListener(ResetStatus);
             btnConfirmCancel.onClick.AddListener(CancelRegister);
             btnConfirmOk.onClick.AddListener(ConfirmRegister);
+            btnSkip.onClick.AddListener(SkipCreateShortLogin);
         }
 
         void OnDisable()
@@ -133,6 +134,7 @@ namespace ValbeTia.Lobby
             btnRegister.onClick.RemoveAllListeners();
             btnConfirmCancel.onClick.RemoveAllListeners();
             btnConfirmOk.onClick.RemoveAllListeners();
+            btnSkip.onClick.RemoveAllListeners();
             txtPlayerId.onValueChanged.RemoveAllListeners();
         }
 
