@@ -235,7 +235,7 @@ public class Landscape_ChipsView : MonoBehaviour
 						}
 					}
 
-                    if (i == 12)
+                    if (i == generateBPBase.Length - 1)
                     {
                         generateBPBase = new bool[5];
                     }
@@ -388,7 +388,7 @@ public class Landscape_ChipsView : MonoBehaviour
 						}
 					}
 
-                    if (i == 12)
+                    if (i == generatePPBase.Length - 1)
                     {
                         generatePPBase = new bool[5];
                     }
@@ -539,7 +539,7 @@ public class Landscape_ChipsView : MonoBehaviour
 						}
 					}
 
-                    if (i == 14)
+                    if (i == generateBankerBase.Length - 1)
                     {
                         generateBankerBase = new bool[5];
                     }
@@ -714,7 +714,7 @@ public class Landscape_ChipsView : MonoBehaviour
 						}
 					}
 
-                    if (i == 14)
+                    if (i == generatePlayerBase.Length - 1)
                     {
                         generatePlayerBase = new bool[5];
                     }
@@ -863,7 +863,7 @@ public class Landscape_ChipsView : MonoBehaviour
 							break;
 						}
 					}
-                    if (i == 14)
+                    if (i == generateTieBase.Length - 1)
                     {
                         generateTieBase = new bool[5];
                     }
