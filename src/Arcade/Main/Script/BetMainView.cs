@@ -566,7 +566,7 @@ namespace Fenrivia.Arcade
                             return;
                         }
 
-                        betButtonComponent[j].amount = mySendData[i];
+                        betButtonComponent[j].amount += mySendData[i];
                         betButtonComponent[j].buttonObj.GetComponentInChildren<Image>().sprite = betButtonSprite[0];
                         Debug.Log(mySendData[i]);
                         totalBetAmount += mySendData[i];
@@ -592,7 +592,7 @@ namespace Fenrivia.Arcade
                        return;
                    }
 
-                    betButtonComponent[i].amount = mySendData[i];
+                    betButtonComponent[i].amount += mySendData[i];
                     betButtonComponent[i].buttonObj.GetComponentInChildren<Image>().sprite = betButtonSprite[0];
 
                     totalBetAmount += mySendData[i];
@@ -700,8 +700,10 @@ namespace Fenrivia.Arcade
                 mySendDataMulitply = new int[betButtonComponent.Length];
                 for (int i = 0; i < betButtonComponent.Length; i++)
                 {
+                    mySendDataMulitply[i] = betButtonComponent[i].multiplier;
                     bet_amount[i] = betButtonComponent[i].amount;             
                 }
+                mySendData = bet_amount;
                 controller.OnRequestBetResult(bet_amount);
             }
         }
