@@ -210,6 +210,7 @@ namespace Fenrivia.Arcade
 
         public void StopMove()
         {
+            StopCoroutine("Run");
             for (var i = 0; i < ltSpeed.Length; i++) LeanTween.cancel(ltSpeed[i]);
             var horseObj = ArcadeUtilities.FindDeepChild(transform, "Horse");
             horseObj.GetComponent<Animator>().enabled = false;
@@ -218,6 +219,7 @@ namespace Fenrivia.Arcade
 
         public void Reset()
         {
+            StopCoroutine("Run");
             gameObject.transform.localPosition = defaultPos;
             ResetStagger();
         }
