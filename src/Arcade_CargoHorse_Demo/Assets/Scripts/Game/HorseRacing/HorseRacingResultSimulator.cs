@@ -34,7 +34,7 @@ namespace Fenrivia.Arcade
                 model.multiplier[i] = oddsArr[i];
             }
             
-            System.Array.Copy(oddsArr, model.multiplier, 15);
+            System.Array.Copy(oddsArr, model.multiplier, Mathf.Min(oddsArr.Length, 15));
             
             
             model.historyModel = new ArcadeHistoryModel[5];
