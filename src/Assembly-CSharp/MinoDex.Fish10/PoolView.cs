@@ -185,7 +185,8 @@ namespace MinoDex.Fish10
                         else
                         {
                             Debug.LogError("Received unhandled weapon fish with id: " + targetType);
-                            return;
+                            unspawnTarget.RemoveAt(0);
+                            continue;
                         }
 
                         var group = Instantiate(swPref[arrayIndex]).GetComponent<GroupBehavior>();
@@ -231,7 +232,7 @@ namespace MinoDex.Fish10
                     userList[seatInfo.seatId - 1].InitPlayerInfo(seatInfo, true, rotateC);
                     userDict.Add(seatInfo.seatId, userList[seatInfo.seatId - 1]);
 
-                    _bgBehavior.SetPlayerLocator(gunList[seatInfo.seatId - 1].transform.position);
+                    bgBehavior.SetPlayerLocator(gunList[seatInfo.seatId - 1].transform.position);
 
                     //如果登入成功後，自己的位置是2，則轉正
                     if (rotateC == true)
@@ -290,7 +291,7 @@ namespace MinoDex.Fish10
                             gunList[s.Value.seatId-1].Init(gunInfoList, this, s.Value);
                             userList[s.Value.seatId-1].InitPlayerInfo(s.Value, true, rotateC);
 
-                            _bgBehavior.SetPlayerLocator(gunList[s.Value.seatId - 1].transform.position);
+                            bgBehavior.SetPlayerLocator(gunList[s.Value.seatId - 1].transform.position);
                         }
 
                         gunDict.Add(s.Value.seatId, gunList[s.Value.seatId - 1]);
