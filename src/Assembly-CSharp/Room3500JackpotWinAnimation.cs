@@ -70,6 +70,7 @@ public class Room3500JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         {
             audioManager.PlaySfx(jackpotExitSfx);
         }
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 
