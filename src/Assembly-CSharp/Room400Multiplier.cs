@@ -84,6 +84,7 @@ public class Room400Multiplier : MonoBehaviour
         showDuration += animateHideDuration;
         showDuration += delay;
         showDuration += holdTime;
+        showDuration += totalTimeForValueTween;
         return showDuration;
     }
 
