@@ -72,7 +72,8 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             }
 
             collectButtonClicked = true;
-            this.collectButton.interactable = false;
+            if ( collectButton != null)
+                this.collectButton.interactable = false;
 
             if ( useSlider == true) {
                 winAmountText.GetComponent< UITextNumberSlider>().SkipSlide();
@@ -80,7 +81,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
             ReportState("CollectButtonClicked");
 
-            if ( deactiveCollectButtonAfterClick == true) {
+            if ( deactiveCollectButtonAfterClick == true && collectButton != null) {
                 collectButton.gameObject.SetActive( false);
             }
 
