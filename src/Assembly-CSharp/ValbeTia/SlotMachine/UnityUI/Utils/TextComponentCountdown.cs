@@ -38,6 +38,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
         {
             this.durationCounter = remainingTime;
             this.countdowning = true;
+            this.enterWarningMoment = false;
+            this.enterCriticalMoment = false;
         }
 
         void Update()
