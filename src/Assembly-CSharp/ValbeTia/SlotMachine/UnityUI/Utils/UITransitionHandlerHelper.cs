@@ -5,8 +5,10 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
 
     public class UITransitionHandlerHelper : MonoBehaviour
     {
+        [System.Serializable]
         public class HelperProperties
         {
+            [System.Serializable]
             public class Properties
             {
                 public string key;
@@ -69,7 +71,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
                 return Vector3.zero;
             }
 
-            return new Vector3(float.Parse(resultComponents[0]), float.Parse(resultComponents[1]), float.Parse(resultComponents[2]));
+            return new Vector3(this.ParseFloat(resultComponents[0]), this.ParseFloat(resultComponents[1]), this.ParseFloat(resultComponents[2]));
+        }
+
+        float ParseFloat(string data)
+        {
+            return float.Parse(data.Trim().TrimEnd('f', 'F'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture);
         }
 
         void TransformMoveHandling(HelperProperties.Properties[] propertieses)
