@@ -113,7 +113,7 @@ namespace ValbeTia.SlotMachine
                 float iconOffsetZ = -1f;
                 icon.transform.localPosition = icon.OriginalPosition + (Vector3.forward * iconOffsetZ);
 
-                if (icon.Icon != 1 || icon.Icon != 801301)
+                if (icon.Icon != 1 && icon.Icon != 801301)
                 {
                     Transform frame = icon.transform.Find("frame");
                     if (frame != null)
