@@ -16,7 +16,7 @@ namespace CybeTra.Sound
             if ((source.clip != clip) || (source.clip == null))
             {
                 source.clip = clip;
-                source.volume = (int)gameManager.musicVolume;
+                source.volume = gameManager.musicVolume;
                 source.loop = true;
                 source.Play();
             }
