@@ -177,7 +177,7 @@ namespace MinoDex.BranoNex
                                 float angle = transform.localEulerAngles.z;
                                 if (angle < 90 || (angle < 360 && angle >= 260))
                                 {
-                                    angle += Time.fixedTime * gunRotateSpeed;
+                                    angle += Time.deltaTime * gunRotateSpeed;
                                     transform.localEulerAngles = new Vector3(0, 0, angle);
                                 }
                             }
@@ -189,12 +189,13 @@ namespace MinoDex.BranoNex
                                 float angle = transform.localEulerAngles.z;
                                 if (angle < 100 || (angle < 360 && angle >= 270))
                                 {
-                                    angle -= Time.fixedTime * gunRotateSpeed;
+                                    angle -= Time.deltaTime * gunRotateSpeed;
                                     transform.localEulerAngles = new Vector3(0, 0, angle);
                                 }
                             }
                         }
 
+                        _isChangeWeapon = false;
                         if (!_isChangeWeapon)
                         {
                             if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))
@@ -356,8 +357,8 @@ namespace MinoDex.BranoNex
             bulletList = new List<Fish_BulletBehavior>();
             gunInfoDict = new Dictionary<int, GunInfo>();
 
-            minusBetButton.onClick.AddListener(() => ChangeBetAmount(-1));
-            plusBetButton.onClick.AddListener(() => ChangeBetAmount(1));
+            minusBetButton.onClick.AddListener(DecreaseBet);
+            plusBetButton.onClick.AddListener(IncreaseBet);
             foreach (Button eachShotButton in shotButton)
             {
                 eachShotButton.onClick.AddListener(RequestFireSuperWeapon);
@@ -424,6 +425,7 @@ namespace MinoDex.BranoNex
             canvas.SetActive(true);
             gameObject.SetActive(true);
 
+            weaponBase.GetComponent<Button>().onClick.RemoveListener(ChangeWeapon);
             weaponBase.GetComponent<Button>().onClick.AddListener(ChangeWeapon);
 
             UpdateBetAmount(int.Parse(seatInfo.previosBetValue.ToString()));
@@ -470,8 +472,8 @@ namespace MinoDex.BranoNex
             bulletList = new List<Fish_BulletBehavior>();
             gunInfoDict = new Dictionary<int, GunInfo>();
 
-            minusBetButton.onClick.RemoveListener(() => ChangeBetAmount(-1));
-            plusBetButton.onClick.RemoveListener(() => ChangeBetAmount(1));
+            minusBetButton.onClick.RemoveListener(DecreaseBet);
+            plusBetButton.onClick.RemoveListener(IncreaseBet);
             foreach (Button eachShotButton in shotButton)
             {
                 eachShotButton.onClick.RemoveListener(RequestFireSuperWeapon);
@@ -515,6 +517,16 @@ namespace MinoDex.BranoNex
                 sfxController.PlayButton();
             }
             pv.PlayerChangeBetAmount(changeValue);
+        }
+
+        private void DecreaseBet()
+        {
+            ChangeBetAmount(-1);
+        }
+
+        private void IncreaseBet()
+        {
+            ChangeBetAmount(1);
         }
 
         int betValue = 0;
@@ -991,7 +1003,8 @@ namespace MinoDex.BranoNex
             Dictionary<int, int> tmpID_Fish = gameArea.GetFishType;
             if (selectedFish >= 100 && selectedFish < 200)
             {
-                selectedObj.GetComponent<Image>().color = new Color32(73, 73, 73, 255);
+                if (selectedObj != null)
+                    selectedObj.GetComponent<Image>().color = new Color32(73, 73, 73, 255);
                 selectedFishC = false;
                 currentSelectedFish = null;
                 int[] specialFish = { 101, 102, 103, 104, 105 };
@@ -1010,7 +1023,8 @@ namespace MinoDex.BranoNex
             }
             else if (selectedFish == 300)
             {
-                selectedObj.GetComponent<Image>().color = new Color32(73, 73, 73, 255);
+                if (selectedObj != null)
+                    selectedObj.GetComponent<Image>().color = new Color32(73, 73, 73, 255);
                 selectedFishC = false;
                 currentSelectedFish = null;
 
@@ -1018,7 +1032,8 @@ namespace MinoDex.BranoNex
                 {
                     if (item.fish.specialType == 7)
                     {
-                        selectedObj.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
+                        if (selectedObj != null)
+                            selectedObj.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
                         selectedFishC = true;
                         selectedFishId = item.fish.targetId;
                         currentSelectedFish = item;
@@ -1027,14 +1042,16 @@ namespace MinoDex.BranoNex
             }
             else if (selectedFish == 301)
             {
-                selectedObj.GetComponent<Image>().color = new Color32(73, 73, 73, 255);
+                if (selectedObj != null)
+                    selectedObj.GetComponent<Image>().color = new Color32(73, 73, 73, 255);
                 selectedFishC = false;
                 currentSelectedFish = null;
                 foreach (var item in gameArea.GetFishBehavior.Values)
                 {
                     if (item.fish.specialType == 8)
                     {
-                        selectedObj.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
+                        if (selectedObj != null)
+                            selectedObj.GetComponent<Image>().color = new Color32(255, 255, 255, 255);
                         selectedFishC = true;
                         selectedFishId = item.fish.targetId;
                         currentSelectedFish = item;
