@@ -206,7 +206,10 @@ namespace CybeTra.Lobby
                 List<bool> firstPlayerPairList = new List<bool>();
                 List<bool> firstBankerPairList = new List<bool>();
                 firstList.Add(road);
-                firstEyeList.Add(road);
+                if (road != "T")
+                {
+                    firstEyeList.Add(road);
+                }
                 firstResultAmtList.Add(cardResult);
                 firstBankerPairList.Add(bankerPair);
                 firstPlayerPairList.Add(playerPair);
@@ -657,7 +660,7 @@ namespace CybeTra.Lobby
                     {
                         if (i == 2 && j == 1)
                         {
-                            if (currentEyeRoadSplit[i - 1].Count - 1 < j)
+                            if (currentEyeRoadSplit[i - 2].Count - 1 < j)
                             {
                                 smallEyesCondition.Add(false);
                             }
@@ -826,7 +829,7 @@ namespace CybeTra.Lobby
                     {
                         if (i == 3 && j == 1)
                         {
-                            if (currentEyeRoadSplit[i - 1].Count - 1 < j)
+                            if (currentEyeRoadSplit[i - 3].Count - 1 < j)
                             {
                                 ccEyesCondition.Add(false);
                             }
