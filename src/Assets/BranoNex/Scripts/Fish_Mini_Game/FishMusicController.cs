@@ -72,7 +72,7 @@ namespace MinoDex.BranoNex
         private void PlayMusic(AudioClip a)
         {
             source = GetComponent<AudioSource>();
-            if (source.clip != a)
+            if (source.clip != a || !source.isPlaying)
             {
                 source.clip = a;
                 source.ignoreListenerVolume = true;
