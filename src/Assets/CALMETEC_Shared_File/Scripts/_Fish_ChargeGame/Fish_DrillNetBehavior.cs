@@ -24,6 +24,8 @@ namespace MinoDex.Fish
             if (timer <= 0 && hitFishList.Count > 0 && gv.myOwnGun)
             {
                 gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                hitFishList.Clear();
+                timer = .1f;
             }
         }
 
