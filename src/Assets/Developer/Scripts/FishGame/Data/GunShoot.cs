@@ -40,6 +40,7 @@ namespace MinoDex.BranoNex{
 			this._betValue	 = shoot._betValue;
 			this._credit	 = shoot._credit;
 			this._shootId	 = _shootId;
+			this.fishId		= shoot.fishId;
 		}
 
 		//shoot success
