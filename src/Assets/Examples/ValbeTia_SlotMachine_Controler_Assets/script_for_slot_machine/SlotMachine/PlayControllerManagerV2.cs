@@ -314,7 +314,9 @@ namespace ValbeTia.SlotMachine.Controller
                 else
                 {
                     StopCoroutine(autoSpinCo);
+                    autoSpinCo = AutoSpinMoveHolder(isOptionOpened);
                 }
+                StartCoroutine(autoSpinCo);
             }
             else
             {
@@ -397,7 +399,8 @@ namespace ValbeTia.SlotMachine.Controller
                         }
                         else
                         {
-                            asCoinLoop = SoundManager.PlaySFX(SM_AudioManager.Instance.coinSfx, false, 0f, float.MaxValue);
+                            if (asCoinLoop == null || !asCoinLoop.isPlaying)
+                                asCoinLoop = SoundManager.PlaySFX(SM_AudioManager.Instance.coinSfx, false, 0f, float.MaxValue);
                         }
                     }
                     
