@@ -150,11 +150,11 @@ public class SM_PlayControllerManager : PanelController, ILanguageManager
 
     protected virtual void OnEnable()
     {
-        startUiButton.OnClick += StartSpinning;
-        stopUiButton.OnClick += InstantStopNormalSpin;
-        maxBetUiButton.OnClick += MaximumBet;
-        startAutoUiButton.OnClick += ToggleAutoSpinSelection;
-        stopAutoUiButton.OnClick += StopAutoSpin;
+        if (startUiButton != null) startUiButton.OnClick += StartSpinning;
+        if (stopUiButton != null) stopUiButton.OnClick += InstantStopNormalSpin;
+        if (maxBetUiButton != null) maxBetUiButton.OnClick += MaximumBet;
+        if (startAutoUiButton != null) startAutoUiButton.OnClick += ToggleAutoSpinSelection;
+        if (stopAutoUiButton != null) stopAutoUiButton.OnClick += StopAutoSpin;
         SlotMachineEvent.UpdateDisplay += UpdateDisplay;
         SlotMachineEvent.AllowInstantStop += _ShowStopButton;
         SlotMachineEvent.OnAutoSpinCountChanged += UpdateAutoSpinCount;
@@ -162,14 +162,11 @@ public class SM_PlayControllerManager : PanelController, ILanguageManager
 
     protected virtual void OnDisable()
     {
-        if (startUiButton != null)
-        {
-            startUiButton.OnClick -= StartSpinning;
-            stopUiButton.OnClick -= InstantStopNormalSpin;
-            maxBetUiButton.OnClick -= MaximumBet;
-            startAutoUiButton.OnClick -= ToggleAutoSpinSelection;
-            stopAutoUiButton.OnClick -= StopAutoSpin;
-        }
+        if (startUiButton != null) startUiButton.OnClick -= StartSpinning;
+        if (stopUiButton != null) stopUiButton.OnClick -= InstantStopNormalSpin;
+        if (maxBetUiButton != null) maxBetUiButton.OnClick -= MaximumBet;
+        if (startAutoUiButton != null) startAutoUiButton.OnClick -= ToggleAutoSpinSelection;
+        if (stopAutoUiButton != null) stopAutoUiButton.OnClick -= StopAutoSpin;
         SlotMachineEvent.UpdateDisplay -= UpdateDisplay;
         SlotMachineEvent.AllowInstantStop -= _ShowStopButton;
         SlotMachineEvent.OnAutoSpinCountChanged -= UpdateAutoSpinCount;
