@@ -264,7 +264,7 @@ namespace MinoDex.Fish5
                                 if (ang<90 || (ang<360 && ang>=260))
                                 {
                                     
-                                    ang += Time.fixedTime * gunRotateSpeed;
+                                    ang += Time.deltaTime * gunRotateSpeed;
                                     this.transform.localEulerAngles = new Vector3(0, 0, ang);
                                 }
                             }
@@ -276,7 +276,7 @@ namespace MinoDex.Fish5
                                 float ang = transform.localEulerAngles.z;
                                 if (ang<100 || (ang<360 && ang>=270))
                                 {
-                                    ang-=Time.fixedTime * gunRotateSpeed;
+                                    ang-=Time.deltaTime * gunRotateSpeed;
                                     this.transform.localEulerAngles=new Vector3(0,0,ang);
                                 }
                             }
@@ -520,6 +520,7 @@ namespace MinoDex.Fish5
 
             canvas.SetActive(true);
             this.gameObject.SetActive(true);
+            weaponBase.GetComponent<Button>().onClick.RemoveListener(ChangeWeapon);
             weaponBase.GetComponent<Button>().onClick.AddListener(ChangeWeapon);
 
 
@@ -1451,6 +1452,7 @@ namespace MinoDex.Fish5
             if(gunShoot.gunType == 12)
             {
                 TriggerStunExplosion(gunShoot._shootId, gunShoot.gunType);
+                return;
             }
             if (gunShoot.gunType == 9)
             {
