@@ -41,7 +41,7 @@ namespace ValbeTia.Utils
 
 		private SwipeEvent eventData;
 
-		private float diagonalLength = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
+		private float diagonalLength;
 
 		private Vector2 startPosition;
 		private float timer;
@@ -50,6 +50,7 @@ namespace ValbeTia.Utils
 		{
 			swipe = new Swipe();
 			eventData = new SwipeEvent();
+			diagonalLength = Mathf.Sqrt(Screen.width * Screen.width + Screen.height * Screen.height);
 		}
 
 		private void Update()
