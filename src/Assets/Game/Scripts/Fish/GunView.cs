@@ -195,7 +195,7 @@ namespace MinoDex.Fish
 
                                 if ((curZ < 90) || (curZ < 360 && curZ >= 260))
                                 {
-                                    curZ += (Time.fixedTime * gunRotateSpeed);
+                                    curZ += (Time.deltaTime * gunRotateSpeed);
 
                                     transform.localEulerAngles = new Vector3(0.0f, 0.0f, curZ);
                                 }
@@ -209,7 +209,7 @@ namespace MinoDex.Fish
 
                                 if (curZ < 100 || (curZ < 360 && curZ >= 270))
                                 {
-                                    curZ -= (Time.fixedTime * gunRotateSpeed);
+                                    curZ -= (Time.deltaTime * gunRotateSpeed);
 
                                     transform.localEulerAngles = new Vector3(0.0f, 0.0f, curZ);
                                 }
@@ -460,8 +460,8 @@ namespace MinoDex.Fish
             gunInfoDict = new Dictionary<int, GunInfo>();
 
             //add button event
-            minusBetButton.onClick.AddListener(() => ChangeBetAmount(-1));
-            plusBetButton.onClick.AddListener(() => ChangeBetAmount(1));
+            minusBetButton.onClick.AddListener(DecreaseBetAmount);
+            plusBetButton.onClick.AddListener(IncreaseBetAmount);
 
             foreach (Button button in shotButton)
             {
@@ -527,7 +527,8 @@ namespace MinoDex.Fish
             canvas.SetActive(true);
             this.gameObject.SetActive(true);
 
-            weaponBase.GetComponent<Button>().onClick.AddListener(() => ChangeWeapon());
+            weaponBase.GetComponent<Button>().onClick.RemoveListener(ChangeWeapon);
+            weaponBase.GetComponent<Button>().onClick.AddListener(ChangeWeapon);
 
             if (FishDataManager._currency.Contains("HP"))
             {
@@ -583,8 +584,8 @@ namespace MinoDex.Fish
             gunInfoDict = new Dictionary<int, GunInfo>();
 
             //remove button event
-            minusBetButton.onClick.RemoveListener(() => ChangeBetAmount(-1));
-            plusBetButton.onClick.RemoveListener(() => ChangeBetAmount(1));
+            minusBetButton.onClick.RemoveListener(DecreaseBetAmount);
+            plusBetButton.onClick.RemoveListener(IncreaseBetAmount);
 
             foreach (Button button in shotButton)
             {
@@ -626,6 +627,16 @@ namespace MinoDex.Fish
             }
 
             pv.PlayerChangeBetAmount(changeValue);
+        }
+
+        private void DecreaseBetAmount()
+        {
+            ChangeBetAmount(-1);
+        }
+
+        private void IncreaseBetAmount()
+        {
+            ChangeBetAmount(1);
         }
 
         public void UpdateBetAmount(int betAmount)
@@ -1239,6 +1250,7 @@ namespace MinoDex.Fish
                 {
                     currentSelectedFish = null;
                     currentSelectedDragon = null;
+                    currentSelectedTaco = null;
                     currentSelectedCrab = null;
                     currentSelectedBulbFish = null;
                     currentSelectedCrocodile = null;
