@@ -45,8 +45,15 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             rectTransform.localPosition = new Vector2(parentRectTransform.rect.width * posRatio.x, parentRectTransform.rect.height * posRatio.y);
             rectTransform.sizeDelta = new Vector2(parentRectTransform.rect.width * sizeRatio.x, parentRectTransform.rect.height * sizeRatio.y);
 
+            Vector3 fittedPos = rectTransform.localPosition;
+            Vector2 fittedSize = rectTransform.sizeDelta;
+
             rectTransform.anchorMin = prevMin;
             rectTransform.anchorMax = prevMax;
+
+            rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, fittedSize.x);
+            rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, fittedSize.y);
+            rectTransform.localPosition = fittedPos;
         }
 
         // this is for EDITOR ONLY!
