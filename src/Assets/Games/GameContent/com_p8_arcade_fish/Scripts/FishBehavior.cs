@@ -94,7 +94,7 @@ namespace MinoDex.Fish4
             }
 
             //hard code Ultra special effect
-            if (fish.specialType >= 6 && specialEffectObj.Length > 0 && fish.specialType != 9 && specialEffectObj[fish.specialType - 7] != null)
+            if (fish.specialType >= 7 && specialEffectObj.Length > 0 && fish.specialType != 9 && specialEffectObj[fish.specialType - 7] != null)
                 specialEffectObj[fish.specialType - 7].SetActive(true);
         }
 
@@ -191,7 +191,7 @@ namespace MinoDex.Fish4
             if (fish.specialType >= 6 && specialEffectObj.Length > 0)
             {
                 pv.gunList[seatId].SendSpecialFish(fish.specialType);
-                if (specialEffectObj.Length > 0 && fish.specialType != 9 && specialEffectObj[fish.specialType - 7] != null)
+                if (fish.specialType >= 7 && specialEffectObj.Length > 0 && fish.specialType != 9 && specialEffectObj[fish.specialType - 7] != null)
                     specialEffectObj[fish.specialType - 7].SetActive(false);
             }
 
