@@ -194,6 +194,8 @@ public class ErrorMessageManager : UtilityBox.Singleton<ErrorMessageManager>, IL
 
         Debug.Log("Returning to the splash screen");
 
+        inErrorMessage = false;
+
         SceneManager.LoadSceneAsync("AppStart");
     }
 
@@ -202,6 +204,8 @@ public class ErrorMessageManager : UtilityBox.Singleton<ErrorMessageManager>, IL
         Time.timeScale = 1f;
 
         ShowPopUp();
+
+        inErrorMessage = false;
 
         gameHelper.BackToLobby();
     }
@@ -249,6 +253,8 @@ public class ErrorMessageManager : UtilityBox.Singleton<ErrorMessageManager>, IL
         AudioClipExtension.PlaySfx(SoundBox.Instance.lobbySound.sound02);
 
         ShowPopUp();
+
+        inErrorMessage = false;
 
         LogoutGame();
     }
@@ -404,6 +410,8 @@ public class ErrorMessageManager : UtilityBox.Singleton<ErrorMessageManager>, IL
 
     public void Hide(bool withAnimation = false)
     {
+        LeanTween.cancel(content);
+
         FadeBackgroundShow(false);
 
         content.transform.position =
