@@ -349,9 +349,9 @@ namespace MinoDex.BranoNex
             }
 
             int seatId = playerDict[playerId].seatId - 1;
-            crabWinBase[seatId].SetActive(true);
+            bulbFishWinBase[seatId].SetActive(true);
 
-            Text payoutAmtText = crabWinBase[seatId].GetComponentInChildren<Text>();
+            Text payoutAmtText = bulbFishWinBase[seatId].GetComponentInChildren<Text>();
             LeanTween.value(this.gameObject, 0, 1, 1f).setOnUpdate((float t) =>
             {
                 payoutAmtText.text = (winAmount * t).ToString("###,###,###,##0");
@@ -360,7 +360,7 @@ namespace MinoDex.BranoNex
                 payoutAmtText.text = winAmount.ToString("###,###,###,##0");
                 LeanTween.delayedCall(this.gameObject, 1f, () =>
                 {
-                    crabWinBase[seatId].SetActive(false);
+                    bulbFishWinBase[seatId].SetActive(false);
                 });
             });
         }
