@@ -85,6 +85,11 @@ namespace ValbeTia.SlotMachine
         {
             int position = 0;
             int row = 0;
+            if (winningLine.Metadata == null)
+            {
+                base.AdditionalLineAnimation(lineReference, winningLine);
+                return;
+            }
             List<int> metadataValue =
                 new List<int>(Array.ConvertAll(winningLine.Metadata.Split(','), s => Convert.ToInt32(s)));
             if (metadataValue[1] != -1) //lineReference is in reversed order, 0 is the smallest row position
