@@ -28,6 +28,10 @@ namespace MinoDex.Fish5 {
             //용 생성
             DragonBehavior dragonBehavior = GetComponentInChildren<DragonBehavior>();
             dragonBehavior.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
 
 
             //PoolView에 추가
