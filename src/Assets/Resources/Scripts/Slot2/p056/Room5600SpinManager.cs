@@ -443,7 +443,7 @@ namespace ValbeTia.SlotMachine
                     tempWaitTime = ReelWaitTime() - (isQuickSpin ? DeductQuickSpinReelWaitTime() : 0);
                     SumSymbolsInThisReel(slotReelsObject[i], ref totalBonusIcon, ref totalFreeSpinIcon, ref totalJackpotIcon);
                     scoreBoardDelayTime = 0.0f;
-                    while (shouldPlayWinBgm && slotReelsObject[i - 1].GetComponent<ReelManagerV3>().isSpinning)  // isSpinning might not accurate as this is not a coroutine.
+                    if (shouldPlayWinBgm && slotReelsObject[i - 1].GetComponent<ReelManagerV3>().isSpinning)  // isSpinning might not accurate as this is not a coroutine.
                     {
                         scoreBoardDelayTime += Time.deltaTime;
                     }
