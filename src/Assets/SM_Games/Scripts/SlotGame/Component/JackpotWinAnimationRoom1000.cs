@@ -154,6 +154,7 @@ namespace ValbeTia.SlotMachine.Component
 				audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
 			}
 			LeanTween.cancel(jackpotWinAmountTween);
+			LeanTween.cancel(base.gameObject);
 			closeButtonObject.SetActive(value: false);
 			jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = finalJackpotWinAmount.ToString("###,###,###,##0");
 			audioManager.StopAudioSourceSFX();
