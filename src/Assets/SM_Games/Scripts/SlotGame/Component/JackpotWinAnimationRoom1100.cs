@@ -115,6 +115,7 @@ namespace ValbeTia.SlotMachine.Component
 		private void SpeedUpJackpotWinAnimation()
 		{
 			LeanTween.cancel(jackpotWinAmountTween);
+			LeanTween.cancel(base.gameObject);
 			closeButtonObject.SetActive(value: false);
 			jackpotAmountTxt.GetComponent<EasyFontTextMesh>().Text = finalJackpotWinAmount.ToString("###,###,###,##0");
 			audioManager.StopAudioSourceSFX();
