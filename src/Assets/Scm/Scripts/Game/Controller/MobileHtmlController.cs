@@ -1,6 +1,7 @@
 using Integrate;
 using Shell;
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -57,7 +58,7 @@ namespace BriveMex
 				_wv.SetHorizontalScrollBarEnabled(false);
 				_wv.SetVerticalScrollBarEnabled(false);
 				_wv.SetOpenLinksInExternalBrowser(true);
-				_wv.EvaluateJavaScript(_desireString, payload => {});
+				_wv.OnPageFinished += (view, status, url) => view.EvaluateJavaScript(_desireString, payload => {});
 				_wv.OnMessageReceived += OnWebViewReceivedMessage;
 				_wv.OnPageFinished += OnWebViewLoadCompleted;
 				_wv.OnOrientationChanged += OnOrientationChanged;
@@ -111,12 +112,12 @@ namespace BriveMex
 					}
 					if(_message.Args.ContainsKey("bgm"))
 					{
-						var _bgm = float.Parse(_message.Args["bgm"]);
+						var _bgm = float.Parse(_message.Args["bgm"], CultureInfo.InvariantCulture);
 						this.SetBGMVolume(_bgm);
 					}
 					if(_message.Args.ContainsKey("sfx"))
 					{
-						var _sfx = float.Parse(_message.Args["sfx"]);
+						var _sfx = float.Parse(_message.Args["sfx"], CultureInfo.InvariantCulture);
 						this.SetSFXVolume(_sfx);
 					}
 					this.BackLobby();		
@@ -129,12 +130,12 @@ namespace BriveMex
 					}
 					if(_message.Args.ContainsKey("bgm"))
 					{
-						var _bgm = float.Parse(_message.Args["bgm"]);
+						var _bgm = float.Parse(_message.Args["bgm"], CultureInfo.InvariantCulture);
 						this.SetBGMVolume(_bgm);
 					}
 					if(_message.Args.ContainsKey("sfx"))
 					{
-						var _sfx = float.Parse(_message.Args["sfx"]);
+						var _sfx = float.Parse(_message.Args["sfx"], CultureInfo.InvariantCulture);
 						this.SetSFXVolume(_sfx);
 					}
 					this.BackLogin();		
