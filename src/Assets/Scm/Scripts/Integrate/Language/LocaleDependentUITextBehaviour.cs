@@ -30,6 +30,10 @@ namespace BriveMex
 						values = LocalizationManager.Instance.GetLocaleStrings(key);
 						defaultSize = targetTextComponent.fontSize;
 					}
+					else if(targetTextMeshComponent != null)
+					{
+						values = LocalizationManager.Instance.GetLocaleStrings(key);
+					}
 				}
 
 				public void AssignLocale(int _localeId)
@@ -48,7 +52,7 @@ namespace BriveMex
 					else if(targetTextMeshComponent != null)
 					{
 						//--- Special case ---
-						if(string.IsNullOrEmpty(values[_localeId]))
+						if(_localeId >= values.Length || string.IsNullOrEmpty(values[_localeId]))
 						{
 							AssignString();
 						}
