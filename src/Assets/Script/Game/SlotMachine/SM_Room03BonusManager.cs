@@ -106,6 +106,7 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
     public override void ExitBonusMode()
     {
         SoundManager.StopSFX();
+        LeanTween.cancel(explosionBackground);
         SM_AudioManager.Instance.EnterDefault();
         spinManager.inChecking = false;
         SwitchToBonusState(false);
