@@ -140,10 +140,11 @@ namespace MinoDex.Fish9
 
                     for (int loopV = 0; loopV <= v_Expend; ++loopV)
                     {
-                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - hPoint));
-                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - hPoint));
-                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + hPoint));
-                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + hPoint));
+                        Vector3 vPoint = new Vector3(0, loopV * pointSpacing, 0);
+                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - vPoint));
+                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - vPoint));
+                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + vPoint));
+                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + vPoint));
                     }
                     for (int ptr = 1; ptr <= h_Expend; ++ptr)
                     {
