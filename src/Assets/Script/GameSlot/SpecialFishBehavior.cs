@@ -51,7 +51,7 @@ namespace MinoDex.Fish9
             {
                 fishTimeCount += Time.deltaTime;
 
-                if (fishTimeCount >= 13 && fishTypeList.Count == 0 && isMoving == false)
+                if (fishTimeCount >= 13 && fishTypeList.Count == 0 && isMoving == false && allDie == false)
                 {
                     AllDie();
                     if (specialEffectType == 1)
