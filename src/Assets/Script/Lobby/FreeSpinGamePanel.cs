@@ -59,6 +59,10 @@ public class FreeSpinGamePanel : MonoBehaviour {
         // but before show it will call FreeSpinBonusPopUp again
         // to make sure fresh animate when loaded
         public void ShowFreeSpinGamePopUp() {
+            ResetAsset();
+            Stone1.SetActive(true);
+            Stone2.SetActive(true);
+            Stone3.SetActive(true);
             freeSpinGamePanelObject.SetActive(true);
             FreeSpinBonusPopUp();
         }
