@@ -131,11 +131,11 @@ public class LobbyBottomPanelManager : MonoBehaviour, ILanguageManager
     IEnumerator UpdateJackpotPanel(int loop = -1)
     {
 	    float waitTime = 0;
-	    string tempJackpotCode;
 
 		while (loop == -1)
         {
-			tempJackpotCode = jackpotKeys[index];
+			string tempJackpotCode = jackpotKeys[index];
+			waitTime = -1;
 
             LeanTween.value(gameObject, 1, 0, 0.2f).setOnUpdate((float value) => ChangeAlphaValue(value)).setOnComplete(() =>
             {
@@ -162,6 +162,7 @@ public class LobbyBottomPanelManager : MonoBehaviour, ILanguageManager
 			else
 				index = 0;
 
+			yield return new WaitWhile(() => waitTime < 0);
 			yield return new WaitForSeconds(waitTime);
         }
     }
