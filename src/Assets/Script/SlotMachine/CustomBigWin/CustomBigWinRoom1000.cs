@@ -330,6 +330,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         private void HideBigWinContent()
         {
             CancelInvoke("RepeatTweenBigWin");
+            bigWinContinueBtn.SetActive(false);
 
             SlotMachineEvent.DoWinning(spinManager.slotdata);
 
