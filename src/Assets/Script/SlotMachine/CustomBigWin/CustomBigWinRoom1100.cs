@@ -285,6 +285,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
         private void HideBigWinContent()
         {
+            bigWinContinueBtn.SetActive(false);
             SlotMachineEvent.DoWinning(spinManager.slotdata);
 
             LeanTween.delayedCall(this.gameObject, 1.5f, () =>
