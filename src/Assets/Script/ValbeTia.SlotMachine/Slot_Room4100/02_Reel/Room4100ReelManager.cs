@@ -40,7 +40,7 @@ namespace ValbeTia.SlotMachine
             else if (IsReelContains(3))
             {
                 bonusCounter++;
-                if (CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 3, ReelPattern.R5_12345))
+                if (CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_12345))
                 {
                     sfx = audioManager.clip.reelScatterSFX[bonusCounter - 1];
                 }
