@@ -58,7 +58,7 @@ namespace CybeTra.Lobby
                 lobbyTableDataList = lobbyTableDataList.OrderByDescending(x => x._tableType).ToList();
 
                 int hotTableID = 0;
-                if (tempList[0]._playerSize >= 10)
+                if (tempList.Count > 0 && tempList[0]._playerSize >= 10)
                     hotTableID = tempList[0]._tableNumber;
 
                 for (int i = 0; i < lobbyTableDataList.Count; i++)
@@ -96,7 +96,7 @@ namespace CybeTra.Lobby
                 this.lobbyTableDataList = this.lobbyTableDataList.OrderByDescending(x => x._tableType).ToList();
 
                 int hotTableID = 0;
-                if (tempList[0]._playerSize >= 10)
+                if (tempList.Count > 0 && tempList[0]._playerSize >= 10)
                     hotTableID = tempList[0]._tableNumber;
 
                 for (int i = 0; i < this.lobbyTableDataList.Count; i++)
@@ -129,7 +129,7 @@ namespace CybeTra.Lobby
                 this.lobbyTableDataList = this.lobbyTableDataList.OrderByDescending(x => x._tableType).ToList();
 
                 int hotTableID = 0;
-                if (tempList[0]._playerSize >= 10)
+                if (tempList.Count > 0 && tempList[0]._playerSize >= 10)
                     hotTableID = tempList[0]._tableNumber;
 
                 for (int i = 0; i < this.lobbyTableDataList.Count; i++)
@@ -140,6 +140,7 @@ namespace CybeTra.Lobby
                         continue;
 
                     int arrNum = amount % 12;
+                    bool found = false;
                     foreach (GameObject item in tableList)
                     {
                         if (item.GetComponent<Baccarat_LobbyTabView>().GetTableId() == this.lobbyTableDataList[i]._tableNumber)
@@ -147,7 +148,19 @@ namespace CybeTra.Lobby
                             item.SetActive(true);
                             item.GetComponent<Baccarat_LobbyTabView>().InitTable(this.lobbyTableDataList[i], hotTableID, arr[arrNum]);
                             amount++;
+                            found = true;
                         }
+                    }
+                    if (!found)
+                    {
+                        GameObject newInstance = Instantiate(tableListColumn);
+                        newInstance.SetActive(true);
+                        newInstance.transform.SetParent(tableListParent.transform);
+                        newInstance.transform.localPosition = new Vector3(0, 0, 0);
+                        newInstance.transform.localScale = new Vector3(1, 1, 1);
+                        newInstance.GetComponent<Baccarat_LobbyTabView>().InitTable(this.lobbyTableDataList[i], hotTableID, arr[arrNum]);
+                        tableList.Add(newInstance);
+                        amount++;
                     }
                 }
             }
