@@ -154,7 +154,7 @@ namespace Fenrivia.Slot
             {
                 fs_postEnterTransition_object.SetActive(true);
                 yield return new WaitForSeconds(fs_postEnterTransition_playTime);
-                fs_preEnterTransition_object.SetActive(false);
+                fs_postEnterTransition_object.SetActive(false);
                 yield return new WaitForSeconds(fs_postEnterTransition_waitTime);
             }
 
@@ -486,7 +486,7 @@ namespace Fenrivia.Slot
         {
             for (int i = 0; i < bn_totalAmont.Length; i++)
             {
-                bn_totalAmont[i].GetComponentInChildren<TMPro.TextMeshProUGUI>().text = total.ToString();
+                bn_totalAmont[i].GetComponentInChildren<TMPro.TextMeshProUGUI>(true).text = total.ToString();
             }
         }
 
