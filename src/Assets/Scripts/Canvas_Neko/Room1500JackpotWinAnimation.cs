@@ -70,6 +70,7 @@ public class Room1500JackpotWinAnimation : MonoBehaviour, ILanguageManager
         jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = (finalJackpotWinAmount).ToString("###,###,###,##0");
         audioManager.StopAudioSourceSFX();
         StopBurstParticle();
+        LeanTween.cancel(gameObject);
         LeanTween.delayedCall(gameObject, 1.5f, DoHideJackpot);
     }
 
