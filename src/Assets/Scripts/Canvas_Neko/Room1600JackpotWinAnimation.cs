@@ -104,11 +104,11 @@ public class Room1600JackpotWinAnimation : MonoBehaviour, ILanguageManager
                     StopBurstParticle();
                     audioManager.StopAudioSourceSFX();
                     Debug.Log("<color=red>Jackpot Win Animation Room 1200</color>");
-                    LeanTween.delayedCall(gameObject, 6f, () =>
+                    jackpotWinAmountTween = LeanTween.delayedCall(gameObject, 6f, () =>
                     {
                         SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
                         FadeOutJackpot(onFinishedAction);
-                    });
+                    }).id;
                 }).id;
             });
         });
