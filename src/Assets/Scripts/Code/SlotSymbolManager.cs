@@ -215,12 +215,12 @@ namespace ValbeTia.SlotMachine {
             Color skinColor;
             ColorUtility.TryParseHtmlString(colorCode, out skinColor);
 
-            GetSymbolObject().GetComponent<tk2dSprite>().color = skinColor;
+            GetSymbolObject().GetComponent<Image>().color = skinColor;
         }
 
         public void DimNotWinIcon() {
             if (!isWinningSymbol) {
-                GetSymbolObject().GetComponent<tk2dSprite>().color = new Color(.5f, .5f, .5f, 1f);
+                GetSymbolObject().GetComponent<Image>().color = new Color(.5f, .5f, .5f, 1f);
             }
         }
 
