@@ -232,6 +232,7 @@ namespace GSLibrary.Common.Connection {
 
         public void ConnectSocket(string ip, int port, string token) {
             this.sessionToken = token;
+            this.isUserRequestedDisconnect = false;
             if(curState == States.Init) {
                 //* Debugging
                 fsm.SetCurrentState(States.Logined);
@@ -314,7 +315,7 @@ namespace GSLibrary.Common.Connection {
             } else if(data == "netty::-4") {
                 this.ReceiveNettyMsg(GSConnectionErrorType.TIME_OUT, "");
                 return;
-            } else if(data == "netty::-5") {
+            } else if(data.StartsWith("netty::-5")) {
                 Debug.Log("This is netty 5 message : "+ data);
                 this.ReceiveNettyMsg(GSConnectionErrorType.GAME_LOCK, data);
                 return;
