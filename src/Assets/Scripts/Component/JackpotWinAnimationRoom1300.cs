@@ -59,6 +59,7 @@ namespace ValbeTia.SlotMachine.Component
             }
 
             LeanTween.cancel(jackpotWinAmountTween);
+            LeanTween.cancel(gameObject);
             closeButtonObject.SetActive(false);
             jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = finalJackpotWinAmount.ToString("###,###,###,##0");
             audioManager.StopAudioSourceSFX();
@@ -67,6 +68,7 @@ namespace ValbeTia.SlotMachine.Component
 
         private void DoHideJackpot()
         {
+            SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
             audioManager.PlaySfx(jackpotExitSfx);
             FadeOutJackpot(onFinishAnimateAction);
         }
