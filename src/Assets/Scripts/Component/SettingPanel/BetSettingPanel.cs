@@ -74,6 +74,7 @@ namespace ValbeTia.SlotMachine.Component
 
             //to make autoSpinListIndex first element of collection, that is 0 to make it modifiable
             autoSpinListIndex = 0;
+            autoSpinCount = 0;
             
             Debug.Log(string.Format("<color=cyan>BetSetting Panel is Opened</color>"));
 
@@ -128,7 +129,7 @@ namespace ValbeTia.SlotMachine.Component
             }   
 
             betValue = betValuesArray[betValueList];
-            DisplayTotalCoinBet(0,betValue, totalLine);
+            DisplayTotalCoinBet(spinManager.slotdata.lineBet,betValue, totalLine);
             betValueAmount.GetComponent<Text>().text = betValue.ToString();
         }
 
@@ -141,7 +142,7 @@ namespace ValbeTia.SlotMachine.Component
             }     
             
             betValue = betValuesArray[betValueList];
-            DisplayTotalCoinBet(0,betValue, totalLine);
+            DisplayTotalCoinBet(spinManager.slotdata.lineBet,betValue, totalLine);
             betValueAmount.GetComponent<Text>().text = betValue.ToString();
         }
 
@@ -153,7 +154,7 @@ namespace ValbeTia.SlotMachine.Component
                 lineBetList++;
 
             lineBet = lineBetsArray[lineBetList];
-            DisplayTotalCoinBet(lineBet,0, totalLine);
+            DisplayTotalCoinBet(lineBet,spinManager.slotdata.betValue, totalLine);
             lineBetAmount.GetComponent<Text>().text = lineBet.ToString();
         }
 
@@ -165,7 +166,7 @@ namespace ValbeTia.SlotMachine.Component
                 lineBetList--;
 
             lineBet = lineBetsArray[lineBetList];
-            DisplayTotalCoinBet(lineBet,0, totalLine);
+            DisplayTotalCoinBet(lineBet,spinManager.slotdata.betValue, totalLine);
             lineBetAmount.GetComponent<Text>().text = lineBet.ToString();
         }
 
