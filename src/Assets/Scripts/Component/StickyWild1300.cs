@@ -85,7 +85,7 @@ namespace ValbeTia.SlotMachine.Component
 
         public void LockSymbol(int groupIndex, int row, int iconCode)
         {
-            reelGroup[groupIndex][row].SetActive(false);
+            reelGroup[groupIndex][row].SetActive(true);
             reelGroup[groupIndex][row].GetComponent<tk2dSpriteAnimator>().Play(iconCode + "");
         }
 
