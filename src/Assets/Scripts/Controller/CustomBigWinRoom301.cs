@@ -211,6 +211,7 @@ public class CustomBigWinRoom301 : MonoBehaviour {
 
                          if (val >= spinManager.slotdata.totalBet * spinManager.BigWinRatio()) {
                              LeanTween.cancel(multiplierContent);
+                             finishOnCompleteAction = onComplete;
                              HideMultiplierEffect();
                              ShowBigWinContent(finalValue, val);
                          }
@@ -297,6 +298,9 @@ public class CustomBigWinRoom301 : MonoBehaviour {
             SlotMachineEvent.DoBigWinEvent(false);
             EnableCommonAsset(false);
             spinManager.inBigWin = false;
+            System.Action finishAction = finishOnCompleteAction;
+            finishOnCompleteAction = null;
+            if (finishAction != null) finishAction.Invoke();
         });
     }   
 }
