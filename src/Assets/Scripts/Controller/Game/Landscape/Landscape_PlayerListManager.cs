@@ -69,8 +69,9 @@ namespace CybeTra.Game
             {
                 if(item.GetComponent<Landscape_PlayerListView>().GetSeatId() == seatId)
                 {
+                    item.SetParent(null);
                     Destroy(item.gameObject);
-                    return;
+                    break;
                 }
             }
             totalPlayer = scrollContent.transform.childCount;
