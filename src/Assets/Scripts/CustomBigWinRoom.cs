@@ -205,6 +205,7 @@ public class CustomBigWinRoom304 : MonoBehaviour
             if(val >= spinManager.slotdata.totalBet * spinManager.BigWinRatio())
             {
                 LeanTween.cancel(multiplierContent);
+                finishOnCompleteAction = onComplete;
                 HideMultiplierEffect();
                 ShowBigWinContent(finalValue, val);
             }
@@ -295,6 +296,13 @@ public class CustomBigWinRoom304 : MonoBehaviour
             else
             {
                 SM_AudioManager.Instance.EnterFreeSpin();
+            }
+
+            if (finishOnCompleteAction != null)
+            {
+                System.Action pendingAction = finishOnCompleteAction;
+                finishOnCompleteAction = null;
+                pendingAction.Invoke();
             }
         });
     }
