@@ -121,6 +121,9 @@ namespace CybeTra.Lobby{
 
                 roundAmt = roundAmt + 1;
             }
+            bankerText.GetComponent<Text>().text = bankerAmt.ToString();
+            playerText.GetComponent<Text>().text = playerAmt.ToString();
+            tieText.GetComponent<Text>().text = tieAmt.ToString();
             return CheckBigRoad();
         }
 
@@ -289,7 +292,10 @@ namespace CybeTra.Lobby{
             }
             List<int> returnValue = new List<int>();
             returnValue.Add(streak);
-            if(bankerWsittchActivate){
+            if(longChain >= 4){
+                returnValue.Add(3);
+            }
+            else if(bankerWsittchActivate){
                 returnValue.Add(0);
             }
             else if(playerWsittchActivate){
@@ -297,9 +303,6 @@ namespace CybeTra.Lobby{
             }
             else if(superSixSwittchActivate){
                 returnValue.Add(2);
-            }
-            else if(longChain >= 4){
-                returnValue.Add(3);
             }
             return returnValue;
         }
