@@ -81,6 +81,7 @@ namespace CybeTra.Game
         {
             if (isShow)
             {
+                isShow = false;
                 dropDownCloseButton.SetActive(false);
                 dropDownAnimator.Play("PortraitTopEndAnimation");
                 LeanTween.moveLocal(dropDownObj, new Vector2(0, 0), 0.5f);
