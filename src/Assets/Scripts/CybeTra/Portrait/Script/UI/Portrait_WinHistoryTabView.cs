@@ -11,7 +11,7 @@ namespace CybeTra.Game
 
         public void InsertValue(string playerName, double amount)
         {
-            string name = playerName.Remove(4);
+            string name = playerName.Length > 4 ? playerName.Remove(4) : playerName;
             name += "****";
             text.englishText = name + " WINS " + amount;
             text.chineseText = name + " 赢 " + amount;
