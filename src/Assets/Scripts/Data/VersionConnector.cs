@@ -149,7 +149,7 @@ namespace ValbeTia.Net.MobileService {
             String result = string.Format("");
             if(RequestLobbyInfo)
             {
-                result += "&lobby=y";
+                result += "?lobby=y";
             }
             return result;
         }
