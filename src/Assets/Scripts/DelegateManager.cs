@@ -393,9 +393,9 @@ namespace MinoDex.MicroFish
             GameObject dragonSymbol = payoutText.transform.Find("DragonSymbol").gameObject;
             tacoWinBase[tempSeatId].SetActive(true);
             tacoWinBase[tempSeatId].GetComponent<Image>().color = new Color(1, 1, 1, 1);
-            dragonWinBase[tempSeatId].GetComponentInChildren<Text>().text = winAmount.ToString("###,###,###,##0");
+            tacoWinBase[tempSeatId].GetComponentInChildren<Text>().text = winAmount.ToString("###,###,###,##0");
 
-            Vector2 toSeatInfo = new Vector2(dragonWinBase[tempSeatId].transform.Find("CoinPosition").transform.position.x, dragonWinBase[tempSeatId].transform.Find("CoinPosition").transform.position.y);
+            Vector2 toSeatInfo = new Vector2(tacoWinBase[tempSeatId].transform.Find("CoinPosition").transform.position.x, tacoWinBase[tempSeatId].transform.Find("CoinPosition").transform.position.y);
 
             LeanTween.move(dragonSymbol, toSeatInfo, 0.05f).setOnComplete(() =>
             {
@@ -455,7 +455,7 @@ namespace MinoDex.MicroFish
             GameObject dragonSymbol = payoutText.transform.Find("DragonSymbol").gameObject;
             crabWinBase[tempSeatId].SetActive(true);
             crabWinBase[tempSeatId].GetComponent<Image>().color = new Color(1, 1, 1, 1);
-            dragonWinBase[tempSeatId].GetComponentInChildren<Text>().text = winAmount.ToString("###,###,###,##0");
+            crabWinBase[tempSeatId].GetComponentInChildren<Text>().text = winAmount.ToString("###,###,###,##0");
 
             Vector2 toSeatInfo = new Vector2(dragonWinBase[tempSeatId].transform.Find("CoinPosition").transform.position.x, dragonWinBase[tempSeatId].transform.Find("CoinPosition").transform.position.y);
 
@@ -958,7 +958,7 @@ namespace MinoDex.MicroFish
                 return;
             }
 
-            if (playerId != thisPlayerId && weaponId == 3)
+            if (playerId != thisPlayerId && weaponId == 3 && fishStatusList.Length > 0)
             {
                 gunDict[playerDict[playerId].seatId].OtherPlayerLightning(fishStatusList[0].targetId);
             }
@@ -982,7 +982,7 @@ namespace MinoDex.MicroFish
                         _specialobj = Instantiate(specialEffectMain01, gameObject.transform);
                         for (int j = 0; j < tempList.Count; j++)
                         {
-                            fishDict[tempList[j].targetId].StoreDeathInfo(playerId, fishStatusList[j]);
+                            fishDict[tempList[j].targetId].StoreDeathInfo(playerId, tempList[j]);
                             _specialobj.GetComponent<SpecialFishBehavior>().fishPosList.Add(fishDict[tempList[j].targetId].gameObject.transform.position);
                             _specialobj.GetComponent<SpecialFishBehavior>().fishTypeList.Add(fishDict[tempList[j].targetId].FishType);
                             _specialobj.GetComponent<SpecialFishBehavior>().fishPayout.Add( (int)tempList[j].payout);
@@ -996,9 +996,9 @@ namespace MinoDex.MicroFish
                                     sfxController.PlayMove();
                                 }
 
-                                if (fishDict[fishStatusList[j].targetId] != null)
+                                if (fishDict[tempList[j].targetId] != null)
                                 {
-                                    fishDict[fishStatusList[j].targetId].Death(playerId, fishStatusList[j]);
+                                    fishDict[tempList[j].targetId].Death(playerId, tempList[j]);
                                 }
                             }            
 
@@ -1018,7 +1018,7 @@ namespace MinoDex.MicroFish
                     {
                         for (int j = 0; j < tempList.Count; j++)
                         {
-                            fishDict[tempList[j].targetId].StoreDeathInfo(playerId, fishStatusList[j]);
+                            fishDict[tempList[j].targetId].StoreDeathInfo(playerId, tempList[j]);
                             _specialobj.GetComponent<SpecialFishBehavior>().fishPosList.Add(fishDict[tempList[j].targetId].gameObject.transform.position);
                             _specialobj.GetComponent<SpecialFishBehavior>().fishTypeList.Add(fishDict[tempList[j].targetId].FishType);
                             _specialobj.GetComponent<SpecialFishBehavior>().fishPayout.Add((int)tempList[j].payout);
