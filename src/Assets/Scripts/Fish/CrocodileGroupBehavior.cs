@@ -55,7 +55,7 @@ namespace MinoDex.Fish
                 return;
             }
             // 時間還沒到下一步更新
-            if (currentTime < crocodileGroup.spawnTime || currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
+            if (currentTime > crocodileGroup.spawnTime + crocodileGroup.sustainTime)
             {
                 DisableCrocodile();
             }
