@@ -174,13 +174,17 @@ namespace MinoDex.Fish5
             this._playerId = playerId;
             this._deathFish = deathFish;
             this.isMySelf = isMySelf;
-            var seatId = pv.playerDict[playerId].seatId - 1;
+            var hasPlayer = pv.playerDict.ContainsKey(playerId);
+            var seatId = hasPlayer ? pv.playerDict[playerId].seatId - 1 : -1;
 
             if (fish.specialType >= 6)
             {
                 if (specialEffectObj.Length > 0)
                 {
-                    pv.gunList[seatId].SendSpecialFish(fish.specialType);
+                    if (hasPlayer)
+                    {
+                        pv.gunList[seatId].SendSpecialFish(fish.specialType);
+                    }
 
                     for (int i = 0; i < specialEffectObj.Length; i++)
                     {
