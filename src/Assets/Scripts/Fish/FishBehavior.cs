@@ -80,7 +80,7 @@ namespace MinoDex.Fish
                 gb.RemoveFish (this);
             }
 
-			if (fish.specialType >= 6 && specialEffectObj.Length != 0) {
+			if (fish.specialType >= 7 && specialEffectObj.Length != 0) {
                 if (fish.specialType != 9 && specialEffectObj [fish.specialType - 7] != null)
                 {
                     specialEffectObj[fish.specialType - 7].SetActive(true);
@@ -191,7 +191,7 @@ namespace MinoDex.Fish
             {
 				pv.gunList[seatId].SendSpecialFish(fish.specialType);
                 // 停掉特效
-                if (specialEffectObj.Length != 0 && fish.specialType != 9 && specialEffectObj[fish.specialType - 7] != null)
+                if (specialEffectObj.Length != 0 && fish.specialType >= 7 && fish.specialType != 9 && specialEffectObj[fish.specialType - 7] != null)
                 {
                     specialEffectObj[fish.specialType - 7].SetActive(false);
                 }
