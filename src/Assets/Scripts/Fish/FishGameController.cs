@@ -372,7 +372,7 @@ namespace MinoDex.Fish
         }
 
         public void CleanUp() {
-            dataManager.CleanUp();
+            fishingDataManager.CleanUp();
         }
 
         public void CheckPlayerCredit(double credit)
