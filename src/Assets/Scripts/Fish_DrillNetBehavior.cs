@@ -27,6 +27,7 @@ namespace MinoDex.MicroFish
                 if (hitFishList.Count > 0 && gv.myOwnGun)
                 {
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                    timer = float.MaxValue;
                 }
             }
         }
