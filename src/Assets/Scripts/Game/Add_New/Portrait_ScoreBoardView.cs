@@ -894,7 +894,7 @@ namespace CybeTra.Game
                     {
                         if (i == 2 && j == 1)
                         {
-                            if (eyeRoadSplitList[i - 1].Count - 1 < j)
+                            if (eyeRoadSplitList[i - 2].Count - 1 < j)
                             {
                                 smallEyesCondition.Add(false);
                             }
@@ -1065,7 +1065,7 @@ namespace CybeTra.Game
                     {
                         if (i == 3 && j == 1)
                         {
-                            if (eyeRoadSplitList[i - 1].Count - 1 < j)
+                            if (eyeRoadSplitList[i - 3].Count - 1 < j)
                             {
                                 ccEyesCondition.Add(false);
                             }
