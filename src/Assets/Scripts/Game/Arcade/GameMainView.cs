@@ -366,7 +366,9 @@ namespace Fenrivia.Arcade
 			for (int i = 0; i < monkeys.Length; i++) {
 				if(monkeys[i].actionPattern == 0){
 					monkeys[i].isWinner = true;
+					monkeys[i].isSecondWinner = false;
 				} else if(monkeys[i].actionPattern == 1){
+					monkeys[i].isWinner = false;
 					monkeys[i].isSecondWinner = true;
 				}else{
 					monkeys [i].isWinner = false;
