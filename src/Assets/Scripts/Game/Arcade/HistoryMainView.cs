@@ -72,7 +72,7 @@ namespace Fenrivia.Arcade
 		public void ResetHistory(){
 			GetComponent<Animator> ().Play ("Normal");
 
-			for (int i = 1; i < historyComponent.Length; i++) {
+			for (int i = 1; i < historyComponent.Length && i - 1 < historyModel.Count; i++) {
 				historyComponent[i].numIndexTxt.transform.parent.gameObject.SetActive (true);
 				SetTextComponent(historyComponent[i].numIndexTxt, i.ToString());
 				UpdateSingleHistory(historyModel[i-1], historyComponent[i]);
