@@ -315,6 +315,7 @@ namespace CybeTra.Game
                     popUpNoticeView.ShowInsufficient();
                     ClearBtnCondition(false);
                     confirmBetAmount = 0;
+                    checkBetAmount = 0;
                     betList = new int[5];
                     confirmBetList = new int[5];
                     return;
@@ -327,6 +328,7 @@ namespace CybeTra.Game
                     betCondition = false;
                     popUpNoticeView.ShowMaxBet();
                     ClearBtnCondition(false);
+                    checkBetAmount = 0;
                     betList = new int[5];
                     confirmBetList = new int[5];
                     return;
