@@ -31,7 +31,10 @@ namespace MinoDex.MicroFish
             if(timer <= 0)
             {
                 if(hitFishList.Count > 0 && !isSendHit)
+                {
+                    isSendHit = true;
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                }
 
                 Destroy(gameObject);
             }
