@@ -597,8 +597,11 @@ namespace ValbeTia.SlotMachine.UnityUI
                 () => { ExecuteBackToLobby();}, this);
 
             jackpotHandler.SetTopBarActive(false);
-            topBarController.SetButtonsEnable(false, TopBarButtonType.Jackpot);
-            topBarController.SetButtonDormant(true, TopBarButtonType.Jackpot);
+            if (topBarController != null)
+            {
+                topBarController.SetButtonsEnable(false, TopBarButtonType.Jackpot);
+                topBarController.SetButtonDormant(true, TopBarButtonType.Jackpot);
+            }
         }
         private void CleanUpTournament()
         {
