@@ -244,7 +244,7 @@ namespace MinoDex.Fish9
                                 float zAngle = this.transform.localEulerAngles.z;
                                 if (zAngle < 90 || (zAngle < 360 && zAngle >= 260))
                                 {
-                                    zAngle += Time.fixedTime * gunRotateSpeed;
+                                    zAngle += Time.deltaTime * gunRotateSpeed;
                                     transform.localEulerAngles = new Vector3(0, 0, zAngle);
                                 }
                             }
@@ -256,15 +256,20 @@ namespace MinoDex.Fish9
                                 float zAngle = this.transform.localEulerAngles.z;
                                 if (zAngle < 100 || (zAngle < 360 && zAngle >= 270))
                                 {
-                                    zAngle -= Time.fixedTime * gunRotateSpeed;
+                                    zAngle -= Time.deltaTime * gunRotateSpeed;
                                     transform.localEulerAngles = new Vector3(0, 0, zAngle);
                                 }
                             }
                         }
 
-                        if (!_isChangeWeapon)
+                        if (_isChangeWeapon)
                         {
-                            if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.A))
+                            if (!Input.GetKey(KeyCode.UpArrow) && !Input.GetKey(KeyCode.W) && !Input.GetKey(KeyCode.DownArrow) && !Input.GetKey(KeyCode.S))
+                                _isChangeWeapon = false;
+                        }
+                        else
+                        {
+                            if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))
                             {
                                 ChangeWeapon();
                                 _isChangeWeapon = true;
@@ -556,6 +561,7 @@ namespace MinoDex.Fish9
 
             minusBetButton.onClick.RemoveListener(DecreaseBet);
             plusBetButton.onClick.RemoveListener(IncreaseBet);
+            weaponBase.GetComponent<Button>().onClick.RemoveListener(ChangeWeapon);
             foreach (var k in shotButton)
             {
                 k.onClick.RemoveListener(RequestFireSuperWeapon);
@@ -1279,6 +1285,7 @@ namespace MinoDex.Fish9
             if (gunShoot.gunType == 12)
             {
                 TriggerStunExplosion(gunShoot._shootId, gunShoot.gunType);
+                return;
             }
 
 
