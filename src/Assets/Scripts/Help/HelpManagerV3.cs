@@ -87,6 +87,7 @@ namespace ValbeTia.SlotMachine {
 		}
 
 		public override void Show (int pageIndex, bool useCloseButton = false) {
+			currentPage = pageIndex;
 			if (isActive) {
 				SM_TopUIBarManager.Instance.ClearAllPopUp ();
 				GameAudioManager.instance.UIButtonSfx (GameAudioManager.instance.clip.topUIBtnSfx);
@@ -167,7 +168,8 @@ namespace ValbeTia.SlotMachine {
 				if (bObj.GetComponent<Button> () != null) {
 					bObj.GetComponent<Button> ().onClick.RemoveAllListeners ();
 				} else if (bObj.GetComponent<tk2dUIItem> () != null) {
-					Debug.Log ("Need to clear t2dUiitem listener.");
+					Action call = (buttonArray == previousPageButton) ? (Action)OnClickPreviousPage : (buttonArray == nextPageButton) ? (Action)OnClickNextPage : (Action)OnClickContinue;
+					bObj.GetComponent<tk2dUIItem> ().OnClick -= call;
 				} else {
 					Debug.LogError ("No button component found in GameObject : " + bObj.name);
 				}
