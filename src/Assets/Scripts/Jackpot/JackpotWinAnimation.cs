@@ -130,6 +130,7 @@ public class JackpotWinAnimation : MonoBehaviour
                 jackpotAmountTxt.SetActive(true);
                 LeanTween.value(jackpotAmountTxt, ShowTotalAmount, tempAmountTxt, totalBonusAmount, displayJackpotAnimationTime).setOnComplete(() =>
                 {
+                    jackpotAmountTxt.GetComponent<EasyFontTextMesh>().Text = totalBonusAmount.ToString("###,###,###,##0");
                     LeanTween.delayedCall(gameObject, 6f, () =>
                     {
                         FadeOutJackpot(onFinishedAction);
@@ -212,6 +213,13 @@ public class JackpotWinAnimation : MonoBehaviour
         jackpotFadeBG.transform.localPosition = new Vector3(0, 0.13f, -3);
         LeanTween.alpha(jackpotFadeBG, 0f, 0.1f);
 
+        CancelLayerTweens(firstLayer);
+        CancelLayerTweens(firstLayer1);
+        CancelLayerTweens(firstLayer2);
+        CancelLayerTweens(secondLayer);
+        CancelLayerTweens(thirdLayer);
+        CancelLayerTweens(forthLayer);
+
         crown.GetComponent<tk2dSpriteAnimator>().Stop();
         jackpotTitle.GetComponent<tk2dSpriteAnimator>().Stop();
         jackpotStaticTitle.GetComponent<tk2dSpriteAnimator>().Stop();
@@ -241,6 +249,14 @@ public class JackpotWinAnimation : MonoBehaviour
         if (callBackOnExit != null)
         {
             callBackOnExit();
+        }
+    }
+
+    private void CancelLayerTweens(GameObject layer)
+    {
+        if (layer != null)
+        {
+            LeanTween.cancel(layer);
         }
     }
 
