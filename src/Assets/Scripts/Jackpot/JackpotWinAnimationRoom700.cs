@@ -61,6 +61,7 @@ public class JackpotWinAnimationRoom700 : MonoBehaviour
 
                 LeanTween.value(jackpotAmountTxt, ShowTotalAmount, tempAmountTxt, totalBonusAmount, displayJackpotAnimationTime).setOnComplete(() =>
                 {
+                    jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = totalBonusAmount.ToString("###,###,###,##0");
                     SoundManager.StopSFX();
                     SoundManager.PlaySFX(jackpotEndCountSfx, false, 0f, float.MaxValue, float.MaxValue);
 
