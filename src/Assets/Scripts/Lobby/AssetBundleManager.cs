@@ -27,7 +27,7 @@ namespace ValbeTia.OneGame.Core
                 yield break;
 
             // a local request: a download and a load may run at once on this manager
-            WWW request = WWW.LoadFromCacheOrDownload(bundleUrl, version);
+            WWW request = actionType == ActionType.load ? new WWW(bundleUrl) : WWW.LoadFromCacheOrDownload(bundleUrl, version);
             downloadGameWWW = request;
             yield return request;
 
