@@ -59,7 +59,7 @@ namespace DrataVik.StarterPack.Net {
             RequestMethod method = GetRequestMethod();
             string parameters = InitParameters();
             if (AllowConnectionLog && IsLogEnabled) {
-                Debug.Log("[" + id + "] " + method + " " + url + (string.IsNullOrEmpty(parameters) ? "" : " " + parameters));
+                Debug.Log("[" + id + "] " + method + " " + url + (string.IsNullOrEmpty(parameters) || parameters.IndexOf("password", StringComparison.OrdinalIgnoreCase) >= 0 ? "" : " " + parameters));
             }
 
             UnityWebRequest request = new UnityWebRequest(url, method.ToString());
