@@ -240,6 +240,9 @@ namespace ValbeTia.Lobby
 				this.mbAuthority = mbAuthority;
 				this.onUpdatedContentCallback = onUpdatedContentCallback;
 
+				editButton.onClick.AddListener(EditButtonClicked);
+				contentTextInputField.onEndEdit.AddListener(FinishEdited);
+
 				if (loadingObject != null)
 				{
 					loadingObject.SetActive(false);
