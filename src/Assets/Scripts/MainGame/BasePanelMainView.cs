@@ -387,12 +387,12 @@ namespace Fenrivia.Slot
 
         protected void MaxBet()
         {
+            currentBet = controller.BetDefinition().Length - 1;
+            Bet(true);
             if (maxBetWithSpin)
             {
                 StartSpin();
             }
-            currentBet = controller.BetDefinition().Length - 1;
-            Bet(true);
         }
 
         protected void Line(bool isIncrease)
@@ -762,7 +762,10 @@ namespace Fenrivia.Slot
                 return;
             }
             stopBtn.SetActive(false);
-            fs_stopBtn.SetActive(false);
+            if (CheckObjectAvailable(fs_stopBtn))
+            {
+                fs_stopBtn.SetActive(false);
+            }
 
             ResetBtnAfterSpin();
 
@@ -804,6 +807,7 @@ namespace Fenrivia.Slot
                     if (isLoopingWinText)
                     {
                         LeanTween.cancel(winPanelText);
+                        isLoopingWinText = false;
                         winPanelText.GetComponentInChildren<TextMeshProUGUI>().text = _tempTotal.ToString("###,###,###,##0");
                         return;
                     }
