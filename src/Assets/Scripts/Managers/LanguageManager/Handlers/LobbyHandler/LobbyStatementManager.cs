@@ -46,7 +46,7 @@ public class LobbyStatementManager : MonoBehaviour, ILanguageManager
                 textStatementContent[i].transform.localPosition = new Vector3(0f, -3.5f, -0.62f);
             }
             textStatementContent[i].SetActive(condition);
-            if (statementDataList != null)
+            if (statementDataList != null && i < statementDataList.Count)
             {
                 (textStatementContent[i].gameObject.transform.Find("TextDate")).GetComponent<EasyFontTextMesh>().Text = statementDataList[i].Date;
                 (textStatementContent[i].gameObject.transform.Find("TextBet")).GetComponent<EasyFontTextMesh>().Text = statementDataList[i].BetsAmount;
