@@ -172,7 +172,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 
 		public void UpdateChecker(ConditionChecker checker, float value, int identifier = -1)
 		{
-			AttempUpdateAllCheckers(checker, value);
+			AttempUpdateAllCheckers(checker, value, identifier);
 		}
 
 		void AttempUpdateAllCheckers(ConditionChecker checker, float value, int identifier = -1)
