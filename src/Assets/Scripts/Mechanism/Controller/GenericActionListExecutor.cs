@@ -94,6 +94,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 		{
 			do
 			{
+				bool yielded = false;
 				for (int i = 0; i < actionList.Count; i++)
 				{
 					currentExecutingIndex = i;
@@ -105,7 +106,10 @@ namespace ValbeTia.SlotMachine.UnityUI
 						progreeStartingCallback(i);
 
 					if (!actionList[i].ShouldSkip())
+					{
+						yielded = true;
 						yield return executingActionCoroutine;
+					}
 
 					if (progressReportingCallback != null)
 						progressReportingCallback(i);
@@ -113,6 +117,9 @@ namespace ValbeTia.SlotMachine.UnityUI
 					if (actioInterupted)
 						break;
 				}
+
+				if (looping && !yielded)
+					yield return null;
 			} while (looping);
 
 			if (completedCallback != null)
