@@ -142,7 +142,7 @@ namespace MinoDex.Fish4
                             float a = transform.localEulerAngles.z;
                             if (a < 90.0f || (a < 360.0f && a >= 260.0f))
                             {
-                                a += Time.fixedTime * gunRotateSpeed;
+                                a += Time.deltaTime * gunRotateSpeed;
                                 transform.localEulerAngles = new Vector3 (0.0f, 0.0f, a);
                             }
                         }
@@ -153,7 +153,7 @@ namespace MinoDex.Fish4
                                 float a = transform.localEulerAngles.z;
                                 if (a < 100.0f || (a < 360.0f && a >= 270.0f))
                                 {
-                                    a -= Time.fixedTime * gunRotateSpeed;
+                                    a -= Time.deltaTime * gunRotateSpeed;
                                     transform.localEulerAngles = new Vector3 (0.0f, 0.0f, a);
                                 }
                             }
