@@ -225,7 +225,7 @@ namespace Fenrivia.Arcade
                         break;
                     }
 
-                    if(mySendDataMulitply[i] == betButtonComponent[j].multiplier){
+                    if(mySendDataMulitply[i] == betButtonComponent[j].multiplier && betButtonComponent[j].amount == 0){
                         if (!controller.checkIsEnoughCoin(totalBetAmount))
                         {
                             OnPointerUp();
