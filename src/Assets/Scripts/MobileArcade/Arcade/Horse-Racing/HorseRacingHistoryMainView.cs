@@ -67,7 +67,10 @@ namespace Fenrivia.Arcade
             {
 
                 historyModel.Add(historyData[i]); 
-              SetText(historyData[i], i);
+              if (i < historyComponent.Length)
+              {
+                  SetText(historyData[i], i);
+              }
             }
         }
         public void Show(bool isAnimate)
