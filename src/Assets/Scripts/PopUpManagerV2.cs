@@ -58,6 +58,7 @@ namespace ValbeTia.SlotMachine
         protected SM_BaseBonusManager bonusManager;
         protected GameAudioManager audioManager;
         public bool lastPropertyChecker;
+        private bool isExitingFreeSpin;
        
         protected virtual void Awake()
         {
@@ -114,6 +115,7 @@ namespace ValbeTia.SlotMachine
         protected override void OnDisable()
         {
             base.OnDisable();
+            isExitingFreeSpin = false;
 
             foreach (tk2dUIItem button in tk2dButton)
             {
@@ -379,9 +381,14 @@ namespace ValbeTia.SlotMachine
             {
                 fs_noWinPopup_object.SetActive(true);
             }
-            else
+            else if (fs_exitPopup != null)
             {
                 fs_exitPopup.SetActive(true);
+            }
+            else
+            {
+                OnClickNextButton();
+                return;
             }
             audioManager.ExitFreeSpinSfx();
         }
@@ -521,6 +528,11 @@ namespace ValbeTia.SlotMachine
         }
         protected virtual IEnumerator OnClickExitFreeSpinEnumerator()
         {
+            if (isExitingFreeSpin)
+            {
+                yield break;
+            }
+            isExitingFreeSpin = true;
             if (fs_exitPopup != null)
             {
                 audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
@@ -533,6 +545,7 @@ namespace ValbeTia.SlotMachine
             SM_TopUIBarManager.EnableSettingButtonAndHelpButton();
             SM_TopUIBarManager.Instance.TopInfoIntegration(null);
             spinManager.exitFreeSpinMode = false;
+            isExitingFreeSpin = false;
         }
         protected virtual IEnumerator OnClickEnterBonusEnumerator()
         {
