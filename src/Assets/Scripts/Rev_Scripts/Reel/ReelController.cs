@@ -359,7 +359,17 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             {
                 for (int i = 0; i < reelObjectPropertieses.Length; i++)
                 {
-                    reelObjectPropertieses[i].reelObject.SetSymbolGenerateInfoGetter(reelSymbolGeneratorPropertieses[i]);
+                    SymbolsDistributionHandler.ReelProperties prop;
+                    if (i < reelSymbolGeneratorPropertieses.Length)
+                    {
+                        prop = reelSymbolGeneratorPropertieses[i];
+                    }
+                    else
+                    {
+                        prop = new SymbolsDistributionHandler.ReelProperties();
+                        prop.DefaultSetup();
+                    }
+                    reelObjectPropertieses[i].reelObject.SetSymbolGenerateInfoGetter(prop);
                 }
             }
 
