@@ -92,6 +92,7 @@ public class Room2200ColossalReel : MonoBehaviour
 
         targetSymbol = symbol[code].symbolOfSize[(int)pattern];
         targetAnimator = targetSymbol.GetComponent<Animator>();
+        targetAnimator.enabled = true;
         targetCanversGroup = targetSymbol.GetComponent<CanvasGroup>();
         targetSpriteRenderers = symbol[code].spriteRenderers[(int)pattern];
 
