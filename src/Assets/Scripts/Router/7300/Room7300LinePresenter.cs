@@ -26,6 +26,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
 
 
         private Coroutine presentationCr;
+        private List<Coroutine> highlightCrs = new List<Coroutine>();
 
         protected override void ExecutePresentResult(LineResultPresentExecutor.LinePresentProperties linePresentProperties,
             LinePresentVariant variant)
@@ -49,6 +50,16 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
             {
                 StopCoroutine(this.presentationCr);
             }
+
+            for (int i = 0; i < highlightCrs.Count; i++)
+            {
+                if (highlightCrs[i] != null)
+                    StopCoroutine(highlightCrs[i]);
+            }
+            highlightCrs.Clear();
+
+            for (int i = 0; i < lineReferences.Length; i++)
+                lineReferences[i].Hide();
 
             for (int i = 0; i < normalLineReference.Length; i++)
                 normalLineReference[i].SetActive(false);
@@ -83,8 +94,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
 
                 this.lineReferences[winProps.lineIndex].SetTrailMaterial(winDirForward, this.GetTrailMaterial(winProps.winSymbolId));
 
-                this.StartCoroutine(this.DoHighlightSymbols(winProps, presentProps.linePropertiesSet[0].properties[i],
-                    GetPresentProperties(winProps.winSymbolId)));
+                this.highlightCrs.Add(this.StartCoroutine(this.DoHighlightSymbols(winProps, presentProps.linePropertiesSet[0].properties[i],
+                    GetPresentProperties(winProps.winSymbolId))));
 
                 yield return new WaitForSeconds(trailLineInterval);
 
