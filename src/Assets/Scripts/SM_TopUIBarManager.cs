@@ -336,6 +336,7 @@ public class SM_TopUIBarManager : MonoBehaviour, ValbeTia.Utils.ILanguageManager
             helpButton.enabled = isEnabled;
             jackpotButton.enabled = isEnabled;
             lobbyButton.enabled = isEnabled;
+            inBackLobby = false;
             if (jackpotUIManager != null) {
                 jackpotUIManager.enableMaximizeButton();
             }
