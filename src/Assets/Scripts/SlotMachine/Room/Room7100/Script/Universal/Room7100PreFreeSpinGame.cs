@@ -579,7 +579,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
                             string[] splittedStr = jaPathChanged[i].ToString().Replace("\"", "").Split(',');
                             pathChangeData.position = int.Parse(splittedStr[0]);
                             pathChangeData.rewardType = (RewardType)int.Parse(splittedStr[1]);
-                            pathChangeData.value = float.Parse(splittedStr[2]);
+                            pathChangeData.value = float.Parse(splittedStr[2], System.Globalization.CultureInfo.InvariantCulture);
                             pathChangeData.slideDestination = int.Parse(splittedStr[3]);
                             pathChangeDatas[i] = pathChangeData;
                         }
@@ -651,9 +651,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
             public AbbrevationUtility()
             {
                 Dictionary<int, string> abbrevations = new Dictionary<int, string>();
-                abbrevations.Add(1000, "K");
-                abbrevations.Add(1000000, "M");
                 abbrevations.Add(1000000000, "B");
+                abbrevations.Add(1000000, "M");
+                abbrevations.Add(1000, "K");
                 this.abbrevations = abbrevations;
             }
         }
