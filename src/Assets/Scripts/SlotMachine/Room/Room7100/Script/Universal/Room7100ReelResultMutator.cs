@@ -50,6 +50,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
 
         public override ReelResultData UnMutateReelData(ReelResultData mutatedData)
         {
+            if (freeSpinMode)
+            {
+                return mutatedData;
+            }
+
             var reelCount = mutatedData.GetTotalDataCount();
             var mutatedDatas = new ReelResultData.ReelData[reelCount];
             for (int i = 0; i < reelCount; i++)
