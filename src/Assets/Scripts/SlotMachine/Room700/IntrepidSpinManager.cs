@@ -154,7 +154,7 @@ namespace ValbeTia.SlotMachine
         {
             LeanTween.delayedCall(0.5f, () =>
             {
-                ResetDisplay();
+                base.ResetDisplay();
             });
         }
 
