@@ -250,7 +250,7 @@ namespace ValbeTia.SlotMachine
         {
             LeanTween.delayedCall(0.5f, () =>
             {
-                ResetDisplay();
+                base.ResetDisplay();
             });
         }
 
