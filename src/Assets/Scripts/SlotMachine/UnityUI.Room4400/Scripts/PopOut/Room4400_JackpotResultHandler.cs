@@ -25,6 +25,12 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
             Room4400_JackpotPopOut.OnReset += Reset;
         }
 
+        void OnDestroy()
+        {
+            --s_WinningType;
+            Room4400_JackpotPopOut.OnReset -= Reset;
+        }
+
         public void Won(ref Vector3 StartLocation)
         {
             GameObject GO = ResultGO[m_CurrentIndex];
