@@ -17,12 +17,17 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
         void Awake()
         {
-            if (AllHandler == null)
+            if (AllHandler == null || AllHandler.Length == 0)
             {
                 AllHandler = transform.GetComponentsInChildren<Room4400_JackpotResultHandler>();
             }
 
             Room4400_JackpotPopOut.OnEnemyDiedCallback += OnEnemyDied;
+        }
+
+        void OnDestroy()
+        {
+            Room4400_JackpotPopOut.OnEnemyDiedCallback -= OnEnemyDied;
         }
 
         public void OnEnemyDied(int WinningType, int EnemyType)
