@@ -34,7 +34,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
             gameObject.SetActive(true);
             m_DashingAnimator.Play(0);
 
-            Invoke("FinishPresenting", m_DashingAnimator.GetCurrentAnimatorClipInfo(0).Length + 1.5f);
+            Invoke("FinishPresenting", m_DashingAnimator.GetCurrentAnimatorClipInfo(0)[0].clip.length + 1.5f);
         }
 
         public void FinishPresenting()
