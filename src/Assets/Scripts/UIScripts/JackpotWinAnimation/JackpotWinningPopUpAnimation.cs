@@ -85,6 +85,14 @@ namespace ValbeTia.SlotMachine
 			}
 
 			LeanTween.cancel(jackpotWinAmountTween);
+			if (SM_PlayControllerManager.Instance == null)
+			{
+				ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoWinning(spinManager.slotdata);
+			}
+			else
+			{
+				SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
+			}
 
 			ActiveCollectButton(false);
 			jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = finalJackpotWinAmount.ToString("###,###,###,##0");
