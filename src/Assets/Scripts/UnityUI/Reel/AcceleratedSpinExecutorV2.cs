@@ -67,7 +67,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             }
             
             reelAcceleratePropertieses = new List<ReelAccelerateProperties>();
-            currentPresentProperties = GetPresentProperties(spinVariant);
+            currentPresentProperties = GetPresentProperties(spinVariant) ?? presentPropertieses[0];
             for (int i = 0; i < reelObjects.Length; i++)
             {
                 reelObjects[i].ResetSymbolsPosition();
