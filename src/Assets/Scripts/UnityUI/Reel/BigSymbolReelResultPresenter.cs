@@ -222,6 +222,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                     {
                         infos.Add(ConstructForegroundSymbolGenerateInfo(GetSymbolProperties(workingGroup[0].Id), workingGroup, false));
                         workingGroup.Clear();
+                        if (currentProp != null) workingGroup.Add(currentSymbol);
                     }
                     else if (currentProp != null && workingGroup[0].Id == currentSymbol.Id)
                     {
