@@ -80,7 +80,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
         {
             if (targetState == ExecutorState.Stopping && PresentationValid)
             {
-                presentCoroutine = StartCoroutine(PresentCoroutine(targetState));
+                Coroutine coroutine = StartCoroutine(PresentCoroutine(targetState));
+                if (prePresentDelay > 0)
+                {
+                    presentCoroutine = coroutine;
+                }
                 return;
             }
 
