@@ -329,7 +329,7 @@ namespace ValbeTia.Lobby.Model
 
         public override void MarkAsFavourite(bool isFavourite)
         {
-            if (favouriteToggle.gameObject != null)
+            if (favouriteToggle != null)
             {
                 // clear onchange event
                 favouriteToggle.onValueChanged.RemoveAllListeners();
