@@ -55,7 +55,7 @@ namespace ValbeTia.Lobby.Model
         {
             thisRoom = GetComponent<tk2dUIItem>();
             progressBarSlicedSprite = progressBar.GetComponent<tk2dSlicedSprite>();
-            progressBarFullLength = 1f;
+            progressBarFullLength = progressBarSlicedSprite.dimensions.x;
             if (thisRoom)
             {
                 thisRoom.OnDown += SaveParentPosition;
