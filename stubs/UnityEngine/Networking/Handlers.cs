@@ -12,6 +12,7 @@ namespace UnityEngine.Networking
         public string text => received == null ? null : Encoding.UTF8.GetString(received);
         public bool isDone { get; private set; }
         internal virtual void Receive(byte[] bytes) { received = bytes; isDone = true; }
+        internal virtual void Succeeded() { }
         public virtual void Dispose() { }
     }
 
@@ -30,6 +31,15 @@ namespace UnityEngine.Networking
             result = new Texture2D(2, 2);
             result.LoadImage(bytes);
         }
+    }
+
+    /// <summary>Once the bundle has arrived whole, Caching holds its url at that version.</summary>
+    public sealed class DownloadHandlerAssetBundle : DownloadHandler
+    {
+        readonly string url;
+        readonly uint version;
+        public DownloadHandlerAssetBundle(string url, uint version, uint crc) { this.url = url; this.version = version; }
+        internal override void Succeeded() => Caching.Store(url, (int)version);
     }
 
     public abstract class UploadHandler : IDisposable

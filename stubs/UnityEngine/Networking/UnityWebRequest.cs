@@ -89,7 +89,7 @@ namespace UnityEngine.Networking
             if (data != null) downloadHandler?.Receive(data);
             if (failure != null) { result = Result.ConnectionError; error = failure; }
             else if (code >= 400) { result = Result.ProtocolError; error = status; }
-            else result = Result.Success;
+            else { result = Result.Success; downloadHandler?.Succeeded(); }
             isDone = true;
             op.isDone = true;
         }
@@ -103,6 +103,11 @@ namespace UnityEngine.Networking
     {
         internal UnityWebRequestAsyncOperation(UnityWebRequest request) { webRequest = request; }
         public UnityWebRequest webRequest { get; }
+    }
+
+    public static class UnityWebRequestAssetBundle
+    {
+        public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc) => new UnityWebRequest(uri, "GET", new DownloadHandlerAssetBundle(uri, version, crc), null);
     }
 
     public static class UnityWebRequestTexture

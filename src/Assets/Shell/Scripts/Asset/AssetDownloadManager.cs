@@ -88,7 +88,7 @@ namespace Shell.Asset {
 			reference.bundleCount = details.urls.Length;
 			reference.bundlesDone = 0;
 			foreach (string url in details.urls) {
-				using (UnityWebRequest webRequest = new UnityWebRequest(url, "GET", new DownloadHandlerBuffer(), null)) {
+				using (UnityWebRequest webRequest = UnityWebRequestAssetBundle.GetAssetBundle(url, (uint)int.Parse(details.version), 0)) {
 					reference.currentWebRequest = webRequest;
 					yield return webRequest.SendWebRequest();
 					reference.currentWebRequest = null;
