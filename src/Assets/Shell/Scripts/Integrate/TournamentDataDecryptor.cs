@@ -82,7 +82,7 @@ namespace Integrate.Tournament
         }
         public static string Decrypt(string enText)
         {
-            return Encoding.Unicode.GetString(Convert.FromBase64String(enText));
+            return Encoding.ASCII.GetString(Convert.FromBase64String(enText));
 
         }
     }
