@@ -162,7 +162,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Line
                         currentProps.symbolIds, currentProps.symbolCount,
                         currentProps.winDirectionSpecified && currentProps.direction != 1);
 
-                    for (int k = 0; k < indexes.Length; k++)
+                    for (int k = 0; k < indexes.Length && k < reelSymbols.Length; k++)
                     {
                         reelSymbols[k] = GetSymbolObject(winScatterPropertiesSet[j].reelSetIndex, Mathf.RoundToInt(indexes[k].x), Mathf.RoundToInt(indexes[k].y));
                     }
