@@ -191,16 +191,16 @@ public class SM_Room08BonusManager : SM_BaseBonusManager, ILanguageManager
 
         bonusAddAmount = spinManager.slotdata.bonusAmount;
 
-        bonusAddMud[0] = UnityEngine.Random.Range(1, bonusAddAmount);
+        bonusAddMud[0] = bonusAddAmount > 1 ? UnityEngine.Random.Range(1, bonusAddAmount) : bonusAddAmount;
         bonusAddAmount -= bonusAddMud[0];
 
-        bonusAddMud[1] = UnityEngine.Random.Range(1, bonusAddAmount);
+        bonusAddMud[1] = bonusAddAmount > 1 ? UnityEngine.Random.Range(1, bonusAddAmount) : bonusAddAmount;
         bonusAddAmount -= bonusAddMud[1];
 
-        bonusAddMud[2] = UnityEngine.Random.Range(1, bonusAddAmount);
+        bonusAddMud[2] = bonusAddAmount > 1 ? UnityEngine.Random.Range(1, bonusAddAmount) : bonusAddAmount;
         bonusAddAmount -= bonusAddMud[2];
 
-        bonusAddMud[3] = UnityEngine.Random.Range(1, bonusAddAmount);
+        bonusAddMud[3] = bonusAddAmount > 1 ? UnityEngine.Random.Range(1, bonusAddAmount) : bonusAddAmount;
         bonusAddAmount -= bonusAddMud[3];
         
         bonusAddMud[4] = bonusAddAmount;
@@ -248,6 +248,7 @@ public class SM_Room08BonusManager : SM_BaseBonusManager, ILanguageManager
 
                         bonusMultiplyMud[3] = availableMultiplyAmount;
                         bonusMultiplyMud[4] = multiplyNumber[i];
+                        break;
                     }                    
                 }
                 if (isAvailableMultiply == 5)
