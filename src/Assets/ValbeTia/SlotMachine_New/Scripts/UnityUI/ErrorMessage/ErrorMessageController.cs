@@ -300,7 +300,7 @@ namespace ValbeTia.SlotMachine.UnityUI.ErrorMessage
             Debug.LogWarning("Prompt panel , code : " + errorCode + " msg " + errorMessageProp.title);
             if (errorMessageProp.layout == ErrorMessageLayout.Nothing)
             {
-                if (errorMessageProp.callbacks != null)
+                if (errorMessageProp.callbacks != null && errorMessageProp.callbacks.Length > 0)
                     errorMessageProp.callbacks[0]();
                 
                 return;
@@ -339,7 +339,7 @@ namespace ValbeTia.SlotMachine.UnityUI.ErrorMessage
                     if (propertiesDictionary[errorType].callbacks.Length <= callbackIndex)
                         Debug.LogError("Did you setted callback for message : " + errorType + " index: " + callbackIndex + " ? ");
 
-                    if (propertiesDictionary[errorType].callbacks[callbackIndex] != null)
+                    else if (propertiesDictionary[errorType].callbacks[callbackIndex] != null)
                         propertiesDictionary[errorType].callbacks[callbackIndex]();
                 }
                 else {
