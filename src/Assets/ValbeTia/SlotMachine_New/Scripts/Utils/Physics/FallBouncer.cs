@@ -59,8 +59,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils.Physics
             bounceDestinateValue = new Vector2[bounceTimes];
             for (int i = 0; i < bounceTimes; i++)
             {
-                bounceYTriggerValue[i] = triggerValue * (i + 1);
-                bounceDestinateValue[i] = new Vector2(xValue * (i + 1), triggerValue * (i + 2));
+                bounceYTriggerValue[i] = transform.position.y + triggerValue * (i + 1);
+                bounceDestinateValue[i] = new Vector2(transform.position.x + xValue * (i + 1), transform.position.y + triggerValue * (i + 2));
             }
         }
 
