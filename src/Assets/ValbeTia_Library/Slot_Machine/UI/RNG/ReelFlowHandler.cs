@@ -86,14 +86,14 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 {
                     for (int i = 0; i < speficIndex.Length; i++)
                     {
-                        reelControllers[speficIndex[i]].SetupReelsForegroundSymbols(symbolHandler, reelResult.GetReelData(speficIndex[i]), initSetup);
+                        reelControllers[speficIndex[i]].SetupReelsForegroundSymbols(symbolHandler, reelResult.GetReelData(speficIndex[i], 0), initSetup);
                     }
                 }
                 else
                 {
                     for (int i = 0; i < reelControllers.Length; i++)
                     {
-                        reelControllers[i].SetupReelsForegroundSymbols(symbolHandler, reelResult.GetReelData(i), initSetup);
+                        reelControllers[i].SetupReelsForegroundSymbols(symbolHandler, reelResult.GetReelData(i, 0), initSetup);
                     }
                 }
             }
