@@ -297,6 +297,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 					StopParticle();
 
 					
+					bigWinContinueBtn.SetActive(false);
 					LeanTween.delayedCall(this.gameObject, 1.5f, delegate
 					{
 						bigWinContinueBtn.SetActive(false);
