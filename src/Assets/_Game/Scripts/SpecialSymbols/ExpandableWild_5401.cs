@@ -221,7 +221,7 @@ namespace ValbeTia.SlotMachine.Component
 			string expandWildPlayAnimationNameNormal = "-AnimateExpandable";
 
 			string animToPlay = "";
-			animatedExpandableWild[reelColumn].GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 1f);
+			animatedExpandableWild[reelColumn].GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f, 1f);
 			if (currentSlotMachine.spinManager.slotdata.totalWin > 0 && IsPartOfWinSequence(reelColumn))
 			{
 				animToPlay = (currentSlotMachine.spinManager.enterFreeSpinMode) ? expandWildPlayAnimationNameFS : expandWildPlayAnimationNameNormal;
