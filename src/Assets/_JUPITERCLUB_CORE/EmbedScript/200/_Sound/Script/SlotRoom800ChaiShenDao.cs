@@ -161,10 +161,12 @@ namespace ValbeTia.SlotMachine
             {
                 var animIds = new[] {101, 102, 103, 104, 201, 202, 203, 204 };
                 var index = UnityEngine.Random.Range(0, animIds.Length);
-                spriteAnimator.Play(animIds[index].ToString());
+                var introClipName = animIds[index].ToString();
+                spriteAnimator.Play(introClipName);
                 
                 LeanTween.delayedCall(gameObject, 0.5f, delegate()
                 {
+                    if (spriteAnimator.CurrentClip == null || spriteAnimator.CurrentClip.name != introClipName) return;
                     spriteAnimator.Play(expandableWildObject.wildSymbol.ToString());
                 });    
             }
