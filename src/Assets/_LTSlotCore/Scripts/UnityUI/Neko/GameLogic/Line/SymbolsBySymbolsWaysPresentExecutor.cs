@@ -77,6 +77,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Line
 
                 yield return new WaitForSeconds(aliveTime);
                 SetSymbolsState(winSymbolOjbects, ReelSymbolState.Dormant);
+                index = (index + 1) % WinShowPropertieses.Length;
+                indexParameter[0] = index;
                 yield return new WaitForSeconds(intervalTime);
             }
         }
