@@ -131,10 +131,11 @@ namespace MinoDex.Fish
         {
           for (int v = 0; v <= v_Expend; v++)
           {
-            linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - h_destination));
-            linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - h_destination));
-            linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + h_destination));
-            linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + h_destination));
+            Vector3 v_destination = new Vector3(0, v * pointSpacing, 0);
+            linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - v_destination));
+            linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - v_destination));
+            linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + v_destination));
+            linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + v_destination));
           }
 
           for (int h_temp = 1; h_temp <= h_Expend; h_temp++)
