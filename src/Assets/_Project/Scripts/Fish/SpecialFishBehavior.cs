@@ -42,6 +42,7 @@ namespace MinoDex.Fish
     public float destroyTimer = 0;
     public bool isPlayer;
     public bool allDie;
+    private bool finishReported;
 
     void Start()
     {
@@ -54,8 +55,9 @@ namespace MinoDex.Fish
       {
         fishTimeCount += Time.deltaTime;
 
-        if(fishTimeCount >= 13f && fishTypeList.Count == 0 && !isMoving)
+        if(fishTimeCount >= 13f && fishTypeList.Count == 0 && !isMoving && !finishReported)
         {
+          finishReported = true;
           AllDie();
           if(specialEffectType == 1)
             gv.OnFinishSpecialFish(total);
