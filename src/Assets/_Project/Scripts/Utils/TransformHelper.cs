@@ -58,12 +58,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils{
 
 		public void ApplyLocalXPos (float value)
 		{
-			this.transform.localPosition = new Vector3 (value, this.transform.localPosition.y, this.transform.localPosition.z);
+			this.targetTransform.localPosition = new Vector3 (value, this.targetTransform.localPosition.y, this.targetTransform.localPosition.z);
 		}
 
 		public void ApplyLocalYPos (float value)
 		{
-			this.transform.localPosition = new Vector3 (this.transform.localPosition.x, value, this.transform.localPosition.z);
+			this.targetTransform.localPosition = new Vector3 (this.targetTransform.localPosition.x, value, this.targetTransform.localPosition.z);
 		}
 
 		public void ApplyYEuler (float yEuler)
