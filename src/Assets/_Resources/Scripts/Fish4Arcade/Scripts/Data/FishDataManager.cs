@@ -457,7 +457,7 @@ namespace MinoDex.Fish4
             JSONArray data = jsonResult["eventData"].AsArray;
             int playerId = data[0].AsInt;
             int type = data[4].AsInt; //bullet type        
-            long shootId = data[1].AsInt;
+            long shootId = data[1].AsLong;
             double playerCredit = data[2].AsDouble;
             int specialDrop = -1;
 
@@ -730,7 +730,7 @@ namespace MinoDex.Fish4
 
         public override void OnRequestReconnect()
         {
-            System.TimeSpan t = System.DateTime.Now.Subtract(dateTimeDc);
+            System.TimeSpan t = dateTimeDc == default(System.DateTime) ? System.TimeSpan.Zero : System.DateTime.Now.Subtract(dateTimeDc);
             Debug.Log(t.TotalSeconds);
             if (t.TotalSeconds > 30 && isEnableDisconnectT)
             {
