@@ -110,6 +110,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
         private bool IsCategoryUnderDormant(VOCategory category)
         {
             var properties = GetCategoryProperties(category);
+            if (properties == null)
+                return true;
             if (properties.lastPlayedTime == 0)
                 return false;
 
