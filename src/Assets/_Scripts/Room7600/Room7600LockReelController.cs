@@ -115,7 +115,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7600
                 yield return new WaitUntil(() => { return presentPhase == PresentPhaseType.boardPresentComplete; });
             }
             presentPhase = PresentPhaseType.presentComplete;
-            currentLockIndex += 1;
+            currentLockIndex = (currentLockIndex + 1 < lockReel.Length) ? currentLockIndex + 1 : -1;
         }
 
         private void ReSetup()
