@@ -22,6 +22,7 @@ namespace MinoDex.Fish5 {
             timer -= Time.deltaTime;
             if (timer <= 0) {
                 if (hitFishList.Count > 0 && !isSendHit) {
+                    isSendHit = true;
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
                 }
                 Destroy(gameObject);
