@@ -33,6 +33,7 @@ namespace MinoDex.Fish9
             if (timer <= 0f) {
                 if (hitFishList.Count > 0) {                    
                     if (!isSendHit) {
+                        isSendHit = true;
                         gv.HitUnit (1, thisGunType, hitFishList.ToArray (), bulletId);
                     }             
                 }
