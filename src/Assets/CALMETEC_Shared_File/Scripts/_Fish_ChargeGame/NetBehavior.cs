@@ -23,6 +23,7 @@ namespace MinoDex.Fish
             {
                 if (hitFishList.Count > 0 && !isSendHit)
                 {
+                    isSendHit = true;
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
                 }
                 Destroy(gameObject);
