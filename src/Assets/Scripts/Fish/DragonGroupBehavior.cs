@@ -30,6 +30,7 @@ namespace MinoDex.Fish
 
             DragonBehavior dragonBehavior = GetComponentInChildren<DragonBehavior> ();
             dragonBehavior.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist) return;
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, dragonBehavior);
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(dragonGroup.targetInfo[0].targetId, dragonGroup.targetInfo[0].targetType, dragonBehavior);
 
