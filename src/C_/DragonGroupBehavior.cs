@@ -19,6 +19,7 @@ namespace MinoDex.Fish4 {
             exist = true;
             DragonBehavior fish = GetComponentInChildren<DragonBehavior>();
             fish.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist) return;
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, fish);
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(dragonGroup.targetInfo[0].targetId, P8Code.TARGET_TYPE.DRAGON_1, fish);
 
