@@ -26,6 +26,7 @@ namespace MinoDex.Fish9
 			exist = true;
 			DragonBehavior db = gameObject.GetComponentInChildren<DragonBehavior>();
 			db.InitDragon( this.dragonGroup.targetInfo[0], this,pv, this.dragonGroup.groupId );
+			if (!exist) return;
 			pv.AddDragon( dragonGroup.targetInfo[0].targetId, db );
 			
 			Object.FindObjectOfType<Fish_GameAreaBehavior>().SetType( dragonGroup.targetInfo[0].targetId, dragonGroup.targetInfo[0].targetType, db );
