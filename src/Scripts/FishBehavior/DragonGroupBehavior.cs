@@ -19,6 +19,7 @@ namespace MinoDex.MicroFish
             exist = true;
             var dragon = GetComponentInChildren<DragonBehavior>();
             dragon.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist) return;
             pv.AddDragon(dragonGroup.targetInfo[0].targetId, dragon);
             Fish_GameAreaBehavior fGA = FindObjectOfType<Fish_GameAreaBehavior>();
             fGA.SetType(dragonGroup.targetInfo[0].targetId, dragonGroup.targetInfo[0].targetType, dragon);
