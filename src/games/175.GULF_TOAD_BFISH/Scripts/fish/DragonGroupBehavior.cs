@@ -22,6 +22,7 @@ namespace MinoDex.BranoNex
 			TargetObject.TargetInfo dragon = dragonGroup.targetInfo[0];
 			DragonBehavior dragonBehavior = GetComponentInChildren<DragonBehavior>();
 			dragonBehavior.InitDragon(dragon, this, pv, dragonGroup.groupId);
+			if (!exist) return;
 			pv.AddDragon(dragon.targetId, dragonBehavior);
 			FindObjectOfType<Fish_GameAreaBehavior>().SetType(dragon.targetId, dragon.targetType, dragonBehavior);
 			UpdateDragonGroupPosition(curGameTime);
