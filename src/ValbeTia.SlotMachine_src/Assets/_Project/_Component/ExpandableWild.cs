@@ -404,13 +404,13 @@ namespace ValbeTia.SlotMachine.Component
             bool isPartOfWin = true;
 
             //Check normal way
-            isPartOfWin = isPartOfWin && !(currentSlotMachine.spinManager.slotdata.totalWinOfAKind < reelIndex);
+            isPartOfWin = isPartOfWin && !(currentSlotMachine.spinManager.slotdata.totalWinOfAKind <= reelIndex);
 
             //Check both way
             if (isBothWay)
             {
                 int reverseColIndex = currentSlotMachine.Cols() - 1 - reelIndex;
-                isPartOfWin = (isPartOfWin || !(reverseColIndex > currentSlotMachine.spinManager.slotdata.totalWinOfAKind));
+                isPartOfWin = (isPartOfWin || !(reverseColIndex >= currentSlotMachine.spinManager.slotdata.totalWinOfAKind));
 
                 Debug.Log("totalWinOfAKind: " + currentSlotMachine.spinManager.slotdata.totalWinOfAKind + "\nreverseColIndex: " + reverseColIndex + "\nisPartOfWin: " + isPartOfWin);
             }
