@@ -276,12 +276,12 @@ namespace ValbeTia.SlotMachine.Component {
         bool IsPartOfWinSequence(int reelIndex)
         {
             bool isPartOfWin = true;
-            isPartOfWin = isPartOfWin && !(currentSlotMachine.spinManager.slotdata.totalWinOfAKind < reelIndex);
+            isPartOfWin = isPartOfWin && !(currentSlotMachine.spinManager.slotdata.totalWinOfAKind <= reelIndex);
 
             if (isBothWay)
             {
                 int reverseColIndex = currentSlotMachine.Cols() - 1 - reelIndex;
-                isPartOfWin = isPartOfWin || !(reverseColIndex > currentSlotMachine.spinManager.slotdata.totalWinOfAKind);
+                isPartOfWin = isPartOfWin || !(reverseColIndex >= currentSlotMachine.spinManager.slotdata.totalWinOfAKind);
                 Debug.Log(
                     "currentSlotMachine.spinManager.slotdata.totalWinOfAKind: " + currentSlotMachine.spinManager.slotdata.totalWinOfAKind + 
                     "\nreverseColIndex: " + reverseColIndex +
