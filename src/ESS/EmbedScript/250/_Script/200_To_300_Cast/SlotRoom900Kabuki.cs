@@ -166,6 +166,7 @@ namespace ValbeTia.SlotMachine
 
                 LeanTween.delayedCall(gameObject, 0.5f, delegate ()
                 {
+                    if (spriteAnimator.CurrentClip == null || spriteAnimator.CurrentClip.name != animIds[index].ToString()) return;
                     spriteAnimator.Play(expandableWildObject.wildSymbol.ToString());
                 });
             }
