@@ -38,7 +38,7 @@ namespace MinoDex.MicroFish
             {
                 fishTimeCount += Time.deltaTime;
 
-				if (fishTimeCount >= 13 && fishTypeList.Count == 0 && !isMoving)
+				if (fishTimeCount >= 13 && fishTypeList.Count == 0 && !isMoving && !allDie)
 				{
 					AllDie();
 					gv.OnFinishSpecialFish(total);
