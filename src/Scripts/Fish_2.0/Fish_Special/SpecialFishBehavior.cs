@@ -42,7 +42,7 @@ namespace MinoDex.Fish5 {
         void Update() {
             if (isMoving || spawnFishList2.Count > 0) {
                 fishTimeCount += Time.deltaTime;
-                if (fishTimeCount >= 13 && fishTypeList.Count == 0 && !isMoving) {
+                if (fishTimeCount >= 13 && fishTypeList.Count == 0 && !isMoving && !allDie) {
                     AllDie();
 
                     if (specialEffectType == 1) {
