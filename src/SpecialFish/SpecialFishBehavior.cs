@@ -59,7 +59,7 @@ namespace MinoDex.Fish4
             if (isMoving || spawnFishList2.Count > 0) {
                 fishTimeCount += Time.deltaTime;
 
-                if (fishTimeCount >= 13f && fishTypeList.Count == 0 && !isMoving) {
+                if (fishTimeCount >= 13f && fishTypeList.Count == 0 && !isMoving && !allDie) {
                     AllDie();
 
                     if (specialEffectType == 1) {
