@@ -36,7 +36,7 @@ namespace MinoDex.Fish
         private void PlayMusic(AudioClip music)
         {
             source = GetComponent<AudioSource>();
-            if (source.clip != music)
+            if (source.clip != music || !source.isPlaying)
             {
                 source.clip = music;
                 source.ignoreListenerVolume = true;
