@@ -40,7 +40,7 @@ namespace MinoDex.Fish9
         void PlayMusic(AudioClip clip)
         {
             source = GetComponent<AudioSource>();
-            if (source.clip != clip)
+            if (source.clip != clip || !source.isPlaying)
             {
                 source.clip = clip;
                 source.ignoreListenerVolume = true;
