@@ -37,7 +37,7 @@ namespace MinoDex.Fish5
         void PlayMusic(AudioClip a)
         {
             source = GetComponent<AudioSource>();
-            if (source.clip != a)
+            if (source.clip != a || !source.isPlaying)
             {
                 source.clip = a;
                 source.ignoreListenerVolume = true;
