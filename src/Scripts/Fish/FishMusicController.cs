@@ -33,7 +33,7 @@ namespace MinoDex.Fish4
 		{
 			source = GetComponent<AudioSource>();
 			
-			if(source.clip != clip)
+			if(source.clip != clip || !source.isPlaying)
 			{
 				source.clip = clip;
 				source.ignoreListenerVolume = true;
