@@ -39,7 +39,7 @@ namespace MinoDex.MicroFish
 		{
 			source = GetComponent<AudioSource>();
 
-			if (source.clip != _clip)
+			if (source.clip != _clip || !source.isPlaying)
 			{
 				source.clip = _clip;
 				source.ignoreListenerVolume = true;
