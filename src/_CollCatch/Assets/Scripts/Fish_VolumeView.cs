@@ -21,6 +21,8 @@ namespace MinoDex.Fish5
             musicOnOffButton.GetComponent<Button>().onClick.AddListener(BgmSelected);
             sfxOnOffButton.GetComponent<Button>().onClick.AddListener(SoundSelected);
             closeButton.GetComponent<Button>().onClick.AddListener(Hide);
+            sfxSlider.onValueChanged.AddListener(v => OnSfxSliderChanged());
+            musicSlider.onValueChanged.AddListener(v => OnMusicSliderChanged());
         }
 
         public void Show()
