@@ -62,6 +62,26 @@ namespace Program.Tests.Fish
             }
         }
 
+        /// <summary>Fish9 seated: the player drags its volume view's music slider, then down to nothing; the game's music volume and the speaker icon follow.</summary>
+        [Fact]
+        public void Fish9sMusicSliderSetsTheMusicVolumeAndItsIcon()
+        {
+            using (var scene = new FishScene("MinoDex.Fish9", "fish9", "P808", 16))
+            {
+                scene.Seated();
+                MonoBehaviour view = Get<MonoBehaviour>(scene.Bottom, "volumeView");
+                object impl = Object.FindObjectOfType(scene.Script("GameImpl"));
+                Image icon = Get<GameObject>(view, "musicOnOffButton").GetComponent<Image>();
+                Get<Slider>(view, "musicSlider").value = 0.4f;
+                Assert.Equal(0.4f, Get<float>(impl, "<musicVolume>k__BackingField"));
+                Assert.Same(Get<Sprite[]>(view, "onOffSprite")[0], icon.sprite);
+                Get<Slider>(view, "musicSlider").value = 0f;
+                Assert.Equal(0f, Get<float>(impl, "<musicVolume>k__BackingField"));
+                Assert.Same(Get<Sprite[]>(view, "onOffSprite")[1], icon.sprite);
+                Assert.True(scene.Errors.Count == 0, string.Join("\n", scene.Errors));
+            }
+        }
+
         /// <summary>
         /// A game's job from its start (the games' rounds last 16 s; Fish4's 24 and Fish5's 20, as they lock the guns for a
         /// round's last 8 and 5 s): seated, fire by pointer at a fish until one dies and pays, fire by the auto button, the
