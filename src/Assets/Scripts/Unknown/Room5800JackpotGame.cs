@@ -124,8 +124,11 @@ namespace ValbeTia.SlotMachine.Game
 
                 selection[i].hasClicked = false;
                 selection[i].clickable.GetComponent<Image>().color = Color.white;
-                selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().color = Color.white;
-                selection[i].collectable.transform.Find("text_glow").GetComponent<Image>().color = Color.white;
+                if (selection[i].collectable != null)
+                {
+                    selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().color = Color.white;
+                    selection[i].collectable.transform.Find("text_glow").GetComponent<Image>().color = Color.white;
+                }
                 selection[i].effect.transform.Find("text_glow").gameObject.SetActive(true);
             }
 
