@@ -97,8 +97,11 @@ namespace ValbeTia.SlotMachine.Game
 
                 //for room5400 add color
                 selection[i].clickable.GetComponent<Image>().color = Color.white;
-                selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().color = Color.white;
-                selection[i].collectable.transform.Find("text_glow").GetComponent<Image>().color = Color.white;
+                if (selection[i].collectable != null)
+                {
+                    selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().color = Color.white;
+                    selection[i].collectable.transform.Find("text_glow").GetComponent<Image>().color = Color.white;
+                }
             }
         }
 
