@@ -207,8 +207,11 @@ namespace ValbeTia.SlotMachine.Game
                 selection[i].hasClicked = false;
                 selection[i].clickable.GetComponent<Image>().color = Color.white;
 
-                selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().color = Color.white;
-                selection[i].collectable.transform.Find("RoseBurst").gameObject.SetActive(false);
+                if (selection[i].collectable != null)
+                {
+                    selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().color = Color.white;
+                    selection[i].collectable.transform.Find("RoseBurst").gameObject.SetActive(false);
+                }
 
                 selection[i].effect.transform.Find("sword_slash").gameObject.SetActive(false);
 
