@@ -228,7 +228,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
             _bigwinAmountTween = LeanTween.value(bigWinContent, 0, 1, totalDelay).setOnUpdate(delegate (float modifier)
             {
-                showingValue = (targetValue - initialValue) * modifier + initialValue;
+                showingValue = (double)(targetValue - initialValue) * modifier + initialValue;
                 textBigWinAmount.GetComponent<tk2dTextMesh>().text = showingValue.ToString("###,###,###,##0");
 
             }).setOnComplete(delegate
