@@ -289,7 +289,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             _bigwinAmountTween = LeanTween.value(bigWinContent, 0f, 1f, dur)
                 .setOnUpdate(modifier =>
                 {
-                    showingValue = (targetValue - initialValue) * modifier + initialValue;
+                    showingValue = (double)(targetValue - initialValue) * modifier + initialValue;
                     textBigWinAmount.GetComponent<tk2dTextMesh>().text = showingValue.ToString("###,###,###,##0");
                 })
                         .setOnComplete(() =>
