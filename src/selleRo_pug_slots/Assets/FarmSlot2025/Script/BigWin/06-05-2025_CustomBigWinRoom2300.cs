@@ -252,7 +252,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             bigwinAmountTween = LeanTween.value(bigWinContent, 0, 1, duration).setOnUpdate((modifier) =>
             {
                 //Calculate the current value
-                showingValue = (targetValue - initialValue) * modifier + initialValue;
+                showingValue = (double)(targetValue - initialValue) * modifier + initialValue;
 
                 //Update the UI here
                 textBigWinAmount.GetComponent<tk2dTextMesh>().text = showingValue.ToString("###,###,###,##0");
