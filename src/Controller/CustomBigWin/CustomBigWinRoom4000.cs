@@ -252,7 +252,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             double showingValue = 0;
             _bigwinAmountTween = LeanTween.value(bigWinContent, 0, 1, delayDuration).setOnUpdate((float modifier) =>
             {
-                showingValue = (targetValue - initialValue) * modifier + initialValue;
+                showingValue = (double)(targetValue - initialValue) * modifier + initialValue;
                 textBigWinAmount.GetComponent<tk2dTextMesh>().text = showingValue.ToString("###,###,###,##0");
 
             }).setOnComplete(() =>
