@@ -282,7 +282,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             _bigwinAmountTween = LeanTween.value(bigWinContent, 0.0f, 1.0f, showingDuration)
                 .setOnUpdate((float modifier) =>
                 {
-                    showingValue = ((targetValue - initialValue) * modifier) + initialValue;
+                    showingValue = ((targetValue - initialValue) * (double)modifier) + initialValue;
                     textBigWinAmount.GetComponent<tk2dTextMesh>().text = showingValue.ToString("###,###,###,##0");
                 })
                 .setOnComplete(() =>
