@@ -114,6 +114,7 @@ namespace ValbeTia.SlotMachine.Game
                 audioManager.PlaySfx(jackpotExitSfx);
             }
 
+            SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
             FadeOutJackpot(onFinishAnimateAction);
         }
 
