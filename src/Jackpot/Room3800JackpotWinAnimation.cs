@@ -59,6 +59,7 @@ public class Room3800JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         if (jackpotExitSfx != null) {
             audioManager.PlaySfx(jackpotExitSfx);
         }
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 
