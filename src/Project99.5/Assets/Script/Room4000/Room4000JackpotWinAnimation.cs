@@ -107,6 +107,7 @@ public class Room4000JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         {
             audioManager.PlaySfx(jackpotExitSfx, null, false);
         }
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 
