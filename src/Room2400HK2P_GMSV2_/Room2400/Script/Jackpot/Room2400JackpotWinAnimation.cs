@@ -81,6 +81,7 @@ public class Room2400JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
             audioManager.PlaySfx(jackpotExitSfx);
         }
 
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 
