@@ -97,6 +97,7 @@ namespace ValbeTia.SlotMachine.Game
 				{
 					((AudioManager)audioManager).PlaySfx(jackpotExitSfx);
 				}
+				SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
 				FadeOutJackpot(onFinishAnimateAction);
 			});
 		}
