@@ -78,6 +78,7 @@ public class Room2600JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         {
             audioManager.PlaySfx(jackpotExitSfx);
         }
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 
