@@ -122,6 +122,7 @@ public class Room2900JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
             audioManager.PlaySfx(jackpotExitSfx);
         }
 
+        SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
         FadeOutJackpot(onFinishAnimateAction);
     }
 
