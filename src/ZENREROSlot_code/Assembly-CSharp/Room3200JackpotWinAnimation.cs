@@ -58,6 +58,7 @@ public class Room3200JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
 		if(jackpotExitSfx != null){
 			audioManager.PlaySfx (jackpotExitSfx, null, false);		
 		}
+		SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
 		FadeOutJackpot (onFinishAnimateAction);
 	}
 
