@@ -39,7 +39,8 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.HoneyGold
             ResetPopOut();
             SlotDataController.JackpotData JackpotData = (SlotDataController.JackpotData)parameters[0];
             m_WinningType = JackpotData.type;
-            m_AmountOfReveals = Random.Range(m_MinAmountOfReveals, m_MaxAmountOfReveals + 1);
+            // At most two fakes for each of the three non-winning types, so at most nine reveals
+            m_AmountOfReveals = Mathf.Min(Random.Range(m_MinAmountOfReveals, m_MaxAmountOfReveals + 1), 3 + 3 * 2);
             SetDisplayTarget();
         }
 
