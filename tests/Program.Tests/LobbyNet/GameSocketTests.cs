@@ -44,6 +44,7 @@ namespace Program.Tests.LobbyNet
             public override void OnReconnectSuccess() { calls.Add("Reconnected"); }
             public override void OnReconnectFail() { calls.Add("ReconnectFailed"); }
             public override void OnDisconnect(GSConnectionErrorType typeId) { calls.Add("Disconnect " + typeId); DisablePingPong(); }
+            public override void OnGameLock(string gameType) { calls.Add("GameLock " + gameType); }
         }
 
         /// <summary>One client as the loopback game server sees it: lines in, lines out.</summary>
@@ -129,6 +130,24 @@ namespace Program.Tests.LobbyNet
 
                 peer.SendSecret("netty::-2");
                 TestKit.Pump(() => manager.calls.Contains("Disconnect SESSION_EXPIRED"));
+            }
+            finally { server.Stop(); }
+        }
+
+        [Fact]
+        public void AGameLockNoticeWhileVerifyingFailsTheVerificationAndNamesTheLockedGame()
+        {
+            var manager = Start(out TcpListener server);
+            try
+            {
+                manager.socketManager.ConnectSocket(manager.ip, manager.port, Key + "##ticket-2");
+                Peer peer = Accept(server);
+                peer.ReadLine();
+
+                peer.SendSecret("netty::-5::2"); // the player has an unfinished game 2
+                TestKit.Pump(() => manager.calls.Contains("VerifyFailed"));
+                Assert.Contains("GameLock 2", manager.calls);
+                Assert.DoesNotContain("Verified", manager.calls);
             }
             finally { server.Stop(); }
         }
