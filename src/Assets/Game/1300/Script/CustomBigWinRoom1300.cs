@@ -314,6 +314,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         void HideBigWinContent()
         {
             CancelInvoke("RepeatTweenBigWin");
+            bigWinContinueBtn.SetActive(false);
 
             SlotMachineEvent.DoWinning(spinManager.slotdata);
 
