@@ -212,6 +212,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
         private void HideBigWinContent()
         {
+            bigWinContinueBtn.SetActive(false);
             ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoWinning(spinManager.slotdata);
             LeanTween.delayedCall(gameObject, 1.5f, () =>
             {
