@@ -120,10 +120,11 @@ namespace MinoDex.Fish5 {
                 Vector3 h_distance = new Vector3(i * pointSpacing, 0, 0);
                 if (i == 0) {
                     for (int j = 0; j <= v_Expend; j++) {
-                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - h_distance));
-                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - h_distance));
-                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + h_distance));
-                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + h_distance));
+                        Vector3 v_distance = new Vector3(0, j * pointSpacing, 0);
+                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - v_distance));
+                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - v_distance));
+                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + v_distance));
+                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + v_distance));
                     }
 
                     for (int j = 1; j <= h_Expend; j++) {
