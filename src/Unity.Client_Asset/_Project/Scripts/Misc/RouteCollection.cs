@@ -126,10 +126,11 @@ namespace MinoDex.Fish10
 				{
 					for (int j = 0; j <= v_Expend; j++)
 					{
-						linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - hOffset));
-						linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - hOffset));
-						linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + hOffset));
-						linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + hOffset));
+						Vector3 vOffset = new Vector3(0, j * pointSpacing, 0);
+						linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - vOffset));
+						linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - vOffset));
+						linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + vOffset));
+						linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + vOffset));
 					}
 
 					for (int j = 1; j <= h_Expend; j++)
