@@ -141,10 +141,11 @@ namespace MinoDex.MicroFish
 				{
 					for (var v_i = 0; v_i <= v_Expend; v_i++)
 					{
-						linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - h_v));
-						linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - h_v));
-						linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + h_v));
-						linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + h_v));
+						var v_v = new Vector3(0, v_i * pointSpacing);
+						linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - v_v));
+						linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - v_v));
+						linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + v_v));
+						linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + v_v));
 					}
 
 					for (var h_k = 1; h_k <= h_Expend; h_k++)
