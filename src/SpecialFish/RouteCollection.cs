@@ -128,11 +128,12 @@ namespace MinoDex.Fish4 {
                 if (i == 0) {
                     
                     for (int j = 0; j <= v_Expend; j++) {
+                        Vector3 vFactor = new Vector3(0f, (j * pointSpacing), 0f);
                         // T & B to Left & Right 
-                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - h_factor));
-                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - h_factor));
-                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + h_factor));
-                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + h_factor));
+                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - vFactor));
+                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - vFactor));
+                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + vFactor));
+                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + vFactor));
                     }
 
                     for (int k = 1; k <= h_Expend ; k++) {
