@@ -120,11 +120,12 @@ namespace MinoDex.BranoNex
                     //mo tai
                     for (int v = 0; v <= v_Expend; v++)
                     {
-                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - longHMargin));
-                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - longHMargin));
+                        var margin = new Vector3(0, v * pointSpacing, 0);
+                        linearPathList.Add(new Path(topPoint.localPosition, leftPoint.localPosition - margin));
+                        linearPathList.Add(new Path(topPoint.localPosition, rightPoint.localPosition - margin));
 
-                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + longHMargin));
-                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + longHMargin));
+                        linearPathList.Add(new Path(btmPoint.localPosition, leftPoint.localPosition + margin));
+                        linearPathList.Add(new Path(btmPoint.localPosition, rightPoint.localPosition + margin));
                     }
 
                     for (int v = 1; v <= h_Expend; v++)
