@@ -24,6 +24,9 @@ namespace MinoDex.Fish5 {
 
             TacoBehavior tacoArray = GetComponentInChildren<TacoBehavior>();
             tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (!exist) {
+                return;
+            }
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
 
             tweenId = LeanTween.value(0, 1, 1).setOnComplete(() => {
