@@ -25,6 +25,10 @@ namespace MinoDex.BranoNex
             
             var tacoArray = GetComponentInChildren<TacoBehavior>();
             tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
 
             tweenId = LeanTween.value(0f, 1f, 1f).setOnComplete(() =>
