@@ -27,6 +27,10 @@ namespace MinoDex.MicroFish
 			exist = true;
 			TacoBehavior tacoArray = GetComponentInChildren<TacoBehavior>();
 			tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+			if (!exist)
+			{
+				return;
+			}
 			pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
 
 			tweenId = LeanTween.value(0f, 1f, 1f).setOnComplete(() => {
