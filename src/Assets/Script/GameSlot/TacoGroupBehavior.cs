@@ -26,6 +26,7 @@ namespace MinoDex.Fish9
 
             TacoBehavior tacoArray = this.GetComponentInChildren<TacoBehavior>();
             tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (!exist) return;
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
             tweenId = LeanTween.value(0, 1, 1).setOnComplete(() => {
                 GameObject.FindObjectOfType<Fish_GameAreaBehavior>().SetType(tacoGroup.targetInfo[0].targetId, tacoGroup.targetInfo[0].targetType, tacoArray);
