@@ -25,6 +25,7 @@ namespace MinoDex.Fish4
             exist = true;
             var tacoArray = GetComponentInChildren<TacoBehavior>();
             tacoArray.InitTaco(tacoGroup.targetInfo[0], this, pv, tacoGroup.groupId);
+            if (!exist) return;
             pv.AddTaco(tacoGroup.targetInfo[0].targetId, tacoArray);
             tweenId = LeanTween.value(0, 1f, 1f).setOnComplete(() => {
                 var gameArea = GameObject.FindObjectOfType<Fish_GameAreaBehavior>();
