@@ -80,6 +80,27 @@ namespace Program.Tests.SlotCore
             }
         }
 
+        [Fact]
+        public void TheLobbyAskedForWhileTheSpinIsCheckedAndCancelledIsReachedByALaterPressOfTheLobbyButton()
+        {
+            Type room201 = typeof(SlotRoom201LuckyAngler);
+            using (var room = new RoomScene(room201, Seed(room201, spin => Plain(spin) && ((JArray)spin["WinningLines"]).Count > 0)))
+            {
+                room.Open();
+                var lobby = SM_TopUIBarManager.Instance.slotMachineLobbyButton.GetComponent<tk2dUIItem>();
+                TestKit.Pump(() => room.NoFault() && room.Play.slotMachineStartButton.activeInHierarchy, 20000);
+                Press(room.Play.slotMachineStartButton);
+                TestKit.Pump(() => room.NoFault() && lobby.isActiveAndEnabled && (room.Spin.inSpinning || room.Spin.inChecking), 20000);
+                Press(lobby.gameObject);                             // the spin is not done: the room asks first
+                Assert.True(ErrorMessageManager.Instance.button2.activeInHierarchy);
+                Press(ErrorMessageManager.Instance.button2);         // cancel: the player stays
+                SpinOnce(room);
+                TestKit.Pump(() => room.NoFault() && lobby.isActiveAndEnabled, 20000);
+                Press(lobby.gameObject);                             // the room waits now: back to the lobby
+                TestKit.Pump(() => room.NoFault() && UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == "AppLobby", 2000);
+            }
+        }
+
         [Theory]
         [InlineData(typeof(SlotRoom201LuckyAngler))] // the play bar and SM_BetManager
         [InlineData(typeof(SlotRoom3500Mulan))]      // PlayControllerManagerV3's and SM_BetManagerV2
