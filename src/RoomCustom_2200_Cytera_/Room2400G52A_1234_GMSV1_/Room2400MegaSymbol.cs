@@ -110,6 +110,7 @@ public class Room2400MegaSymbol : MonoBehaviour
         targetAnimationDuration = symbol[symbolIndex].animationDuration;
         targetSymbol = symbol[symbolIndex].symbolOfSize[(int)pattern];
         targetAnimator = targetSymbol.GetComponent<Animator>();
+        targetAnimator.enabled = true;
         targetCanversGroup = targetSymbol.GetComponent<CanvasGroup>();
         targetSpriteRenderers = symbol[symbolIndex].spriteRenderers[(int)pattern];
         timer = 0;
