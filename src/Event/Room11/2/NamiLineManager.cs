@@ -70,7 +70,7 @@ namespace ValbeTia.SlotMachine
                 float zOffset = -1f;
                 iconManager.transform.localPosition = iconManager.OriginalPosition + Vector3.forward * zOffset;
 
-                if (iconManager.Icon != 1 || iconManager.Icon != 4)
+                if (iconManager.Icon != 1 && iconManager.Icon != 4)
                 {
                     Transform transform = iconManager.transform.Find("frame");
                     if (transform != null)
