@@ -283,7 +283,7 @@ namespace MinoDex.MicroFish
                                 float gunAngle = transform.localEulerAngles.z;
                                 if (gunAngle < 90 || (gunAngle < 360 && gunAngle >= 260))
                                 {
-                                    gunAngle += Time.fixedTime * gunRotateSpeed;
+                                    gunAngle += Time.deltaTime * gunRotateSpeed;
                                     transform.localEulerAngles = new Vector3(0, 0, gunAngle);
                                 }
                             }
@@ -295,7 +295,7 @@ namespace MinoDex.MicroFish
                                 float gunAngle = transform.localEulerAngles.z;
                                 if (gunAngle < 100 || (gunAngle < 360 && gunAngle >= 270))
                                 {
-                                    gunAngle -= Time.fixedTime * gunRotateSpeed;
+                                    gunAngle -= Time.deltaTime * gunRotateSpeed;
                                     transform.localEulerAngles = new Vector3(0, 0, gunAngle);
                                 }
                             }
