@@ -37,6 +37,11 @@ namespace ValbeTia.SlotMachine.UnityUI
             Room4400_JackpotPopOut.OnReset += Reset;
         }
 
+        void OnDestroy()
+        {
+            Room4400_JackpotPopOut.OnReset -= Reset;
+        }
+
         public void BadGuyEntry(int Index = -1)
         {
             GameObject badGuy;
