@@ -45,6 +45,31 @@ namespace Program.Tests.Fish
         public void Fish10EntersFiresPaysChangesGunByTheBetAndFiresTheDrillOrMachineGunAWeaponFishGives() => Job("MinoDex.Fish10", "fish10", "P805", 16, SuperWeapon);
 
         /// <summary>
+        /// Seated a while, the player holds the left arrow key: the gun turns at its rotate speed by the frames' time, however
+        /// long the game has run.
+        /// </summary>
+        [Theory]
+        [InlineData("MinoDex.Fish4", "fish4", "P808", 24)]
+        [InlineData("MinoDex.MicroFish", "microfish", "P809", 16)]
+        public void TheHeldArrowKeyTurnsTheGunAtItsSpeed(string game, string server, string player, double roundSeconds)
+        {
+            using (var scene = new FishScene(game, server, player, roundSeconds))
+            {
+                MonoBehaviour gun = scene.Seated();
+                scene.Wait(3f);
+                scene.Run(() => !Get<bool>(gun, "shootLocked") && !Get<bool>(gun, "_isControlLocked"), 30000);
+                float before = gun.transform.localEulerAngles.z, start = Time.time;
+                Input.Hold(KeyCode.LeftArrow, true);
+                scene.Wait(0.5f);
+                Input.Hold(KeyCode.LeftArrow, false);
+                EngineLoop.RunFrame();
+                float turned = (gun.transform.localEulerAngles.z - before + 540f) % 360f - 180f;
+                Assert.InRange(turned, 0.001f, Get<float>(gun, "gunRotateSpeed") * (Time.time - start + 0.1f));
+                Assert.True(scene.Errors.Count == 0, string.Join("\n", scene.Errors));
+            }
+        }
+
+        /// <summary>
         /// MicroFish from its start under the host with a ticket that has expired: the server refuses it, and the game's error view
         /// shows the refusal, with no button.
         /// </summary>
