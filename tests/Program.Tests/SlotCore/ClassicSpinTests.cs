@@ -101,6 +101,20 @@ namespace Program.Tests.SlotCore
             }
         }
 
+        /// <summary>A room whose play bar holds no max bet button: the bet the player sets on the bet panel shows on the play bar.</summary>
+        [Fact]
+        public void APlayBarWithoutAMaxBetButtonShowsTheBetSet()
+        {
+            using (var room = new RoomScene(typeof(SlotRoom201LuckyAngler)))
+            {
+                room.Play.slotMachineMaxButton = null; // none in this room's scene
+                room.Open();
+                Press(SM_BetManager.Instance.slotMachineAddBetButton);
+                Assert.Equal(2 * room.Spin.slotdata.totalLines, room.Spin.slotdata.totalBet);
+                Assert.Equal(room.Spin.slotdata.totalBet.ToString("###,###,###,##0"), room.Play.controlPanel.textTotalBet.GetComponent<EasyFontTextMesh>().Text);
+            }
+        }
+
         [Theory]
         [InlineData(typeof(SlotRoom201LuckyAngler))] // the play bar and SM_BetManager
         [InlineData(typeof(SlotRoom3500Mulan))]      // PlayControllerManagerV3's and SM_BetManagerV2
