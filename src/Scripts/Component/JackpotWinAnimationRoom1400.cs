@@ -129,6 +129,7 @@ namespace ValbeTia.SlotMachine.Component
 
             //EXIT JACKPOT ANIMATION
             audioManager.StopAudioSourceSFX();
+            LeanTween.cancel(gameObject);
             LeanTween.delayedCall(gameObject, 1.5f, DoHideJackpot);
         }
 
