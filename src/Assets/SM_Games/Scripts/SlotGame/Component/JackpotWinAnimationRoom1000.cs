@@ -203,6 +203,7 @@ namespace ValbeTia.SlotMachine.Component
 					jackpotAmountTxt.SetActive(value: true);
 					jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, ShowTotalAmount, tempAmountTxt, totalBonusAmount, displayJackpotAnimationTime).setOnComplete((Action)delegate
 					{
+						jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = totalBonusAmount.ToString("###,###,###,##0");
 						if (audioManager != null)
 						{
 							audioManager.StopAudioSourceSFX();
