@@ -153,6 +153,7 @@ namespace ValbeTia.SlotMachine.Component
 					jackpotAmountTxt.SetActive(value: true);
 					jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, ShowTotalAmount, tempAmountTxt, totalBonusAmount, displayJackpotAnimationTime).setOnComplete((Action)delegate
 					{
+						jackpotAmountTxt.GetComponent<EasyFontTextMesh>().Text = totalBonusAmount.ToString("###,###,###,##0");
 						if (audioManager != null)
 						{
 							audioManager.StopAudioSourceSFX();
