@@ -69,5 +69,29 @@ namespace Program.Tests.TableArcade
             Assert.Equal("50", Shown(totalBet));
             Assert.Equal(50, bet.betButtonComponent[3].amount);
         }
+
+        /// <summary>Two pairs at the same odds, both bet on and confirmed: next round, rebet puts each bet back on its own pair.</summary>
+        [Fact]
+        public void RebetPutsBackTheBetsOfTwoPairsAtTheSameOdds()
+        {
+            EngineLoop.Reset();
+            var scene = new HorseRacingScene(true);
+            var simulator = scene.kit.Add<HorseRacingResultSimulator>("Simulator");
+            simulator.oddsArr = new[] { 5, 6, 7, 8, 8, 10, 12, 14, 16, 18, 20, 25, 30, 40, 50 };
+            simulator.historyArr = Enumerable.Range(1, 5).Select(i => new HorseRacingResultSimulator.HistoryDetails { winner1 = i, winner2 = i + 1, odds = 10 * i }).ToArray();
+            var bet = scene.bet;
+            scene.kit.Start();
+            EngineLoop.Run(2);
+
+            Click(bet.betButtonComponent[3].buttonObj);
+            Click(bet.betButtonComponent[4].buttonObj);
+            Click(bet.actionButton[2]);
+            Assert.True(EngineLoop.RunUntil(() => scene.main.finishRaceResult.activeSelf, 900));
+            EngineLoop.Run(400);
+            Click(scene.newOdds);
+            Click(bet.actionButton[1]);
+            Assert.Equal("100", Shown(scene.totalBet));
+            Assert.Equal(new[] { 50, 50 }, new[] { bet.betButtonComponent[3].amount, bet.betButtonComponent[4].amount });
+        }
     }
 }
