@@ -26,6 +26,8 @@ namespace MinoDex.Fish9
                 if (gv.myOwnGun)
                 {
                     gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                    hitFishList.Clear();
+                    timer = 0.1f;
                 }
             }
         }
