@@ -26,6 +26,8 @@ namespace MinoDex.Fish5
             if (timer <= 0 && hitFishList.Count > 0 && gv.myOwnGun)
             {
                 gv.HitUnit(1, thisGunType, hitFishList.ToArray(), bulletId);
+                hitFishList.Clear();
+                timer = 0.1f;
             }
         }
 
