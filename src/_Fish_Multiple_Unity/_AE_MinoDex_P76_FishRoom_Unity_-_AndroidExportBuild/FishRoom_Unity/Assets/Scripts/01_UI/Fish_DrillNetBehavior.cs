@@ -26,6 +26,8 @@ namespace MinoDex.Fish4 {
                 {
                     gv.HitUnit(
                     1, thisGunType, hitFishList.ToArray(), this.bulletId);
+                    hitFishList.Clear();
+                    timer = 0.1f;
                 }
                 
             }
