@@ -18,6 +18,8 @@ namespace MinoDex.BranoNex{
 			timer -= Time.deltaTime;
 			if (timer <= 0 && hitFishList.Count > 0 && gv.myOwnGun) {
 				gv.HitUnit (1, thisGunType, hitFishList.ToArray(), bulletId);
+				hitFishList.Clear ();
+				timer = 0.1f;
 			}
 		}
 
