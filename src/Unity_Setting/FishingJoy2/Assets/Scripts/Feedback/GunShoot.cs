@@ -33,6 +33,7 @@ namespace MinoDex.Fish9
             this._betValue = shoot._betValue;
             this._credit = shoot._credit;
             this._shootId = _shootId;
+            this.fishId = shoot.fishId;
         }
         public GunShoot(int _playerId, int _gunType, float _shootAngle, double _betValue, long _shootId, double _credit)
         {
