@@ -38,6 +38,7 @@ namespace MinoDex.MicroFish
 			this._betValue = shoot._betValue;
 			this._credit = shoot._credit;
 			this._shootId = _shootId;
+			this.fishId = shoot.fishId;
 		}
 
 		public GunShoot(int _playerId, int _gunType, float _shootAngle, double _betValue, long _shootId, double _credit)
