@@ -69,7 +69,7 @@ namespace MinoDex.MicroFish {
             if (fish.lifePoint <= 0) {
                 gb.RemoveFish(this);
             }
-            if (fish.specialType >= 6) {
+            if (fish.specialType >= 7) {
                 if (specialEffectObj.Length != 0) {
                     if (specialEffectObj[fish.specialType - 7] != null) {
                         specialEffectObj[fish.specialType - 7].SetActive(true);
@@ -162,7 +162,7 @@ namespace MinoDex.MicroFish {
 
             if (fish.specialType >= 6 && specialEffectObj.Length != 0) {
                 pv.gunList[seat].SendSpecialFish();
-                if (specialEffectObj.Length != 0) {
+                if (specialEffectObj.Length != 0 && fish.specialType >= 7) {
                     if (specialEffectObj[fish.specialType - 7] != null) {
                         specialEffectObj[fish.specialType - 7].SetActive(false);
                     }
