@@ -749,7 +749,7 @@ namespace MinoDex.Fish4
             
             if(playerId!=thisPlayerId)
             {
-                if (weaponId==3)
+                if (weaponId==3 && fishStatusList.Length > 0)
                 {
                     gunDict[playerDict[playerId].seatId].OtherPlayerLightning(fishStatusList[0].targetId);
                 }
