@@ -833,7 +833,7 @@ namespace MinoDex
                 {
                     return;
                 }
-                if (playerId != thisPlayerId && weaponId == 3)
+                if (playerId != thisPlayerId && weaponId == 3 && fishStatusList.Length > 0)
                 {
                     gunDict[playerDict[playerId].seatId].OtherPlayerLightning(fishStatusList[0].targetId);
                 }
