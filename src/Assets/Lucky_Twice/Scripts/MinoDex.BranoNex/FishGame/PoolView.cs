@@ -651,7 +651,7 @@ namespace MinoDex.BranoNex
             if (!gunDict.ContainsKey(playerDict[playerId].seatId)) {
                 return;
             }
-            if (playerId != thisPlayerId && weaponId == (int)MiniGame.Weapon.LIGHTNING) {
+            if (playerId != thisPlayerId && weaponId == (int)MiniGame.Weapon.LIGHTNING && fishStatusList.Length > 0) {
                 gunDict[playerDict[playerId].seatId].OtherPlayerLightning(fishStatusList[0].targetId);
             }
             if (fishStatusList.Length > 0 && fishStatusList[0].specialParam.AsArray.Count > 0 && (weaponId == (int)MiniGame.Weapon.LUCKYROCK || fishStatusList[0].specialParam.AsArray[0].AsInt == (int)MiniGame.Weapon.LUCKYROCK || weaponId == (int)MiniGame.Weapon.LUCKYLOTOSFLOWER || fishStatusList[0].specialParam.AsArray[0].AsInt == (int)MiniGame.Weapon.LUCKYLOTOSFLOWER)){
