@@ -537,6 +537,8 @@ namespace MinoDex.MicroFish
             bulletList = new List<Fish_BulletBehavior>();
             gunInfoDict = new Dictionary<int, GunInfo>();
 
+            autoBtn.onClick.RemoveAllListeners();
+            lockBtn.onClick.RemoveAllListeners();
             autoBtn.onClick.AddListener(() =>
             {
                 this.ToggleAutoShot();
@@ -545,14 +547,8 @@ namespace MinoDex.MicroFish
             {
                 this.LockFish();
             });
-            minusBetButton.onClick.AddListener(() =>
-            {
-                this.ChangeBetAmount(-1);
-            });
-            plusBetButton.onClick.AddListener(() =>
-            {
-                this.ChangeBetAmount(1);
-            });
+            minusBetButton.onClick.AddListener(DecreaseBet);
+            plusBetButton.onClick.AddListener(IncreaseBet);
 
             for (int i = 0; i < gunInfoList.Count; i++)
             {
@@ -677,14 +673,8 @@ namespace MinoDex.MicroFish
             bulletList = new List<Fish_BulletBehavior>();
             gunInfoDict = new Dictionary<int, GunInfo>();
 
-            minusBetButton.onClick.RemoveListener(() =>
-            {
-                this.ChangeBetAmount(-1);
-            });
-            plusBetButton.onClick.RemoveListener(() =>
-            {
-                this.ChangeBetAmount(1);
-            });
+            minusBetButton.onClick.RemoveListener(DecreaseBet);
+            plusBetButton.onClick.RemoveListener(IncreaseBet);
 
             curPosition = 0;
             curShootInterval = 0;
@@ -706,6 +696,16 @@ namespace MinoDex.MicroFish
             LeanTween.cancel(tweenGunId);
 
             flipC = false;
+        }
+
+        private void DecreaseBet()
+        {
+            ChangeBetAmount(-1);
+        }
+
+        private void IncreaseBet()
+        {
+            ChangeBetAmount(1);
         }
 
         public void ChangeBetAmount(int changeValue)
