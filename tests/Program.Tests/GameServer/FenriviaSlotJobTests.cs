@@ -102,5 +102,30 @@ namespace Program.Tests.GameServer
                 host.Stop();
             }
         }
+
+        [Fact]
+        public void TheMaxBetButtonWithItsSpinSpinsAtTheMaximumBet()
+        {
+            var host = Loopback.Start();
+            var errors = new List<string>();
+            Application.LogCallback log = (text, trace, type) => { if (type == LogType.Error) errors.Add(text); };
+            try
+            {
+                var scene = Enter(host, "P702");
+                TestKit.Set(Object.FindObjectOfType<BasePanelMainView>(), "maxBetWithSpin", true);
+                Application.logMessageReceived += log;
+                ExecuteEvents.Execute(scene.maxBet.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+                EngineLoop.Run(30);
+
+                // the spin goes at the maximum bet, over the credit: refused, no spin at the bet before
+                Assert.Contains("Game Impl Receive Error : Insufficient Coins.", errors);
+                Assert.Equal(10000, host.Accounts.Login("P702").Balance);
+            }
+            finally
+            {
+                Application.logMessageReceived -= log;
+                host.Stop();
+            }
+        }
     }
 }
