@@ -282,9 +282,10 @@ namespace MinoDex.Fish5
                             }
                         }
 
+                        _isChangeWeapon = false;
                         if (!_isChangeWeapon)
                         {
-                            if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.A))
+                            if (Input.GetKeyDown(KeyCode.UpArrow) || Input.GetKeyDown(KeyCode.W))
                             {
                                 ChangeWeapon();
                                 _isChangeWeapon = true;
