@@ -785,7 +785,7 @@ namespace MinoDex.BranoNex{
 
 		public override void OnRequestReconnect()
 		{
-            TimeSpan ts = DateTime.Now.Subtract(dateTimeDc);
+            TimeSpan ts = dateTimeDc == default(DateTime) ? TimeSpan.Zero : DateTime.Now.Subtract(dateTimeDc);
             Debug.Log(ts.TotalSeconds);
             if (ts.TotalSeconds > 30 && isEnableDisconnectT)
             {
