@@ -545,7 +545,7 @@ namespace MinoDex.MicroFish
             JSONArray eventData = jsonResult["eventData"].AsArray;
             int id = eventData[0].AsInt;
             int isHit = eventData[4].AsInt;
-            long shootId = eventData[1].AsInt;
+            long shootId = eventData[1].AsLong;
             double move = eventData[2].AsDouble;
             int specialBullet = -1;
             JSONArray dataArray = eventData[3].AsArray;
