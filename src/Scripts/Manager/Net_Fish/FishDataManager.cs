@@ -507,7 +507,7 @@ public class FishDataManager : DataManager
         JSONArray eventDataArray = jsonResult["eventData"].AsArray;
         int playerId = eventDataArray[0].AsInt;
         int hitGunType = eventDataArray[4].AsInt;
-        long shootId = eventDataArray[1].AsInt;
+        long shootId = eventDataArray[1].AsLong;
         double payout = eventDataArray[2].AsDouble;
         int specialWeaponTag = -1;
         JSONArray targetData = eventDataArray[3].AsArray;
