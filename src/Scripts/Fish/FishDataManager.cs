@@ -471,7 +471,7 @@ namespace MinoDex.Fish
             JSONArray eventData = jsonResult["eventData"].AsArray;
             int seatId = eventData[0].AsInt;
             int targetCount = eventData[4].AsInt;
-            long shootId = eventData[1].AsInt;
+            long shootId = eventData[1].AsLong;
             double payout = eventData[2].AsDouble;
             int fishTypeCheck = -1;
             JSONArray targetData = eventData[3].AsArray;
