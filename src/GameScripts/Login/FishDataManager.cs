@@ -510,7 +510,7 @@ namespace MinoDex.Fish10
 
             int id = jsonArray[0].AsInt;
             int hitCount = jsonArray[4].AsInt;
-            long bulletId = jsonArray[1].AsInt;
+            long bulletId = jsonArray[1].AsLong;
             double curCredit = jsonArray[2].AsDouble;
             int swType = -1;
            
