@@ -418,7 +418,7 @@ namespace MinoDex.Fish9
 			JSONArray asArray = jsonResult["eventData"].AsArray;
 			int asInt = asArray[0].AsInt;
 			int gunType = asArray[4].AsInt;
-			long asInt2 = (long)asArray[1].AsInt;
+			long asInt2 = asArray[1].AsLong;
 			double num = asArray[2].AsDouble;
 			int num2 = -1;
 			JSONArray asArray2 = asArray[3].AsArray;
