@@ -374,7 +374,7 @@ namespace MinoDex.BranoNex
 
         public void CleanUp()
         {
-            dataManager.CleanUp();
+            fishingDataManager.CleanUp();
         }
 
         public void CheckPlayerCredit(double credit)
