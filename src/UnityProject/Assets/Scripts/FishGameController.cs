@@ -339,7 +339,7 @@ namespace MinoDex.Fish10
 
         public void CleanUp()
         {
-            this.dataManager.CleanUp();
+            this.fishingDataManager.CleanUp();
         }
 
         public void CheckPlayerCredit(double credit)
