@@ -406,7 +406,7 @@ namespace MinoDex.Fish5
 
         public void CleanUp()
         {
-            dataManager.CleanUp();
+            fishingDataManager.CleanUp();
         }
 
         #endregion
