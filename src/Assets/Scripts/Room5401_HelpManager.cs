@@ -116,6 +116,7 @@ namespace ValbeTia.SlotMachine
 
         public override void Show(int pageIndex, bool useCloseButton = false)
         {
+            currentPage = pageIndex;
             if (isActive)
             {
                 SM_TopUIBarManager.Instance.ClearAllPopUp();
@@ -220,7 +221,7 @@ namespace ValbeTia.SlotMachine
                 if (buttonGO.GetComponent<Button>() != null)
                     buttonGO.GetComponent<Button>().onClick.RemoveAllListeners();
                 else if (buttonGO.GetComponent<tk2dUIItem>() != null)
-                    Debug.Log("Need to clear t2dUiitem listener.");
+                    buttonGO.GetComponent<tk2dUIItem>().OnClick -= (buttonArray == previousPageButton) ? (System.Action)OnClickPreviousPage : (buttonArray == nextPageButton) ? (System.Action)OnClickNextPage : OnClickContinue;
                 else
                     Debug.LogError("No button component found in GameObject : " + buttonGO.name);
             }
