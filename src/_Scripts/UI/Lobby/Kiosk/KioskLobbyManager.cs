@@ -354,12 +354,12 @@ namespace ValbeTia.Lobby
                 gameThumbTemp.FlexibleThumbnailAdjustment();
 
                 // favourite button on
-                if (gameThumbTemp.favouriteToggle.gameObject != null)
+                if (gameThumbTemp.favouriteToggle != null)
                 {
                     gameThumbTemp.favouriteToggle.gameObject.SetActive(true);
                 }
 
-                if (gameThumbTemp.gameData.category == GameData.Category.CASINO_SELECTOR || gameThumbTemp.gameData.category == GameData.Category.LIVE_CASINO)
+                if (gameThumbTemp.favouriteToggle != null && (gameThumbTemp.gameData.category == GameData.Category.CASINO_SELECTOR || gameThumbTemp.gameData.category == GameData.Category.LIVE_CASINO))
                 {
                     gameThumbTemp.favouriteToggle.gameObject.SetActive(false);
                 }
