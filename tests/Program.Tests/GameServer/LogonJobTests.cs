@@ -87,6 +87,27 @@ namespace Program.Tests.GameServer
         }
 
         [Fact]
+        public void ThePromptsSkipButtonGoesOnToTheLobbyWithoutNamingASecondaryId()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                LobbyScene.AppStart();
+                LogonManager logon = LobbyScene.Logon(out SecondaryIdRegistrationHandler prompt, out LobbyScene scene);
+                logon.playerIdInput.text = "P802";
+                logon.playerPasswordInput.text = "pw";
+                Click(logon.loginButton.GetComponent<Button>());
+                var canvas = prompt.GetComponent<CanvasGroup>();
+                TestKit.Pump(() => canvas.alpha == 1f);
+                Click((Button)TestKit.Get<object>(prompt, "btnSkip"));
+                TestKit.Pump(() => SceneManager.GetActiveScene().name == "AppLobby");
+                Assert.Equal("", host.Accounts.Login("P802").SecondaryLoginId);
+                Assert.Empty(scene.exceptions);
+            }
+            finally { host.Stop(); }
+        }
+
+        [Fact]
         public void ALoginRememberedFillsTheLogonAtTheNextStartWhichLogsInByItself()
         {
             var host = Loopback.Start();
