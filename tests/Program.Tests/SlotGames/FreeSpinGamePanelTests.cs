@@ -56,6 +56,13 @@ namespace Program.Tests.SlotGames
             Assert.Equal(311f, panel.congratzImg.GetComponent<RectTransform>().sizeDelta.y, 1);
             Assert.Equal(1f, panel.youWinImg.GetComponent<Image>().color.a, 2);
             Assert.Equal(1f, panel.amountFreeSpinImg.GetComponent<Image>().color.a, 2);
+
+            panel.ShowFreeSpinGamePopUp(); // the next free-spin game shows the panel again: fresh stones that take a pick
+            Assert.True(panel.beforePick.activeSelf && panel.Stone2.activeSelf);
+            panel.StonePick();
+            EngineLoop.Run(60 * 5);
+            Assert.False(panel.Stone1.activeSelf);
+            Assert.True(panel.afterPick.activeSelf);
         }
     }
 }
