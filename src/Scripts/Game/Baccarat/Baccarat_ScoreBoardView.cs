@@ -282,7 +282,10 @@ namespace CybeTra.Game
                 List<bool> splitPlayerPair = new List<bool>();
                 List<bool> splitBankerPair = new List<bool>();
                 splitRoad.Add(card);
-                splitEyeRoad.Add(card);
+                if (card != "T")
+                {
+                    splitEyeRoad.Add(card);
+                }
                 splitResultAmt.Add(point);
                 splitBankerPair.Add(pb);
                 splitPlayerPair.Add(pp);
@@ -767,7 +770,7 @@ namespace CybeTra.Game
                     {
                         if (a == 2 && b == 1)
                         {
-                            if (splitCopyList[a - 1].Count - 1 < b)
+                            if (splitCopyList[a - 2].Count - 1 < b)
                             {
                                 smallEyesCompare.Add(false);
                             }
@@ -966,7 +969,7 @@ namespace CybeTra.Game
                     {
                         if (a == 3 && b == 1)
                         {
-                            if (splitCopyList[a - 1].Count - 1 < b)
+                            if (splitCopyList[a - 3].Count - 1 < b)
                             {
                                 ccEyesCompare.Add(false);
                             }
