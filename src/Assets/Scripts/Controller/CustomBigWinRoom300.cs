@@ -210,6 +210,7 @@ public class CustomBigWinRoom300 : MonoBehaviour {
                          if (val >= spinManager.slotdata.totalBet * spinManager.BigWinRatio()) {
                              Debug.Log("from multiplier enter the big win");
                              LeanTween.cancel(multiplierContent);
+                             finishOnCompleteAction = onComplete;
                              HideMultiplierEffect();
                              ShowBigWinContent(finalValue, val);
                          }
@@ -293,6 +294,9 @@ public class CustomBigWinRoom300 : MonoBehaviour {
             SlotMachineEvent.DoBigWinEvent(false);
             EnableCommonAsset(false);
             spinManager.inBigWin = false;
+            System.Action finishAction = finishOnCompleteAction;
+            finishOnCompleteAction = null;
+            if (finishAction != null) finishAction.Invoke();
         });
     }   
 }
