@@ -209,6 +209,7 @@ public class CustomBigWinRoom302 : MonoBehaviour
             if (val >= (this.spinManager.slotdata.totalBet * this.spinManager.BigWinRatio()))
             {
                 LeanTween.cancel(this.multiplierContent);
+                this.finishOnCompleteAction = onComplete;
                 this.HideMultiplierEffect();
                 this.ShowBigWinContent(finalValue, val);
             }
@@ -315,6 +316,9 @@ public class CustomBigWinRoom302 : MonoBehaviour
             SlotMachineEvent.DoBigWinEvent(false);
             this.EnableCommonAsset(false);
             this.spinManager.inBigWin = false;
+            Action finishAction = this.finishOnCompleteAction;
+            this.finishOnCompleteAction = null;
+            if (finishAction != null) finishAction();
         });
 
 
