@@ -195,6 +195,7 @@ public class CustomBigWinRoom303 : MonoBehaviour
             if (val >= (this.spinManager.slotdata.totalBet * this.spinManager.BigWinRatio()))
             {
                 LeanTween.cancel(this.multiplierContent);
+                this.finishOnCompleteAction = onComplete;
                 this.HideMultiplierEffect();
                 this.ShowBigWinContent(finalValue, val);
             }
@@ -302,6 +303,9 @@ public class CustomBigWinRoom303 : MonoBehaviour
             SlotMachineEvent.DoBigWinEvent(false);
             this.EnableCommonAsset(false);
             this.spinManager.inBigWin = false;
+            Action finishAction = this.finishOnCompleteAction;
+            this.finishOnCompleteAction = null;
+            if (finishAction != null) finishAction();
         });
 
 
