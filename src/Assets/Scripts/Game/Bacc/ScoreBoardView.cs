@@ -142,6 +142,9 @@ namespace CybeTra.Game
                     playerPairAmt++;
                 roundAmt++;
             }
+            bankerText.GetComponent<Text>().text = bankerAmt.ToString();
+            playerText.GetComponent<Text>().text = playerAmt.ToString();
+            tieText.GetComponent<Text>().text = tieAmt.ToString();
 
             return CheckBigRoad();
         }
@@ -299,14 +302,14 @@ namespace CybeTra.Game
 
             List<int> retResult = new List<int>();
             retResult.Add(streak);
-            if (isBanker)
+            if (checkStreak >= 4)
+                retResult.Add(3);
+            else if (isBanker)
                 retResult.Add(0);
             else if (isPlayer)
                 retResult.Add(1);
             else if (isTie)
                 retResult.Add(2);
-            else if (checkStreak >= 4)
-                retResult.Add(3);
 
             return retResult;
         }
