@@ -385,7 +385,10 @@ namespace CybeTra.Game
                 List<bool> bankerPairR = new List<bool>();
 
                 road.Add(winType);
-                eyeRoad.Add(winType);
+                if (winType != "T")
+                {
+                    eyeRoad.Add(winType);
+                }
                 resultAmt.Add(winAmt);
                 bankerPairR.Add(bankerPair);
                 playerPairR.Add(playerPair);
