@@ -82,6 +82,33 @@ namespace Program.Tests.GameServer
             finally { host.Stop(); }
         }
 
+        /// <summary>Rebet in the next round puts the last bet back, on the buttons of its odds (the side bets on their own); pressed
+        /// twice, the buttons' amounts (the bet the confirm sends) stay the total the panel shows.</summary>
+        [Fact]
+        public void AFunkyMonkeyRebetPressedTwiceInTheNextRoundKeepsTheButtonsAmountsAtTheTotalShown()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                SceneKit.Host(host, "P502", "arcade");
+                FunkyMonkeyScene.Scene s = FunkyMonkeyScene.Build();
+                TestKit.Pump(() => Shown(s.bet.betButtonComponent[17].multiplyObj) != "");
+                foreach (var button in s.bet.betButtonComponent) Click(button.buttonObj);   // a chip on every pair and side bet
+                Click(s.bet.actionButton[2]);
+                Assert.Equal("900", Shown(s.totalBet));
+                var first = s.bet.betButtonComponent[0].buttonObj.GetComponent<UnityEngine.UI.Button>();
+                TestKit.Pump(() => first.interactable, 60000);   // the next round
+
+                Click(s.bet.actionButton[1]);
+                Click(s.bet.actionButton[1]);
+                int amounts = 0;
+                foreach (var button in s.bet.betButtonComponent) amounts += button.amount;
+                Assert.True(amounts >= 2 * 150);   // at least the three side bets, twice
+                Assert.Equal(amounts.ToString(), Shown(s.totalBet));
+            }
+            finally { host.Stop(); }
+        }
+
         [Fact]
         public void AFunkyMonkeyBetOverTheBalanceIsRefusedAndReportedAsInsufficientCoins()
         {
