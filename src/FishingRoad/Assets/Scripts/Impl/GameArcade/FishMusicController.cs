@@ -47,7 +47,7 @@ namespace MinoDex.Fish9
                 var server = FindObjectOfType<GameImpl>();
                 if (null != server)
                 {
-                    volume = (int)server.musicVolume;
+                    volume = server.musicVolume;
                 }
                 source.volume = volume;
                 source.loop = true;
@@ -61,7 +61,7 @@ namespace MinoDex.Fish9
             source.clip = switchBgm;
             source.ignoreListenerVolume = true;
             var server = FindObjectOfType<GameImpl>();
-            volume = (int)server.musicVolume;
+            volume = server.musicVolume;
             source.volume = volume;
             source.loop = false;
             source.Play();
