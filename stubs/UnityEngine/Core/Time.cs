@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - levelLoadTime;
-        public static float fixedTime => time;
         public static float fixedDeltaTime { get; set; } = EngineLoop.FrameTime;
         public static int frameCount { get; private set; }
         public static float timeScale { get => scale; set => scale = value < 0f ? 0f : value; }
