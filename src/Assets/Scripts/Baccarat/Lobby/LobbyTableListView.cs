@@ -107,13 +107,7 @@ namespace CybeTra.Lobby
                         continue;
 
                     int arrNum = amount % 12;
-                    GameObject newInstance = Instantiate(tableListColumn);
-                    newInstance.SetActive(true);
-                    newInstance.transform.SetParent(tableListParent.transform);
-                    newInstance.transform.localPosition = new Vector3(0, 0, 0);
-                    newInstance.transform.localScale = new Vector3(1, 1, 1);
-                    newInstance.GetComponent<Baccarat_LobbyTabView>().InitTable(this.lobbyTableDataList[i], hotTableID, arr[arrNum]);
-                    tableList.Add(newInstance);
+                    AddTableColumn(this.lobbyTableDataList[i], hotTableID, arr[arrNum]);
                     amount++;
                 }
             }
@@ -153,17 +147,22 @@ namespace CybeTra.Lobby
                     }
                     if (!found)
                     {
-                        GameObject newInstance = Instantiate(tableListColumn);
-                        newInstance.SetActive(true);
-                        newInstance.transform.SetParent(tableListParent.transform);
-                        newInstance.transform.localPosition = new Vector3(0, 0, 0);
-                        newInstance.transform.localScale = new Vector3(1, 1, 1);
-                        newInstance.GetComponent<Baccarat_LobbyTabView>().InitTable(this.lobbyTableDataList[i], hotTableID, arr[arrNum]);
-                        tableList.Add(newInstance);
+                        AddTableColumn(this.lobbyTableDataList[i], hotTableID, arr[arrNum]);
                         amount++;
                     }
                 }
             }
+        }
+
+        void AddTableColumn(Baccarat_LobbyTableData tableData, int hotTableID, int background)
+        {
+            GameObject newInstance = Instantiate(tableListColumn);
+            newInstance.SetActive(true);
+            newInstance.transform.SetParent(tableListParent.transform);
+            newInstance.transform.localPosition = new Vector3(0, 0, 0);
+            newInstance.transform.localScale = new Vector3(1, 1, 1);
+            newInstance.GetComponent<Baccarat_LobbyTabView>().InitTable(tableData, hotTableID, background);
+            tableList.Add(newInstance);
         }
 
         public void OnReceiveTableUpdate(Baccarat_LobbyTableData lobbyTableData)

@@ -318,16 +318,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 reelObjects = new ReelObject[reelObjectPropertieses.Length];
                 for (int i = 0; i < reelObjectPropertieses.Length; i++)
                 {
-                    SymbolsDistributionHandler.ReelProperties prop;
-                    if (i < reelSymbolGeneratorPropertieses.Length)
-                    {
-                        prop = reelSymbolGeneratorPropertieses[i];
-                    }
-                    else
-                    {
-                        prop = new SymbolsDistributionHandler.ReelProperties();
-                        prop.DefaultSetup();
-                    }
+                    SymbolsDistributionHandler.ReelProperties prop = PropertiesOfReel(reelSymbolGeneratorPropertieses , i);
                     reelObjectPropertieses[i].reelObject.SetupCallbacks(generateSymbolFunc , destroySymbolFunc , generateAppliedForegroundSymolCallback , backgroundSymbolGeneratedCallback);
                     reelObjectPropertieses[i].reelObject.Setup(i , reelObjectPropertieses[i].symbolGenerateCount , prop);
                     reelObjectPropertieses[i].reelObject.foregroundSymbolsAppliedCallback -= reelForegroundSymbolAppliedCallback;
@@ -336,6 +327,17 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                     reelObjectPropertieses[i].reelObject.preForegroundSymbolsApplyCallback += reelPreForegroundSymbolsApplyCallback;
                     reelObjects[i] = reelObjectPropertieses[i].reelObject;
                 }
+            }
+
+            static SymbolsDistributionHandler.ReelProperties PropertiesOfReel(SymbolsDistributionHandler.ReelProperties[] reelSymbolGeneratorPropertieses , int i)
+            {
+                if (i < reelSymbolGeneratorPropertieses.Length)
+                {
+                    return reelSymbolGeneratorPropertieses[i];
+                }
+                SymbolsDistributionHandler.ReelProperties prop = new SymbolsDistributionHandler.ReelProperties();
+                prop.DefaultSetup();
+                return prop;
             }
 
             public ReelObject[] ReelObjects
@@ -359,16 +361,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             {
                 for (int i = 0; i < reelObjectPropertieses.Length; i++)
                 {
-                    SymbolsDistributionHandler.ReelProperties prop;
-                    if (i < reelSymbolGeneratorPropertieses.Length)
-                    {
-                        prop = reelSymbolGeneratorPropertieses[i];
-                    }
-                    else
-                    {
-                        prop = new SymbolsDistributionHandler.ReelProperties();
-                        prop.DefaultSetup();
-                    }
+                    SymbolsDistributionHandler.ReelProperties prop = PropertiesOfReel(reelSymbolGeneratorPropertieses , i);
                     reelObjectPropertieses[i].reelObject.SetSymbolGenerateInfoGetter(prop);
                 }
             }
