@@ -63,7 +63,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame
                 return;
             }
 
-            m_SelectedTypeIndex = JackpotTypeSequence[0];
+            m_SelectedTypeIndex = 0;
 
             SetupBlades();
         }
