@@ -29,7 +29,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame
 
             for(int i = 0; i < progressNodeReferences.Length; ++i)
             {
-                progressNodeReferences[i].stateReporter.TriggerEvent("Reset");
+                progressNodeReferences[i].TriggerEvent("Reset");
             }
 
             UpdateItemRequiredCount(Result.result.Count);
