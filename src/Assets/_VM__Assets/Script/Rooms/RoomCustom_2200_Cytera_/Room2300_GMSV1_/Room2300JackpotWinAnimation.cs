@@ -64,6 +64,7 @@ public class Room2300JackpotWinAnimation : MonoBehaviour, ValbeTia.Utils.ILangua
 
         LeanTween.delayedCall(1.5f,
         () => {
+            SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
             DoHideJackpot();
 
         });
