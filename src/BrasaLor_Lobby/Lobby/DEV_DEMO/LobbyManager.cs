@@ -403,6 +403,7 @@ namespace ValbeTia.Lobby
 
             if (status != 200)
             {
+                LoadingIndicatorManager.Hide();
                 if ((int) LanguageManager.CurrentLocaleData().localeCode == (int) LocaleCode.EN)
                 {
                     gameHelper.ReportError(2901,
@@ -464,7 +465,8 @@ namespace ValbeTia.Lobby
             var targetSceneName = currentSelectedGameData.Scene;
 
             Scene currentScene = SceneManager.GetSceneByName(targetSceneName);
-            if (Equals("AppStart", targetSceneName) || Equals("AppLobby", targetSceneName))
+            if (Equals("AppStart", targetSceneName) || Equals("AppLobby", targetSceneName) ||
+                string.IsNullOrEmpty(targetSceneName) || targetSceneName == "-1")
             {
                 SoundManager.Stop();
                 Destroy(SoundManager.Instance.gameObject);
@@ -474,6 +476,7 @@ namespace ValbeTia.Lobby
                 {
                     Debug.Log("<color=red>Target scene is undefined! </color> Returning to <color=red>Lobby</color>.");
                     SceneManager.LoadSceneAsync("AppLobby");
+                    return;
                 }
             }
 
