@@ -9,6 +9,7 @@ namespace ValbeTia.SlotMachine.Sound
 
         public static void PlaySfxWithFadeOut(this AudioClip audioClip,float duration = 0,SoundManager.SongCallBack callBackFunction = null) {
             SoundManager.CrossOut(duration,SoundManager.GetCurrentAudioSource(),callBackFunction);
+            audioClip.PlaySfx();
         }
     }
 }
