@@ -111,8 +111,8 @@ namespace ValbeTia.SlotMachine.Sound
             {
                 SoundManager.SetVolumeMusic(Integrate.AdaptiveGameManager.Instance.GetMusicVolume());
                 SoundManager.SetVolumeSFX(Integrate.AdaptiveGameManager.Instance.GetSfxVolume());
-                SoundManager.SetPitchMusic(Integrate.AdaptiveGameManager.Instance.GetMusicVolume());
-                SoundManager.SetPitchSFX(Integrate.AdaptiveGameManager.Instance.GetSfxVolume());
+                SoundManager.SetPitchMusic(1f);
+                SoundManager.SetPitchSFX(1f);
             }
         }
 
@@ -131,6 +131,7 @@ namespace ValbeTia.SlotMachine.Sound
             }
             Debug.Log("BGM Ram up");
             LeanTween.cancel(this.gameObject);
+            LeanTween.cancel(SoundManager.Instance.gameObject);
             LeanTween.value(SoundManager.Instance.gameObject, 0, 100, accelerateTime)
                 .setOnUpdate((float value) => { SoundManager.SetVolumeMusic(value); });
 
