@@ -11,6 +11,11 @@ namespace ValbeTia.SlotMachine.UnityUI
             MovingStickyWildPresenter.s_SpinningEvent += OnReachedSignal;
         }
 
+        void OnDestroy()
+        {
+            MovingStickyWildPresenter.s_SpinningEvent -= OnReachedSignal;
+        }
+
         void OnReachedSignal(int SymbolID, int ReelNumber, int Position)
         {
             gameObject.SetActive(true);
