@@ -30,7 +30,7 @@ namespace MinoDex.Fish10
                 var coin = coinExecution.spawnCoinAction().GetComponent<PayoutCoin>();
                 var targetPos = UnityEngine.Random.insideUnitCircle;
                 coin.transform.position = this.transform.position;
-                LeanTween.move(coin.gameObject, new Vector3(targetPos.x * coinSplashableCircleSize.x, targetPos.y * coinSplashableCircleSize.y, coin.transform.position.z), flyToDuration);
+                LeanTween.move(coin.gameObject, new Vector3(this.transform.position.x + targetPos.x * coinSplashableCircleSize.x, this.transform.position.y + targetPos.y * coinSplashableCircleSize.y, coin.transform.position.z), flyToDuration);
                 coin.Execute(coinExecution.desinationMarker, (PayoutCoin targetCoin) => 
                 {
                     coinExecution.disposeCoinAction(targetCoin);
