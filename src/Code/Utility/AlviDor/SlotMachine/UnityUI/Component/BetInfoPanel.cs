@@ -257,7 +257,7 @@ namespace ValbeTia.SlotMachine.UnityUI
         }
         private void RecaptureParametericDefaultDictionary(LocaleType locale)
         {
-            parametricDefaultDictionary = new Dictionary<Text, string>();
+            parametricDefaultDictionary = new Dictionary<Text, string>(parametricDefaultDictionary);
             for (int i = 0; i < toastMessageProperties.Length; i++)
             {
                 for (int j = 0; j < toastMessageProperties[i].objectActionPropertieses.Length; j++)
@@ -266,7 +266,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                     foreach (var item in toastMessageProperties[i].objectActionPropertieses[j].gameObject.GetComponentsInChildren<Graphic>())
                     {
                         Text text = item.GetComponent<Text>();
-                        if (text != null && text.text.Contains("{") && text.text.Contains("}"))
+                        if (text != null && (parametricDefaultDictionary.ContainsKey(text) || (text.text.Contains("{") && text.text.Contains("}"))))
                         {
                             string currentText;
 
@@ -276,10 +276,10 @@ namespace ValbeTia.SlotMachine.UnityUI
                             }
                             else
                             {
-                                currentText = text.text;
+                                currentText = parametricDefaultDictionary.ContainsKey(text) && !(text.text.Contains("{") && text.text.Contains("}")) ? parametricDefaultDictionary[text] : text.text;
                             }
                             
-                            parametricDefaultDictionary.Add(text, currentText);
+                            parametricDefaultDictionary[text] = currentText;
                         }
                     }
                 }
@@ -388,7 +388,19 @@ namespace ValbeTia.SlotMachine.UnityUI
 
                 if (randomize)
                 {
-                    queuedObjectsComponents.Shuffle();
+                    for (int i = queuedObjectsComponents.Length - 1; i > 0; i--)
+                    {
+                        int r = UnityEngine.Random.Range(0, i + 1);
+                        Graphic[] tempComponents = queuedObjectsComponents[i];
+                        queuedObjectsComponents[i] = queuedObjectsComponents[r];
+                        queuedObjectsComponents[r] = tempComponents;
+                        GameObject tempObject = queuedObjects[i];
+                        queuedObjects[i] = queuedObjects[r];
+                        queuedObjects[r] = tempObject;
+                        float tempTime = queuedObjectsAliveTime[i];
+                        queuedObjectsAliveTime[i] = queuedObjectsAliveTime[r];
+                        queuedObjectsAliveTime[r] = tempTime;
+                    }
                 }
             }
 
