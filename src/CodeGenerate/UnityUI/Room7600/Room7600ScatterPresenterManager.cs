@@ -205,6 +205,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7600{
 			switch(type){
 				case (PresentationType.CoinFly):
 					List<CoinPresentData> coinsToFly = (List<CoinPresentData>)presentData.parameters;
+					coinFlyCompleteCountTracker = 0;
+					targetCoinFlyCompleteCount = coinsToFly.Count;
 					for(int i = 0; i < coinsToFly.Count; i++){
 						if(lockReelController.IsAllReelUnlocked()){
 							yield break;
