@@ -95,7 +95,7 @@ namespace Fenrivia.Slot
                     selectionObj[preSelectionNum[c]].GetComponent<Button>().interactable = false;
                     clickedList.Add(preSelectionNum[c]);
                     BaseSoundMainView.instance.PlayCustomSoundEffect(BaseSoundMainView.instance.preFSSelectionClip);
-                    UpdateValue(restoreMultiplier[i], 0);
+                    UpdateValue(0, restoreMultiplier[i]);
                     c++;
                 }
             }
