@@ -679,6 +679,16 @@ namespace MinoDex.Fish10
 
         void ExecuteLockFish(FishBehavior targetFish)
         {
+            if (lockedFishTransform != null)
+            {
+                var previousFish = lockedFishTransform.GetComponentInParent<FishBehavior>();
+
+                if (previousFish != null)
+                {
+                    previousFish.onRemovedCallback -= OnLockedFishDeath;
+                }
+            }
+
             lockedFishId = targetFish.fish.targetId;
             lockedFishTransform = targetFish.transform;
             targetFish.onRemovedCallback += OnLockedFishDeath;
@@ -731,6 +741,16 @@ namespace MinoDex.Fish10
                             }
                         }
                     }
+                }
+            }
+
+            if (lockedFishTransform != null)
+            {
+                var lockedFish = lockedFishTransform.GetComponentInParent<FishBehavior>();
+
+                if (lockedFish != null)
+                {
+                    lockedFish.onRemovedCallback -= OnLockedFishDeath;
                 }
             }
 
