@@ -22,6 +22,10 @@ public class BulbFishGroupBehavior : MonoBehaviour
 
         BulbFishBehavior bulbFishBehavior = GetComponentInChildren<BulbFishBehavior>();
         bulbFishBehavior.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+        if (!exist)
+        {
+            return;
+        }
         pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, bulbFishBehavior);
 
         FindObjectOfType<Fish_GameAreaBehavior>().SetType(bulbFishGroup.targetInfo[0].targetId, bulbFishGroup.targetInfo[0].targetType, bulbFishBehavior);
