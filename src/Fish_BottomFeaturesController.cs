@@ -116,7 +116,7 @@ public class Fish_BottomFeaturesController : MonoBehaviour
     void ShowOptionContent()
     {
         optionContent.GetComponent<Animator>().Play("open");
-        if((int)gameImpl.sfxVolume==1)
+        if(gameImpl.sfxVolume>0)
         {
             soundOnObj.SetActive(true);
             soundOffObj.SetActive(false);
@@ -126,7 +126,7 @@ public class Fish_BottomFeaturesController : MonoBehaviour
             soundOnObj.SetActive(false);
             soundOffObj.SetActive(true);
         }
-        if((int)gameImpl.musicVolume==1)
+        if(gameImpl.musicVolume>0)
         {
             Debug.Log((int)gameImpl.musicVolume);
             bgmOnObj.SetActive(true);
