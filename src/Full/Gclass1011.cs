@@ -408,7 +408,7 @@ namespace MinoDex.Fish9
 		public void OnReceiveFireinfo(JSONNode jsonResult)
 		{
 			JSONArray asArray = jsonResult["eventData"].AsArray;
-			GunShoot gunShoot = new GunShoot(asArray[0].AsInt, asArray[2].AsInt, asArray[1].AsFloat, asArray[3].AsDouble, (long)asArray[4].AsInt, asArray[5].AsDouble);
+			GunShoot gunShoot = new GunShoot(asArray[0].AsInt, asArray[2].AsInt, asArray[1].AsFloat, asArray[3].AsDouble, asArray[4].AsLong, asArray[5].AsDouble);
 			this.gameHandler.UpdateAllGunShoot(gunShoot);
 			this.gameHandler.UpdatePlayerCredit(asArray[0].AsInt, asArray[5].AsDouble);
 		}
