@@ -294,10 +294,10 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.BonusGame
             for(int i = 0; i < multiplierProperties.Length; i++)
             {
                 // check remained number of bet and multiplier
-                if(winAmount % (totalBet * multiplierProperties[i].multiplier) == 0)
+                if(winAmount % (totalBet * (double)multiplierProperties[i].multiplier) == 0)
                 {
-                    float flipCount = 0;
-                    float remainingFilp = winAmount / (totalBet * multiplierProperties[i].multiplier);
+                    double flipCount = 0;
+                    double remainingFilp = winAmount / (totalBet * (double)multiplierProperties[i].multiplier);
                     if(remainingFilp != 1)
                     {
                         flipCount = remainingFilp / 2;// halfed because it is counted as minimum of 2 times of multiplier
@@ -330,7 +330,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.BonusGame
 
             totalBetText.text = GetTotalBetAmount().ToString("###,###,###,##0");
 
-            int wins = (int)multiplierProperties[showingFlipProperties.propIndex].multiplier * (2 * showingFlipProperties.flipCount);
+            float wins = multiplierProperties[showingFlipProperties.propIndex].multiplier * (showingFlipProperties.flipCount == 0 ? 1 : 2 * showingFlipProperties.flipCount);
             if(wins == 0)
                 wins = 1;
             multiplierWinText.text = wins.ToString();
