@@ -538,6 +538,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 List<RegenerateCulledSymbolProperties> regenerateCulledSymbolPropertiesCollection = new List<RegenerateCulledSymbolProperties>();
                 for (int i = symbols.Count - 1; i >= 0; i--)
                 {
+                    if (symbols[i] == null) continue;
+                    
                     symbols[i].transform.localPosition += new Vector3(0, deltaSpinSpeed, 0);
 
                     if (!disableSymbolCulling && symbols[i].transform.localPosition.y + symbolHeight / 2 < yStartPos)
@@ -633,11 +635,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             if (symbolObject == null) return null;
 
             Vector3 original = new Vector3(0f, 10000f, 0f);
+            int locationIndex = index;
             if (foregroundSymbols[index] != null)
             {
                 original = foregroundSymbols[index].transform.localPosition;
+                locationIndex = GetSymbolLocationIndex(foregroundSymbols[index]);
                 DestroySymbol(foregroundSymbols[index]);
-                DestroySymbol(symbols[index]);
             }
 
             symbolObject.transform.SetParent(foregroundHolder.transform);
@@ -646,7 +649,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
 
             foregroundSymbols[index] = symbolObject;
-            symbols[index] = symbolObject;
+            if (locationIndex != -1)
+                symbols[locationIndex] = symbolObject;
 
             if (followLegacyPos)
             {
@@ -679,13 +683,20 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             if (foregroundSymbols != null)
             {
                 for (var i = 0; i < foregroundSymbols.Count; i++)
+                {
+                    if (foregroundSymbols[i] == null) continue;
+                    if (symbols != null && symbols.Contains(foregroundSymbols[i])) continue;
                     destroySymbolFunc(foregroundSymbols[i]);
+                }
             }
 
             if (symbols != null)
             {
                 for (var i = 0; i < symbols.Count; i++)
+                {
+                    if (symbols[i] == null) continue;
                     destroySymbolFunc(symbols[i]);
+                }
             }
         }
         
@@ -693,8 +704,10 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
         {
             if (foregroundSymbols[index] != null)
             {
+                int locationIndex = GetSymbolLocationIndex(foregroundSymbols[index]);
                 DestroySymbol(foregroundSymbols[index]);
-                DestroySymbol(symbols[index]);
+                if (locationIndex != -1)
+                    symbols[locationIndex] = null;
                 foregroundSymbols[index] = null;
             }
         }
