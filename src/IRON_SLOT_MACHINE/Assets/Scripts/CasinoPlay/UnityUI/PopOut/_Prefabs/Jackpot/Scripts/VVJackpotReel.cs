@@ -274,7 +274,7 @@ public class VVJackpotReel : MonoBehaviour
 
 
 
-            if (System.Math.Abs(StartingLocation + RelevantValues % Radian - Minusing) <= TOLERANCE_VAL)
+            if (System.Math.Abs(StartingLocation + RelevantValues % Radian - Minusing) <= Mathf.Max(TOLERANCE_VAL, Mathf.Abs(Time.deltaTime * Speed)))
             {
                 OnReelStopSpinning();
             }
@@ -284,7 +284,7 @@ public class VVJackpotReel : MonoBehaviour
             float RelevantValues = m_Accumulator + SymbolsPadding * 0 * m_Inverse;
             float Result = ((RelevantValues % (PI * Radian)) + StartingLocation) - RelevantSymbolStopPosition;
 
-            if (System.Math.Abs(Result) <= TOLERANCE_VAL)
+            if (System.Math.Abs(Result) <= Mathf.Max(TOLERANCE_VAL, Mathf.Abs(Time.deltaTime * Speed)))
             {
                 OnReelStopSpinning();
             }
