@@ -224,7 +224,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
         private void StoppedSpinning()
         {
-            transform.rotation = m_InitialLocalRotation;
+            transform.localRotation = m_InitialLocalRotation;
             m_CurrentReelState = EReelState.RS_Stopped;
             StopReelEffect();
 
