@@ -697,7 +697,7 @@ namespace ValbeTia.SlotMachine
                         else
                             break;
                     }
-                    while (canDoClimax && this.reelManager[i].isSpinning)
+                    while (canDoClimax && i >= 0 && this.reelManager[i].isSpinning)
                     {
                         remainingDelayTime += Time.deltaTime;
                         yield return new WaitForEndOfFrame();
@@ -1089,7 +1089,7 @@ namespace ValbeTia.SlotMachine
         protected override IEnumerator CleanPlayControllerCoin()
         {
             yield return new WaitForSeconds(0.8f);
-            this.ResetDisplay();
+            base.ResetDisplay();
 
             bool showTotalWin = true;
             foreach(bool isExpandedAble in this.previousExpandableWild)
