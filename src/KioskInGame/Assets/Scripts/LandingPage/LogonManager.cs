@@ -151,7 +151,7 @@ public class LogonManager : MonoBehaviour, ILanguageManager, IRequester
         
         Resources.UnloadUnusedAssets();
 
-        popUpManager.SetActive(false);
+        popUpManager.SetActive(DataManager.Instance.isMaintenance);
     }
 
     void ShowPopUp(bool isShow = true)
@@ -193,6 +193,8 @@ public class LogonManager : MonoBehaviour, ILanguageManager, IRequester
             else
             {
                 PlayerPrefs.SetInt("RememberInfo", 0);
+                PlayerPrefs.DeleteKey(KEY_PASSWORD);
+                PlayerPrefs.Save();
             }                 
         }
         else
