@@ -77,6 +77,7 @@ namespace ValbeTia.Lobby {
 
         public void SetupJackpotData(Dictionary<string, JackpotData> jackpotDatas) {
             jackpotDataDictionary = jackpotDatas;
+            totalJackpot = 0;
             foreach (var eachjack in jackpotDataDictionary) {
                 totalJackpot += (long)eachjack.Value.TotalJackpot;
             }
