@@ -169,6 +169,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 
             public void SetLoadingText()
             {
+                if (this.localeData == null)
+                {
+                    return;
+                }
+
                 string loadingString = this.localeData.GetStringByKey("tournament_sessionEnd");
                 string buttonLoadingString = this.localeData.GetStringByKey("tournament_continue");
                 if (!string.IsNullOrEmpty(loadingString))
@@ -197,8 +202,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 
                 if (hasWin)
                 {
-                    string localeWin1 = this.localeData.GetStringByKey("tournament_won_des1");
-                    string localeWin2 = this.localeData.GetStringByKey("tournament_won_des2");
+                    string localeWin1 = this.localeData?.GetStringByKey("tournament_won_des1");
+                    string localeWin2 = this.localeData?.GetStringByKey("tournament_won_des2");
                 
                     if (!string.IsNullOrEmpty(localeWin1))
                     {
@@ -221,9 +226,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
                 }
                 else
                 {
-                    string localeLose1 = this.localeData.GetStringByKey("tournament_lose01");
-                    string localeLose2 = this.localeData.GetStringByKey("tournament_lose02");
-                    string localeLose3 = this.localeData.GetStringByKey("tournament_lose03");
+                    string localeLose1 = this.localeData?.GetStringByKey("tournament_lose01");
+                    string localeLose2 = this.localeData?.GetStringByKey("tournament_lose02");
+                    string localeLose3 = this.localeData?.GetStringByKey("tournament_lose03");
                     if (!string.IsNullOrEmpty(localeLose1))
                     {
                         loseTextSection1.text = localeLose1;
