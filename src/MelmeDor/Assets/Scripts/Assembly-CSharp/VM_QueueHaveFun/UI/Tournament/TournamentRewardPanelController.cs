@@ -35,7 +35,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
             playerCountText.text = playerCount.ToString();
             for (int i = 0; i < nodeProperties.Length; i++)
             {
-                tournamentHandler.GetBonusRewards(nodeProperties[i].position, playerCount);
+                currentData[i] = tournamentHandler.GetBonusRewards(nodeProperties[i].position, playerCount);
             }
 
             if (IsDataEquals(currentData))
