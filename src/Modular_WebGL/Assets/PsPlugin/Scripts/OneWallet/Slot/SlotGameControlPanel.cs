@@ -207,10 +207,7 @@ namespace DrataVik.Slot
         {
             currentTotalBetIndex = Mathf.Clamp(currentTotalBetIndex + direction, 0, mSpecData.lineBetValuesArray.Length - 1);
 
-            if (audioManager != null)
-            {
-                spinManager.slotdata.lineBet = mSpecData.lineBetValuesArray[currentTotalBetIndex];
-            }
+            spinManager.slotdata.lineBet = mSpecData.lineBetValuesArray[currentTotalBetIndex];
 
             spinManager.CalTotalBet();
 
