@@ -94,11 +94,13 @@ namespace ValbeTia.Arcade.MonkeyKing
 			
 			for (int i = 0; i < betObjectBtn.Length; i++) {
 				int temp = i;
-				betObjectBtn[i].onClick.AddListener(() => BetObjectOnClick(temp));
-				betObjectBtn [i].GetComponent<BetObjectButtonFunction> ().onHoldAndFire += () => {
-					BetObjectOnClick(temp);
-				};
+				betObjectBtn[i].onClick.AddListener(betObjectClickActions[temp]);
+				if (!isHoldSubscribed)
+					betObjectBtn [i].GetComponent<BetObjectButtonFunction> ().onHoldAndFire += () => {
+						BetObjectOnClick(temp);
+					};
 			}
+			isHoldSubscribed = true;
 		}
 		
 		private void OnDisable()
@@ -115,7 +117,7 @@ namespace ValbeTia.Arcade.MonkeyKing
 			for (int i = 0; i < betObjectBtn.Length; i++) 
 			{
 				int temp = i;
-				betObjectBtn[i].onClick.RemoveListener(() => BetObjectOnClick(temp));
+				betObjectBtn[i].onClick.RemoveListener(betObjectClickActions[temp]);
 			}
 		}
 
@@ -143,6 +145,12 @@ namespace ValbeTia.Arcade.MonkeyKing
 				{"T", mkBetObjects[13]},
 				{"P", mkBetObjects[14]}
 			};
+			
+			betObjectClickActions = new UnityEngine.Events.UnityAction[betObjectBtn.Length];
+			for (int i = 0; i < betObjectBtn.Length; i++) {
+				int temp = i;
+				betObjectClickActions[i] = () => BetObjectOnClick(temp);
+			}
 			
 			audioManager = FindObjectOfType<MonkeyKingAudioManager> ();
 		}
@@ -289,7 +297,7 @@ namespace ValbeTia.Arcade.MonkeyKing
 				sideBetList.Add ((GameData.SideBetData)sideBetData.Clone ());
 			}
 
-			if(!IsValidBetAmount(totalBet))
+			if(!IsValidBetAmount(0))
 			{
 				totalBet = 0;
 				betIconList.Clear();
@@ -680,6 +688,8 @@ namespace ValbeTia.Arcade.MonkeyKing
 		private int targetBet = 10;
 		private int[] betList = { 10, 100, 1000 };
 		private Color betTxtColor = new Color (239f / 255f, 184f / 255f, 0);
+		private UnityEngine.Events.UnityAction[] betObjectClickActions;
+		private bool isHoldSubscribed = false;
 		#endregion
 	}
 }
