@@ -111,6 +111,11 @@ namespace ValbeTia.Arcade.MonkeyKing
         [SerializeField]
         private List<GameObject> tempGO;
         
+        private void OnEnable()
+        {
+            gameController.onTimerTick += StartRunningAnimation;
+        }
+
         private void OnDisable()
         {
             gameController.onTimerTick -= StartRunningAnimation;
@@ -121,7 +126,6 @@ namespace ValbeTia.Arcade.MonkeyKing
             _isSpinning = false;
             isBonus = false;
             gameController = UnityEngine.Object.FindObjectOfType<MonkeyKingGameController>();
-            gameController.onTimerTick += StartRunningAnimation;
 
             audioManager = UnityEngine.Object.FindObjectOfType<MonkeyKingAudioManager>();
             sideBetController = UnityEngine.Object.FindObjectOfType<MonkeyKingSideBetController>();
