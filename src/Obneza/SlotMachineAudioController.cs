@@ -326,13 +326,13 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
 					}
 					else
 					{
-						FadeProperties fadeProperties = GetFadeProperties(sourceProperties);
+						FadeProperties fadeProperties = GetFadeProperties(sourceProperties, volumeIdentifier);
 						if (!fadeProperties.unstoppable)
 						{
 							if (duration == 0)
 							{
 								FadeCompleted(sourceProperties, volumeIdentifier, targetVolume, stopAfterFade);
-								Remove(sourceProperties);
+								fadePropertieses.Remove(fadeProperties);
 							}
 							else
 							{
@@ -340,6 +340,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
 								fadeProperties.durationCounter = 0;
 								fadeProperties.startVolume = sourceProperties.GetVolume(volumeIdentifier);
 								fadeProperties.targetVolume = targetVolume;
+								fadeProperties.stopAfterFade = fadeProperties.stopAfterFade || stopAfterFade;
 							}
 						}
 					}
@@ -392,6 +393,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
 
 					return null;
 				}
+
+				private FadeProperties GetFadeProperties(SourceProperties sourceProperties, VolumeIdentifier volumeIdentifier)
+				{
+					return fadePropertieses.Find(f => f.sourceProperties == sourceProperties && f.volumeIdentifier == volumeIdentifier);
+				}
 			}
 
 			private Dictionary<AudioEntity, List<SourceProperties>> sourcePool;
@@ -441,6 +447,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
                 prop.source.loop = loop;
                 prop.source.outputAudioMixerGroup = mixerGroup;
                 prop.SetVolume(VolumeIdentifier.Global, volumeReference[entity]);
+                prop.SetVolume(VolumeIdentifier.Local, 0);
                 FadeAudioSource(prop, targetVolume, fadeTime, false, VolumeIdentifier.Local);
                 prop.source.Play();
             }
@@ -458,7 +465,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
 					for (int i = 0; i < listedSources.Count; i++)
 					{
 						SourceProperties sourceProp = listedSources[i];
-						if (sourceProp.source.isPlaying && !fadePropertiesHandler.Contains(sourceProp, VolumeIdentifier.Global))
+						if (sourceProp.source.isPlaying)
                         {
                             FadeAudioSource(listedSources[i], 0, fadeOutTime, true);
                         }
@@ -469,7 +476,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Audio
 					for (int i = 0; i < listedSources.Count; i++)
 					{
 						SourceProperties sourceProp = listedSources[i];
-						if (sourceProp.key == specificKey && sourceProp.source.isPlaying && !fadePropertiesHandler.Contains(sourceProp, VolumeIdentifier.Global))
+						if (sourceProp.key == specificKey && sourceProp.source.isPlaying)
                         {
                             FadeAudioSource(listedSources[i], 0, fadeOutTime, true);
                         }
