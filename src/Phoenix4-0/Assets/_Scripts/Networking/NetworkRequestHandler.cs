@@ -163,6 +163,7 @@ namespace ValbeTia.SlotMachine.UnityUI
             int requestStatus = (int) respondNode["Status"];
             if (requestStatus != 200)
             {
+                this.requestHandler.GetProperties(connectorId).executor.CancelWaitingRespond();
                 this.unknownRespondCallback.Invoke(requestStatus);
                 return;
             }
@@ -173,6 +174,7 @@ namespace ValbeTia.SlotMachine.UnityUI
         public void OnRequestFailed(int code, string message, string connectorId)
         {
             Debug.Log("Connection Error: " + message);
+            this.requestHandler.GetProperties(connectorId).executor.CancelWaitingRespond();
             if (this.requestHandler.ShouldRespondFailedConnector(connectorId))
             {
                 this.unknownRespondCallback.Invoke(code);
@@ -517,11 +519,23 @@ namespace ValbeTia.SlotMachine.UnityUI
                 private IEnumerator ExecuteOnExpired(float delay)
                 {
                     yield return new WaitForSeconds(delay);
+                    this.expiredCoroutine = null;
+                    this.isWaitingRespond = false;
 
                     if (this.reportErrorWhenExpired)
                     {
                         this.connectionExpiredCallback.Invoke();
                     }
+                }
+
+                public void CancelWaitingRespond()
+                {
+                    if (this.expiredCoroutine != null)
+                    {
+                        this.coroutineAuthority.StopCoroutine(this.expiredCoroutine);
+                        this.expiredCoroutine = null;
+                    }
+                    this.isWaitingRespond = false;
                 }
 
                 public void ProcessRespond(JSONNode jsonData)
