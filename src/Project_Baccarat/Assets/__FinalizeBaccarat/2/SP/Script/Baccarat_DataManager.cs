@@ -198,6 +198,8 @@ namespace CybeTra
                 tableBetHistoryList.Add(obData);
             }
 
+            _betHistory = new List<Baccarat_BetHistoryData>(tableBetHistoryList);
+
             JSONArray userData = jsonResult["eventData"][4][3].AsArray;
             if (userData != null)
             {
@@ -300,15 +302,17 @@ namespace CybeTra
                 lobbyTableDataList.Add(lobbyTableData);
             }
 
+            List<Baccarat_LobbyTableData> tableList = new List<Baccarat_LobbyTableData>(lobbyTableDataList);
+
             if (lobbyHandler != null)
             {
-                lobbyHandler.OnReceiveTableList(lobbyTableDataList);
+                lobbyHandler.OnReceiveTableList(new List<Baccarat_LobbyTableData>(tableList));
                 lobbyTableDataList.Clear();
             }
 
             if (gameHandler != null)
             {
-                gameHandler.OnReceiveTableList(lobbyTableDataList);
+                gameHandler.OnReceiveTableList(new List<Baccarat_LobbyTableData>(tableList));
                 lobbyTableDataList.Clear();
             }
         }
