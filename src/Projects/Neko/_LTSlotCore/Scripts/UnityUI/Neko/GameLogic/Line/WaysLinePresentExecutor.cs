@@ -48,7 +48,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Line
 
             for (int i = 0; i < targetPropertiesIndexes.Count; i++)
             {
-                List<Vector2Int> targetedPosIndexes = ConvertPosesToLocationVectors(winShowPropertieses[i].specificPoses);
+                List<Vector2Int> targetedPosIndexes = ConvertPosesToLocationVectors(winShowPropertieses[targetPropertiesIndexes[i]].specificPoses);
                 symbolOjbects.AddRange(waysController.GetInvolvedSymbolObjects(reelSetIndex, targetedPosIndexes));
             }
             
