@@ -30,7 +30,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
         //On Destroy
         private void OnDestroy() {
-            s_Instace = null;
+            if (s_Instace == this) {
+                s_Instace = null;
+            }
         }
 
         //Getter
