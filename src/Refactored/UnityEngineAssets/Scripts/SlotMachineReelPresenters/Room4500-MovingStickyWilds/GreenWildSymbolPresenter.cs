@@ -185,6 +185,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             ValidateWildSymbolNeighbour();
 
             Pair<Vector2, GameObject> pizzaBoxInfo = null; 
+            bool bSpawnedVFX = false;
 
             foreach (SpecialWildSymbolInformation WildSymbols in ListOfWildSymbols)
             {
@@ -216,6 +217,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                     //SpawnExplosion
                     var pizzaBox = Instantiate(VFXPrefab, pizzaBoxInfo.Second.transform.position, Quaternion.identity);
                     m_SpawnedVFXBehaviours.Add(pizzaBox);
+                    bSpawnedVFX = true;
 
                     GreenWildVFXBehaviour _greenWildVFXBehaviour = pizzaBox.GetComponent<GreenWildVFXBehaviour>();
                     GreenWildVFXBehaviour.s_OnFinishPresenting += OnFinishPresenting;
@@ -226,6 +228,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
             }
             bGreenWildAppear = false;
+
+            if (!bSpawnedVFX)
+            {
+                OnFinishPresenting();
+            }
         }
 
         private void PlayMovingStickyWildAnimation(Vector2 MovingStickyWildLocation)
