@@ -117,6 +117,8 @@ public class Room2400JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
                 })
                 .setOnComplete(() => {
 
+                    jackpotAmountTxt.GetComponent<tk2dTextMesh>()
+                        .text = totalBonusAmount.ToString("###,###,###,##0");
                     StopBurstParticle();
 
                     audioManager.StopAudioSourceSFX();
