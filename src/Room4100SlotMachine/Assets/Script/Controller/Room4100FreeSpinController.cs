@@ -17,18 +17,26 @@ namespace ValbeTia.SlotMachine.Controller{
 
         protected override void OnEnable () {
             base.OnEnable ();
-            spinBtn.OnDown += () =>{SpinButtonDown(true);};
-            spinBtn1.OnDown += () =>{SpinButtonDown(true);};
-            spinBtn.OnUp += () =>{SpinButtonDown(false);};
-            spinBtn1.OnUp += () =>{SpinButtonDown(false);};
+            spinBtn.OnDown += OnSpinBtnDown;
+            spinBtn1.OnDown += OnSpinBtnDown;
+            spinBtn.OnUp += OnSpinBtnUp;
+            spinBtn1.OnUp += OnSpinBtnUp;
         }
 
         protected override void OnDisable () {
             base.OnDisable ();
-            spinBtn.OnDown -= () =>{SpinButtonDown(true);};
-            spinBtn1.OnDown -= () =>{SpinButtonDown(true);};
-            spinBtn.OnUp -= () =>{SpinButtonDown(false);};
-            spinBtn1.OnUp -= () =>{SpinButtonDown(false);};
+            spinBtn.OnDown -= OnSpinBtnDown;
+            spinBtn1.OnDown -= OnSpinBtnDown;
+            spinBtn.OnUp -= OnSpinBtnUp;
+            spinBtn1.OnUp -= OnSpinBtnUp;
+        }
+
+        private void OnSpinBtnDown () {
+            SpinButtonDown(true);
+        }
+
+        private void OnSpinBtnUp () {
+            SpinButtonDown(false);
         }
 
         public void SpinButtonDown(bool pressDown)
