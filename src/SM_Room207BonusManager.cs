@@ -116,6 +116,7 @@ public class SM_Room207BonusManager : SM_BaseBonusManager, ILanguageManager
 
     private void HoleItem(int i)
     {
+        this.tempPress = i;
         if (VerifyJackpotMode())
         {
             this.itemPressDisable = true;
