@@ -117,7 +117,10 @@ public class SM_Room05BonusManager : SM_BaseBonusManager, ILanguageManager
 
 	public override void ReEnterBonusMode()
 	{
-		CheckRepeat();
+		if (bonusAmount == 0L)
+		{
+			CheckRepeat();
+		}
 		ShowWaterSplashAnimation(tempPress);
 	}
 
