@@ -265,9 +265,9 @@ namespace ValbeTia.SlotMachine.Game
             particle.transform.localPosition = clone.transform.localPosition;
             Destroy(clone);
             
-            startPos = particle.transform.localPosition;
-            startScale = particle.transform.localScale;
-            startRot = particle.transform.localRotation.eulerAngles;
+            Vector3 particleStartPos = startPos = particle.transform.localPosition;
+            Vector3 particleStartScale = startScale = particle.transform.localScale;
+            Vector3 particleStartRot = startRot = particle.transform.localRotation.eulerAngles;
             
             LeanTween.delayedCall(particle, delayMovingProgress, () =>
             {
@@ -275,9 +275,9 @@ namespace ValbeTia.SlotMachine.Game
                 LeanTween.value(particle, 0f, 1f, 1f).setOnUpdate((float t) =>
                     {
                         float currentValue = (curve.Evaluate(t));
-                        particle.transform.localPosition = startPos - (startPos * currentValue);
-                        particle.transform.localScale = startScale - (startScale * currentValue * 0.1f);
-                        particle.transform.localRotation = Quaternion.Euler(startRot-(startRot*currentValue));
+                        particle.transform.localPosition = particleStartPos - (particleStartPos * currentValue);
+                        particle.transform.localScale = particleStartScale - (particleStartScale * currentValue * 0.1f);
+                        particle.transform.localRotation = Quaternion.Euler(particleStartRot-(particleStartRot*currentValue));
                     })
                     .setOnComplete(() =>
                     {
