@@ -165,6 +165,11 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             {
                 tNeedInvoke = true;
 
+                if (animationQueues.Count == 0)
+                {
+                    animationQueues.Add(new AnimationQueueItem(dragonBoneComponent.animation.animations[tBaseAnimationKey], 0));
+                }
+
                 for (int i = animationQueues.Count - 1; i >= 1; i--)
                 {
                     animationQueues.RemoveAt(i);
