@@ -98,9 +98,9 @@ namespace ValbeTia.SlotMachine.Component
             audioManager = GameObject.FindObjectOfType<GameAudioManager>();
             spinManager = GameObject.FindObjectOfType<SpinManager>();
 
+            safariSlot = FindObjectOfType<SlotRoom1400Safari>();
             ExitJackpotWinAnimation();
             closeButtonObject.SetActive(false);
-            safariSlot = FindObjectOfType<SlotRoom1400Safari>();
             LanguageManager.Register(this);
         }
 
