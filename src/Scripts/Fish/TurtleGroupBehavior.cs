@@ -17,6 +17,7 @@ namespace MinoDex.Fish4
             pv = poolView;
             TurtleBehavior cb = GetComponentInChildren<TurtleBehavior>();
             cb.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist) return;
             pv.AddTurtle(crocodileGroup.targetInfo[0].targetId, cb);
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(crocodileGroup.targetInfo[0].targetId, 106, cb);
             UpdateCrocodileGroupPosition(curGameTime);
