@@ -16,7 +16,7 @@ namespace MinoDex.Fish5 {
             this.rotateC = true;
             this.rotate = 60;
             RotateBackground();
-            gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap() {
@@ -34,7 +34,7 @@ namespace MinoDex.Fish5 {
 
             tweenId = LeanTween.rotateLocal(gameObject, new Vector3(0, 0, rotate), 2).setOnComplete(() => {
                 if (rotate == 360) {
-                    gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                    gameObject.transform.localRotation = Quaternion.identity;
                     this.rotate = 0;
                 }
 
