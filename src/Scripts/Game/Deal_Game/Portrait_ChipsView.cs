@@ -97,13 +97,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find startMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
                 startMovePos = mainBetSeats[seatId - 1].transform.position;
             }
             else
             {
-                startMovePos = sideBetSeats[seatId - 1].transform.position;
+                startMovePos = sideBetSeats[seatId - 8].transform.position;
             }
 
             GameObject area = bPArea;
@@ -235,13 +235,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find startMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
                 startMovePos = mainBetSeats[seatId - 1].transform.position;
             }
             else
             {
-                startMovePos = sideBetSeats[seatId - 1].transform.position;
+                startMovePos = sideBetSeats[seatId - 8].transform.position;
             }
 
             GameObject area = pPArea;
@@ -373,13 +373,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find startMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
                 startMovePos = mainBetSeats[seatId - 1].transform.position;
             }
             else
             {
-                startMovePos = sideBetSeats[seatId - 1].transform.position;
+                startMovePos = sideBetSeats[seatId - 8].transform.position;
             }
 
             GameObject area = bankerBetArea;
@@ -541,13 +541,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find startMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
                 startMovePos = mainBetSeats[seatId - 1].transform.position;
             }
             else
             {
-                startMovePos = sideBetSeats[seatId - 1].transform.position;
+                startMovePos = sideBetSeats[seatId - 8].transform.position;
             }
 
             GameObject area = playerBetArea;
@@ -679,13 +679,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find startMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
                 startMovePos = mainBetSeats[seatId - 1].transform.position;
             }
             else
             {
-                startMovePos = sideBetSeats[seatId - 1].transform.position;
+                startMovePos = sideBetSeats[seatId - 8].transform.position;
             }
 
             GameObject area = tieBetArea;
@@ -920,13 +920,13 @@ namespace CybeTra.Game
                     GameObject tempObj = generatePlayerBetArea[j];
                     for (var i = 0; i < tempObj.transform.childCount; i++)
                     {
-                        if (generatePlayerSeatId[j] <= mainBetSeats.Length)
+                        if (generatePlayerSeatId[j] > 0 && generatePlayerSeatId[j] <= mainBetSeats.Length)
                         {
                             LeanTween.move(tempObj.transform.GetChild(i).gameObject, mainBetSeats[generatePlayerSeatId[j] - 1].transform.position, 0.4f).setOnComplete(() => { Destroy(tempObj); });
                         }
                         else
                         {
-                            LeanTween.move(tempObj.transform.GetChild(i).gameObject, sideBetSeats[generatePlayerSeatId[j] - 8].transform.position, 0.2f).setOnComplete(() => { Destroy(tempObj); });
+                            LeanTween.move(tempObj.transform.GetChild(i).gameObject, sideBetSeats[generatePlayerSeatId[j] == -1 ? 0 : generatePlayerSeatId[j] - 8].transform.position, 0.2f).setOnComplete(() => { Destroy(tempObj); });
                         }
                     }
                 }
@@ -1066,13 +1066,13 @@ namespace CybeTra.Game
                     GameObject tempObj = generateBankerBetArea[j];
                     for (var i = 0; i < tempObj.transform.childCount; i++)
                     {
-                        if (generateBankerSeatId[j] <= mainBetSeats.Length)
+                        if (generateBankerSeatId[j] > 0 && generateBankerSeatId[j] <= mainBetSeats.Length)
                         {
                             LeanTween.move(tempObj.transform.GetChild(i).gameObject, mainBetSeats[generateBankerSeatId[j] - 1].transform.position, 0.4f).setOnComplete(() => { Destroy(tempObj); });
                         }
                         else
                         {
-                            LeanTween.move(tempObj.transform.GetChild(i).gameObject, sideBetSeats[generateBankerSeatId[j] - 8].transform.position, 0.4f).setOnComplete(() => { Destroy(tempObj); });
+                            LeanTween.move(tempObj.transform.GetChild(i).gameObject, sideBetSeats[generateBankerSeatId[j] == -1 ? 0 : generateBankerSeatId[j] - 8].transform.position, 0.4f).setOnComplete(() => { Destroy(tempObj); });
                         }
                     }
                 }
@@ -1523,13 +1523,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find endMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
-                endMovePos = mainBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = playerBetArea.transform.InverseTransformPoint(mainBetSeats[seatId - 1].transform.position);
             }
             else
             {
-                endMovePos = sideBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = playerBetArea.transform.InverseTransformPoint(sideBetSeats[seatId - 8].transform.position);
             }
 
             var area = playerBetArea;
@@ -1602,13 +1602,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find endMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
-                endMovePos = mainBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = bankerBetArea.transform.InverseTransformPoint(mainBetSeats[seatId - 1].transform.position);
             }
             else
             {
-                endMovePos = sideBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = bankerBetArea.transform.InverseTransformPoint(sideBetSeats[seatId - 8].transform.position);
             }
 
             var area = bankerBetArea;
@@ -1681,13 +1681,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find endMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
-                endMovePos = mainBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = tieBetArea.transform.InverseTransformPoint(mainBetSeats[seatId - 1].transform.position);
             }
             else
             {
-                endMovePos = sideBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = tieBetArea.transform.InverseTransformPoint(sideBetSeats[seatId - 8].transform.position);
             }
 
             var area = tieBetArea;
@@ -1760,13 +1760,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find endMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
-                endMovePos = mainBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = pPArea.transform.InverseTransformPoint(mainBetSeats[seatId - 1].transform.position);
             }
             else
             {
-                endMovePos = sideBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = pPArea.transform.InverseTransformPoint(sideBetSeats[seatId - 8].transform.position);
             }
 
             var area = pPArea;
@@ -1839,13 +1839,13 @@ namespace CybeTra.Game
             var startMovePos = Vector3.zero;
             var endMovePos = Vector3.zero;
             //find endMovePos
-            if (seatId < mainBetSeats.Length)
+            if (seatId <= mainBetSeats.Length)
             {
-                endMovePos = mainBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = bPArea.transform.InverseTransformPoint(mainBetSeats[seatId - 1].transform.position);
             }
             else
             {
-                endMovePos = sideBetSeats[seatId - 1].transform.localPosition;
+                endMovePos = bPArea.transform.InverseTransformPoint(sideBetSeats[seatId - 8].transform.position);
             }
 
             var area = bPArea;
