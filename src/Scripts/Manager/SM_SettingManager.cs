@@ -129,8 +129,8 @@ public class SM_SettingManager : MonoBehaviour, ILanguageManager {
 		Singleton<AdaptiveGameManager>.Instance.SetMusicVolume(isOn ? Singleton<AdaptiveGameManager>.Instance.GetMusicVolume() : 0);
 		Singleton<AdaptiveGameManager>.Instance.SetSfxVolume(isOn ? Singleton<AdaptiveGameManager>.Instance.GetSfxVolume() : 0);
 		
-		SetMusicVolume(Singleton<AdaptiveGameManager>.Instance.Sound.HasMusic);
-		SetSFXVolume(Singleton<AdaptiveGameManager>.Instance.Sound.HasSfx);
+		SetMusicVolume(isOn, Singleton<AdaptiveGameManager>.Instance.GetMusicVolume());
+		SetSFXVolume(isOn, Singleton<AdaptiveGameManager>.Instance.GetSfxVolume());
 		UpddateVolumeDisplayNoEvent();
 	}
 
@@ -158,7 +158,7 @@ public class SM_SettingManager : MonoBehaviour, ILanguageManager {
 	void ToggleMusic(){
 		Singleton<AdaptiveGameManager>.Instance.Sound.HasMusic = !Singleton<AdaptiveGameManager>.Instance.Sound.HasMusic;
 		UpdateToggleButton(Singleton<AdaptiveGameManager>.Instance.Sound.HasMusic, toggleMusicObject);
-		SetMusicVolume(Singleton<AdaptiveGameManager>.Instance.Sound.HasMusic);
+		SetMusicVolume(Singleton<AdaptiveGameManager>.Instance.Sound.HasMusic, 1f);
 	}
 
 	void ToggleSoundFx(){
