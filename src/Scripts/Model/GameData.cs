@@ -122,7 +122,7 @@ namespace ValbeTia.Lobby.Model
 
         public object Clone()
         {
-            GameData clonedObject = new GameData();
+            GameData clonedObject = (GameData)MemberwiseClone();
             clonedObject.id = id;
             clonedObject.title = title;
             clonedObject.version = version;
