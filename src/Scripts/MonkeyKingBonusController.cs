@@ -22,6 +22,11 @@ namespace ValbeTia.Arcade.MonkeyKing
         private int                     loopLT1;
         private MonkeyKingGameController gameController;
 
+        private void OnEnable()
+        {
+            gameController.onTimerTick += SpinBonus;
+        }
+
         private void OnDisable()
         {
             gameController.onTimerTick -= SpinBonus;
@@ -30,7 +35,6 @@ namespace ValbeTia.Arcade.MonkeyKing
         private void Awake()
         {
             gameController = FindObjectOfType<MonkeyKingGameController>();
-            gameController.onTimerTick += SpinBonus;
             leftResult.SetActive(false);
             rightResult.SetActive(false);
         }
