@@ -24,7 +24,7 @@ namespace ValbeTia.Arcade.MonkeyKing {
             characterIcon.sprite = betCharacterSprite[icon / 10 - 1];
 
             // SET UP BG FOR HISTORY
-            background.sprite = betColorSprite[icon % 10];
+            background.sprite = betColorSprite[icon % 10 - 1];
 
             // HANDLE TYPE SIDE BET, BONUS SIDE BET START
 
