@@ -118,6 +118,9 @@ namespace ValbeTia.Arcade.MonkeyKing {
                     for (int i = 0; i < words.Length; i++) {
                         words[i].GetComponent<Image>().sprite = bonus4[i];
                     }
+                    effectThunder.SetActive(false);
+                    effectWater.SetActive(false);
+                    effectTree.SetActive(false);
                     break;
                 default:
                     Debug.LogWarning("No such Bonus type :" + bonusType);
