@@ -60,6 +60,20 @@ namespace ValbeTia.Utils.UI
 
         public void Awake()
         {
+            SetupExecutor();
+
+            if (hideOnDefault)
+            {
+                transitionExecutor.ApplyProgress(curve.Evaluate(0));
+            }
+            if (playOnAwake)
+            {
+                Show();
+            }
+        }
+
+        void SetupExecutor()
+        {
             switch (transitionType)
             {
                 case TransitionType.CanvasFade:
@@ -94,15 +108,6 @@ namespace ValbeTia.Utils.UI
             }
 
             transitionExecutor.Setup(this);
-
-            if (hideOnDefault)
-            {
-                transitionExecutor.ApplyProgress(curve.Evaluate(0));
-            }
-            if (playOnAwake)
-            {
-                Show();
-            }
         }
 
 
@@ -237,6 +242,11 @@ namespace ValbeTia.Utils.UI
             }
             curve = source.curve;
             transitionDuration = source.transitionDuration;
+
+            if (transitionExecutor != null)
+            {
+                SetupExecutor();
+            }
         }
 
         void StartTransit(bool foward, Action completedCallBack = null)
@@ -262,10 +272,13 @@ namespace ValbeTia.Utils.UI
                 if (remainingTime <= 0)
                 {
                     remainingTime = 0;
-                    transitionExecutor.ApplyProgress(curve.Evaluate((foward ? (transitionDuration - remainingTime) : (remainingTime)) / transitionDuration));
+                    transitionExecutor.ApplyProgress(curve.Evaluate(foward ? 1 : 0));
                     if (loop)
                     {
-                        StartTransit(!foward);
+                        if (transitionDuration > 0)
+                            StartTransit(!foward);
+                        else
+                            foward = !foward;
                     }
                     else
                     {
