@@ -91,7 +91,15 @@ namespace MinoDex.Fish4
         public void OnNewTicketArrived(int code, string ticket)
         {
             Debug.Log("New Ticket Arrive");
-            dataManager.ReconnectToGame(url, port, ticket);
+            if (isTournament)
+            {
+                string[] split = ticket.Split(new string[] { "--" }, System.StringSplitOptions.None);
+                dataManager.ReconnectToGame("203.0.113.20", 9800, split[0]);
+            }
+            else
+            {
+                dataManager.ReconnectToGame(url, port, ticket);
+            }
         }
 
         public void OnCleanup()
