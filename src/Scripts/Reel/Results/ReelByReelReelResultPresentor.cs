@@ -190,7 +190,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 bool nextReelIsClimax = executedReelCount < totalReelCount - 1 &&
                                         climaxHandler.IsReelExecutionClimax(executedReelCount + 1);
 
-                float waitDuration = (climaxHandler.tempDisableClimax == false && isCurrentReelClimax)
+                float waitDuration = (climaxHandler.UseClimax && climaxHandler.tempDisableClimax == false && isCurrentReelClimax)
                     ? climaxHandler.ClimaxDelayReelDuration
                     : delay;
                 // we want to delay to let symbol on reel reveal and trigger state. but we also want to avoid potential coroutine blocking the script
@@ -212,6 +212,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 reelController.OnReelPreStop(targetReelObject);
                 reelStopExecutor.HandleReelStop(targetReelObject, skiping,
                     presentProperties.variant == PresentVariant.FastMode);
+                executedReelCount++;
 
                 if (climaxHandler.tempDisableClimax == false && nextReelIsClimax)
                 {
@@ -219,7 +220,6 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 }
 
                 climaxHandler.PostSpinHandler(targetReelObject);
-                executedReelCount++;
             }
         }
 
