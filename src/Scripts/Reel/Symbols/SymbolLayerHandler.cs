@@ -96,8 +96,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel {
                 trackingList = reelObject.GetBackgroundSymbolObjects();
             }
             SetSymbols(trackingList);
-            for (int i = 0; i < symbolList.Count; i++) {
-                symbolList[i].RegisterCallback(SymbolHighlightStatusHandler);
+            for (int i = 0; i < trackingList.Count; i++) {
+                trackingList[i].RegisterCallback(SymbolHighlightStatusHandler);
             }
         }
 
@@ -178,7 +178,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel {
             , PriorityIdentifyLayer targetLayer) {
             var arrangedList = new List<List<SymbolPriorityTracker>>();
             while (trackers.Count != 0) {
-                int highestValue = -1;
+                int highestValue = int.MinValue;
                 List<SymbolPriorityTracker> arrangeSet = new List<SymbolPriorityTracker>();
                 for (int i = 0; i < trackers.Count; i++) {
                     var target = trackers[i];
