@@ -85,7 +85,7 @@ public class FishBehavior : MonoBehaviour {
 		if (fish.lifePoint <= 0) {
 			gb.RemoveFish (this);       
 		}
-        if(fish.specialType >= 6 && specialEffectObj.Length>0 && specialEffectObj[fish.specialType-10] != null){
+        if(fish.specialType >= 10 && specialEffectObj.Length>0 && specialEffectObj[fish.specialType-10] != null){
             specialEffectObj[fish.specialType-10].SetActive(true);
         }
     }
@@ -133,10 +133,12 @@ public class FishBehavior : MonoBehaviour {
         _deathFish = deathFish;
         this.isMySelf = isMySelf;
 
-        int seatId = pv.playerDict[playerId].seatId - 1;
+        int seatId = pv.playerDict.ContainsKey(playerId) ? pv.playerDict[playerId].seatId - 1 : -1;
 
         if(fish.specialType >= 6 && specialEffectObj.Length > 0){
-            pv.gunList[seatId].SendSpecialFish(fish.specialType);
+            if(seatId >= 0){
+                pv.gunList[seatId].SendSpecialFish(fish.specialType);
+            }
 
             for(int i = 0; i < specialEffectObj.Length; i++){
                 specialEffectObj[i].SetActive(false);
@@ -225,7 +227,7 @@ public class FishBehavior : MonoBehaviour {
        if(fish.specialType >= 6 && specialEffectObj.Length > 0){
            pv.gunList[seatId].SendSpecialFish(fish.specialType);
 
-           if(specialEffectObj.Length>0 && specialEffectObj[fish.specialType-10] != null){
+           if(fish.specialType >= 10 && specialEffectObj.Length>0 && specialEffectObj[fish.specialType-10] != null){
                specialEffectObj[fish.specialType-10].SetActive(false);
 
            }
