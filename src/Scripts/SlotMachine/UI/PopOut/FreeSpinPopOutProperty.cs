@@ -3,6 +3,7 @@ using ValbeTia.SlotMachine.UnityUI.PopOut;
 
 namespace ValbeTia.SlotMachine.UnityUI.PopOut
 {
+    [System.Serializable]
     public class FreeSpinPopOutProperty 
     {
         [SerializeField]
