@@ -59,6 +59,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
         private bool panelTransiting = false;
 
         private List<ContentSectionItem> generatedNodes;
+        private Dictionary<ContentSectionItem, string> nodeProfilePicUrls = new Dictionary<ContentSectionItem, string>();
         private Utils.RectTransformContainerHelper containerHelper;
         private Utils.LeanTweenMotionHelper containerMovementHelper;
 
@@ -475,6 +476,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
             targetItem.SetProperties(keyProperties.nodeRankNumberKey, targetData.RankNumber.ToString());
 
             #region Profile Picture
+            nodeProfilePicUrls[targetItem] = targetData.ProfilePicUrl;
             Texture profileTex = profilePicDownloadHandler.GetProfilePic(targetData.ProfilePicUrl);
             if (profileTex == null)
             {
@@ -533,7 +535,8 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 
             for (int i = 0;i < generatedNodes.Count; i++)
             {
-                if(displayData.ProfilePicUrl == key)
+                string nodeUrl;
+                if (nodeProfilePicUrls.TryGetValue(generatedNodes[i], out nodeUrl) && nodeUrl == key)
                 {
                     generatedNodes[i].SetProperties(keyProperties.NodeProfilePicKey, texture);
                     break;
