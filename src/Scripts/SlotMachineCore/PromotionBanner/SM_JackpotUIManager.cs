@@ -209,6 +209,10 @@ public class SM_JackpotUIManager : JackpotUIManager, ILanguageManager
     {
         base.OnReceivedJackpotResult(response);
 
+        bool keepPage = nextPage;
+        bool keepInList = inJackpotList;
+        inJackpotList = false;
+
         if (inGrand)
             GrandButtonSelected();
         else if (inMajor)
@@ -217,6 +221,22 @@ public class SM_JackpotUIManager : JackpotUIManager, ILanguageManager
             MinorButtonSelected();
         else if (inMini)
             MiniButtonSelected();
+
+        inJackpotList = keepInList;
+
+        if (keepPage)
+        {
+            nextPage = true;
+
+            if (inGrand)
+                ShowWinnerList(grandWinnerList, JackpotType.grand);
+            else if (inMajor)
+                ShowWinnerList(majorWinnerList, JackpotType.major);
+            else if (inMinor)
+                ShowWinnerList(minorWinnerList, JackpotType.minor);
+            else if (inMini)
+                ShowWinnerList(miniWinnerList, JackpotType.mini);
+        }
 
         NotificationUpdate();
 
