@@ -588,7 +588,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 
             private IEnumerator DelayCr()
             {
-                yield return new WaitForSeconds(float.Parse(GetActionPropertiesParameter(ActionIdentifier.Delay)));
+                yield return new WaitForSeconds(float.Parse(GetActionPropertiesParameter(ActionIdentifier.Delay), System.Globalization.CultureInfo.InvariantCulture));
             }
 
             private IEnumerator FreeSpinRetriggerPresentCr()
