@@ -166,7 +166,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
 
             for (int i = 0; i < symbolIds.Length; i++)
             {
-                for (int k = 0; k < symbolIds.Length - 1; k++)
+                for (int k = 0; k < symbolIds[i].Length; k++)
                 {
                     int symbolId = symbolIds[i][k];
 
