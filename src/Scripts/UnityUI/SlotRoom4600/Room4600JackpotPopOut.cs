@@ -42,7 +42,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
             //Get data.            
             var Data = (SlotDataController.JackpotData)parameters[0];
             m_WinningType = Data.type;
-            m_AmountOfSpins = Random.Range(m_MinAmountOfSpins, m_MaxAmountOfSpins + 1);
+            // At most two fakes for each of the three non-winning types, so at most nine spins
+            m_AmountOfSpins = Mathf.Min(Random.Range(m_MinAmountOfSpins, m_MaxAmountOfSpins + 1), 3 + 3 * 2);
             SetDisplayTarget();
         }
 
