@@ -217,6 +217,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6200
         {
             yield return new WaitWhile(IsPendingForExternalEvent);
             detachedObjects = new List<Room6200WildObject>();
+            remainingTransitingWildObjectCount = presentPropertieses.Count + discardObjectIds.Count;
             int i = 0;
             while (i < presentPropertieses.Count)
             {
@@ -237,8 +238,6 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6200
                 yield return new WaitForSeconds(interval);
                 i++;
             }
-
-            remainingTransitingWildObjectCount = detachedObjects.Count;
         }
 
         private IEnumerator PreMoveObject(Room6200WildObject targetObj, Vector3 nonRelativePos, bool isDiscard)
