@@ -62,7 +62,7 @@ namespace ValbeTia.SlotMachine.UnityUI.TopBar
         public void JackpotDataUpdated(object[] parameters)
         {
             JackpotData data = (JackpotData)parameters[0];
-            totalJackpotTextSlider.SlideNumber((long)(int)data.TotalJackpot);
+            totalJackpotTextSlider.SlideNumber((long)data.TotalJackpot);
 
             if (firstJackpotDataEvaluation)
             {
