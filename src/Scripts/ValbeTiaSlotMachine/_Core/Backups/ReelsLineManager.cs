@@ -155,7 +155,7 @@ namespace ValbeTia.SlotMachine{
 
                 for (int i = 0; i < scatterMatchedCol.Count; i++) {
                     if (scatterMatchedCol[i] != -1) {
-                        int row = GetRowFromWinningLine(line, i);
+                        int row = scatterMatchedCol[i];
                         SlotIconManager tempIcon = reels[i][row].GetComponent<SlotIconManager>();
 
                         PlayCurrentSymbolAnimation(tempIcon);
