@@ -559,7 +559,7 @@ namespace ValbeTia.Utils
 			{
 				lineNumber_Left[line].GetComponent<Animator>().Play("Line_" + (line + 1).ToString());
 			}
-			if (lineNumber_Right[line] != null)
+			if (line < lineNumber_Right.Length && lineNumber_Right[line] != null)
 			{
 				lineNumber_Right[line].GetComponent<Animator>().Play("Line_" + (line + 1).ToString());
 			}
@@ -574,14 +574,16 @@ namespace ValbeTia.Utils
 			{
 				for (int i = 0; i < lineNumber_Left.Length; i++)
 				{
-					lineNumber_Left[i].GetComponent<Animator>().Play("Idle");
+					if (lineNumber_Left[i] != null)
+						lineNumber_Left[i].GetComponent<Animator>().Play("Idle");
 				}
 			}
 			if (lineNumber_Right.Length > 0)
 			{
 				for (int i = 0; i < lineNumber_Right.Length; i++)
 				{
-					lineNumber_Right[i].GetComponent<Animator>().Play("Idle");
+					if (lineNumber_Right[i] != null)
+						lineNumber_Right[i].GetComponent<Animator>().Play("Idle");
 				}
 			}
 		}
@@ -596,7 +598,8 @@ namespace ValbeTia.Utils
 				for (int i = 0; i < lineNumber_Left.Length; i++)
 				{
 					lineNumber_Left[i].GetComponent<Animator>().Play("Line_" + (i + 1).ToString());
-					lineNumber_Right[i].GetComponent<Animator>().Play("Line_" + (i + 1).ToString());
+					if (i < lineNumber_Right.Length)
+						lineNumber_Right[i].GetComponent<Animator>().Play("Line_" + (i + 1).ToString());
 				}
 			}
 		}
