@@ -58,9 +58,9 @@ public class Room3900AudioManager : WinBgmGameAudioManager
             return;
         }
 
-        fadeTime = FadeOutTime ();
+        float currentFadeTime = FadeOutTime ();
 
-        fadeOutBGMTween = LeanTween.value (this.gameObject, 0, - 80, fadeTime)
+        fadeOutBGMTween = LeanTween.value (this.gameObject, 0, - 80, currentFadeTime)
             .setOnUpdate ((val) => {
                 this.mixerGroupBGMInSpin.audioMixer.SetFloat ("volumeBGMInSpin", val);
             }).id;
