@@ -64,9 +64,9 @@ public class Room3901AudioManager : WinBgmGameAudioManager
             return;
         }
 
-        fadeTime = FadeOutTime ();
+        float currentFadeTime = FadeOutTime ();
 
-        fadeOutBGMTween = LeanTween.value (this.gameObject, 0, - 80, fadeTime)
+        fadeOutBGMTween = LeanTween.value (this.gameObject, 0, - 80, currentFadeTime)
             .setOnUpdate ((val) => {
                 mixerGroupBGMInSpin.audioMixer.SetFloat ("volumeBGMInSpin", val);
             }).id;
