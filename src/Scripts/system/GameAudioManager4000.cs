@@ -82,9 +82,9 @@ public class Room4000AudioManager : WinBgmGameAudioManager
             return;
         }
 
-        fadeTime = FadeOutTime ();
+        float currentFadeTime = FadeOutTime ();
 
-        fadeOutBGMTween = LeanTween.value (this.gameObject, 0, - 80, fadeTime)
+        fadeOutBGMTween = LeanTween.value (this.gameObject, 0, - 80, currentFadeTime)
             .setOnUpdate ((val) => {
                 mixerGroupBGMInSpin.audioMixer.SetFloat ("volumeBGMInSpin", val);
             }).id;
