@@ -65,7 +65,11 @@ namespace ValbeTia.SlotMachine.Game
                 }
 
                 if (collectableIndex >= 0 && collectableIndex < holder.childCount)
+                {
                     selection[i].collectable = holder.GetChild(collectableIndex).gameObject;
+                    Image collectableImage = selection[i].collectable.GetComponent<Image>();
+                    selection[i].defaultCollectableColor = collectableImage == null ? Color.white : collectableImage.color;
+                }
 
                 if (effectIndex >= 0 && effectIndex < holder.childCount)
                     selection[i].effect = holder.GetChild(effectIndex).gameObject;
@@ -100,7 +104,12 @@ namespace ValbeTia.SlotMachine.Game
                 selection[i].clickable.SetActive(true);
 
                 if (selection[i].collectable != null)
+                {
                     selection[i].collectable.SetActive(false);
+                    Image collectableImage = selection[i].collectable.GetComponent<Image>();
+                    if (collectableImage != null)
+                        collectableImage.color = selection[i].defaultCollectableColor;
+                }
 
                 if (selection[i].effect != null)
                     selection[i].effect.SetActive(false);
@@ -271,6 +280,8 @@ namespace ValbeTia.SlotMachine.Game
             public bool hasClicked;
 
             public float defaultClickableAlpha;
+
+            public Color defaultCollectableColor = Color.white;
 
             private Button _buttonComponent;
 
