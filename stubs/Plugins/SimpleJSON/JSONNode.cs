@@ -14,6 +14,7 @@ namespace SimpleJSON
     {
         public abstract JSONNodeType Tag { get; }
         public bool IsObject => Tag == JSONNodeType.Object;
+        public bool IsString => Tag == JSONNodeType.String;
 
         public virtual JSONNode this[int index] { get => null; set { } }
         public virtual JSONNode this[string key] { get => null; set { } }

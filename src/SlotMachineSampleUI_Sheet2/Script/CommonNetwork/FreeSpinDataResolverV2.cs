@@ -19,7 +19,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Networking
             /*
              *The free spin state data which has no parameter, will just return current free and total free count as response data 
              */
-            if (fsState.Count == 0)
+            if (fsState.Count == 0 && (!fsState.IsString || string.IsNullOrEmpty(fsState.Value)))
             {
                 return targetData;
             }
