@@ -139,6 +139,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             if (currentAnimation == null)
             {
                 Debug.LogError(gameObject + " trying to play animation that is not existed");
+                playing = false;
                 return;
             }
 
@@ -248,8 +249,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
                         playing = false;
                         if (animationPlayFinishedOneOffCallback != null)
                         {
-                            animationPlayFinishedOneOffCallback();
+                            Action callback = animationPlayFinishedOneOffCallback;
                             animationPlayFinishedOneOffCallback = null;
+                            callback();
                         }
                         if (onAnimationPlayFinished != null)
                         {
