@@ -47,6 +47,17 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             StartCoroutine(ExecuteStart());
         }
 
+        private void OnEnable()
+        {
+            if (targetTransform == null || started)
+            {
+                return;
+            }
+
+            StopAllCoroutines();
+            StartCoroutine(ExecuteStart());
+        }
+
         private void Update()
         {
             if(!started)
