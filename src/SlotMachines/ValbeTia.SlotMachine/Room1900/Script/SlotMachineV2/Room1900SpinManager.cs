@@ -212,7 +212,7 @@ namespace ValbeTia.SlotMachine
 
                     completeActionCO = StartCoroutine(OnCompleteAction(symbolAnimationTime, () =>
                     {
-                        StartCoroutine(winingSymbolCo);
+                        StartCoroutine(winingSymbolCo = reelsLineManager.ShowWinningSymbolsBySequence(symbolAnimationTime, winningSymbolsList));
                     }));
                 }));
             }
@@ -312,7 +312,7 @@ namespace ValbeTia.SlotMachine
                     }
                     else if(!isItBigWin){
 
-                        StartCoroutine(winingSymbolCo);
+                        StartCoroutine(winingSymbolCo = reelsLineManager.ShowWinningSymbolsBySequence(symbolAnimationTime, winningSymbolsList));
                     }
                     
                 }
