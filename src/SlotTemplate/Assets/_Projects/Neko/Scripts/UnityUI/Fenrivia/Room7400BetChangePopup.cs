@@ -32,9 +32,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
             {
                 isActive = true;
                 popup.SetActive(true);
-                animationClip.Play();
+                if (animationClip != null)
+                {
+                    animationClip.Play();
+                }
 
-                float time = animationClip.GetClip("BetChange Popup").length;
+                float time = animationClip != null ? animationClip.GetClip("BetChange Popup").length : duration;
                 Invoke("HidePopup", time - 0.1f);
             }
         }
