@@ -34,7 +34,9 @@ namespace ValbeTia.SlotMachine.Game
 
         public void ChangeLanguage(LanguageData data)
         {
-            normalName = gameObject.GetComponent<tk2dSprite>().CurrentSprite.name;
+            normalName = StripSuffix(gameObject.GetComponent<tk2dSprite>().CurrentSprite.name, overPattern);
+            normalName = StripSuffix(normalName, clickPattern);
+            normalName = StripSuffix(normalName, "_CN");
             switch(data.localeCode)
             {
                 case(LocaleCode.CN):
@@ -52,6 +54,11 @@ namespace ValbeTia.SlotMachine.Game
             StartCoroutine(delay(0.1f,()=>NormalStateButton()));
         }
 
+
+        String StripSuffix(String name, String suffix)
+        {
+            return name.EndsWith(suffix) ? name.Substring(0, name.Length - suffix.Length) : name;
+        }
 
         IEnumerator delay(float time,System.Action oncomplete){
             yield return new WaitForSeconds(time);
