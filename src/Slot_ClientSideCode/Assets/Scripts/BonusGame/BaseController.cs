@@ -588,7 +588,7 @@ namespace Fenrivia.Slot
                 freeSpinNum = slotData.freeSpinNum;
                 retriggerNum = slotData.retriggerNum;
 
-                if (enableRetrigger == false)
+                if (enableRetrigger == false && freeSpinMainView != null)
                 {
                     enableRetrigger = freeSpinMainView.CheckRetriggerNum();
                 }
@@ -710,7 +710,8 @@ namespace Fenrivia.Slot
                     if (enableRetrigger == true)
                     {
                         enableRetrigger = false;
-                        freeSpinMainView.EnableRetriggerObj();
+                        if (freeSpinMainView != null)
+                            freeSpinMainView.EnableRetriggerObj();
                     }
 
                     panelMainView.UpdateFreeSpinNumber(freeSpinNum);
@@ -746,7 +747,8 @@ namespace Fenrivia.Slot
                 if (enableRetrigger == true)
                 {
                     enableRetrigger = false;
-                    freeSpinMainView.EnableRetriggerObj();
+                    if (freeSpinMainView != null)
+                        freeSpinMainView.EnableRetriggerObj();
                     panelMainView.IsPauseFreeSpin(false);
 
                     PlayFreeSpinSymbol();
@@ -946,7 +948,10 @@ namespace Fenrivia.Slot
             panelMainView.SetMultiplierNumber(freeSpinMultiplierNum);
             panelMainView.EnableFreeSpinMode();
 
-            freeSpinMainView.CheckRetriggerNum();
+            if (freeSpinMainView != null)
+            {
+                freeSpinMainView.CheckRetriggerNum();
+            }
 
 
 
