@@ -70,6 +70,7 @@ namespace MinoDex.Fish4
 
         private void DisableFish()
         {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
             var gameArea = GameObject.FindObjectOfType<Fish_GameAreaBehavior>();            
             gameArea.RemoveType(tacoGroup.targetInfo[0].targetId);
