@@ -200,12 +200,18 @@ namespace MinoDex.Fish10
 
         private float GetResultAngle(float multiplier)
         {
+            int closestIndex = -1;
             for(int i = 0; i < resultAngleProperties.Count; i++)
             {
-                if(resultAngleProperties[i].multiplier == multiplier)
+                if(closestIndex < 0 || Mathf.Abs(resultAngleProperties[i].multiplier - multiplier) < Mathf.Abs(resultAngleProperties[closestIndex].multiplier - multiplier))
                 {
-                    return minRotateAngle - originAngle - resultAngleProperties[i].angle;
+                    closestIndex = i;
                 }
+            }
+
+            if(closestIndex >= 0)
+            {
+                return minRotateAngle - originAngle - resultAngleProperties[closestIndex].angle;
             }
 
             Debug.LogError("Error: on ROuletteGameWinPreseter, dint found matched payout multiplier! multiplier = " + multiplier);
