@@ -44,9 +44,9 @@ public class Room2900JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
         {
             collectButtonTk2 = closeButtonObject.GetComponent<tk2dUIItem>();
         }
-        if(gameObject.GetComponentInChildren<Button>() != null)
+        if(gameObject.GetComponentInChildren<Button>(true) != null)
         {
-            collectButton = gameObject.GetComponentInChildren<Button>();
+            collectButton = gameObject.GetComponentInChildren<Button>(true);
         }
 
         if (closeButtonObject != null)
