@@ -151,9 +151,12 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame.RevealResult
 
                 pool.Shuffle();
 
+                int revealedCount = 0;
+
                 for (int i = 0; i < pool.Count; i++)
                 {
                     revealResult.Add(pool[i]);
+                    revealedCount = i + 1;
 
                     if (revealResult.Count >= totalCount)
                     {
@@ -161,7 +164,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut.MiniGame.RevealResult
                     }
                 }
 
-                for (int i = 0; i < pool.Count; i++)
+                for (int i = revealedCount; i < pool.Count; i++)
                 {
                     nonRevealResult.Add(pool[i]);
                 }
