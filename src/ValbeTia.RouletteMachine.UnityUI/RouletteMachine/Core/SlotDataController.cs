@@ -79,7 +79,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 			
 			UpdateMDataFromNetwork(mData, authorizer);
 			
-			if (this.betData.lineBet == 0) { this.betData.lineBet = this.mData.availableBetAmounts[0]; }
+			if (this.betData.lineBet == 0) { SetLineBet(this.mData.availableBetAmounts[0], authorizer); }
 			
             this.mData.lastMultiplier = mData.lastMultiplier;
 			
@@ -167,7 +167,7 @@ namespace ValbeTia.SlotMachine.UnityUI
 
 		public long MaxServerTotalBet
 		{
-			get { return mData.serverLineBetMax * mData.serverBetValueMax * betData.totalLines; }
+			get { return (long)mData.serverLineBetMax * mData.serverBetValueMax * betData.totalLines; }
 		}
 
 		public long[] AvailableBetAmounts
@@ -681,7 +681,8 @@ namespace ValbeTia.SlotMachine.UnityUI
 
 		        for (int i = 0; i < winIds.Length; i++)
 		        {
-			        totalAmount += winIdDictionary[winIds[i]];
+			        long amount;
+			        if (winIdDictionary.TryGetValue(winIds[i], out amount)) totalAmount += amount;
 		        }
 		        return totalAmount;
 	        }
