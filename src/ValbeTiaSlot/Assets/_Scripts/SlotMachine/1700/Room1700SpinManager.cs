@@ -525,7 +525,7 @@ namespace ValbeTia.SlotMachine
         protected override IEnumerator CleanPlayControllerCoin()
         {
             yield return new WaitForSeconds(0.7f);
-            ResetDisplay();
+            base.ResetDisplay();
         }
 
         protected override IEnumerator CleanFreeSpinPlayControllerCoin()
