@@ -116,7 +116,9 @@ namespace ValbeTia.SlotMachine.UnityUI.Jackpot
                 firstSet = false;
                 return;
             }
-            SetPage(currentShowedPageIndex);
+            currentShowingData = latestJackpotData.GetData(currentShowingData.type);
+            currentMaxPage = Mathf.CeilToInt((float)currentShowingData.winnerData.Count / maxWinnerShowPerPage);
+            SetPage(Mathf.Clamp(currentShowedPageIndex, 0, Mathf.Max(0, currentMaxPage - 1)));
         }
 
         private void SetCategory(JackpotCategory categoryIdentifier)
