@@ -192,7 +192,9 @@ namespace ValbeTia.SlotMachine.Game  {
 
             for (var i = 0; i < selection.Length; i++)
             {
+                if (selection[i].collectable == null) continue;
                 Image image = selection[i].collectable.GetComponent<Image>();
+                if (image.sprite == null) continue;
                 if (image.sprite.name == collectableSprite.grandSprite.name)
                 {
                     image.sprite = newSprite.grandSprite;
