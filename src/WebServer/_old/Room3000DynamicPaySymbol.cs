@@ -30,10 +30,10 @@ namespace ValbeTia.SlotMachine.PayTable
                     index = i - 3;
                     break;
                 case 4:
-                    index = i - 3;
+                    index = i - 2;
                     break;
                 case 5:
-                    index = i;
+                    index = i - 1;
                     break;
                 default:
                     Debug.LogWarning("Please Check Paytable Win Indicator is not blank!  ");
