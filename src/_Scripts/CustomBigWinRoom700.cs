@@ -158,15 +158,18 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                     });
                 }
 
+                float sfxVolumeBeforeBigWin = 1f;
+
                 void PlayBigWinSound()
                 {
                     var bigWinSfx = spinManager.slotdata.totalWin >= (spinManager.slotdata.totalBet * 15) && spinManager.slotdata.totalWin < (spinManager.slotdata.totalBet * 25) ? bigWin15 : bigWin25;
-                    SoundManager.SetVolumeSFX(SoundManager.GetVolumeSFX() * .3f);
+                    sfxVolumeBeforeBigWin = SoundManager.GetVolumeSFX();
+                    SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin * .3f);
                     SoundManager.Play(bigWinSfx, true, ResumeVolumneAfterBigWin);
                 }
                 
                 void ResumeVolumneAfterBigWin()
-                { SoundManager.SetVolumeSFX(1); }
+                { SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin); }
 
                 void PlayCoinLoop()
                 {
