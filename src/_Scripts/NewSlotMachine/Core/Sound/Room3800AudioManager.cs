@@ -67,9 +67,9 @@ namespace ValbeTia.SlotMachine.Sound
             }
             else
             {
-                fadeTime = FadeOutTime();
+                float fadeOutTime = FadeOutTime();
 
-                fadeOutBGMTween = LeanTween.value(gameObject, 0f, -80f, fadeTime)
+                fadeOutBGMTween = LeanTween.value(gameObject, 0f, -80f, fadeOutTime)
                .setOnUpdate((float val) =>
                 {
                     mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", val);
