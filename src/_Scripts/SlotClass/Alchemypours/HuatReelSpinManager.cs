@@ -228,7 +228,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void OnThisReelStop(GameObject slotReelObject, int index)
         {
-            if (isThisExpandableWildReel(slotReelObject, 2))
+            if (isThisExpandableWildReel(slotReelObject, index))
             {
                 expandableWildReelObject.SetActive(false);
                 AnimateExpandableWildReel(slotReelObject);
