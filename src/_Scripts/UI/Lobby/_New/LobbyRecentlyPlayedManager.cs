@@ -96,6 +96,7 @@ namespace ValbeTia.Lobby
                     thumbnail.GetComponent<OneSGameRoom>().SetGameData(gameDataDummy);
                     thumbnail.GetComponent<OneSGameRoom>().GetThumbnailImage();
                     thumbnail.GetComponent<OneSGameRoom>().IsWithinVisibility = true;
+                    thumbnail.GetComponent<OneSGameRoom>().onClickGameRoom -= LaunchGame;
                     thumbnail.GetComponent<OneSGameRoom>().onClickGameRoom += LaunchGame;
 
                     listOfGameIdCounter++;
