@@ -334,6 +334,9 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 			if (delayAudioCoroutine != null)
 				StopCoroutine(delayAudioCoroutine);
 
+			if (winTypeProperties == null)
+				return;
+
 			if (progressPropertieses.Length - 1 == progressIndex)
 			{
 				float duration = progressPropertieses[progressIndex].duration;
