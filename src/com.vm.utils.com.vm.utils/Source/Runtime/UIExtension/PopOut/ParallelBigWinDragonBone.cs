@@ -65,6 +65,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 
             if(IdentifyBigWin(winRatio))
             {
+                selectedBigWinList.Clear();
                 selectedBigWinList.Add(new SelectedBigWin(bigWinPropertieses[currentBigWinIndex], currentBigWinIndex, winAmount));
 
                 totalSlideDuration = 0f;
