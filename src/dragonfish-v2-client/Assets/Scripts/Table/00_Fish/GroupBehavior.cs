@@ -80,7 +80,7 @@ namespace MinoDex.Fish4
                     if (!rotateC)
                         transform.localScale = new Vector3(-1, -1, 1);
                     else
-                        transform.localScale = new Vector3(1, 1, 1);
+                        transform.localScale = new Vector3(-1, 1, 1);
                 }
 
                 else if (strArr[1] == "4") //left down
