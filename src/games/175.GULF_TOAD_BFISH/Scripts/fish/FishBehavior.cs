@@ -427,7 +427,7 @@ namespace MinoDex.BranoNex
 					Destroy(gameObject, 5);
 				}
 
-				if (fishType >= BossFishType && fishType < BossFishType)
+				if (fishType >= BossFishType)
 				{
 					//show boss payout while die
 					pv.ShowBulbFishPayout(deathFish.payout, playerId);
