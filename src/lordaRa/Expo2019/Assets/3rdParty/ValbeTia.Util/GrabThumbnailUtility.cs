@@ -201,6 +201,11 @@ namespace ValbeTia.Utils
             {
                 StartCoroutine(LoadOrDownload(url, version, gameIdThumbnail, isBigThumbnail, titleObject));
             }
+            else
+            {
+                this.downloadIndicator.SetActive(false);
+                isCompleted = true;
+            }
             
         }
 
@@ -277,7 +282,7 @@ namespace ValbeTia.Utils
                     {
                         Debug.LogError(tempWww.error);
                         this.SetDisplaySource("error");
-                        this.SetTextureImage(isBigThumbnail ? unknownLarge : unknownStandard);
+                        this.SetTextureUnknown();
                         if (titleObject)
                             titleObject.transform.parent.gameObject.SetActive(true);
                     } else
@@ -310,7 +315,7 @@ namespace ValbeTia.Utils
                     {
                         Debug.LogWarning("Problem Getting Thumbnail:" + filename + " Error: " + tempWww.error);
                         this.SetDisplaySource("error");
-                        this.SetTextureImage(isBigThumbnail ? unknownLarge : unknownStandard);
+                        this.SetTextureUnknown();
                         if (titleObject)
                             titleObject.transform.parent.gameObject.SetActive(true);
                     }else
