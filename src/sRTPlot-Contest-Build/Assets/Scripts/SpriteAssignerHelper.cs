@@ -202,6 +202,12 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
 
             #region FreeSpin Mode
 
+            AssignImageAsset(referenceComponent.GetImageReference("Background_FreeSpin"), Background_FreeSpin);
+            AssignlanguageImageReference(referenceComponent.GetImageLanguageReference("Background_FreeSpin"), LocaleType.EN, Background_FreeSpin);
+
+            AssignImageAsset(referenceComponent.GetImageReference("Reel_Backdrop_Full_FreeSpin"), Reel_Backdrop_Full_FreeSpin);
+            AssignlanguageImageReference(referenceComponent.GetImageLanguageReference("Reel_Backdrop_Full_FreeSpin"), LocaleType.EN, Reel_Backdrop_Full_FreeSpin);
+
             AssignImageAsset(referenceComponent.GetImageReference("PlayBar_FreeSpin_Background"), PlayBar_FreeSpin_Background);
             AssignlanguageImageReference(referenceComponent.GetImageLanguageReference("PlayBar_FreeSpin_Background"), LocaleType.EN, PlayBar_FreeSpin_Background);
 
