@@ -36,7 +36,7 @@ namespace ValbeTia.SlotMachine.Game
         {
             if (jackpotType == -1 || jackpotWinAmount <= 0)
             {
-                onFinishedAction();
+                onFinishedAction?.Invoke();
                 return;
             }
 
