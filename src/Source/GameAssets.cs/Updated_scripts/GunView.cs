@@ -623,6 +623,7 @@ namespace MinoDex.MicroFish
             if (FishDataManager._currency.Contains("HP"))
             {
                 if (int.Parse(seatInfo.previosBetValue.ToString()) < 100) UpdateBetAmount(100);
+                else UpdateBetAmount(int.Parse(seatInfo.previosBetValue.ToString()));
             }
             else
             {
