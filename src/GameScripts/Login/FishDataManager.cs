@@ -497,7 +497,7 @@ namespace MinoDex.Fish10
                             jsonArray[2].AsInt, // type
                             jsonArray[1].AsFloat, // angle
                             jsonArray[3].AsDouble, //baseBet
-                            jsonArray[4].AsInt, // bulletId
+                            jsonArray[4].AsLong, // bulletId
                             jsonArray[5].AsDouble // current credit
                             );
                 gameHandler.UpdateAllGunShoot(receivedGunShoot);
