@@ -108,6 +108,8 @@ public class Room2300JackpotWinAnimation : MonoBehaviour, ValbeTia.Utils.ILangua
                 })
                 .setOnComplete(() => {
 
+                    jackpotAmountTxt.GetComponent<tk2dTextMesh>()
+                        .text = totalBonusAmount.ToString("###,###,###,##0");
                     StopBurstParticle();
 
                     audioManager.StopAudioSourceSFX();
