@@ -142,6 +142,8 @@ namespace ValbeTia.SlotMachine.Game
             }
             for (int i = 0; i < selection.Length; i++)
             {
+                if (selection[i].collectable == null)
+                    continue;
                 Image image = selection[i].collectable.GetComponent<Image>();
                 if (image.sprite.name == collectableSprite.grandSprite.name)
                 {
