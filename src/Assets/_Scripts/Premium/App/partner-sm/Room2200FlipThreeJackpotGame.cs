@@ -219,6 +219,8 @@ namespace ValbeTia.SlotMachine.Game
 
             for (int i = 0; i < selection.Length; i++)
             {
+                if (selection[i].collectable == null)
+                    continue;
                 Image img = selection[i].collectable.GetComponent<Image>();
                 if (img.sprite.name == collectableSprite.grandSprite.name)
                     img.sprite = tempSprite.grandSprite;
