@@ -173,6 +173,8 @@ namespace ValbeTia.SlotMachine.Game
 
             for (int i = 0; i < selection.Length; i++)
             {
+                if (selection[i].collectable == null)
+                    continue;
                 Image selected = selection[i].collectable.GetComponent<Image>();
 
                 if (selected.sprite.name == collectableSprite.grandSprite.name)
