@@ -185,6 +185,8 @@ namespace ValbeTia.SlotMachine.Game
 
             for (int i = 0; i < selection.Length; i++)
             {
+                if (selection[i].collectable == null)
+                    continue;
                 Image targetImage = selection[i].collectable.GetComponent<Image>();
                 if (targetImage.sprite.name == collectableSprite.grandSprite.name)
                 {
