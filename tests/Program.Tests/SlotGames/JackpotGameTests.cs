@@ -5,6 +5,7 @@ using Program.Tests.SlotCore;
 using SimpleJSON;
 using UnityEngine;
 using ValbeTia.SlotMachine;
+using ValbeTia.SlotMachine.Component;
 using ValbeTia.SlotMachine.Game;
 using Xunit;
 using Scene = Program.Tests.SlotUI.SlotMachineScene;
@@ -147,6 +148,24 @@ namespace Program.Tests.SlotGames
                 TestKit.Pump(() => room.NoFault() && (shown = UnityEngine.Object.FindObjectsOfType<JackpotWinAnimationZeus>().FirstOrDefault(a => a.jackpotAnimationPanel.activeSelf)) != null, 30000);
                 TestKit.Pump(() => room.NoFault() && shown.jackpotAmountTxt.GetComponent<EasyFontTextMesh>().Text == reply["Jackpot"]["Amount"].AsLong.ToString("###,###,###,##0"), 60000); // counted up to the server's jackpot
                 TestKit.Pump(() => room.NoFault() && !shown.jackpotAnimationPanel.activeSelf && !room.Spin.inChecking, 30000); // it hands back to the slot
+            });
+
+        [Fact]
+        public void OnRoom1400TheWheelsSpinsMakeTheJackpotWhoseWinCollectedHandsBackToTheSlot() =>
+            PlayJackpot(typeof(SlotRoom1400Safari), room => TestKit.Set(UnityEngine.Object.FindObjectOfType<JackpotWinAnimationRoom1400>(true), "safariSlot", null), (room, reply) => // its win animation's prefab leaves the room unwired
+            {
+                var game = ((SlotRoom1400Safari)room.Room).jackpotGame;
+                var win = game.jackpotAnimation.GetComponent<JackpotWinAnimationRoom1400>();
+                var spin = game.SpinButton.GetComponent<UnityEngine.UI.Button>();
+                TestKit.Pump(() => room.NoFault() && game.jackpotGame.activeInHierarchy, 30000);
+                while (!win.closeButtonObject.activeInHierarchy) // the player spins the wheel until the jackpot's win shows its collect button
+                {
+                    TestKit.Pump(() => room.NoFault() && (spin.interactable || win.closeButtonObject.activeInHierarchy), 30000);
+                    if (!win.closeButtonObject.activeInHierarchy) spin.onClick.Invoke();
+                    EngineLoop.Run(5);
+                }
+                win.closeButtonObject.GetComponent<tk2dUIItem>().SimulateClick();
+                TestKit.Pump(() => room.NoFault() && !win.jackpotAnimationPanel.activeSelf && !((SlotRoom1400Safari)room.Room).inJackpotMode, 30000); // it hands back to the slot
             });
 
         [Fact]
