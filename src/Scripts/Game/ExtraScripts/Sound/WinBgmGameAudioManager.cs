@@ -81,8 +81,8 @@ namespace ValbeTia.SlotMachine.Sound
             else
             {
 
-                fadeTime = FadeOutTime();
-                fadeOutBGMTween = LeanTween.value(gameObject, 0, -80f, fadeTime).setOnUpdate((float val) =>
+                float currentFadeTime = FadeOutTime();
+                fadeOutBGMTween = LeanTween.value(gameObject, 0, -80f, currentFadeTime).setOnUpdate((float val) =>
                 {
                     mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", val);
                 }).id;
