@@ -134,9 +134,9 @@ namespace ValbeTia.SlotMachine.Sound
             }
             else
             {
-                fadeTime = FadeOutTime();
+                float currentFadeTime = FadeOutTime();
 
-                fadeOutBGMTween = LeanTween.value(gameObject, 0f, -80f, fadeTime).setOnUpdate(
+                fadeOutBGMTween = LeanTween.value(gameObject, 0f, -80f, currentFadeTime).setOnUpdate(
                     (float val) =>
                     {
                         mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", val);
