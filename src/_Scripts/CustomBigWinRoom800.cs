@@ -167,19 +167,22 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                         LeanTween.scale(bigWinAsset, new Vector3(0.7f, 0.7f, 0.7f), 1f).setEase(LeanTweenType.easeInBack);
                     });
                 }
+                float sfxVolumeBeforeBigWin = 1f;
+
                 void PlayBigWinSound()
                 {
                     if (audioManager != null){
                         audioManager.BigWinSfx(audioManager.clip.bigWinSfx);
                     }
                     else{
-                        SoundManager.SetVolumeSFX(SoundManager.GetVolumeSFX() * .3f);
+                        sfxVolumeBeforeBigWin = SoundManager.GetVolumeSFX();
+                        SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin * .3f);
                         SoundManager.Play(bigWin15, true, ResumeVolumneAfterBigWin);
                     }
                     
                 }
                 void ResumeVolumneAfterBigWin()
-                { SoundManager.SetVolumeSFX(1); }
+                { SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin); }
 
                 /// <summary>
                 /// This is for SpecialCaseBigWin By Special Perm
