@@ -112,16 +112,19 @@ public class CustomBigWinRoom900 : BaseBigWin
         });
     }
 
+    float sfxVolumeBeforeBigWin = 1f;
+
     void PlayBigWinSound()
     {
         var audioclip = bigWinSfx;
-        SoundManager.SetVolumeSFX(0.3f * SoundManager.GetVolumeSFX());
+        sfxVolumeBeforeBigWin = SoundManager.GetVolumeSFX();
+        SoundManager.SetVolumeSFX(0.3f * sfxVolumeBeforeBigWin);
         SoundManager.StopMusic();
         SoundManager.Play(audioclip, true, ResumeVolumneAfterBigWin);
     }
     void ResumeVolumneAfterBigWin()
     {
-        SoundManager.SetVolumeSFX(1f);
+        SoundManager.SetVolumeSFX(sfxVolumeBeforeBigWin);
     }
 
     void PlayCoinLoop()
