@@ -7,45 +7,47 @@ namespace ValbeTia.SlotMachine.Controller
     {
         public tk2dUIItem addBetUiButton;
         public tk2dUIItem minusBetUiButton;
+        private System.Action spinDownHandler, stopDownHandler, maxBetDownHandler, startAutoDownHandler, stopAutoDownHandler, addBetDownHandler, minusBetDownHandler;
+        private System.Action spinUpHandler, stopUpHandler, maxBetUpHandler, startAutoUpHandler, stopAutoUpHandler, addBetUpHandler, minusBetUpHandler;
 
         protected override void OnEnable ()
         {
             base.OnEnable ();
-            startUiButton.OnDown += () => SpinButtonDown (true);
-            stopUiButton.OnDown += () => StopButtonDown (true);
-            maxBetUiButton.OnDown += () => MaxBetButtonDown (true);
-            startAutoUiButton.OnDown += () => StartAutoButtonDown (true);
-            stopAutoUiButton.OnDown += () => StopAutoButtonDown (true);
-            addBetUiButton.OnDown += () => ChangeBetButton (true, true);
-            minusBetUiButton.OnDown += () => ChangeBetButton (true, false);
+            startUiButton.OnDown += spinDownHandler = () => SpinButtonDown (true);
+            stopUiButton.OnDown += stopDownHandler = () => StopButtonDown (true);
+            maxBetUiButton.OnDown += maxBetDownHandler = () => MaxBetButtonDown (true);
+            startAutoUiButton.OnDown += startAutoDownHandler = () => StartAutoButtonDown (true);
+            stopAutoUiButton.OnDown += stopAutoDownHandler = () => StopAutoButtonDown (true);
+            addBetUiButton.OnDown += addBetDownHandler = () => ChangeBetButton (true, true);
+            minusBetUiButton.OnDown += minusBetDownHandler = () => ChangeBetButton (true, false);
 
-            startUiButton.OnUp += () => SpinButtonDown (false);
-            stopUiButton.OnUp += () => StopButtonDown (false);
-            maxBetUiButton.OnUp += () => MaxBetButtonDown (false);
-            startAutoUiButton.OnUp += () => StartAutoButtonDown (false);
-            stopAutoUiButton.OnUp += () => StopAutoButtonDown (false);
-            addBetUiButton.OnUp += () => ChangeBetButton (false, true);
-            minusBetUiButton.OnUp += () => ChangeBetButton (false, false);
+            startUiButton.OnUp += spinUpHandler = () => SpinButtonDown (false);
+            stopUiButton.OnUp += stopUpHandler = () => StopButtonDown (false);
+            maxBetUiButton.OnUp += maxBetUpHandler = () => MaxBetButtonDown (false);
+            startAutoUiButton.OnUp += startAutoUpHandler = () => StartAutoButtonDown (false);
+            stopAutoUiButton.OnUp += stopAutoUpHandler = () => StopAutoButtonDown (false);
+            addBetUiButton.OnUp += addBetUpHandler = () => ChangeBetButton (false, true);
+            minusBetUiButton.OnUp += minusBetUpHandler = () => ChangeBetButton (false, false);
         }
 
         protected override void OnDisable ()
         {
             base.OnDisable ();
-            startUiButton.OnDown -= () => SpinButtonDown (true);
-            stopUiButton.OnDown -= () => StopButtonDown (true);
-            maxBetUiButton.OnDown -= () => MaxBetButtonDown (true);
-            startAutoUiButton.OnDown -= () => StartAutoButtonDown (true);
-            stopAutoUiButton.OnDown -= () => StopAutoButtonDown (true);
-            addBetUiButton.OnDown -= () => ChangeBetButton (true, true);
-            minusBetUiButton.OnDown -= () => ChangeBetButton (true, false);
+            startUiButton.OnDown -= spinDownHandler;
+            stopUiButton.OnDown -= stopDownHandler;
+            maxBetUiButton.OnDown -= maxBetDownHandler;
+            startAutoUiButton.OnDown -= startAutoDownHandler;
+            stopAutoUiButton.OnDown -= stopAutoDownHandler;
+            addBetUiButton.OnDown -= addBetDownHandler;
+            minusBetUiButton.OnDown -= minusBetDownHandler;
 
-            startUiButton.OnUp -= () => SpinButtonDown (false);
-            stopUiButton.OnUp -= () => StopButtonDown (false);
-            maxBetUiButton.OnUp -= () => MaxBetButtonDown (false);
-            startAutoUiButton.OnUp -= () => StartAutoButtonDown (false);
-            stopAutoUiButton.OnUp -= () => StopAutoButtonDown (false);
-            addBetUiButton.OnUp -= () => ChangeBetButton (false, true);
-            minusBetUiButton.OnUp -= () => ChangeBetButton (false, false);
+            startUiButton.OnUp -= spinUpHandler;
+            stopUiButton.OnUp -= stopUpHandler;
+            maxBetUiButton.OnUp -= maxBetUpHandler;
+            startAutoUiButton.OnUp -= startAutoUpHandler;
+            stopAutoUiButton.OnUp -= stopAutoUpHandler;
+            addBetUiButton.OnUp -= addBetUpHandler;
+            minusBetUiButton.OnUp -= minusBetUpHandler;
         }
 
         protected override void ToggleAutoSpinSelection ()
