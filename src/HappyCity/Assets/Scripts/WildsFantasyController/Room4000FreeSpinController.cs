@@ -12,23 +12,24 @@ namespace ValbeTia.SlotMachine.Controller
         public GameObject SpinBtnText;
         public GameObject SpinBtnText1;
         public GameObject StopBtnText;
+        private System.Action spinDownHandler, spinUpHandler;
 
         protected override void OnEnable()
         {
             base.OnEnable();
-            spinBtn.OnDown += () => SpinButtonDown(true);
-            spinBtn1.OnDown += () => SpinButtonDown(true);
-            spinBtn.OnUp += () => SpinButtonDown(false);
-            spinBtn1.OnUp += () => SpinButtonDown(false);
+            spinBtn.OnDown += spinDownHandler = () => SpinButtonDown(true);
+            spinBtn1.OnDown += spinDownHandler;
+            spinBtn.OnUp += spinUpHandler = () => SpinButtonDown(false);
+            spinBtn1.OnUp += spinUpHandler;
         }
 
         protected override void OnDisable()
         {
             base.OnDisable();
-            spinBtn.OnDown -= () => SpinButtonDown(true);
-            spinBtn1.OnDown -= () => SpinButtonDown(true);
-            spinBtn.OnUp -= () => SpinButtonDown(false);
-            spinBtn1.OnUp -= () => SpinButtonDown(false);
+            spinBtn.OnDown -= spinDownHandler;
+            spinBtn1.OnDown -= spinDownHandler;
+            spinBtn.OnUp -= spinUpHandler;
+            spinBtn1.OnUp -= spinUpHandler;
         }
 
         public void SpinButtonDown(bool pressDown)
