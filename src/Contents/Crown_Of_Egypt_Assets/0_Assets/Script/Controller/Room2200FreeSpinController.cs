@@ -9,6 +9,7 @@ namespace ValbeTia.SlotMachine.Controller
         private bool counterForCoinCollectedSfx = false;
         public AudioClip coinCollectedSfx;
         private LocaleCode currentLanguage;
+        private System.Action startDownHandler, startUpHandler, spinDownHandler, spinUpHandler;
 
         protected override void OnEnable ()
         {
@@ -16,11 +17,11 @@ namespace ValbeTia.SlotMachine.Controller
                 stopSpin.transform.Find ("StopButton").GetComponent<tk2dUIItem> ().OnUp += StopButtonUp;
             }
 
-            slotMachineFreeSpinButton.OnDown += () => StartButtonDown (true);
-            slotMachineFreeSpinButton.OnUp += () => StartButtonDown (false);
+            slotMachineFreeSpinButton.OnDown += startDownHandler = () => StartButtonDown (true);
+            slotMachineFreeSpinButton.OnUp += startUpHandler = () => StartButtonDown (false);
 
-            spinBtn.OnDown += () => SpinButtonDown (true);
-            spinBtn.OnUp += () => SpinButtonDown (false);
+            spinBtn.OnDown += spinDownHandler = () => SpinButtonDown (true);
+            spinBtn.OnUp += spinUpHandler = () => SpinButtonDown (false);
 
             base.OnEnable ();
         }
@@ -31,11 +32,11 @@ namespace ValbeTia.SlotMachine.Controller
                 stopSpin.transform.Find ("StopButton").GetComponent<tk2dUIItem> ().OnUp -= StopButtonUp;
             }
 
-            slotMachineFreeSpinButton.OnDown -= () => StartButtonDown (true);
-            slotMachineFreeSpinButton.OnUp -= () => StartButtonDown (false);
+            slotMachineFreeSpinButton.OnDown -= startDownHandler;
+            slotMachineFreeSpinButton.OnUp -= startUpHandler;
 
-            spinBtn.OnDown -= () => SpinButtonDown (true);
-            spinBtn.OnUp -= () => SpinButtonDown (true);
+            spinBtn.OnDown -= spinDownHandler;
+            spinBtn.OnUp -= spinUpHandler;
 
             base.OnDisable ();
         }
