@@ -8,6 +8,7 @@ public class SM_Room207BonusManager : SM_BaseBonusManager, ILanguageManager
 {
     private int holeAmount = 5;
     private tk2dUIItem[] holeItem = new tk2dUIItem[9];
+    private System.Action[] holeHandlers = new System.Action[9];
     private int bonusAmount;
     private int tempPress;
     private int holeClick;
@@ -45,28 +46,28 @@ public class SM_Room207BonusManager : SM_BaseBonusManager, ILanguageManager
 
     private void OnEnable()
     {
-        this.holeItem[0].OnClick += () => {HoleItem(0);};
-        this.holeItem[1].OnClick += () => {HoleItem(1);};
-        this.holeItem[2].OnClick += () => {HoleItem(2);};
-        this.holeItem[3].OnClick += () => {HoleItem(3);};
-        this.holeItem[4].OnClick += () => {HoleItem(4);};
-        this.holeItem[5].OnClick += () => {HoleItem(5);};
-        this.holeItem[6].OnClick += () => {HoleItem(6);};
-        this.holeItem[7].OnClick += () => {HoleItem(7);};
-        this.holeItem[8].OnClick += () => {HoleItem(8);};
+        this.holeItem[0].OnClick += holeHandlers[0] = () => {HoleItem(0);};
+        this.holeItem[1].OnClick += holeHandlers[1] = () => {HoleItem(1);};
+        this.holeItem[2].OnClick += holeHandlers[2] = () => {HoleItem(2);};
+        this.holeItem[3].OnClick += holeHandlers[3] = () => {HoleItem(3);};
+        this.holeItem[4].OnClick += holeHandlers[4] = () => {HoleItem(4);};
+        this.holeItem[5].OnClick += holeHandlers[5] = () => {HoleItem(5);};
+        this.holeItem[6].OnClick += holeHandlers[6] = () => {HoleItem(6);};
+        this.holeItem[7].OnClick += holeHandlers[7] = () => {HoleItem(7);};
+        this.holeItem[8].OnClick += holeHandlers[8] = () => {HoleItem(8);};
     }
 
     private void OnDisable()
     {
-        this.holeItem[0].OnClick -= () => {HoleItem(0);};
-        this.holeItem[1].OnClick -= () => {HoleItem(1);};
-        this.holeItem[2].OnClick -= () => {HoleItem(2);};
-        this.holeItem[3].OnClick -= () => {HoleItem(3);};
-        this.holeItem[4].OnClick -= () => {HoleItem(4);};
-        this.holeItem[5].OnClick -= () => {HoleItem(5);};
-        this.holeItem[6].OnClick -= () => {HoleItem(6);};
-        this.holeItem[7].OnClick -= () => {HoleItem(7);};
-        this.holeItem[8].OnClick -= () => {HoleItem(8);};
+        this.holeItem[0].OnClick -= holeHandlers[0];
+        this.holeItem[1].OnClick -= holeHandlers[1];
+        this.holeItem[2].OnClick -= holeHandlers[2];
+        this.holeItem[3].OnClick -= holeHandlers[3];
+        this.holeItem[4].OnClick -= holeHandlers[4];
+        this.holeItem[5].OnClick -= holeHandlers[5];
+        this.holeItem[6].OnClick -= holeHandlers[6];
+        this.holeItem[7].OnClick -= holeHandlers[7];
+        this.holeItem[8].OnClick -= holeHandlers[8];
     }
 
     public override void Start()
