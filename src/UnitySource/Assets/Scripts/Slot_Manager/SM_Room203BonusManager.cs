@@ -15,6 +15,7 @@ public class SM_Room203BonusManager : SM_BaseBonusManager, ILanguageManager {
 	public int separateBonusAmount = 0;
 	int tempPress;
 	tk2dUIItem[] boxItem = new tk2dUIItem[15];
+	System.Action[] boxHandlers = new System.Action[15];
 	int amountPress;
 	int totalShowBonus;
 	
@@ -49,40 +50,40 @@ public class SM_Room203BonusManager : SM_BaseBonusManager, ILanguageManager {
 
 	void OnEnable() 
 	{
-		boxItem[0].OnClick += () => BoxItem(0);
-		boxItem[1].OnClick += () => BoxItem(1);
-		boxItem[2].OnClick += () => BoxItem(2);
-		boxItem[3].OnClick += () => BoxItem(3);
-		boxItem[4].OnClick += () => BoxItem(4);
-		boxItem[5].OnClick += () => BoxItem(5);
-		boxItem[6].OnClick += () => BoxItem(6);
-		boxItem[7].OnClick += () => BoxItem(7);
-		boxItem[8].OnClick += () => BoxItem(8);
-		boxItem[9].OnClick += () => BoxItem(9);
-		boxItem[10].OnClick += () => BoxItem(10);
-		boxItem[11].OnClick += () => BoxItem(11);
-		boxItem[12].OnClick += () => BoxItem(12);
-		boxItem[13].OnClick += () => BoxItem(13);
-		boxItem[14].OnClick += () => BoxItem(14);
+		boxItem[0].OnClick += boxHandlers[0] = () => BoxItem(0);
+		boxItem[1].OnClick += boxHandlers[1] = () => BoxItem(1);
+		boxItem[2].OnClick += boxHandlers[2] = () => BoxItem(2);
+		boxItem[3].OnClick += boxHandlers[3] = () => BoxItem(3);
+		boxItem[4].OnClick += boxHandlers[4] = () => BoxItem(4);
+		boxItem[5].OnClick += boxHandlers[5] = () => BoxItem(5);
+		boxItem[6].OnClick += boxHandlers[6] = () => BoxItem(6);
+		boxItem[7].OnClick += boxHandlers[7] = () => BoxItem(7);
+		boxItem[8].OnClick += boxHandlers[8] = () => BoxItem(8);
+		boxItem[9].OnClick += boxHandlers[9] = () => BoxItem(9);
+		boxItem[10].OnClick += boxHandlers[10] = () => BoxItem(10);
+		boxItem[11].OnClick += boxHandlers[11] = () => BoxItem(11);
+		boxItem[12].OnClick += boxHandlers[12] = () => BoxItem(12);
+		boxItem[13].OnClick += boxHandlers[13] = () => BoxItem(13);
+		boxItem[14].OnClick += boxHandlers[14] = () => BoxItem(14);
 	}
 
 	void OnDisable() 
 	{
-		boxItem[0].OnClick -= () => BoxItem(0);
-		boxItem[1].OnClick -= () => BoxItem(1);
-		boxItem[2].OnClick -= () => BoxItem(2);
-		boxItem[3].OnClick -= () => BoxItem(3);
-		boxItem[4].OnClick -= () => BoxItem(4);
-		boxItem[5].OnClick -= () => BoxItem(5);
-		boxItem[6].OnClick -= () => BoxItem(6);
-		boxItem[7].OnClick -= () => BoxItem(7);
-		boxItem[8].OnClick -= () => BoxItem(8);
-		boxItem[9].OnClick -= () => BoxItem(9);
-		boxItem[10].OnClick -= () => BoxItem(10);
-		boxItem[11].OnClick -= () => BoxItem(11);
-		boxItem[12].OnClick -= () => BoxItem(12);
-		boxItem[13].OnClick -= () => BoxItem(13);
-		boxItem[14].OnClick -= () => BoxItem(14);
+		boxItem[0].OnClick -= boxHandlers[0];
+		boxItem[1].OnClick -= boxHandlers[1];
+		boxItem[2].OnClick -= boxHandlers[2];
+		boxItem[3].OnClick -= boxHandlers[3];
+		boxItem[4].OnClick -= boxHandlers[4];
+		boxItem[5].OnClick -= boxHandlers[5];
+		boxItem[6].OnClick -= boxHandlers[6];
+		boxItem[7].OnClick -= boxHandlers[7];
+		boxItem[8].OnClick -= boxHandlers[8];
+		boxItem[9].OnClick -= boxHandlers[9];
+		boxItem[10].OnClick -= boxHandlers[10];
+		boxItem[11].OnClick -= boxHandlers[11];
+		boxItem[12].OnClick -= boxHandlers[12];
+		boxItem[13].OnClick -= boxHandlers[13];
+		boxItem[14].OnClick -= boxHandlers[14];
 	}
 
 	public override void Start()
