@@ -12,6 +12,7 @@ using System.Runtime.CompilerServices;
 public class SM_Room103BonusManager : SM_BaseBonusManager, ILanguageManager
 {
     private tk2dUIItem[] bonusDoor = new tk2dUIItem[5];
+    private System.Action[] doorHandlers = new System.Action[5];
 
     private int tempPress;                  // save and get back server data when return from balance disconnection
     private int bonusAmount;                // mode 2 bonus amount
@@ -62,20 +63,20 @@ public class SM_Room103BonusManager : SM_BaseBonusManager, ILanguageManager
     // Bonus House part 103, 5 door
     private void OnEnable()
     {
-        bonusDoor[0].OnClick += () => DoorPress(0);
-        bonusDoor[1].OnClick += () => DoorPress(1);
-        bonusDoor[2].OnClick += () => DoorPress(2);
-        bonusDoor[3].OnClick += () => DoorPress(3);
-        bonusDoor[4].OnClick += () => DoorPress(4);
+        bonusDoor[0].OnClick += doorHandlers[0] = () => DoorPress(0);
+        bonusDoor[1].OnClick += doorHandlers[1] = () => DoorPress(1);
+        bonusDoor[2].OnClick += doorHandlers[2] = () => DoorPress(2);
+        bonusDoor[3].OnClick += doorHandlers[3] = () => DoorPress(3);
+        bonusDoor[4].OnClick += doorHandlers[4] = () => DoorPress(4);
     }
 
     private void OnDisable()
     {
-        bonusDoor[0].OnClick -= () => DoorPress(0);
-        bonusDoor[1].OnClick -= () => DoorPress(1);
-        bonusDoor[2].OnClick -= () => DoorPress(2);
-        bonusDoor[3].OnClick -= () => DoorPress(3);
-        bonusDoor[4].OnClick -= () => DoorPress(4);
+        bonusDoor[0].OnClick -= doorHandlers[0];
+        bonusDoor[1].OnClick -= doorHandlers[1];
+        bonusDoor[2].OnClick -= doorHandlers[2];
+        bonusDoor[3].OnClick -= doorHandlers[3];
+        bonusDoor[4].OnClick -= doorHandlers[4];
     }
 
     public override void Start()
