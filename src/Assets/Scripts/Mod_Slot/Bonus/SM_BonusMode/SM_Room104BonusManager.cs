@@ -14,6 +14,7 @@ using System.Collections;
 public class SM_Room104BonusManager : SM_BaseBonusManager, ILanguageManager
 {
     private tk2dUIItem[] bonusTable = new tk2dUIItem[3];
+    private System.Action[] tableHandlers = new System.Action[3];
 
     private int tempPress;    // save and get back server data when return from balance disconnection
     private int bonusAmount;                // mode 2 bonus amount
@@ -56,16 +57,16 @@ public class SM_Room104BonusManager : SM_BaseBonusManager, ILanguageManager
     // Bonus House part 104, result under 3 tables
     private void OnEnable()
     {
-        bonusTable[0].OnClick += () => TablePress(0);
-        bonusTable[1].OnClick += () => TablePress(1);
-        bonusTable[2].OnClick += () => TablePress(2);
+        bonusTable[0].OnClick += tableHandlers[0] = () => TablePress(0);
+        bonusTable[1].OnClick += tableHandlers[1] = () => TablePress(1);
+        bonusTable[2].OnClick += tableHandlers[2] = () => TablePress(2);
     }
 
     private void OnDisable()
     {
-        bonusTable[0].OnClick -= () => TablePress(0);
-        bonusTable[1].OnClick -= () => TablePress(1);
-        bonusTable[2].OnClick -= () => TablePress(2);
+        bonusTable[0].OnClick -= tableHandlers[0];
+        bonusTable[1].OnClick -= tableHandlers[1];
+        bonusTable[2].OnClick -= tableHandlers[2];
     }
 
     public override void Start()
