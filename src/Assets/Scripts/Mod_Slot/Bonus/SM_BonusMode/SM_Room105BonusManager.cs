@@ -16,6 +16,7 @@ using System.Linq;
 public class SM_Room105BonusManager : SM_BaseBonusManager, ILanguageManager
 {
     private tk2dUIItem[] bonusItem = new tk2dUIItem[9];
+    private System.Action[] itemHandlers = new System.Action[9];
 
     private int tempPress;                  // save and get back server data when return from balance disconnection
     private int bonusAmount;
@@ -61,28 +62,28 @@ public class SM_Room105BonusManager : SM_BaseBonusManager, ILanguageManager
     // Bonus House part 105, nine items
     private void OnEnable()
     {
-        bonusItem[0].OnClick += () => ItemPress(0);
-        bonusItem[1].OnClick += () => ItemPress(1);
-        bonusItem[2].OnClick += () => ItemPress(2);
-        bonusItem[3].OnClick += () => ItemPress(3);
-        bonusItem[4].OnClick += () => ItemPress(4);
-        bonusItem[5].OnClick += () => ItemPress(5);
-        bonusItem[6].OnClick += () => ItemPress(6);
-        bonusItem[7].OnClick += () => ItemPress(7);
-        bonusItem[8].OnClick += () => ItemPress(8);
+        bonusItem[0].OnClick += itemHandlers[0] = () => ItemPress(0);
+        bonusItem[1].OnClick += itemHandlers[1] = () => ItemPress(1);
+        bonusItem[2].OnClick += itemHandlers[2] = () => ItemPress(2);
+        bonusItem[3].OnClick += itemHandlers[3] = () => ItemPress(3);
+        bonusItem[4].OnClick += itemHandlers[4] = () => ItemPress(4);
+        bonusItem[5].OnClick += itemHandlers[5] = () => ItemPress(5);
+        bonusItem[6].OnClick += itemHandlers[6] = () => ItemPress(6);
+        bonusItem[7].OnClick += itemHandlers[7] = () => ItemPress(7);
+        bonusItem[8].OnClick += itemHandlers[8] = () => ItemPress(8);
     }
 
     private void OnDisable()
     {
-        bonusItem[0].OnClick -= () => ItemPress(0);
-        bonusItem[1].OnClick -= () => ItemPress(1);
-        bonusItem[2].OnClick -= () => ItemPress(2);
-        bonusItem[3].OnClick -= () => ItemPress(3);
-        bonusItem[4].OnClick -= () => ItemPress(4);
-        bonusItem[5].OnClick -= () => ItemPress(5);
-        bonusItem[6].OnClick -= () => ItemPress(6);
-        bonusItem[7].OnClick -= () => ItemPress(7);
-        bonusItem[8].OnClick -= () => ItemPress(8);
+        bonusItem[0].OnClick -= itemHandlers[0];
+        bonusItem[1].OnClick -= itemHandlers[1];
+        bonusItem[2].OnClick -= itemHandlers[2];
+        bonusItem[3].OnClick -= itemHandlers[3];
+        bonusItem[4].OnClick -= itemHandlers[4];
+        bonusItem[5].OnClick -= itemHandlers[5];
+        bonusItem[6].OnClick -= itemHandlers[6];
+        bonusItem[7].OnClick -= itemHandlers[7];
+        bonusItem[8].OnClick -= itemHandlers[8];
     }
 
     public override void Start()
