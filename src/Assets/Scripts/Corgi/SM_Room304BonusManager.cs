@@ -42,6 +42,7 @@ public class SM_Room304BonusManager : SM_BaseBonusManager, ILanguageManager
 	public GameObject titleDescriptionBonus304;
  
 	tk2dUIItem[] cardItem;
+	System.Action[] cardHandlers = new System.Action[12];
 
 	//SFX'S
 	public AudioClip defaultBgm;
@@ -71,34 +72,34 @@ public class SM_Room304BonusManager : SM_BaseBonusManager, ILanguageManager
 
     void OnEnable()
     {
-		cardItem[0].OnClick += () => { CardPress(0); };
-		cardItem[1].OnClick += () => { CardPress(1); };
-		cardItem[2].OnClick += () => { CardPress(2); };
-		cardItem[3].OnClick += () => { CardPress(3); };
-		cardItem[4].OnClick += () => { CardPress(4); };
-		cardItem[5].OnClick += () => { CardPress(5); };
-		cardItem[6].OnClick += () => { CardPress(6); };
-		cardItem[7].OnClick += () => { CardPress(7); };
-		cardItem[8].OnClick += () => { CardPress(8); };
-		cardItem[9].OnClick += () => { CardPress(9); };
-		cardItem[10].OnClick += () => { CardPress(10); };
-		cardItem[11].OnClick += () => { CardPress(11); };
+		cardItem[0].OnClick += cardHandlers[0] = () => { CardPress(0); };
+		cardItem[1].OnClick += cardHandlers[1] = () => { CardPress(1); };
+		cardItem[2].OnClick += cardHandlers[2] = () => { CardPress(2); };
+		cardItem[3].OnClick += cardHandlers[3] = () => { CardPress(3); };
+		cardItem[4].OnClick += cardHandlers[4] = () => { CardPress(4); };
+		cardItem[5].OnClick += cardHandlers[5] = () => { CardPress(5); };
+		cardItem[6].OnClick += cardHandlers[6] = () => { CardPress(6); };
+		cardItem[7].OnClick += cardHandlers[7] = () => { CardPress(7); };
+		cardItem[8].OnClick += cardHandlers[8] = () => { CardPress(8); };
+		cardItem[9].OnClick += cardHandlers[9] = () => { CardPress(9); };
+		cardItem[10].OnClick += cardHandlers[10] = () => { CardPress(10); };
+		cardItem[11].OnClick += cardHandlers[11] = () => { CardPress(11); };
 	}
 
     void OnDisable()
     {
-    	cardItem[0].OnClick -= () => { CardPress(0); };
-		cardItem[1].OnClick -= () => { CardPress(1); };
-		cardItem[2].OnClick -= () => { CardPress(2); };
-		cardItem[3].OnClick -= () => { CardPress(3); };
-		cardItem[4].OnClick -= () => { CardPress(4); };
-		cardItem[5].OnClick -= () => { CardPress(5); };
-		cardItem[6].OnClick -= () => { CardPress(6); };
-		cardItem[7].OnClick -= () => { CardPress(7); };
-		cardItem[8].OnClick -= () => { CardPress(8); };
-		cardItem[9].OnClick -= () => { CardPress(9); };
-		cardItem[10].OnClick -= () => { CardPress(10); };
-		cardItem[11].OnClick -= () => { CardPress(11); };
+    	cardItem[0].OnClick -= cardHandlers[0];
+		cardItem[1].OnClick -= cardHandlers[1];
+		cardItem[2].OnClick -= cardHandlers[2];
+		cardItem[3].OnClick -= cardHandlers[3];
+		cardItem[4].OnClick -= cardHandlers[4];
+		cardItem[5].OnClick -= cardHandlers[5];
+		cardItem[6].OnClick -= cardHandlers[6];
+		cardItem[7].OnClick -= cardHandlers[7];
+		cardItem[8].OnClick -= cardHandlers[8];
+		cardItem[9].OnClick -= cardHandlers[9];
+		cardItem[10].OnClick -= cardHandlers[10];
+		cardItem[11].OnClick -= cardHandlers[11];
 	}
 
 	public override void Start()
