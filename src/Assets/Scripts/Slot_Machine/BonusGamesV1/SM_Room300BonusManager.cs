@@ -28,6 +28,7 @@ public class SM_Room300BonusManager : SM_BaseBonusManager, ILanguageManager
     private GameObject[] monkeyBonusObject;
 
     private tk2dUIItem[] monkeyBonusObjUIItem;
+    private System.Action[] itemClickHandlers;
 
     [SerializeField]
     public GameObject[] bananasPiles;
@@ -61,6 +62,7 @@ public class SM_Room300BonusManager : SM_BaseBonusManager, ILanguageManager
     {
         isItemSelectedArray = new bool[monkeyBonusObject.Length];
         monkeyBonusObjUIItem = new tk2dUIItem[monkeyBonusObject.Length];
+        itemClickHandlers = new System.Action[monkeyBonusObject.Length];
         for (int i = 0; i < monkeyBonusObject.Length; i++)
         {
             monkeyBonusObjUIItem[i] = monkeyBonusObject[i].GetComponent<tk2dUIItem>();
@@ -72,7 +74,7 @@ public class SM_Room300BonusManager : SM_BaseBonusManager, ILanguageManager
         for (int i = 0; i < monkeyBonusObjUIItem.Length; i++)
         {
             int index = i;
-            monkeyBonusObjUIItem[index].OnClick += () => ItemClick(index);
+            monkeyBonusObjUIItem[index].OnClick += itemClickHandlers[index] = () => ItemClick(index);
         }
     }
 
@@ -81,7 +83,7 @@ public class SM_Room300BonusManager : SM_BaseBonusManager, ILanguageManager
         for (int i = 0; i < monkeyBonusObjUIItem.Length; i++)
         {
             int index = i;
-            monkeyBonusObjUIItem[index].OnClick -= () => ItemClick(index);
+            monkeyBonusObjUIItem[index].OnClick -= itemClickHandlers[index];
         }
     }
     public override void Start()
