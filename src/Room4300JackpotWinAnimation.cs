@@ -26,6 +26,7 @@ namespace ValbeTia.SlotMachine.Game
 		protected GameAudioManager audioManager;
 		protected LocaleCode currentLanguage;
 		private SpinManager spinManager;
+		private Action closeDownHandler, closeUpHandler;
 
 		private void Awake()
 		{
@@ -39,15 +40,15 @@ namespace ValbeTia.SlotMachine.Game
 		private void OnEnable()
 		{
 			closeButtonObject.GetComponent<tk2dUIItem>().OnClick += new Action(SpeedUpJackpotWinAnimation);
-			closeButtonObject.GetComponent<tk2dUIItem>().OnDown += () => CloseButtonDown(true);
-			closeButtonObject.GetComponent<tk2dUIItem>().OnUp += () => CloseButtonDown(false);
+			closeButtonObject.GetComponent<tk2dUIItem>().OnDown += closeDownHandler = () => CloseButtonDown(true);
+			closeButtonObject.GetComponent<tk2dUIItem>().OnUp += closeUpHandler = () => CloseButtonDown(false);
 		}
 
 		private void OnDisable()
 		{
 			closeButtonObject.GetComponent<tk2dUIItem>().OnClick -= new Action(SpeedUpJackpotWinAnimation);
-			closeButtonObject.GetComponent<tk2dUIItem>().OnDown -= () => CloseButtonDown(true);
-			closeButtonObject.GetComponent<tk2dUIItem>().OnUp -= () => CloseButtonDown(false);
+			closeButtonObject.GetComponent<tk2dUIItem>().OnDown -= closeDownHandler;
+			closeButtonObject.GetComponent<tk2dUIItem>().OnUp -= closeUpHandler;
 		}
 
 		public void CloseButtonDown(bool pressDown)
