@@ -192,7 +192,7 @@ namespace ValbeTia.SlotMachine
                         else
                         {
                             yield return new WaitForSeconds(waitTime - 0.5f);
-                            winSymCoroutine = StartCoroutine(winingSymbolCo);
+                            winSymCoroutine = StartCoroutine(winingSymbolCo = reelsLineManager.ShowWinningSymbolsBySequence(3f, winningSymbolsList));
                         }
                     }
                     else
