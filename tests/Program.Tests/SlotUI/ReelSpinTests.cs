@@ -32,6 +32,9 @@ namespace Program.Tests.SlotUI
             ReelScene.Build(flow, lines, spec, scene.Root.transform);
             scene.Start();
             ReelController reels = TestKit.Get<ReelFlowHandler.ReelControllerHandler>(flow, "reelControllerHandler").reelControllers[0];
+            // a climax on two 3s, its delay variants kept while the presentor's climax is switched off: the reels stop at the plain delay
+            TestKit.Set(spec.SymbolData, "climaxInfos", new[] { new DefaultSpec.Symbol.ClimaxInfo { ids = new[] { 3 }, activeReelIndexes = new[] { 0, 1, 2, 3, 4 }, countRequiredToTrigger = 2 } });
+            TestKit.Set(reels.GetComponentInChildren<ReelByReelReelResultPresentor>().ReelClimaxHandler, "delayVariants", new[] { 1f });
 
             // Awake: PreInitializeComponentChecking, SetupLine, SetupReel
             int linesCompleted = 0, reelsStarted = 0, readyToPresent = 0, displayFinished = 0;
