@@ -91,6 +91,8 @@ namespace ValbeTia.Arcade.MonkeyKing
 			rebetBtn.GetComponent<Button>().onClick.AddListener(RebetBtnOnClick);
 			clearBtn.GetComponent<Button>().onClick.AddListener(ClearBtnOnClick);
 			comfirmBetBtn.GetComponent<Button>().onClick.AddListener(ComfirmBtnOnClick);
+			gameController.onStateChanged += OnGameControllerState;
+			gameController.onTimerTick += OnTimeUp;
 			
 			for (int i = 0; i < betObjectBtn.Length; i++) {
 				int temp = i;
@@ -153,6 +155,7 @@ namespace ValbeTia.Arcade.MonkeyKing
 			}
 			
 			audioManager = FindObjectOfType<MonkeyKingAudioManager> ();
+			gameController = FindObjectOfType<MonkeyKingGameController>();
 		}
 
 		void Start()
@@ -160,11 +163,8 @@ namespace ValbeTia.Arcade.MonkeyKing
 			rebetBtn.SetActive(false);
 			EnableBetDim(false);
 			LanguageManager.Register(this);
-			gameController = FindObjectOfType<MonkeyKingGameController>();
 			
 			ResetPlayerBetInfo();
-			gameController.onStateChanged += OnGameControllerState;
-			gameController.onTimerTick += OnTimeUp;
 		}
 
 		#endregion
