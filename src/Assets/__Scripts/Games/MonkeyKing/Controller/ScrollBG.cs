@@ -8,6 +8,11 @@ namespace ValbeTia.Arcade.MonkeyKing
         public GameObject cloud1;
         public float speed;
 
+        private void OnEnable()
+        {
+            gameController.onTimerTick += BoostRollSpeed;
+        }
+
         private void OnDisable()
         {
             gameController.onTimerTick -= BoostRollSpeed;
@@ -16,7 +21,6 @@ namespace ValbeTia.Arcade.MonkeyKing
         private void Awake()
         {
             gameController = FindObjectOfType<MonkeyKingGameController>();
-            gameController.onTimerTick += BoostRollSpeed;
             speed = -0.05f;
         }
 
