@@ -76,6 +76,12 @@ namespace ValbeTia.Arcade.MonkeyKing
 
         private void OnEnable()
         {
+            gameController.onStateChanged += OnStateChange;
+            gameController.onStatementReady += UpdateStatement;
+            gameController.onTimerTick += HandleOnTimeTick;
+            gameController.onErrorOccur += DisplayNotificationPanel;
+            gameController.onBetSuccess += HandleBetSuccess;
+
             if (continueBtn != null)
             {
                 continueBtn.onClick.AddListener(OnNotificationContinueBtnClick);
@@ -102,12 +108,7 @@ namespace ValbeTia.Arcade.MonkeyKing
             audioManager = FindObjectOfType<MonkeyKingAudioManager>();
             battleViewManager = FindObjectOfType<MonkeyKingBattleViewManager>();
             gameController = GetComponent<MonkeyKingGameController>();
-            gameController.onStateChanged += OnStateChange;
-            gameController.onStatementReady += UpdateStatement;
-            gameController.onTimerTick += HandleOnTimeTick;
-            gameController.onErrorOccur += DisplayNotificationPanel;
             gameController.onPlayerDataUpdate += UpdatePlayerData;
-            gameController.onBetSuccess += HandleBetSuccess;
         }
 
         // Use this for initialization
