@@ -72,5 +72,36 @@ namespace Program.Tests.GameServer
                 host.Stop();
             }
         }
+
+        /// <summary>A lost bet of more than half the balance left, repeated by the next round's rebet: the balance covers it once.</summary>
+        [Fact]
+        public void TheNextRoundsRebetRepeatsALostBetTheBalanceStillCovers()
+        {
+            var host = Loopback.Start(betSeconds: 3);
+            try
+            {
+                SceneKit.Host(host, "P701", "monkeyking").LoginGameUrl = host.Http.Url + global::GameServer.MonkeyKingService.ServicePath;
+                var scene = new MonkeyKingScene();
+                scene.kit.Start();
+                MonkeyKingBetPanelManager bet = scene.bet;
+                BetObject icon = scene.bets[1];   // icon 12: on the stand-in's seed the wheel draws 11
+                TestKit.Pump(() => icon.PayTxt().text != "");
+                Click(bet.unitBet);   // the unit bet: 10 → 100 → 1000
+                Click(bet.unitBet);
+                for (int i = 0; i < 4; i++) Click(icon.transform.Find("BetBaseBtn").gameObject);
+                Click(bet.comfirmBetBtn);
+                TestKit.Pump(() => host.Accounts.Login("P701").Balance == 6000);
+
+                TestKit.Pump(() => bet.rebetBtn.activeSelf, 20000);   // the next round opens with the last bet to repeat
+                Click(bet.rebetBtn);
+                Assert.Equal("4,000", Shown(bet.betTextObject));
+                Click(bet.comfirmBetBtn);
+                TestKit.Pump(() => host.Accounts.Login("P701").Balance == 2000);
+            }
+            finally
+            {
+                host.Stop();
+            }
+        }
     }
 }
