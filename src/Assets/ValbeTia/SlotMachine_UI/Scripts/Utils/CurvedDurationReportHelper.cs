@@ -111,10 +111,13 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
                 if (remainingTime <= 0)
                 {
                     remainingTime = 0;
-                    reportEvent.Invoke(curve.Evaluate((foward) ? (duration - remainingTime) / duration : remainingTime / duration));
+                    reportEvent.Invoke(curve.Evaluate(foward ? 1 : 0));
                     if (loop)
                     {
-                        StartTransit(!foward);
+                        if (duration > 0)
+                            StartTransit(!foward);
+                        else
+                            foward = !foward;
                     }
                     else
                     {
