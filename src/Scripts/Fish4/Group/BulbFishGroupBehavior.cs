@@ -17,6 +17,7 @@ namespace MinoDex.Fish4
             pv = poolView;
             var bfb = GetComponentInChildren<BulbFishBehavior>();
             bfb.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+            if (!exist) return;
             pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, bfb);
             var gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
             gameArea.SetType(bulbFishGroup.targetInfo[0].targetId, 104, bfb);
