@@ -18,6 +18,10 @@ namespace MinoDex.BranoNex
       pv = poolView;
       BulbFishBehavior bulbFish = GetComponentInChildren<BulbFishBehavior>();
       bulbFish.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+      if (!exist)
+      {
+        return;
+      }
       pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, bulbFish);
       Fish_GameAreaBehavior fishArea = FindObjectOfType<Fish_GameAreaBehavior>();
       fishArea.SetType(bulbFishGroup.targetInfo[0].targetId,
