@@ -18,6 +18,10 @@ namespace MinoDex.MicroFish
 
             var fishObj = GetComponentInChildren<BulbFishBehavior>();
             fishObj.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, fishObj);
 
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(bulbFishGroup.targetInfo[0].targetId,
