@@ -25,6 +25,10 @@ namespace MinoDex.Fish9
             //3~5條魚共用ID/ 血量, 因此只需要找第一條魚做資訊儲存即可
             BulbFishBehavior bulbFish = base.GetComponentInChildren<BulbFishBehavior>();
             bulbFish.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, bulbFish);
             GameObject.FindObjectOfType<Fish_GameAreaBehavior>().SetType(bulbFishGroup.targetInfo[0].targetId, bulbFishGroup.targetInfo[0].targetType, bulbFish);
             UpdateBulbFishGroupPosition(curGameTime);
