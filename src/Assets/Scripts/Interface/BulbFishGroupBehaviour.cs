@@ -24,6 +24,10 @@ namespace MinoDex.Fish5
 
             var fishBs = GetComponentInChildren<BulbFishBehavior>();
             fishBs.InitBulbFish(bulbFishGroup.targetInfo[0], this, pv, bulbFishGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddBulbFish(bulbFishGroup.targetInfo[0].targetId, fishBs);
 
             var ga = GameObject.FindObjectOfType<Fish_GameAreaBehavior>();
