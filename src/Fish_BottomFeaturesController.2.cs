@@ -128,7 +128,7 @@ namespace MinoDex.BranoNex
             tweenId = LeanTween.moveLocalX(optionContent, -60, 0.5f).id;
 
             GameImpl gp =FindObjectOfType<GameImpl>();
-            if((int)gp.sfxVolume==1){
+            if(gp.sfxVolume>0){
                 soundOnObj.SetActive(true);
                 soundOffObj.SetActive(false);
             }
@@ -136,7 +136,7 @@ namespace MinoDex.BranoNex
                 soundOnObj.SetActive(false);
                 soundOffObj.SetActive(true);
             }
-            if((int)gp.musicVolume==1){
+            if(gp.musicVolume>0){
                 Debug.Log((int)gp.musicVolume);
                 bgmOnObj.SetActive(true);
                 bgmOffObj.SetActive(false);
