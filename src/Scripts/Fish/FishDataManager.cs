@@ -462,7 +462,7 @@ namespace MinoDex.Fish
         public void OnReceiveFireinfo(JSONNode jsonResult)
         {
             JSONArray eventData = jsonResult["eventData"].AsArray;
-            GunShoot gunShoot = new GunShoot(eventData[0].AsInt, eventData[2].AsInt, eventData[1].AsFloat, eventData[3].AsDouble, eventData[4].AsInt, eventData[5].AsDouble);
+            GunShoot gunShoot = new GunShoot(eventData[0].AsInt, eventData[2].AsInt, eventData[1].AsFloat, eventData[3].AsDouble, eventData[4].AsLong, eventData[5].AsDouble);
             gameHandler.UpdateAllGunShoot(gunShoot);
             gameHandler.UpdatePlayerCredit(eventData[0].AsInt, eventData[5].AsDouble);
         }
