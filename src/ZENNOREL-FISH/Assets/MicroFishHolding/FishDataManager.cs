@@ -535,7 +535,7 @@ namespace MinoDex.MicroFish
         public void OnReceiveFireinfo(JSONNode jsonResult)
         {
             JSONArray data = jsonResult["eventData"].AsArray;
-            GunShoot gs = new GunShoot(data[0].AsInt, data[2].AsInt, data[1].AsFloat, data[3].AsDouble, data[4].AsInt, data[5].AsDouble);
+            GunShoot gs = new GunShoot(data[0].AsInt, data[2].AsInt, data[1].AsFloat, data[3].AsDouble, data[4].AsLong, data[5].AsDouble);
             gameHandler.UpdateAllGunShoot(gs);
             gameHandler.UpdatePlayerCredit(data[0].AsInt, data[5].AsDouble);
         }
