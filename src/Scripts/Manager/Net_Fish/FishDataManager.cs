@@ -491,7 +491,7 @@ public class FishDataManager : DataManager
             eventDataArray[2].AsInt,
             eventDataArray[1].AsFloat,
             eventDataArray[3].AsDouble,
-            eventDataArray[4].AsInt,
+            eventDataArray[4].AsLong,
             eventDataArray[5].AsDouble
             );
         //UpdateFish
