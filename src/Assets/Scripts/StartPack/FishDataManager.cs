@@ -488,7 +488,7 @@ namespace MinoDex.BranoNex{
 		public void OnReceiveFireinfo(JSONNode jsonResult)
 		{
 			JSONArray jsonArr = jsonResult["eventData"].AsArray;
-			GunShoot gunShootData = new GunShoot(jsonArr[0].AsInt,jsonArr[2].AsInt, jsonArr[1].AsFloat, jsonArr[3].AsDouble, jsonArr[4].AsInt, jsonArr[5].AsDouble);
+			GunShoot gunShootData = new GunShoot(jsonArr[0].AsInt,jsonArr[2].AsInt, jsonArr[1].AsFloat, jsonArr[3].AsDouble, jsonArr[4].AsLong, jsonArr[5].AsDouble);
             gameHandler.UpdateAllGunShoot(gunShootData);
             gameHandler.UpdatePlayerCredit(jsonArr[0].AsInt, jsonArr[5].AsDouble);
 		}
