@@ -447,7 +447,7 @@ namespace MinoDex.Fish4
         {
             JSONArray fireInfo = jsonResult["eventData"].AsArray;
             GunShoot gunShoot = new GunShoot(fireInfo[0].AsInt, fireInfo[2].AsInt,
-            fireInfo[1].AsFloat, fireInfo[3].AsDouble, fireInfo[4].AsInt, fireInfo[5].AsDouble);
+            fireInfo[1].AsFloat, fireInfo[3].AsDouble, fireInfo[4].AsLong, fireInfo[5].AsDouble);
             gameHandler.UpdateAllGunShoot(gunShoot);
             gameHandler.UpdatePlayerCredit(fireInfo[0].AsInt, fireInfo[5].AsDouble);
         }
