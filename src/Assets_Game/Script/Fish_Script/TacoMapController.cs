@@ -15,7 +15,7 @@ namespace MinoDex.BranoNex
             rotateC = true;
             rotate = 60;
             RotateBackground();
-            gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap()
@@ -40,7 +40,7 @@ namespace MinoDex.BranoNex
 
                 if (rotate == 360)
                 {
-                    gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                    gameObject.transform.localRotation = Quaternion.identity;
                     rotate = 0;
                 }
 
