@@ -18,7 +18,7 @@ namespace MinoDex.MicroFish
 			rotateC = true;
             rotate = 60;
             RotateBackground();
-			gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+			gameObject.transform.localRotation = Quaternion.identity;
 		}
 
 		public void HideMap()
@@ -38,7 +38,7 @@ namespace MinoDex.MicroFish
 			    {
 					if (rotate == 360)
 					{
-						gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+						gameObject.transform.localRotation = Quaternion.identity;
                         rotate = 0;
 					}
 
