@@ -19,7 +19,7 @@ namespace MinoDex.Fish9
             rotate = 60;
 
             RotateBackground();
-            this.gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            this.gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap()
@@ -40,7 +40,7 @@ namespace MinoDex.Fish9
 
                 if (rotate == 360)
                 {
-                    this.gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                    this.gameObject.transform.localRotation = Quaternion.identity;
                     rotate = 0;
                 }
                 rotate += 60;
