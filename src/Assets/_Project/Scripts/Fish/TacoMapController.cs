@@ -18,7 +18,7 @@ namespace MinoDex.Fish
       rotateC = true;
       rotate = 60;
       RotateBackground();
-      gameObject.transform.localRotation = new Quaternion(0,0,0,0);
+      gameObject.transform.localRotation = Quaternion.identity;
     }
 
     public void HideMap()
@@ -38,7 +38,7 @@ namespace MinoDex.Fish
       tweenId = LeanTween.rotateLocal(gameObject, new Vector3(0, 0, rotate), 2f).setOnComplete(() => 
       {
         if (rotate == 360){
-          gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+          gameObject.transform.localRotation = Quaternion.identity;
           rotate = 0;
         }
 
