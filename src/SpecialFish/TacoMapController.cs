@@ -14,7 +14,7 @@ namespace MinoDex.Fish4 {
             rotateC = true;
             rotate = 60;
             RotateBackground();
-            gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+            gameObject.transform.localRotation = Quaternion.identity;
         }
 
         public void HideMap() {
@@ -30,7 +30,7 @@ namespace MinoDex.Fish4 {
             LeanTween.cancel(this.tweenRId);
             tweenId = LeanTween.rotateLocal(this.gameObject, new Vector3(0, 0, rotate), 2f).setOnComplete(() => {
                 if (rotate == 360) {
-                    gameObject.transform.localRotation = new Quaternion(0, 0, 0, 0);
+                    gameObject.transform.localRotation = Quaternion.identity;
                     rotate = 0;
                 }
                 rotate += 60;
