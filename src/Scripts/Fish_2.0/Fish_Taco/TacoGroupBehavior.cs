@@ -67,6 +67,7 @@ namespace MinoDex.Fish5 {
         }
 
         void DisableFish() {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
             FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
 
