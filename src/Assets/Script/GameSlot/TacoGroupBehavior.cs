@@ -72,6 +72,7 @@ namespace MinoDex.Fish9
 
         private void DisableFish()
         {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
             GameObject.FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
             if (swimCondition)
