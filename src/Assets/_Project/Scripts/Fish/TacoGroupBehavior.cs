@@ -65,6 +65,7 @@ namespace MinoDex.Fish
 
     void DisableFish()
     {
+      LeanTween.cancel(tweenId);
       pv.RemoveTacoGroup(this);
       FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
       if (swimCondition)
