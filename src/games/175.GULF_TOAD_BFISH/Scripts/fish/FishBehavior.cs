@@ -162,12 +162,13 @@ namespace MinoDex.BranoNex
 			_isDeath = true;
 			_playerId = playerId;
 			_deathFish = deathFish;
-			int seatId = pv.playerDict[playerId].seatId - 1;
+			int seatId = pv.playerDict.ContainsKey(playerId) ? pv.playerDict[playerId].seatId - 1 : -1;
 
 			//special
 			if (fish.specialType >= 6 && specialEffectObj.Length > 0)
 			{
-				pv.gunList[seatId].SendSpecialFish(fish.specialType);
+				if (seatId >= 0)
+					pv.gunList[seatId].SendSpecialFish(fish.specialType);
 				for (int i = 0; i < specialEffectObj.Length; i++)
 				{
 					specialEffectObj[i].SetActive(false);
