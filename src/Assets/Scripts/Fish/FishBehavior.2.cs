@@ -114,7 +114,7 @@ namespace MinoDex.Fish5
             {
                 gb.RemoveFish(this);
             }
-            if(fish.specialType >= 6)
+            if(fish.specialType >= 10)
             {
                 if(specialEffectObj.Length > 0)
                 {
@@ -293,7 +293,7 @@ namespace MinoDex.Fish5
 
                 pv.gunList[seatId].SendSpecialFish(fish.specialType);
 
-                if (specialEffectObj.Length > 0 && specialEffectObj[fish.specialType - 10] != null)
+                if (fish.specialType >= 10 && specialEffectObj.Length > 0 && specialEffectObj[fish.specialType - 10] != null)
                 {
                     specialEffectObj[fish.specialType - 10].SetActive(false);
                 }
