@@ -76,7 +76,7 @@ namespace MinoDex.BranoNex
                 {
                     if (!rotateC)
                         transform.localScale = new Vector3(-1f, -1f, 1);
-                    else transform.localScale = new Vector3(1f, 1f, 1);
+                    else transform.localScale = new Vector3(-1f, 1f, 1);
                 }
                 else if (groupPathType[1] == "4")
                 {
