@@ -109,7 +109,7 @@ namespace MinoDex.Fish10
                     }
                     else
                     {
-                        this.transform.localScale = new Vector3(1f, 1f, 1f);
+                        this.transform.localScale = new Vector3(-1f, 1f, 1f);
                     }
                 }
                 else if(info[1] == "4")
