@@ -95,7 +95,7 @@ namespace MinoDex.Fish9
                     }
                     else
                     {
-                        transform.localScale = new Vector3(1, 1, 1);//上下
+                        transform.localScale = new Vector3(-1, 1, 1);//上下
                     }
                 }
                 else if (pid[1] == "4")
