@@ -93,7 +93,7 @@ namespace MinoDex.Fish5
                     }
                     else
                     {
-                        transform.localScale = new Vector3(1, 1, 1);
+                        transform.localScale = new Vector3(-1, 1, 1);
                     }
                 }
                 else if (idSplit[1] == "4")
