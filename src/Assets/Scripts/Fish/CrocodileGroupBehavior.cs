@@ -30,6 +30,10 @@ namespace MinoDex.Fish
             CrocodileBehavior dragonBehavior = GetComponentInChildren<CrocodileBehavior>();
 
             dragonBehavior.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, dragonBehavior);
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(crocodileGroup.targetInfo[0].targetId, crocodileGroup.targetInfo[0].targetType, dragonBehavior);
 
