@@ -18,6 +18,10 @@ namespace MinoDex.BranoNex
       pv = poolView;
       CrabBehavior crab = GetComponentInChildren<CrabBehavior>();
       crab.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+      if (!exist)
+      {
+        return;
+      }
       pv.AddCrab(crabGroup.targetInfo[0].targetId, crab);
       Fish_GameAreaBehavior fishArea = FindObjectOfType<Fish_GameAreaBehavior>();
       fishArea.SetType(crabGroup.targetInfo[0].targetId,
