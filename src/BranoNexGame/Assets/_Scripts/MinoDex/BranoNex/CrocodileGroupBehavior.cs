@@ -17,6 +17,10 @@ namespace MinoDex.BranoNex
       pv = poolView;
       CrocodileBehavior crocodile = GetComponentInChildren<CrocodileBehavior>();
       crocodile.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+      if (!exist)
+      {
+        return;
+      }
       pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, crocodile);
       Fish_GameAreaBehavior fishArea = FindObjectOfType<Fish_GameAreaBehavior>();
       fishArea.SetType(crocodileGroup.targetInfo[0].targetId,
