@@ -16,6 +16,10 @@ namespace MinoDex.Fish4 {
             pv = poolView;
             CrocodileBehavior crocodile = GetComponentInChildren<CrocodileBehavior>();
             crocodile.InitCrocodile(crocodileGroup.targetInfo[0], this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, crocodile);
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(crocodileGroup.targetInfo[0].targetId, P8Code.TARGET_TYPE.CROCODILE, crocodile);
 
