@@ -19,6 +19,10 @@ namespace MinoDex.Fish4 {
             exist = true;
             Dragon2Behavior fish = GetComponentInChildren<Dragon2Behavior>();
             fish.InitDragon(dragonGroup.targetInfo[0], this, pv, dragonGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddDragon2(dragonGroup.targetInfo[0].targetId, fish);
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(dragonGroup.targetInfo[0].targetId, P8Code.TARGET_TYPE.DRAGON_2, fish);
 
