@@ -22,6 +22,10 @@ public class CrabGroupBehavior : MonoBehaviour
 
         CrabBehavior crabBehavior = GetComponentInChildren<CrabBehavior>();
         crabBehavior.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+        if (!exist)
+        {
+            return;
+        }
         pv.AddCrab(crabGroup.targetInfo[0].targetId, crabBehavior);
 
         FindObjectOfType<Fish_GameAreaBehavior>().SetType(crabGroup.targetInfo[0].targetId, crabGroup.targetInfo[0].targetType, crabBehavior);
