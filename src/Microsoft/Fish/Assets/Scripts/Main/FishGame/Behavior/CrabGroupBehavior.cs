@@ -18,6 +18,10 @@ namespace MinoDex.MicroFish
 
             var fishObj = GetComponentInChildren<CrabBehavior>();
             fishObj.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrab(crabGroup.targetInfo[0].targetId, fishObj);
 
             FindObjectOfType<Fish_GameAreaBehavior>().SetType(crabGroup.targetInfo[0].targetId,
