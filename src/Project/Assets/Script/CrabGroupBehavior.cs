@@ -23,6 +23,10 @@ namespace MinoDex.Fish9
 			
 			CrabBehavior cb = gameObject.GetComponentInChildren<CrabBehavior>();	
 			cb.InitCrab( this.crabGroup.targetInfo[0], this,pv , this.crabGroup.groupId );
+			if (!exist)
+			{
+				return;
+			}
 			pv.AddCrab( crabGroup.targetInfo[0].targetId, cb );
 			
 			Object.FindObjectOfType<Fish_GameAreaBehavior>().SetType( crabGroup.targetInfo[0].targetId, crabGroup.targetInfo[0].targetType, cb );
