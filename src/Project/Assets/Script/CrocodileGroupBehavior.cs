@@ -23,6 +23,10 @@ namespace MinoDex.Fish9
 			
 			CrocodileBehavior cb = gameObject.GetComponentInChildren<CrocodileBehavior>();	
 			cb.InitCrocodile( this.crocodileGroup.targetInfo[0], this,pv , this.crocodileGroup.groupId );
+			if (!exist)
+			{
+				return;
+			}
 			pv.AddCrocodile( crocodileGroup.targetInfo[0].targetId, cb );
 			
 			Object.FindObjectOfType<Fish_GameAreaBehavior>().SetType( crocodileGroup.targetInfo[0].targetId, crocodileGroup.targetInfo[0].targetType, cb );
