@@ -17,6 +17,10 @@ namespace MinoDex.Fish4
             pv = poolView;
             var bfb = GetComponentInChildren<CrabBehavior>();
             bfb.InitCrab(crabGroup.targetInfo[0], this, pv, crabGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrab(crabGroup.targetInfo[0].targetId, bfb);
             
             var gameArea = FindObjectOfType<Fish_GameAreaBehavior>();
