@@ -18,6 +18,10 @@ namespace MinoDex.MicroFish
             pv = poolView;
             var crocodile = GetComponentInChildren<CrocodileBehavior>();
             crocodile.InitCrocodile(crocodileGroup.targetInfo[0],this, pv, crocodileGroup.groupId);
+            if (!exist)
+            {
+                return;
+            }
             pv.AddCrocodile(crocodileGroup.targetInfo[0].targetId, crocodile);
             Fish_GameAreaBehavior fGA = FindObjectOfType<Fish_GameAreaBehavior>();
             fGA.SetType(crocodileGroup.targetInfo[0].targetId, crocodileGroup.targetInfo[0].targetType, crocodile);
