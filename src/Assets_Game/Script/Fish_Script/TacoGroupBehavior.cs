@@ -79,6 +79,7 @@ namespace MinoDex.BranoNex
 
         private void DisableFish()
         {
+            LeanTween.cancel(tweenId);
             pv.RemoveTacoGroup(this);
             FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
             if (swimCondition)
