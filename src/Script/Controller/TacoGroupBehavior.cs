@@ -82,6 +82,7 @@ namespace MinoDex.MicroFish
 
 		private void DisableFish()
 		{
+			LeanTween.cancel(tweenId);
 			pv.RemoveTacoGroup(this);
 			FindObjectOfType<Fish_GameAreaBehavior>().RemoveType(tacoGroup.targetInfo[0].targetId);
 
