@@ -198,7 +198,7 @@ namespace MinoDex.Fish10
             }
             else
             {
-                PlayerPrefs.SetInt("FishL", (int)value);
+                PlayerPrefs.SetInt("FishL", value);
                 PlayerPrefs.Save();
                 languageCode = value;
             }

@@ -13,7 +13,7 @@ namespace MinoDex.Fish10
         {
             if (guiC)
             {
-                GUILayout.BeginArea(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height));
+                GUILayout.BeginArea(new Rect(0f, 0f, Screen.width, Screen.height));
                 GUILayout.FlexibleSpace();
                 GUILayout.BeginHorizontal(Array.Empty<GUILayoutOption>());
                 GUILayout.FlexibleSpace();

@@ -13,7 +13,7 @@ namespace MinoDex.Fish5
         public void FireWeapon(GunShoot gunShoot, bool myOwnGun, long shootId, bool rotate)
         {
             Debug.Log("Fire Weapon");
-            GameObject go = (GameObject)Instantiate(BulletPrefab, drillObject.transform.position, drillObject.transform.rotation);
+            GameObject go = Instantiate(BulletPrefab, drillObject.transform.position, drillObject.transform.rotation);
             Fish_DrillBulletBehavior bee = go.GetComponent<Fish_DrillBulletBehavior>();
 
             if (!rotate)

@@ -837,7 +837,7 @@ namespace MinoDex.BranoNex
             fireStormTotalWinResultTxt.text = "0";
             LeanTween.value(fireStormTotalWinResultTxt.gameObject, 0, 1, 1.5f).setOnUpdate((t) =>
             {
-                fireStormTotalWinResultTxt.text = ((double)fireStormTotalWin * t).ToString("###,###,###,##0");
+                fireStormTotalWinResultTxt.text = (fireStormTotalWin * t).ToString("###,###,###,##0");
             }).setOnComplete(() =>
             {
                 fireStormTotalWinResultTxt.text = fireStormTotalWin.ToString("###,###,###,##0");

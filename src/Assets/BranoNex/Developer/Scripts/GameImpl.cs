@@ -275,11 +275,11 @@ namespace MinoDex.BranoNex
         {
             if (loadFromOnes)
             {
-                gameHelper.ChangeLanguage((int)value);
+                gameHelper.ChangeLanguage(value);
             }
             else
             {
-                PlayerPrefs.SetInt("FishL", (int)value);
+                PlayerPrefs.SetInt("FishL", value);
                 PlayerPrefs.Save();
                 languageCode = value;
             }

@@ -473,7 +473,7 @@ namespace MinoDex.Fish5
             curShootInterval = 0;
             curMoveRate = 0;
 
-            startingAngle = (float) transform.localEulerAngles.z;
+            startingAngle = transform.localEulerAngles.z;
             endingAngle = startingAngle;
             _gunSeatNum = thisSeatInfo.seatId;
             _myOwnGun = true;
@@ -883,8 +883,8 @@ namespace MinoDex.Fish5
         private void ProcessTouchInput(Vector3 touchPos)
         {
             // 伸縮向量
-            vectorToTouch.Set(touchPos.x - ((Transform) transform).transform.position.x,
-                touchPos.y - ((Transform) transform).transform.position.y);
+            vectorToTouch.Set(touchPos.x - transform.transform.position.x,
+                touchPos.y - transform.transform.position.y);
             shootAngle = Vector2.Angle(vectorToTouch.normalized, Vector2.up);
 
             if (shootAngle > 90f)
@@ -892,7 +892,7 @@ namespace MinoDex.Fish5
                 shootAngle = 90f;
             }
 
-            ((Transform) transform).transform.localEulerAngles =
+            transform.transform.localEulerAngles =
                 new Vector3(0, 0, ((vectorToTouch.x < 0 ? 1 : -1)) * shootAngle);
         }
 
@@ -991,7 +991,7 @@ namespace MinoDex.Fish5
             fireStormTotalWinResultTxt.text = "0";
             LeanTween.value(fireStormTotalWinResultTxt.gameObject, 0, 1, 1.5f).setOnUpdate((float t) =>
             {
-                fireStormTotalWinResultTxt.text = ((double)fireStormTotalWin * t).ToString("###,###,###,##0");
+                fireStormTotalWinResultTxt.text = (fireStormTotalWin * t).ToString("###,###,###,##0");
             }).setOnComplete(()=> {
                 fireStormTotalWinResultTxt.text = fireStormTotalWin.ToString("###,###,###,##0");
             });
@@ -1175,7 +1175,7 @@ namespace MinoDex.Fish5
                             shootAngle = 90f;
                         }
 
-                        ((Transform)transform).transform.localEulerAngles =
+                        transform.transform.localEulerAngles =
                             new Vector3(0, 0, ((vectorToTouch.x < 0 ? 1 : -1)) * shootAngle);
 
                         if (!flipC)
@@ -1462,11 +1462,11 @@ namespace MinoDex.Fish5
 
                 if (!flipC)
                 {
-                    bullet.Init(this, (Vector3) (currentGunType.transform.up), flipValue, gunShoot._shootId);
+                    bullet.Init(this, currentGunType.transform.up, flipValue, gunShoot._shootId);
                 }
                 else
                 {
-                    bullet.Init(this, (Vector3) (-currentGunType.transform.up), flipValue, gunShoot._shootId);
+                    bullet.Init(this, -currentGunType.transform.up, flipValue, gunShoot._shootId);
                 }
 
                 bulletShotId = gunShoot._shootId;
@@ -1491,11 +1491,11 @@ namespace MinoDex.Fish5
 
                 if (!flipC)
                 {
-                    bullet.Init(this, (Vector3) (currentGunType.transform.up), flipValue, gunShoot._shootId);
+                    bullet.Init(this, currentGunType.transform.up, flipValue, gunShoot._shootId);
                 }
                 else
                 {
-                    bullet.Init(this, (Vector3) (-currentGunType.transform.up), flipValue, gunShoot._shootId);
+                    bullet.Init(this, -currentGunType.transform.up, flipValue, gunShoot._shootId);
                 }
 
                 bulletShotId = gunShoot._shootId;
@@ -1570,11 +1570,11 @@ namespace MinoDex.Fish5
 
                 if (!flipC)
                 {
-                    bullet.Init(this, (Vector3)(currentGunType.transform.up), flipValue, gunShoot._shootId);
+                    bullet.Init(this, currentGunType.transform.up, flipValue, gunShoot._shootId);
                 }
                 else
                 {
-                    bullet.Init(this, (Vector3)(-currentGunType.transform.up), flipValue, gunShoot._shootId);
+                    bullet.Init(this, -currentGunType.transform.up, flipValue, gunShoot._shootId);
                 }
 
                 bulletShotId = gunShoot._shootId;
@@ -1671,11 +1671,11 @@ namespace MinoDex.Fish5
 
                 if (!flipC)
                 {
-                    bullet.Init(this, (Vector3) (this.gameObject.transform.up * flipValue), flipValue, gunShoot._shootId);
+                    bullet.Init(this, this.gameObject.transform.up * flipValue, flipValue, gunShoot._shootId);
                 }
                 else
                 {
-                    bullet.Init(this, (Vector3) (-this.gameObject.transform.up * flipValue), flipValue,
+                    bullet.Init(this, -this.gameObject.transform.up * flipValue, flipValue,
                         gunShoot._shootId);
                 }
 
@@ -1730,11 +1730,11 @@ namespace MinoDex.Fish5
 
             if (!flipC)
             {
-                bullet.Init(this, (Vector3) (this.gameObject.transform.up * flipValue), flipValue, fishId);
+                bullet.Init(this, this.gameObject.transform.up * flipValue, flipValue, fishId);
             }
             else
             {
-                bullet.Init(this, (Vector3) (-this.gameObject.transform.up * flipValue), flipValue, fishId);
+                bullet.Init(this, -this.gameObject.transform.up * flipValue, flipValue, fishId);
             }
 
             bulletList.Add(bullet);

@@ -919,7 +919,7 @@ namespace MinoDex.Fish
             fireStormTotalWinResultTxt.text = "0";
 
             LeanTween.value(fireStormTotalWinResultTxt.gameObject, 0.0f, 1f, 1.5f).setOnUpdate((t)=> {
-                fireStormTotalWinResultTxt.text = ((double)fireStormTotalWin * t).ToString("###,###,###,##0");
+                fireStormTotalWinResultTxt.text = (fireStormTotalWin * t).ToString("###,###,###,##0");
             }).setOnComplete(()=> {
                 fireStormTotalWinResultTxt.text = fireStormTotalWin.ToString("###,###,###,##0");
             });

@@ -129,9 +129,9 @@ namespace MinoDex.Fish
                 PlayerPrefs.Save();
             }
 
-            musicVolume = (float)PlayerPrefs.GetInt("FishM");
-            sfxVolume = (float)PlayerPrefs.GetInt("FishS");
-            languageCode = (int)PlayerPrefs.GetInt("FishL");
+            musicVolume = PlayerPrefs.GetInt("FishM");
+            sfxVolume = PlayerPrefs.GetInt("FishS");
+            languageCode = PlayerPrefs.GetInt("FishL");
 
             loadFromOnes = false;
 

@@ -1056,7 +1056,7 @@ namespace MinoDex.Fish4
             fireStormTotalWinResultTxt.text = "0";
             LeanTween.value(fireStormTotalWinResultTxt.gameObject, 0, 1, 1.5f).setOnUpdate(delegate (float t)
             {
-                fireStormTotalWinResultTxt.text = ((double)fireStormTotalWin * t).ToString("###,###,###,##0");
+                fireStormTotalWinResultTxt.text = (fireStormTotalWin * t).ToString("###,###,###,##0");
             }).setOnComplete(delegate ()
             {
                 fireStormTotalWinResultTxt.text = fireStormTotalWin.ToString("###,###,###,##0");
@@ -1767,13 +1767,13 @@ namespace MinoDex.Fish4
                         Fish_BulletBehavior blts2 = blt2.GetComponent<Fish_BulletBehavior>();
                         if (!flipC)
                         {
-                            blts1.Init(this, transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId + 1);
-                            blts2.Init(this, transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId + 2);
+                            blts1.Init(this, transform.transform.up * flipValue, flipValue, gunShoot._shootId + 1);
+                            blts2.Init(this, transform.transform.up * flipValue, flipValue, gunShoot._shootId + 2);
                         }
                         else
                         {
-                            blts1.Init(this, -transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId + 1);
-                            blts2.Init(this, -transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId + 2);
+                            blts1.Init(this, -transform.transform.up * flipValue, flipValue, gunShoot._shootId + 1);
+                            blts2.Init(this, -transform.transform.up * flipValue, flipValue, gunShoot._shootId + 2);
                         }
                         bulletList.Add(blts1);
                         bulletList.Add(blts2);
@@ -1786,11 +1786,11 @@ namespace MinoDex.Fish4
                     Fish_BulletBehavior blt = Instantiate (bulletPrefs[gunShoot.gunType - 1], launcher.position, transform.transform.localRotation).GetComponent<Fish_BulletBehavior> ();
                     if (!flipC)
                     {
-                        blt.Init(this, transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId);
+                        blt.Init(this, transform.transform.up * flipValue, flipValue, gunShoot._shootId);
                     }
                     else
                     {
-                        blt.Init(this, -transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId);
+                        blt.Init(this, -transform.transform.up * flipValue, flipValue, gunShoot._shootId);
                     }
                     bulletList.Add (blt);
                 }
@@ -1806,11 +1806,11 @@ namespace MinoDex.Fish4
                 Fish_BulletBehavior blt = Instantiate (bulletPrefs[2], launcher.position, transform.transform.localRotation).GetComponent<Fish_BulletBehavior> ();
                 if (!flipC)
                 {
-                    blt.Init(this, transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId);
+                    blt.Init(this, transform.transform.up * flipValue, flipValue, gunShoot._shootId);
                 }
                 else
                 {
-                    blt.Init(this, -transform.transform.up * (float)flipValue, flipValue, gunShoot._shootId);
+                    blt.Init(this, -transform.transform.up * flipValue, flipValue, gunShoot._shootId);
                 }
                 bulletList.Add(blt);
 

@@ -4,6 +4,6 @@ namespace MinoDex.Fish4
     // HashUtil.WeaponTypes.FISH_BOMB; 6 in the other games).
     public enum eFishBomb
     {
-        Normal = (int)HashUtil.WeaponTypes.FISH_BOMB,
+        Normal = HashUtil.WeaponTypes.FISH_BOMB,
     }
 }

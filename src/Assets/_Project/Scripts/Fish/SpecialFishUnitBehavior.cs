@@ -159,7 +159,7 @@ namespace MinoDex.Fish
 
       for (int i = 0; i < 5; i++)
       {
-        GameObject tempCoin = (GameObject)GameObject.Instantiate(coin);
+        GameObject tempCoin = GameObject.Instantiate(coin);
         tempCoin.transform.localPosition = this.gameObject.transform.position;
         tempCoin.transform.parent = this.gameObject.transform;
 

@@ -49,7 +49,7 @@ public class BombCrabBehavior : MonoBehaviour
     {
         boomCount += 1;
         UpdateText();
-        GameObject exp = Instantiate(boomExpEffect, gameObject.transform.parent.parent) as GameObject;
+        GameObject exp = Instantiate(boomExpEffect, gameObject.transform.parent.parent);
         exp.transform.position = this.transform.position;
 
         NetBehavior netBehavior = exp.GetComponentInChildren<NetBehavior>();

@@ -295,9 +295,9 @@ namespace MinoDex.Fish4
                     Destroy(tempEffect, 3f);
                 }
 
-                LeanTween.delayedCall(this.gameObject, 1.0f, (System.Action)(() =>
+                LeanTween.delayedCall(this.gameObject, 1.0f, () =>
                 {
-                    LeanTween.move(this.gameObject, pv.gunList[seatId].GetFishMovePos(this.fishType).position, 1f).setOnComplete((System.Action)(() =>
+                    LeanTween.move(this.gameObject, pv.gunList[seatId].GetFishMovePos(this.fishType).position, 1f).setOnComplete(() =>
                     {
                         payoutText = GameObject.Instantiate(pv.ReturnPayoutText(playerId));
                         payoutText.transform.position = this.gameObject.transform.position;
@@ -306,7 +306,7 @@ namespace MinoDex.Fish4
                         payoutText.transform.SetParent(this.gameObject.transform);
                         text.text = "0";
 
-                        LeanTween.delayedCall(this.gameObject, 0.2f, (System.Action)(() =>
+                        LeanTween.delayedCall(this.gameObject, 0.2f, () =>
                         {
                             LeanTween.value(this.gameObject, 0, 1, 1.5f).setOnUpdate((t) =>
                             {
@@ -317,15 +317,15 @@ namespace MinoDex.Fish4
                                 text.GetComponent<Animator>().Play("play");
                                 text.text = deathFish.payout.ToString("###,###,###,##0");
                             });
-                        }));
+                        });
                         if (payoutText != null)
                         {
                             Destroy(payoutText, 2.7f);
                         }
                         this.StartCoroutine(EnableDieEffect(numCoin, position, playerId, seatId, deathFish.payout));
-                    }));
+                    });
 
-                }));
+                });
                 numCoin = 6;
             }
             else
@@ -342,7 +342,7 @@ namespace MinoDex.Fish4
 
                 text.GetComponent<Animator>().Play("play1");
 
-                LeanTween.delayedCall(this.gameObject, this.delayFadeOutTime, (System.Action)(() =>
+                LeanTween.delayedCall(this.gameObject, this.delayFadeOutTime, () =>
                 {
                     for (int i = 0; i < numCoin; i++)
                     {
@@ -361,7 +361,7 @@ namespace MinoDex.Fish4
                             spr.color = new Color(0.0f, 0.0f, 0.0f, value);
                         }
                     });
-                }));
+                });
 
                 if (gameObject != null)
                 {
