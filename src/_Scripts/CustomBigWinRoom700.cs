@@ -47,7 +47,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 {
                     for (int i = 0; i < repetition; i++)
                     {
-                        GameObject obj = Instantiate(prefabGemObject[UnityEngine.Random.Range(0, gemVariation)], spawnPoint.transform.position, Quaternion.identity) as GameObject;
+                        GameObject obj = Instantiate(prefabGemObject[UnityEngine.Random.Range(0, gemVariation)], spawnPoint.transform.position, Quaternion.identity);
                         obj.transform.SetParent(spawnPoint.transform);
                         BurstObject(obj);
                     }
@@ -126,7 +126,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
                 void PlayParticleEffect(GameObject particleObjInstantiate)
                 {
-                    pSObjectLoop = Instantiate(particleObjInstantiate) as GameObject;
+                    pSObjectLoop = Instantiate(particleObjInstantiate);
                     pSObjectLoop.gameObject.transform.SetParent(explosionContainer.transform);
                     pSObjectLoop.transform.localPosition = Vector3.zero;
                     pSObjectLoop.GetComponentInChildren<ParticleSystem>().Play();

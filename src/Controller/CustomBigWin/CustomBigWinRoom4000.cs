@@ -293,7 +293,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         void PlayCurrentModeBGM(int mode)
         {
             if(audioManager != null){
-                if(mode != (int)GameMode.FREE)
+                if(mode != GameMode.FREE)
                 {
                     audioManager.EnterDefault();
                     WinBgmGameAudioManager.ChangeWinBgmWith(audioManager, audioManager.clip.normalWinBgm);

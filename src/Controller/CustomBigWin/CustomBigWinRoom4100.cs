@@ -274,7 +274,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         void PlayCurrentModeBGM(int mode)
         {
             if(audioManager != null){
-                if(mode != (int)GameMode.FREE)
+                if(mode != GameMode.FREE)
                 {
                     audioManager.EnterDefault();
                     if (currentSlotMachine.IsWinBgm()) { WinBgmGameAudioManager.ChangeWinBgmWith(audioManager, audioManager.clip.normalWinBgm); }
@@ -288,7 +288,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                    if(mode != (int)GameMode.FREE)     SM_AudioManager.Instance.EnterDefault();
+                    if(mode != GameMode.FREE)     SM_AudioManager.Instance.EnterDefault();
                     else                               SM_AudioManager.Instance.EnterFreeSpin();
             }
             

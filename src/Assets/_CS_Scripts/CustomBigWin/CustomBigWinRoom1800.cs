@@ -73,7 +73,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void OnEnable()
 		{
-			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			if (bigWinButton != null)
 			{
 				bigWinButton.OnClick += PressBigWinButton;
 			}
@@ -81,7 +81,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void OnDisable()
 		{
-			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			if (bigWinButton != null)
 			{
 				bigWinButton.OnClick -= PressBigWinButton;
 			}
@@ -91,8 +91,8 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 		{
 			StopParticle();
 
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
-				&& (UnityEngine.Object)audioManager.clip.popUpBtnClick != (UnityEngine.Object)null)
+			if (audioManager != null
+				&& audioManager.clip.popUpBtnClick != null)
 			{
 				audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
 			}
@@ -139,7 +139,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 			SM_TopUIBarManager.Instance.HideAllPopUp();
 
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			if (audioManager != null)
 			{
 				audioManager.PlaySfx(enterBigWinSfx);
 			}
@@ -200,7 +200,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void PlayBigWinSound()
 		{
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			if (audioManager != null)
 			{
 				audioManager.BigWinSfx(audioManager.clip.bigWinSfx);
 			}
@@ -213,8 +213,8 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void PlayMegaWinSound()
 		{
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
-				&& (UnityEngine.Object)audioManager.clip.megaWinSfx != (UnityEngine.Object)null)
+			if (audioManager != null
+				&& audioManager.clip.megaWinSfx != null)
 			{
 				audioManager.BigWinSfx(audioManager.clip.megaWinSfx);
 			}

@@ -66,7 +66,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void OnEnable()
 		{
-			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			if (bigWinButton != null)
 			{
 				bigWinButton.OnClick += PressBigWinButton;
 			}
@@ -74,7 +74,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void OnDisable()
 		{
-			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			if (bigWinButton != null)
 			{
 				bigWinButton.OnClick -= PressBigWinButton;
 			}
@@ -84,8 +84,8 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 		{
 			StopParticle();
 
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
-				&& (UnityEngine.Object)audioManager.clip.popUpBtnClick != (UnityEngine.Object)null)
+			if (audioManager != null
+				&& audioManager.clip.popUpBtnClick != null)
 			{
 				audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
 			}
@@ -123,7 +123,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 			SM_TopUIBarManager.Instance.HideAllPopUp();
 
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			if (audioManager != null)
 			{
 				audioManager.PlaySfx(enterBigWinSfx);
 			}
@@ -184,7 +184,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void PlayBigWinSound()
 		{
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			if (audioManager != null)
 			{
 				audioManager.BigWinSfx(audioManager.clip.bigWinSfx);
 			}
@@ -197,8 +197,8 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void PlayMegaWinSound()
 		{
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
-				&& (UnityEngine.Object)audioManager.clip.megaWinSfx != (UnityEngine.Object)null)
+			if (audioManager != null
+				&& audioManager.clip.megaWinSfx != null)
 			{
 				audioManager.BigWinSfx(audioManager.clip.megaWinSfx);
 			}

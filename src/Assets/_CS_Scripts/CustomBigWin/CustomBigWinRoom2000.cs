@@ -70,7 +70,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void OnEnable()
 		{
-			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			if (bigWinButton != null)
 			{
 				bigWinButton.OnClick += PressBigWinButton;
 			}
@@ -78,7 +78,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void OnDisable()
 		{
-			if ((UnityEngine.Object)bigWinButton != (UnityEngine.Object)null)
+			if (bigWinButton != null)
 			{
 				bigWinButton.OnClick -= PressBigWinButton;
 			}
@@ -88,8 +88,8 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 		{
 			StopParticle();
 			
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
-				&& (UnityEngine.Object)audioManager.clip.popUpBtnClick != (UnityEngine.Object)null)
+			if (audioManager != null
+				&& audioManager.clip.popUpBtnClick != null)
 			{
 				audioManager.UIButtonSfx(audioManager.clip.popUpBtnClick);
 			}
@@ -124,7 +124,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 			SM_TopUIBarManager.Instance.HideAllPopUp();
 
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			if (audioManager != null)
 			{
 				audioManager.PlaySfx(enterBigWinSfx);
 			}
@@ -205,7 +205,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void PlayBigWinSound()
 		{
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null)
+			if (audioManager != null)
 			{
 				audioManager.BigWinSfx(audioManager.clip.bigWinSfx); 
 			}
@@ -218,8 +218,8 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 		private void PlayMegaWinSound()
 		{
-			if ((UnityEngine.Object)audioManager != (UnityEngine.Object)null
-				&& (UnityEngine.Object)audioManager.clip.megaWinSfx != (UnityEngine.Object)null)
+			if (audioManager != null
+				&& audioManager.clip.megaWinSfx != null)
 			{
 				audioManager.BigWinSfx(audioManager.clip.megaWinSfx);
 			}

@@ -214,7 +214,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
         private void PlayParticleEffect(GameObject particleObjInstantiate)
         {
-            pSObjectLoop = Instantiate(particleObjInstantiate) as GameObject;
+            pSObjectLoop = Instantiate(particleObjInstantiate);
             pSObjectLoop.gameObject.transform.SetParent(explosionContainer.transform);
             pSObjectLoop.transform.localPosition = Vector3.zero;
             pSObjectLoop.GetComponentInChildren<ParticleSystem>().Play();

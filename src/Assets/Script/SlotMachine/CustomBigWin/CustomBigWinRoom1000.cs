@@ -359,7 +359,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode == (int)ReelSpinManager.MODE.FreeSpin)
+                if (mode == ReelSpinManager.MODE.FreeSpin)
                 {
                     audioManager.EnterFreeSpin();
                 }
@@ -371,7 +371,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode == (int)ReelSpinManager.MODE.FreeSpin)
+                if (mode == ReelSpinManager.MODE.FreeSpin)
                 {
                     SM_AudioManager.Instance.EnterFreeSpin();
                 }

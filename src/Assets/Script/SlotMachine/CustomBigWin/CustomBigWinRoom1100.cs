@@ -302,7 +302,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
                 spinManager.inBigWin = false;
 
-                if (spinManager.currentMode == (int)ReelSpinManager.MODE.FreeSpin)
+                if (spinManager.currentMode == ReelSpinManager.MODE.FreeSpin)
                 {
                     if (gameAudioManager != null)
                     {

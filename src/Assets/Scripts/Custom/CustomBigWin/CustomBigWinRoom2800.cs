@@ -239,7 +239,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             double showingValue = 0;
             _bigwinAmountTween = LeanTween.value(bigWinContent, 0, 1, delayOffset).setOnUpdate((float modifier) =>
             {
-                showingValue = (((double) (targetValue - initialValue)) * (double) modifier) + initialValue;
+                showingValue = ((targetValue - initialValue) * (double) modifier) + initialValue;
                 textBigWinAmount.GetComponent<tk2dTextMesh>().text =
                     showingValue.ToString("###,###,###,##0");
             }).setOnComplete(() =>
