@@ -91,12 +91,12 @@ namespace ValbeTia.SlotMachine.Game
 
 		private void DoHideJackpot()
 		{
-			((AudioManager)audioManager).PlaySfx(((Room4300AudioManager)(object)audioManager).popUpWhoosh);
+			audioManager.PlaySfx(((Room4300AudioManager)(object)audioManager).popUpWhoosh);
 			LeanTween.delayedCall(base.gameObject, ((Room4300AudioManager)(object)audioManager).popUpWhooshWaitTime, (Action)delegate
 			{
 				if (jackpotExitSfx != null)
 				{
-					((AudioManager)audioManager).PlaySfx(jackpotExitSfx);
+					audioManager.PlaySfx(jackpotExitSfx);
 				}
 				SM_PlayControllerManager.Instance.UpdateTotalWinTxt(spinManager.slotdata.totalWin);
 				FadeOutJackpot(onFinishAnimateAction);
@@ -122,7 +122,7 @@ namespace ValbeTia.SlotMachine.Game
 				jackpotAmountTxt.SetActive(true);
 				jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, 0f, 1f, displayJackpotAnimationTime).setOnUpdate(delegate(float modifier)
 				{
-					jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * (double)totalBonusAmount).ToString("###,###,###,##0");
+					jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * totalBonusAmount).ToString("###,###,###,##0");
 				}).setOnComplete((Action)delegate
 				{
 					StopBurstParticle();
@@ -152,7 +152,7 @@ namespace ValbeTia.SlotMachine.Game
 
 		private void PlayCoinLoopSfx()
 		{
-			((AudioManager)audioManager).PlaySfx(coinLoopSfx);
+			audioManager.PlaySfx(coinLoopSfx);
 		}
 
 		private float DisplayTime(int jackpotType)

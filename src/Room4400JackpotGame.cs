@@ -63,7 +63,7 @@ namespace ValbeTia.SlotMachine.Game
 			PlayJackpotBGM();
 			if (jackpotIntroSfx != null)
 			{
-				((AudioManager)audioManager).PlaySfx(jackpotIntroSfx);
+				audioManager.PlaySfx(jackpotIntroSfx);
 			}
 			jackpotBackground.SetActive(true);
 			jackpotGame.SetActive(true);
@@ -101,7 +101,7 @@ namespace ValbeTia.SlotMachine.Game
 				ClickableRespond(selection[index].clickable);
 				if (onClickClickableSfx != null)
 				{
-					((AudioManager)audioManager).PlaySfx(onClickClickableSfx);
+					audioManager.PlaySfx(onClickClickableSfx);
 				}
 				UpdateProgressionBar(collectableType);
 			}
@@ -128,15 +128,15 @@ namespace ValbeTia.SlotMachine.Game
 			{
 			case 0:
 				SetBruceState("punch");
-				((AudioManager)room4400audioManager).PlaySfx(room4400audioManager.jackpot_Bruce_Punch);
+				room4400audioManager.PlaySfx(room4400audioManager.jackpot_Bruce_Punch);
 				break;
 			case 1:
 				SetBruceState("kick");
-				((AudioManager)room4400audioManager).PlaySfx(room4400audioManager.jackpot_Bruce_Kick);
+				room4400audioManager.PlaySfx(room4400audioManager.jackpot_Bruce_Kick);
 				break;
 			case 2:
 				SetBruceState("up_punch");
-				((AudioManager)room4400audioManager).PlaySfx(room4400audioManager.jackpot_Bruce_Hook);
+				room4400audioManager.PlaySfx(room4400audioManager.jackpot_Bruce_Hook);
 				break;
 			}
 			clickable.GetComponent<Animator>().Play("Hit");

@@ -72,7 +72,7 @@ namespace ValbeTia.SlotMachine.Game
             LeanTween.delayedCall(gameObject, 0.5f, () =>
             {
                 effect.SetActive(true);
-                var par = Instantiate(revealAdditionParticle) as GameObject;
+                var par = Instantiate(revealAdditionParticle);
                 par.transform.parent = gameObject.transform;
                 par.transform.position = effect.transform.position;
                 par.transform.localScale = Vector3.one;
@@ -83,7 +83,7 @@ namespace ValbeTia.SlotMachine.Game
 
         protected override void ShowCollectableAtProgressionBar(GameObject collectable)
         {
-            var cloneObject = Instantiate(clickedCollectable[0]) as GameObject;
+            var cloneObject = Instantiate(clickedCollectable[0]);
             cloneObject.transform.SetParent(clickedCollectable[0].transform, true);
             cloneObject.transform.localScale = Vector3.one;
             cloneObject.transform.localPosition = Vector3.zero;
@@ -107,7 +107,7 @@ namespace ValbeTia.SlotMachine.Game
                     break;
             }
 
-            var par = Instantiate(particle) as GameObject;
+            var par = Instantiate(particle);
             par.transform.parent = cloneObject.transform;
             par.transform.localPosition = Vector3.zero;
             par.transform.localScale = Vector3.one;

@@ -97,9 +97,9 @@ public class SM_JackpotManager : MonoBehaviour, ILanguageManager, IRequester
         JSONNode Json = JSON.Parse(jsonData);
 
         sessionId = (string)Json["SessionId"];
-        status = (int)Json["Status"].AsInt;
+        status = Json["Status"].AsInt;
         totalCoins = long.Parse((string)Json["TotalCoins"]);
-        jackpotType = (int)Json["JackpotType"].AsInt;
+        jackpotType = Json["JackpotType"].AsInt;
         currentMode = Json["CurrentMode"].AsInt;
         totalCoinsWin = long.Parse((string)Json["TotalCoinsWin"]);
         CheckJackpotError(sessionId, status);

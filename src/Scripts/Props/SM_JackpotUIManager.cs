@@ -130,7 +130,7 @@ public abstract class JackpotUIManager : MonoBehaviour, IRequester
     {
         JSONNode Json = JSON.Parse(jsonData);
 
-        int status = (int)Json["Status"].AsInt;
+        int status = Json["Status"].AsInt;
         string sessionId = (string)Json["SessionId"];
         if (sessionId != "-1") 
         {

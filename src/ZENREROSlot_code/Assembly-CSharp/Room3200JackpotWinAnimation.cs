@@ -174,7 +174,7 @@ public class Room3200JackpotWinAnimation : MonoBehaviour, ILanguageManager, IJac
 
 	private void SwitchJackpotSpriteAsset(int jackpotType){
 		Debug.Log ("languageType: " + LanguageManager.Locale);
-		if ((int)LanguageManager.Locale == (int)LocaleCode.EN) {
+		if (LanguageManager.Locale == (int)LocaleCode.EN) {
 			jackpotWinTxt.GetComponent<tk2dSprite> ().SetSprite ("JPwin");
 			switch (jackpotType) {
 			case 0:

@@ -92,22 +92,22 @@ namespace ValbeTia.SlotMachine.Game
         {
             CommonFunction.DelayCall(this, 1.0f, () =>
             {
-                if (jackpotType == (int)JackpotType.MINI_JACKPOT)
+                if (jackpotType == JackpotType.MINI_JACKPOT)
                 {
                     cnCategories[0].SetActive(true);
                     enCategories[0].SetActive(true);
                 }
-                else if (jackpotType == (int)JackpotType.MINOR_JACKPOT)
+                else if (jackpotType == JackpotType.MINOR_JACKPOT)
                 {
                     cnCategories[1].SetActive(true);
                     enCategories[1].SetActive(true);
                 }
-                else if (jackpotType == (int)JackpotType.MAJOR_JACKPOT)
+                else if (jackpotType == JackpotType.MAJOR_JACKPOT)
                 {
                     cnCategories[2].SetActive(true);
                     enCategories[2].SetActive(true);
                 }
-                else if (jackpotType == (int)JackpotType.GRAND_JACKPOT)
+                else if (jackpotType == JackpotType.GRAND_JACKPOT)
                 {
                     cnCategories[3].SetActive(true);
                     enCategories[3].SetActive(true);

@@ -83,7 +83,7 @@ public class Room2100JackpotWinAnimation : MonoBehaviour, ILanguageManager
             jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, 0, 1, displayJackpotAnimationTime).setOnUpdate(
             modifier =>
             {
-                jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * (double)totalBonusAmount).ToString("###,###,###,##0");
+                jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * totalBonusAmount).ToString("###,###,###,##0");
 
             }).setOnComplete(() =>
             {
@@ -123,19 +123,19 @@ public class Room2100JackpotWinAnimation : MonoBehaviour, ILanguageManager
     private float DisplayTime(int jackpotType)
     {
         float duration = 10f;
-        if (jackpotType == (int)SymbolType.JPGrand)
+        if (jackpotType == SymbolType.JPGrand)
         {
             duration = 35f;
         }
-        else if (jackpotType == (int)SymbolType.JPMajor)
+        else if (jackpotType == SymbolType.JPMajor)
         {
             duration = 25f;
         }
-        else if (jackpotType == (int)SymbolType.JPMinor)
+        else if (jackpotType == SymbolType.JPMinor)
         {
             duration = 20f;
         }
-        else if (jackpotType == (int)SymbolType.JPMini)
+        else if (jackpotType == SymbolType.JPMini)
         {
             duration = 15f;
         }
@@ -221,22 +221,22 @@ public class Room2100JackpotWinAnimation : MonoBehaviour, ILanguageManager
             jackpotWinTxt.GetComponent<tk2dSprite>().SetSprite("JPwin");
             switch (jackpotType)
             {
-                case (int)SymbolType.JPGrand:
+                case SymbolType.JPGrand:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("Grand");
                     }
                     break;
-                case (int)SymbolType.JPMajor:
+                case SymbolType.JPMajor:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("Major");
                     }
                     break;
-                case (int)SymbolType.JPMinor:
+                case SymbolType.JPMinor:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("Minor");
                     }
                     break;
-                case (int)SymbolType.JPMini:
+                case SymbolType.JPMini:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("Mini");
                     }
@@ -248,22 +248,22 @@ public class Room2100JackpotWinAnimation : MonoBehaviour, ILanguageManager
             jackpotWinTxt.GetComponent<tk2dSprite>().SetSprite("JPwinCN");
             switch (jackpotType)
             {
-                case (int)SymbolType.JPGrand:
+                case SymbolType.JPGrand:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("GrandCN");
                     }
                     break;
-                case (int)SymbolType.JPMajor:
+                case SymbolType.JPMajor:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("MajorCN");
                     }
                     break;
-                case (int)SymbolType.JPMinor:
+                case SymbolType.JPMinor:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("MinorCN");
                     }
                     break;
-                case (int)SymbolType.JPMini:
+                case SymbolType.JPMini:
                     {
                         jackpotTitle.GetComponent<tk2dSprite>().SetSprite("MiniCN");
                     }

@@ -84,7 +84,7 @@ public class Room2200JackpotWinAnimation : MonoBehaviour, ILanguageManager
             jackpotWinAmountTween = LeanTween.value(jackpotAmountTxt, 0, 1, displayJackpotAnimationTime).setOnUpdate(
             modifier =>
             {
-                jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * (double)totalBonusAmount).ToString("###,###,###,##0");
+                jackpotAmountTxt.GetComponent<tk2dTextMesh>().text = ((double)modifier * totalBonusAmount).ToString("###,###,###,##0");
 
             }).setOnComplete(() =>
             {
@@ -123,19 +123,19 @@ public class Room2200JackpotWinAnimation : MonoBehaviour, ILanguageManager
     private float DisplayTime(int jackpotType)
     {
         float duration = 10f;
-        if (jackpotType == (int)SymbolType.JPGrand)
+        if (jackpotType == SymbolType.JPGrand)
         {
             duration = 35f;
         }
-        else if (jackpotType == (int)SymbolType.JPMajor)
+        else if (jackpotType == SymbolType.JPMajor)
         {
             duration = 25f;
         }
-        else if (jackpotType == (int)SymbolType.JPMinor)
+        else if (jackpotType == SymbolType.JPMinor)
         {
             duration = 20f;
         }
-        else if (jackpotType == (int)SymbolType.JPMini)
+        else if (jackpotType == SymbolType.JPMini)
         {
             duration = 15f;
         }
@@ -223,22 +223,22 @@ public class Room2200JackpotWinAnimation : MonoBehaviour, ILanguageManager
 
         switch (jackpotType)
         {
-            case (int)SymbolType.JPGrand:
+            case SymbolType.JPGrand:
             {
                 jackpot = "Grand";
             }
             break;
-            case (int)SymbolType.JPMajor:
+            case SymbolType.JPMajor:
             {
                 jackpot = "Major";
             }
             break;
-            case (int)SymbolType.JPMinor:
+            case SymbolType.JPMinor:
             {
                 jackpot = "Minor";
             }
             break;
-            case (int)SymbolType.JPMini:
+            case SymbolType.JPMini:
             {
                 jackpot = "Mini";
             }

@@ -112,7 +112,7 @@ namespace ValbeTia.SlotMachine.Game
             LeanTween.rotateY(selectionObjects[index], 720f, timeToRevealResult);
             LeanTween.rotateX(selectionObjects[index], 720f, timeToRevealResult);
 
-            ParticleSystem pSObject = Instantiate(particle) as ParticleSystem;
+            ParticleSystem pSObject = Instantiate(particle);
             pSObject.transform.position = selectionObjects[index].transform.position;
             pSObject.Play();
             Debug.Log("particle burst duration" + pSObject.main.duration);

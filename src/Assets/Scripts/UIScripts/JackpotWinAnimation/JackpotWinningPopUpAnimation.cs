@@ -273,18 +273,18 @@ namespace ValbeTia.SlotMachine
 			jackpotTitle_mini.SetActive(false);
 			switch (jackpotType)
             {
-				case (int)JackpotType.Grand:               
+				case JackpotType.Grand:               
 					jackpotTitle_grand.SetActive(true);
 					break;
-				case (int)JackpotType.Major:
+				case JackpotType.Major:
 					jackpotTitle_major.SetActive(true);
 					break;
 
-				case (int)JackpotType.Minor:
+				case JackpotType.Minor:
 					jackpotTitle_minor.SetActive(true);
 					break;
 
-				case (int)JackpotType.Mini:
+				case JackpotType.Mini:
 					jackpotTitle_mini.SetActive(true);
 					break;
 				default:

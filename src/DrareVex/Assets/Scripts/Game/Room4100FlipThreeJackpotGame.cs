@@ -26,7 +26,7 @@ namespace ValbeTia.SlotMachine.Game
         protected override void PrepareJackpotGame(int jackpotType, int size = 12, int clickNeeded = 3)
         {
             base.PrepareJackpotGame(jackpotType, size, clickNeeded);
-            winResult = getNumbers(jackpotHandler.totalClickNeeded, (int)Math.Min(jackpotWinAmount, (long)int.MaxValue));
+            winResult = getNumbers(jackpotHandler.totalClickNeeded, (int)Math.Min(jackpotWinAmount, int.MaxValue));
         }
 
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction)

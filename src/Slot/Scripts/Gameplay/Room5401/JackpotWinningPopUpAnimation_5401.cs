@@ -25,7 +25,7 @@ namespace ValbeTia.SlotMachine
 
             LeanTween.delayedCall(gameObject, 1f, () =>
             {   
-                ((GameAudioManager)audioManager).PlayJackpotWinAnimationBGM();
+                audioManager.PlayJackpotWinAnimationBGM();
 
                 backCoinParticle.Play();
                 frontCoinParticle.Play();

@@ -172,7 +172,7 @@ namespace ValbeTia.SlotMachine.Game
 
             LeanTween.rotateLocal(selectionObjects[index], new Vector3(0, 720, 0), delayTimeAfterReveal);
 
-            ParticleSystem pSObject = Instantiate(particle) as ParticleSystem;
+            ParticleSystem pSObject = Instantiate(particle);
             pSObject.transform.position = selectionObjects[index].transform.position;
             pSObject.Play();
             Debug.Log("particle burst duration" + pSObject.main.duration);

@@ -74,7 +74,7 @@ public class JackpotWinAnimationZeus : MonoBehaviour
             {
                 PlayJackpotBGSound();
                 jackpotAmountTxt.SetActive(true);
-                LeanTween.value(jackpotAmountTxt, ShowTotalAmount, tempAmountTxt, (float)totalBonusAmount, displayJackpotAnimationTime).setOnComplete(() =>
+                LeanTween.value(jackpotAmountTxt, ShowTotalAmount, tempAmountTxt, totalBonusAmount, displayJackpotAnimationTime).setOnComplete(() =>
                 {
                     if (audioManager != null)
                     {

@@ -30,7 +30,7 @@ namespace ValbeTia.SlotMachine.Component
 			{
 				float xforce = UnityEngine.Random.Range(-0.1f, 0.1f) * forcePower;
 				float upForce = UnityEngine.Random.Range(1.5f, 3.5f);
-				LeanTween.value(targetObj, upForce, -upForce, 2f).setOnUpdate((Action<float>)delegate(float val)
+				LeanTween.value(targetObj, upForce, -upForce, 2f).setOnUpdate(delegate(float val)
 				{
 					Vector3 force = new Vector3(xforce, val, 0f);
 					targetObj.GetComponent<ConstantForce>().force = force;

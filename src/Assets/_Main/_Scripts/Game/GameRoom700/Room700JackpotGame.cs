@@ -134,16 +134,16 @@ namespace ValbeTia.SlotMachine.Game
             int targetAngle = 0;
             switch (jackpotType)
             {
-                case (int)JackpotType.GRAND:
+                case JackpotType.GRAND:
                     targetAngle = angleGrand[UnityEngine.Random.Range(0, 3)];
                     break;
-                case (int)JackpotType.MAJOR:
+                case JackpotType.MAJOR:
                     targetAngle = angleMajor[UnityEngine.Random.Range(0, 3)];
                     break;
-                case (int)JackpotType.MINOR:
+                case JackpotType.MINOR:
                     targetAngle = angleMinor[UnityEngine.Random.Range(0, 3)];
                     break;
-                case (int)JackpotType.MINI:
+                case JackpotType.MINI:
                     targetAngle = angleMini[UnityEngine.Random.Range(0, 3)];
                     break;
             }
@@ -261,7 +261,7 @@ namespace ValbeTia.SlotMachine.Game
             Color glowColor = new Color();
             switch (jackpotType)
             {
-                case (int)JackpotType.GRAND:
+                case JackpotType.GRAND:
                     targetMedal = gemGrand[jackpotHandler.grand];
                     targetFlareEffect = grandFlareEffect;
                     targetImbueEffect = grandImbueEffect;
@@ -269,7 +269,7 @@ namespace ValbeTia.SlotMachine.Game
                     ColorUtility.TryParseHtmlString("#FF9200FF", out glowColor); // Orange-yellow color
                     jackpotHandler.grand++;
                     break;
-                case (int)JackpotType.MAJOR:
+                case JackpotType.MAJOR:
                     targetMedal = gemMajor[jackpotHandler.major];
                     targetFlareEffect = majorFlareEffect;
                     targetImbueEffect = majorImbueEffect;
@@ -277,7 +277,7 @@ namespace ValbeTia.SlotMachine.Game
                     ColorUtility.TryParseHtmlString("#D900FFFF", out glowColor); // Purple color
                     jackpotHandler.major++;
                     break;
-                case (int)JackpotType.MINOR:
+                case JackpotType.MINOR:
                     targetMedal = gemMinor[jackpotHandler.minor];
                     targetFlareEffect = minorFlareEffect;
                     targetImbueEffect = minorImbueEffect;
@@ -285,7 +285,7 @@ namespace ValbeTia.SlotMachine.Game
                     ColorUtility.TryParseHtmlString("#00A5FFFF", out glowColor); // Light blue color
                     jackpotHandler.minor++;
                     break;
-                case (int)JackpotType.MINI:
+                case JackpotType.MINI:
                     targetMedal = gemMini[jackpotHandler.mini];
                     targetFlareEffect = miniFlareEffect;
                     targetImbueEffect = miniImbueEffect;
@@ -367,7 +367,7 @@ namespace ValbeTia.SlotMachine.Game
         private void RepositionAssetByScreenSize()
         {
             float ratio = RoundUpRatio(Camera.main.aspect);
-            if (ratio >= RoundUpRatio((float)16 /(float)9))
+            if (ratio >= RoundUpRatio(16 /(float)9))
             {
                 if (progressItem != null)
                 {
@@ -382,7 +382,7 @@ namespace ValbeTia.SlotMachine.Game
                     wheelContainer.transform.localPosition = new Vector3(-0.378f, -0.027f, 0f);
                 }
             }
-            else if(ratio >= RoundUpRatio((float)16 / (float)10))
+            else if(ratio >= RoundUpRatio(16 / (float)10))
             {
                 if (progressItem != null)
                 {

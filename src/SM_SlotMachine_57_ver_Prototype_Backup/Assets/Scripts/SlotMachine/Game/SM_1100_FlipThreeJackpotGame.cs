@@ -314,16 +314,16 @@ namespace ValbeTia.SlotMachine.Game
             GameObject targetMedal = null;
             switch (jackpotType)
             {
-                case (int)JackpotType.Grand:
+                case JackpotType.Grand:
                     targetMedal = statusProgressObjects[jackpotHandler.grand++];
                     break;
-                case (int)JackpotType.Major:
+                case JackpotType.Major:
                     targetMedal = statusProgressObjects[3 + jackpotHandler.major++];
                     break;
-                case (int)JackpotType.Minor:
+                case JackpotType.Minor:
                     targetMedal = statusProgressObjects[6 + jackpotHandler.minor++];
                     break;
-                case (int)JackpotType.Mini:
+                case JackpotType.Mini:
                     targetMedal = statusProgressObjects[9 + jackpotHandler.mini++];
                     break;
             }

@@ -299,7 +299,7 @@ namespace ValbeTia.SlotMachine.Game
             if (effectPrefab == null)
                 return null;
 
-            GameObject go = Instantiate(effectPrefab) as GameObject;
+            GameObject go = Instantiate(effectPrefab);
             go.transform.SetParent(gameObject.transform, true);
             go.transform.position = position;
 

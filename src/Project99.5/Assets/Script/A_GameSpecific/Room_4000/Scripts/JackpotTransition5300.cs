@@ -29,7 +29,7 @@ public class JackpotTransition5300 : MonoBehaviour
     {
         for (int i = 0; i < numberOfYarl; i++)
         {
-            GameObject _gameObject = Instantiate(spawnPrefab, spawnPoint.transform) as GameObject;
+            GameObject _gameObject = Instantiate(spawnPrefab, spawnPoint.transform);
             _gameObject.transform.localPosition = new Vector2(Random.Range(-600, 600), spawnPoint.transform.localPosition.y);
             _gameObject.transform.localScale = Vector2.one;
             _gameObject.GetComponent<Image>().sprite = yarlSprite[Random.Range(0,4)];
