@@ -198,7 +198,7 @@ namespace ValbeTia.SlotMachine.Game
 				if (checkSpecialHit)
 				{
 					PlayerState("multi_punch");
-					((AudioManager)audioManager).PlaySfx(audioManager.preFreeSpin_Bruce_combo);
+					audioManager.PlaySfx(audioManager.preFreeSpin_Bruce_combo);
 					StartCoroutine(DoBossAction("hurt"));
 					yield return new WaitForSeconds(0.3f);
 					StartCoroutine(DoBossAction("hurt"));
@@ -216,15 +216,15 @@ namespace ValbeTia.SlotMachine.Game
 					{
 					case 1:
 						PlayerState("punch");
-						((AudioManager)audioManager).PlaySfx(audioManager.bruce_Hit[num]);
+						audioManager.PlaySfx(audioManager.bruce_Hit[num]);
 						break;
 					case 2:
 						PlayerState("kick");
-						((AudioManager)audioManager).PlaySfx(audioManager.bruce_Hit[num]);
+						audioManager.PlaySfx(audioManager.bruce_Hit[num]);
 						break;
 					case 3:
 						PlayerState("up_punch");
-						((AudioManager)audioManager).PlaySfx(audioManager.bruce_Hit[num]);
+						audioManager.PlaySfx(audioManager.bruce_Hit[num]);
 						break;
 					}
 					StartCoroutine(DoBossAction("hurt"));
@@ -319,7 +319,7 @@ namespace ValbeTia.SlotMachine.Game
 			{
 				spinManager.DoPreFreeSpin(0);
 			}
-			((AudioManager)audioManager).PlaySfx(audioManager.preFreeSpinResult);
+			audioManager.PlaySfx(audioManager.preFreeSpinResult);
 		}
 	}
 }

@@ -46,7 +46,7 @@ public class SM_Room206BonusManager : SM_BaseBonusManager
     {
         this.newMeteor = Instantiate<GameObject>(this.meteoroidParent, new Vector3(this.respawnX, this.respawnY, 1f), this.transform.rotation);
         this.newMeteor.transform.parent = this.bonusMode.transform;
-        this.meteoroidScript = (meteroidScript) this.newMeteor.GetComponent<meteroidScript>();
+        this.meteoroidScript = this.newMeteor.GetComponent<meteroidScript>();
         this.meteoroidScript.parentID = this;
         this.meteorObj = GameObject.FindGameObjectsWithTag("meteoroid");
     }

@@ -328,7 +328,7 @@ public class SM_Room303BonusManager : SM_BaseBonusManager,ILanguageManager
             numberOfBonusRevealed++;
             totalBonusAmountEarnedSoFar += amount;
 
-            LeanTween.value(totalBonusAmountEarnedGameObject, DisplayTotalAmount, (float)tempAmountTxt, (float)totalBonusAmountEarnedSoFar, 1f).setOnComplete(EnablePress);
+            LeanTween.value(totalBonusAmountEarnedGameObject, DisplayTotalAmount, tempAmountTxt, totalBonusAmountEarnedSoFar, 1f).setOnComplete(EnablePress);
             tempAmountTxt = totalBonusAmountEarnedSoFar;
     }
 

@@ -152,7 +152,7 @@ public class SM_Room100BonusManager : SM_BaseBonusManager, ILanguageManager
         float tempBonus = bonusAmountWin + subBonusAmount[bonusNumber];
         Debug.Log("bonusNumber: "+ bonusNumber);
         giftPressDisable = false;
-        LeanTween.value(this.bonusWinAmountTxt, displayScoreValue, (float)bonusAmountWin, tempBonus, 3f).setOnComplete(enablePress);        
+        LeanTween.value(this.bonusWinAmountTxt, displayScoreValue, bonusAmountWin, tempBonus, 3f).setOnComplete(enablePress);        
         bonusAmountWin = (int)tempBonus;
         
     }

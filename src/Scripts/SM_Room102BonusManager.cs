@@ -199,7 +199,7 @@ public class SM_Room102BonusManager : SM_BaseBonusManager, ILanguageManager
     void ShowOtherAmount(object i) {
         int index = (int)i;
         cardAmountContent[index].SetActive(true);
-        int amount =  Random.Range((int)Mathf.Round(0.1f*bonusAmount), ((int)bonusAmount/2));
+        int amount =  Random.Range((int)Mathf.Round(0.1f*bonusAmount), (bonusAmount/2));
         cardAmountContent[index].GetComponent<EasyFontTextMesh>().Text = amount.ToString(SM_BaseBonusManager.AMOUNT_FORMAT);
     }
 

@@ -297,7 +297,7 @@ public abstract class SM_BaseBonusManager : MonoBehaviour, IRequester
             distributedAmounts[i] = totalAmount / totalRatio * distributedRatios[i];
             if (i == portions - 1)//append left amounts
             {
-                distributedAmounts[i] += (int)(totalAmount % totalRatio);
+                distributedAmounts[i] += totalAmount % totalRatio;
             }
         }
         return distributedAmounts;

@@ -272,14 +272,14 @@ public class SM_Room200BonusManager : SM_BaseBonusManager, ILanguageManager
 		fireworksContent.GetComponent<tk2dSpriteAnimator>().Play("RocketFireworkAnimation");
 		
 		LeanTween.scale(textFireworksContent, new Vector3(1.3f, 1.3f, 1), 0.2f).setOnComplete(ScoreAnimation);
-		tempTotalAmount = (int)(tempAmount + tempdistributedBonusAmounts);
+		tempTotalAmount = tempAmount + tempdistributedBonusAmounts;
 
 		// play sound
 		InvokeRepeating("PlayCoinLoop", 0f, 0.08f);
 
 		LeanTween.value(totalScoreBoard, DisplayScoreValue, tempAmount, tempTotalAmount, 5f).setOnComplete(EnableItemClick);
 
-		tempAmount += (int)(tempdistributedBonusAmounts);
+		tempAmount += tempdistributedBonusAmounts;
 
 		StartCoroutine(HideFireworks());
 	}

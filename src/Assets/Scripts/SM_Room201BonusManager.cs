@@ -143,7 +143,7 @@ public class SM_Room201BonusManager : SM_BaseBonusManager, ILanguageManager
 		this.bonusAmountText.GetComponent<MeshRenderer> ().enabled = true;
 
 		float animationTime = config.fishIceBoxes [0].GetAnimationTime ();
-		LeanTween.value (this.bonusAmountText, (float)this.currentAmountEarned, (float)this.temporaryAmountEarned, animationTime).setOnUpdate ((float amount) => {
+		LeanTween.value (this.bonusAmountText, this.currentAmountEarned, this.temporaryAmountEarned, animationTime).setOnUpdate ((float amount) => {
 			this.bonusAmountText.GetComponent<EasyFontTextMesh> ().Text = amount.ToString (AMOUNT_FORMAT);
 		});
 	}
@@ -162,7 +162,7 @@ public class SM_Room201BonusManager : SM_BaseBonusManager, ILanguageManager
 		float randomYPos = selectedArea.position.y + Random.Range(-0.3f, 0.3f);
 
 		Vector3 parentPosition = new Vector3 (selectedArea.position.x, randomYPos, selectedArea.position.z);
-		GameObject fish = Instantiate (config.fishSpawnObject, parentPosition, Quaternion.identity) as GameObject;
+		GameObject fish = Instantiate (config.fishSpawnObject, parentPosition, Quaternion.identity);
 
 		// apply randomly chsen scaling
 		Transform fishTransform = fish.transform;

@@ -157,7 +157,7 @@ public class Room3500BonusGame : SM_BaseBonusManager
 
         List<int> multiplierList = new List<int>() { 1, 2, 3, 4, 5, 6, 7, 8 };
         
-        int winMultiplier = (int)spinManager.slotdata.bonusAmount / (int)spinManager.slotdata.totalBet / symbolMultiplier;
+        int winMultiplier = spinManager.slotdata.bonusAmount / spinManager.slotdata.totalBet / symbolMultiplier;
 
         Debug.Log("Total Bonus : " + spinManager.slotdata.bonusAmount + "\n" +
                   "Total Bet : " + spinManager.slotdata.totalBet + "\n" +
@@ -166,7 +166,7 @@ public class Room3500BonusGame : SM_BaseBonusManager
 
         multiplierList.RemoveAt(winMultiplier - 1);
 
-        chooseAmount.text = ((int)(spinManager.slotdata.bonusAmount / symbolMultiplier)).ToString(AMOUNT_FORMAT);
+        chooseAmount.text = (spinManager.slotdata.bonusAmount / symbolMultiplier).ToString(AMOUNT_FORMAT);
         multiplyAmount.text = " x " + symbolMultiplier;
 
         for (int i = 0; i < button.Length; i ++)

@@ -326,12 +326,12 @@ namespace ValbeTia.SlotMachine.Game
             }
             multiplierCount += multiplierAmount;
             freeSpinCount += freeSpinAmount;
-            ltFreeSpinAmount = LeanTween.value(txtTotalFreeSpin.gameObject, (float)previousFreeSpinAmount, ((float)freeSpinCount), 0.5f).setOnUpdate((float amount) =>
+            ltFreeSpinAmount = LeanTween.value(txtTotalFreeSpin.gameObject, previousFreeSpinAmount, freeSpinCount, 0.5f).setOnUpdate((float amount) =>
             {
                 txtTotalFreeSpin.text = amount.ToString("###,###,###,##0");
             }).id;
 
-            ltMultiplier = LeanTween.value(txtTotalMultiplier.gameObject, (float)previousMultiplierAmount, ((float)multiplierCount), 0.5f).setOnUpdate((float amount) =>
+            ltMultiplier = LeanTween.value(txtTotalMultiplier.gameObject, previousMultiplierAmount, multiplierCount, 0.5f).setOnUpdate((float amount) =>
             {
                 txtTotalMultiplier.text = amount.ToString("###,###,###,##0");
             }).id;

@@ -134,8 +134,8 @@ public class SM_Room301BonusManager : SM_BaseBonusManager, ILanguageManager
         InvokeRepeating("PlayCoinLoopSfx", 0.06f, 0.06f);
 
         LeanTween.value(totalBonusAmountEarnedGameObject
-            , (float)totalBonusAmountEarnedSoFar
-            , (float)targetAmount
+            , totalBonusAmountEarnedSoFar
+            , targetAmount
             , 2f)
             .setOnUpdate((float val) =>
             {

@@ -126,7 +126,7 @@ namespace ValbeTia.SlotMachine.Controller
             }
 
             coinWinTween = LeanTween.value(textFreeSpinWin, 0, 1, loopTime).setOnUpdate((float amount) => {
-                textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * (double)spinManager.slotdata.totalWin).ToString("###,###,###,##0");
+                textFreeSpinWin.GetComponent<EasyFontTextMesh>().Text = ((double)amount * spinManager.slotdata.totalWin).ToString("###,###,###,##0");
             }).setOnComplete(() => {
                 if (audioManager != null)
                     if (audioManager.asCoinSfx != null)
@@ -147,7 +147,7 @@ namespace ValbeTia.SlotMachine.Controller
                     }
             }).id;
             totalCoinWinTween = LeanTween.value(textFreeSpinTotalWin, 0, 1, loopTime).setOnUpdate((float modifier) => {
-                textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (store_previousAmount + ((double)modifier * (double)spinManager.slotdata.totalWin)).ToString("###,###,###,##0");
+                textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = (store_previousAmount + ((double)modifier * spinManager.slotdata.totalWin)).ToString("###,###,###,##0");
             }).setOnComplete(() => {
                 textFreeSpinTotalWin.GetComponent<EasyFontTextMesh>().Text = freeSpinsTotalCoinsWin.ToString("###,###,###,##0");
             }).id;

@@ -238,7 +238,7 @@ namespace ValbeTia.SlotMachine.Game{
             if(effectPrefab==null)
                 return; 
 
-            GameObject effectObj = (GameObject)Instantiate(effectPrefab);
+            GameObject effectObj = Instantiate(effectPrefab);
             effectObj.transform.SetParent(parent.transform);
             effectObj.transform.localScale = new Vector3(1,1,1);
             effectObj.transform.localPosition = new Vector3(0,0,0);
@@ -263,7 +263,7 @@ namespace ValbeTia.SlotMachine.Game{
 
          protected virtual void PlayParticleEffect(GameObject particleObjInstantiate, GameObject parentGameObject)
         {
-            GameObject particle = (GameObject)Instantiate(particleObjInstantiate);
+            GameObject particle = Instantiate(particleObjInstantiate);
             particle.gameObject.transform.SetParent(parentGameObject.transform);
             particle.transform.localPosition = Vector3.zero;
             particle.GetComponentInChildren<ParticleSystem>().Play();

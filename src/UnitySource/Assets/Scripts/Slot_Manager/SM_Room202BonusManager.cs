@@ -78,7 +78,7 @@ public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILangu
 	private void SetupBonusRoomProperties(){
 		bonusAmount = spinManager.slotdata.bonusAmount;
 		int totalCount = shellContent.Length;
-		float eachRowColumn = (float) totalCount / 2.0f;
+		float eachRowColumn = totalCount / 2.0f;
 		float eachRowColumnCeiling = Mathf.Ceil (eachRowColumn);
 		numberOfBonusRevealed = 0;
 		totalBonusAmountEarnedSoFar = 0;
@@ -263,7 +263,7 @@ public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILangu
 	private string RandomValue()
 	{
 		int minAmount = (int)Mathf.Round(0.1f * bonusAmount);
-		int maxAmount = (int)(bonusAmount / 2);
+		int maxAmount = bonusAmount / 2;
 
 		return Random.Range(minAmount, maxAmount).ToString (AMOUNT_FORMAT);
 	}
@@ -324,7 +324,7 @@ public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILangu
 		tempPosX = gameobject.transform.position.x;
 		tempPosY = gameobject.transform.position.y;
 		
-		LeanTween.moveLocal (gameobject, new Vector3 (0, 0.25f, (float)-page), 0.5f);
+		LeanTween.moveLocal (gameobject, new Vector3 (0, 0.25f, -page), 0.5f);
 		LeanTween.scale (gameobject, new Vector3 (1.2f, 1.2f, 1), 0.5f).setOnComplete (CheckShell, gameobject);
 	}
 	

@@ -7,7 +7,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PopOut
 		protected override void ExecutePreActiveSetup (object[] parameters)
 		{
 			base.ExecutePreActiveSetup (parameters);
-			SlotDataController.PreFreeSpinData data = (SlotDataController.PreFreeSpinData)((SlotDataController)parameters [0]).GetPreFreeSpinDataClone;
+			SlotDataController.PreFreeSpinData data = ((SlotDataController)parameters [0]).GetPreFreeSpinDataClone;
 			ExecuteSetupPreFreeSpinPopOut (data);
 		}
 
