@@ -132,7 +132,7 @@ namespace ValbeTia.SlotMachine
 
                         featureIcon.transform.localScale = Vector3.zero;
                         featureIcon.GetComponent<tk2dSpriteAnimator>().StopAndResetFrame();
-                        OnJackpotEvent((int)jackpotType, jackpotAmount, OnFinishPlayWinLineAnimation);
+                        OnJackpotEvent(jackpotType, jackpotAmount, OnFinishPlayWinLineAnimation);
                         featureIcon.GetComponent<tk2dSpriteAnimator>().AnimationCompleted = null;
                     };
                 });
@@ -186,7 +186,7 @@ namespace ValbeTia.SlotMachine
                     yield return new WaitForSeconds(maxTimeLeft);
                 }
 
-                if ((!rebateShown || slotdata.winLineCount > 0) && (int)spinType == (int)SpinManager.Type.AutoSpin && reSpin <= 0 && !IsAutoSpinAvailable())
+                if ((!rebateShown || slotdata.winLineCount > 0) && spinType == (int)SpinManager.Type.AutoSpin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
                     if (currentMode == (int)SpinManager.Type.MainGame && slotdata.freeSpinTotalCount == 0)
                     {

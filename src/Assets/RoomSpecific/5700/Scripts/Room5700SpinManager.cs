@@ -486,8 +486,8 @@ namespace ValbeTia.SlotMachine
                 requestData.SessionId = this.sessionId;
                 requestData.Client = (int)Shell.Data.Configuration.Instance.ClientPlatform;
                 requestData.SlotId = int.Parse(this.GameId);
-                requestData.BetValue = (long)slotdata.betValue;
-                requestData.LineBet = (long)slotdata.lineBet;
+                requestData.BetValue = slotdata.betValue;
+                requestData.LineBet = slotdata.lineBet;
                 requestData.TotalLines = slotdata.totalLines;
 
                 slotSpinConnector.SetParam(requestData);

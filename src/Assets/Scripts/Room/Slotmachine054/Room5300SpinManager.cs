@@ -542,12 +542,12 @@ namespace ValbeTia.SlotMachine
             }
 			else if(kittenPay >= 10000 && kittenPay < 1000000)
             {
-                int kitPay = (int) kittenPay / 1000;
+                int kitPay = kittenPay / 1000;
                 scatterBonusTxt.text = kitPay.ToString() + "k";
             }
 			else
             {
-                int kitPay = (int) kittenPay / 1000000;
+                int kitPay = kittenPay / 1000000;
                 scatterBonusTxt.text = kitPay.ToString() + "M";
             }
 

@@ -307,7 +307,7 @@ namespace ValbeTia.SlotMachine
                     }
 
                     if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable()) {
-                        if (currentMode == (int)NORMAL_MODE && slotdata.freeSpinTotalCount == 0) {
+                        if (currentMode == NORMAL_MODE && slotdata.freeSpinTotalCount == 0) {
                             SM_PlayControllerManager.ShowSpinButton(0.3f);
                         }
                         if (!isBigWin) {

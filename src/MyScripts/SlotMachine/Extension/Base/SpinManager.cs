@@ -629,7 +629,7 @@ namespace ValbeTia.SlotMachine {
 				winningLineList.Clear ();
 				totalWinOfAKind = 0;
 				foreach (JSONNode dat in winningLines) {
-					JSONNode _line = (JSONNode)dat;
+					JSONNode _line = dat;
 					int _coinsWin = _line ["CoinsWin"].AsInt;
 					int _lineNo = _line ["Line"].AsInt;
 					int _numberOfSymbol = _line ["NumberOfSymbol"].AsInt;
@@ -656,7 +656,7 @@ namespace ValbeTia.SlotMachine {
 			totalFreeSpinIconCount = 0;
 
 			foreach (JSONNode data in _SpinResult) {
-				JSONNode _reelResult	= (JSONNode)data;
+				JSONNode _reelResult	= data;
 				reel						= _reelResult["Reel"].AsInt;
 				JSONArray _symbolResult     = _reelResult["Symbols"].AsArray;
 

@@ -12,7 +12,7 @@ namespace ValbeTia.SlotMachine.Controller {
 
 		public override void Awake () {
 			base.Awake();
-			audioManager = FindObjectOfType<Room2500AudioManager>() as Room2500AudioManager;
+			audioManager = FindObjectOfType<Room2500AudioManager>();
 		}
 
 		protected override void Start () {

@@ -190,7 +190,7 @@ namespace ValbeTia.SlotMachine
 
                 if ((spinType == SpinManager.Type.Spin) && reSpin <= 0 && (!IsAutoSpinAvailable()))
                 {
-                    if (currentMode == (int)GameMode.NormalMode && slotdata.freeSpinTotalCount == 0 && !slotReelsObject[0].GetComponent<ReelManagerV3>().isSpinning && !slotReelsObject[1].GetComponent<ReelManagerV3>().isSpinning && !slotReelsObject[2].GetComponent<ReelManagerV3>().isSpinning)
+                    if (currentMode == GameMode.NormalMode && slotdata.freeSpinTotalCount == 0 && !slotReelsObject[0].GetComponent<ReelManagerV3>().isSpinning && !slotReelsObject[1].GetComponent<ReelManagerV3>().isSpinning && !slotReelsObject[2].GetComponent<ReelManagerV3>().isSpinning)
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     yield return new WaitForSeconds(symbolAnimationTime);
 
@@ -406,7 +406,7 @@ namespace ValbeTia.SlotMachine
 
             ResetTotalWin();
 
-            if (jackpotType == -1 && currentMode == (int)GameMode.NormalMode && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == GameMode.NormalMode && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -118,7 +118,7 @@ namespace ValbeTia.SlotMachine
           ReelManager reelManager = slotReelsObject[i].GetComponent<ReelManager>();
           SlotIconManager lastSlotIconManager = reelManager.GetSlotIconManagerOnRow(j);
           GameObject actualSymbol = lastSlotIconManager.transform.Find("symbol").gameObject;
-          if (lastSlotIconManager.Icon == (int)SlotSymbol.ExpandWild)
+          if (lastSlotIconManager.Icon == SlotSymbol.ExpandWild)
           {
             if (!isExpanding && !isShowWhiteLayer)
             {
@@ -135,8 +135,8 @@ namespace ValbeTia.SlotMachine
             isExpanding = !isExpanding;
             listWildIcon.Add(lastSlotIconManager);
 
-            (lastSlotIconManager as Slot3000SymbolManager).SetExpandWildSymbol((int)SlotSymbol.ExpandWild);
-            GameAudioManager.GetInstance<Room3000AudioManager>().PlaySymbolSfx((int)SlotSymbol.Jackpot);
+            (lastSlotIconManager as Slot3000SymbolManager).SetExpandWildSymbol(SlotSymbol.ExpandWild);
+            GameAudioManager.GetInstance<Room3000AudioManager>().PlaySymbolSfx(SlotSymbol.Jackpot);
             StartCoroutine(PlayWhiteLayer(actualSymbol, lastSlotIconManager, "2"));
 
             lastSlotIconManager.transform.localPosition = new Vector3(lastSlotIconManager.transform.localPosition.x, lastSlotIconManager.transform.localPosition.y, -0.6f);
@@ -595,7 +595,7 @@ namespace ValbeTia.SlotMachine
         {
           ReelManager reelManager = slotReelsObject[i].GetComponent<ReelManager>();
           SlotIconManager lastSlotIconManager = reelManager.GetSlotIconManagerOnRow(j);
-          if (lastSlotIconManager.Icon == (int)SlotSymbol.Jackpot)
+          if (lastSlotIconManager.Icon == SlotSymbol.Jackpot)
           {
             z = -0.7f;
             lastSlotIconManager.transform.localPosition = new Vector3(lastSlotIconManager.transform.localPosition.x, lastSlotIconManager.transform.localPosition.y, z);
@@ -620,7 +620,7 @@ namespace ValbeTia.SlotMachine
 
           lastSlotIconManager.HighLightWinAndSpecialSymbol();
 
-          if (lastSlotIconManager.Icon == (int)SlotSymbol.Scatter )
+          if (lastSlotIconManager.Icon == SlotSymbol.Scatter )
           {
             if ( sCoinWin > 0 )
               lastSlotIconManager.GetSymbolObject().GetComponent<tk2dSprite>().color = new Color(1f, 1f, 1f, 1f);
@@ -672,7 +672,7 @@ namespace ValbeTia.SlotMachine
         {
           ReelManager reelManager = slotReelsObject[i].GetComponent<ReelManager>();
           SlotIconManager lastSlotIconManager = reelManager.GetSlotIconManagerOnRow(j);
-          if (lastSlotIconManager.Icon == (int)SlotSymbol.Scatter)
+          if (lastSlotIconManager.Icon == SlotSymbol.Scatter)
           {
             HighLightFreeSpinSymbol();
             return;
@@ -692,7 +692,7 @@ namespace ValbeTia.SlotMachine
 
           lastSlotIconManager.GetSpriteAnimator().StopAndResetFrame();
           lastSlotIconManager.HighLightWinAndSpecialSymbol();
-          if (lastSlotIconManager.Icon == (int)SlotSymbol.Scatter)
+          if (lastSlotIconManager.Icon == SlotSymbol.Scatter)
           {
             lastSlotIconManager.transform.localPosition = new Vector3(lastSlotIconManager.transform.localPosition.x, lastSlotIconManager.transform.localPosition.y, -0.8f);
 
@@ -734,31 +734,31 @@ namespace ValbeTia.SlotMachine
 
       for (int i = 0; i < index; i++)
       {
-        if (reelManager[i].IsReelContains((int)SlotSymbol.Jackpot))
+        if (reelManager[i].IsReelContains(SlotSymbol.Jackpot))
         {
           totalJP++;
         }
 
-        if (reelManager[i].IsReelContains((int)SlotSymbol.Scatter))
+        if (reelManager[i].IsReelContains(SlotSymbol.Scatter))
         {
           totaFS++;
         }
       }
 
-      if (reelManager[index].IsReelContains((int)SlotSymbol.Jackpot))
+      if (reelManager[index].IsReelContains(SlotSymbol.Jackpot))
       {
         totalJP++;
         if (CommonFunction.CheckCanPlaySoundScheme(index, totalJP, 2, ReelPattern.R6_16))
         {
-          reelManager[index].ZoomSymbolOfType((int)SlotSymbol.Jackpot);
+          reelManager[index].ZoomSymbolOfType(SlotSymbol.Jackpot);
         }
       }
-      else if (reelManager[index].IsReelContains((int)SlotSymbol.Scatter))
+      else if (reelManager[index].IsReelContains(SlotSymbol.Scatter))
       {
         totaFS++;
         if (CommonFunction.CheckCanPlaySoundScheme(index, totaFS, 3, ReelPattern.R6_123456))
         {
-          reelManager[index].ZoomSymbolOfType((int)SlotSymbol.Scatter);
+          reelManager[index].ZoomSymbolOfType(SlotSymbol.Scatter);
         }
       }
     }
@@ -778,13 +778,13 @@ namespace ValbeTia.SlotMachine
 
             if (j < (slotReelsObject.Length - 1))
             {
-              isNextReelExpand = (SymbolsList[i * slotReelsObject.Length + (j + 1)] == (int)SlotSymbol.ExpandWild ? true : false);
+              isNextReelExpand = (SymbolsList[i * slotReelsObject.Length + (j + 1)] == SlotSymbol.ExpandWild ? true : false);
             }
-            if (SymbolsList[index] == (int)SlotSymbol.ExpandWild)
+            if (SymbolsList[index] == SlotSymbol.ExpandWild)
             {
               if (count != 0 && isNextReelExpand)
               {
-                SymbolsList[index] = (int)randSymbolArr[UnityEngine.Random.Range(0, randSymbolArr.Length)];
+                SymbolsList[index] = randSymbolArr[UnityEngine.Random.Range(0, randSymbolArr.Length)];
               }
               count++;
             }
@@ -803,7 +803,7 @@ namespace ValbeTia.SlotMachine
       expandAnim.GetComponent<Animator>().Play(aniName);
 
       yield return new WaitForSeconds(delaySetExpandIcon);
-      slotIcon.Icon = (int)SlotSymbol.ExpandWild;
+      slotIcon.Icon = SlotSymbol.ExpandWild;
 
       yield return new WaitForSeconds(2.0f);
       expandAnim.SetActive(false);
@@ -869,7 +869,7 @@ namespace ValbeTia.SlotMachine
           ReelManager reelManager = slotReelsObject[i].GetComponent<ReelManager>();
           SlotIconManager lastSlotIconManager = reelManager.GetSlotIconManagerOnRow(j);
 
-          if (lastSlotIconManager.Icon == (int)SlotSymbol.Scatter)
+          if (lastSlotIconManager.Icon == SlotSymbol.Scatter)
           {
             lastSlotIconManager.transform.localPosition = new Vector3(lastSlotIconManager.transform.localPosition.x, lastSlotIconManager.transform.localPosition.y, -1f);
             lastSlotIconManager.GetSpriteAnimator().Play("2-Animate");

@@ -1001,7 +1001,7 @@ namespace ValbeTia.SlotMachine
         #region IsBigWin
         public int IsMegaWinRatio()
         {
-            return (int)megaWinRatio;
+            return megaWinRatio;
         }
 
         public bool IsWaySlot()

@@ -366,7 +366,7 @@ namespace ValbeTia.SlotMachine
 
 		protected override float GetWaitTimeIfQuickSpin()
 		{
-			if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == (int)SlotMachineCore.GameMode.FREESPIN)
+			if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == SlotMachineCore.GameMode.FREESPIN)
 			{
 				IsQuickSpin = false;
 				UpdateQuickSpinState();
@@ -610,7 +610,7 @@ namespace ValbeTia.SlotMachine
 			}
 			if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
 			{
-				if (currentMode == (int)SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0 && numberOfScatterSymbolsInLine != 15)
+				if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0 && numberOfScatterSymbolsInLine != 15)
 					SM_PlayControllerManager.ShowSpinButton(0.3f);
 
 				if (!show)
@@ -743,9 +743,9 @@ namespace ValbeTia.SlotMachine
 			SM_PlayControllerManager.Show(false);
 			AutoSpinStopFunction();
 			audioMixerManager.StopAudioSourceSFX();
-			SlotMachineEvent.DoShowEnterFeaturePopUp((int)SlotMachineCore.GameMode.FREESPIN);
+			SlotMachineEvent.DoShowEnterFeaturePopUp(SlotMachineCore.GameMode.FREESPIN);
 			ShowSymbol();
-			if (currentMode == (int)SlotMachineCore.GameMode.BONUS)
+			if (currentMode == SlotMachineCore.GameMode.BONUS)
 			{
 				PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
 				(audioMixerManager as WinBgmGameAudioManager).PlayBGMFadeOut();

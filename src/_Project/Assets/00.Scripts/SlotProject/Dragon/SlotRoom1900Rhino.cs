@@ -69,7 +69,7 @@ namespace ValbeTia.SlotMachine
                 
 		public override void ShowBigWin()  
 		{
-                        bigWinContent.GetComponent<CustomBigWinRoom1900>().ShowBigWinContent((long) spinManager.slotdata.totalWin);
+                        bigWinContent.GetComponent<CustomBigWinRoom1900>().ShowBigWinContent(spinManager.slotdata.totalWin);
 		}
                 
                 #region Audio
@@ -77,7 +77,7 @@ namespace ValbeTia.SlotMachine
                 public float AllWinSfx()
                 {
                         float GeneralWinAudioLength = 0;
-                        if (spinManager.currentMode == (int)SlotMachineCore.GameMode.FREESPIN ||
+                        if (spinManager.currentMode == SlotMachineCore.GameMode.FREESPIN ||
                             spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
                         {
                                 // play line sfx
@@ -129,7 +129,7 @@ namespace ValbeTia.SlotMachine
                 public float GeneralWinSfx()
                 {
                         float GeneralWinAudioLength = 0;
-                        if (spinManager.currentMode == (int)SlotMachineCore.GameMode.FREESPIN ||
+                        if (spinManager.currentMode == SlotMachineCore.GameMode.FREESPIN ||
                             spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
                         {
                                 if (spinManager.inBigWin)

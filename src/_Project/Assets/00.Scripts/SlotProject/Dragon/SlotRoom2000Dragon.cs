@@ -134,7 +134,7 @@ namespace ValbeTia.SlotMachine
 		public float AllWinSfx()
 		{
 			float GeneralWinAudioLength = 0;
-			if (spinManager.currentMode == (int)SlotMachineCore.GameMode.FREESPIN ||
+			if (spinManager.currentMode == SlotMachineCore.GameMode.FREESPIN ||
 				    spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
 			{
 					// play line sfx
@@ -187,7 +187,7 @@ namespace ValbeTia.SlotMachine
 		{
 			float GeneralWinAudioLength = 0;
 			
-			if (spinManager.currentMode == (int)SlotMachineCore.GameMode.FREESPIN ||
+			if (spinManager.currentMode == SlotMachineCore.GameMode.FREESPIN ||
 			    spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
 			{
 				if (spinManager.inBigWin)

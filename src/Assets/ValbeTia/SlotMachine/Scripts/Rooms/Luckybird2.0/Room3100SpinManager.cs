@@ -810,7 +810,7 @@ namespace ValbeTia.SlotMachine
             if (this.reelManager[index].IsReelContains(SlotSymbol.JACKPOT))
             {
                 rBonus++;
-                if (CommonFunction.CheckCanPlaySoundScheme(index, rBonus, (int)Constant.REEL_BONUS, ReelPattern.R5_123))
+                if (CommonFunction.CheckCanPlaySoundScheme(index, rBonus, Constant.REEL_BONUS, ReelPattern.R5_123))
                 {
                     this.reelManager[index].ZoomSymbolOfType(SlotSymbol.JACKPOT);
                 }
@@ -818,7 +818,7 @@ namespace ValbeTia.SlotMachine
             else if (this.reelManager[index].IsReelContains(SlotSymbol.BONUS))
             {
                 rFreeSpin++;
-                if (CommonFunction.CheckCanPlaySoundScheme(index, rFreeSpin, (int)Constant.REEL_BONUS, ReelPattern.R5_12345, true))
+                if (CommonFunction.CheckCanPlaySoundScheme(index, rFreeSpin, Constant.REEL_BONUS, ReelPattern.R5_12345, true))
                 {
                     this.reelManager[index].ZoomSymbolOfType(SlotSymbol.BONUS);
                 }
@@ -988,10 +988,10 @@ namespace ValbeTia.SlotMachine
 
         protected override bool CanDoClimaxEffectCondition(int totalBonusIcon, int totalFreeSpinIcon, int totalJackpotIcon, int currentReelIndex)
         {
-            if (CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalJackpotIcon, (int)Constant.REEL_BONUS, ReelPattern.R5_123)) {
+            if (CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalJackpotIcon, Constant.REEL_BONUS, ReelPattern.R5_123)) {
                 return true;
             }
-            if (CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalFreeSpinIcon, (int)Constant.REEL_BONUS, ReelPattern.R5_12345, true)) {
+            if (CommonFunction.CheckCanDoClimax(currentReelIndex + 1, totalFreeSpinIcon, Constant.REEL_BONUS, ReelPattern.R5_12345, true)) {
                 return true;
             }
 
@@ -1119,7 +1119,7 @@ namespace ValbeTia.SlotMachine
         void ShowFreePopUp()
         {
             this.audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp((int)FeatureType.FreeSpin);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(FeatureType.FreeSpin);
             StartCoroutine(PopUpManagerV1.GetInstance().ShowFreeSpin());
         }
 

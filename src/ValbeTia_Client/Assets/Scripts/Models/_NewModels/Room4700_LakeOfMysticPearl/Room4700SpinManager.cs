@@ -368,7 +368,7 @@ namespace ValbeTia.SlotMachine
 			{
 				for(int i = 0; i < slotReelsObject.Length; i++)
 				{
-					SlotIconManager iconmanager = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(rowToAction) as SlotIconManager;
+					SlotIconManager iconmanager = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(rowToAction);
 					if (iconmanager.Icon == 8021)
 					{
 						iconmanager.gameObject.transform.Find("WildAppearObject").gameObject.SetActive(true);
@@ -380,7 +380,7 @@ namespace ValbeTia.SlotMachine
 			{
 				for (int i = 4; i >= 0; i--)
 				{
-					SlotIconManager iconmanager = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(rowToAction) as SlotIconManager;
+					SlotIconManager iconmanager = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(rowToAction);
 					if (iconmanager.Icon == 8021)
 					{
 						iconmanager.gameObject.transform.Find("WildAppearObject").gameObject.SetActive(true);

@@ -60,7 +60,7 @@ namespace ValbeTia.SlotMachine
         {
             for (int i = 0; i < currentSlotMachine.Rows(); i++)
                 for (int j = 0; j < slotReelsObject.Length; j++) {
-                int index = (int)(i * slotReelsObject.Length + j);
+                int index = i * slotReelsObject.Length + j;
                 int j_SymbolsList = SymbolsList[index];
                 slotReelsObject[j].GetComponent<ReelManager>().QueueIconOnRow(i, j_SymbolsList);
             }
