@@ -149,9 +149,9 @@ namespace ValbeTia.SlotMachine
 
 			if (currentSlotMachine.spinManager.currentMode == ReelSpinManagerType.SINGLESPIN) {
 				if(iconList.Count > 3){
-					((Room2600SpinManager)(gameObject.GetComponent<Room2600SpinManager>())).PlayAnimation(2);
+					gameObject.GetComponent<Room2600SpinManager>().PlayAnimation(2);
 				}else{
-					((Room2600SpinManager)(gameObject.GetComponent<Room2600SpinManager>())).PlayAnimation(1);
+					gameObject.GetComponent<Room2600SpinManager>().PlayAnimation(1);
 				}
 			}
         }

@@ -11,8 +11,8 @@ namespace ValbeTia.SlotMachine
 
         private void Start()
         {
-            spinManager = FindObjectOfType<ReelSpinManager>() as ReelSpinManager;
-            currentSlotMachine = FindObjectOfType<SlotMachineCore>() as SlotMachineCore;
+            spinManager = FindObjectOfType<ReelSpinManager>();
+            currentSlotMachine = FindObjectOfType<SlotMachineCore>();
 
             SetLockSymbolPosition();
         }

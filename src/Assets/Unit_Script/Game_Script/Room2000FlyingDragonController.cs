@@ -54,13 +54,13 @@ namespace ValbeTia.SlotMachine
             switch (animation)
             {
                 case FlyingDragonAnimation.Transition:
-                    return ((int)138 / GetAnimationFPS(animation)) + 2;
+                    return (138 / GetAnimationFPS(animation)) + 2;
 
                 case FlyingDragonAnimation.FlyIn:
-                    return ((int)77 / GetAnimationFPS(animation)) + 1;
+                    return (77 / GetAnimationFPS(animation)) + 1;
 
                 case FlyingDragonAnimation.FlyOut:
-                    return ((int)75 / GetAnimationFPS(animation)) + 2;
+                    return (75 / GetAnimationFPS(animation)) + 2;
             }
 
             return 0;

@@ -106,7 +106,7 @@ namespace ValbeTia.SlotMachine
         {
             foreach (SlotIconManager icon in slotIcons)
             {
-                if ((int)icon.Icon != 1 && (int)icon.Icon != 11 && (int)icon.Icon != 12 && (int)icon.Icon != 13 && (int)icon.Icon != 14)
+                if (icon.Icon != 1 && icon.Icon != 11 && icon.Icon != 12 && icon.Icon != 13 && icon.Icon != 14)
                     return icon.Icon;
             }
 
@@ -174,26 +174,26 @@ namespace ValbeTia.SlotMachine
 
                         foreach (var slot in slotIconList)
                         {
-                            if ((int)slot.Icon == 1)
+                            if (slot.Icon == 1)
                             {
                                 index = 0;
                                 break;
                             }
                             else
                             {
-                                if ((int)slot.Icon == 11)
+                                if (slot.Icon == 11)
                                 {
                                     index = 1;
                                 }
-                                else if ((int)slot.Icon == 12)
+                                else if (slot.Icon == 12)
                                 {
                                     index = 2;
                                 }
-                                else if ((int)slot.Icon == 13)
+                                else if (slot.Icon == 13)
                                 {
                                     index = 3;
                                 }
-                                else if ((int)slot.Icon == 14)
+                                else if (slot.Icon == 14)
                                 {
                                     index = 4;
                                 }

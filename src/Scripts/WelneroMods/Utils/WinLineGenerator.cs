@@ -364,7 +364,7 @@ namespace ValbeTia.Utils
 		{
 			if (dotPrefab != null)
 			{
-				GameObject newLinePart = GameObject.Instantiate(dotPrefab) as GameObject;
+				GameObject newLinePart = GameObject.Instantiate(dotPrefab);
 				newLinePart.transform.SetParent(dotHolder.transform, false);
 				newLinePart.transform.localScale = Vector3.one;
 				newLinePart.transform.position = endPositionReferences.transform.position;
@@ -388,7 +388,7 @@ namespace ValbeTia.Utils
 		protected void CreateLinePart(GameObject lineHolder, int lineIndex, int partIndex,
 									  Vector3 startWorldPosition, GameObject endPositionReferences)
 		{
-			GameObject newLinePart = GameObject.Instantiate(linePrefab) as GameObject;
+			GameObject newLinePart = GameObject.Instantiate(linePrefab);
 			newLinePart.transform.SetParent(lineHolder.transform, false);
 			newLinePart.transform.localScale = Vector3.one;
 			newLinePart.transform.position = startWorldPosition;

@@ -113,7 +113,7 @@ namespace ValbeTia.SlotMachine
 				StartCoroutine(AllWinLineAnimation(winningLineList));
 				if (_maxValue != -1)
 				{
-					((Room5400AudioManager)GameAudioManager.GetInstance<Room5400AudioManager>()).PlaySymbolSfx(_maxValue, _maxSymbolCount);
+					GameAudioManager.GetInstance<Room5400AudioManager>().PlaySymbolSfx(_maxValue, _maxSymbolCount);
 				}
 			}
 			
@@ -165,7 +165,7 @@ namespace ValbeTia.SlotMachine
 					lineGenerator.PlayLineNumberAnimation(line);
 					
 					ShowCurrentWinLine(line);
-					((Room5400AudioManager)GameAudioManager.GetInstance<Room5400AudioManager>()).PlayLineWinSfx();
+					GameAudioManager.GetInstance<Room5400AudioManager>().PlayLineWinSfx();
 					AdditionalLineAnimation(lineReference, winningLineObj);
 					yield return new WaitForSeconds(this.WinlineShowDelay());
 					this.StopIconOnTheLine(slotIconList);

@@ -292,7 +292,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void StopAllAdditionalIconAnimation()
         {
-            var iconList = FindObjectsOfType<SlotIconManager>() as SlotIconManager[];
+            var iconList = FindObjectsOfType<SlotIconManager>();
 
             foreach (var item in iconList)
             {

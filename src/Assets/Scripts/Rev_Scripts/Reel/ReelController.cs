@@ -52,7 +52,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             else
             {
                 reelObjectsHandler.SetupReelForegroundWithDefaultSymbols(symbolHandler);
-                data = new ReelResultData.ReelData(reelObjectsHandler.GetDefaultIds() , (int[][])null);
+                data = new ReelResultData.ReelData(reelObjectsHandler.GetDefaultIds() , null);
             }
             if (initSetup)
             {

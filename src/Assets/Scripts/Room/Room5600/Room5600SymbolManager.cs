@@ -129,10 +129,10 @@ namespace ValbeTia.SlotMachine {
 
 		public override void HighLightWinAndSpecialSymbol(){
 			Color highLightColor = new Color(1,1,1,1);
-			if (currentSlotMachine.spinManager.currentMode == (int)Room5600SpinManager.GameMode.FreeSpin && Icon == (int)IconCode.Free) {				
+			if (currentSlotMachine.spinManager.currentMode == Room5600SpinManager.GameMode.FreeSpin && Icon == (int)IconCode.Free) {				
 				highLightColor = new Color(1,1,1,1);
 				EnableDim (false);
-			} else if (currentSlotMachine.spinManager.currentMode == (int)Room5600SpinManager.GameMode.Picker && Icon == (int)IconCode.Picker) {
+			} else if (currentSlotMachine.spinManager.currentMode == Room5600SpinManager.GameMode.Picker && Icon == (int)IconCode.Picker) {
 				highLightColor = new Color(1,1,1,1);
 				EnableDim (false);
 			} else if(currentSlotMachine.spinManager.slotdata.jackpotType != -1 && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 &&  Icon == (int)IconCode.Jackpot){

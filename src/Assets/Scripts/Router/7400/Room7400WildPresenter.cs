@@ -296,7 +296,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7400
             bool isOnRepetitionSameFrame = false;
 
             Vector3 targetPos = this.reelController.GetReelIndexPos(locationIndex.x, locationIndex.y);
-            GameObject tempPrefabObj = GameObject.Instantiate(this.GetWildPropertyPrefab(targetId), targetPos, Quaternion.identity) as GameObject;
+            GameObject tempPrefabObj = GameObject.Instantiate(this.GetWildPropertyPrefab(targetId), targetPos, Quaternion.identity);
 
             tempPrefabObj.transform.SetParent(this.framePool.transform);
             tempPrefabObj.transform.LeanSetLocalPosZ(GetTragetFramePositionZ());

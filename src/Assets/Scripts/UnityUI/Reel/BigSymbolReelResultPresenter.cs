@@ -314,7 +314,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
             ClearDeflectedBackgroundSymbols();
             for (int i = 0; i < this.ReelObjects.Length; i++)
             {
-                for (int n = (int)ReelObjects[i].MaxSymbolDisplay; n < ReelObjects[i].GetBackgroundSymbolObjectsCount(); n++)
+                for (int n = ReelObjects[i].MaxSymbolDisplay; n < ReelObjects[i].GetBackgroundSymbolObjectsCount(); n++)
                 {
                     PendingGeneratePropertiesHandlingGeneratedBackgroundSymbol(ReelObjects[i].GetBackgroundSymbolObject(n));
                 }
@@ -591,7 +591,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                     {
                         return false;
                     }
-                    if (rc.GetReelObjects()[(int)involvedSymbols[i].LocationIndex.x].GetSymbolBackgroundPosIndex(involvedSymbols[i]) >= (int)rc.GetTotalRowCount())
+                    if (rc.GetReelObjects()[(int)involvedSymbols[i].LocationIndex.x].GetSymbolBackgroundPosIndex(involvedSymbols[i]) >= rc.GetTotalRowCount())
                     {
                         edgeSymbolHit = true;
                         break;

@@ -174,18 +174,18 @@ namespace ValbeTia.SlotMachine
 
                         foreach (var icon in slotIconList)
                         {
-                            if((int)icon.Icon > 200 && (int)icon.Icon < 300)
+                            if(icon.Icon > 200 && icon.Icon < 300)
                             {
-                                i = (int)icon.Icon - 201;
+                                i = icon.Icon - 201;
                                 break;
                             }
                             else
                             {
-                                if((int)icon.Icon == 1)
+                                if(icon.Icon == 1)
                                 {
                                     i = 5;
                                 }
-                                else if ((int)icon.Icon == 5)
+                                else if (icon.Icon == 5)
                                 {
                                     i = 6;
                                 }

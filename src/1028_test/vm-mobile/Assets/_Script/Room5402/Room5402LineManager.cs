@@ -292,7 +292,7 @@ namespace ValbeTia.SlotMachine
             {
                 UnityEngine.Component c = icon;
 
-                c.transform.localPosition = ((SlotIconManager)icon).OriginalPosition;
+                c.transform.localPosition = icon.OriginalPosition;
 
                 var frame = c.transform.Find("WinFrame");
                 if (frame != null)

@@ -24,7 +24,7 @@ namespace ValbeTia.SlotMachine
                 if (CommonFunction.CheckCanPlaySoundScheme(reelNumber, scatterCounter, 2, ReelPattern.R5_15, false))
                 {
                     clipToPlay = audioManager.clip.reelScatterSFX[scatterCounter - 1];
-                    for (int i = 0; i < (int)currentSlotMachine.Rows(); i++) {
+                    for (int i = 0; i < currentSlotMachine.Rows(); i++) {
                         if (symbolArray[i].Icon == 2) {
                             symbolArray[i].GetSymbolObject().GetComponent<tk2dSpriteAnimator>().Play("2-StopAnimate");
                         }
@@ -38,7 +38,7 @@ namespace ValbeTia.SlotMachine
                 if (CommonFunction.CheckCanPlaySoundScheme(reelNumber, bonusCounter, 3, ReelPattern.R5_12345, false))
                 {
                     clipToPlay = audioManager.clip.reelBonusSFX[bonusCounter - 1];
-                    for (int i = 0; i < (int)currentSlotMachine.Rows(); i++) {
+                    for (int i = 0; i < currentSlotMachine.Rows(); i++) {
                         if (symbolArray[i].Icon == 3) {
                             symbolArray[i].GetSymbolObject().GetComponent<tk2dSpriteAnimator>().Play("3-StopAnimate");
                         }
@@ -61,8 +61,8 @@ namespace ValbeTia.SlotMachine
         protected override void RandomizeNonVisibleIcons()
         {
             int[] iconPool = spinManager.currentMode == SlotSpinManagerV3.PLAY_MODE.BASE ? randomSlotIconPool : randomFSIconPool;
-            int startOfRandom = (int)currentSlotMachine.Rows() + 1;
-            if (symbolArray[(int)currentSlotMachine.Rows()].Icon == 1)
+            int startOfRandom = currentSlotMachine.Rows() + 1;
+            if (symbolArray[currentSlotMachine.Rows()].Icon == 1)
             {
                 while (symbolArray[startOfRandom].Icon == 1)
                 {
@@ -119,16 +119,16 @@ namespace ValbeTia.SlotMachine
             {
                 case 0:
                 case 3:
-                    j = (int)currentSlotMachine.Rows();
+                    j = currentSlotMachine.Rows();
                     break;
                 case 1:
-                    symbolArray[(int)currentSlotMachine.Rows()].Icon = 1;
-                    symbolArray[(int)currentSlotMachine.Rows() + 1].Icon = 1;
-                    j = (int)currentSlotMachine.Rows() + 2;
+                    symbolArray[currentSlotMachine.Rows()].Icon = 1;
+                    symbolArray[currentSlotMachine.Rows() + 1].Icon = 1;
+                    j = currentSlotMachine.Rows() + 2;
                     break;
                 case 2:
-                    symbolArray[(int)currentSlotMachine.Rows()].Icon = 1;
-                    j = (int)currentSlotMachine.Rows() + 1;
+                    symbolArray[currentSlotMachine.Rows()].Icon = 1;
+                    j = currentSlotMachine.Rows() + 1;
                     break;
             }
 

@@ -123,7 +123,7 @@ namespace ValbeTia.SlotMachine
                         case Icon3700.ShieldBlack:
                         case Icon3700.Bomb3700:
                         case Icon3700.Wild3700:
-                            animateSymbol.transform.Find(((int) Icon).ToString()).gameObject.SetActive(true);
+                            animateSymbol.transform.Find(Icon.ToString()).gameObject.SetActive(true);
                             break;
                         case Icon3700.BlackChristopher:
                         case Icon3700.BlackBrody:

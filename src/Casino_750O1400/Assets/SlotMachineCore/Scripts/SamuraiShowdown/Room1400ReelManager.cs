@@ -29,7 +29,7 @@ namespace ValbeTia.SlotMachine
 				Debug.Log("Scatter Counter : " + scatterCounter);
 				if (scatterCounter > reelNumber) {
 					if (reelNumber != 3 && reelNumber != 4) {
-						soundToPlay = audioManager.clip.reelScatterSFX[(int)scatterCounter - 1];
+						soundToPlay = audioManager.clip.reelScatterSFX[scatterCounter - 1];
 					}
 				}
 			} 

@@ -20,7 +20,7 @@ namespace ValbeTia.SlotMachine
 			} else if (IsReelContains(4)) {
 				scatterCounter++;
 				if (scatterCounter > reelNumber-3) {
-					soundToPlay = audioManager.clip.reelScatterSFX[(int)scatterCounter-1];
+					soundToPlay = audioManager.clip.reelScatterSFX[scatterCounter-1];
 				}
 			} 
 			audioManager.PlaySfx(soundToPlay, audioManager.asReels[reelNumber]);	
