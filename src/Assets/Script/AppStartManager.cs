@@ -107,7 +107,7 @@ namespace ValbeTia
 
             AdaptiveGameManager.SwitchToPortrait = false;
 
-            gameHelper = AGameHelper.FindGameHelper() as AGameHelper;
+            gameHelper = AGameHelper.FindGameHelper();
 
         }
 

@@ -35,10 +35,10 @@ namespace ValbeTia.Lobby.Model
                     AnnouncementData announcementItem = new AnnouncementData();
 
                     announcementItem.id = (string)parsedJson[KEY_ANNOUNCEMENT_ID][i]["Id"];
-                    announcementItem.imageURL = (string[])ReadTitleLocaleArray(parsedJson[KEY_ANNOUNCEMENT_ID][i]["ImageUrl"].AsArray);
+                    announcementItem.imageURL = ReadTitleLocaleArray(parsedJson[KEY_ANNOUNCEMENT_ID][i]["ImageUrl"].AsArray);
                     announcementItem.descriptionURL = (string)parsedJson[KEY_ANNOUNCEMENT_ID][i]["UrlLink"];
-                    announcementItem.description = (string[])ReadTitleLocaleArray(parsedJson[KEY_ANNOUNCEMENT_ID][i]["Description"].AsArray);
-                    announcementItem.title = (string[])ReadTitleLocaleArray(parsedJson[KEY_ANNOUNCEMENT_ID][i]["Title"].AsArray);
+                    announcementItem.description = ReadTitleLocaleArray(parsedJson[KEY_ANNOUNCEMENT_ID][i]["Description"].AsArray);
+                    announcementItem.title = ReadTitleLocaleArray(parsedJson[KEY_ANNOUNCEMENT_ID][i]["Title"].AsArray);
                     announcementItem.btnFuncType = parsedJson[KEY_ANNOUNCEMENT_ID][i]["BtnFunc"].AsInt;
                     announcementItem.btnFuncParam = (string)parsedJson[KEY_ANNOUNCEMENT_ID][i]["BtnFuncParam"];
 

@@ -68,7 +68,7 @@ namespace Fenrivia.Arcade
 
         public override void Register(IConnector connector)
         {
-            UnityEngine.Debug.Log((object)connector);
+            UnityEngine.Debug.Log(connector);
         }
 
         public override void Unregister(IConnector connector)
@@ -92,60 +92,60 @@ namespace Fenrivia.Arcade
 
         public override void OnConnectingSocket()
         {
-            UnityEngine.Debug.Log((object)"<color=cyan>On Connecting Socket</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Connecting Socket</color>");
         }
 
         public override void OnReconnecting()
         {
             this.DisablePingPong(false);
-            UnityEngine.Debug.Log((object)"<color=cyan>On Reconnecting</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Reconnecting</color>");
 
         }
 
         public override void OnVerifying()
         {
-            UnityEngine.Debug.Log((object)"<color=cyan>On Verifying</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Verifying</color>");
         }
 
         public override void OnConnectSocketFailed()
         {
-            UnityEngine.Debug.Log((object)"<color=cyan>On Connect Socket Fail</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Connect Socket Fail</color>");
             gameImpl.OnError(9204, "Login Failed.");
             this.loginSuccess = false;
         }
 
         public override void OnVerifyFailed()
         {
-            UnityEngine.Debug.Log((object)"<color=cyan>On Verify Fail</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Verify Fail</color>");
             this.loginSuccess = false;
         }
 
         public override void LoginSuccess()
         {
-            UnityEngine.Debug.Log((object)"<color=cyan>On Login Success</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Login Success</color>");
         }
 
         public override void OnConnectSocketSuccess()
         {
-            UnityEngine.Debug.Log((object)"<color=cyan>On Connect Socket Success</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Connect Socket Success</color>");
         }
 
         public override void OnVerifySuccess()
         {
             this.EnabledPingPong();
-            UnityEngine.Debug.Log((object)"<color=cyan>On Verify Success</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Verify Success</color>");
         }
 
 
         public override void OnReconnectFail()
         {
-            UnityEngine.Debug.Log((object)"<color=cyan>On Reconnect Fail</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Reconnect Fail</color>");
         }
 
         public override void OnDisconnect(GSConnectionErrorType typeId)
         {
             this.DisablePingPong(false);
-            UnityEngine.Debug.Log((object)"<color=cyan>On Disconnect</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Disconnect</color>");
             loginSuccess = false;
             this.gameImpl.OnError(9204, "Disconnect From Server.");
 
@@ -156,7 +156,7 @@ namespace Fenrivia.Arcade
         public override void OnReconnectSuccess()
         {
             this.EnabledPingPong();
-            UnityEngine.Debug.Log((object)"<color=cyan>On Reconnect Success</color>");
+            UnityEngine.Debug.Log("<color=cyan>On Reconnect Success</color>");
         }
 
 		

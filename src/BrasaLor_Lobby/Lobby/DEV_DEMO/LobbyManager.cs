@@ -208,7 +208,7 @@ namespace ValbeTia.Lobby
             DataManager.hasGoneThroughGameLobby = true;
 
             DataManager.Instance.Reset();
-            gameHelper = (AGameHelper)AGameHelper.FindGameHelper();
+            gameHelper = AGameHelper.FindGameHelper();
             dataHandler = new DataHandler(this);
 
             favouriteHandler = new Favourite(this);
@@ -404,7 +404,7 @@ namespace ValbeTia.Lobby
             if (status != 200)
             {
                 LoadingIndicatorManager.Hide();
-                if ((int) LanguageManager.CurrentLocaleData().localeCode == (int) LocaleCode.EN)
+                if (LanguageManager.CurrentLocaleData().localeCode == (int) LocaleCode.EN)
                 {
                     gameHelper.ReportError(2901,
                         responseJson["details"]["description"], "");

@@ -32,7 +32,7 @@ namespace CybeTra.Lobby
 
             for (int i = 0; i < _betHistory.Count; i++)
             {
-                GameObject content = Instantiate(historyContent) as GameObject;
+                GameObject content = Instantiate(historyContent);
                 content.SetActive(true);
                 content.transform.SetParent(scrollContent.transform);
                 content.transform.localPosition = new Vector3(0f, 0f, 0f);

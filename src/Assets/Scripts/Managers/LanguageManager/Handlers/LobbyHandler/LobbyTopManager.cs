@@ -73,7 +73,7 @@ public class LobbyTopManager : MonoBehaviour, ILanguageManager
     UnityStandardAssets.ImageEffects.BlurOptimized mainCameraBlur;
     void Awake()
     {
-        statementManager = FindObjectOfType<LobbyStatementManager>() as LobbyStatementManager;
+        statementManager = FindObjectOfType<LobbyStatementManager>();
 
         menuButton = topMenuButton.GetComponent<tk2dUIItem>();
         currencyButton = topMenuCurrencyButton.GetComponent<tk2dUIItem>();
