@@ -316,29 +316,29 @@ namespace ValbeTia.SlotMachine
         }
         protected virtual void ShowFreeSpinPreEnterTrasition()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.PreEnterTransition, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.PreEnterTransition, true, 0f);
             fs_preEnterTransition_object.SetActive(true);
             audioManager.PlaySfx(audioManager.clip.FreeSpinTransitionSfx);
 
             DelayDeactive(fs_preEnterTransition_playTime, fs_preEnterTransition_object);
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.PreEnterTransition, false, fs_preEnterTransition_playTime);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.PreEnterTransition, false, fs_preEnterTransition_playTime);
         }
         protected virtual void ShowFreeSpinPostEnterTrasition()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.PostEnterTransition, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.PostEnterTransition, true, 0f);
             fs_postEnterTransition_object.SetActive(true);
             audioManager.PlaySfx(audioManager.clip.FreeSpinTransitionSfx);
             DelayDeactive(fs_postEnterTransition_playTime, fs_postEnterTransition_object);
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.PostEnterTransition, false, fs_postEnterTransition_playTime);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.PostEnterTransition, false, fs_postEnterTransition_playTime);
         }
 
         protected virtual void ShowFreeSpinExitTrasition()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.ExitTransition, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.ExitTransition, true, 0f);
             fs_ExitTransition_object.SetActive(true);
             audioManager.PlaySfx(audioManager.clip.FreeSpinExitTransitionSfx);
             DelayDeactive(fs_ExitTransition_playTime, fs_ExitTransition_object);
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.ExitTransition, false, fs_ExitTransition_playTime);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.ExitTransition, false, fs_ExitTransition_playTime);
         }
 
         protected virtual void PlayEnterFreeSpinSfx()
@@ -348,35 +348,35 @@ namespace ValbeTia.SlotMachine
 
         protected virtual void ShowEnterFreeSpinPopup()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.ShowEnterPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.ShowEnterPopup, true, 0f);
             fs_enterPopup.SetActive(true);
             PlayEnterFreeSpinSfx();
         }
 
         protected virtual void HideEnterFreeSpinPopup()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, true, 0f);
             DelayDeactive(fs_enterPopup_playTime, fs_enterPopup);
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, false, fs_enterPopup_playTime);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, false, fs_enterPopup_playTime);
         }
 
         protected virtual void ShowFreeSpinSelectionPopup()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.ShowEnterPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.ShowEnterPopup, true, 0f);
             fs_selectionPopup.SetActive(true);
             PlayEnterFreeSpinSfx();
         }
 
         protected virtual void HideFreeSpinSelectionPopup()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, true, 0f);
             DelayDeactive(fs_selectionPopup_playTime, fs_selectionPopup);
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, false, fs_selectionPopup_playTime);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.HideEnterPopup, false, fs_selectionPopup_playTime);
         }
 
         protected virtual void ShowExitFreeSpinPopup()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.ShowExitPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.ShowExitPopup, true, 0f);
             if (fs_noWinPopup_object !=  null && spinManager.slotdata.freeSpinsTotalCoinsWin == 0)
             {
                 fs_noWinPopup_object.SetActive(true);
@@ -395,58 +395,58 @@ namespace ValbeTia.SlotMachine
 
         protected virtual void ShowExitFreeSpinNoWinPopup()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.ShowExitPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.ShowExitPopup, true, 0f);
             fs_noWinPopup_object.SetActive(true);
             audioManager.ExitFreeSpinSfx();
         }
 
         protected virtual void HideExitFreeSpinPopup()
         {
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.HideExitPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.HideExitPopup, true, 0f);
             DelayDeactive(fs_exitPopup_waitTime, fs_exitPopup);
             if (fs_noWinPopup_object != null)
             {
                 DelayDeactive(fs_exitPopup_waitTime, fs_noWinPopup_object);
             }
-            FirePopupEvent((int)SlotGameMode.FreeSpin, PopupEvent.HideExitPopup, false, fs_exitPopup_waitTime);
+            FirePopupEvent(SlotGameMode.FreeSpin, PopupEvent.HideExitPopup, false, fs_exitPopup_waitTime);
         }
         #region Bonus
         protected virtual void ShowBonusPreEnterTrasition()
         {
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.PreEnterTransition, true, 0f);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.PreEnterTransition, true, 0f);
             bn_preEnterTransition_object.SetActive(true);
             audioManager.PlaySfx(audioManager.clip.bonusTransitionSfx);
             DelayDeactive(bn_preEnterTransition_playTime, bn_preEnterTransition_object);
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.PreEnterTransition, false, bn_preEnterTransition_playTime);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.PreEnterTransition, false, bn_preEnterTransition_playTime);
         }
 
         protected virtual void ShowBonusPostEnterTrasition()
         {
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.PostEnterTransition, true, 0f);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.PostEnterTransition, true, 0f);
             bn_postEnterTransition_object.SetActive(true);
             audioManager.PlaySfx(audioManager.clip.bonusTransitionSfx);
             DelayDeactive(bn_postEnterTransition_playTime, bn_postEnterTransition_object);
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.PostEnterTransition, false, bn_postEnterTransition_playTime);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.PostEnterTransition, false, bn_postEnterTransition_playTime);
         }
 
         protected virtual void ShowEnterBonusPopup()
         {
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.ShowEnterPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.ShowEnterPopup, true, 0f);
             bn_enterPopup.SetActive(true);
             audioManager.PlaySfx(audioManager.clip.enterBonusSfx,null, isLoopEnterBonus);
         }
 
         protected virtual void HideEnterBonusPopup()
         {
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.HideEnterPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.HideEnterPopup, true, 0f);
             DelayDeactive(bn_enterPopup_playTime, bn_enterPopup);
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.HideEnterPopup, false, bn_enterPopup_playTime);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.HideEnterPopup, false, bn_enterPopup_playTime);
         }
 
         protected virtual void ShowExitBonusPopup()
         {
 
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.ShowExitPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.ShowExitPopup, true, 0f);
             bn_exitPopup.SetActive(true);
             audioManager.PlaySfx(audioManager.clip.exitBonusSfx,null, isLoopExitBonus);
         
@@ -454,9 +454,9 @@ namespace ValbeTia.SlotMachine
 
         protected virtual void HideExitBonusPopup()
         {
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.HideExitPopup, true, 0f);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.HideExitPopup, true, 0f);
             DelayDeactive(bn_exitPopup_playTime, bn_exitPopup);
-            FirePopupEvent((int)SlotGameMode.Bonus, PopupEvent.HideExitPopup, false, bn_exitPopup_playTime);
+            FirePopupEvent(SlotGameMode.Bonus, PopupEvent.HideExitPopup, false, bn_exitPopup_playTime);
 
         }
         #endregion

@@ -11,7 +11,7 @@ public class SM_SlotAdjustmentManager : MonoBehaviour {
 	static Vector3 fadeBackgroundFrame = new Vector3(0f,0,-1.5f);
 
 	void Awake() {
-		helpView.transform.position = (Vector2)settingViewFrame;
+		helpView.transform.position = settingViewFrame;
 
 		if(extraFreeSpinView != null){
 			extraFreeSpinView.transform.position = extraFreeSpinViewFrame;

@@ -132,7 +132,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils{
 			bgImg.GetComponent<Image>().color = patternBackgroundColor;
 			// each cell
 			float cellBasis = this.cellSize + this.cellSpacing;
-			Vector2 basis = new Vector2((float)(col- 1), row- 1) * -cellBasis / 2;
+			Vector2 basis = new Vector2(col- 1, row- 1) * -cellBasis / 2;
 
 			for (int i = 0; i < col; i++)
 			{

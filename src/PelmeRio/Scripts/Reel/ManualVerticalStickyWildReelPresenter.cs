@@ -89,7 +89,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
 
             bool isRowCountEvenNumber = (reelController.GetTotalRowCount() % 2 == 0) ? true : false;
             Vector3 targetPosition = Vector3.zero;
-            float middleIndex = (float)reelController.GetTotalRowCount() / 2.0f;
+            float middleIndex = reelController.GetTotalRowCount() / 2.0f;
             if (isRowCountEvenNumber)
             {
                 Vector3 lowerMiddlePos = reelController.GetForegroundSymbolPosition(targetIndex, (int)(middleIndex - 1));

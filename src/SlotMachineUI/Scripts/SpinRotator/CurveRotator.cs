@@ -96,7 +96,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
             for (int i = 0; i < props.Length; i++)
             {
                 SegementProperties p = new SegementProperties();
-                p.progress = (float)i / (float)props.Length;
+                p.progress = i / (float)props.Length;
 
                 p.curveMark = curve.Evaluate(p.progress);
                 totalWeight += p.curveMark;

@@ -197,7 +197,7 @@ namespace ValbeTia.SlotMachine.UnityUI
         
         public float WinRatio
         {
-	        get { return ((float)TotalWin / (float)betData.totalBet);}
+	        get { return (TotalWin / (float)betData.totalBet);}
         }
 
         public long RespinAccumulateWinAmount

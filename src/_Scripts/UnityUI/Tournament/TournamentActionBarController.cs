@@ -72,7 +72,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Tournament
 		}
 		private void GenerateNode()
 		{
-			var node = (ContentSectionItem)Instantiate(itemPrefab);
+			var node = Instantiate(itemPrefab);
 			node.transform.SetParent(poolHolder);
 			node.transform.localScale = Vector3.one;
 			node.transform.rotation = Quaternion.identity;

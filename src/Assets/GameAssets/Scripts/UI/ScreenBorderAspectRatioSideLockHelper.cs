@@ -29,7 +29,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
         private void Execute()
         {
             RectTransform mainCanvasRectTransform = mainCanvas.GetComponent<RectTransform>();
-            float scale = (float)targetRatio.x / (float)targetRatio.y;
+            float scale = targetRatio.x / (float)targetRatio.y;
 
             if (mainCanvasRectTransform.rect.width / mainCanvasRectTransform.rect.height > scale)
             {

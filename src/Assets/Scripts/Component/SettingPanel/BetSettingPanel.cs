@@ -115,7 +115,7 @@ namespace ValbeTia.SlotMachine.Component
         public void AutoSpinCalculation()
         {
             int temp = 0;
-            temp = (int)autoSpinArray[(int)autoSpinSlider.GetComponent<Slider>().value]; 
+            temp = autoSpinArray[(int)autoSpinSlider.GetComponent<Slider>().value]; 
             autoSpinAmountTxt.GetComponent<Text>().text = autoSpinDictionary[temp].ToString();  //display the result in string
             spinManager.AutoSpinCount = temp;
         }

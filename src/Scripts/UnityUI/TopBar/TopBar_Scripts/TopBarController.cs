@@ -62,7 +62,7 @@ namespace ValbeTia.SlotMachine.UnityUI.TopBar
         public void JackpotDataUpdated(object[] parameters)
         {
             JackpotData data = (JackpotData)parameters[0];
-            totalJackpotTextSlider.SlideNumber((long)data.TotalJackpot);
+            totalJackpotTextSlider.SlideNumber(data.TotalJackpot);
 
             if (firstJackpotDataEvaluation)
             {

@@ -271,7 +271,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
             smc.GetMainLayoutHandler.RequestSlideWinAmountNumber(smc.SlotDataHandler.GetWinDataClone.TotalCoinsWin,
                 generatedItemProperties.Count * delays.finalCalculationItemHighlightInterval + delays.finalCalculationItemCoinSlideExtraTime);
             resultPanelWinAmountText.text = smc.SlotDataHandler.GetWinDataClone.TotalCoinsWin.ToString("###,###,###,##0");
-            resultPanelMultiplierText.text = ((float)smc.SlotDataHandler.GetWinDataClone.TotalCoinsWin /
+            resultPanelMultiplierText.text = (smc.SlotDataHandler.GetWinDataClone.TotalCoinsWin /
                 (float)smc.SlotDataHandler.TotalBet).ToString() + "x";
             StartCoroutine(FinalCalculationCr());
            

@@ -50,7 +50,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils.DevAssist
                     itemReference.Active();
                     break;
                 case PopOutAction.FreeSpinFinal:
-                    itemReference.PreActiveSetup((long)8003081032);
+                    itemReference.PreActiveSetup(8003081032);
                     itemReference.Active();
                     break;
                 case PopOutAction.JackpotGame_Mini:

@@ -54,7 +54,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils.Physics
         private void CalculateBounceTriggerValue()
         {
             float triggerValue = (destinationReference.position.y - transform.position.y) / (bounceTimes + 1);
-            float xValue = (destinationReference.position.x - transform.position.x) / (float) bounceTimes;
+            float xValue = (destinationReference.position.x - transform.position.x) / bounceTimes;
             bounceYTriggerValue = new float[bounceTimes];
             bounceDestinateValue = new Vector2[bounceTimes];
             for (int i = 0; i < bounceTimes; i++)

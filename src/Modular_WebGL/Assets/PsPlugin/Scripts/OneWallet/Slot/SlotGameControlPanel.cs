@@ -272,7 +272,7 @@ namespace DrataVik.Slot
         {
             listAutoSpinCount.ForEach((int number) =>
             {
-                GameObject objBtnAutoSpin = Instantiate(PrefabBtnAutoSpin.gameObject, AutoSpinContainer.transform) as GameObject;
+                GameObject objBtnAutoSpin = Instantiate(PrefabBtnAutoSpin.gameObject, AutoSpinContainer.transform);
                 objBtnAutoSpin.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                 objBtnAutoSpin.GetComponent<Button>().onClick.AddListener(() => { AutoSpin(number); });
                 Text txtNumber = objBtnAutoSpin.GetComponentInChildren<Text>();
