@@ -216,13 +216,13 @@ namespace MinoDex.Fish9
 		private void OnReceiveSystemMaintenance(JSONNode jsonResult)
 		{
 			JSONArray jsonarray = jsonResult["eventData"].AsArray;
-			int num = jsonarray[0].AsInt;
+			int type = jsonarray[0].AsInt;
 			string message = (string)jsonarray[1];
 			string startDate = (string)jsonarray[2];
 			string endDate = (string)jsonarray[3];
 			if (this.gameHandler != null)
 			{
-				this.gameHandler.OnReceiveSystemMaintenance(num, message, startDate, endDate);
+				this.gameHandler.OnReceiveSystemMaintenance(type, message, startDate, endDate);
 			}
 		}
 
@@ -330,8 +330,8 @@ namespace MinoDex.Fish9
 		{
 			JSONArray jsonarray = jsonResult["eventData"].AsArray;
 			Game game;
-			List<TargetObject> list = new List<TargetObject>();
-			List<SeatInfo> list2 = new List<SeatInfo>();
+			List<TargetObject> targetList = new List<TargetObject>();
+			List<SeatInfo> seatList = new List<SeatInfo>();
 			this.tableId = jsonarray[0].AsArray[1].AsInt;
 			if (jsonarray[3].AsInt == -1)
 			{
@@ -340,9 +340,9 @@ namespace MinoDex.Fish9
 			else
 			{
 				this.debugText.text = "";
-				double asDouble = jsonarray[3].AsArray[0].AsArray[1].AsDouble;
-				double asDouble2 = asDouble - jsonarray[3].AsArray[0].AsArray[0].AsDouble;
-				game = new Game(1, jsonarray[3].AsArray[0].AsArray[2].AsInt, asDouble, asDouble2);
+				double maxGameTime = jsonarray[3].AsArray[0].AsArray[1].AsDouble;
+				double curGameTime = maxGameTime - jsonarray[3].AsArray[0].AsArray[0].AsDouble;
+				game = new Game(1, jsonarray[3].AsArray[0].AsArray[2].AsInt, maxGameTime, curGameTime);
 				JSONArray asArray = jsonarray[3].AsArray[1].AsArray;
 				for (int i = 0; i < asArray.Count; i++)
 				{
@@ -350,17 +350,17 @@ namespace MinoDex.Fish9
 					if (asArray2[3].AsDouble > game.curGameTime)
 					{
 						TargetObject targetObject = new TargetObject(asArray2[0].AsInt, asArray2[1], new Vector2(asArray2[2].AsArray[0].AsFloat, asArray2[2].AsArray[1].AsFloat), asArray2[3].AsDouble, asArray2[4].AsDouble);
-						List<TargetObject.TargetInfo> list3 = new List<TargetObject.TargetInfo>();
+						List<TargetObject.TargetInfo> targetInfoList = new List<TargetObject.TargetInfo>();
 						JSONArray asArray3 = asArray2[5].AsArray;
-						int num = FishGameInfo.groupInfo[targetObject.groupId];
-						for (int j = 0; j < num; j++)
+						int groupSize = FishGameInfo.groupInfo[targetObject.groupId];
+						for (int j = 0; j < groupSize; j++)
 						{
 							JSONArray asArray4 = asArray3[j].AsArray;
 							TargetObject.TargetInfo item = new TargetObject.TargetInfo(asArray4[0].AsInt, asArray4[1].AsInt, asArray4[2].AsDouble, 0.0, asArray4[4].AsArray[0].AsInt);
-							list3.Add(item);
+							targetInfoList.Add(item);
 						}
-						targetObject.SetTargetInfo(list3.ToArray());
-						list.Add(targetObject);
+						targetObject.SetTargetInfo(targetInfoList.ToArray());
+						targetList.Add(targetObject);
 					}
 				}
 				if (jsonarray[2].AsInt != -1)
@@ -370,13 +370,13 @@ namespace MinoDex.Fish9
 					{
 						Debug.LogWarning("Start game Data Player Data For Loop : " + k);
 						JSONArray asArray6 = asArray5[k].AsArray;
-						SeatInfo item2 = new SeatInfo(asArray6[3].AsInt, asArray6[0].AsInt, asArray6[1], asArray6[2].AsInt, asArray6[4].AsDouble, asArray6[5].AsFloat, asArray6[6].AsDouble);
-						list2.Add(item2);
+						SeatInfo seatInfo = new SeatInfo(asArray6[3].AsInt, asArray6[0].AsInt, asArray6[1], asArray6[2].AsInt, asArray6[4].AsDouble, asArray6[5].AsFloat, asArray6[6].AsDouble);
+						seatList.Add(seatInfo);
 					}
 				}
 			}
-			Debug.LogWarning("Start game Data : " + list2.Count);
-			this.gameHandler.InitGame(game, list, list2, this._id);
+			Debug.LogWarning("Start game Data : " + seatList.Count);
+			this.gameHandler.InitGame(game, targetList, seatList, this._id);
 			this.OnRequestSitTable();
 		}
 
@@ -416,11 +416,11 @@ namespace MinoDex.Fish9
 		public void OnReceiveFishStatus(JSONNode jsonResult)
 		{
 			JSONArray asArray = jsonResult["eventData"].AsArray;
-			int asInt = asArray[0].AsInt;
+			int playerId = asArray[0].AsInt;
 			int gunType = asArray[4].AsInt;
-			long asInt2 = asArray[1].AsLong;
-			double num = asArray[2].AsDouble;
-			int num2 = -1;
+			long shootId = asArray[1].AsLong;
+			double credit = asArray[2].AsDouble;
+			int specialWeaponType = -1;
 			JSONArray asArray2 = asArray[3].AsArray;
 			List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
 			for (int i = 0; i < asArray2.Count; i++)
@@ -428,16 +428,16 @@ namespace MinoDex.Fish9
 				JSONNode jsonnode = asArray2[i];
 				TargetObject.TargetInfo item = new TargetObject.TargetInfo(jsonnode[0].AsInt, jsonnode[1].AsInt, jsonnode[2].AsInt, jsonnode[3].AsInt == 1, jsonnode[4].AsDouble, jsonnode[5].AsArray);
 				list.Add(item);
-				if (!item.isAlive && num2 < 0)
+				if (!item.isAlive && specialWeaponType < 0)
 				{
-					num2 = this.VarifyIsSpecialWeapon(item.targetType);
+					specialWeaponType = this.VarifyIsSpecialWeapon(item.targetType);
 				}
 			}
-			this.gameHandler.UpdateFishDeath(asInt, gunType, num, list.ToArray());
-			this.gameHandler.UpdatePlayerCredit(asInt, num);
-			if (num2 > 0)
+			this.gameHandler.UpdateFishDeath(playerId, gunType, credit, list.ToArray());
+			this.gameHandler.UpdatePlayerCredit(playerId, credit);
+			if (specialWeaponType > 0)
 			{
-				this.gameHandler.ReceiveSpecialWeapon(asInt2, num2, asInt == this._id);
+				this.gameHandler.ReceiveSpecialWeapon(shootId, specialWeaponType, playerId == this._id);
 			}
 		}
 
@@ -452,42 +452,42 @@ namespace MinoDex.Fish9
 		public void OnReceiveFishList(JSONNode jsonResult)
 		{
 			JSONArray asArray = jsonResult["eventData"].AsArray;
-			List<TargetObject> list = new List<TargetObject>();
+			List<TargetObject> targetList = new List<TargetObject>();
 			JSONArray asArray2 = asArray[1].AsArray;
 			for (int i = 0; i < asArray2.Count; i++)
 			{
 				JSONArray asArray3 = asArray2[i].AsArray;
 				TargetObject targetObject = new TargetObject(asArray3[0].AsInt, asArray3[1], new Vector2(asArray3[2].AsArray[0].AsFloat, asArray3[2].AsArray[1].AsFloat), asArray3[3].AsDouble, asArray3[4].AsDouble);
-				List<TargetObject.TargetInfo> list2 = new List<TargetObject.TargetInfo>();
+				List<TargetObject.TargetInfo> targetInfoList = new List<TargetObject.TargetInfo>();
 				JSONArray asArray4 = asArray3[5].AsArray;
-				int num = FishGameInfo.groupInfo[targetObject.groupId];
-				for (int j = 0; j < num; j++)
+				int groupSize = FishGameInfo.groupInfo[targetObject.groupId];
+				for (int j = 0; j < groupSize; j++)
 				{
 					JSONArray asArray5 = asArray4[j].AsArray;
 					TargetObject.TargetInfo item = new TargetObject.TargetInfo(asArray5[0].AsInt, asArray5[1].AsInt, asArray5[2].AsDouble, 0.0, asArray5[4].AsArray[0].AsInt);
-					list2.Add(item);
+					targetInfoList.Add(item);
 				}
-				targetObject.SetTargetInfo(list2.ToArray());
-				list.Add(targetObject);
+				targetObject.SetTargetInfo(targetInfoList.ToArray());
+				targetList.Add(targetObject);
 			}
-			double num2 = asArray[0].AsArray[2].AsDouble;
-			double maxRoundTime = num2 - asArray[0].AsArray[1].AsDouble;
+			double maxGameTime = asArray[0].AsArray[2].AsDouble;
+			double maxRoundTime = maxGameTime - asArray[0].AsArray[1].AsDouble;
 			int asInt = asArray[0].AsArray[4].AsInt;
 			double asDouble = asArray[0].AsArray[5].AsDouble;
 			double asDouble2 = asArray[0].AsArray[6].AsDouble;
-			Game game = new Game(1, asArray[0].AsArray[3].AsInt, num2, maxRoundTime, asInt, asDouble, asDouble2);
+			Game game = new Game(1, asArray[0].AsArray[3].AsInt, maxGameTime, maxRoundTime, asInt, asDouble, asDouble2);
 			int asInt2 = asArray[0].AsArray[0].AsInt;
 			if (asInt2 == 0)
 			{
 				this.bulletId = 0L;
-				this.gameHandler.OnGameRoundUpdate(list, game);
+				this.gameHandler.OnGameRoundUpdate(targetList, game);
 				return;
 			}
 			if (asInt2 != 1)
 			{
 				return;
 			}
-			this.gameHandler.ReceiveNextBatchFish(list, game);
+			this.gameHandler.ReceiveNextBatchFish(targetList, game);
 		}
 
 		private void OnReceiveGunType(JSONNode jsonResult)
@@ -769,7 +769,7 @@ namespace MinoDex.Fish9
 
 		private void SimulateFishDeath(int[] hittedFish, int weaponId, double betValue)
 		{
-			int num = UnityEngine.Random.Range(0, 5);
+			int roll = UnityEngine.Random.Range(0, 5);
 			if (weaponId > 3)
 			{
 				List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
@@ -784,7 +784,7 @@ namespace MinoDex.Fish9
 					this.gameHandler.UpdateFishDeath(this._id, 1, this._credit, list.ToArray());
 				}
 			}
-			if (num == 1)
+			if (roll == 1)
 			{
 				new FishDeathInfo(this._id, hittedFish[0], this._betAmountArray[this._betAmountIndex] * UnityEngine.Random.Range(1, 21));
 				UnityEngine.Object.FindObjectOfType<FishSfxController>();
@@ -833,106 +833,106 @@ namespace MinoDex.Fish9
 			this.game = new Game(1, UnityEngine.Random.Range(1, 4), 60.0, 0.0);
 			FishGameInfo.Init();
 			List<TargetObject> list = new List<TargetObject>();
-			int num = 0;
+			int targetId = 0;
 			for (int i = 0; i < 100; i++)
 			{
-				int num2 = UnityEngine.Random.Range(0, 10);
-				if (num2 != 2 && num2 != 3 && num2 != 4)
+				int groupId = UnityEngine.Random.Range(0, 10);
+				if (groupId != 2 && groupId != 3 && groupId != 4)
 				{
-					num2 = 1;
+					groupId = 1;
 				}
-				list.Add(new TargetObject(num2, "L" + UnityEngine.Random.Range(0, 500).ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), UnityEngine.Random.Range(10, 20)));
-				int num3 = FishGameInfo.groupInfo[num2];
-				TargetObject.TargetInfo[] array = new TargetObject.TargetInfo[num3];
-				if (num2 == 1)
+				list.Add(new TargetObject(groupId, "L" + UnityEngine.Random.Range(0, 500).ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), UnityEngine.Random.Range(10, 20)));
+				int groupSize = FishGameInfo.groupInfo[groupId];
+				TargetObject.TargetInfo[] targetInfos = new TargetObject.TargetInfo[groupSize];
+				if (groupId == 1)
 				{
-					array[0] = new TargetObject.TargetInfo(num, this.singleGroup[UnityEngine.Random.Range(1, this.singleGroup.Length)], 10.0);
-					this.fishDict.Add(num, array[0]);
-					num++;
+					targetInfos[0] = new TargetObject.TargetInfo(targetId, this.singleGroup[UnityEngine.Random.Range(1, this.singleGroup.Length)], 10.0);
+					this.fishDict.Add(targetId, targetInfos[0]);
+					targetId++;
 				}
-				else if (num2 == 2)
+				else if (groupId == 2)
 				{
-					array[0] = new TargetObject.TargetInfo(num, 1, 10.0);
-					this.fishDict.Add(num, array[0]);
-					num++;
-					array[1] = new TargetObject.TargetInfo(num, 1, 10.0);
-					this.fishDict.Add(num, array[1]);
-					num++;
-					array[2] = new TargetObject.TargetInfo(num, 1, 10.0);
-					this.fishDict.Add(num, array[2]);
-					num++;
-					array[3] = new TargetObject.TargetInfo(num, 1, 10.0);
-					this.fishDict.Add(num, array[3]);
-					num++;
+					targetInfos[0] = new TargetObject.TargetInfo(targetId, 1, 10.0);
+					this.fishDict.Add(targetId, targetInfos[0]);
+					targetId++;
+					targetInfos[1] = new TargetObject.TargetInfo(targetId, 1, 10.0);
+					this.fishDict.Add(targetId, targetInfos[1]);
+					targetId++;
+					targetInfos[2] = new TargetObject.TargetInfo(targetId, 1, 10.0);
+					this.fishDict.Add(targetId, targetInfos[2]);
+					targetId++;
+					targetInfos[3] = new TargetObject.TargetInfo(targetId, 1, 10.0);
+					this.fishDict.Add(targetId, targetInfos[3]);
+					targetId++;
 				}
-				else if (num2 == 3)
+				else if (groupId == 3)
 				{
-					array[0] = new TargetObject.TargetInfo(num, 2, 10.0);
-					this.fishDict.Add(num, array[0]);
-					num++;
-					array[1] = new TargetObject.TargetInfo(num, 2, 10.0);
-					this.fishDict.Add(num, array[1]);
-					num++;
-					array[2] = new TargetObject.TargetInfo(num, 1, 10.0);
-					this.fishDict.Add(num, array[2]);
-					num++;
+					targetInfos[0] = new TargetObject.TargetInfo(targetId, 2, 10.0);
+					this.fishDict.Add(targetId, targetInfos[0]);
+					targetId++;
+					targetInfos[1] = new TargetObject.TargetInfo(targetId, 2, 10.0);
+					this.fishDict.Add(targetId, targetInfos[1]);
+					targetId++;
+					targetInfos[2] = new TargetObject.TargetInfo(targetId, 1, 10.0);
+					this.fishDict.Add(targetId, targetInfos[2]);
+					targetId++;
 				}
-				else if (num2 == 4)
+				else if (groupId == 4)
 				{
-					for (int j = 0; j < num3; j++)
+					for (int j = 0; j < groupSize; j++)
 					{
-						array[j] = new TargetObject.TargetInfo(num, 8, 10.0);
-						this.fishDict.Add(num, array[j]);
-						num++;
+						targetInfos[j] = new TargetObject.TargetInfo(targetId, 8, 10.0);
+						this.fishDict.Add(targetId, targetInfos[j]);
+						targetId++;
 					}
 				}
-				list[i].SetTargetInfo(array);
+				list[i].SetTargetInfo(targetInfos);
 			}
-			string str = "C";
+			string pathPrefix = "C";
 			int typeId = 20;
 			if (this.game.mapId == 2)
 			{
-				str = "D";
+				pathPrefix = "D";
 				typeId = 21;
 			}
 			else if (this.game.mapId == 3)
 			{
-				str = "T";
+				pathPrefix = "T";
 				typeId = 22;
 			}
-			list.Add(new TargetObject(1, str + 1.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
-			int num4 = FishGameInfo.groupInfo[1];
-			TargetObject.TargetInfo[] array2 = new TargetObject.TargetInfo[num4];
-			for (int k = 0; k < num4; k++)
+			list.Add(new TargetObject(1, pathPrefix + 1.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			int singleGroupSize = FishGameInfo.groupInfo[1];
+			TargetObject.TargetInfo[] mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
+			for (int k = 0; k < singleGroupSize; k++)
 			{
-				array2[k] = new TargetObject.TargetInfo(num, typeId, 10.0);
-				num++;
+				mapTargetInfos[k] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
+				targetId++;
 			}
-			list[100].SetTargetInfo(array2);
-			list.Add(new TargetObject(1, str + 2.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
-			array2 = new TargetObject.TargetInfo[num4];
-			for (int l = 0; l < num4; l++)
+			list[100].SetTargetInfo(mapTargetInfos);
+			list.Add(new TargetObject(1, pathPrefix + 2.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
+			for (int l = 0; l < singleGroupSize; l++)
 			{
-				array2[l] = new TargetObject.TargetInfo(num, typeId, 10.0);
-				num++;
+				mapTargetInfos[l] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
+				targetId++;
 			}
-			list[101].SetTargetInfo(array2);
-			list.Add(new TargetObject(1, str + 3.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
-			array2 = new TargetObject.TargetInfo[num4];
-			for (int m = 0; m < num4; m++)
+			list[101].SetTargetInfo(mapTargetInfos);
+			list.Add(new TargetObject(1, pathPrefix + 3.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
+			for (int m = 0; m < singleGroupSize; m++)
 			{
-				array2[m] = new TargetObject.TargetInfo(num, typeId, 10.0);
-				num++;
+				mapTargetInfos[m] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
+				targetId++;
 			}
-			list[102].SetTargetInfo(array2);
-			list.Add(new TargetObject(1, str + 4.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
-			array2 = new TargetObject.TargetInfo[num4];
-			for (int n = 0; n < num4; n++)
+			list[102].SetTargetInfo(mapTargetInfos);
+			list.Add(new TargetObject(1, pathPrefix + 4.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
+			for (int n = 0; n < singleGroupSize; n++)
 			{
-				array2[n] = new TargetObject.TargetInfo(num, typeId, 10.0);
-				num++;
+				mapTargetInfos[n] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
+				targetId++;
 			}
-			list[103].SetTargetInfo(array2);
+			list[103].SetTargetInfo(mapTargetInfos);
 			new List<GunInfo>
 			{
 				new GunInfo(0, "NormalGun", 0.25f, 0),
@@ -941,9 +941,9 @@ namespace MinoDex.Fish9
 			};
 			List<SeatInfo> seatList = new List<SeatInfo>();
 			this._playerSeatNum = 1;
-			int num5 = 250;
+			int betValue = 250;
 			this.gameHandler.InitGame(this.game, list, seatList, 1);
-			this.gameHandler.OnReceivePlayerSitIn(new SeatInfo(this._playerSeatNum, 1, "player1", 0, 1234567.0, 0f, num5), this._playerSeatNum);
+			this.gameHandler.OnReceivePlayerSitIn(new SeatInfo(this._playerSeatNum, 1, "player1", 0, 1234567.0, 0f, betValue), this._playerSeatNum);
 			base.StartCoroutine(this.CountDown(2, 1, 2f));
 			this._id = 1;
 			this._betAmountArray = new int[]
@@ -959,11 +959,11 @@ namespace MinoDex.Fish9
 				1000
 			};
 			this._betAmountIndex = 0;
-			for (int num6 = 0; num6 < this._betAmountArray.Length; num6++)
+			for (int betIndex = 0; betIndex < this._betAmountArray.Length; betIndex++)
 			{
-				if (this._betAmountArray[num6] == num5)
+				if (this._betAmountArray[betIndex] == betValue)
 				{
-					this._betAmountIndex = num6;
+					this._betAmountIndex = betIndex;
 					break;
 				}
 			}
