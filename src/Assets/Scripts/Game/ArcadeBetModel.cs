@@ -16,70 +16,70 @@ namespace Fenrivia.Arcade{
 
 		public virtual void Init(SimpleJSON.JSONNode jsonResult){
 			//player data
-			SimpleJSON.JSONArray array = new SimpleJSON.JSONArray ();
-			array = jsonResult [0].AsArray;
-			playerName = (string)array [0];
-			playerAmount = array [1].AsDouble;
-			if (array.Count > 2) { // 3 when get init data. 
-				betAmount = array [2].AsDouble;
-				payOut = array [3].AsDouble;
+			SimpleJSON.JSONArray playerData = new SimpleJSON.JSONArray ();
+			playerData = jsonResult [0].AsArray;
+			playerName = (string)playerData [0];
+			playerAmount = playerData [1].AsDouble;
+			if (playerData.Count > 2) { // 3 when get init data. 
+				betAmount = playerData [2].AsDouble;
+				payOut = playerData [3].AsDouble;
 			}
 
 			//data
-			SimpleJSON.JSONArray array2 = new SimpleJSON.JSONArray();
-			array2 = jsonResult [1][0].AsArray;
-			minBet = array2 [0] [0].AsDouble;
-			maxBet = array2 [0] [1].AsDouble;
-			SimpleJSON.JSONArray array31 = new SimpleJSON.JSONArray ();
-			array31 = array2 [1].AsArray;
-			multiplier = new int[array31.Count];
-			for(int i=0; i<array31.Count; i++){
-				multiplier [array31 [i] [0].AsInt-1] = array31 [i] [1].AsInt;
+			SimpleJSON.JSONArray tableData = new SimpleJSON.JSONArray();
+			tableData = jsonResult [1][0].AsArray;
+			minBet = tableData [0] [0].AsDouble;
+			maxBet = tableData [0] [1].AsDouble;
+			SimpleJSON.JSONArray multiplierData = new SimpleJSON.JSONArray ();
+			multiplierData = tableData [1].AsArray;
+			multiplier = new int[multiplierData.Count];
+			for(int i=0; i<multiplierData.Count; i++){
+				multiplier [multiplierData [i] [0].AsInt-1] = multiplierData [i] [1].AsInt;
 			}
 
-			SimpleJSON.JSONArray array32 = new SimpleJSON.JSONArray ();
-			array32 = array2 [2].AsArray;
-			historyModel = new ArcadeHistoryModel[array32.Count];
-			for (int i = 0; i < array32.Count; i++) {
+			SimpleJSON.JSONArray historyData = new SimpleJSON.JSONArray ();
+			historyData = tableData [2].AsArray;
+			historyModel = new ArcadeHistoryModel[historyData.Count];
+			for (int i = 0; i < historyData.Count; i++) {
 				historyModel [i] = new ArcadeHistoryModel ();
-				historyModel [i].Init (array32 [i].AsArray);
+				historyModel [i].Init (historyData [i].AsArray);
 			}
 		}
 
 		public virtual void InitWinning(SimpleJSON.JSONNode jsonResult){
 			//player data
-			SimpleJSON.JSONArray array = new SimpleJSON.JSONArray ();
-			array = jsonResult [0].AsArray;
-			playerName = (string)array [0];
-			playerAmount = array [1].AsDouble;
-			betAmount = array [2].AsDouble;
-			payOut = array [3].AsDouble;
+			SimpleJSON.JSONArray playerData = new SimpleJSON.JSONArray ();
+			playerData = jsonResult [0].AsArray;
+			playerName = (string)playerData [0];
+			playerAmount = playerData [1].AsDouble;
+			betAmount = playerData [2].AsDouble;
+			payOut = playerData [3].AsDouble;
 
 			//data
-			SimpleJSON.JSONArray array2 = new SimpleJSON.JSONArray();
-			array2 = jsonResult [1][0].AsArray;
-			betString = array2.ToString ();
+			SimpleJSON.JSONArray winningData = new SimpleJSON.JSONArray();
+			winningData = jsonResult [1][0].AsArray;
+			betString = winningData.ToString ();
 			winningModel = new ArcadeHistoryModel ();
-			winningModel.Init (array2.AsArray);
+			winningModel.Init (winningData.AsArray);
 
 			//data
-			SimpleJSON.JSONArray array3 = new SimpleJSON.JSONArray();
-			array3 = jsonResult [2][0].AsArray;
-			minBet = array3 [0] [0].AsDouble;
-			maxBet = array3 [0] [1].AsDouble;
-			SimpleJSON.JSONArray array31 = new SimpleJSON.JSONArray ();
-			array31 = array3 [1].AsArray;
-			multiplier = new int[array31.Count];
-			for(int i=0; i<array31.Count; i++){
-				multiplier [array31 [i] [0].AsInt-1] = array31 [i] [1].AsInt;
+			SimpleJSON.JSONArray tableData = new SimpleJSON.JSONArray();
+			tableData = jsonResult [2][0].AsArray;
+			minBet = tableData [0] [0].AsDouble;
+			maxBet = tableData [0] [1].AsDouble;
+			SimpleJSON.JSONArray multiplierData = new SimpleJSON.JSONArray ();
+			multiplierData = tableData [1].AsArray;
+			multiplier = new int[multiplierData.Count];
+			for(int i=0; i<multiplierData.Count; i++){
+				multiplier [multiplierData [i] [0].AsInt-1] = multiplierData [i] [1].AsInt;
 			}
 
-			SimpleJSON.JSONArray array32 = new SimpleJSON.JSONArray ();
-			array32 = array3 [2].AsArray;
-			historyModel = new ArcadeHistoryModel[array32.Count];
-			for (int i = 0; i < array32.Count; i++) {
+			SimpleJSON.JSONArray historyData = new SimpleJSON.JSONArray ();
+			historyData = tableData [2].AsArray;
+			historyModel = new ArcadeHistoryModel[historyData.Count];
+			for (int i = 0; i < historyData.Count; i++) {
 				historyModel [i] = new ArcadeHistoryModel ();
-				historyModel [i].Init (array32 [i].AsArray);
+				historyModel [i].Init (historyData [i].AsArray);
 			}
 		}
 	}
