@@ -210,21 +210,21 @@ namespace ValbeTia.SlotMachine.Game
 				}
 				else
 				{
-					int num = UnityEngine.Random.Range(0, audioManager.bruce_Hit.Length);
+					int hitSfxIndex = UnityEngine.Random.Range(0, audioManager.bruce_Hit.Length);
 					currentAction = UnityEngine.Random.Range(1, 4);
 					switch (currentAction)
 					{
 					case 1:
 						PlayerState("punch");
-						audioManager.PlaySfx(audioManager.bruce_Hit[num]);
+						audioManager.PlaySfx(audioManager.bruce_Hit[hitSfxIndex]);
 						break;
 					case 2:
 						PlayerState("kick");
-						audioManager.PlaySfx(audioManager.bruce_Hit[num]);
+						audioManager.PlaySfx(audioManager.bruce_Hit[hitSfxIndex]);
 						break;
 					case 3:
 						PlayerState("up_punch");
-						audioManager.PlaySfx(audioManager.bruce_Hit[num]);
+						audioManager.PlaySfx(audioManager.bruce_Hit[hitSfxIndex]);
 						break;
 					}
 					StartCoroutine(DoBossAction("hurt"));
@@ -277,33 +277,33 @@ namespace ValbeTia.SlotMachine.Game
 
 		public int[] getNumbers(int count, int total)
 		{
-			int num = total / count;
-			int num2 = total;
-			int[] array = new int[count];
-			int num3 = 0;
+			int minValue = total / count;
+			int maxValue = total;
+			int[] numbers = new int[count];
+			int sum = 0;
 			System.Random random = new System.Random();
 			for (int i = 0; i < count; i++)
 			{
-				int num4 = total - num3 - num2 * (count - 1 - i);
-				int minInclusive = ((num4 < num) ? num : num4);
-				num4 = total - num3 - num * (count - 1 - i);
-				int maxExclusive = ((num4 > num2) ? num2 : num4);
-				array[i] = random.Next(minInclusive, maxExclusive + 1);
-				num3 += array[i];
+				int bound = total - sum - maxValue * (count - 1 - i);
+				int minInclusive = ((bound < minValue) ? minValue : bound);
+				bound = total - sum - minValue * (count - 1 - i);
+				int maxExclusive = ((bound > maxValue) ? maxValue : bound);
+				numbers[i] = random.Next(minInclusive, maxExclusive + 1);
+				sum += numbers[i];
 			}
-			int num5 = random.Next(count * 5, count * 10);
-			while (num5-- > 0)
+			int swapCount = random.Next(count * 5, count * 10);
+			while (swapCount-- > 0)
 			{
-				swap(ref array[random.Next(0, count)], ref array[random.Next(0, count)]);
+				swap(ref numbers[random.Next(0, count)], ref numbers[random.Next(0, count)]);
 			}
-			return array;
+			return numbers;
 		}
 
 		public void swap(ref int item1, ref int item2)
 		{
-			int num = item1;
+			int temp = item1;
 			item1 = item2;
-			item2 = num;
+			item2 = temp;
 		}
 
 		public void InitializeGame()
