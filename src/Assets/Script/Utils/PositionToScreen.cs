@@ -108,15 +108,15 @@ namespace ValbeTia.Utils
             return Mathf.Round(ratio * 100.0f) / 100.0f;
         }
 
-        private void SetPosition(Vector3 vector3)
+        private void SetPosition(Vector3 position)
         {
             if (type == Type.Transform)
             {
-                targetObject.transform.localPosition = vector3;
+                targetObject.transform.localPosition = position;
             }
             else
             {
-                targetObject.GetComponent<RectTransform>().localPosition = vector3;
+                targetObject.GetComponent<RectTransform>().localPosition = position;
             }
 
         }

@@ -93,24 +93,24 @@ namespace ValbeTia.Utils
         }
 
 
-        private void SetScaleSize(Vector3 vector3)
+        private void SetScaleSize(Vector3 scale)
         {
-            if(vector3 == new Vector3(0, 0, 0) && !forceVectorZero)
+            if(scale == new Vector3(0, 0, 0) && !forceVectorZero)
             {
                 if (debugThis)
                     Debug.Log("<color=turqoise>using target [" + targetObject.name +"] original size</color>");
-                vector3 = targetObject.transform.localScale;
-                targetObject.transform.localScale = vector3;
+                scale = targetObject.transform.localScale;
+                targetObject.transform.localScale = scale;
                 return;
             }
 
-            if(vector3 == new Vector3(0, 0, 0) && forceVectorZero && destroyIfZero)
+            if(scale == new Vector3(0, 0, 0) && forceVectorZero && destroyIfZero)
             {
                 targetObject.SetActive(false);
                 return;
             }
             //set based on param
-            targetObject.transform.localScale = vector3;
+            targetObject.transform.localScale = scale;
         }
 
 
