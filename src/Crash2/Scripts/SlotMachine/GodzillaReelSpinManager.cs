@@ -83,26 +83,26 @@ namespace ValbeTia.SlotMachine
 				Debug.Log("nothing to process for login lastSpinResult");
 				return;
 			}
-			int num = 0;
+			int reelIndex = 0;
 			nextRespin = jSONNode["NextRespin"].AsInt;
 			foreach (KeyValuePair<string, JSONNode> item in jSONNode["LastSpinResult"].AsArray)
 			{
 				JSONNode value = item.Value;
-				num = value["Reel"].AsInt;
+				reelIndex = value["Reel"].AsInt;
 				JSONArray asArray = value["Symbols"].AsArray;
-				List<SpinManager.SymbolData> list = new List<SpinManager.SymbolData>();
+				List<SpinManager.SymbolData> symbolList = new List<SpinManager.SymbolData>();
 				for (int i = 0; i < asArray.Count; i++)
 				{
 					SpinManager.SymbolData symbolData = new SpinManager.SymbolData();
-					int asInt = asArray[i].AsInt;
-					if (asInt == 3)
+					int symbol = asArray[i].AsInt;
+					if (symbol == 3)
 					{
 						totalBonusCount++;
 					}
-					symbolData.symbol = asInt;
-					list.Add(symbolData);
+					symbolData.symbol = symbol;
+					symbolList.Add(symbolData);
 				}
-				masterSymbolsList[num] = list;
+				masterSymbolsList[reelIndex] = symbolList;
 			}
 			Debug.Log("Setting the last spin result..");
 			SetLastSpinResult();
@@ -182,11 +182,11 @@ namespace ValbeTia.SlotMachine
 			else if (totalCoinsWin > 0)
 			{
 				yield return StartCoroutine(PlayZeusAnimation());
-				float num = reelsLineManager.ShowAllWinLines(winningLineList);
+				float winLineTime = reelsLineManager.ShowAllWinLines(winningLineList);
 				SM_AudioManager.Instance.WinLineSfx();
 				SlotMachineEvent.DoWinning(slotdata);
 				UnlockedAllIconsAndReels();
-				yield return new WaitForSeconds(TotalWaitTimeForWinLine(num));
+				yield return new WaitForSeconds(TotalWaitTimeForWinLine(winLineTime));
 				if (IsBigWin(currentMode, totalCoinsWin))
 				{
 					Debug.Log("BIG WIN");
@@ -362,11 +362,11 @@ namespace ValbeTia.SlotMachine
 			{
 				foreach (SlotIconManager slotIconMgr in slotIconMgrList)
 				{
-					GameObject gameObject2 = slotIconMgr.gameObject.transform.Find("FreeSpinShockAnimation").gameObject;
+					GameObject shockAnimation = slotIconMgr.gameObject.transform.Find("FreeSpinShockAnimation").gameObject;
 					ColorUtility.TryParseHtmlString(tintLockedIconColor, out var color);
-					gameObject2.GetComponent<tk2dSprite>().color = color;
-					gameObject2.SetActive(value: true);
-					gameObject2.GetComponent<tk2dSpriteAnimator>().Play();
+					shockAnimation.GetComponent<tk2dSprite>().color = color;
+					shockAnimation.SetActive(value: true);
+					shockAnimation.GetComponent<tk2dSpriteAnimator>().Play();
 				}
 			};
 			component.Play();
@@ -374,7 +374,7 @@ namespace ValbeTia.SlotMachine
 
 		protected override void OnThisReelStop(GameObject slotReelObject, int reelIndex)
 		{
-			int num = -1;
+			int stickySfxIndex = -1;
 			ReelManager component = slotReelObject.GetComponent<ReelManager>();
 			for (int i = 0; i < currentSlotMachine.Rows(); i++)
 			{
@@ -382,12 +382,12 @@ namespace ValbeTia.SlotMachine
 				if (icon.ToString().StartsWith("6"))
 				{
 					lockedIconManager.LockIcon(reelIndex, i, icon);
-					num++;
+					stickySfxIndex++;
 				}
 			}
-			if (num >= 0 && !lockedIconManager.isReelWithAllLockedSymbols(reelIndex))
+			if (stickySfxIndex >= 0 && !lockedIconManager.isReelWithAllLockedSymbols(reelIndex))
 			{
-				SoundManager.PlaySFX(((SlotRoom500UltimateZeus)currentSlotMachine).stickyIconSfx[num]);
+				SoundManager.PlaySFX(((SlotRoom500UltimateZeus)currentSlotMachine).stickyIconSfx[stickySfxIndex]);
 			}
 			if (lockedIconManager.isReelWithAllLockedSymbols(reelIndex))
 			{
