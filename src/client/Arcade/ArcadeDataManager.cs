@@ -164,14 +164,14 @@ namespace Fenrivia.Arcade
 		public override void OnReceiveIncomingMessage(string data, bool restore = false)
 		{
             JSONNode jsonNode = JSON.Parse(data);
-            string str1 = (string)jsonNode["id"];
+            string messageId = (string)jsonNode["id"];
 
-            if (str1 == "0")
+            if (messageId == "0")
             {
                 this.ProcessSystemIncomingMessage(jsonNode);
                 return;
             }
-            else if (str1 == "2")
+            else if (messageId == "2")
             {
                 this.ProcessGameIncomingMessage(jsonNode);
             }
@@ -179,25 +179,25 @@ namespace Fenrivia.Arcade
 
         private void ProcessSystemIncomingMessage(JSONNode jsonResult)
         {
-            string str = (string)jsonResult["actionId"];
-            if (str == "1")
+            string actionId = (string)jsonResult["actionId"];
+            if (actionId == "1")
             {
                 this.OnReceiveSystemConnected(jsonResult);
                 return;
             }
-            else if (str == "2")
+            else if (actionId == "2")
             {
                 this.OnReceiveSystemPong(jsonResult);
                 return;
             }
-            else if (str == "3")
+            else if (actionId == "3")
             {
                 this.OnReceivePlayerUpdate(jsonResult);
                 return;
             }
             else
             {
-                if (!(str == "4"))
+                if (!(actionId == "4"))
                     return;
                 return;
             }
@@ -225,21 +225,21 @@ namespace Fenrivia.Arcade
 
         private void ProcessGameIncomingMessage(JSONNode jsonResult)
         {
-            string str = (string)jsonResult["actionId"];
+            string actionId = (string)jsonResult["actionId"];
             string tableId = (string)jsonResult["eventData"][0][0];
 
-            if (str == "1")
+            if (actionId == "1")
             {
                 this.OnReceiveStartGameData(jsonResult["eventData"]);
             }
-            else if (str == "2")
+            else if (actionId == "2")
             {
                 this.OnReceiveChangeMode(jsonResult);
             }
-            else if (str == "6")
+            else if (actionId == "6")
             {
             }
-            else if (str == "9")
+            else if (actionId == "9")
             {
                 this.OnReceiveWinGameData(jsonResult["eventData"]);
             }
@@ -274,13 +274,13 @@ namespace Fenrivia.Arcade
             this.SendSocketRequestData("2", "6", this.ConvertIntArrayToString(amount), "[0]", "[\"0\"]", false);
         }
 
-        private string ConvertIntArrayToString(int[] param1)
+        private string ConvertIntArrayToString(int[] values)
         {
             string str = "";
-            if (param1 != null && param1.Length != 0)
+            if (values != null && values.Length != 0)
             {
                 str += "[";
-                foreach (int i in param1)
+                foreach (int i in values)
                 {
                     str = str + i + ",";
                 }
