@@ -183,12 +183,12 @@ public abstract class JackpotUIManager : MonoBehaviour, IRequester
 
     public bool isWinnerAvailable()
     {
-        bool flag = miniWinnerList.Count > 4;
-        if (!flag || isDebug)
+        bool isJackpotShowing = miniWinnerList.Count > 4;
+        if (!isJackpotShowing || isDebug)
         {
-            Debug.Log("is Jackpot Showing (Mini List > 4) ?" + flag + " mini has: " + miniWinnerList.Count);
+            Debug.Log("is Jackpot Showing (Mini List > 4) ?" + isJackpotShowing + " mini has: " + miniWinnerList.Count);
         }
-        return flag;
+        return isJackpotShowing;
     }
 
     protected virtual void OnReceivedJackpotResult(string response)

@@ -160,17 +160,17 @@ namespace ValbeTia.SlotMachine
 
         private bool NoFrameSymbols(int symbol)
         {
-            bool flag = false;
+            bool isNoFrameSymbol = false;
 
             if (symbol == 1 || symbol == 2 || symbol == 5 || (symbol >= 201 && symbol <= 204))
             {
-                flag = true;
+                isNoFrameSymbol = true;
             }
             else
             {
-                flag = false;
+                isNoFrameSymbol = false;
             }
-            return flag;
+            return isNoFrameSymbol;
         }
 
         public override IEnumerator ShowWinningSymbolsBySequence(float delayTime, List<WinningSymbol> winningSymbolList)
