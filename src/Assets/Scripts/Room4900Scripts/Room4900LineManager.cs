@@ -304,10 +304,10 @@ namespace ValbeTia.SlotMachine
                 System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
                 for (int k = 0; k < Mathf.Min(position[j].Length, currentSlotMachine.Cols()); ++k)
                 {
-                    int num = position[j][k];
-                    stringBuilder.Append(num);
-                    int num1 = currentSlotMachine.Rows() - 1 - num;
-                    if (reels[k][num1].GetComponent<SymbolManager>().Icon == 1)
+                    int row = position[j][k];
+                    stringBuilder.Append(row);
+                    int rowIndex = currentSlotMachine.Rows() - 1 - row;
+                    if (reels[k][rowIndex].GetComponent<SymbolManager>().Icon == 1)
                     {
                         return true;
                     }
