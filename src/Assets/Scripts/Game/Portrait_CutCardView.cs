@@ -22,7 +22,7 @@ namespace CybeTra.Game
 		{
 			this.remaining = remaining;
 			shuffleCards.GetComponent<Image>().sprite = spriteController.CheckCardSprite(card);
-			string[] array = new string[13]
+			string[] cardRanks = new string[13]
 			{
 				"A",
 				"2",
@@ -38,7 +38,7 @@ namespace CybeTra.Game
 				"Q",
 				"K"
 			};
-			string[] array2 = new string[13]
+			string[] animationNames = new string[13]
 			{
 				"CutCard01Animation",
 				"CutCard02Animation",
@@ -54,11 +54,11 @@ namespace CybeTra.Game
 				"CutCard10Animation",
 				"CutCard10Animation"
 			};
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < cardRanks.Length; i++)
 			{
-				if (card.StartsWith(array[i]))
+				if (card.StartsWith(cardRanks[i]))
 				{
-					animation = array2[i];
+					animation = animationNames[i];
 				}
 			}
 		}
