@@ -207,50 +207,50 @@ namespace MinoDex.Fish5
 
         public void SetSoundPlusMinus(int i)
         {
-            float num = gameImpl.sfxVolume;
+            float sfxVolume = gameImpl.sfxVolume;
             if (i == 0)
             {
-                num += 0.1f;
+                sfxVolume += 0.1f;
             }
             else
             {
-                num -= 0.1f;
+                sfxVolume -= 0.1f;
             }
 
-            if (num >= 1f)
+            if (sfxVolume >= 1f)
             {
-                num = 1f;
+                sfxVolume = 1f;
             }
-            if (num <= 0f)
+            if (sfxVolume <= 0f)
             {
-                num = 0f;
+                sfxVolume = 0f;
             }
 
-            gameImpl.SetSfxValume(num);
+            gameImpl.SetSfxValume(sfxVolume);
             CheckSpeakerStatus();
         }
         public void SetMusicPlusMinus(int i)
         {
-            float num = gameImpl.musicVolume;
+            float musicVolume = gameImpl.musicVolume;
             if (i == 0)
             {
-                num += 0.1f;
+                musicVolume += 0.1f;
             }
             else
             {
-                num -= 0.1f;
+                musicVolume -= 0.1f;
             }
 
-            if (num >= 1f)
+            if (musicVolume >= 1f)
             {
-                num = 1f;
+                musicVolume = 1f;
             }
-            if (num <= 0f)
+            if (musicVolume <= 0f)
             {
-                num = 0f;
+                musicVolume = 0f;
             }
 
-            gameImpl.SetMusicValume(num);
+            gameImpl.SetMusicValume(musicVolume);
             CheckSpeakerStatus();
         }
 
