@@ -87,14 +87,14 @@ namespace ValbeTia.SlotMachine
 				foreach (WinningLine winningLineObj in winningLineList)
 				{
 					iconList.Clear();
-					int num = winningLineObj.Line;
-					if (this.UseNumberGlow && this.reelsSymbols.Length != 0 && this.reelsSymbols[num] != null)
+					int lineIndex = winningLineObj.Line;
+					if (this.UseNumberGlow && this.reelsSymbols.Length != 0 && this.reelsSymbols[lineIndex] != null)
 					{
-						Color color2 = this.reelsSymbols[num].GetComponent<tk2dSprite>().color;
-						this.reelsSymbols[num].GetComponent<tk2dSprite>().color = new Color(color2.r, color2.g, color2.b, 1f);
-						this.reelsLine[num].SetActive(true);
+						Color symbolColor = this.reelsSymbols[lineIndex].GetComponent<tk2dSprite>().color;
+						this.reelsSymbols[lineIndex].GetComponent<tk2dSprite>().color = new Color(symbolColor.r, symbolColor.g, symbolColor.b, 1f);
+						this.reelsLine[lineIndex].SetActive(true);
 					}
-					iconList = GetHitSymbolsToAnimate(num, winningLineObj.NumberOfSymbol, winningLineObj.Direction);
+					iconList = GetHitSymbolsToAnimate(lineIndex, winningLineObj.NumberOfSymbol, winningLineObj.Direction);
 					var _index = _order.FindIndex(x => x == winningLineObj.Symbol);
 					if (_index >= _maxOrderValue)
 					{
@@ -106,7 +106,7 @@ namespace ValbeTia.SlotMachine
 							_maxSymbolCount = symbolCount;
 						}
 					}
-					AdditionalIconAnimation(iconList, num, true);
+					AdditionalIconAnimation(iconList, lineIndex, true);
 				}
 
 				lineGenerator.StopLineNumberAnimation();
@@ -236,8 +236,8 @@ namespace ValbeTia.SlotMachine
 			var i = start;
 			do
 			{
-				int num = this.GetRowFromWinningLine(line, i);
-				SlotIconManager component = this.reels[i][num].GetComponent<SlotIconManager>();
+				int row = this.GetRowFromWinningLine(line, i);
+				SlotIconManager component = this.reels[i][row].GetComponent<SlotIconManager>();
 				component.isWinningSymbol = true;
 				((Room5400SymbolManager) component).AnimateIdleIcon ();
 				list.Add(component);
