@@ -149,15 +149,15 @@ namespace Fenrivia.Arcade
 			List<int> newNumber = new List<int>();;
 			newNumber = Randomize (number);
 
-			int num = 0;
+			int patternIndex = 0;
 			for (int i = 0; i < monkeys.Length; i++) {
 				if (i+1 == _winner1) {
 					monkeys [i].actionPattern = 0;
 				}else if (i+1 == _winner2) {
 					monkeys [i].actionPattern = 1;
 				} else {
-					monkeys [i].actionPattern = newNumber[num];
-					num++;
+					monkeys [i].actionPattern = newNumber[patternIndex];
+					patternIndex++;
 				}
 			}
 		}
@@ -250,15 +250,15 @@ namespace Fenrivia.Arcade
 			ArcadeSoundManager.instance.EnableBGM (false, true);
 			ArcadeSoundManager.instance.PlayCustomSoundEffect (ArcadeSoundManager.instance.winClip);
 
-			int num = 0;
+			int resultIndex = 0;
 			for (int i = 0; i < resultComponent.Length; i++) {
 				if (resultComponent[i].arrow != null && resultComponent[i].arrow.activeInHierarchy) {
 
-					resultObj [num].SetActive (true);
-					resultObj [num].transform.GetChild (1).GetComponent<TextMeshProUGUI>().text = "x" + resultComponent [i].multiplierNum.ToString ();
-					resultObj [num].transform.GetChild (2).GetComponent<TextMeshProUGUI>().text = resultComponent [i].firstNum.ToString ();
-					resultObj [num].transform.GetChild (3).GetComponent<TextMeshProUGUI>().text = resultComponent [i].secondNum.ToString ();
-					num++;
+					resultObj [resultIndex].SetActive (true);
+					resultObj [resultIndex].transform.GetChild (1).GetComponent<TextMeshProUGUI>().text = "x" + resultComponent [i].multiplierNum.ToString ();
+					resultObj [resultIndex].transform.GetChild (2).GetComponent<TextMeshProUGUI>().text = resultComponent [i].firstNum.ToString ();
+					resultObj [resultIndex].transform.GetChild (3).GetComponent<TextMeshProUGUI>().text = resultComponent [i].secondNum.ToString ();
+					resultIndex++;
 				}
 			}
 
