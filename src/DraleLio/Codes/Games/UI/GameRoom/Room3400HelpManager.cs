@@ -151,26 +151,26 @@ namespace ValbeTia.SlotMachine.Game
                 }
             }
 
-            for (int num = 0; num < miniPayOutRateObject.Length; num++)
+            for (int i = 0; i < miniPayOutRateObject.Length; i++)
             {
-                if (grandPayOutRateObject[num] != null)
+                if (grandPayOutRateObject[i] != null)
                 {
-                    grandPayOutRateObject[num].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[num];
+                    grandPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
                 }
 
-                if (majorPayOutRateObject[num] != null)
+                if (majorPayOutRateObject[i] != null)
                 {
-                    majorPayOutRateObject[num].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[num];
+                    majorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
                 }
 
-                if (minorPayOutRateObject[num] != null)
+                if (minorPayOutRateObject[i] != null)
                 {
-                    minorPayOutRateObject[num].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[num];
+                    minorPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
                 }
 
-                if (miniPayOutRateObject[num] != null)
+                if (miniPayOutRateObject[i] != null)
                 {
-                    miniPayOutRateObject[num].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[num];
+                    miniPayOutRateObject[i].GetComponent<EasyFontTextMesh>().Text = paytableRateofJackpot[i];
                 }
             }
 
