@@ -69,9 +69,9 @@ namespace ValbeTia.SlotMachine.Game
 			jackpotGame.SetActive(true);
 			SetBruceState("idle");
 			base.gameObject.GetComponent<CanvasGroup>().alpha = 0f;
-			LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate(delegate(float num)
+			LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate(delegate(float alpha)
 			{
-				base.gameObject.GetComponent<CanvasGroup>().alpha = num;
+				base.gameObject.GetComponent<CanvasGroup>().alpha = alpha;
 			});
 		}
 
@@ -201,10 +201,10 @@ namespace ValbeTia.SlotMachine.Game
 			particle.transform.localScale = Vector3.one;
 			LeanTween.value(particle, 0f, 1f, 1f).setOnUpdate(delegate(float t)
 			{
-				float num = curve.Evaluate(t);
-				particle.transform.localPosition = startPos - startPos * num;
-				particle.transform.localScale = startScale - startScale * num * 0.5f;
-				particle.transform.localRotation = Quaternion.Euler(startRot - startRot * num);
+				float progress = curve.Evaluate(t);
+				particle.transform.localPosition = startPos - startPos * progress;
+				particle.transform.localScale = startScale - startScale * progress * 0.5f;
+				particle.transform.localRotation = Quaternion.Euler(startRot - startRot * progress);
 			});
 			particle.GetComponentInChildren<ParticleSystem>().Play();
 			Destroy(particle, 5f);
