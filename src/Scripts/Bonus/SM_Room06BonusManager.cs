@@ -137,13 +137,13 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
 
 	private string getMedalType()
 	{
-		float num = spinManager.slotdata.bonusAmount / spinManager.slotdata.totalBet / 300f;
-		Debug.Log("aaaa" + num);
-		if (num > 0.6)
+		float bonusRatio = spinManager.slotdata.bonusAmount / spinManager.slotdata.totalBet / 300f;
+		Debug.Log("aaaa" + bonusRatio);
+		if (bonusRatio > 0.6)
 		{
 			return "medal03";
 		}
-		if (num > 0.4)
+		if (bonusRatio > 0.4)
 		{
 			return "medal02";
 		}
