@@ -53,8 +53,8 @@ namespace ValbeTia.SlotMachine.Game
             {
                 if (!selection[i].hasClicked)
                 {
-                    int num = jackpotHandler.PickOneFromTheGame();
-                    var type = (JackpotGameManagerV2.CollectableType)num;
+                    int pickedType = jackpotHandler.PickOneFromTheGame();
+                    var type = (JackpotGameManagerV2.CollectableType)pickedType;
 
                     if (selection[i].collectable != null)
                         selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().sprite = collectableSprite.GetSprite(type);

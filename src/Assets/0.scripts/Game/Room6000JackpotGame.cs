@@ -31,8 +31,8 @@ namespace ValbeTia.SlotMachine.Game
             disableClick = true;
             selection[index].clickable.SetActive(false);
 
-            int num = jackpotHandler.PickOneFromTheGame();
-            var type = (JackpotGameManagerV2.CollectableType)num;
+            int pickedType = jackpotHandler.PickOneFromTheGame();
+            var type = (JackpotGameManagerV2.CollectableType)pickedType;
 
             if (selection[index].collectable != null)
                 selection[index].collectable.transform.Find("CollectableText").GetComponent<Image>().sprite = collectableSprite.GetSprite(type);
@@ -60,8 +60,8 @@ namespace ValbeTia.SlotMachine.Game
             {
                 if (!selection[i].hasClicked)
                 {
-                    int num = jackpotHandler.PickOneFromTheGame();
-                    var type = (JackpotGameManagerV2.CollectableType)num;
+                    int pickedType = jackpotHandler.PickOneFromTheGame();
+                    var type = (JackpotGameManagerV2.CollectableType)pickedType;
 
                     if (selection[i].collectable != null)
                         selection[i].collectable.transform.Find("CollectableText").GetComponent<Image>().sprite = collectableSprite.GetSprite(type);
