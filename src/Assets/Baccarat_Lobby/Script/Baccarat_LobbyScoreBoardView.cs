@@ -163,12 +163,12 @@ namespace CybeTra.Lobby
         private bool ReturnCondition()
         {
             bool condition = false;
-            int num = UnityEngine.Random.Range(0, 2);
-            if (num == 0)
+            int coinFlip = UnityEngine.Random.Range(0, 2);
+            if (coinFlip == 0)
             {
                 condition = true;
             }
-            else if (num == 1)
+            else if (coinFlip == 1)
             {
                 condition = false;
             }
