@@ -146,8 +146,8 @@ namespace  MinoDex.Fish4 {
                 GameObject tempCoin = GameObject.Instantiate(coin);
                 tempCoin.transform.localPosition = this.gameObject.transform.position;
                 tempCoin.transform.parent = this.gameObject.transform;
-                float num = i * 0.1f;
-                LeanTween.delayedCall (this.gameObject, num, () => {
+                float delay = i * 0.1f;
+                LeanTween.delayedCall (this.gameObject, delay, () => {
                     LeanTween.moveY(tempCoin, this.gameObject.transform.position.y + 1f, 0.3f)
                     .setOnComplete(() => {
                         LeanTween.move(tempCoin, coinPos, 0.3f);

@@ -142,9 +142,9 @@ namespace MinoDex.Fish9
                 tempCoin.transform.localPosition = gameObject.transform.position;
                 tempCoin.transform.parent = gameObject.transform;
 
-                float num = i * 0.1f;
+                float delay = i * 0.1f;
 
-                LeanTween.delayedCall(gameObject, num, () =>
+                LeanTween.delayedCall(gameObject, delay, () =>
                 {
                     LeanTween.moveY(tempCoin, (this.gameObject.transform.position.y+ 1f), 0.3f).setOnComplete(()=>
                     {
