@@ -440,8 +440,8 @@ namespace ValbeTia.Lobby
                 AndroidJavaObject packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
                 AndroidJavaObject appList = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
 
-                int num = appList.Call<int>("size");
-                for (int i = 0; i < num; i++)
+                int appCount = appList.Call<int>("size");
+                for (int i = 0; i < appCount; i++)
                 {
                     AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", i);
                     string packageNew = appInfo.Get<string>("packageName");
