@@ -144,38 +144,38 @@ namespace MinoDex.Fish9
 
 		public override void OnReceiveIncomingMessage(string data, bool restore = false)
 		{
-			JSONNode jsonobject = JSON.Parse(data);
-			string a = (string)jsonobject["id"];
-			if (a == "0")
+			JSONNode jsonNode = JSON.Parse(data);
+			string id = (string)jsonNode["id"];
+			if (id == "0")
 			{
-				this.ProcessSystemIncomingMessage(jsonobject);
+				this.ProcessSystemIncomingMessage(jsonNode);
 			}
-			else if (a == "1")
+			else if (id == "1")
 			{
-				this.ProcessLobbyIncomingMessage(jsonobject);
+				this.ProcessLobbyIncomingMessage(jsonNode);
 			}
-			else if (a == "2")
+			else if (id == "2")
 			{
-				this.ProcessIngameIncomingMsg(jsonobject);
+				this.ProcessIngameIncomingMsg(jsonNode);
 			}
 		}
 
 		private void ProcessSystemIncomingMessage(JSONNode jsonResult)
 		{
-			string a = (string)jsonResult["actionId"];
-			if (a == "1")
+			string actionId = (string)jsonResult["actionId"];
+			if (actionId == "1")
 			{
 				this.OnReceiveSystemConnected(jsonResult);
 			}
-			else if (a == "2")
+			else if (actionId == "2")
 			{
 				this.OnReceiveSystemPong(jsonResult);
 			}
-			else if (a == "3")
+			else if (actionId == "3")
 			{
 				this.OnReceivePlayerUpdate(jsonResult);
 			}
-			else if (a == "4")
+			else if (actionId == "4")
 			{
 				this.OnReceiveSystemMaintenance(jsonResult);
 			}
@@ -215,11 +215,11 @@ namespace MinoDex.Fish9
 
 		private void OnReceiveSystemMaintenance(JSONNode jsonResult)
 		{
-			JSONArray jsonarray = jsonResult["eventData"].AsArray;
-			int type = jsonarray[0].AsInt;
-			string message = (string)jsonarray[1];
-			string startDate = (string)jsonarray[2];
-			string endDate = (string)jsonarray[3];
+			JSONArray eventData = jsonResult["eventData"].AsArray;
+			int type = eventData[0].AsInt;
+			string message = (string)eventData[1];
+			string startDate = (string)eventData[2];
+			string endDate = (string)eventData[3];
 			if (this.gameHandler != null)
 			{
 				this.gameHandler.OnReceiveSystemMaintenance(type, message, startDate, endDate);
@@ -228,24 +228,24 @@ namespace MinoDex.Fish9
 
 		private void ProcessLobbyIncomingMessage(JSONNode jsonResult)
 		{
-			string a = (string)jsonResult["actionId"];
-			if (a == "1")
+			string actionId = (string)jsonResult["actionId"];
+			if (actionId == "1")
 			{
 				this.OnReceiveTableList(jsonResult);
 			}
-			else if (a == "3")
+			else if (actionId == "3")
 			{
 				this.OnReceiveTableRejectJoin(jsonResult);
 			}
-			else if (a == "4")
+			else if (actionId == "4")
 			{
 				this.OnReceiveTableUpdate(jsonResult);
 			}
-			else if (a == "5")
+			else if (actionId == "5")
 			{
 				this.OnReceiveLobbyMessage(jsonResult);
 			}
-			else if (a == "6")
+			else if (actionId == "6")
 			{
 				this.OnReceiveLobbyState(jsonResult);
 			}
@@ -273,7 +273,7 @@ namespace MinoDex.Fish9
 
 		private void OnReceiveTableUpdate(JSONNode jsonResult)
 		{
-			JSONArray jsonarray = jsonResult["eventData"].AsArray[0].AsArray;
+			JSONArray eventData = jsonResult["eventData"].AsArray[0].AsArray;
 		}
 
 		private void OnReceiveLobbyMessage(JSONNode jsonResult)
@@ -291,36 +291,36 @@ namespace MinoDex.Fish9
 
 		private void ProcessIngameIncomingMsg(JSONNode jsonResult)
 		{
-			string a = (string)jsonResult["actionId"];
-			if (a == "1")
+			string actionId = (string)jsonResult["actionId"];
+			if (actionId == "1")
 			{
 				this.OnReceiveStartGameData(jsonResult);
 			}
-			else if (a == "2")
+			else if (actionId == "2")
 			{
 				this.OnReceiveSitInData(jsonResult);
 			}
-			else if (a == "3")
+			else if (actionId == "3")
 			{
 				this.OnReceiveRoundUpdateData(jsonResult);
 			}
-			else if (a == "4")
+			else if (actionId == "4")
 			{
 				this.OnReceiveFireinfo(jsonResult);
 			}
-			else if (a == "5")
+			else if (actionId == "5")
 			{
 				this.OnReceiveFishStatus(jsonResult);
 			}
-			else if (a == "6")
+			else if (actionId == "6")
 			{
 				this.OnReceivePlayerLeave(jsonResult);
 			}
-			else if (a == "7")
+			else if (actionId == "7")
 			{
 				this.OnReceiveFishList(jsonResult);
 			}
-			else if (a == "9")
+			else if (actionId == "9")
 			{
 				this.OnReceiveGunType(jsonResult);
 			}
@@ -328,49 +328,49 @@ namespace MinoDex.Fish9
 
 		private void OnReceiveStartGameData(JSONNode jsonResult)
 		{
-			JSONArray jsonarray = jsonResult["eventData"].AsArray;
+			JSONArray eventData = jsonResult["eventData"].AsArray;
 			Game game;
 			List<TargetObject> targetList = new List<TargetObject>();
 			List<SeatInfo> seatList = new List<SeatInfo>();
-			this.tableId = jsonarray[0].AsArray[1].AsInt;
-			if (jsonarray[3].AsInt == -1)
+			this.tableId = eventData[0].AsArray[1].AsInt;
+			if (eventData[3].AsInt == -1)
 			{
 				game = new Game(-1, -1, 60.0, 60.0);
 			}
 			else
 			{
 				this.debugText.text = "";
-				double maxGameTime = jsonarray[3].AsArray[0].AsArray[1].AsDouble;
-				double curGameTime = maxGameTime - jsonarray[3].AsArray[0].AsArray[0].AsDouble;
-				game = new Game(1, jsonarray[3].AsArray[0].AsArray[2].AsInt, maxGameTime, curGameTime);
-				JSONArray asArray = jsonarray[3].AsArray[1].AsArray;
-				for (int i = 0; i < asArray.Count; i++)
+				double maxGameTime = eventData[3].AsArray[0].AsArray[1].AsDouble;
+				double curGameTime = maxGameTime - eventData[3].AsArray[0].AsArray[0].AsDouble;
+				game = new Game(1, eventData[3].AsArray[0].AsArray[2].AsInt, maxGameTime, curGameTime);
+				JSONArray targetDataList = eventData[3].AsArray[1].AsArray;
+				for (int i = 0; i < targetDataList.Count; i++)
 				{
-					JSONArray asArray2 = asArray[i].AsArray;
-					if (asArray2[3].AsDouble > game.curGameTime)
+					JSONArray targetData = targetDataList[i].AsArray;
+					if (targetData[3].AsDouble > game.curGameTime)
 					{
-						TargetObject targetObject = new TargetObject(asArray2[0].AsInt, asArray2[1], new Vector2(asArray2[2].AsArray[0].AsFloat, asArray2[2].AsArray[1].AsFloat), asArray2[3].AsDouble, asArray2[4].AsDouble);
+						TargetObject targetObject = new TargetObject(targetData[0].AsInt, targetData[1], new Vector2(targetData[2].AsArray[0].AsFloat, targetData[2].AsArray[1].AsFloat), targetData[3].AsDouble, targetData[4].AsDouble);
 						List<TargetObject.TargetInfo> targetInfoList = new List<TargetObject.TargetInfo>();
-						JSONArray asArray3 = asArray2[5].AsArray;
+						JSONArray targetInfoDataList = targetData[5].AsArray;
 						int groupSize = FishGameInfo.groupInfo[targetObject.groupId];
 						for (int j = 0; j < groupSize; j++)
 						{
-							JSONArray asArray4 = asArray3[j].AsArray;
-							TargetObject.TargetInfo item = new TargetObject.TargetInfo(asArray4[0].AsInt, asArray4[1].AsInt, asArray4[2].AsDouble, 0.0, asArray4[4].AsArray[0].AsInt);
+							JSONArray targetInfoData = targetInfoDataList[j].AsArray;
+							TargetObject.TargetInfo item = new TargetObject.TargetInfo(targetInfoData[0].AsInt, targetInfoData[1].AsInt, targetInfoData[2].AsDouble, 0.0, targetInfoData[4].AsArray[0].AsInt);
 							targetInfoList.Add(item);
 						}
 						targetObject.SetTargetInfo(targetInfoList.ToArray());
 						targetList.Add(targetObject);
 					}
 				}
-				if (jsonarray[2].AsInt != -1)
+				if (eventData[2].AsInt != -1)
 				{
-					JSONArray asArray5 = jsonarray[2].AsArray;
-					for (int k = 0; k < asArray5.Count; k++)
+					JSONArray seatDataList = eventData[2].AsArray;
+					for (int k = 0; k < seatDataList.Count; k++)
 					{
 						Debug.LogWarning("Start game Data Player Data For Loop : " + k);
-						JSONArray asArray6 = asArray5[k].AsArray;
-						SeatInfo seatInfo = new SeatInfo(asArray6[3].AsInt, asArray6[0].AsInt, asArray6[1], asArray6[2].AsInt, asArray6[4].AsDouble, asArray6[5].AsFloat, asArray6[6].AsDouble);
+						JSONArray seatData = seatDataList[k].AsArray;
+						SeatInfo seatInfo = new SeatInfo(seatData[3].AsInt, seatData[0].AsInt, seatData[1], seatData[2].AsInt, seatData[4].AsDouble, seatData[5].AsFloat, seatData[6].AsDouble);
 						seatList.Add(seatInfo);
 					}
 				}
@@ -382,12 +382,12 @@ namespace MinoDex.Fish9
 
 		public void OnReceiveSitInData(JSONNode jsonResult)
 		{
-			JSONArray jsonarray = jsonResult["eventData"].AsArray;
-			int asInt = jsonarray[0].AsInt;
-			if (asInt == 0)
+			JSONArray eventData = jsonResult["eventData"].AsArray;
+			int sitInStatus = eventData[0].AsInt;
+			if (sitInStatus == 0)
 			{
-				JSONArray asArray = jsonarray[1].AsArray;
-				SeatInfo seatInfo = new SeatInfo(asArray[3].AsInt, asArray[0].AsInt, asArray[1], asArray[2].AsInt, asArray[4].AsDouble, asArray[5].AsFloat, asArray[6].AsInt);
+				JSONArray seatData = eventData[1].AsArray;
+				SeatInfo seatInfo = new SeatInfo(seatData[3].AsInt, seatData[0].AsInt, seatData[1], seatData[2].AsInt, seatData[4].AsDouble, seatData[5].AsFloat, seatData[6].AsInt);
 				if (seatInfo.playerId == this._id)
 				{
 					this._playerSeatNum = seatInfo.seatId;
@@ -395,7 +395,7 @@ namespace MinoDex.Fish9
 				this.gameHandler.OnReceivePlayerSitIn(seatInfo, this._playerSeatNum);
 				return;
 			}
-			this.gameHandler.ReceiveSitInFail(asInt);
+			this.gameHandler.ReceiveSitInFail(sitInStatus);
 		}
 
 		public void OnReceiveRoundUpdateData(JSONNode jsonResult)
@@ -407,25 +407,25 @@ namespace MinoDex.Fish9
 
 		public void OnReceiveFireinfo(JSONNode jsonResult)
 		{
-			JSONArray asArray = jsonResult["eventData"].AsArray;
-			GunShoot gunShoot = new GunShoot(asArray[0].AsInt, asArray[2].AsInt, asArray[1].AsFloat, asArray[3].AsDouble, asArray[4].AsLong, asArray[5].AsDouble);
+			JSONArray eventData = jsonResult["eventData"].AsArray;
+			GunShoot gunShoot = new GunShoot(eventData[0].AsInt, eventData[2].AsInt, eventData[1].AsFloat, eventData[3].AsDouble, eventData[4].AsLong, eventData[5].AsDouble);
 			this.gameHandler.UpdateAllGunShoot(gunShoot);
-			this.gameHandler.UpdatePlayerCredit(asArray[0].AsInt, asArray[5].AsDouble);
+			this.gameHandler.UpdatePlayerCredit(eventData[0].AsInt, eventData[5].AsDouble);
 		}
 
 		public void OnReceiveFishStatus(JSONNode jsonResult)
 		{
-			JSONArray asArray = jsonResult["eventData"].AsArray;
-			int playerId = asArray[0].AsInt;
-			int gunType = asArray[4].AsInt;
-			long shootId = asArray[1].AsLong;
-			double credit = asArray[2].AsDouble;
+			JSONArray eventData = jsonResult["eventData"].AsArray;
+			int playerId = eventData[0].AsInt;
+			int gunType = eventData[4].AsInt;
+			long shootId = eventData[1].AsLong;
+			double credit = eventData[2].AsDouble;
 			int specialWeaponType = -1;
-			JSONArray asArray2 = asArray[3].AsArray;
+			JSONArray targetInfoDataList = eventData[3].AsArray;
 			List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
-			for (int i = 0; i < asArray2.Count; i++)
+			for (int i = 0; i < targetInfoDataList.Count; i++)
 			{
-				JSONNode jsonnode = asArray2[i];
+				JSONNode jsonnode = targetInfoDataList[i];
 				TargetObject.TargetInfo item = new TargetObject.TargetInfo(jsonnode[0].AsInt, jsonnode[1].AsInt, jsonnode[2].AsInt, jsonnode[3].AsInt == 1, jsonnode[4].AsDouble, jsonnode[5].AsArray);
 				list.Add(item);
 				if (!item.isAlive && specialWeaponType < 0)
@@ -443,47 +443,47 @@ namespace MinoDex.Fish9
 
 		public void OnReceivePlayerLeave(JSONNode jsonResult)
 		{
-			JSONArray asArray = jsonResult["eventData"].AsArray;
-			int playerId = asArray[0].AsInt;
-			int roomPlayerNum = asArray[1].AsInt;
+			JSONArray eventData = jsonResult["eventData"].AsArray;
+			int playerId = eventData[0].AsInt;
+			int roomPlayerNum = eventData[1].AsInt;
 			this.gameHandler.OnReceiveTablePlayerLeave(playerId, roomPlayerNum, 0);
 		}
 
 		public void OnReceiveFishList(JSONNode jsonResult)
 		{
-			JSONArray asArray = jsonResult["eventData"].AsArray;
+			JSONArray eventData = jsonResult["eventData"].AsArray;
 			List<TargetObject> targetList = new List<TargetObject>();
-			JSONArray asArray2 = asArray[1].AsArray;
-			for (int i = 0; i < asArray2.Count; i++)
+			JSONArray targetDataList = eventData[1].AsArray;
+			for (int i = 0; i < targetDataList.Count; i++)
 			{
-				JSONArray asArray3 = asArray2[i].AsArray;
-				TargetObject targetObject = new TargetObject(asArray3[0].AsInt, asArray3[1], new Vector2(asArray3[2].AsArray[0].AsFloat, asArray3[2].AsArray[1].AsFloat), asArray3[3].AsDouble, asArray3[4].AsDouble);
+				JSONArray targetData = targetDataList[i].AsArray;
+				TargetObject targetObject = new TargetObject(targetData[0].AsInt, targetData[1], new Vector2(targetData[2].AsArray[0].AsFloat, targetData[2].AsArray[1].AsFloat), targetData[3].AsDouble, targetData[4].AsDouble);
 				List<TargetObject.TargetInfo> targetInfoList = new List<TargetObject.TargetInfo>();
-				JSONArray asArray4 = asArray3[5].AsArray;
+				JSONArray targetInfoDataList = targetData[5].AsArray;
 				int groupSize = FishGameInfo.groupInfo[targetObject.groupId];
 				for (int j = 0; j < groupSize; j++)
 				{
-					JSONArray asArray5 = asArray4[j].AsArray;
-					TargetObject.TargetInfo item = new TargetObject.TargetInfo(asArray5[0].AsInt, asArray5[1].AsInt, asArray5[2].AsDouble, 0.0, asArray5[4].AsArray[0].AsInt);
+					JSONArray targetInfoData = targetInfoDataList[j].AsArray;
+					TargetObject.TargetInfo item = new TargetObject.TargetInfo(targetInfoData[0].AsInt, targetInfoData[1].AsInt, targetInfoData[2].AsDouble, 0.0, targetInfoData[4].AsArray[0].AsInt);
 					targetInfoList.Add(item);
 				}
 				targetObject.SetTargetInfo(targetInfoList.ToArray());
 				targetList.Add(targetObject);
 			}
-			double maxGameTime = asArray[0].AsArray[2].AsDouble;
-			double maxRoundTime = maxGameTime - asArray[0].AsArray[1].AsDouble;
-			int asInt = asArray[0].AsArray[4].AsInt;
-			double asDouble = asArray[0].AsArray[5].AsDouble;
-			double asDouble2 = asArray[0].AsArray[6].AsDouble;
-			Game game = new Game(1, asArray[0].AsArray[3].AsInt, maxGameTime, maxRoundTime, asInt, asDouble, asDouble2);
-			int asInt2 = asArray[0].AsArray[0].AsInt;
-			if (asInt2 == 0)
+			double maxGameTime = eventData[0].AsArray[2].AsDouble;
+			double maxRoundTime = maxGameTime - eventData[0].AsArray[1].AsDouble;
+			int gameStatus = eventData[0].AsArray[4].AsInt;
+			double statusStartTime = eventData[0].AsArray[5].AsDouble;
+			double statusSustainTime = eventData[0].AsArray[6].AsDouble;
+			Game game = new Game(1, eventData[0].AsArray[3].AsInt, maxGameTime, maxRoundTime, gameStatus, statusStartTime, statusSustainTime);
+			int listType = eventData[0].AsArray[0].AsInt;
+			if (listType == 0)
 			{
 				this.bulletId = 0L;
 				this.gameHandler.OnGameRoundUpdate(targetList, game);
 				return;
 			}
-			if (asInt2 != 1)
+			if (listType != 1)
 			{
 				return;
 			}
@@ -492,8 +492,8 @@ namespace MinoDex.Fish9
 
 		private void OnReceiveGunType(JSONNode jsonResult)
 		{
-			JSONArray jsonarray = jsonResult["eventData"].AsArray;
-			this.gameHandler.UpdateAllGunType(new GunTypeChanged(jsonarray[0].AsInt, jsonarray[1].AsInt));
+			JSONArray eventData = jsonResult["eventData"].AsArray;
+			this.gameHandler.UpdateAllGunType(new GunTypeChanged(eventData[0].AsInt, eventData[1].AsInt));
 		}
 
 		public void OnRequestJoinTable(int tableId)
