@@ -61,8 +61,7 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
 
 	private void reset()
 	{
-		GameObject[] array = bonusBoxes;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in bonusBoxes)
 		{
 			gameObject.GetComponent<tk2dSprite>().SetSprite("runeMV0001");
 		}
@@ -128,8 +127,7 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
 	private void DisplayWinningResultForBox(int boxNum)
 	{
 		Debug.Log("Display result");
-		GameObject[] array = bonusValues;
-		foreach (GameObject gameObject in array)
+		foreach (GameObject gameObject in bonusValues)
 		{
 			gameObject.GetComponent<tk2dSprite>().SetSprite(getMedalType());
 		}
