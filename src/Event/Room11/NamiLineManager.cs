@@ -51,8 +51,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void StopAllAdditionalIconAnimation()
         {
-            SlotIconManager[] array = FindObjectsOfType<SlotIconManager>();
-            foreach (SlotIconManager slotIconManager in array)
+            foreach (SlotIconManager slotIconManager in FindObjectsOfType<SlotIconManager>())
             {
                 slotIconManager.transform.localPosition = slotIconManager.OriginalPosition;
                 Transform transform = slotIconManager.transform.Find("frame");
