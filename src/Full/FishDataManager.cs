@@ -401,8 +401,7 @@ namespace MinoDex.Fish9
 		public void OnReceiveRoundUpdateData(JSONNode jsonResult)
 		{
 			this.debugText.text = "";
-			int asInt = jsonResult["eventData"].AsArray[0].AsInt;
-			this.gameHandler.ReceiveRoundUpdate(asInt);
+			this.gameHandler.ReceiveRoundUpdate(jsonResult["eventData"].AsArray[0].AsInt);
 		}
 
 		public void OnReceiveFireinfo(JSONNode jsonResult)
