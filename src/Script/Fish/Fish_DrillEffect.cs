@@ -11,12 +11,12 @@ namespace MinoDex.BranoNex{
 		{
 			Debug.Log ("Fire Weapon");
 
-			GameObject obj = Instantiate (BulletPrefab, drillObject.transform.position, drillObject.transform.rotation);
-			Fish_DrillBulletBehavior g = obj.GetComponent<Fish_DrillBulletBehavior>();
+			GameObject bullet = Instantiate (BulletPrefab, drillObject.transform.position, drillObject.transform.rotation);
+			Fish_DrillBulletBehavior bulletBehavior = bullet.GetComponent<Fish_DrillBulletBehavior>();
 			if (!rotate) {
-				g.Init(gv, drillObject.transform.rotation, gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
+				bulletBehavior.Init(gv, drillObject.transform.rotation, gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
 			} else {
-				g.Init(gv, drillObject.transform.rotation, -gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
+				bulletBehavior.Init(gv, drillObject.transform.rotation, -gv.transform.up, gunShoot._betValue, shootId, myOwnGun);
 			}
 		}
 

@@ -21,12 +21,12 @@ namespace MinoDex.BranoNex{
 		{
 			indicator.SetActive (false);
 			GetComponent<Animator> ().Play ("shot");
-			GameObject obj = Instantiate (bulletPerfab, gunShootObj.transform.position, gunShootObj.transform.rotation);
-			Fish_LaserBulletBehavior g = obj.GetComponent<Fish_LaserBulletBehavior>();
+			GameObject bullet = Instantiate (bulletPerfab, gunShootObj.transform.position, gunShootObj.transform.rotation);
+			Fish_LaserBulletBehavior bulletBehavior = bullet.GetComponent<Fish_LaserBulletBehavior>();
 			if (!rotate) {
-				g.Init(gv, gunShootObj.transform.rotation, gv.transform.up, gunShoot._betValue, shootId, ownGun);
+				bulletBehavior.Init(gv, gunShootObj.transform.rotation, gv.transform.up, gunShoot._betValue, shootId, ownGun);
 			} else {
-				g.Init(gv, gunShootObj.transform.rotation, -gv.transform.up, gunShoot._betValue, shootId, ownGun);
+				bulletBehavior.Init(gv, gunShootObj.transform.rotation, -gv.transform.up, gunShoot._betValue, shootId, ownGun);
 			}
 		}
 
