@@ -1294,8 +1294,8 @@ namespace ValbeTia.SlotMachine {
 
 		public virtual void ContinueNextFreeSpin() {
 			if (GameId == "4") {
-				SM_PukeAnimationManager obj = FindObjectOfType<SM_PukeAnimationManager>();
-				obj.StopPukeAnimation();
+				SM_PukeAnimationManager pukeAnimationManager = FindObjectOfType<SM_PukeAnimationManager>();
+				pukeAnimationManager.StopPukeAnimation();
 			}
 			Debug.Log ("GameId: " + GameId);
 			inChecking = false;
