@@ -140,8 +140,8 @@ namespace ValbeTia.SlotMachine
                 {
                     for (int row = 0; row < currentSlotMachine.Rows(); row++)
                     {
-                        ReelManager component = slotReelsObject[index].GetComponent<ReelManager>();
-                        SlotIconManager slotIcon = component.GetSlotIconManagerOnRow(row);
+                        ReelManager reelManager = slotReelsObject[index].GetComponent<ReelManager>();
+                        SlotIconManager slotIcon = reelManager.GetSlotIconManagerOnRow(row);
                         if (slotIcon.Icon.ToString().StartsWith("5"))
                         {
                             if (slotIcon != null)
