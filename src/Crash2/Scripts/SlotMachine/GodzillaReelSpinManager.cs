@@ -89,12 +89,12 @@ namespace ValbeTia.SlotMachine
 			{
 				JSONNode value = item.Value;
 				reelIndex = value["Reel"].AsInt;
-				JSONArray asArray = value["Symbols"].AsArray;
+				JSONArray symbols = value["Symbols"].AsArray;
 				List<SpinManager.SymbolData> symbolList = new List<SpinManager.SymbolData>();
-				for (int i = 0; i < asArray.Count; i++)
+				for (int i = 0; i < symbols.Count; i++)
 				{
 					SpinManager.SymbolData symbolData = new SpinManager.SymbolData();
-					int symbol = asArray[i].AsInt;
+					int symbol = symbols[i].AsInt;
 					if (symbol == 3)
 					{
 						totalBonusCount++;
@@ -128,27 +128,27 @@ namespace ValbeTia.SlotMachine
 			for (int i = 0; i < slotReelsObject.Length; i++)
 			{
 				List<SlotIconManager> list = new List<SlotIconManager>();
-				Vector3 vector = Vector3.zero;
+				Vector3 lastIconPosition = Vector3.zero;
 				for (int j = 0; j < currentSlotMachine.Rows(); j++)
 				{
 					SlotIconManager slotIconManagerOnRow = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(j);
 					if (slotIconManagerOnRow.Icon.ToString().Equals("2"))
 					{
 						list.Add(slotIconManagerOnRow);
-						vector = slotIconManagerOnRow.gameObject.transform.localPosition;
+						lastIconPosition = slotIconManagerOnRow.gameObject.transform.localPosition;
 					}
 				}
-				if (!(vector != Vector3.zero))
+				if (!(lastIconPosition != Vector3.zero))
 				{
 					continue;
 				}
 				foreach (SlotIconManager item in list)
 				{
-					GameObject gameObject = item.gameObject.transform.Find("FreeSpinShockAnimation").gameObject;
+					GameObject shockAnimation = item.gameObject.transform.Find("FreeSpinShockAnimation").gameObject;
 					ColorUtility.TryParseHtmlString(tintLockedIconColor, out var color);
-					gameObject.GetComponent<tk2dSprite>().color = color;
-					gameObject.SetActive(value: true);
-					gameObject.GetComponent<tk2dSpriteAnimator>().Play();
+					shockAnimation.GetComponent<tk2dSprite>().color = color;
+					shockAnimation.SetActive(value: true);
+					shockAnimation.GetComponent<tk2dSpriteAnimator>().Play();
 				}
 			}
 		}
@@ -329,19 +329,19 @@ namespace ValbeTia.SlotMachine
 				for (int i = 0; i < slotReelsObject.Length; i++)
 				{
 					List<SlotIconManager> list = new List<SlotIconManager>();
-					Vector3 vector = Vector3.zero;
+					Vector3 lastIconPosition = Vector3.zero;
 					for (int j = 0; j < currentSlotMachine.Rows(); j++)
 					{
 						SlotIconManager slotIconManagerOnRow = slotReelsObject[i].GetComponent<ReelManager>().GetSlotIconManagerOnRow(j);
 						if (slotIconManagerOnRow.Icon.ToString().StartsWith("6"))
 						{
 							list.Add(slotIconManagerOnRow);
-							vector = slotIconManagerOnRow.gameObject.transform.localPosition;
+							lastIconPosition = slotIconManagerOnRow.gameObject.transform.localPosition;
 						}
 					}
-					if (vector != Vector3.zero)
+					if (lastIconPosition != Vector3.zero)
 					{
-						PlayThunderAnimation(list, vector, i);
+						PlayThunderAnimation(list, lastIconPosition, i);
 					}
 				}
 				SoundManager.StopMusic();
@@ -353,12 +353,12 @@ namespace ValbeTia.SlotMachine
 
 		private void PlayThunderAnimation(List<SlotIconManager> slotIconMgrList, Vector3 lastLockedIconPosition, int column)
 		{
-			GameObject gameObject = ((SlotRoom500UltimateZeus)currentSlotMachine).thunderEffect[column];
-			gameObject.SetActive(value: true);
-			gameObject.transform.localPosition = lastLockedIconPosition;
-			tk2dSpriteAnimator component = gameObject.GetComponent<tk2dSpriteAnimator>();
-			component.AnimationCompleted = null;
-			component.AnimationCompleted = delegate
+			GameObject thunderEffect = ((SlotRoom500UltimateZeus)currentSlotMachine).thunderEffect[column];
+			thunderEffect.SetActive(value: true);
+			thunderEffect.transform.localPosition = lastLockedIconPosition;
+			tk2dSpriteAnimator thunderAnimator = thunderEffect.GetComponent<tk2dSpriteAnimator>();
+			thunderAnimator.AnimationCompleted = null;
+			thunderAnimator.AnimationCompleted = delegate
 			{
 				foreach (SlotIconManager slotIconMgr in slotIconMgrList)
 				{
@@ -369,16 +369,16 @@ namespace ValbeTia.SlotMachine
 					shockAnimation.GetComponent<tk2dSpriteAnimator>().Play();
 				}
 			};
-			component.Play();
+			thunderAnimator.Play();
 		}
 
 		protected override void OnThisReelStop(GameObject slotReelObject, int reelIndex)
 		{
 			int stickySfxIndex = -1;
-			ReelManager component = slotReelObject.GetComponent<ReelManager>();
+			ReelManager reelManager = slotReelObject.GetComponent<ReelManager>();
 			for (int i = 0; i < currentSlotMachine.Rows(); i++)
 			{
-				int icon = component.GetSlotIconManagerOnRow(i).Icon;
+				int icon = reelManager.GetSlotIconManagerOnRow(i).Icon;
 				if (icon.ToString().StartsWith("6"))
 				{
 					lockedIconManager.LockIcon(reelIndex, i, icon);
