@@ -424,8 +424,8 @@ namespace MinoDex.Fish9
 			List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
 			for (int i = 0; i < targetInfoDataList.Count; i++)
 			{
-				JSONNode jsonnode = targetInfoDataList[i];
-				TargetObject.TargetInfo item = new TargetObject.TargetInfo(jsonnode[0].AsInt, jsonnode[1].AsInt, jsonnode[2].AsInt, jsonnode[3].AsInt == 1, jsonnode[4].AsDouble, jsonnode[5].AsArray);
+				JSONNode targetInfoData = targetInfoDataList[i];
+				TargetObject.TargetInfo item = new TargetObject.TargetInfo(targetInfoData[0].AsInt, targetInfoData[1].AsInt, targetInfoData[2].AsInt, targetInfoData[3].AsInt == 1, targetInfoData[4].AsDouble, targetInfoData[5].AsArray);
 				list.Add(item);
 				if (!item.isAlive && specialWeaponType < 0)
 				{
