@@ -340,19 +340,19 @@ namespace Fenrivia.Slot
 
         }
 
-        private string ConvertIntArrayToString(int[] param1)
+        private string ConvertIntArrayToString(int[] values)
         {
             string json = "";
 
-            if (param1 == null)
+            if (values == null)
                 return json;
 
-            if (param1.Length == 0)
+            if (values.Length == 0)
                 return json;
 
             json += "[";
 
-            foreach (int no in param1)
+            foreach (int no in values)
             {
                 json += no + ",";
             }

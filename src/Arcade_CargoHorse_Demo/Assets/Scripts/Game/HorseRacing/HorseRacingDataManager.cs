@@ -258,13 +258,13 @@ namespace Fenrivia.Arcade
             SendSocketRequestData("2", "6", ConvertIntArrayToString(amount), "[0]", "[\"0\"]", false);
         }
 
-        private string ConvertIntArrayToString(int[] param1)
+        private string ConvertIntArrayToString(int[] values)
         {
             var str = "";
-            if (param1 != null && param1.Length > 0)
+            if (values != null && values.Length > 0)
             {
                 str += "[";
-                foreach (var i in param1) str += i + ",";
+                foreach (var i in values) str += i + ",";
 
                 str = str.Substring(0, str.Length - 1);
                 str += "]";

@@ -290,15 +290,15 @@ namespace Fenrivia.Slot
             SendSocketRequestData("2", "6", ConvertIntArrayToString(new int[] { 0}), ConvertIntArrayToString(new int[] { lineNumber, betValue, multiplier}), ConvertIntArrayToString(new int[] { betValue}), false);
         }
 
-        private string ConvertIntArrayToString(int[] param1)
+        private string ConvertIntArrayToString(int[] values)
         {
             string jsonParams = "";
-            if (param1 != null && param1.Length > 0)
+            if (values != null && values.Length > 0)
             {
                 jsonParams += "[";
-                for (int i = 0; i < param1.Length; i++)
+                for (int i = 0; i < values.Length; i++)
                 {
-                    jsonParams += param1[i] + ",";
+                    jsonParams += values[i] + ",";
                 }
                 jsonParams = jsonParams.Substring(0, jsonParams.Length - 1);
                 jsonParams += "]";
