@@ -535,9 +535,9 @@ namespace ValbeTia.SlotMachine.UnityUI
                     networkRequestHandler.SendRequest(NetworkRequestHandler.RequestType.PreFreeSpin, int.Parse(paramStr[1]));
                     break;
                 case PreFreeSpinCustomActionIdentifier.SetFreeType:
-                    SlotDataController.FreeSpinData fsd0 = slotDataHandler.GetFreeSpinDataClone;
-                    fsd0.freeType = int.Parse(paramStr[1]);
-                    slotDataHandler.ApplyFreeSpinData(fsd0, this);
+                    SlotDataController.FreeSpinData freeSpinData = slotDataHandler.GetFreeSpinDataClone;
+                    freeSpinData.freeType = int.Parse(paramStr[1]);
+                    slotDataHandler.ApplyFreeSpinData(freeSpinData, this);
                     break;
                 case PreFreeSpinCustomActionIdentifier.SetFreeSpinTotalCount:
                     SlotDataController.FreeSpinData fsd1 = slotDataHandler.GetFreeSpinDataClone;
@@ -574,14 +574,14 @@ namespace ValbeTia.SlotMachine.UnityUI
             Debug.Log("Trigger Free Spin");
 
             //InitFreeSpinData. 在client須要手動input第一次free spin之原因是 服務器端須透過先得知一些物件等狀態，方可生成第一次free spin的資料->js_triggerFreeSpin
-            var fsd0 = slotDataHandler.GetFreeSpinDataClone;
-            if (fsd0.freeSpinTotalCount == 0 && fsd0.freeSpinExecutedCount == 0)
+            var freeSpinData = slotDataHandler.GetFreeSpinDataClone;
+            if (freeSpinData.freeSpinTotalCount == 0 && freeSpinData.freeSpinExecutedCount == 0)
             {
-                fsd0.freeSpinTotalCount = int.Parse(slotDataHandler.GetPreFreeSpinDataClone.preFreeSpinStateData["TotalFreeSpins"]);
-                fsd0.freeSpinExecutedCount = 1;
-                fsd0.freeSpinStateData = slotDataHandler.GetPreFreeSpinDataClone.preFreeSpinStateData;
+                freeSpinData.freeSpinTotalCount = int.Parse(slotDataHandler.GetPreFreeSpinDataClone.preFreeSpinStateData["TotalFreeSpins"]);
+                freeSpinData.freeSpinExecutedCount = 1;
+                freeSpinData.freeSpinStateData = slotDataHandler.GetPreFreeSpinDataClone.preFreeSpinStateData;
 
-                slotDataHandler.ApplyFreeSpinData(fsd0, this);
+                slotDataHandler.ApplyFreeSpinData(freeSpinData, this);
             }
 
 
