@@ -340,27 +340,27 @@ namespace ValbeTia.SlotMachine.Game
                 {
                     checkRightParentMedal = true;
                 }
-                Vector3 tartgetv3;
-                Vector3 normalv3;
+                Vector3 targetScale;
+                Vector3 normalScale;
 
                 if (checkRightParentMedal)
                 {
-                    normalv3 = new Vector3(-0.8f, 0.8f, 0.8f);
-                    tartgetv3 = new Vector3(-1.2f, 1.2f, 1.2f);
+                    normalScale = new Vector3(-0.8f, 0.8f, 0.8f);
+                    targetScale = new Vector3(-1.2f, 1.2f, 1.2f);
                 }
                 else
                 {
-                    normalv3 = new Vector3(0.8f, 0.8f, 0.8f);
-                    tartgetv3 = new Vector3(1.2f, 1.2f, 1.2f);
+                    normalScale = new Vector3(0.8f, 0.8f, 0.8f);
+                    targetScale = new Vector3(1.2f, 1.2f, 1.2f);
                 }
 
                 //Tween
-                LeanTween.scale(targetMedal, tartgetv3, 0.5F).setOnComplete (()=>
+                LeanTween.scale(targetMedal, targetScale, 0.5F).setOnComplete (()=>
                 {
                     spriteUtil.SetTransparency(targetMedal.GetComponent<Image>(), 1, 0.5F);
                     GlowingEffect(targetMedal.GetComponent<Image>(), gemTypeSprite[jackpotType], highlightGemType[jackpotType], false, 0, 2, false);
                     spriteUtil.SetTransparency(targetMedal.transform.GetChild(0).gameObject.GetComponent<Image>(), 0, 0.5F);
-                    LeanTween.scale(targetMedal, normalv3, 0.5F);
+                    LeanTween.scale(targetMedal, normalScale, 0.5F);
                 });
             });
             return (timeDelayToShowAMedal + 1.5F);
