@@ -572,20 +572,20 @@ namespace MinoDex.Fish4
         {
             if (hittedFish.Length > 0)
             {
-                string par2 = "[";
+                string hitFishJson = "[";
                 for (int i = 0; i < hittedFish.Length; i++)
                 {
-                    par2 += hittedFish[i].ToString();
+                    hitFishJson += hittedFish[i].ToString();
                     if (i < hittedFish.Length - 1)
                     {
-                        par2 += ",";
+                        hitFishJson += ",";
                     }
                     else
                     {
-                        par2 += "]";
+                        hitFishJson += "]";
                     }
                 }
-                SendSocketRequestData("2", "5", shootId.ToString(), par2);//여러 물고기를 가까이에서 잡아내면 [9,22,11]이런 식으로 ws로 보내게 되는 부분
+                SendSocketRequestData("2", "5", shootId.ToString(), hitFishJson);//여러 물고기를 가까이에서 잡아내면 [9,22,11]이런 식으로 ws로 보내게 되는 부분
             }
         }
 
