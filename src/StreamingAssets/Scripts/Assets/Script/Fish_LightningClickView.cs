@@ -63,18 +63,18 @@ namespace MinoDex
                 int type = 0;
                 foreach (var key in fishType.Keys)
                 {
-                    foreach (var key1 in gameArea.GetFishBehavior.Values)
+                    foreach (var fishBehavior in gameArea.GetFishBehavior.Values)
                     {
-                        if (key1.FishType > 200 && key1.FishType < 300)
+                        if (fishBehavior.FishType > 200 && fishBehavior.FishType < 300)
                         {
                             haveSuperFish = true;
-                            type = key1.FishType;
+                            type = fishBehavior.FishType;
                         }
-                        if (key1.fish.specialType == 7)
+                        if (fishBehavior.fish.specialType == 7)
                         {
                             haveNuclear = true;
                         }
-                        if (key1.fish.specialType == 8)
+                        if (fishBehavior.fish.specialType == 8)
                         {
                             haveBlackHole = true;
                         }
