@@ -524,20 +524,20 @@ namespace MinoDex.Fish9
 			{
 				return;
 			}
-			string text = "[";
+			string hitFishJson = "[";
 			for (int i = 0; i < hittedFish.Length; i++)
 			{
-				text += hittedFish[i].ToString();
+				hitFishJson += hittedFish[i].ToString();
 				if (i < hittedFish.Length - 1)
 				{
-					text += ",";
+					hitFishJson += ",";
 				}
 				else
 				{
-					text += "]";
+					hitFishJson += "]";
 				}
 			}
-			this.SendSocketRequestData("2", "5", shootId.ToString(), text, null, false);
+			this.SendSocketRequestData("2", "5", shootId.ToString(), hitFishJson, null, false);
 		}
 
 		public void UpdateGunShoot(GunShoot gunShoot)
