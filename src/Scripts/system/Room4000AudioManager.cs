@@ -37,10 +37,10 @@ public class Room4000AudioManager : WinBgmGameAudioManager
 
     protected override float FadeOutTime ()
     {
-        float tmp = fadeTime;
+        float fadeOutTime = fadeTime;
         if (spinManager.slotdata.totalWin > 0)
-            tmp = 15;
-        return tmp;
+            fadeOutTime = 15;
+        return fadeOutTime;
     }
 
     public override void BindSfxSources ()

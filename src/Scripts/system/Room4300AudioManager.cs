@@ -26,10 +26,10 @@ public class Room4300AudioManager : WinBgmGameAudioManager
     public float popUpWhooshWaitTime = 0.25f;
     protected override float FadeOutTime ()
     {
-        float tmp = fadeTime;
+        float fadeOutTime = fadeTime;
         if (spinManager.slotdata.totalWin > 0)
-            tmp = 15;
-        return tmp;
+            fadeOutTime = 15;
+        return fadeOutTime;
     }
 
     public override void BindSfxSources ()

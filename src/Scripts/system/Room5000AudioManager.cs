@@ -22,10 +22,10 @@ public class Room5000AudioManager : WinBgmGameAudioManager
     }
     protected override float FadeOutTime ()
     {
-        float tmp = fadeTime;
+        float fadeOutTime = fadeTime;
         if (spinManager.slotdata.totalWin > 0)
-            tmp = 15;
-        return tmp;
+            fadeOutTime = 15;
+        return fadeOutTime;
     }
 
     public void PlayScreenShakeSfx ()
