@@ -38,8 +38,8 @@ public class SM_ReelsLineManager : ReelsLineManager
         textPayoutObject.SetActive(true);
         if (amountWin > 1000000)
         {
-            long temp = amountWin / 1000;
-            textPayoutObject.GetComponent<EasyFontTextMesh>().Text = temp.ToString("###,###,###,##0") + "K";
+            long thousands = amountWin / 1000;
+            textPayoutObject.GetComponent<EasyFontTextMesh>().Text = thousands.ToString("###,###,###,##0") + "K";
         }
         else
         {

@@ -74,8 +74,8 @@ namespace ValbeTia.SlotMachine
             int nippan = (int)winningLine.CoinWon;
             if (nippan > 1000000)
             {
-                long temp = nippan / 1000;
-                payOutText.GetComponent<EasyFontTextMesh>().Text = temp.ToString("###,###,###,##0") + "K";
+                long thousands = nippan / 1000;
+                payOutText.GetComponent<EasyFontTextMesh>().Text = thousands.ToString("###,###,###,##0") + "K";
             }
             else
             {

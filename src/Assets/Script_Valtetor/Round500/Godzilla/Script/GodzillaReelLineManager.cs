@@ -83,8 +83,8 @@ public class GodzillaReelLineManager : ReelsLineManager
     public void ShowCoinsWinPayout(int amountWin, GameObject textPayoutObject) {
         textPayoutObject.SetActive(true);
         if (amountWin > 1000000) {
-            long temp = amountWin / 1000;
-            textPayoutObject.GetComponent<EasyFontTextMesh>().Text = temp.ToString("###,###,###,##0") + "K";
+            long thousands = amountWin / 1000;
+            textPayoutObject.GetComponent<EasyFontTextMesh>().Text = thousands.ToString("###,###,###,##0") + "K";
         }
         else {
             textPayoutObject.GetComponent<EasyFontTextMesh>().Text = amountWin.ToString("###,###,###,##0");
