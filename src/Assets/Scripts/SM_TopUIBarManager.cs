@@ -466,7 +466,7 @@ public class SM_TopUIBarManager : MonoBehaviour, ValbeTia.Utils.ILanguageManager
 
     private void UpdateJackpotValue(float n)
     {
-        long temp = (long)n;
-        textTotalJackpot.GetComponent<EasyFontTextMesh>().Text = temp.ToString("###,###,###,##0");
+        long jackpotValue = (long)n;
+        textTotalJackpot.GetComponent<EasyFontTextMesh>().Text = jackpotValue.ToString("###,###,###,##0");
     }
 }
