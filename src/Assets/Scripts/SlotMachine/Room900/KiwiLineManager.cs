@@ -22,9 +22,9 @@ namespace ValbeTia.SlotMachine
 
         private void SetFramesColour(string code)
         {
-            var temp = int.Parse(code);
-            temp = temp + 1; //line 0 issue
-            code = temp.ToString("00");
+            var lineNumber = int.Parse(code);
+            lineNumber = lineNumber + 1; //line 0 issue
+            code = lineNumber.ToString("00");
             var color = masterLine.transform.Find("Line" + code).Find("line_01").GetComponent<SpriteRenderer>().color;
             reelObject.transform.Find("TextPayoutOne").Find("frame").GetComponent<SpriteRenderer>().color = color;
             reelObject.transform.Find("TextPayoutTwo").Find("frame").GetComponent<SpriteRenderer>().color = color;
