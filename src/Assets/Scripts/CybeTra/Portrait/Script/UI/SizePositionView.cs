@@ -10,9 +10,9 @@ namespace CybeTra.Game
         void Start()
         {
             currentTransform = GetComponent<RectTransform>();
-            var temp = Mathf.Round(1f * Screen.height / (1f * Screen.width) * 100) / 100;
-            defaultRatio = temp;
-            if (temp >= 2.1 && temp <= 2.2)
+            var screenRatio = Mathf.Round(1f * Screen.height / (1f * Screen.width) * 100) / 100;
+            defaultRatio = screenRatio;
+            if (screenRatio >= 2.1 && screenRatio <= 2.2)
             {
                 setScreenSize(defaultRatio, true);
             }
@@ -24,10 +24,10 @@ namespace CybeTra.Game
 
         void FixedUpdate()
         {
-            var temp = Mathf.Round(1f * Screen.height / (1f * Screen.width) * 100) / 100;
-            if (defaultRatio != temp)
+            var screenRatio = Mathf.Round(1f * Screen.height / (1f * Screen.width) * 100) / 100;
+            if (defaultRatio != screenRatio)
             {
-                defaultRatio = temp;
+                defaultRatio = screenRatio;
                 if (defaultRatio >= 2.1 && defaultRatio <= 2.2)
                 {
                     setScreenSize(defaultRatio, true);
