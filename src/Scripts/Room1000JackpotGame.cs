@@ -141,25 +141,25 @@ namespace ValbeTia.SlotMachine.Game
         }
         int TargetAngleSpin(int jackpotType)
         {
-            var temp = 0;
+            var targetAngle = 0;
             switch (jackpotType)
             {
                 case 0:
-                    temp = angleGrand[UnityEngine.Random.Range(0, 3)];
+                    targetAngle = angleGrand[UnityEngine.Random.Range(0, 3)];
                     break;
                 case 1:
-                    temp = angleMajor[UnityEngine.Random.Range(0, 3)];
+                    targetAngle = angleMajor[UnityEngine.Random.Range(0, 3)];
                     break;
                 case 2:
-                    temp = angleMinor[UnityEngine.Random.Range(0, 3)];
+                    targetAngle = angleMinor[UnityEngine.Random.Range(0, 3)];
                     break;
                 case 3:
-                    temp = angleMini[UnityEngine.Random.Range(0, 3)];
+                    targetAngle = angleMini[UnityEngine.Random.Range(0, 3)];
                     break;
             }
             Debug.Log("Jackpot type: " + jackpotType 
-                + "\ntarget Angle: " + temp) ;
-            return temp;
+                + "\ntarget Angle: " + targetAngle) ;
+            return targetAngle;
         }
        
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
