@@ -526,16 +526,16 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom6901
             }
 
             List<ItemProperties> tmpList = new List<ItemProperties>();
-            int temp = 0;
+            int propertyIndex = 0;
 
             for (int i = 0; i < count; i++)
             {
-                tmpList.Add(availableProperties[temp]);
-                temp++;
+                tmpList.Add(availableProperties[propertyIndex]);
+                propertyIndex++;
 
-                if (temp >= availableProperties.Count)
+                if (propertyIndex >= availableProperties.Count)
                 {
-                    temp = 0;
+                    propertyIndex = 0;
                 }
             }
 
