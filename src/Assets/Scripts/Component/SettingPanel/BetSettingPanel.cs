@@ -114,10 +114,10 @@ namespace ValbeTia.SlotMachine.Component
 		
         public void AutoSpinCalculation()
         {
-            int temp = 0;
-            temp = autoSpinArray[(int)autoSpinSlider.GetComponent<Slider>().value]; 
-            autoSpinAmountTxt.GetComponent<Text>().text = autoSpinDictionary[temp].ToString();  //display the result in string
-            spinManager.AutoSpinCount = temp;
+            int autoSpinCount = 0;
+            autoSpinCount = autoSpinArray[(int)autoSpinSlider.GetComponent<Slider>().value]; 
+            autoSpinAmountTxt.GetComponent<Text>().text = autoSpinDictionary[autoSpinCount].ToString();  //display the result in string
+            spinManager.AutoSpinCount = autoSpinCount;
         }
 
         public void PlusBetValue()
@@ -301,16 +301,16 @@ namespace ValbeTia.SlotMachine.Component
 		}
 
 		private int GetIndexFromArray(int value, int[] array){
-			int temp = -1;
+			int index = -1;
 			for(int i = 0; i < array.Length; i++)
 			{
 				if(value == array[i])
 				{
-					temp = i;
+					index = i;
 					break;
 				}
 			}
-			return temp;
+			return index;
 		}
     }
 
