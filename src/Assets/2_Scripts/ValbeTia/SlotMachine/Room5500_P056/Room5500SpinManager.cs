@@ -754,20 +754,20 @@ namespace ValbeTia.SlotMachine
 
         bool IsSameSymbolInReel(List<int> symbolList)
         {
-            int temp = -1;
+            int firstSymbol = -1;
 
             foreach (int sym in symbolList)
             {
                 if (sym == 1 || sym == 801301 || sym == 8021 || sym == 8031)
                     continue;
 
-                if (temp == -1)
+                if (firstSymbol == -1)
                 {
-                    temp = sym;
+                    firstSymbol = sym;
                 }
                 else
                 {
-                    if (temp != sym) return false;
+                    if (firstSymbol != sym) return false;
                 }
             }
             return true;
@@ -775,19 +775,19 @@ namespace ValbeTia.SlotMachine
 
         int SameSymbolInReel(List<int> symbolList)
         {
-            int temp = -1;
+            int firstSymbol = -1;
 
             foreach (int sym in symbolList)
             {
                 if (sym == 1 || sym == 801301 || sym == 8021 || sym == 8031)
                     continue;
 
-                if (temp == -1)
+                if (firstSymbol == -1)
                 {
-                    temp = sym;
+                    firstSymbol = sym;
                 }
             }
-            return temp;
+            return firstSymbol;
         }
 
         public override void ResetSpinStatus()
