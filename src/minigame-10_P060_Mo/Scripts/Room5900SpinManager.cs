@@ -676,7 +676,7 @@ namespace ValbeTia.SlotMachine
             //play full symbol in all reel
             if (numberOfScatterSymbolsInLine == 15)
             {
-                int temp = -1;
+                int icon = -1;
                 audioManager5900.PlayFullReelSymSfx();
                 for (int i = 0; i < slotReelsObject.Length; i++)
                 {
@@ -684,11 +684,11 @@ namespace ValbeTia.SlotMachine
                     {
                         SlotIconManager slotIcon = slotReelsObject[i].GetComponent<ReelManager>()
                             .GetSlotIconManagerOnRow(j);
-                        temp = slotIcon.Icon;
+                        icon = slotIcon.Icon;
 
                         slotIcon.transform.Find("WinFrame").gameObject.SetActive(true);
                         slotIcon.isWinningSymbol = true;
-                        slotIcon.GetSpriteAnimator().Play(temp + "-Animate");
+                        slotIcon.GetSpriteAnimator().Play(icon + "-Animate");
                     }
                 }
 
