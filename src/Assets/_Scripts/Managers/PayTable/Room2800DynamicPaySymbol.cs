@@ -9,30 +9,30 @@ namespace ValbeTia.SlotMachine.PayTable
         {
             DeactiveWinIndicator();
            
-            int temp = 0;
+            int indicatorIndex = 0;
             switch (winIndicator.Length)
             {
                 case 1:
-                    temp = 0;
+                    indicatorIndex = 0;
                     break;
                 case 2:
-                    temp = i - 4;
+                    indicatorIndex = i - 4;
                     break;
                 case 3:
-                    temp = i - 1;
+                    indicatorIndex = i - 1;
                     break;
                 case 4:
-                    temp = i - 2;
+                    indicatorIndex = i - 2;
                     break;
                 case 5:
-                    temp = i;
+                    indicatorIndex = i;
                     break;
                 default:
                     Debug.LogWarning("Please Check Paytable Win Indicator is not blank!  ");
-                    temp = 0;
+                    indicatorIndex = 0;
                     break;
             }
-            winIndicator[temp].SetActive(enable);
+            winIndicator[indicatorIndex].SetActive(enable);
             
         }
     }
