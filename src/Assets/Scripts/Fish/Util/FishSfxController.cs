@@ -102,8 +102,8 @@ namespace MinoDex.Fish
             if (sfxCount < 0)
             {
                 sfxCount = 15;
-                int temp = Random.Range(0, fishSfx.Length);
-                StartCoroutine(PlaySfx(fishSfx[temp]));
+                int sfxIndex = Random.Range(0, fishSfx.Length);
+                StartCoroutine(PlaySfx(fishSfx[sfxIndex]));
             }
         }
 
