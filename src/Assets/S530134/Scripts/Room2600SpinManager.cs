@@ -549,10 +549,10 @@ namespace ValbeTia.SlotMachine
 
         public override void ChangeIntoFreeSpin() {
             
-            float temp = 0;
+            float delay = 0;
             StartCoroutine(FreespinTransition());
-            temp = 6f;
-            LeanTween.delayedCall(gameObject, temp, () => {
+            delay = 6f;
+            LeanTween.delayedCall(gameObject, delay, () => {
                 if (SM_FreeSpinControllerManager.Instance != null) {
                     SM_FreeSpinControllerManager.Instance.ShowPanel(true);
                 }
