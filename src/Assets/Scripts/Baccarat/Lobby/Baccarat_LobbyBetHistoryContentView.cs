@@ -47,8 +47,8 @@ namespace CybeTra.Lobby
         {
             if (!string.IsNullOrEmpty(historyData.table))
             {
-                int temp = int.Parse(historyData.table);
-                tableText.GetComponent<Text>().text = "TB" + temp.ToString("00");
+                int tableNumber = int.Parse(historyData.table);
+                tableText.GetComponent<Text>().text = "TB" + tableNumber.ToString("00");
             }
             else
             {
