@@ -105,16 +105,16 @@ namespace CybeTra.Lobby
         void LanguageSelected()
         {
             FindObjectOfType<Baccarat_SfxController>().PlayMenuOption();
-            int temp;
+            int newLanguageCode;
             if (gameImpl.languageCode == 0) //English,  switch to Chinese
             {
-                temp = 1;
+                newLanguageCode = 1;
             }
             else //Chinese, switch to English
             {
-                temp = 0;
+                newLanguageCode = 0;
             }
-            if (temp == 0) //English
+            if (newLanguageCode == 0) //English
             {
                 englishObj[0].SetActive(true);
                 englishObj[1].SetActive(false);
@@ -130,7 +130,7 @@ namespace CybeTra.Lobby
                 chineseObj[1].SetActive(false);
                 WelleNia.Localization.Localization.language = "Cn";
             }
-            gameImpl.SetLanguage(temp);
+            gameImpl.SetLanguage(newLanguageCode);
         }
     }
 }
