@@ -26,8 +26,8 @@ namespace MinoDex.MicroFish
             closeBtn.GetComponent<Button>().onClick.AddListener(Hide);
             for (int i = 0; i < fishBtn.Length; i++)
             {
-                var tmp = fishBtn[i].type;
-                fishBtn[i].btn.onClick.AddListener(() => SelectedValue(tmp));
+                var fishType = fishBtn[i].type;
+                fishBtn[i].btn.onClick.AddListener(() => SelectedValue(fishType));
             }
         }
 
