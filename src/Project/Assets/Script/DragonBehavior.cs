@@ -180,8 +180,8 @@ namespace MinoDex.Fish9
         {
 			LeanTween.cancel(tweenId);
 			tweenId = LeanTween.value(gameObject, 0f, 1f,0.7f).setOnUpdate((float t)=>{
-				var temp = hitCurve.Evaluate(t);
-				foreach(var img in dragonImage) img.color = new Color(1f, temp,temp,1f);
+				var tint = hitCurve.Evaluate(t);
+				foreach(var img in dragonImage) img.color = new Color(1f, tint,tint,1f);
 			}).id;
 		}
 
