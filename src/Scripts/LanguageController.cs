@@ -77,11 +77,11 @@ namespace ValbeTia.Utils
                 {
                     if (!string.IsNullOrEmpty((string)json[o.key]) && o.targetObject != null)
                     {
-                        string temp = (string)json[o.key];
+                        string localizedText = (string)json[o.key];
 
                         TextRenderer targetComponent = new TextRenderer(o.targetObject);
 
-                        targetComponent.text = temp.Replace("\\n", "\n");
+                        targetComponent.text = localizedText.Replace("\\n", "\n");
                     }
                 }
             }
