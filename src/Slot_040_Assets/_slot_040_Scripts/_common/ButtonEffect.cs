@@ -49,8 +49,8 @@ namespace ValbeTia.SlotMachine.Game
 
         void ClickStateButton()
         {
-            string temp = normalName + clickPattern;
-            gameObject.GetComponent<tk2dSprite>().SetSprite(temp);
+            string spriteName = normalName + clickPattern;
+            gameObject.GetComponent<tk2dSprite>().SetSprite(spriteName);
             StartCoroutine(delay(0.1f,()=>NormalStateButton()));
         }
 
