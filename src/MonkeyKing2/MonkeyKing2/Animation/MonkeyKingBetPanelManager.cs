@@ -535,7 +535,7 @@ namespace ValbeTia.Arcade.MonkeyKing
 		{
 			for (int j = 0; j < gameData.resultIconList.Count; j++) 
 			{
-				int temp = gameData.resultIconList[j].Icon;
+				int icon = gameData.resultIconList[j].Icon;
 				string betIconID = gameData.resultIconList[j].Icon.ToString();
 				
 				var betObject = betObjectDictionary [betIconID].GetComponent<BetObject>();
@@ -544,7 +544,7 @@ namespace ValbeTia.Arcade.MonkeyKing
 				if (betObject != null && betObject.hasBet)
 				{
 					betObject.DimImage().SetActive(false);
-					betObject.GetComponent<Animator>().Play(IconName(temp) + "Trigger");
+					betObject.GetComponent<Animator>().Play(IconName(icon) + "Trigger");
 				}
 			}
 		}
