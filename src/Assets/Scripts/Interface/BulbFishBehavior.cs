@@ -34,7 +34,7 @@ namespace MinoDex.Fish5
 
         private void Awake()
         {
-            var temp = GetComponentsInChildren<SpriteRenderer>();
+            var renderers = GetComponentsInChildren<SpriteRenderer>();
             bulbFishAnimator = GetComponents<Animator>();
             hitCurve = new AnimationCurve();
             hitCurve.AddKey(new Keyframe(0, 0.3f));
@@ -42,7 +42,7 @@ namespace MinoDex.Fish5
             hitCurve.AddKey(new Keyframe(1, 1));
             var image = new List<SpriteRenderer>();
             var shadow = new List<SpriteRenderer>();
-            foreach (var a in temp)
+            foreach (var a in renderers)
             {
                 if (a.gameObject.name != "Light")
                 {
