@@ -99,11 +99,11 @@ namespace MinoDex.Fish5 {
 
 
             if (currentFish == null) {
-                GameObject temp = Instantiate(currFish, gameObject.transform);
-                temp.transform.position = fishPosList[0];
-                spawnFishList2.Add(temp);
+                GameObject newFish = Instantiate(currFish, gameObject.transform);
+                newFish.transform.position = fishPosList[0];
+                spawnFishList2.Add(newFish);
 
-                currentFish = temp;
+                currentFish = newFish;
                 currentFish.GetComponent<SpecialFishUnitBehavior>().SetParent(this);
                 if (specialEffectType == 1) {
                     currentFish.GetComponent<SpecialFishUnitBehavior>().EnableEffect(1);
@@ -122,16 +122,16 @@ namespace MinoDex.Fish5 {
                     AnimateFish();
                 });
             } else {
-                GameObject temp = Instantiate(currFish, gameObject.transform);
-                temp.transform.position = fishPosList[0];
-                temp.GetComponent<SpecialFishUnitBehavior>().SetParent(this);
+                GameObject newFish = Instantiate(currFish, gameObject.transform);
+                newFish.transform.position = fishPosList[0];
+                newFish.GetComponent<SpecialFishUnitBehavior>().SetParent(this);
                 if (specialEffectType == 1) {
-                    temp.GetComponent<SpecialFishUnitBehavior>().Move(currentFish);
+                    newFish.GetComponent<SpecialFishUnitBehavior>().Move(currentFish);
                 } else {
-                    temp.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos);
+                    newFish.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos);
                 }
-                spawnFishList2.Add(temp);
-                currentFish = temp;
+                spawnFishList2.Add(newFish);
+                currentFish = newFish;
                 currentFish.GetComponent<SpecialFishUnitBehavior>().coinPos = coinPos;
                 currentFish.GetComponent<SpecialFishUnitBehavior>().SetNumber(fishCount);
             }
