@@ -368,11 +368,11 @@ public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILangu
 		case 2:
 			for(int i=0; i<shellContent2.Length; i++)
 			{
-				GameObject temp = shellContent2[i];
+				GameObject shell = shellContent2[i];
 				
-				if(gameobject != temp)
+				if(gameobject != shell)
 				{
-					OpenOtherItems(temp);
+					OpenOtherItems(shell);
 				}
 			}
 			break;
@@ -380,11 +380,11 @@ public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILangu
 		case 3:
 			for(int i=0; i<shellContent3.Length; i++)
 			{
-				GameObject temp = shellContent3[i];
+				GameObject shell = shellContent3[i];
 				
-				if(gameobject != temp)
+				if(gameobject != shell)
 				{
-					OpenOtherItems(temp);
+					OpenOtherItems(shell);
 				}
 			}
 			break;
@@ -392,11 +392,11 @@ public class SM_Room202BonusManager : SM_BaseBonusManager, ValbeTia.Utils.ILangu
 		default:
 			for(int i=0; i<shellContent1.Length; i++)
 			{
-				GameObject temp = shellContent1[i];
+				GameObject shell = shellContent1[i];
 				
-				if(gameobject != temp)
+				if(gameobject != shell)
 				{
-					OpenOtherItems(temp);
+					OpenOtherItems(shell);
 				}
 			}          
 			break;
