@@ -189,8 +189,8 @@ namespace MinoDex.Fish4
 
                     if (fishType<100)
                     {
-                        var temp=Instantiate(singleGroupPrefs[fishType]);
-                        var group=temp.GetComponent<GroupBehavior>();
+                        var groupObject=Instantiate(singleGroupPrefs[fishType]);
+                        var group=groupObject.GetComponent<GroupBehavior>();
                         group.SpawnGroup(this, unspawnTarget[0], currentTime, rotateC);
                         groupList.Add(group);
                     }else if (fishType==101||fishType==301)
@@ -238,8 +238,8 @@ namespace MinoDex.Fish4
                     }
                     else if (fishType>200)
                     {
-                        var temp=Instantiate(swPref[fishType-201]);
-                        var group=temp.GetComponent<GroupBehavior>();
+                        var groupObject=Instantiate(swPref[fishType-201]);
+                        var group=groupObject.GetComponent<GroupBehavior>();
                         group.SpawnGroup(this, unspawnTarget[0], currentTime, rotateC);
                         groupList.Add(group);
                     }
@@ -254,8 +254,8 @@ namespace MinoDex.Fish4
                 }
                 else
                 {
-                    var temp = Instantiate(groupPref[unspawnTarget[0].groupId - 2]);
-                    var group = temp.GetComponent<GroupBehavior>();
+                    var groupObject = Instantiate(groupPref[unspawnTarget[0].groupId - 2]);
+                    var group = groupObject.GetComponent<GroupBehavior>();
                     group.SpawnGroup(this, unspawnTarget[0], currentTime, rotateC);
                     groupList.Add(group);
                 }
