@@ -155,9 +155,9 @@ namespace ValbeTia.SlotMachine.Game  {
 
         protected override GameObject ShowEffectAtProgressionBar(GameObject effectPrefab, Vector3 position)
         {
-            var temp = base.ShowEffectAtProgressionBar(effectPrefab, position);
-            temp.transform.localScale = new Vector3(0.5f, 0.5f, 1);
-            return temp;
+            var effect = base.ShowEffectAtProgressionBar(effectPrefab, position);
+            effect.transform.localScale = new Vector3(0.5f, 0.5f, 1);
+            return effect;
         }
         protected override void ShowCollectableAtProgressionBar(GameObject collectable)
         {
