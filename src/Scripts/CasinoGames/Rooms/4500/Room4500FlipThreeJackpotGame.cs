@@ -83,9 +83,9 @@ namespace ValbeTia.SlotMachine.Game
             jackpotGame.SetActive(true);
             
             base.gameObject.GetComponent<CanvasGroup>().alpha = 0;
-            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate(num =>
+            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate(alpha =>
             {
-                base.gameObject.GetComponent<CanvasGroup>().alpha = num;
+                base.gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
             
             this.jackpotType = jackpotType;

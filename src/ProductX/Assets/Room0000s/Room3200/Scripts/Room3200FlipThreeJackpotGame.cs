@@ -44,9 +44,9 @@ namespace ValbeTia.SlotMachine.Game
 
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
 
-            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate((num) =>
+            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate((alpha) =>
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
           
             PlayJackpotBGM();

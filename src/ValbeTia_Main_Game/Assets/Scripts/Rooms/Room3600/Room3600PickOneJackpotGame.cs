@@ -232,10 +232,10 @@ namespace ValbeTia.SlotMachine.Game  {
 
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
 
-            LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((float num) =>
+            LeanTween.value(jackpotGame, 0f, 1f, 1f).setOnUpdate((float alpha) =>
             {
 
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
 
             });
 
