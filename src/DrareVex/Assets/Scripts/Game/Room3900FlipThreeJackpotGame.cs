@@ -43,8 +43,8 @@ namespace ValbeTia.SlotMachine.Game
             jackpotBackground.SetActive(true);
             jackpotGame.SetActive(true);
             this.gameObject.GetComponent<CanvasGroup>().alpha = 0;
-            LeanTween.value(jackpotGame, 0f, 1f, 1f ).setOnUpdate((float num)=>{
-                this.gameObject.GetComponent<CanvasGroup>().alpha = num;
+            LeanTween.value(jackpotGame, 0f, 1f, 1f ).setOnUpdate((float alpha)=>{
+                this.gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
 
 

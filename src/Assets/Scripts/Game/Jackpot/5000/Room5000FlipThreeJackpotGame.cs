@@ -40,9 +40,9 @@ namespace ValbeTia.SlotMachine.Game
             jackpotBackground.SetActive(true);
             jackpotGame.SetActive(true);
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
-            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate(delegate (float num)
+            LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate(delegate (float alpha)
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
 
             this.jackpotType = jackpotType;

@@ -405,9 +405,9 @@ namespace ValbeTia.SlotMachine.Game
         {
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
             LeanTween.value(jackpotGame, 0, 1, 1).setOnUpdate(
-            (float num) =>
+            (float alpha) =>
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             }
             );
         }
