@@ -40,9 +40,9 @@ namespace ValbeTia.SlotMachine.Game
             jackpotGame.SetActive(true);
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
 
-            LeanTween.value(jackpotGame, 0, 1, 1f).setOnUpdate((float num) =>
+            LeanTween.value(jackpotGame, 0, 1, 1f).setOnUpdate((float alpha) =>
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
 
             PlayJackpotBGM();

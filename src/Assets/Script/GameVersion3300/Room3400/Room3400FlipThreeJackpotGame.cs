@@ -60,9 +60,9 @@ namespace ValbeTia.SlotMachine.Game
             jackpotBackground.SetActive(true);
             jackpotGame.SetActive(true);
             gameObject.GetComponent<CanvasGroup>().alpha = 0f;
-            LeanTween.value(jackpotGame, 0.0f, 1f, 1f).setOnUpdate((float num) => 
+            LeanTween.value(jackpotGame, 0.0f, 1f, 1f).setOnUpdate((float alpha) => 
             {
-                gameObject.GetComponent<CanvasGroup>().alpha = num;
+                gameObject.GetComponent<CanvasGroup>().alpha = alpha;
             });
             this.jackpotType = jackpotType;
             this.jackpotWinAmount = jackpotWinAmount;

@@ -31,9 +31,9 @@ namespace ValbeTia.SlotMachine.Game
             jackpotGame.SetActive(true);
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
             LeanTween.value(jackpotGame, 0, 1, 1).
-                setOnUpdate((float num) =>
+                setOnUpdate((float alpha) =>
                 {
-                    gameObject.GetComponent<CanvasGroup>().alpha = num;
+                    gameObject.GetComponent<CanvasGroup>().alpha = alpha;
                 });
 
             this.jackpotType = jackpotType;

@@ -149,7 +149,7 @@ namespace ValbeTia.SlotMachine.Game
             LeanTween.delayedCall(gameObject, 5, () => {
                 jackpotBackground.SetActive(true);
                 jackpotGame.SetActive(true);
-                LeanTween.value(gameObject, 1,0, 1).setOnUpdate((float num) => jpTransition.GetComponent<CanvasGroup>().alpha = num).setOnComplete(() =>
+                LeanTween.value(gameObject, 1,0, 1).setOnUpdate((float alpha) => jpTransition.GetComponent<CanvasGroup>().alpha = alpha).setOnComplete(() =>
                     {
                         if (jackpotIntroSfx != null) audioManager.PlaySfx(jackpotIntroSfx);
                         jpTransition.GetComponent<CanvasGroup>().blocksRaycasts = false;

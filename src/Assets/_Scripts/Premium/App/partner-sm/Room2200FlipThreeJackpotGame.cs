@@ -48,9 +48,9 @@ namespace ValbeTia.SlotMachine.Game
             jackpotGame.SetActive(true);
             gameObject.GetComponent<CanvasGroup>().alpha = 0;
             LeanTween.value(jackpotGame, 0f, 1f, 1f)
-                .setOnUpdate((float num) =>
+                .setOnUpdate((float alpha) =>
                 {
-                    gameObject.GetComponent<CanvasGroup>().alpha = num;
+                    gameObject.GetComponent<CanvasGroup>().alpha = alpha;
                 });
 
             this.jackpotType = jackpotType;
