@@ -300,10 +300,10 @@ public class Room2100BonusGame : SM_BaseBonusManager, ILanguageManager
     {
         Vector2 mousePosition = mycamera.ScreenToWorldPoint(Input.mousePosition);
         int touchEffectPosition = Random.Range(0, 2);
-        GameObject temp = Instantiate(touchEffect[touchEffectPosition], new Vector3(mousePosition.x, mousePosition.y, 0), Quaternion.identity);
-        LeanTween.delayedCall(temp, 1, () =>
+        GameObject touchEffectObject = Instantiate(touchEffect[touchEffectPosition], new Vector3(mousePosition.x, mousePosition.y, 0), Quaternion.identity);
+        LeanTween.delayedCall(touchEffectObject, 1, () =>
         {
-            Destroy(temp);
+            Destroy(touchEffectObject);
         });
     }
 
