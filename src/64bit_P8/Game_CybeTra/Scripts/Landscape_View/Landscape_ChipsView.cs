@@ -933,9 +933,9 @@ public class Landscape_ChipsView : MonoBehaviour
                 c += generatePlayerBetArea[i].transform.childCount;
                 List<GameObject> listFromChip = new List<GameObject>();
                 for (int a = 0; a < generatePlayerBetArea[i].transform.childCount; a++) {
-                    GameObject temp = generatePlayerBetArea[i].transform.GetChild(a).gameObject;
-                    GameObject newChip = Instantiate(temp);
-                    newChip.name = temp.name;
+                    GameObject chip = generatePlayerBetArea[i].transform.GetChild(a).gameObject;
+                    GameObject newChip = Instantiate(chip);
+                    newChip.name = chip.name;
                     listFromChip.Add(newChip);
                 }
                 for (int b = 0 ; b < listFromChip.Count ; b ++)
@@ -1088,9 +1088,9 @@ public class Landscape_ChipsView : MonoBehaviour
                 c += generateBankerBetArea[i].transform.childCount;
                 List<GameObject> listFromChip = new List<GameObject>();
                 for (int a = 0; a < generateBankerBetArea[i].transform.childCount; a++) {
-                    GameObject temp = generateBankerBetArea[i].transform.GetChild(a).gameObject;
-                    GameObject newChip = Instantiate(temp);
-                    newChip.name = temp.name;
+                    GameObject chip = generateBankerBetArea[i].transform.GetChild(a).gameObject;
+                    GameObject newChip = Instantiate(chip);
+                    newChip.name = chip.name;
                     listFromChip.Add(newChip);
                 }
                 for (int b = 0 ; b < listFromChip.Count ; b ++)
@@ -1236,9 +1236,9 @@ public class Landscape_ChipsView : MonoBehaviour
                 c += generateTieBetArea[i].transform.childCount;
                 List<GameObject> listFromChip = new List<GameObject>();
                 for (int a = 0; a < generateTieBetArea[i].transform.childCount; a++) {
-                    GameObject temp = generateTieBetArea[i].transform.GetChild(a).gameObject;
-                    GameObject newChip = Instantiate(temp);
-                    newChip.name = temp.name;
+                    GameObject chip = generateTieBetArea[i].transform.GetChild(a).gameObject;
+                    GameObject newChip = Instantiate(chip);
+                    newChip.name = chip.name;
                     listFromChip.Add(newChip);
                 }
                 for (int b = 0 ; b < listFromChip.Count ; b ++)
@@ -1355,9 +1355,9 @@ public class Landscape_ChipsView : MonoBehaviour
                 c += generatePPBetArea[i].transform.childCount;
                 List<GameObject> listFromChip = new List<GameObject>();
                 for (int a = 0; a < generatePPBetArea[i].transform.childCount; a++) {
-                    GameObject temp = generatePPBetArea[i].transform.GetChild(a).gameObject;
-                    GameObject newChip = Instantiate(temp);
-                    newChip.name = temp.name;
+                    GameObject chip = generatePPBetArea[i].transform.GetChild(a).gameObject;
+                    GameObject newChip = Instantiate(chip);
+                    newChip.name = chip.name;
                     listFromChip.Add(newChip);
                 }
                 for (int b = 0 ; b < listFromChip.Count ; b ++)
@@ -1473,9 +1473,9 @@ public class Landscape_ChipsView : MonoBehaviour
                 c += generateBPBetArea[i].transform.childCount;
                 List<GameObject> listFromChip = new List<GameObject>();
                 for (int a = 0; a < generateBPBetArea[i].transform.childCount; a++) {
-                    GameObject temp = generateBPBetArea[i].transform.GetChild(a).gameObject;
-                    GameObject newChip = Instantiate(temp);
-                    newChip.name = temp.name;
+                    GameObject chip = generateBPBetArea[i].transform.GetChild(a).gameObject;
+                    GameObject newChip = Instantiate(chip);
+                    newChip.name = chip.name;
                     listFromChip.Add(newChip);
                 }
                 for (int b = 0 ; b < listFromChip.Count ; b ++)
