@@ -103,39 +103,39 @@ namespace ValbeTia.SlotMachine
 
         GameObject SetWild1x1Pos(int rowPos)
         {
-            GameObject obj = null;
+            GameObject wild = null;
 
             switch (rowPos)
             {
                 case 0: if (wild1x1[0].gameObject != null)
                     {
-                        obj = wild1x1[0].gameObject;
+                        wild = wild1x1[0].gameObject;
                     }
                     break;
                 case 1:
                     if (wild1x1[1].gameObject != null)
                     {
-                        obj = wild1x1[1].gameObject;
+                        wild = wild1x1[1].gameObject;
                     }
                     break;
                 case 2:
                     if (wild1x1[2].gameObject != null)
                     {
-                        obj = wild1x1[2].gameObject;
+                        wild = wild1x1[2].gameObject;
                     }
                     break;
                 case 3:
                     if (wild1x1[3].gameObject != null)
                     {
-                        obj = wild1x1[3].gameObject;
+                        wild = wild1x1[3].gameObject;
                     }
                     break;
                 default:
-                    obj = null;
+                    wild = null;
                     break;
             }
 
-            return obj;
+            return wild;
         }
 
         Animator SetWild1x1Animator(int rowPos)
