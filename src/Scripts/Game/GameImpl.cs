@@ -65,13 +65,13 @@ namespace MinoDex.Fish5 {
 
 		public void InitGame(FishDataManager dataManager) {
 			this.dataManager = dataManager;
-			GameObject obj = GameObject.FindWithTag("GameMetadata");
-			if (obj == null)
+			GameObject metadataObject = GameObject.FindWithTag("GameMetadata");
+			if (metadataObject == null)
 			{
 				Debug.LogError("missing gameHelper object in this scene");
 				return;
 			}
-			gameHelper = obj.GetComponent<DrataVik.StarterPack.IGameHelper>();
+			gameHelper = metadataObject.GetComponent<DrataVik.StarterPack.IGameHelper>();
 			loadFromOnes = true;
 			gameHelper.Init(gameHelper.GetGameIdFromLobby(), this);
 		}
