@@ -32,13 +32,13 @@ namespace ValbeTia.Utils.UI
 
         public GameObject Generate()
         {
-            GameObject obj = Instantiate(prefab);
-            obj.transform.SetParent(holder.transform);
-            obj.transform.localScale = Vector3.one;
+            GameObject content = Instantiate(prefab);
+            content.transform.SetParent(holder.transform);
+            content.transform.localScale = Vector3.one;
 
-            generatedObjects.Add(obj);
+            generatedObjects.Add(content);
 
-            return obj;
+            return content;
         }
 
         public List<GameObject> MassGenerate(int count)
