@@ -546,11 +546,11 @@ public class Room900BonusGame : SM_BaseBonusManager, ILanguageManager
 
 	private void PlayParticleEffect(GameObject particleObjInstantiate, GameObject parentGameObject)
 	{
-		GameObject temp = Instantiate(particleObjInstantiate);
-		temp.gameObject.transform.SetParent(parentGameObject.transform);
-		temp.transform.localPosition = Vector3.zero;
-		temp.transform.localScale = Vector3.one;
-		temp.GetComponentInChildren<ParticleSystem>().Play();
-		objToDelete.Add(temp);
+		GameObject particleObject = Instantiate(particleObjInstantiate);
+		particleObject.gameObject.transform.SetParent(parentGameObject.transform);
+		particleObject.transform.localPosition = Vector3.zero;
+		particleObject.transform.localScale = Vector3.one;
+		particleObject.GetComponentInChildren<ParticleSystem>().Play();
+		objToDelete.Add(particleObject);
 	}
 }

@@ -516,9 +516,9 @@ namespace ValbeTia.SlotMachine
             else
             {
                 yield return new WaitForSeconds(time);
-                GameObject temp = Instantiate(particle);
-                temp.transform.SetParent(symbol.transform.parent);
-                temp.transform.localPosition = new Vector3(0, 0, 0);
+                GameObject particleObject = Instantiate(particle);
+                particleObject.transform.SetParent(symbol.transform.parent);
+                particleObject.transform.localPosition = new Vector3(0, 0, 0);
 
 
                 yield return new WaitForSeconds(0.2f);
@@ -529,7 +529,7 @@ namespace ValbeTia.SlotMachine
                 yield return new WaitForSeconds(0.8f);
                 LeanTween.scale(symbol, new Vector2(1, 1), 0.2f);
                 
-                Destroy(temp);
+                Destroy(particleObject);
             }
         }
     }
