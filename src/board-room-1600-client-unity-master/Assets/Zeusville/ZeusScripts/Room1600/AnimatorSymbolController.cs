@@ -34,19 +34,19 @@ public class AnimatorSymbolController : MonoBehaviour
 
             for (int j = 0; j < currentSlotMachine.Rows(); j++)
             {
-                GameObject temp = Instantiate(animateSymbolPrefab);
-                temp.name = animateSymbolPrefab.name;
-                temp.transform.SetParent(reelManager.slotReels[j].transform, false);
-                temp.transform.localScale = Vector3.one;
-                temp.transform.localRotation = Quaternion.identity;
-                temp.transform.localPosition = new Vector3(0, 0, zPosition);
+                GameObject animateSymbolObject = Instantiate(animateSymbolPrefab);
+                animateSymbolObject.name = animateSymbolPrefab.name;
+                animateSymbolObject.transform.SetParent(reelManager.slotReels[j].transform, false);
+                animateSymbolObject.transform.localScale = Vector3.one;
+                animateSymbolObject.transform.localRotation = Quaternion.identity;
+                animateSymbolObject.transform.localPosition = new Vector3(0, 0, zPosition);
 
                 int index = i * currentSlotMachine.Rows() + j;
-                animateSymbol[index] = new GameObject[temp.transform.childCount];
+                animateSymbol[index] = new GameObject[animateSymbolObject.transform.childCount];
 
-                for (int children = 0; children < temp.transform.childCount; children++)
+                for (int children = 0; children < animateSymbolObject.transform.childCount; children++)
                 {
-                    animateSymbol[index][children] = temp.transform.GetChild(children).gameObject;
+                    animateSymbol[index][children] = animateSymbolObject.transform.GetChild(children).gameObject;
                     ShowAnimateSymbolByIndex(index, children, false);
                 }
             }
