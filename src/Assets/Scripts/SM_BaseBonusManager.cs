@@ -142,12 +142,12 @@ public abstract class SM_BaseBonusManager : MonoBehaviour, IRequester
 
     private void SearchAndDeactivateBonusModeGameObjects()
     {
-        var obj = GameObject.Find("BonusMode");
+        var bonusMode = GameObject.Find("BonusMode");
 
-        if (obj != null)
+        if (bonusMode != null)
         {
             Debug.Log("<color=yellow>Found!, Disable all current active Object name 'BonusMode' at the beginning of the game, to be activated only in the Bonus Mode..</color>");
-            obj.SetActive(false);
+            bonusMode.SetActive(false);
         }
     }
 
