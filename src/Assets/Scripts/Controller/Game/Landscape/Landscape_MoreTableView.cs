@@ -115,13 +115,13 @@ namespace CybeTra.Game
             for (int i = 0; i < lobbyTableDataList.Count; i++)
             {
                 int key = column % 2;
-                GameObject obj = Instantiate(tableListColumn[arr[key]]);
-                obj.SetActive(true);
-                obj.transform.SetParent(tableListParent.transform);
-                obj.transform.localPosition = new Vector3(0, 0, 0);
-                obj.transform.localScale = new Vector3(1, 1, 1);
-                obj.GetComponent<Baccarat_GameLobbyTabView>().InitTable(lobbyTableDataList[i],tableId);
-                tableList.Add(obj);
+                GameObject table = Instantiate(tableListColumn[arr[key]]);
+                table.SetActive(true);
+                table.transform.SetParent(tableListParent.transform);
+                table.transform.localPosition = new Vector3(0, 0, 0);
+                table.transform.localScale = new Vector3(1, 1, 1);
+                table.GetComponent<Baccarat_GameLobbyTabView>().InitTable(lobbyTableDataList[i],tableId);
+                tableList.Add(table);
                 column++;
             }
 

@@ -48,12 +48,12 @@ namespace CybeTra.Game
 
         public void InsertPlayer(Baccarat_GamePlayerData playerData)
         {
-            GameObject obj = Instantiate(sidePlayer);
-            obj.SetActive(true);
-            obj.transform.SetParent(scrollContent.transform);
-            obj.transform.localPosition = new Vector3(0, 0, 0);
-            obj.transform.localScale = new Vector3(1, 1, 1);
-            obj.GetComponent<Landscape_PlayerListView>().InsertData(playerData);
+            GameObject playerItem = Instantiate(sidePlayer);
+            playerItem.SetActive(true);
+            playerItem.transform.SetParent(scrollContent.transform);
+            playerItem.transform.localPosition = new Vector3(0, 0, 0);
+            playerItem.transform.localScale = new Vector3(1, 1, 1);
+            playerItem.GetComponent<Landscape_PlayerListView>().InsertData(playerData);
 
             totalPlayer = scrollContent.transform.childCount;
             totalPlayerText.GetComponent<UILocalization>().englishText = totalPlayer + " online";
