@@ -126,8 +126,8 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
             {
                 for (int i = 0; i < presentProps.winLineShowPropertiesSet[0].properties.Length; i++)
                 {
-                    GameObject temp = normalLineReference[presentProps.winLineShowPropertiesSet[0].properties[i].lineIndex];
-                    temp.SetActive(true);
+                    GameObject line = normalLineReference[presentProps.winLineShowPropertiesSet[0].properties[i].lineIndex];
+                    line.SetActive(true);
 
                     winAmountReportObject.SetActive(true);
 
@@ -143,7 +143,7 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
 
                     yield return new WaitForSeconds(2.0f);
 
-                    temp.SetActive(false);
+                    line.SetActive(false);
 
                     winAmountReportObject.SetActive(false);
                 }
@@ -167,12 +167,12 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
 
         private void SpawnHighlightObject(Vector3 position, GameObject objectPrefab)
         {
-            GameObject temp = GameObject.Instantiate(objectPrefab);
+            GameObject instance = GameObject.Instantiate(objectPrefab);
 
-            temp.transform.position = position;
-            temp.transform.SetParent(this.transform);
-            temp.transform.localScale = Vector3.one;
-            temp.SetActive(true);
+            instance.transform.position = position;
+            instance.transform.SetParent(this.transform);
+            instance.transform.localScale = Vector3.one;
+            instance.SetActive(true);
         }
 
         // Class definition can introduce complexity but can improve readability and stability.
@@ -227,14 +227,14 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
 
             for (int i = 0; i < allSymbolObjects.Count; i++)
             {
-                var temp = allSymbolObjects[i].GetComponent<ReelObjectSymbol>();
-                if (this.IsIndexWithinLineProps(temp.ResultIndex, lineProps))
+                var symbol = allSymbolObjects[i].GetComponent<ReelObjectSymbol>();
+                if (this.IsIndexWithinLineProps(symbol.ResultIndex, lineProps))
                 {
-                    onHighlightObjs.Add(temp);
+                    onHighlightObjs.Add(symbol);
                 }
                 else
                 {
-                    dormantObjs.Add(temp);
+                    dormantObjs.Add(symbol);
                 }
             }
 
@@ -257,14 +257,14 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom7300
 
             for (int i = 0; i < allSymbolObjects.Count; i++)
             {
-                var temp = allSymbolObjects[i].GetComponent<ReelObjectSymbol>();
-                if (this.IsIndexWithinLineProp(temp.ResultIndex, lineProp))
+                var symbol = allSymbolObjects[i].GetComponent<ReelObjectSymbol>();
+                if (this.IsIndexWithinLineProp(symbol.ResultIndex, lineProp))
                 {
-                    winObjs.Add(temp);
+                    winObjs.Add(symbol);
                 }
                 else
                 {
-                    wininMultipleLinesObjs.Add(temp);
+                    wininMultipleLinesObjs.Add(symbol);
                 }
             }
 
