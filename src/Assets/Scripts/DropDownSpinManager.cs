@@ -125,20 +125,20 @@ namespace ValbeTia.SlotMachine
             {
                 yield return new WaitForSeconds(customWaitTime);
                 int index = arrNumbersStyle[counter] - 1;
-                var obj = dropDownReelSymbols[arrNumbersStyle[counter] - 1];
+                var symbol = dropDownReelSymbols[arrNumbersStyle[counter] - 1];
                 float defaultY = dropDownReelSymbolsDefaultPosition[index].y;
                 bool isPlaySound = (arrNumbersStyle[counter] - 1) >= 0;
 
                 if (currentSlotMachine is ICustomDropDown)
                 {
                     customWaitTime = 0;
-                    customWaitTime = ((ICustomDropDown)currentSlotMachine).DropInSymbol(obj, arrNumbersStyle[counter], isPlaySound, defaultY);
+                    customWaitTime = ((ICustomDropDown)currentSlotMachine).DropInSymbol(symbol, arrNumbersStyle[counter], isPlaySound, defaultY);
                 }
                 else
                 {
                     if (isPlaySound)
                     {
-                        LeanTween.moveLocalY(obj, defaultY, speed)
+                        LeanTween.moveLocalY(symbol, defaultY, speed)
                             .setOnComplete
                             (() =>
                             {
@@ -147,7 +147,7 @@ namespace ValbeTia.SlotMachine
                     }
                     else
                     {
-                        LeanTween.moveLocalY(obj, defaultY, speed);
+                        LeanTween.moveLocalY(symbol, defaultY, speed);
                     }
                 }
             }
@@ -172,11 +172,11 @@ namespace ValbeTia.SlotMachine
                 {
                     yield return new WaitForSeconds(waitTime);
                     int index = arrNumbersStyle[counter] - 1;
-                    var obj = dropDownReelSymbols[index];
+                    var symbol = dropDownReelSymbols[index];
 
 
-                    if(counter == arrNumbersStyle.Length - 1) LeanTween.moveLocalY(obj, -2, speed).setOnComplete(MoveToTop);
-                    else LeanTween.moveLocalY(obj, -2, speed);
+                    if(counter == arrNumbersStyle.Length - 1) LeanTween.moveLocalY(symbol, -2, speed).setOnComplete(MoveToTop);
+                    else LeanTween.moveLocalY(symbol, -2, speed);
 
                 }
             }
@@ -187,11 +187,11 @@ namespace ValbeTia.SlotMachine
 			for(int counter = 0; counter < arrNumbersStyle.Length; counter++)
 			{
 				Vector3 symbolPosition = this.transform.localPosition;
-				GameObject obj = dropDownReelSymbols[arrNumbersStyle [counter] - 1];
+				GameObject symbol = dropDownReelSymbols[arrNumbersStyle [counter] - 1];
 				symbolPosition.y = 2f;
-				symbolPosition.x = obj.transform.position.x;
-				symbolPosition.z = obj.transform.position.z;
-				obj.transform.position = symbolPosition;
+				symbolPosition.x = symbol.transform.position.x;
+				symbolPosition.z = symbol.transform.position.z;
+				symbol.transform.position = symbolPosition;
 			}
 			inTop = true;
 		}
