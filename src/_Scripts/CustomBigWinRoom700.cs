@@ -47,9 +47,9 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 {
                     for (int i = 0; i < repetition; i++)
                     {
-                        GameObject obj = Instantiate(prefabGemObject[UnityEngine.Random.Range(0, gemVariation)], spawnPoint.transform.position, Quaternion.identity);
-                        obj.transform.SetParent(spawnPoint.transform);
-                        BurstObject(obj);
+                        GameObject gem = Instantiate(prefabGemObject[UnityEngine.Random.Range(0, gemVariation)], spawnPoint.transform.position, Quaternion.identity);
+                        gem.transform.SetParent(spawnPoint.transform);
+                        BurstObject(gem);
                     }
                     yield return new WaitForSeconds(spawnGapDurationSeconds);
                     tempDuration += spawnGapDurationSeconds;

@@ -53,9 +53,9 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 {
                     for (int i = 0; i < repetition; i++)
                     {
-                        var obj = Instantiate(prefabGemObject[UnityEngine.Random.Range(0,gemVariation)], spawnPoint.transform.position, Quaternion.identity);
-                        obj.transform.SetParent(spawnPoint.transform);
-                        BurstObject(obj);
+                        var gem = Instantiate(prefabGemObject[UnityEngine.Random.Range(0,gemVariation)], spawnPoint.transform.position, Quaternion.identity);
+                        gem.transform.SetParent(spawnPoint.transform);
+                        BurstObject(gem);
                     }
 
                     yield return new WaitForSeconds(spawnGapDurationSeconds);
