@@ -67,7 +67,7 @@ namespace ValbeTia.SlotMachine
         void Start()
         {
             audioManager = FindObjectOfType<Room2000AudioManager>();
-            GameObject obj = FindObjectOfType<SymbolManager>().GetSymbolObject();
+            GameObject symbolObject = FindObjectOfType<SymbolManager>().GetSymbolObject();
 
             wildSymbol = new GameObject[wildPositionReference1.Length];
 
@@ -76,7 +76,7 @@ namespace ValbeTia.SlotMachine
                 wildSymbol[i] = Instantiate(symbolPrefab);
                 wildSymbol[i].name = "WildSymbol" + i.ToString("00");
 
-                wildSymbol[i].transform.SetParent(obj.transform, false);
+                wildSymbol[i].transform.SetParent(symbolObject.transform, false);
                 wildSymbol[i].transform.SetParent(gameObject.transform, true);
 
                 wildSymbol[i].transform.localScale = new Vector3(wildScale, wildScale, wildScale);
