@@ -83,21 +83,21 @@ namespace MinoDex.MicroFish {
                 if (bulletType != 0 && selectedFishObj != other.gameObject) {
                     return;
                 }
-                var obj = Instantiate(explosivePrefab);
-                obj.transform.localScale = Vector3.one;
-                obj.transform.position = gameObject.transform.position;
-                obj.GetComponentInChildren<NetBehavior>().gv = gv;
-                obj.GetComponentInChildren<NetBehavior>().bulletId = bulletShotId;
-                obj.GetComponentInChildren<NetBehavior>().thisGunType = bulletType;
+                var explosive = Instantiate(explosivePrefab);
+                explosive.transform.localScale = Vector3.one;
+                explosive.transform.position = gameObject.transform.position;
+                explosive.GetComponentInChildren<NetBehavior>().gv = gv;
+                explosive.GetComponentInChildren<NetBehavior>().bulletId = bulletShotId;
+                explosive.GetComponentInChildren<NetBehavior>().thisGunType = bulletType;
                 if (bulletType == 1 && selectedFishObj != null) {
-                    obj.GetComponentInChildren<NetBehavior>().selectedFish = selectedFishObj;
+                    explosive.GetComponentInChildren<NetBehavior>().selectedFish = selectedFishObj;
                 }
                 if (gv != null) {
                     gv.DisposeBullet(this);
                 }
 
                 Destroy(gameObject);
-                Destroy(obj, 2f);
+                Destroy(explosive, 2f);
             }
         }
     }
