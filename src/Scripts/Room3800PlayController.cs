@@ -66,8 +66,8 @@ namespace ValbeTia.SlotMachine.Controller
                         easingEffect = LeanTweenType.easeOutBack;
                     }
 
-                    Vector3 vector = new Vector3(width, curHeight, 0);
-                    LeanTween.moveLocal(autoSpinOptions[i], vector, 0.5f).setEase(easingEffect);
+                    Vector3 targetPosition = new Vector3(width, curHeight, 0);
+                    LeanTween.moveLocal(autoSpinOptions[i], targetPosition, 0.5f).setEase(easingEffect);
                 }
             }
 
