@@ -153,9 +153,9 @@ namespace MinoDex.Fish
                 {
                     foreach (Transform collision in imgParent)
                     {
-                        GameObject temp = Instantiate(pv.coinExplosive);
-                        temp.transform.parent = collision;
-                        temp.transform.localPosition = new Vector3(0, 0, 0f);
+                        GameObject coinExplosive = Instantiate(pv.coinExplosive);
+                        coinExplosive.transform.parent = collision;
+                        coinExplosive.transform.localPosition = new Vector3(0, 0, 0f);
                     }
                 }
             }
