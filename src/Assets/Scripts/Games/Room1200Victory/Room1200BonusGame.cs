@@ -415,11 +415,11 @@ public class Room1200BonusGame : SM_BaseBonusManager, ILanguageManager
             playtime = 1;
             isReach = true;
             LeanTween.moveLocalX(obj, x - max, playtime).setOnComplete(() =>{
-                GameObject temp = Instantiate(obj, obj.transform.position, this.transform.rotation);
-                temp.transform.SetParent(battleillusionParent.transform);
-                temp.transform.localScale = new Vector3(1, 1, 1);
-                spriteutility.SetTransparency(temp.GetComponent<Image>(),  0.5f, 0.5f, () => {
-                    Destroy(temp);
+                GameObject illusion = Instantiate(obj, obj.transform.position, this.transform.rotation);
+                illusion.transform.SetParent(battleillusionParent.transform);
+                illusion.transform.localScale = new Vector3(1, 1, 1);
+                spriteutility.SetTransparency(illusion.GetComponent<Image>(),  0.5f, 0.5f, () => {
+                    Destroy(illusion);
                 });
                 loopCharacterAnimation(obj, x, min, max, isReach);
             });
@@ -523,25 +523,25 @@ public class Room1200BonusGame : SM_BaseBonusManager, ILanguageManager
 
                 animName = curStage.ToString();
                 if (mapCharacters[mapCharacterPosition[i]].transform.childCount == 0) {
-                    GameObject temp  = Instantiate(crownprefab,
+                    GameObject crown  = Instantiate(crownprefab,
                         crownprefab.transform.position, Quaternion.identity);
-                    temp.transform.SetParent(mapCharacters[mapCharacterPosition[i]].transform);
-                    temp.transform.localPosition =  new Vector3(-7.46f,8.96f,0);
-                    temp.name = mapCharacters[mapCharacterPosition[i]].name;
-                    temp.transform.localScale =  new Vector3(0.07f,0.07f,0.07f);
-                    temp.gameObject.SetActive(false);
-                    tempcrownobj.Add(temp);
+                    crown.transform.SetParent(mapCharacters[mapCharacterPosition[i]].transform);
+                    crown.transform.localPosition =  new Vector3(-7.46f,8.96f,0);
+                    crown.name = mapCharacters[mapCharacterPosition[i]].name;
+                    crown.transform.localScale =  new Vector3(0.07f,0.07f,0.07f);
+                    crown.gameObject.SetActive(false);
+                    tempcrownobj.Add(crown);
                 } else {
                     mapCharacters[mapCharacterPosition[i]].transform.GetChild(0).gameObject.SetActive(true);
                 }
 
-                GameObject temp2 = Instantiate(mapCharacters[mapCharacterPosition[i]], mapCharacters[mapCharacterPosition[i]].transform.position, Quaternion.identity);
-                temp2.transform.SetParent(StoreTempImageParent.transform);
-                temp2.name = mapCharacters[mapCharacterPosition[i]].name;
-                temp2.GetComponent<Animator>().enabled = false;
-                temp2.transform.localScale =  new Vector3(1,1,1);
-                temp2.transform.GetChild(0).gameObject.SetActive(true);
-                _tempImage.Add(temp2);
+                GameObject characterCopy = Instantiate(mapCharacters[mapCharacterPosition[i]], mapCharacters[mapCharacterPosition[i]].transform.position, Quaternion.identity);
+                characterCopy.transform.SetParent(StoreTempImageParent.transform);
+                characterCopy.name = mapCharacters[mapCharacterPosition[i]].name;
+                characterCopy.GetComponent<Animator>().enabled = false;
+                characterCopy.transform.localScale =  new Vector3(1,1,1);
+                characterCopy.transform.GetChild(0).gameObject.SetActive(true);
+                _tempImage.Add(characterCopy);
                 mapCharacters[mapCharacterPosition[i]].GetComponent<Animator>().Play(animName);
             }
         });
