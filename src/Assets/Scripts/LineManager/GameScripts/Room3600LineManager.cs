@@ -260,8 +260,8 @@ namespace ValbeTia.SlotMachine
 					int value = position[l][i];
 					strb.Append(value);
 
-					int index2 = currentSlotMachine.Rows() - 1 - value;
-					if (reels[i][index2].GetComponent<SymbolManager>().Icon == 1)
+					int rowIndex = currentSlotMachine.Rows() - 1 - value;
+					if (reels[i][rowIndex].GetComponent<SymbolManager>().Icon == 1)
 					{
 						return true;
 					}

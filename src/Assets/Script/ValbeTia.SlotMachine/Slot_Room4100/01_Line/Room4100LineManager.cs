@@ -280,9 +280,9 @@ namespace ValbeTia.SlotMachine
 
                     sb.Append(positionValue);
 
-                    int position2 = currentSlotMachine.Rows() - 1 - positionValue;
+                    int rowIndex = currentSlotMachine.Rows() - 1 - positionValue;
 
-                    if (reels[j][position2].GetComponent<SymbolManager>().Icon == 1)
+                    if (reels[j][rowIndex].GetComponent<SymbolManager>().Icon == 1)
                     {
                         return true;
                     }
