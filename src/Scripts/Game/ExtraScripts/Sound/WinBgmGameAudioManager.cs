@@ -45,8 +45,8 @@ namespace ValbeTia.SlotMachine.Sound
                     mixerWinBgm.audioMixer.SetFloat("volumeWin", -80);
                 });
 
-                float temp;
-                mixerWinBgm.audioMixer.GetFloat("volumeWin", out temp);
+                float winVolume;
+                mixerWinBgm.audioMixer.GetFloat("volumeWin", out winVolume);
             }
         }
         public void WinBgmFadeInOut(bool fadeInOut = false)
@@ -57,10 +57,10 @@ namespace ValbeTia.SlotMachine.Sound
             startingValue = fadeInOut ? -80 : 0;
             endingValue = fadeInOut ? 0 : -80;
 
-            float temp = 0;
-            mixerWinBgm.audioMixer.GetFloat("volumeWin", out temp);
+            float winVolume = 0;
+            mixerWinBgm.audioMixer.GetFloat("volumeWin", out winVolume);
 
-            if (Mathf.Abs(temp - endingValue) > 5f)
+            if (Mathf.Abs(winVolume - endingValue) > 5f)
             {
                 startingTime = Time.time;
                 updateValue = true;
