@@ -94,12 +94,12 @@ namespace ValbeTia.Lobby
             navigatorButtonList = new List<GameObject>();
             for (int i = 0; i < bulletCount; i++)
             {
-                var temp = Instantiate(bulletNavigator,
+                var navigatorButton = Instantiate(bulletNavigator,
                     bulletNavigatorHolder.transform);
-                navigatorButtonList.Add(temp);
-                temp.name = "Button" + i.ToString() + "lala";
+                navigatorButtonList.Add(navigatorButton);
+                navigatorButton.name = "Button" + i.ToString() + "lala";
                 int j = i;
-                BindButtonWithFunction(temp.GetComponent<Button>(), j);
+                BindButtonWithFunction(navigatorButton.GetComponent<Button>(), j);
             }
             navigatorButtonList[0].GetComponent<Image>().sprite = bulletImg[1];
             bulletNavigator.SetActive(false);
@@ -505,38 +505,38 @@ namespace ValbeTia.Lobby
             int bigCount = 0;
             for (int i = 0; i < data.Count; i++)
             {
-                GameObject temp;
+                GameObject thumbnail;
 
                 if (bigCount < numBigT)
                 {
-                    temp = Instantiate(hybridThumbnail);
-                    temp.transform.SetParent(bigGrid.transform);
+                    thumbnail = Instantiate(hybridThumbnail);
+                    thumbnail.transform.SetParent(bigGrid.transform);
                     data[i].isBigThumbnail = true;
                     bigCount++;
                 }
                 else
                 {
-                    temp = Instantiate(hybridThumbnail);
-                    temp.transform.SetParent(smallGrid.transform);
+                    thumbnail = Instantiate(hybridThumbnail);
+                    thumbnail.transform.SetParent(smallGrid.transform);
                 }
 
-                gameDataToObjDictionary.Add(data[i], temp);
+                gameDataToObjDictionary.Add(data[i], thumbnail);
 
-                temp.GetComponent<OneSGameRoom>().SetupRoom(data[i]);
-                GameRoom gameRoom = temp.GetComponent<GameRoom>();
+                thumbnail.GetComponent<OneSGameRoom>().SetupRoom(data[i]);
+                GameRoom gameRoom = thumbnail.GetComponent<GameRoom>();
                 gameRoom.CheckAvailability();
 
                 gameRoom.onClickGameRoom += OnClickedRoom;
                 
-                temp.transform.localScale = Vector3.one;
+                thumbnail.transform.localScale = Vector3.one;
                 allGameRooms.Add(gameRoom);
 
-                if (needInitialDownload && temp.GetComponent<GameRoom>().gameData.isDownloadable &&
-                    temp.GetComponent<GameRoom>().state == GameRoomState.Playable)
+                if (needInitialDownload && thumbnail.GetComponent<GameRoom>().gameData.isDownloadable &&
+                    thumbnail.GetComponent<GameRoom>().state == GameRoomState.Playable)
                 {
                     needInitialDownload = false;
                     Debug.Log("<color=cyan>found at least 1 playable game</color>,[ "+
-                        temp.GetComponent<GameRoom>().gameData.originalTitle +" ] such that we don't need initial download anymore.");
+                        thumbnail.GetComponent<GameRoom>().gameData.originalTitle +" ] such that we don't need initial download anymore.");
                 }
             }
 
