@@ -543,12 +543,12 @@ namespace ValbeTia.SlotMachine
 
         public void ClickFreespinPopUp(int i)
         {
-            List<int> temp = new List<int>() { 8, 12, 15 };
-            for (int j = 0; j < temp.Count; j++)
+            List<int> freeSpinOptions = new List<int>() { 8, 12, 15 };
+            for (int j = 0; j < freeSpinOptions.Count; j++)
             {
-                if (temp[j] == slotdata.freeSpinTotalCount)
+                if (freeSpinOptions[j] == slotdata.freeSpinTotalCount)
                 {
-                    temp.RemoveAt(j);
+                    freeSpinOptions.RemoveAt(j);
                 }
             }
 
@@ -559,7 +559,7 @@ namespace ValbeTia.SlotMachine
             freespinSelectionBtn[i].GetComponent<Animator>().enabled = true;
             freespinSelectionBtn[i].GetComponent<Animator>().Play("click");
 
-            StartCoroutine(LoopToAllFreespinSelection(i, temp));        
+            StartCoroutine(LoopToAllFreespinSelection(i, freeSpinOptions));        
               
         }
 
@@ -726,7 +726,7 @@ namespace ValbeTia.SlotMachine
             totalBonusIcon = 0;
             totalJackpotIcon = 0;
             totalFreeSpinIcon = 0;
-            float temp = 0;
+            float waitedTime = 0;
 
             for (int i = 0; i < slotReelsObject.Length; i++)
             {
@@ -737,10 +737,10 @@ namespace ValbeTia.SlotMachine
 
                     SumSymbolsInThisReel(slotReelsObject[reelIndex], ref totalBonusIcon, ref totalFreeSpinIcon, ref totalJackpotIcon);
 
-                    temp = 0;
+                    waitedTime = 0;
                     while (canDoReelClimaxEffect && slotReelsObject[reelIndex - 1].GetComponent<ReelManagerV3>().isSpinning)
                     {
-                        temp += Time.deltaTime;
+                        waitedTime += Time.deltaTime;
                         yield return new WaitForEndOfFrame();
                     }
 
@@ -764,7 +764,7 @@ namespace ValbeTia.SlotMachine
                         reelClimaxSequenceIndex = (reelClimaxSequenceIndex + 1) % (audioMixerManager != null ? audioMixerManager.clip.reelClimaxSequences.Length : SoundBox.Instance.reelClimaxSequences.Length);
                     }
 
-                    yield return new WaitForSeconds(delayBeforeStopReel - temp);
+                    yield return new WaitForSeconds(delayBeforeStopReel - waitedTime);
 
                     canDoReelClimaxEffect = false;
                     if (reelIndex == currentSlotMachine.LastCol())
@@ -789,7 +789,7 @@ namespace ValbeTia.SlotMachine
                 ++reelIndex;
             }
 
-            yield return new WaitForSeconds(temp);
+            yield return new WaitForSeconds(waitedTime);
             if (!AudioManager.IsAvailable && canDoReelClimaxEffect && audioSourceClimaxSfx != null)
             {
                 SoundManager.CrossOut(0.2f, audioSourceClimaxSfx, audioSourceClimaxSfx.Stop);
