@@ -88,10 +88,10 @@ namespace ValbeTia.SlotMachine
             foreach (SlotIconManager slotIconManager in FindObjectsOfType<SlotIconManager>())
             {
                 slotIconManager.transform.localPosition = slotIconManager.OriginalPosition;
-                Transform transform = slotIconManager.transform.Find("frame");
-                if (transform != null)
+                Transform frame = slotIconManager.transform.Find("frame");
+                if (frame != null)
                 {
-                    transform.gameObject.SetActive(false);
+                    frame.gameObject.SetActive(false);
                 }
             }
         }
@@ -105,11 +105,11 @@ namespace ValbeTia.SlotMachine
 
                 if (iconManager.Icon != 1 && iconManager.Icon != 801301)
                 {
-                    Transform transform = iconManager.transform.Find("frame");
-                    if (transform != null)
+                    Transform frame = iconManager.transform.Find("frame");
+                    if (frame != null)
                     {
-                        transform.GetComponent<tk2dSpriteAnimator>().PlayFromFrame(0);
-                        transform.gameObject.SetActive(true);
+                        frame.GetComponent<tk2dSpriteAnimator>().PlayFromFrame(0);
+                        frame.gameObject.SetActive(true);
                     }
                 }
             }

@@ -54,10 +54,10 @@ namespace ValbeTia.SlotMachine
             foreach (SlotIconManager slotIconManager in FindObjectsOfType<SlotIconManager>())
             {
                 slotIconManager.transform.localPosition = slotIconManager.OriginalPosition;
-                Transform transform = slotIconManager.transform.Find("frame");
-                if (transform != null)
+                Transform frame = slotIconManager.transform.Find("frame");
+                if (frame != null)
                 {
-                    transform.gameObject.SetActive(false);
+                    frame.gameObject.SetActive(false);
                 }
             }
         }
@@ -71,10 +71,10 @@ namespace ValbeTia.SlotMachine
 
                 if (iconManager.Icon != 1 && iconManager.Icon != 4)
                 {
-                    Transform transform = iconManager.transform.Find("frame");
-                    if (transform != null)
+                    Transform frame = iconManager.transform.Find("frame");
+                    if (frame != null)
                     {
-                        transform.gameObject.SetActive(true);
+                        frame.gameObject.SetActive(true);
                     }
                 }
             }
