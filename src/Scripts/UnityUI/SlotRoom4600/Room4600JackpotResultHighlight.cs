@@ -25,16 +25,16 @@ namespace ValbeTia.SlotMachine.UnityUI.SlotRoom4600
 
         public void OnHighLight()
         {
-            GameObject gameObject = new GameObject();
-            gameObject.transform.SetParent(HighlightHolder[m_IndexToHighlight].transform);
-            gameObject.transform.localScale = Vector3.zero;
-            gameObject.transform.localPosition = Vector3.zero;
+            GameObject highlight = new GameObject();
+            highlight.transform.SetParent(HighlightHolder[m_IndexToHighlight].transform);
+            highlight.transform.localScale = Vector3.zero;
+            highlight.transform.localPosition = Vector3.zero;
            
-            var imageComponents = (Image)gameObject.AddComponent(typeof(Image));
+            var imageComponents = (Image)highlight.AddComponent(typeof(Image));
             imageComponents.sprite = HighlightToDisplay;
             imageComponents.SetNativeSize();
-            StartCoroutine(AnimatePopInGameObject(gameObject));
-            m_SpawnedImage.Add(gameObject);
+            StartCoroutine(AnimatePopInGameObject(highlight));
+            m_SpawnedImage.Add(highlight);
             m_IndexToHighlight++;
         }
 
