@@ -84,9 +84,9 @@ namespace ValbeTia.SlotMachine
             GameProperties gameProperties = FindObjectOfType<GameProperties>();
             if (gameProperties == null)
             {
-                GameObject gameObject = new GameObject();
-                gameProperties = gameObject.AddComponent<GameProperties>();
-                gameObject.name = " >> GameProperties (clone)";
+                GameObject propertiesObject = new GameObject();
+                gameProperties = propertiesObject.AddComponent<GameProperties>();
+                propertiesObject.name = " >> GameProperties (clone)";
             }
             return gameProperties;
         }
