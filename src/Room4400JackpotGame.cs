@@ -180,23 +180,23 @@ namespace ValbeTia.SlotMachine.Game
 			AnimationCurve curve = new AnimationCurve();
 			curve.AddKey(new Keyframe(0f, 0f, 0f, 0f));
 			curve.AddKey(new Keyframe(1f, 1f, 0f, 0f));
-			GameObject gameObject = null;
+			GameObject particlePrefab = null;
 			switch (currentType)
 			{
 				case JackpotGameManagerV2.CollectableType.GRAND:
-					gameObject = moveGrandParticle;
+					particlePrefab = moveGrandParticle;
 					break;
 				case JackpotGameManagerV2.CollectableType.MAJOR:
-					gameObject = moveMajorParticle;
+					particlePrefab = moveMajorParticle;
 					break;
 				case JackpotGameManagerV2.CollectableType.MINOR:
-					gameObject = moveMinorParticle;
+					particlePrefab = moveMinorParticle;
 					break;
 				case JackpotGameManagerV2.CollectableType.MINI:
-					gameObject = moveMiniParticle;
+					particlePrefab = moveMiniParticle;
 					break;
 			}
-			GameObject particle = Instantiate(gameObject);
+			GameObject particle = Instantiate(particlePrefab);
 			particle.transform.parent = collectable.transform;
 			particle.transform.localScale = Vector3.one;
 			LeanTween.value(particle, 0f, 1f, 1f).setOnUpdate(delegate(float t)
