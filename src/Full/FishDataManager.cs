@@ -421,18 +421,18 @@ namespace MinoDex.Fish9
 			double credit = eventData[2].AsDouble;
 			int specialWeaponType = -1;
 			JSONArray targetInfoDataList = eventData[3].AsArray;
-			List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
+			List<TargetObject.TargetInfo> targetInfoList = new List<TargetObject.TargetInfo>();
 			for (int i = 0; i < targetInfoDataList.Count; i++)
 			{
 				JSONNode targetInfoData = targetInfoDataList[i];
 				TargetObject.TargetInfo item = new TargetObject.TargetInfo(targetInfoData[0].AsInt, targetInfoData[1].AsInt, targetInfoData[2].AsInt, targetInfoData[3].AsInt == 1, targetInfoData[4].AsDouble, targetInfoData[5].AsArray);
-				list.Add(item);
+				targetInfoList.Add(item);
 				if (!item.isAlive && specialWeaponType < 0)
 				{
 					specialWeaponType = this.VarifyIsSpecialWeapon(item.targetType);
 				}
 			}
-			this.gameHandler.UpdateFishDeath(playerId, gunType, credit, list.ToArray());
+			this.gameHandler.UpdateFishDeath(playerId, gunType, credit, targetInfoList.ToArray());
 			this.gameHandler.UpdatePlayerCredit(playerId, credit);
 			if (specialWeaponType > 0)
 			{
@@ -771,16 +771,16 @@ namespace MinoDex.Fish9
 			int roll = UnityEngine.Random.Range(0, 5);
 			if (weaponId > 3)
 			{
-				List<TargetObject.TargetInfo> list = new List<TargetObject.TargetInfo>();
+				List<TargetObject.TargetInfo> deadTargetInfos = new List<TargetObject.TargetInfo>();
 				for (int i = 0; i < hittedFish.Length; i++)
 				{
 					if (hittedFish[i] != 201 && hittedFish[i] != 202)
 					{
 						this.fishDict[hittedFish[i]].thisFishDeath();
 						this.fishDict[hittedFish[i]].setPayout(betValue * UnityEngine.Random.Range(1, 10));
-						list.Add(this.fishDict[hittedFish[i]]);
+						deadTargetInfos.Add(this.fishDict[hittedFish[i]]);
 					}
-					this.gameHandler.UpdateFishDeath(this._id, 1, this._credit, list.ToArray());
+					this.gameHandler.UpdateFishDeath(this._id, 1, this._credit, deadTargetInfos.ToArray());
 				}
 			}
 			if (roll == 1)
@@ -831,7 +831,7 @@ namespace MinoDex.Fish9
 			this.fishDict = new Dictionary<int, TargetObject.TargetInfo>();
 			this.game = new Game(1, UnityEngine.Random.Range(1, 4), 60.0, 0.0);
 			FishGameInfo.Init();
-			List<TargetObject> list = new List<TargetObject>();
+			List<TargetObject> targetList = new List<TargetObject>();
 			int targetId = 0;
 			for (int i = 0; i < 100; i++)
 			{
@@ -840,7 +840,7 @@ namespace MinoDex.Fish9
 				{
 					groupId = 1;
 				}
-				list.Add(new TargetObject(groupId, "L" + UnityEngine.Random.Range(0, 500).ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), UnityEngine.Random.Range(10, 20)));
+				targetList.Add(new TargetObject(groupId, "L" + UnityEngine.Random.Range(0, 500).ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), UnityEngine.Random.Range(10, 20)));
 				int groupSize = FishGameInfo.groupInfo[groupId];
 				TargetObject.TargetInfo[] targetInfos = new TargetObject.TargetInfo[groupSize];
 				if (groupId == 1)
@@ -885,7 +885,7 @@ namespace MinoDex.Fish9
 						targetId++;
 					}
 				}
-				list[i].SetTargetInfo(targetInfos);
+				targetList[i].SetTargetInfo(targetInfos);
 			}
 			string pathPrefix = "C";
 			int typeId = 20;
@@ -899,7 +899,7 @@ namespace MinoDex.Fish9
 				pathPrefix = "T";
 				typeId = 22;
 			}
-			list.Add(new TargetObject(1, pathPrefix + 1.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			targetList.Add(new TargetObject(1, pathPrefix + 1.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
 			int singleGroupSize = FishGameInfo.groupInfo[1];
 			TargetObject.TargetInfo[] mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
 			for (int k = 0; k < singleGroupSize; k++)
@@ -907,31 +907,31 @@ namespace MinoDex.Fish9
 				mapTargetInfos[k] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
 				targetId++;
 			}
-			list[100].SetTargetInfo(mapTargetInfos);
-			list.Add(new TargetObject(1, pathPrefix + 2.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			targetList[100].SetTargetInfo(mapTargetInfos);
+			targetList.Add(new TargetObject(1, pathPrefix + 2.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
 			mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
 			for (int l = 0; l < singleGroupSize; l++)
 			{
 				mapTargetInfos[l] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
 				targetId++;
 			}
-			list[101].SetTargetInfo(mapTargetInfos);
-			list.Add(new TargetObject(1, pathPrefix + 3.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			targetList[101].SetTargetInfo(mapTargetInfos);
+			targetList.Add(new TargetObject(1, pathPrefix + 3.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
 			mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
 			for (int m = 0; m < singleGroupSize; m++)
 			{
 				mapTargetInfos[m] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
 				targetId++;
 			}
-			list[102].SetTargetInfo(mapTargetInfos);
-			list.Add(new TargetObject(1, pathPrefix + 4.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
+			targetList[102].SetTargetInfo(mapTargetInfos);
+			targetList.Add(new TargetObject(1, pathPrefix + 4.ToString(), Vector2.zero, UnityEngine.Random.Range(0, 60), 25.0));
 			mapTargetInfos = new TargetObject.TargetInfo[singleGroupSize];
 			for (int n = 0; n < singleGroupSize; n++)
 			{
 				mapTargetInfos[n] = new TargetObject.TargetInfo(targetId, typeId, 10.0);
 				targetId++;
 			}
-			list[103].SetTargetInfo(mapTargetInfos);
+			targetList[103].SetTargetInfo(mapTargetInfos);
 			new List<GunInfo>
 			{
 				new GunInfo(0, "NormalGun", 0.25f, 0),
@@ -941,7 +941,7 @@ namespace MinoDex.Fish9
 			List<SeatInfo> seatList = new List<SeatInfo>();
 			this._playerSeatNum = 1;
 			int betValue = 250;
-			this.gameHandler.InitGame(this.game, list, seatList, 1);
+			this.gameHandler.InitGame(this.game, targetList, seatList, 1);
 			this.gameHandler.OnReceivePlayerSitIn(new SeatInfo(this._playerSeatNum, 1, "player1", 0, 1234567.0, 0f, betValue), this._playerSeatNum);
 			base.StartCoroutine(this.CountDown(2, 1, 2f));
 			this._id = 1;
