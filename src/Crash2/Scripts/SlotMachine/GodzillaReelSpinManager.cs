@@ -56,19 +56,19 @@ namespace ValbeTia.SlotMachine
 
 		public override void ProcessServerFreeSpinData(string rawJsonData)
 		{
-			JSONNode jSONNode = JSON.Parse(rawJsonData);
-			nextRespin = jSONNode["NextRespin"].AsInt;
+			JSONNode spinData = JSON.Parse(rawJsonData);
+			nextRespin = spinData["NextRespin"].AsInt;
 			base.ProcessServerFreeSpinData(rawJsonData);
 		}
 
 		public override void ProcessServerSpinData(string rawJsonData)
 		{
 			((SlotMachineGodzilla)currentSlotMachine).ClearFeaturedIconDictionary();
-			JSONNode jSONNode = JSON.Parse(rawJsonData);
+			JSONNode spinData = JSON.Parse(rawJsonData);
 			jackpotAmount = 0L;
-			jackpotType = jSONNode["Jackpot"]["Type"].AsInt;
-			jackpotAmount = (long)jSONNode["Jackpot"]["Amount"].AsDouble;
-			nextRespin = jSONNode["NextRespin"].AsInt;
+			jackpotType = spinData["Jackpot"]["Type"].AsInt;
+			jackpotAmount = (long)spinData["Jackpot"]["Amount"].AsDouble;
+			nextRespin = spinData["NextRespin"].AsInt;
 			slotdata.jackpotType = jackpotType;
 			slotdata.jackpotAmount = jackpotAmount;
 			base.ProcessServerSpinData(rawJsonData);
@@ -77,19 +77,19 @@ namespace ValbeTia.SlotMachine
 		private void ProcessLoginLastResult(string jsonData)
 		{
 			LogBeautifiedResultFor(jsonData, "LastSpinResult");
-			JSONNode jSONNode = JSON.Parse(jsonData);
-			if (jSONNode["LastSpinResult"] == null || jSONNode["LastSpinResult"].Count == 0)
+			JSONNode loginData = JSON.Parse(jsonData);
+			if (loginData["LastSpinResult"] == null || loginData["LastSpinResult"].Count == 0)
 			{
 				Debug.Log("nothing to process for login lastSpinResult");
 				return;
 			}
 			int reelIndex = 0;
-			nextRespin = jSONNode["NextRespin"].AsInt;
-			foreach (KeyValuePair<string, JSONNode> item in jSONNode["LastSpinResult"].AsArray)
+			nextRespin = loginData["NextRespin"].AsInt;
+			foreach (KeyValuePair<string, JSONNode> item in loginData["LastSpinResult"].AsArray)
 			{
-				JSONNode value = item.Value;
-				reelIndex = value["Reel"].AsInt;
-				JSONArray symbols = value["Symbols"].AsArray;
+				JSONNode reelData = item.Value;
+				reelIndex = reelData["Reel"].AsInt;
+				JSONArray symbols = reelData["Symbols"].AsArray;
 				List<SpinManager.SymbolData> symbolList = new List<SpinManager.SymbolData>();
 				for (int i = 0; i < symbols.Count; i++)
 				{
