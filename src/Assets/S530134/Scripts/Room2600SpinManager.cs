@@ -572,16 +572,16 @@ namespace ValbeTia.SlotMachine
 
 		private void ProcessWinningScatterData(string rawJsonData) {
 
-		    JSONArray jSONArray = JSON.Parse(rawJsonData)["WinningScatter"].AsArray;
+		    JSONArray winningScatters = JSON.Parse(rawJsonData)["WinningScatter"].AsArray;
 		            
 		    winningLineList.Clear();
 
-		    foreach (KeyValuePair<string, JSONNode> item in jSONArray) {
-                JSONNode jSONNode = item.Value;
+		    foreach (KeyValuePair<string, JSONNode> item in winningScatters) {
+                JSONNode scatterData = item.Value;
 
-                scatterSymbol = jSONNode["Symbol"].AsInt;
-                sCoinWin = jSONNode["CoinsWin"].AsInt;
-                numberOfScatterSymbolsInLine = jSONNode["NumberOfSymbol"].AsInt; 
+                scatterSymbol = scatterData["Symbol"].AsInt;
+                sCoinWin = scatterData["CoinsWin"].AsInt;
+                numberOfScatterSymbolsInLine = scatterData["NumberOfSymbol"].AsInt; 
                                 
                 coinsWin.Add(sCoinWin);
             }
