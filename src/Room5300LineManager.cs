@@ -436,11 +436,11 @@ namespace ValbeTia.SlotMachine
 			if (direction == 0) {
 				var tempStr = metadata;
 				Debug.Log("any direction coordinates: "+metadata);
-				var list = new List<int>(Array.ConvertAll(tempStr.Split(','), (string s) => { return System.Convert.ToInt32(s); }));
+				var rows = new List<int>(Array.ConvertAll(tempStr.Split(','), (string s) => { return System.Convert.ToInt32(s); }));
 
-				for (var i = 0; i < list.Count; i++)
+				for (var i = 0; i < rows.Count; i++)
 				{
-					var row = list[i];
+					var row = rows[i];
 					row = currentSlotMachine.Rows() - 1 - row;
 					if (row == -1) { continue; }
 					SlotIconManager tempObj = reels[i][row].GetComponent<SlotIconManager>();
