@@ -1282,8 +1282,8 @@ namespace MinoDex.Fish5
             {
                 selectedFishC = false;
                 currentSelectedFish = null;
-                var list = gameArea.GetFishBehavior;
-                foreach (var item in list.Values)
+                var fishBehaviors = gameArea.GetFishBehavior;
+                foreach (var item in fishBehaviors.Values)
                 {
                     if (item.fish.specialType == 7)
                     {
@@ -1297,8 +1297,8 @@ namespace MinoDex.Fish5
             {
                 selectedFishC = false;
                 currentSelectedFish = null;
-                var list = gameArea.GetFishBehavior;
-                foreach (var item in list.Values)
+                var fishBehaviors = gameArea.GetFishBehavior;
+                foreach (var item in fishBehaviors.Values)
                 {
                     if (item.fish.specialType == 8)
                     {
