@@ -63,7 +63,7 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
 	{
 		foreach (GameObject gameObject in bonusBoxes)
 		{
-			gameObject.GetComponent<tk2dSprite>().SetSprite("runeMV0001");
+			gameObject.GetComponent<tk2dSprite>().SetSprite(rune);
 		}
 		LoadingIndicatorManager.Hide();
 	}
@@ -139,13 +139,13 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
 		Debug.Log("aaaa" + bonusRatio);
 		if (bonusRatio > 0.6)
 		{
-			return "medal03";
+			return runeHigh;
 		}
 		if (bonusRatio > 0.4)
 		{
-			return "medal02";
+			return runeMedium;
 		}
-		return "medal01";
+		return runeLow;
 	}
 
 	public void ChangeLanguage(LanguageData manager)

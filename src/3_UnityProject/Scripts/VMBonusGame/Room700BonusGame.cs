@@ -584,7 +584,7 @@ namespace ValbeTia.SlotMachine.Game
                 {
                     isGameOver = true;
                     gameOverValue = -upDownValue;
-                    randomNumber = -upDownValue > 0 ? UnityEngine.Random.Range(randomNumber + 1, 10) : UnityEngine.Random.Range(1, randomNumber);
+                    randomNumber = -upDownValue > 0 ? UnityEngine.Random.Range(randomNumber + 1, MAX) : UnityEngine.Random.Range(1, randomNumber);
                 }
                 else if (currentClick + 2 == totalClick)
                 {

@@ -79,7 +79,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Reel
                 return;
             }
 
-            ChainBehaviour[] ListOfChainCopy = new ChainBehaviour[6];
+            ChainBehaviour[] ListOfChainCopy = new ChainBehaviour[MagicNumberArraySize];
 
             for(int i = 0; i < m_Count; i++)
             {

@@ -73,7 +73,7 @@ namespace DrataVik.Slot
         private Button PrefabBtnAutoSpin;
         [SerializeField]
         private GameObject AutoSpinContainer;
-        private List<int> listAutoSpinCount = new List<int> { 10, 25, 50, 100, 200, 500, 999 };
+        private List<int> listAutoSpinCount = new List<int> { 10, 25, 50, 100, 200, 500, infinityCount };
         private List<Button> listGeneratedBtnAutoSpin = new List<Button>();
         private const int infinityCount = 999;
         [SerializeField]
