@@ -204,13 +204,13 @@ public class SM_Room303BonusManager : SM_BaseBonusManager,ILanguageManager
             ShowLoading(true);
             tempPress = i;
 
-            if (currentMode == 2)
+            if (currentMode == SlotMachineCore.GameMode.BONUS)
             {
                 ShowLoading(false);
                 itemPressDisable = true;
                 SymbolSelected(i);
             }  
-            else if (currentMode == 3) // the act of jackpot established with the bonus for room303
+            else if (currentMode == SlotMachineCore.GameMode.JACKPOT) // the act of jackpot established with the bonus for room303
             {
                 itemPressDisable = false;
                 spinManager.inJackpot = true;

@@ -103,12 +103,12 @@ public class SM_Room100BonusManager : SM_BaseBonusManager, ILanguageManager
         if (!giftPressDisable && !giftSelection[i] && !inJackpot) {
             ShowLoading(true);
             tempPress = i;
-            if (currentMode == 2) {
+            if (currentMode == (int)SlotMachineConstant.GameMode.Bonus) {
                 ShowLoading(false);
                 giftPressDisable = true;
                 BonusGiftSelected(i);
             }
-            else if (currentMode == 3) {
+            else if (currentMode == (int)SlotMachineConstant.GameMode.Grand) {
                 giftPressDisable = false;
                 this.spinManager.inJackpot = true;
                 StartCoroutine(SM_JackpotManager.Instance.GetJackpotGameRespondServer());

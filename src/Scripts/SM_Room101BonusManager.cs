@@ -129,11 +129,11 @@ public class SM_Room101BonusManager : SM_BaseBonusManager, ILanguageManager
         if (!tablePressDisable && !this.inJackpot) {
             ShowLoading(true);
             tempPress = i;
-            if (currentMode == 2) {
+            if (currentMode == (int)SlotMachineConstant.GameMode.Bonus) {
                 ShowLoading(false);
                 BonusCardSelected(i);
             }
-            else if (currentMode == 3) {
+            else if (currentMode == (int)SlotMachineConstant.GameMode.Grand) {
                 tablePressDisable = false;
                 this.spinManager.inJackpot = true;
                 StartCoroutine(SM_JackpotManager.Instance.GetJackpotGameRespondServer());

@@ -350,13 +350,13 @@ public class SM_Room200BonusManager : SM_BaseBonusManager, ILanguageManager
 		{
 			ShowLoading(true);
 			tempPress = i;
-			if (currentMode == 2 && inJackpot == false)
+			if (currentMode == SlotMachineCore.GameMode.BONUS && inJackpot == false)
 			{
 				ShowLoading(false);
 				itemPressDisable = true;
 				RocketPress(i);
 			}
-			else if (currentMode == 3 && inJackpot == false)
+			else if (currentMode == SlotMachineCore.GameMode.JACKPOT && inJackpot == false)
 			{
 				spinManager.inJackpot = true;
 				itemPressDisable = true;

@@ -217,7 +217,7 @@ public class SM_Room05BonusManager : SM_BaseBonusManager, ILanguageManager
 		{
 			ShowLoading();
 		}
-		if (!inPressing && !grassPressDisable && currentMode == 2 && !inJackpot)
+		if (!inPressing && !grassPressDisable && currentMode == (int)SlotMachineConstant.GameMode.Bonus && !inJackpot)
 		{
 			ShowLoading(false);
 			inPressing = true;
@@ -225,7 +225,7 @@ public class SM_Room05BonusManager : SM_BaseBonusManager, ILanguageManager
 			SoundManager.PlaySFX(bonusSpraySfx, false, 0f);
 			StartCoroutine(ShowbonusAmount(characterNumber));
 		}
-		else if (currentMode == 3 && !inJackpot)
+		else if (currentMode == (int)SlotMachineConstant.GameMode.Grand && !inJackpot)
 		{
 			inPressing = false;
 			tempPress = characterNumber;

@@ -95,7 +95,7 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
 		{
 			ShowLoading();
 		}
-		if (!isBonusSelected && currentMode == 2 && !inJackpot)
+		if (!isBonusSelected && currentMode == (int)SlotMachineConstant.GameMode.Bonus && !inJackpot)
 		{
 			ShowLoading(false);
 			isBonusSelected = true;
@@ -107,7 +107,7 @@ public class SM_Room06BonusManager : SM_BaseBonusManager, ILanguageManager
 			StartCoroutine(UpdateServerEndBonusGame());
 			SM_AudioManager.Instance.CoinSfx();
 		}
-		else if (currentMode == 3 && !inJackpot)
+		else if (currentMode == (int)SlotMachineConstant.GameMode.Grand && !inJackpot)
 		{
 			tempPress = boxNumber;
 			isBonusSelected = false;

@@ -86,7 +86,7 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
         spinManager.inChecking = false;
         currentMode = spinManager.currentMode;
         textBonusTotalWin.GetComponent<EasyFontTextMesh>().Text = bonusGameTotalAmount.ToString();
-        if (currentMode == 2)
+        if (currentMode == (int)SlotMachineConstant.GameMode.Bonus)
         {
             OptionalOne();
         }
@@ -178,14 +178,14 @@ public class SM_Room03BonusManager : SM_BaseBonusManager, ILanguageManager
     {
         inJackpot = spinManager.inJackpot;
         currentMode = spinManager.currentMode;
-        if (!shipPressDisable && currentMode == 2 && !inJackpot)
+        if (!shipPressDisable && currentMode == (int)SlotMachineConstant.GameMode.Bonus && !inJackpot)
         {
             ShowLoading(false);
             shipPressDisable = true;
             shipContent[i].GetComponent<BoxCollider>().enabled = false;
             BonusShipSelected(i);
         }
-        else if (currentMode == 3 && !inJackpot)
+        else if (currentMode == (int)SlotMachineConstant.GameMode.Grand && !inJackpot)
         {
             ShowLoading(true);
             tempPress = i;

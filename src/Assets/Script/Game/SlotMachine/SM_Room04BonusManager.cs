@@ -121,7 +121,7 @@ public class SM_Room04BonusManager : SM_BaseBonusManager, ILanguageManager
         {
             ShowLoading(true);
         }
-        if (!pressDisable && isPage01Enable && currentMode == 2 && !inJackpot)
+        if (!pressDisable && isPage01Enable && currentMode == (int)SlotMachineConstant.GameMode.Bonus && !inJackpot)
         {
             ShowLoading(false);
             pressDisable = true;
@@ -131,7 +131,7 @@ public class SM_Room04BonusManager : SM_BaseBonusManager, ILanguageManager
                 .setOnComplete(ScaleDown);
 
         }
-        else if (currentMode == 3 && !inJackpot)
+        else if (currentMode == (int)SlotMachineConstant.GameMode.Grand && !inJackpot)
         {
             pressDisable = false;
             tempPress = boxNo;

@@ -192,7 +192,7 @@ public class SM_Room300BonusManager : SM_BaseBonusManager, ILanguageManager
             ShowLoading(true);
             tempPress = i;
 
-            if (currentMode == 2)
+            if (currentMode == SlotMachineCore.GameMode.BONUS)
             {
                 ShowLoading(false);
                 itemPressDisable = true;

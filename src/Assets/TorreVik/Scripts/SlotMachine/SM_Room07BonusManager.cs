@@ -126,7 +126,7 @@ public class SM_Room07BonusManager : SM_BaseBonusManager, ILanguageManager
         // Random optional box amount and set as call Method.
         randomOptional = UnityEngine.Random.Range(0, 2);
         randomOptionalTwo = UnityEngine.Random.Range(0, 2);
-        if (currentMode == 2)
+        if (currentMode == (int)SlotMachineConstant.GameMode.Bonus)
         {
             if (randomOptional == 0)
             {
@@ -285,7 +285,7 @@ public class SM_Room07BonusManager : SM_BaseBonusManager, ILanguageManager
             ShowLoading(true);
         }
 
-        if (!boxPressDisable && currentMode == 2 && !inJackpot)
+        if (!boxPressDisable && currentMode == (int)SlotMachineConstant.GameMode.Bonus && !inJackpot)
         {
             ShowLoading(false);
             boxPressDisable = true;
@@ -293,7 +293,7 @@ public class SM_Room07BonusManager : SM_BaseBonusManager, ILanguageManager
             bonusGameBoxPosition[i] = boxContent[i].transform.position.x;
             LeanTween.moveX(boxContent[i], bonusGameBoxPosition[i] + 0.05f, 0.05f).setRepeat(5).setLoopClamp().setOnComplete(BonusBoxSelected, i);
         }
-        else if (currentMode == 3 && !inJackpot)
+        else if (currentMode == (int)SlotMachineConstant.GameMode.Grand && !inJackpot)
         {
             tempPress = i;
             boxPressDisable = false;

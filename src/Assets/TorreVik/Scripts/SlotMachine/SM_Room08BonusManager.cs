@@ -119,7 +119,7 @@ public class SM_Room08BonusManager : SM_BaseBonusManager, ILanguageManager
         // Random optional box amount and set as call Method.
         randomOptional = UnityEngine.Random.Range(0, 2);
         randomOptionalTwo = UnityEngine.Random.Range(0, 2);
-        if (currentMode == 2)
+        if (currentMode == (int)SlotMachineConstant.GameMode.Bonus)
         {
             if (randomOptional == 0)
             {
@@ -274,14 +274,14 @@ public class SM_Room08BonusManager : SM_BaseBonusManager, ILanguageManager
         {
             ShowLoading(true);
         }
-        if (!boxPressDisable && currentMode == 2 && !inJackpot)
+        if (!boxPressDisable && currentMode == (int)SlotMachineConstant.GameMode.Bonus && !inJackpot)
         {
             ShowLoading(false);
             boxPressDisable = true;
             bonusMud[i].GetComponent<BoxCollider>().enabled = false;
             LeanTween.scaleY(bonusMud[i], 2f, 0.5f).setOnComplete(BonusMudSelected, i);
         }
-        else if (currentMode == 3 && !inJackpot)
+        else if (currentMode == (int)SlotMachineConstant.GameMode.Grand && !inJackpot)
         {
             tempPress = i;
             boxPressDisable = false;

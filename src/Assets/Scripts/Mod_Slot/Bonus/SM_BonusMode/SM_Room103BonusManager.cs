@@ -187,12 +187,12 @@ public class SM_Room103BonusManager : SM_BaseBonusManager, ILanguageManager
 
             tempPress = i;
 
-            if (currentMode == 2)
+            if (currentMode == (int)SlotMachineConstant.GameMode.Bonus)
             {
                 ShowLoading(false);
                 BonusBoxSelected(i);
             }
-            else if (currentMode == 3)
+            else if (currentMode == (int)SlotMachineConstant.GameMode.Grand)
             {
                 boxPressDisable = false;
 

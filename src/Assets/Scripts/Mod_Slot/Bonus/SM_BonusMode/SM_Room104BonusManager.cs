@@ -161,14 +161,14 @@ public class SM_Room104BonusManager : SM_BaseBonusManager, ILanguageManager
 
             tempPress = i;
 
-            if (currentMode == 2)
+            if (currentMode == (int)SlotMachineConstant.GameMode.Bonus)
             {
                 ShowLoading(false);
 
                 tablePressDisable = true;
                 StartCoroutine( BonusTableSelected(i));
             }
-            else if (currentMode == 3)
+            else if (currentMode == (int)SlotMachineConstant.GameMode.Grand)
             {
                 tablePressDisable = false;
 

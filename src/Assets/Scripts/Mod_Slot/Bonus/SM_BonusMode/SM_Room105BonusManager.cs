@@ -200,7 +200,7 @@ public class SM_Room105BonusManager : SM_BaseBonusManager, ILanguageManager
 
             tempPress = i;
 
-            if (currentMode == 2)
+            if (currentMode == (int)SlotMachineConstant.GameMode.Bonus)
             {
                 ShowLoading(false);
 
@@ -208,7 +208,7 @@ public class SM_Room105BonusManager : SM_BaseBonusManager, ILanguageManager
 
                 BonusItemSelected(i);
             }
-            else if (currentMode == 3)
+            else if (currentMode == (int)SlotMachineConstant.GameMode.Grand)
             {
                 itemPressDisable = false;
 
