@@ -244,7 +244,7 @@ namespace ValbeTia.SlotMachine
 
             if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
             {
-                if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                 {
                     SM_PlayControllerManager.ShowSpinButton(0.3f);
                 }
@@ -341,7 +341,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void EnableFreeSpinButton()
         {
-            if (slotdata.freeSpinTotalCount > 0 && currentMode == 1 && addFreeSpins == 0)
+            if (slotdata.freeSpinTotalCount > 0 && currentMode == SlotMachineCore.GameMode.FREE && addFreeSpins == 0)
             {
                 SM_FreeSpinControllerManager.Instance.ShowSpinButton(true);
             }
@@ -715,7 +715,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == 0)
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL)
             {
                 if (!IsAutoSpinAvailable())
                 {
@@ -866,7 +866,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == 1)
+            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();

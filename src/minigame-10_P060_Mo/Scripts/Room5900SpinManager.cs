@@ -418,7 +418,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == 1)
+            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = false;
                 UpdateQuickSpinState();
@@ -735,7 +735,7 @@ namespace ValbeTia.SlotMachine
             //for press auto spin
             if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
             {
-                if (currentMode == 0 && slotdata.freeSpinTotalCount == 0 &&
+                if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0 &&
                     numberOfScatterSymbolsInLine != 15)
                 {
                     SM_PlayControllerManager.ShowSpinButton(0.3f);
@@ -906,7 +906,7 @@ namespace ValbeTia.SlotMachine
             SlotMachineEvent.DoShowEnterFeaturePopUp(EnterFeaturePopUp.FREESPINENTER);
             ShowSymbol(0);
 
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
                 ((WinBgmGameAudioManager) audioMixerManager).PlayBGMFadeOut();

@@ -162,7 +162,7 @@ namespace ValbeTia.SlotMachine
                 currentSlotMachine.ShowBigWin();
             }
             else if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable()) {
-                if (currentMode == 0 && slotdata.freeSpinTotalCount == 0) {
+                if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0) {
                     SM_PlayControllerManager.ShowSpinButton(0.3f);
                 }
                 
@@ -182,7 +182,7 @@ namespace ValbeTia.SlotMachine
 	                OnFinishPlayWinLineAnimation();
                 }
 			}
-            if (currentMode == 1) {
+            if (currentMode == SlotMachineCore.GameMode.FREE) {
                 freeSpinCounter += 1;
             }
 		}
@@ -266,7 +266,7 @@ namespace ValbeTia.SlotMachine
                 return;
             }
 
-            if (currentMode == 1) {
+            if (currentMode == SlotMachineCore.GameMode.FREE) {
                 if (slotdata.freeSpinCurrentCount == 5 && freeSpinCounter == 0) {
                     callbackFunction();
                     return;
@@ -358,7 +358,7 @@ namespace ValbeTia.SlotMachine
 
 		protected override float GetWaitTimeIfQuickSpin()
 		{
-			if ((Int32.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1) {
+			if ((Int32.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE) {
 				IsQuickSpin = true;
 				UpdateQuickSpinState();
 				return 0.2f;
@@ -382,7 +382,7 @@ namespace ValbeTia.SlotMachine
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 			audioMixerManager.StopAudioSourceSFX();
 
-			if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable()) {
+			if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable()) {
 				inSpinning = false;
 			}
 			
@@ -397,7 +397,7 @@ namespace ValbeTia.SlotMachine
 			DispatchUpdateDisplayEvent();
 			coResultPresentation = StartCoroutine(ResultPresentation(spinType));
 
-			if (currentMode == 1) {
+			if (currentMode == SlotMachineCore.GameMode.FREE) {
 				for (int i = 0; i < climax.Length; i++) {
 					climax[i].SetActive(false);
 				}
@@ -704,7 +704,7 @@ namespace ValbeTia.SlotMachine
         }
 
         public void PlayAnimation(int _numAnimate) {
-            if (_numAnimate == 0 || currentMode != 1) {
+            if (_numAnimate == 0 || currentMode != SlotMachineCore.GameMode.FREE) {
                 return;
             }
             if (audioMixerManager.baseAudio.asSfx.isPlaying == false) {
@@ -716,7 +716,7 @@ namespace ValbeTia.SlotMachine
         }
 
         public void CheckAndPlayWildAnimation() {
-            if (currentMode == 1) {
+            if (currentMode == SlotMachineCore.GameMode.FREE) {
                 PlayExpandWildAnimation(true);
             }
         }

@@ -173,7 +173,7 @@ namespace ValbeTia.SlotMachine
 
         public override void StartReelAnimation(SpinManager.Type spinType)
         {
-            if (currentMode == 1)
+            if (currentMode == SlotMachineCore.GameMode.FREE)
                 ToggleLockSymbol();
             base.StartReelAnimation(spinType);
         }
@@ -301,7 +301,7 @@ namespace ValbeTia.SlotMachine
 
             if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
             {
-                if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     SM_PlayControllerManager.ShowSpinButton(0.3f);
 
                 yield return new WaitForSeconds(symbolAnimationTime);
@@ -325,7 +325,7 @@ namespace ValbeTia.SlotMachine
             if (index == 2)
             {
                 ToggleLockSymbol(false);
-                if (currentMode == 1)
+                if (currentMode == SlotMachineCore.GameMode.FREE)
                 {
                     lastRandomSymbol = reelManager[2].GetSymbol(1).Icon;
                     reelManager[2].GetSymbol(1).Icon = 8031;
@@ -415,7 +415,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if ((int.Parse(this.GameId) >= 400 && this.IsAutoSpinAvailable()) || currentMode == 1)
+            if ((int.Parse(this.GameId) >= 400 && this.IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -690,7 +690,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void EnableFreeSpinButton()
         {
-            if (slotdata.freeSpinTotalCount > 0 && currentMode == 1 && addFreeSpins == 0)
+            if (slotdata.freeSpinTotalCount > 0 && currentMode == SlotMachineCore.GameMode.FREE && addFreeSpins == 0)
             {
                 SM_FreeSpinControllerManager.Instance.ShowSpinButton(true);
             }
@@ -1023,7 +1023,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -81,7 +81,7 @@ namespace ValbeTia.SlotMachine
 
 				if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable ()) 
 				{
-					if (currentMode == 0 && slotdata.freeSpinTotalCount == 0) 
+					if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0) 
 						SM_PlayControllerManager.ShowSpinButton (0.3f);
 
 					yield return new WaitForSeconds(3f);
@@ -247,7 +247,7 @@ namespace ValbeTia.SlotMachine
 		
 		protected override float GetWaitTimeIfQuickSpin()
 		{
-			if ( ( int.Parse (GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1 )
+			if ( ( int.Parse (GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE )
 			{
 				IsQuickSpin = true;
 				UpdateQuickSpinState();
@@ -298,7 +298,7 @@ namespace ValbeTia.SlotMachine
 			ResetTotalWin();
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 			
-			if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable ())
+			if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable ())
 			{
 				inSpinning = false;
 			}

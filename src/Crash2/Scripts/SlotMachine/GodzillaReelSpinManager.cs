@@ -197,7 +197,7 @@ namespace ValbeTia.SlotMachine
 				}
 				if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
 				{
-					if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+					if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
 					{
 						SM_PlayControllerManager.ShowSpinButton(0.3f);
 					}
@@ -286,7 +286,7 @@ namespace ValbeTia.SlotMachine
 
 		private float TotalWaitTimeForWinLine(float time)
 		{
-			if (currentMode != 1)
+			if (currentMode != SlotMachineCore.GameMode.FREE)
 			{
 				return currentSlotMachine.WinlineWaitTime(currentMode, slotdata.multiplier) + time;
 			}
@@ -425,7 +425,7 @@ namespace ValbeTia.SlotMachine
 			{
 				if (lockedIconManager.isReelWithAllLockedSymbols())
 				{
-					if (currentMode == 1)
+					if (currentMode == SlotMachineCore.GameMode.FREE)
 					{
 						SM_AudioManager.Instance.EnterFreeSpin();
 					}
@@ -473,7 +473,7 @@ namespace ValbeTia.SlotMachine
 						OnThisReelStop(slotReelsObject[i], i);
 					}
 				}
-				if (currentMode == 0)
+				if (currentMode == SlotMachineCore.GameMode.NORMAL)
 				{
 					StartSpining(AutoSpinCount);
 				}

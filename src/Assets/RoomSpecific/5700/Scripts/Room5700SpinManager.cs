@@ -98,7 +98,7 @@ namespace ValbeTia.SlotMachine
                 }
             }
 
-            if (currentMode == (int)PlayType.FreeSpin || currentMode == 4)
+            if (currentMode == (int)PlayType.FreeSpin || currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 if (nextRespin > 0 && !callFromLogin)
                 {
@@ -110,7 +110,7 @@ namespace ValbeTia.SlotMachine
                 }
             }
 
-            else if (currentMode == 2 || currentMode == 3)
+            else if (currentMode == SlotMachineCore.GameMode.BONUS || currentMode == SlotMachineCore.GameMode.JACKPOT)
             {
                 StartCoroutine(EnterBonusGameEffect());
             }
@@ -395,7 +395,7 @@ namespace ValbeTia.SlotMachine
                     }
                 }
 
-                if (!enterFreeSpinMode && (currentMode == 4))
+                if (!enterFreeSpinMode && (currentMode == SlotMachineCore.GameMode.INIT_FREE))
                 {
                     callbackFunction.Invoke();
                     return;
@@ -435,7 +435,7 @@ namespace ValbeTia.SlotMachine
             }
 
             enterFreeSpinMode = true;
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 DoPreFreeSpin(0);
             }

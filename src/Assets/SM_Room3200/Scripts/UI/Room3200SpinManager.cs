@@ -313,7 +313,7 @@ namespace ValbeTia.SlotMachine
                 }
                 else if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable() && !IsQuickSpin)
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     }
@@ -802,7 +802,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == 1)
+            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -840,7 +840,7 @@ namespace ValbeTia.SlotMachine
             ResetTotalWin();
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             audioMixerManager.StopAudioSourceSFX();
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

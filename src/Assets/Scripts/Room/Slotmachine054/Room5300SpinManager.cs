@@ -142,7 +142,7 @@ namespace ValbeTia.SlotMachine
 
                 if (spinType == SpinManager.Type.Spin && this.reSpin <= 0 && !this.IsAutoSpinAvailable())
                 {
-                    if(this.currentMode == 0 && this.slotdata.freeSpinTotalCount == 0)
+                    if(this.currentMode == SlotMachineCore.GameMode.NORMAL && this.slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     }
@@ -239,7 +239,7 @@ namespace ValbeTia.SlotMachine
 
             SlotMachineEvent.DoShowEnterFeaturePopUp(1);
 
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
                 (this.audioMixerManager as WinBgmGameAudioManager).PlayBGMFadeOut();

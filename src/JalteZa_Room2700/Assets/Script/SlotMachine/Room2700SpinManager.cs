@@ -356,7 +356,7 @@ namespace ValbeTia.SlotMachine
                 }
                 else if (spinType == SpinManager.Type.Spin && this.reSpin <= 0 && !this.IsAutoSpinAvailable() && this.slotdata.bonusAmount == 0)
                 {
-                    if (currentMode == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL)
                     {
                         if (this.slotdata.freeSpinTotalCount == 0)
                             SM_PlayControllerManager.ShowSpinButton(0.3f);
@@ -774,7 +774,7 @@ namespace ValbeTia.SlotMachine
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             this.audioMixerManager.StopAudioSourceSFX();
 
-            if (this.jackpotType == -1 && currentMode == 0 && !this.IsAutoSpinAvailable())
+            if (this.jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !this.IsAutoSpinAvailable())
                 this.inSpinning = false;
 
             while (this.inSpinning == true)
@@ -854,7 +854,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if ((int.Parse(this.GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1)
+            if ((int.Parse(this.GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 this.IsQuickSpin = true;
                 this.UpdateQuickSpinState();

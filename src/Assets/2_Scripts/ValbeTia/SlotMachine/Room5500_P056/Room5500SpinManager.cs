@@ -542,7 +542,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == 1)
+            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -956,7 +956,7 @@ namespace ValbeTia.SlotMachine
 
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 &&
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL &&
                         slotdata.freeSpinTotalCount == 0 &&
                         numberOfScatterSymbolsInLine != 15)
                     {
@@ -1136,7 +1136,7 @@ namespace ValbeTia.SlotMachine
 
             ShowSymbol();
 
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
                 (audioMixerManager as WinBgmGameAudioManager).PlayBGMFadeOut();

@@ -210,7 +210,7 @@ namespace ValbeTia.SlotMachine
                 }
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     }
@@ -299,7 +299,7 @@ namespace ValbeTia.SlotMachine
             SlotMachineEvent.DoShowEnterFeaturePopUp(1);
             ShowSymbol();
 
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 if (preFreeSpin != null)
                 {
@@ -775,9 +775,9 @@ namespace ValbeTia.SlotMachine
                 }
                 masterSymbolsList[currentReel] = reelList;
             }
-            if (currentMode == 1)
+            if (currentMode == SlotMachineCore.GameMode.FREE)
                 SlotMachineEvent.DoInputDisabled(true);
-            else if (currentMode == 2)
+            else if (currentMode == SlotMachineCore.GameMode.BONUS)
                 SlotMachineEvent.DoInputDisabled(true);
 
             Debug.Log($"Setting the last spin result..");

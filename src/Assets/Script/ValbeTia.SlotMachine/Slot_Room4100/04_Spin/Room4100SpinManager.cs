@@ -80,7 +80,7 @@ namespace ValbeTia.SlotMachine
                 }
                 else if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !this.IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     }

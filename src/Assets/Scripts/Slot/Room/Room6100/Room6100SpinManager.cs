@@ -102,7 +102,7 @@ namespace ValbeTia.SlotMachine
                 //No Next Spin & No Free Spin & Not AutoSpin & Not Big Win!
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0 && nextRespin == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0 && nextRespin == 0)
                         SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
 
                     if (!isItBigWin)
@@ -165,7 +165,7 @@ namespace ValbeTia.SlotMachine
 
             ShowSymbol();
 
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
                 ((WinBgmGameAudioManager)audioMixerManager).PlayBGMFadeOut();

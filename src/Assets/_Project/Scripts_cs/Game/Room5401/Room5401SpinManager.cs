@@ -317,7 +317,7 @@ namespace ValbeTia.SlotMachine
             audioMixerManager.StopAudioSourceSFX();
             SlotMachineEvent.DoShowEnterFeaturePopUp((int)FeaturePopUpType.FreeSpin);
             ShowSymbolPosZ(0);
-             if (currentMode == 4)
+             if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
                 ((WinBgmGameAudioManager)audioMixerManager).PlayBGMFadeOut();

@@ -220,7 +220,7 @@ namespace ValbeTia.SlotMachine
 
         if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
         {
-          if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+          if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
           {
             SM_PlayControllerManager.ShowSpinButton(0.3f);
           }
@@ -496,7 +496,7 @@ namespace ValbeTia.SlotMachine
 
     protected override float GetWaitTimeIfQuickSpin()
     {
-      if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1)
+      if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
       {
         IsQuickSpin = true;
         UpdateQuickSpinState();
@@ -531,7 +531,7 @@ namespace ValbeTia.SlotMachine
       SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
       audioMixerManager.StopAudioSourceSFX();
 
-      if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+      if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
       {
         inSpinning = false;
       }

@@ -507,7 +507,7 @@ namespace ValbeTia.SlotMachine
             ResetTotalWin();
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }
@@ -531,7 +531,7 @@ namespace ValbeTia.SlotMachine
         #region Base Action
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1)
+            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -592,7 +592,7 @@ namespace ValbeTia.SlotMachine
         {
             currentSpinType = spinType;
 
-            if (currentMode == 4 && !enterFreeSpinMode && slotdata.freeSpinTotalCount == 0)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE && !enterFreeSpinMode && slotdata.freeSpinTotalCount == 0)
             {
                 slotdata.freeSpinTotalCount = 1;
             }
@@ -716,7 +716,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void EnableFreeSpinButton()
         {
-            if (slotdata.freeSpinTotalCount > 0 && currentMode == 1 && slotdata.freeSpinAdd == 0)
+            if (slotdata.freeSpinTotalCount > 0 && currentMode == SlotMachineCore.GameMode.FREE && slotdata.freeSpinAdd == 0)
                 SM_FreeSpinControllerManager.Instance.ShowSpinButton(true);
         }
 
@@ -986,7 +986,7 @@ namespace ValbeTia.SlotMachine
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
             ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoShowEnterFeaturePopUp(1);
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
             }

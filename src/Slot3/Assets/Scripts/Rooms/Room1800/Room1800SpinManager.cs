@@ -143,7 +143,7 @@ namespace ValbeTia.SlotMachine
 
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL)
                     {
                         if (slotdata.freeSpinTotalCount == 0)
                         {
@@ -302,7 +302,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1)
+            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -348,7 +348,7 @@ namespace ValbeTia.SlotMachine
             // stop sfx audiosource
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -300,7 +300,7 @@ namespace ValbeTia.SlotMachine
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
 
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
                     }
@@ -341,7 +341,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void EnableFreeSpinButton()
         {
-            if (slotdata.freeSpinTotalCount > 0 && currentMode == 1 && addFreeSpins == 0)
+            if (slotdata.freeSpinTotalCount > 0 && currentMode == SlotMachineCore.GameMode.FREE && addFreeSpins == 0)
             {
                 SM_FreeSpinControllerManager.Instance.ShowSpinButton(true);
             }
@@ -593,7 +593,7 @@ namespace ValbeTia.SlotMachine
         {
             const int GARENTEE_READ_GAME_ID = 400;
 
-            if ((int.Parse(GameId) >= GARENTEE_READ_GAME_ID && IsAutoSpinAvailable()) || currentMode == 1)
+            if ((int.Parse(GameId) >= GARENTEE_READ_GAME_ID && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 const float QUICK_SPIN_WAIT_TIME = 0.2f;
                 IsQuickSpin = true;
@@ -642,7 +642,7 @@ namespace ValbeTia.SlotMachine
             ResetTotalWin();
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -180,7 +180,7 @@ namespace ValbeTia.SlotMachine
 
                     if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                     {
-                        if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                        if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                         {
                             SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
                         }
@@ -349,7 +349,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == 1)
+            if (int.Parse(GameId) >= 400 && IsAutoSpinAvailable() || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -383,7 +383,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
             ResetTotalWin();
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -109,7 +109,7 @@ namespace ValbeTia.SlotMachine
 
                 if (spinType == Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     }
@@ -225,7 +225,7 @@ namespace ValbeTia.SlotMachine
             SlotMachineEvent.DoShowEnterFeaturePopUp(1);
             ShowSymbol();
             
-            if (currentMode == 4)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
 

@@ -202,7 +202,7 @@ namespace ValbeTia.SlotMachine
 
                 if (spinType == Type.Spin && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     }
@@ -563,7 +563,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1)
+            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -596,7 +596,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }
@@ -1032,7 +1032,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void EnableFreeSpinButton()
         {
-            if (slotdata.freeSpinTotalCount > 0 && currentMode == 1 && addFreeSpins == 0)
+            if (slotdata.freeSpinTotalCount > 0 && currentMode == SlotMachineCore.GameMode.FREE && addFreeSpins == 0)
                 SM_FreeSpinControllerManager.Instance.ShowSpinButton(true);
         }
 

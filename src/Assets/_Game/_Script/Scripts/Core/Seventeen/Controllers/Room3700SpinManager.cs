@@ -212,7 +212,7 @@ namespace ValbeTia.SlotMachine
 
         protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
         {
-            if (currentMode == 4 && freeSpinType == 0 && !enterFreeSpinMode)
+            if (currentMode == SlotMachineCore.GameMode.INIT_FREE && freeSpinType == 0 && !enterFreeSpinMode)
             {
                 slotdata.freeSpinTotalCount = 1;
             }
@@ -293,7 +293,7 @@ namespace ValbeTia.SlotMachine
 
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(REEL_WAIT_TIME);
                     }
@@ -1066,7 +1066,7 @@ namespace ValbeTia.SlotMachine
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             audioMixerManager.StopAudioSourceSFX();
 
-			if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+			if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
 			{
 				inSpinning = false;
 			}
@@ -1180,7 +1180,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1)
+            if ((int.Parse(GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -1380,11 +1380,11 @@ namespace ValbeTia.SlotMachine
                 SM_PlayControllerManager.OnlyShowSpinButton();
             }
             
-            if(!enterFreeSpinMode && currentMode == 4)
+            if(!enterFreeSpinMode && currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 callbackFunction();
             }
-			else if (currentMode == 1 && freespinCounter == slotdata.freeSpinTotalCount)
+			else if (currentMode == SlotMachineCore.GameMode.FREE && freespinCounter == slotdata.freeSpinTotalCount)
 			{
 				callbackFunction();
 			}

@@ -177,7 +177,7 @@ namespace ValbeTia.SlotMachine
                 }
                 if (spinType == SpinManager.Type.Spin && reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton(0.3f);
                     }
@@ -302,7 +302,7 @@ namespace ValbeTia.SlotMachine
             if (remainingFreeSpin >= 0)
                 audioMixerManager.StopAudioSourceSFX();
             ResetTotalWin();
-            if (jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable())
+            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
                 inSpinning = false;
             while (inSpinning)
             {

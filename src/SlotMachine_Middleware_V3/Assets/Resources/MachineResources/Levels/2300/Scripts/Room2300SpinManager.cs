@@ -169,7 +169,7 @@ namespace ValbeTia.SlotMachine
                 }
                 else if (spinType == SpinManager.Type.Spin && this.reSpin <= 0 && !IsAutoSpinAvailable())
                 {
-                    if (this.currentMode == 0 && slotdata.freeSpinTotalCount == 0)
+                    if (this.currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0)
                     {
                         SM_PlayControllerManager.ShowSpinButton();
                     }
@@ -330,7 +330,7 @@ namespace ValbeTia.SlotMachine
 
         protected override float GetWaitTimeIfQuickSpin()
         {
-            if((int.Parse(this.GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == 1)
+            if((int.Parse(this.GameId) >= 400 && IsAutoSpinAvailable()) || currentMode == SlotMachineCore.GameMode.FREE)
             {
                 IsQuickSpin = true;
                 UpdateQuickSpinState();
@@ -375,7 +375,7 @@ namespace ValbeTia.SlotMachine
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
 			// If jackpotType != -1, mean this time is special spin then do not need to check remainingFreeSpinTotalCount
-			if(jackpotType == -1 && currentMode == 0 && !IsAutoSpinAvailable()) 
+			if(jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable()) 
 			{
 				inSpinning = false;
 			}
@@ -532,7 +532,7 @@ namespace ValbeTia.SlotMachine
 		protected override void EnableFreeSpinButton()
 		{
 			
-			if (slotdata.freeSpinTotalCount > 0 && currentMode == 1)
+			if (slotdata.freeSpinTotalCount > 0 && currentMode == SlotMachineCore.GameMode.FREE)
 			{            
 			}
 		}

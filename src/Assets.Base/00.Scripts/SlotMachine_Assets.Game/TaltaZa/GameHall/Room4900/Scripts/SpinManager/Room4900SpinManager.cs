@@ -115,7 +115,7 @@ namespace ValbeTia.SlotMachine
 					currentSlotMachine.ShowBigWin ();
 				}
 				if (spinType == SpinManager.Type.Spin && nextRespin == 0 && IsAutoSpinAvailable () == false && slotdata.bonusAmount == 0) {
-					if (currentMode == 0 && slotdata.freeSpinTotalCount == 0) {
+					if (currentMode == SlotMachineCore.GameMode.NORMAL && slotdata.freeSpinTotalCount == 0) {
 						SM_PlayControllerManager.ShowSpinButton (0.3f);
 					}
 
