@@ -230,9 +230,9 @@ namespace ValbeTia.SlotMachine {
         public virtual void HighLightWinAndSpecialSymbol() {
             Color wildHighlighColor = new Color(1f, 1f, 1f, 1f);
             
-            if (currentSlotMachine.spinManager.currentMode == 1 && Icon == 2) {
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 2) {
                 wildHighlighColor = new Color(1f, 1f, 1f, 1f);
-            } else if (currentSlotMachine.spinManager.currentMode == 2 && Icon == 3) {
+            } else if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3) {
                 wildHighlighColor = new Color(1f, 1f, 1f, 1f);
             } else if (currentSlotMachine.spinManager.slotdata.jackpotType != -1 && Icon == 5) {
                 wildHighlighColor = new Color(1f, 1f, 1f, 1f);

@@ -109,7 +109,7 @@ namespace ValbeTia.SlotMachine
 		
 		protected override void RandomizeNonVisibleIcons()
         {
-            int[] pool = spinManager.currentMode == 0 ? this.randomSlotIconPool : this.randomFSIconPool;
+            int[] pool = spinManager.currentMode == SlotMachineCore.GameMode.NORMAL ? this.randomSlotIconPool : this.randomFSIconPool;
             for (int i = currentSlotMachine.Rows() + 1; i < symbolArray.Length; i++)
             {
                 symbolArray[i].RandomizeIcon(pool);

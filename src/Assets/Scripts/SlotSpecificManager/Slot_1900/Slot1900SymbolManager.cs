@@ -23,15 +23,15 @@ namespace ValbeTia.SlotMachine
         {
             //check if icon is free spin, (and fade out if number of free spin = 0)
             Color colors = new Color(1, 1, 1, 1);
-            if (currentSlotMachine.spinManager.currentMode == 1 && Icon == 2)
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 2)
             {
                 colors = new Color(1, 1, 1, 1);
             }
-            else if (currentSlotMachine.spinManager.currentMode == 1 && Icon == 23 && currentSlotMachine.spinManager.slotdata.freeSpinAdd > 0)
+            else if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 23 && currentSlotMachine.spinManager.slotdata.freeSpinAdd > 0)
             {
                 colors = new Color(1, 1, 1, 1);
             }
-            else if (currentSlotMachine.spinManager.currentMode == 2 && Icon == 3)
+            else if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3)
             {
                 colors = new Color(1, 1, 1, 1);
             }

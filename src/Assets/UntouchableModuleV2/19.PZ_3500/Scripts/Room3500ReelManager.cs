@@ -90,7 +90,7 @@ namespace ValbeTia.SlotMachine
             {
                 randomFSIconPool[0] = checkFreeSpinTypeSymbol();
             }
-            int[] icons = spinManager.currentMode == 0 ? randomSlotIconPool : randomFSIconPool;
+            int[] icons = spinManager.currentMode == SlotMachineCore.GameMode.NORMAL ? randomSlotIconPool : randomFSIconPool;
             for (int i = currentSlotMachine.Rows(); i < symbolArray.Length; i++)
             {
                 symbolArray[i].RandomizeIcon(icons);

@@ -163,7 +163,7 @@ namespace ValbeTia.SlotMachine
 
         protected virtual void RandomizeNonVisibleIcons()
         {
-            int[] pool = spinManager.currentMode == 0 ? randomSlotIconPool : randomFSIconPool;
+            int[] pool = spinManager.currentMode == SlotMachineCore.GameMode.NORMAL ? randomSlotIconPool : randomFSIconPool;
 
             for (int i = currentSlotMachine.Rows(); i < slotReels.Length; i++)
             {
@@ -186,7 +186,7 @@ namespace ValbeTia.SlotMachine
         {
             int stackedRandom = Random.Range(0, symbolList.Length + 1);
 
-            int[] pool = spinManager.currentMode == 0 ? randomSlotIconPool : randomFSIconPool;
+            int[] pool = spinManager.currentMode == SlotMachineCore.GameMode.NORMAL ? randomSlotIconPool : randomFSIconPool;
 
             int[] stackedPool = new int[1];
 

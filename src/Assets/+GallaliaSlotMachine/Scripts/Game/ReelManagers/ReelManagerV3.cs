@@ -321,7 +321,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void RandomizeNonVisibleIcons()
         {
-            int[] pool = (spinManager.currentMode == 0) ? randomSlotIconPool : randomFSIconPool;
+            int[] pool = (spinManager.currentMode == SlotMachineCore.GameMode.NORMAL) ? randomSlotIconPool : randomFSIconPool;
 
             for (int i = currentSlotMachine.Rows() + 1; i < symbolArray.Length; i++)
             {

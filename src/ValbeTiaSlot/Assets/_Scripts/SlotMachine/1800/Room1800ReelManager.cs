@@ -85,7 +85,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void RandomizeNonVisibleIcons()
         {
-            if (spinManager.currentMode != 1 || (spinManager.currentMode == 1 && 
+            if (spinManager.currentMode != SlotMachineCore.GameMode.FREE || (spinManager.currentMode == SlotMachineCore.GameMode.FREE && 
                                                  (!gameObject.name.Equals("Reel02") &&
                                                  !gameObject.name.Equals("Reel04"))))
             {

@@ -88,8 +88,8 @@ namespace ValbeTia.SlotMachine
 
         public override void HighLightWinAndSpecialSymbol()
         {
-            if (currentSlotMachine.spinManager.currentMode == 1 && Icon == 25 ||
-                        currentSlotMachine.spinManager.currentMode == 2 && Icon == 3 ||
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 25 ||
+                        currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3 ||
                         currentSlotMachine.spinManager.slotdata.jackpotType != -1 && Icon == 5 ||
                         isWinningSymbol)
             {

@@ -254,7 +254,7 @@ namespace ValbeTia.SlotMachine
         {
             //check if icon is free spin, (and fade out if number of free spin = 0)
             Color colors = new Color(1, 1, 1, 1);
-            if (currentSlotMachine.spinManager.currentMode == 1 && Icon == 2)
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 2)
             {
                 if (currentSlotMachine.spinManager.enterFreeSpinMode && currentSlotMachine.spinManager.slotdata.freeSpinAdd > 0)
                 {
@@ -269,7 +269,7 @@ namespace ValbeTia.SlotMachine
                     colors = new Color(0.5f, 0.5f, 0.5f, 1);//dark mode
                 }
             }
-            else if (currentSlotMachine.spinManager.currentMode == 2 && Icon == 3)
+            else if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3)
             {
                 colors = new Color(1, 1, 1, 1); //bright mode
             }

@@ -55,7 +55,7 @@ namespace ValbeTia.SlotMachine
 
         protected override void RandomizeNonVisibleIcons()
         {
-            int[] targetIconPool = (spinManager.currentMode == 0) ? randomSlotIconPool : randomFSIconPool;
+            int[] targetIconPool = (spinManager.currentMode == SlotMachineCore.GameMode.NORMAL) ? randomSlotIconPool : randomFSIconPool;
             for (int iconIndex = currentSlotMachine.Rows(); iconIndex < symbolArray.Length; iconIndex++)
             {
                 symbolArray[iconIndex].RandomizeIcon(targetIconPool);
