@@ -96,8 +96,8 @@ namespace ValbeTia.SlotMachine.Controller
             // 100k+ = 15s
 
             if (
-                spinManager.currentMode == 1 ||
-                spinManager.currentMode == 4 ||
+                spinManager.currentMode == SlotMachineCore.GameMode.FREE ||
+                spinManager.currentMode == SlotMachineCore.GameMode.INIT_FREE ||
                 spinManager.slotdata.freeSpinTotalCount > 0 ||
                 spinManager.IsAutoSpinAvailable()
             )

@@ -62,7 +62,7 @@ namespace ValbeTia.SlotMachine
         public float AllWinSfx()
         {
             float delayStop = 0f;
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 AudioClip spcSfx = audioManager.clip.lineSfx[Random.Range(0, audioManager.clip.lineSfx.Length)];
                 audioManager.asWinLine.clip = spcSfx;
@@ -105,7 +105,7 @@ namespace ValbeTia.SlotMachine
         public float GeneralWinSfx()
         {
             float delayStop = 0f;
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
 
                 if (spinManager.inBigWin)

@@ -260,7 +260,7 @@ namespace ValbeTia.SlotMachine.Controller
 
         public override float CoinLoopTime()
         {
-            if (spinManager.currentMode == 1 || spinManager.currentMode == 4 || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable())
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.currentMode == SlotMachineCore.GameMode.INIT_FREE || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable())
                 return freeSpinLoopTime;
 
             if (spinManager.slotdata.totalWin > 0 && spinManager.slotdata.totalWin <= 100)

@@ -84,7 +84,7 @@ namespace ValbeTia.SlotMachine
         public float AllWinSfx()
         {
             var sfxLength = 0f;
-            if (spinManager.currentMode == 1 ||
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE ||
                 spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 var audioClip = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, audioManager.clip.lineSfx.Length)];
@@ -132,7 +132,7 @@ namespace ValbeTia.SlotMachine
         {
             var sfxLength = 0f;
 
-            if (spinManager.currentMode == 1 ||
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE ||
                 spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if (spinManager.inBigWin)

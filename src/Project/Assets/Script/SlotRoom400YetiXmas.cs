@@ -317,7 +317,7 @@ namespace ValbeTia.SlotMachine
             }
             else if (!immediately)
             {
-                if (spinManager.currentMode != 1)
+                if (spinManager.currentMode != SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.PlayBGMFadeOut(1f, 2f);
                 }
@@ -325,7 +325,7 @@ namespace ValbeTia.SlotMachine
             }
             else if (isLastReel)
             {
-                if (spinManager.currentMode != 1)
+                if (spinManager.currentMode != SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.PlayBGMFadeOut(1f, 2f);
                 }

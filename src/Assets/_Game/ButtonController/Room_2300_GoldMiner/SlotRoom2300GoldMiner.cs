@@ -106,7 +106,7 @@ namespace ValbeTia.SlotMachine
         {
             float clipLength = 0;
 
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 AudioClip lineSfxFreespin = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, audioManager.clip.lineSfx.Length)];
 
@@ -152,7 +152,7 @@ namespace ValbeTia.SlotMachine
         {
             float clipLength = 0;
 
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if (spinManager.inBigWin)
                     return audioManager.clip.bigWinSfx.length;

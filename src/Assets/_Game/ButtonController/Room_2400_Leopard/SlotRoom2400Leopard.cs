@@ -108,7 +108,7 @@ namespace ValbeTia.SlotMachine
         {
             float clipLength = 0;
 
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if (!spinManager.inBigWin)
                 {
@@ -142,7 +142,7 @@ namespace ValbeTia.SlotMachine
         {
             float clipLength = 0;
 
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if (!spinManager.inBigWin)
                 {

@@ -36,7 +36,7 @@ namespace ValbeTia.SlotMachine.Game
 
         protected override void OnEnable()
         {
-            if(spinManager.currentMode == 4)
+            if(spinManager.currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 base.PrepareJackpotGame(4 - ((Room4100SpinManager)spinManager).GetFreeSpinType(),9);
                 int totalFreeSpins = spinManager.slotdata.freeSpinTotalCount;

@@ -5,7 +5,7 @@ using ValbeTia.SlotMachine.Sound;
 namespace ValbeTia.SlotMachine.Controller {
     public class Room5000PlayControllerManager : PlayControllerManagerV5 {
         public override float CoinLoopTime(){
-            if (spinManager.currentMode == 1 || spinManager.currentMode == 4 || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable()) {
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.currentMode == SlotMachineCore.GameMode.INIT_FREE || spinManager.slotdata.freeSpinTotalCount > 0 || spinManager.IsAutoSpinAvailable()) {
                 return 2.0f;
             } else {
                 if (spinManager.slotdata.totalWin > 0 && spinManager.slotdata.totalWin <= 100) {

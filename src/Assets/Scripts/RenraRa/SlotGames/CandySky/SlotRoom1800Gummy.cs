@@ -88,7 +88,7 @@ namespace ValbeTia.SlotMachine
         public float AllWinSfx()
         {
             float length = 0;
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 AudioClip clip = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, audioManager.clip.lineSfx.Length)];
                 audioManager.asWinLine.clip = clip;
@@ -133,7 +133,7 @@ namespace ValbeTia.SlotMachine
         {
             float winSfx = 0;
 
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if (spinManager.inBigWin)
                 {

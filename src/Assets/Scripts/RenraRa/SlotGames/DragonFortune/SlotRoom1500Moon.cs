@@ -66,7 +66,7 @@ namespace ValbeTia.SlotMachine
             }
             else
             {
-                if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+                if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
                 {
                     AudioClip clip = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, 3)];
                     audioManager.asWinLine.clip = clip;

@@ -96,7 +96,7 @@ namespace ValbeTia.SlotMachine
             }
 			else 
 			{
-                if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+                if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
                 {
                     if (!spinManager.inBigWin)
                     {

@@ -92,7 +92,7 @@ namespace ValbeTia.SlotMachine
             float winAudDur = 0f;
 
             // Autospin always play lineWinSfx
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 AudioClip winSfx = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, audioManager.clip.lineSfx.Length)];
                 audioManager.asWinLine.clip = winSfx;
@@ -142,7 +142,7 @@ namespace ValbeTia.SlotMachine
             float winAudDur = 0f;
 
             // when facing autospin mode, always skip big win sfx because of continuous spinning with the same action
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if(spinManager.inBigWin)
                 {

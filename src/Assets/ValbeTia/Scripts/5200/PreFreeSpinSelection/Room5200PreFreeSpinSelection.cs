@@ -36,7 +36,7 @@ namespace ValbeTia.SlotMachine.Game
 
         protected override void OnEnable()
         {
-            if (spinManager.currentMode == 4)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 // 进入被选中关卡-场景中
                 PrepareJackpotGame(4 - ((Room5200SpinManager)spinManager).GetFreeSpinType(), 9, 3);

@@ -93,7 +93,7 @@ namespace ValbeTia.SlotMachine
                     SoundManager.SetVolumeMusic(0);
                 }
 
-                if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+                if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
                 {
                     var audioClip = lineSfx[UnityEngine.Random.Range(0, 3)];
                     audioClipLength = audioClip.length;

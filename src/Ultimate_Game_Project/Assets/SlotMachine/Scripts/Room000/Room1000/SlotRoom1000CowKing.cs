@@ -61,7 +61,7 @@ namespace ValbeTia.SlotMachine
             }
             else
             {
-                if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+                if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
                 {
                     var _SE = audioManager.clip.lineSfx[Random.Range(0, audioManager.clip.lineSfx.Length)];
                     audioManager.asWinLine.clip = _SE;

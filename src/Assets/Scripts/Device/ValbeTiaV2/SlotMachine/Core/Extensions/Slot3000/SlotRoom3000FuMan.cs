@@ -72,7 +72,7 @@ namespace ValbeTia.SlotMachine
         public float AllWinSfx()
         {
             float winsfxTime = 0f;
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 AudioClip clip = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, audioManager.clip.lineSfx.Length)];
                 audioManager.asWinLine.clip = clip;
@@ -116,7 +116,7 @@ namespace ValbeTia.SlotMachine
         public float GeneralWinSfx()
         {
             float winsfxTime = 0f;
-            if (spinManager.currentMode == 1 || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE || spinManager.AutoSpinCount > 0 || spinManager.AutoSpinCount == -1)
             {
                 if (spinManager.inBigWin) return audioManager.clip.bigWinSfx.length;
                 AudioClip clip = audioManager.clip.lineSfx[UnityEngine.Random.Range(0, audioManager.clip.lineSfx.Length)];
