@@ -180,7 +180,7 @@ public class CustomBigWinRoom900 : BaseBigWin
             SlotMachineEvent.DoBigWinEvent(false);
             this.EnableCommonAsset(false);
             spinManager.inBigWin = false;
-            if (spinManager.currentMode == 1)
+            if (spinManager.currentMode == (int)SlotMachineConstant.GameMode.FreeSpin)
             {
                 SM_AudioManager.Instance.EnterFreeSpin();
             }

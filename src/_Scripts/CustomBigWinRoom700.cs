@@ -263,7 +263,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                     EnableCommonAsset(false);
                     spinManager.inBigWin = false;
 
-                    if (spinManager.currentMode != 1)
+                    if (spinManager.currentMode != SlotMachineCore.GameMode.FREE)
                     {
                         SM_AudioManager.Instance.EnterDefault();
                     }

@@ -18,7 +18,7 @@ namespace ValbeTia.SlotMachine.Sound
         public float AllWinSfx() {
             var clipLength = 0f;
 
-            if (currentSlotMachine.spinManager.currentMode == 1 ||
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE ||
                 currentSlotMachine.spinManager.AutoSpinCount > 0 ||
                 currentSlotMachine.spinManager.AutoSpinCount == -1) {
 
@@ -65,7 +65,7 @@ namespace ValbeTia.SlotMachine.Sound
         public float GeneralWinSfx() {
             var clipLength = 0f;
 
-            if (currentSlotMachine.spinManager.currentMode == 1 ||
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE ||
                 currentSlotMachine.spinManager.AutoSpinCount > 0 ||
                 currentSlotMachine.spinManager.AutoSpinCount == -1) {
 

@@ -27,7 +27,7 @@ namespace ValbeTia.SlotMachine.Sound
         public float AllWinSfx()
         {
             float time = 0;
-            if (currentSlotMachine.spinManager.currentMode == 1 || currentSlotMachine.spinManager.AutoSpinCount > 0 || currentSlotMachine.spinManager.AutoSpinCount == -1)
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE || currentSlotMachine.spinManager.AutoSpinCount > 0 || currentSlotMachine.spinManager.AutoSpinCount == -1)
             {
                 if (!currentSlotMachine.spinManager.inBigWin)
                 {
@@ -61,7 +61,7 @@ namespace ValbeTia.SlotMachine.Sound
         public float GeneralWinSfx()
         {
             float time = 0;
-            if (currentSlotMachine.spinManager.currentMode == 1 || currentSlotMachine.spinManager.AutoSpinCount > 0 || currentSlotMachine.spinManager.AutoSpinCount == -1)
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE || currentSlotMachine.spinManager.AutoSpinCount > 0 || currentSlotMachine.spinManager.AutoSpinCount == -1)
             {
                 if (!currentSlotMachine.spinManager.inBigWin)
                 {

@@ -281,7 +281,7 @@ public class CustomBigWinRoom300 : MonoBehaviour {
 
     void HideBigWinContent() {
 
-        if (spinManager.currentMode == 1) {
+        if (spinManager.currentMode == SlotMachineCore.GameMode.FREE) {
             SM_AudioManager.Instance.EnterFreeSpin();
         } else {
             SM_AudioManager.Instance.EnterDefault();

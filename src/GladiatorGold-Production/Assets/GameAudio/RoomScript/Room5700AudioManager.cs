@@ -128,7 +128,7 @@ namespace ValbeTia.SlotMachine.Sound
 
             if (playMode == BGMPlayMode.Continuous)
                 return;
-            if (spinManager.currentMode == 1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80f);
             }

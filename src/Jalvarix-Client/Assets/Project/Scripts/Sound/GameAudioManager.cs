@@ -189,7 +189,7 @@ namespace ValbeTia.SlotMachine.Sound
             if (playMode == BGMPlayMode.Continuous)
                 return;
             LeanTween.cancel(fadeOutBGMTween);
-            if (spinManager.currentMode == 1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80f);
             }
@@ -204,7 +204,7 @@ namespace ValbeTia.SlotMachine.Sound
             Debug.Log("the music stopped????????");
             if (playMode == BGMPlayMode.Continuous)
                 return;
-            if (spinManager.currentMode == 1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80.0f);
             }

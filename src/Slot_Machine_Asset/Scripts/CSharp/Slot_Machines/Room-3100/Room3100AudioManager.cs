@@ -59,7 +59,7 @@ namespace ValbeTia.SlotMachine.Sound
                 return;
             }
 
-            if (spinManager.currentMode == 1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80);
                 return;

@@ -289,7 +289,7 @@ public class CustomBigWinRoom303 : MonoBehaviour
 
     private void HideBigWinContent()
     {
-        if (spinManager.currentMode != 1)
+        if (spinManager.currentMode != SlotMachineCore.GameMode.FREE)
             SM_AudioManager.Instance.EnterDefault();
         else
             SM_AudioManager.Instance.EnterFreeSpin();

@@ -61,7 +61,7 @@ namespace ValbeTia.SlotMachine.Sound
             Debug.Log("the music stopped????????");
             if (playMode == BGMPlayMode.Continuous)
                 return;
-            if (spinManager.currentMode == 1)
+            if (spinManager.currentMode == SlotMachineCore.GameMode.FREE)
             {
                 mixerGroupBGMInSpin.audioMixer.SetFloat("volumeBGMInSpin", -80.0f);
             }
