@@ -160,7 +160,7 @@ namespace ValbeTia.SlotMachine
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             if (totalRetrigger > 0)
             {
                 if (!callFromLogin)

@@ -181,7 +181,7 @@ namespace ValbeTia.SlotMachine
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             if (currentMode == SlotMachineCore.GameMode.NORMAL)
             {
                 audioMixerManager.PlaySfx(((Room4300AudioManager)this.audioMixerManager).popUpWhoosh);

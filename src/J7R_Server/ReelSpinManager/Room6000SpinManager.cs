@@ -236,7 +236,7 @@ namespace ValbeTia.SlotMachine
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             ShowSymbol();
             if (currentMode == SlotMachineCore.GameMode.BONUS)
             {

@@ -207,7 +207,7 @@ namespace ValbeTia.SlotMachine
             SM_PlayControllerManager.Show(false);
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             StartCoroutine(PopUpManagerV1.GetInstance().ShowFreeSpin());
             Debug.Log("freespin is active!");
         }

@@ -963,7 +963,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             PopUpManagerV2.GetInstance().PlayFreeSpinPopup(false);
 

@@ -184,7 +184,7 @@ namespace ValbeTia.SlotMachine
 			AutoSpinStopFunction();
 			enterFreeSpinMode = true;
 			audioMixerManager.StopAudioSourceSFX();
-			SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+			SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 			if (currentMode == SlotMachineCore.GameMode.BONUS)
 			{
 				PopUpManagerV2.GetInstance().PlayFreeSpinSelection();

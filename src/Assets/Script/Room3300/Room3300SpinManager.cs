@@ -585,7 +585,7 @@ namespace ValbeTia.SlotMachine
         {
             audioMixerManager.StopAudioSourceSFX();
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             StartCoroutine(PopUpManagerV1.GetInstance().ShowFreeSpin());
         }
 

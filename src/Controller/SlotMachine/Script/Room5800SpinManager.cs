@@ -232,7 +232,7 @@ namespace ValbeTia.SlotMachine
 
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             ShowSymbol(0);
             if (currentMode == SlotMachineCore.GameMode.BONUS)

@@ -425,7 +425,7 @@ namespace ValbeTia.SlotMachine
         public void DoFreespinEvent()
         {
             enterFreeSpinMode = true;
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             StartCoroutine(PopUpManagerV1.GetInstance().ShowFreeSpin());
         }
 

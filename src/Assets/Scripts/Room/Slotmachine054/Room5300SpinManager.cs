@@ -237,7 +237,7 @@ namespace ValbeTia.SlotMachine
             this.enterFreeSpinMode = true;
             this.audioMixerManager.StopAudioSourceSFX();
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {

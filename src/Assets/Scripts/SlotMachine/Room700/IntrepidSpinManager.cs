@@ -93,7 +93,7 @@ namespace ValbeTia.SlotMachine
             room700BonusGame.SetTotalBetAmount(slotdata.totalBet);
 
             Debug.Log("bonus is active!");
-            SlotMachineEvent.DoShowEnterFeaturePopUp(2);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_BONUS);
         }
 
         private void SandStormEnterParticle(AudioClip eventTypeSfx)

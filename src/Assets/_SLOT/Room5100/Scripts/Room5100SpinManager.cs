@@ -334,7 +334,7 @@ namespace ValbeTia.SlotMachine
 
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             ShowSymbol();
             if (currentMode == (int)SpinManager.Type.FreeGameSelection)
             {

@@ -875,7 +875,7 @@ namespace ValbeTia.SlotMachine
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             Debug.Log("freespin is active!");
         }

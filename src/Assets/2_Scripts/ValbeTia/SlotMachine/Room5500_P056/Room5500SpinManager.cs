@@ -1132,7 +1132,7 @@ namespace ValbeTia.SlotMachine
             AutoSpinStopFunction();
             //make sure SFX doesnt play duplicates
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             ShowSymbol();
 

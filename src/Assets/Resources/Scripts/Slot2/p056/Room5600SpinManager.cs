@@ -296,7 +296,7 @@ namespace ValbeTia.SlotMachine
             SM_PlayControllerManager.Show(false);
             AutoSpinStopFunction();
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             ShowSymbol();
 
             if (currentMode == SlotMachineCore.GameMode.INIT_FREE)

@@ -149,7 +149,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             if (currentMode == (int)ENUM_GameMode.BONUS)
             {

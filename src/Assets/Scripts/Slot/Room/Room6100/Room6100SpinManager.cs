@@ -161,7 +161,7 @@ namespace ValbeTia.SlotMachine
             enterFreeSpinMode = true;
 
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             ShowSymbol();
 

@@ -985,7 +985,7 @@ namespace ValbeTia.SlotMachine
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
             audioMixerManager.StopAudioSourceSFX();
-            ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             if (currentMode == SlotMachineCore.GameMode.INIT_FREE)
             {
                 PopUpManagerV2.GetInstance().PlayFreeSpinSelection();

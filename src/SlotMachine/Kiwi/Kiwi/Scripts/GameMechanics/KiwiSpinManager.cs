@@ -234,7 +234,7 @@ namespace ValbeTia.SlotMachine
 			AutoSpinStopFunction ();
 
 			enterFreeSpinMode = true;
-			SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+			SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 			StartCoroutine (PopUpManagerV1.GetInstance ().ShowFreeSpin ());
 			Debug.Log ("freespin is active!");
 		}
@@ -256,7 +256,7 @@ namespace ValbeTia.SlotMachine
 			enterBonusMode = true;
 			PopUpManagerV1.GetInstance ().ShowBonus ();
 			Debug.Log ("bonus is active!");
-			SlotMachineEvent.DoShowEnterFeaturePopUp(2);
+			SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_BONUS);
 		}
 
 		protected override float FreeSpinTimeDelay ()

@@ -195,7 +195,7 @@ namespace ValbeTia.SlotMachine
             toastObject.DisableToastObjs();
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             StartCoroutine(PopUpManagerV1.GetInstance().ShowFreeSpin());
             Debug.Log("freespin is active!");
         }

@@ -222,7 +222,7 @@ namespace ValbeTia.SlotMachine
             enterFreeSpinMode = true;
 
             audioMixerManager.StopAudioSourceSFX();
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
             ShowSymbol();
             
             if (currentMode == SlotMachineCore.GameMode.INIT_FREE)

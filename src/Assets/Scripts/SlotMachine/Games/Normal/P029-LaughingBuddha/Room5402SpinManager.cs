@@ -313,7 +313,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             ShowSymbolPosZ();
 

@@ -986,7 +986,7 @@ namespace ValbeTia.SlotMachine
             AutoSpinStopFunction();
             enterFreeSpinMode = true;
 
-            SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+            SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 
             StartCoroutine(PopUpManagerV1.GetInstance().ShowFreeSpin());
 

@@ -153,7 +153,7 @@ namespace ValbeTia.SlotMachine
 			enterFreeSpinMode = true;
 			audioMixerManager.StopAudioSourceSFX();
 
-			SlotMachineEvent.DoShowEnterFeaturePopUp(1);
+			SlotMachineEvent.DoShowEnterFeaturePopUp(PopUpType.TYPE_FREE);
 			if (currentMode == SlotMachineCore.GameMode.NORMAL)
 			{
 				PopUpManagerV2.GetInstance().PlayFreeSpinSelection();
