@@ -851,7 +851,7 @@ namespace MinoDex.Fish
 
                 if ((hittedFish[0] == (int)FISH_TYPE.ICE_FISH || hittedFish[0] == (int)FISH_TYPE.BOMB_FISH))
                 {
-                    int value = hittedFish[0] == (int)FISH_TYPE.ICE_FISH ? 4 : hittedFish[0] == (int)FISH_TYPE.BOMB_FISH ? 5 : 0;
+                    int value = hittedFish[0] == (int)FISH_TYPE.ICE_FISH ? (int)Fish_GunType.Drill : hittedFish[0] == (int)FISH_TYPE.BOMB_FISH ? (int)Fish_GunType.Laser : 0;
                     gameHandler.UpdateAllGunType(new GunTypeChanged(_id, value));
                 }
             }

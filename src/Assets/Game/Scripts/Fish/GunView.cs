@@ -870,7 +870,7 @@ namespace MinoDex.Fish
 
         public void AddFreeWeaponWin(double number)
         {
-            if(thisGunType != 9)
+            if(thisGunType != (int)Fish_GunType.FireStorm)
             {
                 return;
             }
@@ -1420,7 +1420,7 @@ namespace MinoDex.Fish
                 return;
             }
 
-            if (gunShoot.gunType == 9)
+            if (gunShoot.gunType == (int)Fish_GunType.FireStorm)
             {
                 GameObject testFreeWeapon = Instantiate<GameObject>(bulletPrefs[2], launcher.position, transform.localRotation);
                 Fish_BulletBehavior testFreeWeaponBehavior = testFreeWeapon.GetComponent<Fish_BulletBehavior>();

@@ -123,7 +123,7 @@ namespace MinoDex.Fish4
 
         private void Update ()
         {
-            if (thisGunType == 3)
+            if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
             {
                 transform.transform.localEulerAngles = new Vector3 (0.0f, 0.0f, 0.0f);
             }
@@ -180,7 +180,7 @@ namespace MinoDex.Fish4
                                 RequestFire ();
                             }
 
-                            if (thisGunType == 3)
+                            if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
                             {
                                 LightningShoot ();
                             }
@@ -214,7 +214,7 @@ namespace MinoDex.Fish4
                                     RequestFire ();
                                 }
 
-                                if (thisGunType == 3)
+                                if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
                                 {
                                     LightningShoot ();
                                 }
@@ -226,7 +226,7 @@ namespace MinoDex.Fish4
                         }
                         else
                         {
-                            if (thisGunType == 3)
+                            if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
                             {
                                 if (isAutoShoot)
                                 {
@@ -243,7 +243,7 @@ namespace MinoDex.Fish4
                         {
                             RequestFire ();
                         }
-                        else if (thisGunType == 9)
+                        else if (thisGunType == (int)HashUtil.WeaponTypes.FIRE_STORM)
                         {
                             RequestFire ();
                         }
@@ -295,7 +295,7 @@ namespace MinoDex.Fish4
             }
             else
             {
-                if (thisGunType == 3)
+                if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
                 {
                     CancelLightningShoot ();
                 }
@@ -303,7 +303,7 @@ namespace MinoDex.Fish4
 
             if (_myOwnGun && Input.GetMouseButtonDown(0))
             {
-                if (thisGunType == 3)
+                if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
                 {
                     Ray ray = Camera.main.ScreenPointToRay (Input.mousePosition);
                     foreach (RaycastHit2D hit in Physics2D.RaycastAll (ray.origin, ray.direction, 10000))
@@ -904,7 +904,7 @@ namespace MinoDex.Fish4
 
         private void ProcessTouchInput (Vector3 touchPos)
         {
-            if (thisGunType == 3)
+            if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
             {
                 return;
             }
@@ -1007,7 +1007,7 @@ namespace MinoDex.Fish4
 
         public void AddFreeWeaponWin (double number)
         {
-            if (thisGunType != 9)
+            if (thisGunType != (int)HashUtil.WeaponTypes.FIRE_STORM)
             {
                 return;
             }
@@ -1675,7 +1675,7 @@ namespace MinoDex.Fish4
                 }
             }
 
-            if (gunShoot.gunType == 3)
+            if (gunShoot.gunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
             {
                 bulletShotId = gunShoot._shootId;
             }
@@ -1845,7 +1845,7 @@ namespace MinoDex.Fish4
 
         public void OtherPlayerLightning (int fishId)
         {
-            if (thisGunType == 3)
+            if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
             {
                 loopTime = 2.0f;
                 otherFishId = fishId;
@@ -2047,7 +2047,7 @@ namespace MinoDex.Fish4
 
             bulletShootInterval = gunInfoDict[thisGunType].shootingInterval;
 
-            if (thisGunType == 3)
+            if (thisGunType == (int)HashUtil.WeaponTypes.WIKI_BALL)
             {
                 transform.transform.localEulerAngles = new Vector3 (0.0f, 0.0f, 0.0f);
                 if (_myOwnGun == false)
