@@ -254,7 +254,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                 {
                     if (audioManager != null)
                     {
-                        if (mode != 1)
+                        if (mode != SlotMachineCore.GameMode.FREE)
                         {
                             audioManager.EnterDefault();
                         }
@@ -265,7 +265,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
                     }
                     else
                     {
-                        if (mode != 1)
+                        if (mode != SlotMachineCore.GameMode.FREE)
                         {
                             SM_AudioManager.Instance.EnterDefault();
                         }

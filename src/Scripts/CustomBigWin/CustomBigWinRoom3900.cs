@@ -290,7 +290,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterDefault();
                     WinBgmGameAudioManager.ChangeWinBgmWith(audioManager, audioManager.clip.normalWinBgm);
@@ -303,7 +303,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.EnterDefault();
                 }

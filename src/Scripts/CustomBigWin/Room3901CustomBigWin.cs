@@ -341,7 +341,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterDefault();
                     if (currentSlotMachine.IsWinBgm())
@@ -360,7 +360,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.EnterDefault();
                 }

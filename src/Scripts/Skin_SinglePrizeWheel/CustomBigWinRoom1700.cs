@@ -303,7 +303,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterFreeSpin();
                 }
@@ -314,7 +314,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.EnterFreeSpin();
                 }

@@ -309,7 +309,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterDefault();
                     if (currentSlotMachine.IsWinBgm())
@@ -324,7 +324,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                     SM_AudioManager.Instance.EnterDefault();
                 else
                     SM_AudioManager.Instance.EnterFreeSpin();

@@ -309,7 +309,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 		{
 			if (audioManager != null)
 			{
-				if (mode != 1)
+				if (mode != SlotMachineCore.GameMode.FREE)
 				{
 					audioManager.EnterDefault();
 				}
@@ -320,7 +320,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 			}
 			else
 			{
-				if (mode != 1)
+				if (mode != SlotMachineCore.GameMode.FREE)
 				{
 					SM_AudioManager.Instance.EnterDefault();
 				}

@@ -334,7 +334,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
 			if (audioManager != null)
 			{
-				if (mode != 1)
+				if (mode != SlotMachineCore.GameMode.FREE)
 				{
 					audioManager.EnterDefault();
 				}
@@ -345,7 +345,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 			}
 			else
 			{
-				if (mode != 1)
+				if (mode != SlotMachineCore.GameMode.FREE)
 				{
 					SM_AudioManager.Instance.EnterDefault();
 				}

@@ -337,7 +337,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterFreeSpin();
                 }
@@ -348,7 +348,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                     SM_AudioManager.Instance.EnterFreeSpin();
                 else
                     SM_AudioManager.Instance.EnterDefault();

@@ -293,7 +293,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterFreeSpin();
                 }
@@ -304,7 +304,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.EnterFreeSpin();
                 }

@@ -304,7 +304,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             {
                 if (audioManager != null)
                 {
-                    if (mode != 1)
+                    if (mode != SlotMachineCore.GameMode.FREE)
                     {
                         audioManager.EnterDefault();
                         WinBgmGameAudioManager.ChangeWinBgmWith(audioManager, audioManager.clip.normalWinBgm);

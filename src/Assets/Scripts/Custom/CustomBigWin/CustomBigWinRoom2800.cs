@@ -277,7 +277,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterDefault();
                 }
@@ -288,7 +288,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.EnterDefault();
                 }

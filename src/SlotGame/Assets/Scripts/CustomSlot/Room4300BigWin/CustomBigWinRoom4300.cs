@@ -281,7 +281,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterDefault();
                     if (currentSlotMachine.IsWinBgm())
@@ -296,7 +296,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else // not in ref yet
             {
-                if (mode != 1)
+                if (mode != SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.EnterDefault();
                 }

@@ -296,7 +296,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
         {
             if (audioManager != null)
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                 {
                     audioManager.EnterFreeSpin();
                 }
@@ -307,7 +307,7 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             }
             else
             {
-                if (mode == 1)
+                if (mode == SlotMachineCore.GameMode.FREE)
                 {
                     SM_AudioManager.Instance.EnterFreeSpin();
                 }
