@@ -225,7 +225,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
 
             //cek jika Jackpot
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 yield break;
             }

@@ -44,7 +44,7 @@ namespace ValbeTia.SlotMachine
 
             SpecialEventChecking(spinType);
 
-            if (jackpotType != -1 &&
+            if (jackpotType != (int)JACKPOT_TYPE.NONE &&
                 this.slotdata.jackpotAmount > 0)
             {
                 yield break;

@@ -40,7 +40,7 @@ namespace ValbeTia.SlotMachine
         protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
         {
             SpecialEventChecking(spinType);
-            if (OnTriggerJackpotEventRoom1100 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom1100 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent();
                 DoJackpotTriggerEvent();
@@ -214,7 +214,7 @@ namespace ValbeTia.SlotMachine
                 foreach (int index in expandableColumnIndexes)
                     expWild.CheckAndExpand(slotReelsObject[index], index);
             }
-            if (jackpotType == -1 && currentMode == SpinManager.Mode.BaseSpin && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SpinManager.Mode.BaseSpin && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

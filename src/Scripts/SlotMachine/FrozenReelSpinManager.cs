@@ -70,7 +70,7 @@ namespace ValbeTia.SlotMachine
         {
             SlotData globaldata = slotdata.CopyFromDataManager(Singleton<AdaptiveGameManager>.Instance);
             long totalWin = globaldata.totalWin; // the data filled is slotdata itself: the jackpot comes out of the win shown only
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 globaldata.totalWin = globaldata.totalWin - jackpotAmount;
             }
@@ -98,7 +98,7 @@ namespace ValbeTia.SlotMachine
                 SlotMachineEvent.DoInputDisabled(true);
             }
 
-            if (OnJackpotEvent != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnJackpotEvent != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
 
                 SoundManager.PlaySFX(SM_AudioManager.Instance.customJackpotSound[3], true, 0.0f, float.MaxValue, float.MaxValue);
@@ -211,7 +211,7 @@ namespace ValbeTia.SlotMachine
         {
             base.OnFinishPlayWinLineAnimation();
 
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 base.DispatchUpdateDisplayEvent();
             }

@@ -62,7 +62,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
             TransformStickWildSymbol();
 
-            if (OnTriggerJackpotEventRoom1000 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom1000 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 //this will trigger to show the jackpot popup
                 ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoJackpotEvent(true);
@@ -385,7 +385,7 @@ namespace ValbeTia.SlotMachine
                 }
             }
            
-            if (jackpotType == -1 && currentMode == SpinManager.GameMode.Normal)
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SpinManager.GameMode.Normal)
             {
                 if (!IsAutoSpinAvailable())
                 {

@@ -652,7 +652,7 @@ namespace ValbeTia.SlotMachine
             ShowSymbol(-0.01f);
             extraWild.CancelWildTween();
 
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 yield break;
             }
@@ -791,7 +791,7 @@ namespace ValbeTia.SlotMachine
             EnableFreeSpinButton();
             float onFinishPlayWinLineAnimate = 0f;
 
-            if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == -1)
+            if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == (int)JACKPOT_TYPE.NONE)
             {
                 ShowAllWins();
                 if (IsBigWin(currentMode, totalCoinsWin) == false)
@@ -806,7 +806,7 @@ namespace ValbeTia.SlotMachine
             {
                 StopIconAnimate();
                 lineGenerator.StopLineNumberAnimation();
-                if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+                if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
                 {
                     DispatchUpdateDisplayEvent();
                 }

@@ -53,7 +53,7 @@ namespace ValbeTia.SlotMachine
 			freeSpinControllerV4.disableInstantStop = true;
 			
 			SpecialEventChecking(spinType);
-			if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 			{
 				yield break;
 			}
@@ -400,7 +400,7 @@ namespace ValbeTia.SlotMachine
 			ResetTotalWin();
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 			audioMixerManager.StopAudioSourceSFX();
-			if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+			if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
 			{
 				inSpinning = false;
 			}

@@ -113,7 +113,7 @@ namespace ValbeTia.SlotMachine
             HighLightJackpotSymbol();
 
             // Jackpot
-            if (OnTriggerJackpotEventRoom2600 != null && jackpotType != -1 && slotdata.jackpotAmount > 0) {
+            if (OnTriggerJackpotEventRoom2600 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0) {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
             }
@@ -382,7 +382,7 @@ namespace ValbeTia.SlotMachine
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 			audioMixerManager.StopAudioSourceSFX();
 
-			if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable()) {
+			if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable()) {
 				inSpinning = false;
 			}
 			

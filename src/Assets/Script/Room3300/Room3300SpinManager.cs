@@ -244,7 +244,7 @@ namespace ValbeTia.SlotMachine
 
             this.SpecialEventChecking(spinType);
 
-            if (OnTriggerJackpotEventRoom3300 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom3300 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -1023,7 +1023,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -110,7 +110,7 @@ public class Room2100SpinManager : ReelSpinManagerV2
         SpecialEventChecking(spinType);
         if (OnTriggerJackpotEventRoom2100 != null)
         {
-            if (jackpotType != -1)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE)
             {
                 if (slotdata.jackpotAmount > 0) 
                 {
@@ -489,7 +489,7 @@ public class Room2100SpinManager : ReelSpinManagerV2
         audioMixerManager.StopAudioSourceSFX();
 
         // 中 bonus 或 jackpot 會有chceck ..set false
-        if (jackpotType == -1 && currentMode == (int)FeatureCode.BASE_GAME && !IsAutoSpinAvailable())
+        if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == (int)FeatureCode.BASE_GAME && !IsAutoSpinAvailable())
         {   //set to false
             inSpinning = false;
         }

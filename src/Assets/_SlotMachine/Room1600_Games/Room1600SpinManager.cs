@@ -41,7 +41,7 @@ namespace ValbeTia.SlotMachine
 		{
 			SpecialEventChecking(spinType);
 
-			if (OnTriggerJackpotEventRoom1600 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if (OnTriggerJackpotEventRoom1600 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 			{
 				SlotMachineEvent.DoJackpotEvent();
 				DoJackpotTriggerEvent();
@@ -298,7 +298,7 @@ namespace ValbeTia.SlotMachine
 			ResetTotalWin();
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 			
-			if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable ())
+			if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable ())
 			{
 				inSpinning = false;
 			}

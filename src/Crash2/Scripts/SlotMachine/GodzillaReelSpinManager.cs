@@ -168,7 +168,7 @@ namespace ValbeTia.SlotMachine
 			{
 				PlayScatterShockAniamtion();
 			}
-			if (GodzillaReelSpinManager.OnJackpotEvent != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if (GodzillaReelSpinManager.OnJackpotEvent != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 			{
 				SlotMachineEvent.DoJackpotEvent(true);
 				SoundManager.PlaySFX(SM_AudioManager.Instance.customJackpotSound[3], true);
@@ -297,7 +297,7 @@ namespace ValbeTia.SlotMachine
 		{
 			SlotData slotData = slotdata.CopyFromDataManager(AdaptiveGameManager.Instance);
 			long totalWin = slotData.totalWin; // the data filled is slotdata itself: the jackpot comes out of the win shown only
-			if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 			{
 				slotData.totalWin = slotData.totalWin - jackpotAmount;
 			}
@@ -308,7 +308,7 @@ namespace ValbeTia.SlotMachine
 		protected override void OnFinishPlayWinLineAnimation()
 		{
 			base.OnFinishPlayWinLineAnimation();
-			if (jackpotType != -1 && slotdata.jackpotAmount > 0) // after the jackpot's animation, the win shown holds it, as FrozenReelSpinManager's does
+			if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0) // after the jackpot's animation, the win shown holds it, as FrozenReelSpinManager's does
 			{
 				base.DispatchUpdateDisplayEvent();
 			}

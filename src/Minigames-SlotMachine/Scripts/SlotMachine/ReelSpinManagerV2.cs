@@ -226,7 +226,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
             Debug.Log("jackpot type: " + jackpotType);
 
-            if (OnTriggerJackpotEvent != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEvent != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -432,7 +432,7 @@ namespace ValbeTia.SlotMachine
         {
             var _slotData = slotdata.CopyFromDataManager(Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance);
             long totalWin = _slotData.totalWin; // the data filled is slotdata itself: the jackpot comes out of the win shown only
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 _slotData.totalWin -= jackpotAmount;
             }
@@ -451,7 +451,7 @@ namespace ValbeTia.SlotMachine
             base.OnFinishPlayWinLineAnimation();
 
             // try dispatch update to display the balance.....
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 // i need to update balance to ensure that difference.....
                 base.DispatchUpdateDisplayEvent();

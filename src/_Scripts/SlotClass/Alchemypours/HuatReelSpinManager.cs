@@ -351,7 +351,7 @@ namespace ValbeTia.SlotMachine
         {
             if (isHuatFreeSpin == 1)
                 return true;
-            if (jackpotType == -1)
+            if (jackpotType == (int)JACKPOT_TYPE.NONE)
                 return totalCoinsWin >= slotdata.totalBet * 25;//x25
             else if (slotdata.jackpotAmount <= 0)
                 return totalCoinsWin >= slotdata.totalBet * 25; //x25;

@@ -32,7 +32,7 @@ namespace ValbeTia.SlotMachine
 			SpecialEventChecking(spinType);
 
 			// Jackpot Event
-			if (OnTriggerJackpotEventRoom1300 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if (OnTriggerJackpotEventRoom1300 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 			{
 				// Send Message For Stopping BGM
 				SlotMachineEvent.DoJackpotEvent(true);
@@ -290,7 +290,7 @@ namespace ValbeTia.SlotMachine
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
 			// Since JackPot winning sound does not stop despite the spin already done (spammed or the game logic was too fast), wait for it to finish.
-			if (jackpotType == -1 && currentMode == Mode.NORMAL && !IsAutoSpinAvailable())
+			if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == Mode.NORMAL && !IsAutoSpinAvailable())
 				inSpinning = false;
 
 			while (inSpinning)

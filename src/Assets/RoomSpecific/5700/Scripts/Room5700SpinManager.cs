@@ -256,7 +256,7 @@ namespace ValbeTia.SlotMachine
             ShowSymbol(-0.01f);
             SpecialEventChecking(spinType);
 
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 yield break;
             }

@@ -268,7 +268,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
             HighLightJackpotSymbol();
 
-            if (OnTriggerJackpotEventRoom3200 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom3200 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -840,7 +840,7 @@ namespace ValbeTia.SlotMachine
             ResetTotalWin();
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             audioMixerManager.StopAudioSourceSFX();
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -177,7 +177,7 @@ namespace ValbeTia.SlotMachine
 			SpecialEventChecking(spinType);
 
 			//Playing jackpot animation
-			if (OnTriggerJackpotEventRoom2000 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if (OnTriggerJackpotEventRoom2000 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 			{
 				SlotMachineEvent.DoJackpotEvent(true);
 				DoJackpotTriggerEvent();
@@ -642,7 +642,7 @@ namespace ValbeTia.SlotMachine
 
 			audioMixerManager.StopAudioSourceSFX();
 
-			if (jackpotType == -1 && currentMode == SpinManager.Mode.Normal && !IsAutoSpinAvailable())
+			if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SpinManager.Mode.Normal && !IsAutoSpinAvailable())
 			{
 				inSpinning = false;
 			}

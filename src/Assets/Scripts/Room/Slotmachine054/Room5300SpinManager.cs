@@ -90,7 +90,7 @@ namespace ValbeTia.SlotMachine
 
             this.SpecialEventChecking(spinType);
 
-            if (this.jackpotType != -1 && this.slotdata.jackpotAmount > 0)
+            if (this.jackpotType != (int)JACKPOT_TYPE.NONE && this.slotdata.jackpotAmount > 0)
             {
                 yield break;
             }
@@ -199,7 +199,7 @@ namespace ValbeTia.SlotMachine
 		protected override void OnFinishPlayWinLineAnimation()
         {
             this.EnableFreeSpinButton();
-			if (this.jackpotType != -1 && this.slotdata.jackpotAmount > 0)
+			if (this.jackpotType != (int)JACKPOT_TYPE.NONE && this.slotdata.jackpotAmount > 0)
             {
                 this.DispatchUpdateDisplayEvent();
             }

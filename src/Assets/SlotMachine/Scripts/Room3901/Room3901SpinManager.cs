@@ -260,7 +260,7 @@ namespace ValbeTia.SlotMachine
             freeSpinControllerV4.disableInstantStop = true;
             SpecialEventChecking(spinType);
 
-            if ((jackpotType != -1 && slotdata.jackpotAmount > 0)) {
+            if ((jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)) {
                 yield break;
             } else {
                 if (totalCoinsWin > 0) {
@@ -392,7 +392,7 @@ namespace ValbeTia.SlotMachine
             ResetTotalWin();
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == NORMAL_MODE && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == NORMAL_MODE && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

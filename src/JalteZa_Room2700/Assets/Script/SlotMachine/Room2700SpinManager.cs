@@ -274,7 +274,7 @@ namespace ValbeTia.SlotMachine
                 this.StartCoroutine(this.ShowExpandableWild());
                 yield return new WaitForSeconds(wildSymbolAnimateDuration + whiteGlowDuration);
 
-                if (this.jackpotType == -1 && this.totalCoinsWin > 0)
+                if (this.jackpotType == (int)JACKPOT_TYPE.NONE && this.totalCoinsWin > 0)
                 {
                     this.audioMixerManager.PlaySfx(((Sound.Room2700AudioManager)this.audioMixerManager).expandedWildAnimateSound, null);
                     yield return new WaitForSeconds(wildExpandedAnimateDuration);
@@ -301,7 +301,7 @@ namespace ValbeTia.SlotMachine
 
             SpecialEventChecking(spinType);
             if (Room2700SpinManager.OnTriggerJackpotEventRoom2700 != null
-                && this.jackpotType != -1
+                && this.jackpotType != (int)JACKPOT_TYPE.NONE
                 && this.slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
@@ -774,7 +774,7 @@ namespace ValbeTia.SlotMachine
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             this.audioMixerManager.StopAudioSourceSFX();
 
-            if (this.jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !this.IsAutoSpinAvailable())
+            if (this.jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !this.IsAutoSpinAvailable())
                 this.inSpinning = false;
 
             while (this.inSpinning == true)

@@ -480,7 +480,7 @@ namespace ValbeTia.SlotMachine {
 			if (inSpinning)
 				return;
 			
-			if (slotdata.jackpotType != -1 && slotdata.jackpotAmount > 0) {
+			if (slotdata.jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0) {
 				currentSlotMachine.playController.CancelCoinTweenAnimation (slotdata.jackpotAmount);
 			} else {
 				UpdateLastWinAmount ();

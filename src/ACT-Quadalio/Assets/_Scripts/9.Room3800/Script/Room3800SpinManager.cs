@@ -152,7 +152,7 @@ namespace ValbeTia.SlotMachine
 
             SpecialEventChecking(spinType);
 
-            if (OnTriggerJackpotEventRoom3800 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom3800 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -679,7 +679,7 @@ namespace ValbeTia.SlotMachine
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == SpinManager.NormalMode && IsAutoSpinAvailable() == false)
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SpinManager.NormalMode && IsAutoSpinAvailable() == false)
             {
                 inSpinning = false;
             }

@@ -890,7 +890,7 @@ namespace ValbeTia.SlotMachine
             StopIconAnimate();
             SpecialEventChecking(spinType);
 
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 yield break;
             }
@@ -1017,7 +1017,7 @@ namespace ValbeTia.SlotMachine
         {
             EnableFreeSpinButton();
             var waitTimeForHeighLight = 0.0f;
-            if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == -1)
+            if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == (int)JACKPOT_TYPE.NONE)
             {
                 DimNotWinningIcon();
                 ShowAllWins();
@@ -1036,7 +1036,7 @@ namespace ValbeTia.SlotMachine
 
                 lineGenerator.StopLineNumberAnimation();
 
-                if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+                if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
                 {
                     DispatchUpdateDisplayEvent();
                 }

@@ -154,7 +154,7 @@ namespace ValbeTia.SlotMachine
 
             SpecialEventChecking(spinType);
 
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 yield break;
             }

@@ -137,7 +137,7 @@ namespace ValbeTia.SlotMachine
         protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
         {
             SpecialEventChecking(spinType);
-            if (OnTriggerJackpotEventRoom2500 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom2500 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -406,7 +406,7 @@ namespace ValbeTia.SlotMachine
 
             ResetTotalWin();
 
-            if (jackpotType == -1 && currentMode == GameMode.NormalMode && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == GameMode.NormalMode && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -75,7 +75,7 @@ namespace ValbeTia.SlotMachine
 
             SpecialEventChecking(spinType);
 
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0) yield break;
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0) yield break;
             else if (totalCoinsWin > 0)
             {
                 yield return new WaitForSeconds(0.2f);

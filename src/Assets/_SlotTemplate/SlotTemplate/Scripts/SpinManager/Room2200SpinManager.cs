@@ -323,7 +323,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
 
             // Check should do Jackpotwin or not
-            if (OnTriggerJackpotEventRoom2200 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom2200 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);      //show jackpot overlay
 
@@ -725,7 +725,7 @@ namespace ValbeTia.SlotMachine
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == ScriptableObjectGameSpin.Mode.MainGame && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == ScriptableObjectGameSpin.Mode.MainGame && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -24,7 +24,7 @@ namespace ValbeTia.SlotMachine {
    
 		protected override IEnumerator ResultPresentation(SpinManager.Type spinType) {
 			SpecialEventChecking (spinType);
-            if (OnTriggerJackpotEventRoom1400 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom1400 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -176,7 +176,7 @@ namespace ValbeTia.SlotMachine {
 			ResetTotalWin();
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
-			if (jackpotType == -1 && currentMode == (int)SpinManager.Type.Spin && !IsAutoSpinAvailable()) {
+			if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == (int)SpinManager.Type.Spin && !IsAutoSpinAvailable()) {
 				inSpinning = false;
 			}
 

@@ -163,7 +163,7 @@ namespace ValbeTia.SlotMachine
 
       SpecialEventChecking(spinType);
       HighLightJackpotSymbol();
-      if (OnTriggerJackpotEventRoom3000 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+      if (OnTriggerJackpotEventRoom3000 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
       {
         SlotMachineEvent.DoJackpotEvent(true);
         DoJackpotTriggerEvent();
@@ -531,7 +531,7 @@ namespace ValbeTia.SlotMachine
       SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
       audioMixerManager.StopAudioSourceSFX();
 
-      if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+      if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
       {
         inSpinning = false;
       }

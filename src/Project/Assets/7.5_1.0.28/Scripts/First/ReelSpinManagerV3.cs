@@ -507,7 +507,7 @@ namespace ValbeTia.SlotMachine
             ResetTotalWin();
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }
@@ -622,7 +622,7 @@ namespace ValbeTia.SlotMachine
             {
                 DoFreeSpinIconAnimation();
             }
-            if (OnTriggerJackpotEventV2 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventV2 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();

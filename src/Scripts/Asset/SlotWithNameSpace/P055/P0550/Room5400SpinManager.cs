@@ -551,7 +551,7 @@ namespace ValbeTia.SlotMachine
 
 			ShowSymbol(-0.01f);
 			expWild.CancelWildTween();
-			if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 				yield break;
 
 			float bigWinWaitTime = 0;
@@ -650,7 +650,7 @@ namespace ValbeTia.SlotMachine
 			EnableFreeSpinButton();
 			float bigWinWaitTime = 0;
 
-			if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == -1)
+			if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == (int)JACKPOT_TYPE.NONE)
 			{
 				ShowAllWins();
 				if (!IsBigWin(currentMode, totalCoinsWin))
@@ -663,7 +663,7 @@ namespace ValbeTia.SlotMachine
 			{
 				StopIconAnimate();
 				lineGenerator.StopLineNumberAnimation();
-				if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+				if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 				{
 					DispatchUpdateDisplayEvent();
 				}

@@ -86,7 +86,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
 
             if (OnTriggerJackpotEventRoom1800 != null
-                && jackpotType != -1
+                && jackpotType != (int)JACKPOT_TYPE.NONE
                 && slotdata.jackpotAmount > 0)
             {
                 ValbeTia.SlotMachine.Controller.SlotMachineEvent.DoJackpotEvent();
@@ -348,7 +348,7 @@ namespace ValbeTia.SlotMachine
             // stop sfx audiosource
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -37,7 +37,7 @@ namespace ValbeTia.SlotMachine
 			
 			SpecialEventChecking (spinType);
 			Debug.Log ("jackpot type: " + jackpotType);
-			if(OnTriggerJackpotEventRoom900 != null && jackpotType != -1 && slotdata.jackpotAmount > 0){
+			if(OnTriggerJackpotEventRoom900 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0){
 
 				SlotMachineEvent.DoJackpotEvent (true);
 				DoJackpotTriggerEvent ();

@@ -237,7 +237,7 @@ namespace ValbeTia.SlotMachine
 
             SpecialEventChecking(spinType);
 
-            if (OnTriggerJackpotEventRoom1900 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom1900 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -396,7 +396,7 @@ namespace ValbeTia.SlotMachine
 
         float Room1900RhinoEffect(float delay = 0f)
         {
-            if (totalCoinsWin >= slotdata.totalBet * 20 && jackpotType == -1)
+            if (totalCoinsWin >= slotdata.totalBet * 20 && jackpotType == (int)JACKPOT_TYPE.NONE)
             {
                 return PlayRhinoEffect(delay);
             }
@@ -642,7 +642,7 @@ namespace ValbeTia.SlotMachine
             ResetTotalWin();
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -169,7 +169,7 @@ namespace ValbeTia.SlotMachine
             //		Because we should trigger before big win and count win
             SpecialEventChecking(spinType);
 
-            if (OnTriggerJackpotEventRoom2400 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom2400 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
 
@@ -597,7 +597,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (!(jackpotType != -1 || currentMode != SlotMachineCore.GameMode.NORMAL || IsAutoSpinAvailable()))
+            if (!(jackpotType != (int)JACKPOT_TYPE.NONE || currentMode != SlotMachineCore.GameMode.NORMAL || IsAutoSpinAvailable()))
             {
                 inSpinning = false;
             }

@@ -169,7 +169,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
 
             // Start BIG WIN Effect
-            if (Room3500SpinManager.OnTriggerJackpotEventRoom3500 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (Room3500SpinManager.OnTriggerJackpotEventRoom3500 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -716,7 +716,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 &&
+            if (jackpotType == (int)JACKPOT_TYPE.NONE &&
                 currentMode == (int)SM_SpinManager.GameMode.Normal &&
                 (IsAutoSpinAvailable()) == false) // Stop spin while not entering jp mode
             {

@@ -51,7 +51,7 @@ namespace ValbeTia.SlotMachine
         {
             SpecialEventChecking(spinType);
 
-            if (OnTriggerJackpotEventRoom1200 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom1200 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 Controller.SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -257,7 +257,7 @@ namespace ValbeTia.SlotMachine
 
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
-            if (jackpotType == -1 && currentMode == GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -30,7 +30,7 @@ namespace ValbeTia.SlotMachine
 
         protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
         {
-            if (OnTriggerJackpotEventRoom2900 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom2900 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SpecialEventChecking(spinType);
                 SlotMachineEvent.DoJackpotEvent(true);

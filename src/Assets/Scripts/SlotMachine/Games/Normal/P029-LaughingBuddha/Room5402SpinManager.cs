@@ -90,7 +90,7 @@ namespace ValbeTia.SlotMachine
             expWild.CancelWildTween();
             SpecialEventChecking(spinType);
 
-            if (jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 yield break;
             }
@@ -221,7 +221,7 @@ namespace ValbeTia.SlotMachine
 
             float delay = 0;
 
-            if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == -1)
+            if (totalCoinsWin > 0 && numberOfScatterSymbolsInLine == 0 && jackpotType == (int)JACKPOT_TYPE.NONE)
             {
                 ShowAllWins();
 
@@ -237,7 +237,7 @@ namespace ValbeTia.SlotMachine
             {
                 StopIconAnimate();
 
-                if (jackpotType != -1)
+                if (jackpotType != (int)JACKPOT_TYPE.NONE)
                 {
                     if (slotdata.jackpotAmount > 0)
                     {
@@ -451,7 +451,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL)
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL)
             {
                 if (!IsAutoSpinAvailable())
                 {

@@ -143,7 +143,7 @@ namespace ValbeTia.SlotMachine
             SpecialEventChecking(spinType);
             HighLightJackpotSymbol();
         
-            if (OnTriggerJackpotEventRoom3400 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom3400 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -596,7 +596,7 @@ namespace ValbeTia.SlotMachine
 
             audioMixerManager.StopAudioSourceSFX();
 
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -202,7 +202,7 @@ namespace ValbeTia.SlotMachine
 
             this.SpecialEventChecking(spinType);
 
-            if (OnTriggerJackpotEventRoom3100 != null && this.jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom3100 != null && this.jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
 
@@ -761,7 +761,7 @@ namespace ValbeTia.SlotMachine
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             audioMixerManager.StopAudioSourceSFX();
 
-            if (this.jackpotType == -1 && currentMode == SourceOfWin.Pay && !IsAutoSpinAvailable())
+            if (this.jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SourceOfWin.Pay && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -52,7 +52,7 @@ namespace ValbeTia.SlotMachine
 				yield return StartCoroutine(DisplayFishAnimation (totalRowHaveWild));
 			}
 			ResetFakeSym ();
-			if(jackpotType != -1 && slotdata.jackpotAmount > 0)
+			if(jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
 				yield break;
 
 			if(spinType == SpinManager.Type.FreeSpin) SlotMachineEvent.DoUpdateFreeSpinDisplay(slotdata);

@@ -234,7 +234,7 @@ namespace ValbeTia.SlotMachine
             isSpartaFull = false;
 
             SpecialEventChecking(spinType);
-            if (OnTriggerJackpotEventRoom3700 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom3700 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -1066,7 +1066,7 @@ namespace ValbeTia.SlotMachine
 			SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
             audioMixerManager.StopAudioSourceSFX();
 
-			if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+			if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
 			{
 				inSpinning = false;
 			}

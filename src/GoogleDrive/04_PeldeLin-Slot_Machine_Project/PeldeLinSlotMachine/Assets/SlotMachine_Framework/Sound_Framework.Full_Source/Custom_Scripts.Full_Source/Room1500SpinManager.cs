@@ -23,7 +23,7 @@ namespace ValbeTia.SlotMachine
         protected override IEnumerator ResultPresentation(Type spinType)
         {
             SpecialEventChecking(spinType);
-            if (OnTriggerJackpotEventRoom1500 != null && jackpotType != -1 && slotdata.jackpotAmount > 0) //has Jackpot
+            if (OnTriggerJackpotEventRoom1500 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0) //has Jackpot
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -236,7 +236,7 @@ namespace ValbeTia.SlotMachine
             audioMixerManager.baseAudio.asSfx.loop = false;
             ResetTotalWin();
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
-            if (jackpotType == -1 && currentMode == GameMode.BaseGame && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == GameMode.BaseGame && !IsAutoSpinAvailable())
             {
                 inSpinning = false;
             }

@@ -128,7 +128,7 @@ namespace ValbeTia.SlotMachine
         protected override IEnumerator ResultPresentation(SpinManager.Type spinType)
         {
             SpecialEventChecking(spinType);
-            if (OnTriggerJackpotEventRoom2800 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom2800 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
                 DoJackpotTriggerEvent();
@@ -302,7 +302,7 @@ namespace ValbeTia.SlotMachine
             if (remainingFreeSpin >= 0)
                 audioMixerManager.StopAudioSourceSFX();
             ResetTotalWin();
-            if (jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
+            if (jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable())
                 inSpinning = false;
             while (inSpinning)
             {

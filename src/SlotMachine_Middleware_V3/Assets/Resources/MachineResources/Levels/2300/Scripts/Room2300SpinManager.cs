@@ -115,7 +115,7 @@ namespace ValbeTia.SlotMachine
         {
             SpecialEventChecking(spinType);
 
-            if (OnTriggerJackpotEventRoom2300 != null && jackpotType != -1 && slotdata.jackpotAmount > 0)
+            if (OnTriggerJackpotEventRoom2300 != null && jackpotType != (int)JACKPOT_TYPE.NONE && slotdata.jackpotAmount > 0)
             {
                 SlotMachineEvent.DoJackpotEvent(true);
 
@@ -374,8 +374,8 @@ namespace ValbeTia.SlotMachine
 
             SM_FreeSpinControllerManager.Instance.CleanFreeSpinCoinWin();
 
-			// If jackpotType != -1, mean this time is special spin then do not need to check remainingFreeSpinTotalCount
-			if(jackpotType == -1 && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable()) 
+			// If jackpotType != (int)JACKPOT_TYPE.NONE, mean this time is special spin then do not need to check remainingFreeSpinTotalCount
+			if(jackpotType == (int)JACKPOT_TYPE.NONE && currentMode == SlotMachineCore.GameMode.NORMAL && !IsAutoSpinAvailable()) 
 			{
 				inSpinning = false;
 			}
