@@ -47,7 +47,7 @@ namespace ValbeTia.SlotMachine
         /// <param name="jackpotWinAmount">Jackpot win amount as a Credit Running Balance</param>
         private void InitializeJackpot(int jackpotType, long jackpotWinAmount, System.Action onFinishedAction = null)
         {
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 onFinishedAction.Invoke();
                 return;

@@ -164,7 +164,7 @@ namespace ValbeTia.SlotMachine.Game
        
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
         {
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 if (onFinishedAction != null)
                     onFinishedAction();

@@ -82,7 +82,7 @@ namespace ValbeTia.SlotMachine
 		{
 			if ((currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == SYMBOL_FREESPIN)
 				|| (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREESPIN && Icon == SYMBOL_BONUS)
-				|| (currentSlotMachine.spinManager.slotdata.jackpotType != -1 && Icon == SYMBOL_JACKPOT)
+				|| (currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && Icon == SYMBOL_JACKPOT)
 				|| isWinningSymbol)
 			{
 				GetSymbolObject().GetComponent<tk2dSprite>().color = Color.white;

@@ -127,7 +127,7 @@ namespace ValbeTia.SlotMachine
         {
             if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 2
             || currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3
-            || (currentSlotMachine.spinManager.slotdata.jackpotType != -1 && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0
+            || (currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0
                 && Icon == 5)
             || isWinningSymbol)
             {

@@ -234,7 +234,7 @@ namespace ValbeTia.SlotMachine {
                 wildHighlighColor = new Color(1f, 1f, 1f, 1f);
             } else if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3) {
                 wildHighlighColor = new Color(1f, 1f, 1f, 1f);
-            } else if (currentSlotMachine.spinManager.slotdata.jackpotType != -1 && Icon == 5) {
+            } else if (currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && Icon == 5) {
                 wildHighlighColor = new Color(1f, 1f, 1f, 1f);
             } else if (this.isWinningSymbol) {
                 wildHighlighColor = new Color(1f, 1f, 1f, 1f);

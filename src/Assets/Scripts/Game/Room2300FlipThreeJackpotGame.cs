@@ -20,7 +20,7 @@ namespace ValbeTia.SlotMachine.Game
 
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, System.Action onFinishedAction = null)
         {
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 if (onFinishedAction != null)
                 {

@@ -198,7 +198,7 @@ namespace ValbeTia.SlotMachine {
             else if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.FREESPIN_MODE
                      && Icon == (int)SlotIconEnumManager.IconCode.BONUS)
                 tempColor = new Color(1, 1, 1, 1);
-            else if (currentSlotMachine.spinManager.slotdata.jackpotType != -1 && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 && Icon == (int)SlotIconEnumManager.IconCode.JACKPOT)
+            else if (currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 && Icon == (int)SlotIconEnumManager.IconCode.JACKPOT)
                 tempColor = new Color(1, 1, 1, 1);
             else if (isWinningSymbol)
                 tempColor = new Color(1, 1, 1, 1);

@@ -135,7 +135,7 @@ namespace ValbeTia.SlotMachine {
 			} else if (currentSlotMachine.spinManager.currentMode == Room5600SpinManager.GameMode.Picker && Icon == (int)IconCode.Picker) {
 				highLightColor = new Color(1,1,1,1);
 				EnableDim (false);
-			} else if(currentSlotMachine.spinManager.slotdata.jackpotType != -1 && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 &&  Icon == (int)IconCode.Jackpot){
+			} else if(currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 &&  Icon == (int)IconCode.Jackpot){
 				highLightColor = new Color(1,1,1,1);
 				EnableDim (false);
 			}else if(isWinningSymbol){				

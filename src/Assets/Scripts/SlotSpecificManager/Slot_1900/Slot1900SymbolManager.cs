@@ -35,7 +35,7 @@ namespace ValbeTia.SlotMachine
             {
                 colors = new Color(1, 1, 1, 1);
             }
-            else if (currentSlotMachine.spinManager.slotdata.jackpotType != -1 && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 && Icon == 5)
+            else if (currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 && Icon == 5)
             {
                 colors = new Color(1, 1, 1, 1);
             }

@@ -132,7 +132,7 @@ namespace ValbeTia.SlotMachine.Game
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, System.Action onFinishedAction = null)
         {
             // reset the game when no JP or jp amount <= 0
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 if (onFinishedAction != null)
                     onFinishedAction();

@@ -55,7 +55,7 @@ namespace ValbeTia.SlotMachine
         #region ===== Jackpot =====
         void InitializeJackpot(int jackpotType, long jackpotWinAmount, System.Action onFinishedAction = null)
         {
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 onFinishedAction();
                 return;

@@ -43,7 +43,7 @@ namespace ValbeTia.SlotMachine
 
         private void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
         {
-            if (jackpotType == -1 || jackpotWinAmount <= 0L)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0L)
             {
                 onFinishedAction.Invoke();
                 return;

@@ -36,7 +36,7 @@ namespace ValbeTia.SlotMachine
 
 		void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
 		{
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 // invoke the method that will continue the game flow here
                 onFinishedAction();

@@ -56,7 +56,7 @@ namespace ValbeTia.SlotMachine
         private void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
         {
             // Trigger jackpot win and only appear if jackpot win amount is more than 0.
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 onFinishedAction.Invoke();
                 return;

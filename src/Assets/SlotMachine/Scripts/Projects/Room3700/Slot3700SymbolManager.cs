@@ -199,7 +199,7 @@ namespace ValbeTia.SlotMachine
         {
             if((currentSlotMachine.spinManager.currentMode == (int)CFreeSpinMode.WHEEL && Icon == (int)Icon3700.Bomb3700)
                || (currentSlotMachine.spinManager.currentMode == (int)CFreeSpinMode.GAMBLEDOOR && Icon == (int)Icon3700.Scatter3700)
-               || (currentSlotMachine.spinManager.slotdata.jackpotType != -1 && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 && Icon == (int) Icon3700.Wild3700)
+               || (currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && currentSlotMachine.spinManager.slotdata.jackpotAmount > 0 && Icon == (int) Icon3700.Wild3700)
                || isWinningSymbol)
             {
                 GetSymbolObject().GetComponent<tk2dSprite>().color = Color.white;

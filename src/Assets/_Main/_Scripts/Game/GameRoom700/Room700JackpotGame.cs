@@ -154,7 +154,7 @@ namespace ValbeTia.SlotMachine.Game
         //=======================================================================
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount,Action onFinishedAction = null)
         {
-            if( jackpotType != -1 && jackpotWinAmount > 0 )
+            if( jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && jackpotWinAmount > 0 )
             {
                 SoundManager.Play(jackpotBgm, true);
                 SoundManager.SetVolumeMusic(100f);

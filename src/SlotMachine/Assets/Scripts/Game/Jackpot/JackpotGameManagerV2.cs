@@ -56,7 +56,7 @@ namespace ValbeTia.SlotMachine.Game
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
         {
             //no jackpot in this result: straight back to the slot
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 if (onFinishedAction != null)
                     onFinishedAction();

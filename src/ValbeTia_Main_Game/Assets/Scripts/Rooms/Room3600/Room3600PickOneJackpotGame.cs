@@ -214,7 +214,7 @@ namespace ValbeTia.SlotMachine.Game  {
         public override void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction)
         {
             
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 onFinishedAction();
                 return;

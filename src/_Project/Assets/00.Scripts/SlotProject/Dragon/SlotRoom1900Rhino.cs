@@ -50,7 +50,7 @@ namespace ValbeTia.SlotMachine
                 // Jackpot Game
                 private void InitializeJackpot(int jackpotType, long jackpotWinAmount, Action onFinishedAction = null)
                 {
-                        if (jackpotType == -1 || jackpotWinAmount <= 0 )
+                        if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0 )
                         {
                                 onFinishedAction();
                                 return;

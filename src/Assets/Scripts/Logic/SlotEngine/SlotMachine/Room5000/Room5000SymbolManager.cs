@@ -90,7 +90,7 @@ namespace ValbeTia.SlotMachine
         {
             if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 25 ||
                         currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3 ||
-                        currentSlotMachine.spinManager.slotdata.jackpotType != -1 && Icon == 5 ||
+                        currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && Icon == 5 ||
                         isWinningSymbol)
             {
                 GetSymbolObject().GetComponent<tk2dSprite>().color = Color.white;

@@ -43,7 +43,7 @@ namespace ValbeTia.SlotMachine
 
         void InitializeJackpot(int jackpotType, long jackpotWinAmount, System.Action onFinishedAction = null)
         {
-            if (jackpotType == -1 || jackpotWinAmount <= 0)
+            if (jackpotType == (int)SpinManager.JACKPOT_TYPE.NONE || jackpotWinAmount <= 0)
             {
                 onFinishedAction();
                 return;
