@@ -263,7 +263,7 @@ namespace ValbeTia.SlotMachine
                     int grid = position[z][j];
                     sb.Append(grid);
                     int row = currentSlotMachine.Rows() - 1 - grid;
-                    if (reels[j][row].GetComponent<SymbolManager>().Icon == 1)
+                    if (reels[j][row].GetComponent<SymbolManager>().Icon == (int)ICON.WILD)
                     {
                         return true;
                     }

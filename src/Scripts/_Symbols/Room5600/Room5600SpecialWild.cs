@@ -336,7 +336,7 @@ namespace ValbeTia.SlotMachine
                     }
                     else if (totalRow == 3)
                     {
-                        if (rowPos == 1)
+                        if (rowPos == (int)SYM_ROW_INDEX.MIDDLE)
                         {
                             pos = new Vector3(wild.transform.localPosition.x, posBelow4x1[1],
                             wild.transform.localPosition.z);
@@ -462,7 +462,7 @@ namespace ValbeTia.SlotMachine
                     }
                     else if (totalRow == 3)
                     {
-                        if (rowPos == 1)
+                        if (rowPos == (int)SYM_ROW_INDEX.MIDDLE)
                         {
                             pos = new Vector3(wild.transform.localPosition.x, posBelow4x4[1],
                             wild.transform.localPosition.z);

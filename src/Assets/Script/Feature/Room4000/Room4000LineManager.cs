@@ -169,7 +169,7 @@ namespace ValbeTia.SlotMachine
                                 sfxIndex = item.Icon - 201;
                                 break;
                             }
-                            else if (item.Icon == 1)
+                            else if (item.Icon == (int)IconList.SndeWild)
                             {
                                 sfxIndex = 4;
                             }

@@ -88,9 +88,9 @@ namespace ValbeTia.SlotMachine
 
         public override void HighLightWinAndSpecialSymbol()
         {
-            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == 25 ||
-                        currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == 3 ||
-                        currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && Icon == 5 ||
+            if (currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.FREE && Icon == (int)SlotIconManager.IconType.FreeSpin_T ||
+                        currentSlotMachine.spinManager.currentMode == SlotMachineCore.GameMode.BONUS && Icon == (int)SlotIconManager.IconType.Bonus ||
+                        currentSlotMachine.spinManager.slotdata.jackpotType != (int)SpinManager.JACKPOT_TYPE.NONE && Icon == (int)SlotIconManager.IconType.Jackpot ||
                         isWinningSymbol)
             {
                 GetSymbolObject().GetComponent<tk2dSprite>().color = Color.white;

@@ -165,15 +165,15 @@ namespace ValbeTia.SlotMachine
                                 soundIndex = s.Icon - 201;
                                 break;
                             }
-                            else if (s.Icon == 1 || s.Icon == 61)
+                            else if (s.Icon == (int)ReelSetupManager.IconType.wild || s.Icon == (int)ReelSetupManager.IconType.wolf)
                             {
                                 soundIndex = 5;
                             }
-                            else if (s.Icon == 5)
+                            else if (s.Icon == (int)ReelSetupManager.IconType.jackpot)
                             {
                                 soundIndex = 6;
                             }
-                            else if (s.Icon == 25)
+                            else if (s.Icon == (int)ReelSetupManager.IconType.freespin)
                             {
                                 soundIndex = 7;
                             }
