@@ -592,7 +592,7 @@ namespace ValbeTia.SlotMachine
         {
             this.sessionId = inputSessionId;
 
-            if (_status != 200)
+            if (_status != (int)Code.SUCCESS)
             {
                 currentSlotMachine.GetErrorManager().ErrorCode(_status);
                 return;
