@@ -149,7 +149,7 @@ namespace ValbeTia.SlotMachine
                 SM_AudioManager.Instance.WinLineSfx();
 
                 yield return new WaitForSeconds(currentSlotMachine.WinlineWaitTime(currentMode, slotdata.multiplier) + lineTime);
-                if (testDebug_ == SpinManager.DEBUG.MULTIPLIER || (currentMode == (int)SpinManager.Type.FreeSpin && (freespinType == 3 || freespinType == 4)))
+                if (testDebug_ == SpinManager.DEBUG.MULTIPLIER || (currentMode == (int)SpinManager.Type.FreeSpin && (freespinType == (int)SpinManager.FreespinType.Yeti || freespinType == (int)SpinManager.FreespinType.Penguin)))
                 {
                     float multiplierTime = ShowingMultiplier(freespinType);
                     yield return new WaitForSeconds(multiplierTime + 0.5f);
@@ -297,11 +297,11 @@ namespace ValbeTia.SlotMachine
 
         float ShowingMultiplier(int freeSpinType)
         {
-            if (freespinType == 3)
+            if (freespinType == (int)SpinManager.FreespinType.Yeti)
             {
                 return Instantiate(multiplierYetiPrefab).GetComponent<Room400Multiplier>().Show(Room400Multiplier.MultiplierType.x2);
             }
-            else if (freespinType == 4)
+            else if (freespinType == (int)SpinManager.FreespinType.Penguin)
             {
                 return Instantiate(multiplierYetiPrefab).GetComponent<Room400Multiplier>().Show(Room400Multiplier.MultiplierType.x3);
             }
