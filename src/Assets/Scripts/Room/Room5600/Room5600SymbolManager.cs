@@ -113,7 +113,7 @@ namespace ValbeTia.SlotMachine {
 
             //Play Scatter Animation
 
-            if (Icon == 2)
+            if (Icon == (int)IconCode.Free)
             {
                 spriteAnimator.Play("2-Animate");
                 EnableDim(false);
