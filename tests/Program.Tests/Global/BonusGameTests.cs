@@ -168,7 +168,7 @@ namespace Program.Tests.Global
             double before = room.Server.Accounts.Login(room.Player).Balance;
 
             Click(bonus.giftContent[2]);
-            TestKit.Pump(() => room.NoFault() && room.Spin.currentMode == 0, 15000); // the Jackpot call answered: the game over
+            TestKit.Pump(() => room.NoFault() && room.Spin.currentMode == SlotMachineCore.GameMode.NORMAL, 15000); // the Jackpot call answered: the game over
             EngineLoop.Run(60 * 3);
             Assert.True(room.NoFault());
             long won = (long)(room.Server.Accounts.Login(room.Player).Balance - before);
@@ -285,8 +285,8 @@ namespace Program.Tests.Global
 
             for (int guess = 0; guess < 14; guess++) // the player guesses, higher or lower as the number allows, until the game is over
             {
-                TestKit.Pump(() => room.NoFault() && (bonus.btnUp.interactable || bonus.btnDown.interactable || room.Spin.currentMode == 0), 15000);
-                if (room.Spin.currentMode == 0) break; // the game over, its bonus collected from the server
+                TestKit.Pump(() => room.NoFault() && (bonus.btnUp.interactable || bonus.btnDown.interactable || room.Spin.currentMode == SlotMachineCore.GameMode.NORMAL), 15000);
+                if (room.Spin.currentMode == SlotMachineCore.GameMode.NORMAL) break; // the game over, its bonus collected from the server
                 (bonus.btnUp.interactable ? bonus.btnUp : bonus.btnDown).onClick.Invoke();
             }
             EngineLoop.Run(60 * 7); // the multiplier reached, the bonus counted up
