@@ -5,6 +5,8 @@ using UnityEngine;
 using UnityEngine.UI;
 using ValbeTia.SlotMachine.UnityUI;
 using ValbeTia.SlotMachine.UnityUI.PopOut;
+using ValbeTia.SlotMachine.UnityUI.Reel;
+using ValbeTia.SlotMachine.UnityUI.Utils;
 using Xunit;
 
 namespace Program.Tests.SlotUI
@@ -66,6 +68,55 @@ namespace Program.Tests.SlotUI
                 Application.logMessageReceived -= log;
                 host.Stop();
             }
+        }
+
+        [Fact]
+        public void TheScattersRaisedByTheirTriggerAnimationGoBackUnderWhenTheFreeSpinsStart()
+        {
+            var host = Loopback.Start(seed: SlotMachineScene.SeedWhere("700009", 25, spin => (int)spin["CurrentMode"] == 1)); // the first spin draws three scatters
+            try
+            {
+                var scene = new SlotMachineScene();
+                // the scatter's prefab: its art on a canvas of its own, which its trigger animation raises above the reels
+                var spec = TestKit.Get<DefaultSpec>(scene.Controller, "defaultSpec");
+                TestKit.Set(spec.SymbolData, "freeSpinId", 2);
+                var symbols = TestKit.Get<DefaultSpec.Symbol.SymbolProperties[]>(spec.SymbolData, "symbolPropertieses");
+                var prefab = new GameObject("Symbol2");
+                prefab.transform.SetParent(symbols[2].reelObjectSymbol.transform.parent);
+                var art = new GameObject("Art");
+                art.transform.SetParent(prefab.transform);
+                var canvas = art.AddComponent<Canvas>();
+                canvas.sortingOrder = 1;
+                var animation = prefab.AddComponent<UIImageAnimation>();
+                SlotMachineScene.Fill(animation, prefab.transform);
+                TestKit.Set(animation, "imageComponent", art.AddComponent<Image>());
+                var symbol = prefab.AddComponent<CommonSymbol>();
+                SlotMachineScene.Fill(symbol, prefab.transform);
+                var frame = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+                TestKit.Set(symbol, "activateAnimation", new SpriteSwappingAnimation.AnimationProperties { key = "Trigger", frameRate = 10f, looping = true, sprites = new[] { frame, frame } });
+                var helper = prefab.AddComponent<UIAnimationHookSortingOrderChangeHelper>();
+                TestKit.Set(helper, "animationComponent", animation);
+                TestKit.Set(helper, "canvasComponent", canvas);
+                TestKit.Set(helper, "propertieses", new[] { new UIAnimationHookSortingOrderChangeHelper.Properties { key = "Trigger", destinatedLayerOrder = 10 } });
+                symbols[2].reelObjectSymbol = symbol;
+                scene.Host(host, "P745");
+                var layout = scene.Controller.GetMainLayoutHandler;
+                PopOutBase starter = scene.PopOut(PopOutController.PopOutType.FreeSpinStarter);
+
+                layout.NormalPlayBar.StartSpinButton.onClick.Invoke();
+                TestKit.Pump(() => starter.gameObject.activeSelf && TestKit.Get<Button>(starter, "continueButton").interactable, 30000);
+                var raised = scene.Root.GetComponentsInChildren<UIAnimationHookSortingOrderChangeHelper>().Select(h => TestKit.Get<Canvas>(h, "canvasComponent")).Where(c => c.overrideSorting && c.sortingOrder == 10).ToList();
+                Assert.True(raised.Count >= 3, "the scatters raised as they trigger");
+                TestKit.Get<Button>(starter, "continueButton").onClick.Invoke();
+                TestKit.Pump(() => layout.CurrentLayout == SlotMachineController.MainLayoutHandler.Layout.FreeSpin && layout.FreeSpinPlayBar.StartFreeSpinButton.interactable, 30000);
+                scene.Events.Clear();
+                layout.FreeSpinPlayBar.StartFreeSpinButton.onClick.Invoke();
+                TestKit.Pump(() => scene.Events.Contains(SlotMachineEvent.Spin_Reel_StartedSpin), 30000);
+                EngineLoop.Run(1);
+                Assert.All(raised, c => Assert.True(!c.overrideSorting && c.sortingOrder == 1, "back to its own order as the next spin starts"));
+                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            }
+            finally { host.Stop(); }
         }
     }
 }

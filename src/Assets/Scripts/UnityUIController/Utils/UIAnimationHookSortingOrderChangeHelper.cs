@@ -17,6 +17,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
         void Awake()
         {
             animationComponent.onAnimationPlay += OnAnimationPlayed;
+            animationComponent.onAnimationStop += OnAnimationStopped;
 
             defaultSortingOrder = canvasComponent.sortingOrder;
         }
