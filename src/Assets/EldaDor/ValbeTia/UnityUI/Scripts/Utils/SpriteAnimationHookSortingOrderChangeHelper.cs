@@ -16,6 +16,7 @@ namespace ValbeTia.SlotMachine.UnityUI.Utils
         private void Awake()
         {
             this.animationComponent.onAnimationPlay += OnAnimationPlayed;
+            this.animationComponent.onAnimationStop += OnAnimationStopped;
             defaultSortingOrder = spriteComponent.sortingOrder;
         }
 
