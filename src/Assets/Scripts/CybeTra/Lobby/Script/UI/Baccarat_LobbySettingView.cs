@@ -90,8 +90,8 @@ namespace CybeTra.Game
                 FindObjectOfType<Baccarat_SfxController>().PlayLanguageBtn();
                 FindObjectOfType<GameImpl>().SetLanguage(0);
                 Localization.language = "En";
+                chineseToggle.isOn = false;
             }
-            chineseToggle.isOn = false;
         }
 
         private void ChineseSelected(bool isOn)
@@ -101,8 +101,8 @@ namespace CybeTra.Game
                 FindObjectOfType<Baccarat_SfxController>().PlayLanguageBtn();
                 FindObjectOfType<GameImpl>().SetLanguage(1);
                 Localization.language = "Cn";
+                englishToggle.isOn = false;
             }
-            englishToggle.isOn = false;
         }
     }
 }
