@@ -84,8 +84,8 @@ namespace CybeTra.Game
                 FindObjectOfType<Baccarat_SfxController>().PlayLanguageBtn();
                 FindObjectOfType<GameImpl>().SetLanguage(0);
                 Localization.language = "En";
+                chineseToggle.isOn = false;
             }
-            chineseToggle.isOn = false;
         }
 
         private void chineseSelected(bool isOn)
@@ -95,8 +95,8 @@ namespace CybeTra.Game
                 FindObjectOfType<Baccarat_SfxController>().PlayLanguageBtn();
                 FindObjectOfType<GameImpl>().SetLanguage(1);
                 Localization.language = "Cn";
+                englishToggle.isOn = false;
             }
-            englishToggle.isOn = false;
         }
     }
 }
