@@ -107,6 +107,21 @@ namespace Program.Tests.Fish
             }
         }
 
+        /// <summary>Fish9 seated: the player drags its volume view's sound slider to 0.4 and taps the volume button; its click sounds at 0.4.</summary>
+        [Fact]
+        public void Fish9sSoundSliderSetsTheSoundEffectsVolume()
+        {
+            using (var scene = new FishScene("MinoDex.Fish9", "fish9", "P808", 16))
+            {
+                scene.Seated();
+                Get<Slider>(Get<MonoBehaviour>(scene.Bottom, "volumeView"), "sfxSlider").value = 0.4f;
+                MonoBehaviour sfx = Get<MonoBehaviour>(scene.Bottom, "sfxController");
+                scene.BottomButton("volumeButton").onClick.Invoke();
+                Assert.Contains(sfx.GetComponents<AudioSource>(), source => source.clip == Get<AudioClip>(sfx, "buttonSfx") && source.volume == 0.4f);
+                Assert.True(scene.Errors.Count == 0, string.Join("\n", scene.Errors));
+            }
+        }
+
         /// <summary>
         /// A game's job from its start (the games' rounds last 16 s; Fish4's 24 and Fish5's 20, as they lock the guns for a
         /// round's last 8 and 5 s): seated, fire by pointer at a fish until one dies and pays, fire by the auto button, the

@@ -110,7 +110,7 @@ namespace MinoDex.Fish9
 			var server = FindObjectOfType<GameImpl>();
 			if (null != server)
 			{
-				sfxVolume = (int)server.sfxVolume;
+				sfxVolume = server.sfxVolume;
 			}
 			source.volume = sfxVolume;
 			source.Play();
@@ -129,7 +129,7 @@ namespace MinoDex.Fish9
             var server = FindObjectOfType<GameImpl>();
             if(null != server)
             {
-                sfxVolume = (int)server.sfxVolume;
+                sfxVolume = server.sfxVolume;
             }
             source.volume = sfxVolume;
             source.Play();
@@ -145,7 +145,7 @@ namespace MinoDex.Fish9
 			var server = FindObjectOfType<GameImpl>();
 			if (null != server)
 			{
-				sfxVolume = (int)server.sfxVolume;
+				sfxVolume = server.sfxVolume;
 			}
 			iceSource.volume = sfxVolume;
 			iceSource.Play();
@@ -161,7 +161,7 @@ namespace MinoDex.Fish9
 			var server = FindObjectOfType<GameImpl>();
 			if (null != server)
 			{
-				sfxVolume = (int)server.sfxVolume;
+				sfxVolume = server.sfxVolume;
 			}
 			boss3Source.volume = sfxVolume;
 			boss3Source.Play();
