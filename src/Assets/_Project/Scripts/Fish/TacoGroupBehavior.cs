@@ -51,7 +51,7 @@ namespace MinoDex.Fish
             GetComponentInChildren<TacoBehavior>().ShowAnimation();
             swimCondition = true;
           }
-        } else {
+        } else if (currentTime > tacoGroup.spawnTime + tacoGroup.sustainTime) {
           DisableFish();
         }
       }
