@@ -53,7 +53,7 @@ public class BulbFishGroupBehavior : MonoBehaviour
                     swimCondition = true;
                 }
             }
-            else
+            else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
             {
                 DisableBulbFish();
             }
