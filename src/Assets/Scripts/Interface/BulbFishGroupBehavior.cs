@@ -66,7 +66,7 @@ namespace MinoDex.Fish5
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
                 {
                     DisableBulbFish();
                 }
