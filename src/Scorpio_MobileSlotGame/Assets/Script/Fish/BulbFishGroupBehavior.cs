@@ -64,7 +64,7 @@ namespace MinoDex.Fish9
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
                 {
                     DisableBulbFish();
                 }
