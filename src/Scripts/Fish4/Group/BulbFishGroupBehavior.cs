@@ -47,7 +47,7 @@ namespace MinoDex.Fish4
                         swimCondition = true;
                     }
                 }
-                else
+                else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
                 {
                     DisableBulbFish();
                 }
