@@ -52,7 +52,7 @@ namespace MinoDex.BranoNex
             swimCondition = true;
           }
         }
-        else
+        else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
         {
           DisableBulbFish();
         }
