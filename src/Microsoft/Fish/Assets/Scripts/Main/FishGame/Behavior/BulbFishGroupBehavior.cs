@@ -55,7 +55,7 @@ namespace MinoDex.MicroFish
                         }
                     }
                 }
-                else
+                else if (currentTime > bulbFishGroup.spawnTime + bulbFishGroup.sustainTime)
                 {
                     DisableBulbFish();
                 }
