@@ -56,7 +56,7 @@ namespace MinoDex.Fish5 {
                     GetComponentInChildren<TacoBehavior>().ShowAnimation();
                     swimCondition = true;
                 }
-            } else {
+            } else if (currentTime > tacoGroup.spawnTime + tacoGroup.sustainTime) {
                 DisableFish();
             }
         }
