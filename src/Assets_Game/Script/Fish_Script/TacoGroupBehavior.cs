@@ -65,7 +65,7 @@ namespace MinoDex.BranoNex
                     swimCondition = true;
                 }
             }
-            else
+            else if (currentTime > tacoGroup.spawnTime + tacoGroup.sustainTime)
             {
                 DisableFish();
             }
