@@ -67,7 +67,7 @@ namespace MinoDex.MicroFish
 						swimCondition = true;
 					}
 				}
-				else
+				else if (currentTime > tacoGroup.spawnTime + tacoGroup.sustainTime)
 				{
 					DisableFish();
 				}
