@@ -58,7 +58,7 @@ namespace MinoDex.Fish9
                 }
 
             }
-            else
+            else if (currentTime > tacoGroup.spawnTime + tacoGroup.sustainTime)
             {
                     this.DisableFish();
             }
