@@ -56,7 +56,7 @@ namespace MinoDex.Fish4
                     swimCondition = true;
                 }
             }
-            else {
+            else if (currentTime > tacoGroup.spawnTime + tacoGroup.sustainTime) {
                 DisableFish();
             }
         }
