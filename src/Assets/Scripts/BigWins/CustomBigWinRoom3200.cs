@@ -132,10 +132,9 @@ namespace ValbeTia.SlotMachine.CustomBigWin
             spinManager.inChecking = true;
             SM_TopUIBarManager.Instance.HideAllPopUp();
 
-            audioManager.PlayCoinSfx(coinSfx, audioManager.asCoinSfx, true);
-
             if (audioManager != null)
             {
+                audioManager.PlayCoinSfx(coinSfx, audioManager.asCoinSfx, true);
                 audioManager.PlaySfx(enterBigWinSfx, null, false);
             }
 
