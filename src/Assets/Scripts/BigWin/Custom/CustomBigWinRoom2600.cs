@@ -104,10 +104,9 @@ namespace ValbeTia.SlotMachine.CustomBigWin
 
             SM_TopUIBarManager.Instance.HideAllPopUp();
             CoinParticle.transform.localPosition = new Vector3(0.0f, -2.57f, 0.13f);
-            audioManager.PlayCoinSfx(coinSfx, audioManager.asCoinSfx, true);
-
             if (audioManager != null)
             {
+                audioManager.PlayCoinSfx(coinSfx, audioManager.asCoinSfx, true);
                 audioManager.PlaySfx(enterBigWinSfx, null, false);
             }
             else
