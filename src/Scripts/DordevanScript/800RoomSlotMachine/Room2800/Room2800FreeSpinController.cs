@@ -79,11 +79,10 @@ namespace ValbeTia.SlotMachine.Controller {
 				else {
 					SoundManager.StopSFX();
 				}
-
-				//final
-				textFreeSpinWin.GetComponent<EasyFontTextMesh> ().Text = spinManager.slotdata.totalWin.ToString("###,###,###,##0");
-				textFreeSpinTotalWin.GetComponent<EasyFontTextMesh> ().Text = spinManager.slotdata.freeSpinsTotalCoinsWin.ToString("###,###,###,##0");
 			}
+			//final
+			textFreeSpinWin.GetComponent<EasyFontTextMesh> ().Text = spinManager.slotdata.totalWin.ToString("###,###,###,##0");
+			textFreeSpinTotalWin.GetComponent<EasyFontTextMesh> ().Text = spinManager.slotdata.freeSpinsTotalCoinsWin.ToString("###,###,###,##0");
 		}
 
 		protected override void Awake() {
