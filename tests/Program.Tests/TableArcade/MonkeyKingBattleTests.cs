@@ -47,5 +47,22 @@ namespace Program.Tests.TableArcade
             Application.logMessageReceived -= log;
             Assert.True(exceptions.Count == 0, string.Join("\n====\n", exceptions));
         }
+
+        /// <summary>The lobby's sound settings, music off and sound effects on: the game starts with its music muted and its effects heard.</summary>
+        [Fact]
+        public void TheGameStartsWithTheLobbysMusicAndEffectsSettingsEachOnItsOwn()
+        {
+            EngineLoop.Reset();
+            PlayerPrefs.SetString("musicMode", "False");
+            PlayerPrefs.SetString("sfxmode", "True");
+            var scene = new MonkeyKingScene(Mode.TestBattle);
+            scene.kit.Start();
+            EngineLoop.Run(2);
+            var audio = scene.kit.root.GetComponentInChildren<MonkeyKingAudioManager>();
+            PlayerPrefs.DeleteKey("musicMode");
+            PlayerPrefs.DeleteKey("sfxmode");
+            Assert.True(audio.baseAudio.asBGM.mute);
+            Assert.False(audio.baseAudio.asSfx.mute);
+        }
     }
 }

@@ -101,7 +101,7 @@ namespace ValbeTia.Arcade.MonkeyKing
         {
             settingController.hasSound = Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance.Sound.HasMusic;
             settingController.ChangeSoundImage(Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance.Sound.HasMusic);
-            ApplySetting(Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance.Sound.HasMusic, Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance.Sound.HasMusic);
+            ApplySetting(Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance.Sound.HasMusic, Shell.Stucture.Singleton<Integrate.AdaptiveGameManager>.Instance.Sound.HasSfx);
         }
 
         //加入事件监听
