@@ -282,7 +282,6 @@ public class SM_Room303BonusManager : SM_BaseBonusManager,ILanguageManager
     {
         totalBonusAmountEarnedGameObject.SetActive(true);
         totalBonusAmountEarnedGameObject.GetComponent<EasyFontTextMesh>().Text = value.ToString(AMOUNT_FORMAT);
-        SoundManager.PlaySFX(this.coinLoop);
     }
 
     private void ResetTotalBonusAmountEarnedPosition()
@@ -328,6 +327,7 @@ public class SM_Room303BonusManager : SM_BaseBonusManager,ILanguageManager
             numberOfBonusRevealed++;
             totalBonusAmountEarnedSoFar += amount;
 
+            SoundManager.PlaySFX(this.coinLoop);
             LeanTween.value(totalBonusAmountEarnedGameObject, DisplayTotalAmount, tempAmountTxt, totalBonusAmountEarnedSoFar, 1f).setOnComplete(EnablePress);
             tempAmountTxt = totalBonusAmountEarnedSoFar;
     }

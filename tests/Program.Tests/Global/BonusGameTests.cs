@@ -218,6 +218,26 @@ namespace Program.Tests.Global
             Assert.Equal(room.Server.Accounts.Login(room.Player).Balance, AdaptiveGameManager.Instance.loginData.coinBalance);
         }
 
+        /// <summary>Rooms 302 and 303's picks: a pick shows its amount and the total counts up to it with one coin sound, not one a frame.</summary>
+        [Theory]
+        [InlineData(typeof(SlotRoom302Shoot), typeof(SM_Room302BonusManager), "cardContent", 1.7f)]        // its amount shown after 1.2 s, counted for 1 s
+        [InlineData(typeof(SlotRoom303PhantomCash), typeof(SM_Room303BonusManager), "symbolContent", 2.5f)] // after 2 s
+        public void APickCountsTheTotalUpWithOneCoinSound(System.Type root, System.Type game, string picks, float halfCounted)
+        {
+            using var room = BonusRoom(root);
+            var bonus = (SM_BaseBonusManager)Object.FindObjectOfType(game, true);
+            AudioClip coin = AudioClip.Create("coinLoop", 44100, 1, 44100, false); // its clip, 1 s
+            TestKit.Set(bonus, "coinLoop", coin);
+            var clips = RoomScene.Child(bonus.transform, "PickClips").AddComponent<tk2dSpriteAnimation>(); // the picks' clips (room 303's symbols idle and animated)
+            clips.clips = Enumerable.Range(1, 4).SelectMany(n => new[] { $"Symbol{n}Idle", $"Symbol{n}Animate" }).Select(name => new tk2dSpriteAnimationClip { name = name }).ToArray();
+            foreach (GameObject pick in TestKit.Get<GameObject[]>(bonus, picks)) pick.GetComponent<tk2dSpriteAnimator>().Library = clips;
+            EnterBonus(room, out PopUpManagerV1 _);
+            Click(TestKit.Get<GameObject[]>(bonus, picks)[0]);
+            EngineLoop.Run((int)(60 * halfCounted));
+            Assert.True(room.NoFault());
+            Assert.Equal(1, SoundManager.Instance.GetComponentsInChildren<AudioSource>().Count(s => s.clip == coin && s.isPlaying));
+        }
+
         /// <summary>The spread the bonus families use (SM_Room101 to 303): the shares add up to the server's total.</summary>
         [Theory]
         [InlineData(1000, 4)]
