@@ -239,6 +239,7 @@ public class SM_Room302BonusManager : SM_BaseBonusManager, ILanguageManager {
 
 			totalBonusAmountEarnedSoFar += amount;
 
+			SoundManager.PlaySFX (coinLoop);
 			LeanTween.value (totalBonusAmountEarnedGameObject, DisplayTotalAmount, tempAmountTxt, totalBonusAmountEarnedSoFar, 1.0f).setOnComplete(EnablePress);
 
 			tempAmountTxt = totalBonusAmountEarnedSoFar;
@@ -249,8 +250,6 @@ public class SM_Room302BonusManager : SM_BaseBonusManager, ILanguageManager {
 		totalBonusAmountEarnedGameObject.SetActive(true);
 
 		totalBonusAmountEarnedGameObject.GetComponent<EasyFontTextMesh>().Text = value.ToString(AMOUNT_FORMAT);
-
-		SoundManager.PlaySFX (coinLoop);
 	}
 	
 	private void ResetTotalBonusAmountEarnedPosition() {
