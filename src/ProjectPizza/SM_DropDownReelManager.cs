@@ -3,15 +3,15 @@ using ValbeTia.SlotMachine;
 
 public class SM_DropDownReelManager : DropDownReelManager
 {
-    private static SM_ReelManager instance;
+    private static SM_DropDownReelManager instance;
 
-    public static SM_ReelManager Instance
+    public static SM_DropDownReelManager Instance
     {
         get
         {
             if (instance == null && instance == null)
             {
-                instance = FindObjectOfType(typeof(ReelManager)) as SM_ReelManager;
+                instance = FindObjectOfType(typeof(SM_DropDownReelManager)) as SM_DropDownReelManager;
             }
 
             return instance;
