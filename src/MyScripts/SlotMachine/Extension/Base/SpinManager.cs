@@ -1436,6 +1436,7 @@ namespace ValbeTia.SlotMachine {
 					ProcessServerSpinData (response);
 				} else if (status == 708) {//Maintenance
 					Debug.LogError ("Error code: " + status);
+					currentSlotMachine.GetErrorManager ().ErrorCode (status);
 				} else {
 					currentSlotMachine.GetErrorManager ().ErrorCode (status);
 				}
@@ -1447,6 +1448,7 @@ namespace ValbeTia.SlotMachine {
 					ProcessServerFreeSpinData (response);
 				} else if (status == 708) {//Maintenance
 					Debug.LogError ("Error code: " + status);
+					currentSlotMachine.GetErrorManager ().ErrorCode (status);
 				} else {
 					currentSlotMachine.GetErrorManager ().ErrorCode (status);
 				}
