@@ -180,7 +180,7 @@ namespace MinoDex.Fish9
                 else
                 {
          
-                    curFish.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos);
+                    curFish.GetComponent<SpecialFishUnitBehavior>().Move2(currentFish);
                 }
                 spawnFishList2.Add(curFish);
 
