@@ -45,6 +45,51 @@ namespace Program.Tests.Fish
         public void Fish10EntersFiresPaysChangesGunByTheBetAndFiresTheDrillOrMachineGunAWeaponFishGives() => Job("MinoDex.Fish10", "fish10", "P805", 16, SuperWeapon);
 
         /// <summary>
+        /// MinoDex.Fish's vortex: the player fires at a chain fish of the vortex (specialType 8) until it dies, and the fish it
+        /// takes along fly one after another into the vortex (the pool's second show, of effect type 2); once all have come, the
+        /// gun shows the show's win. A show of fewer than three fish is waited out and another chain fish fired at.
+        /// </summary>
+        [Fact]
+        public void MinoDexFishsVortexTakesEachFishAlongAndShowsItsWin()
+        {
+            global::GameServer.FishGame.Clients["fishvortex"] = new global::GameServer.FishGame.Client { Specials = new int[0], Chain = 8 };
+            using (var scene = new FishScene("MinoDex.Fish", "fishvortex", "P810", 16))
+            {
+                // the fish prefabs' chain effects (specialType 7 to 9); the vortex's show; no show running
+                foreach (GameObject group in Get<GameObject[]>(scene.Pool, "group1Pref"))
+                {
+                    Component fish = group.GetComponentInChildren(scene.Script("FishBehavior"));
+                    Set(fish, "specialEffectObj", Enumerable.Range(7, 3).Select(n =>
+                    {
+                        var effect = new GameObject("Effect" + n);
+                        effect.transform.SetParent(fish.transform, false);
+                        return effect;
+                    }).ToArray());
+                }
+                Set(Get<GameObject[]>(scene.Pool, "specialEffectMain")[1].GetComponent(scene.Script("SpecialFishBehavior")), "specialEffectType", 2);
+                Set(scene.Pool, "_specialobj", null);
+                MonoBehaviour gun = scene.Seated();
+                Text win = Get<Text>(gun, "specialWinTxt2");
+                for (int attempt = 0; ; attempt++)
+                {
+                    Assert.True(attempt < 4, "no vortex took three fish along");
+                    GameObject show = null;
+                    scene.FireAt(gun, f => FishScene.SpecialType(f) == 8, () => (show = Get<GameObject>(scene.Pool, "_specialobj")) != null, 60000);
+                    Component vortex = show.GetComponent(scene.Script("SpecialFishBehavior"));
+                    List<int> payouts = Get<List<int>>(vortex, "fishPayout");
+                    if (payouts.Count < 3)
+                    {
+                        scene.Run(() => show == null && !Get<bool>(gun, "_isControlLocked"), 25000);
+                        continue;
+                    }
+                    scene.Run(() => win.gameObject.activeSelf && win.text == payouts.Sum().ToString("###,###,###,##0"), 16000);
+                    break;
+                }
+                Assert.True(scene.Errors.Count == 0, string.Join("\n", scene.Errors));
+            }
+        }
+
+        /// <summary>
         /// Seated a while, the player holds the left arrow key: the gun turns at its rotate speed by the frames' time, however
         /// long the game has run.
         /// </summary>

@@ -388,7 +388,10 @@ namespace Program.Tests.Fish
         static bool Is(Component fish, int fishType) => fishType == 0 ? Get<int>(fish, "fishType") < 100 : Get<int>(fish, "fishType") == fishType;
 
         /// <summary>A special fish: a weapon fish, a boss, or one whose death takes others along (its specialType).</summary>
-        static bool Special(Component fish) => Get<int>(fish, "fishType") > 100 || (int)Get<object>(fish, "fish").GetType().GetProperty("specialType").GetValue(Get<object>(fish, "fish")) > 0;
+        static bool Special(Component fish) => Get<int>(fish, "fishType") > 100 || SpecialType(fish) > 0;
+
+        /// <summary>The specialType of the fish the server sent (a chain's: its show).</summary>
+        public static int SpecialType(Component fish) => (int)Get<object>(fish, "fish").GetType().GetProperty("specialType").GetValue(Get<object>(fish, "fish"));
 
         /// <summary>
         /// The player holds the pointer down on a fish of the type (0: any normal one) with a clear line of fire, following
@@ -397,7 +400,11 @@ namespace Program.Tests.Fish
         public void FireAt(MonoBehaviour gun, int fishType, Func<bool> until, int milliseconds = 20000) => FireAt(gun, new[] { fishType }, until, milliseconds);
 
         /// <summary>The same at a fish of any of the types.</summary>
-        public void FireAt(MonoBehaviour gun, int[] fishTypes, Func<bool> until, int milliseconds = 20000)
+        public void FireAt(MonoBehaviour gun, int[] fishTypes, Func<bool> until, int milliseconds = 20000) =>
+            FireAt(gun, f => fishTypes.Any(t => Is(f, t) && (t > 0 || !Special(f))), until, milliseconds);
+
+        /// <summary>The same at a fish that the player picks.</summary>
+        public void FireAt(MonoBehaviour gun, Func<Component, bool> pick, Func<bool> until, int milliseconds = 20000)
         {
             var seen = new Dictionary<Component, Vector3>();
             var fired = new Dictionary<UnityEngine.Object, float>();
@@ -415,7 +422,7 @@ namespace Program.Tests.Fish
                 });
                 seen = fish.ToDictionary(f => f, f => f.transform.position);
                 // the smallest fish first, which die the soonest
-                Component target = fish.OrderBy(f => Get<int>(f, "fishType")).FirstOrDefault(f => known.Contains(f) && fishTypes.Any(t => Is(f, t) && (t > 0 || !Special(f)))
+                Component target = fish.OrderBy(f => Get<int>(f, "fishType")).FirstOrDefault(f => known.Contains(f) && pick(f)
                     && fish.All(other => other == f || Clear(gun.transform.position, ahead[f], ahead[other], Special(other))));
                 // one bullet at a time, so that none is left flying (and bouncing off the walls) once the condition holds;
                 // one that missed and still bounces after a second is let be
@@ -622,7 +629,20 @@ namespace Program.Tests.Fish
             Component behavior = chain.AddComponent(show);
             Type unitType = typeof(PoolView).Assembly.GetType(game + ".SpecialFishUnitBehavior");
             GameObject unit = Prefab("ChainUnit");
-            if (unitType != null) Fill((MonoBehaviour)unit.AddComponent(unitType));
+            if (unitType != null)
+            {
+                Component unitBehavior = unit.AddComponent(unitType);
+                // MinoDex.Fish's: its number on a badge of its own, which it shows while it flies
+                if (Has(unitBehavior, "numberTxt"))
+                {
+                    var badge = new GameObject("Badge");
+                    badge.transform.SetParent(unit.transform, false);
+                    var number = new GameObject("Number");
+                    number.transform.SetParent(badge.transform, false);
+                    Set(unitBehavior, "numberTxt", number.AddComponent<Text>());
+                }
+                Fill((MonoBehaviour)unitBehavior);
+            }
             Type entry = show.GetNestedType("FishType");
             if (entry != null)
             {
@@ -637,6 +657,7 @@ namespace Program.Tests.Fish
                 Set(behavior, "fishType", entries);
             }
             Fill((MonoBehaviour)behavior);
+            Set(behavior, "currentFish", null);   // no fish has flown yet
             return chain;
         }
 

@@ -157,7 +157,7 @@ namespace MinoDex.Fish
         }
         else
         {
-          tempFish.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos);
+          tempFish.GetComponent<SpecialFishUnitBehavior>().Move2(currentFish);
         }
 
         spawnFishList2.Add(tempFish);
