@@ -128,7 +128,7 @@ namespace MinoDex.Fish5 {
                 if (specialEffectType == 1) {
                     newFish.GetComponent<SpecialFishUnitBehavior>().Move(currentFish);
                 } else {
-                    newFish.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos);
+                    newFish.GetComponent<SpecialFishUnitBehavior>().Move2(currentFish);
                 }
                 spawnFishList2.Add(newFish);
                 currentFish = newFish;
