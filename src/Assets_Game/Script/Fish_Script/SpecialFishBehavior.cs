@@ -132,7 +132,7 @@ namespace MinoDex.BranoNex
                 }
                 else
                 {
-                    tempFish.GetComponent<SpecialFishUnitBehavior>().Move2(gunPos); ;
+                    tempFish.GetComponent<SpecialFishUnitBehavior>().Move2(currentFish); ;
                 }
                 spawnFishList2.Add(tempFish);
                 currentFish = tempFish;
