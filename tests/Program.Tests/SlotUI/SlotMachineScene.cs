@@ -159,7 +159,7 @@ namespace Program.Tests.SlotUI
             {
                 Presentation("Normal", SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal),
                 Presentation("Crucial", SlotMachineController.ResultPresentHandler.ActionIdentifier.Jackpot, SlotMachineController.ResultPresentHandler.ActionIdentifier.BonusGame, SlotMachineController.ResultPresentHandler.ActionIdentifier.BigWin,
-                    SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinRetrigger,
+                    SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineShowAll, SlotMachineController.ResultPresentHandler.ActionIdentifier.ReSpin, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinRetrigger,
                     SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpin, SlotMachineController.ResultPresentHandler.ActionIdentifier.FreeSpinFinish,
                     SlotMachineController.ResultPresentHandler.ActionIdentifier.PresentLineNormal)
             });
@@ -230,7 +230,7 @@ namespace Program.Tests.SlotUI
             var bonusWin = new GameObject("WinAmountText").AddComponent<Text>();
             bonusWin.transform.SetParent(bonusGame.transform);
             Get<StringEvent>(bonusGame, "winAmountEvent").AddListener(text => bonusWin.text = text);
-            // the crucial events that raise them: a normal spin's free spins, the last free spin, a win of 5 times the bet, a jackpot win, a bonus win (each condition a checker compared with a value or with another checker)
+            // the crucial events that raise them: a normal spin's free spins, the last free spin, a win of 5 times the bet, a jackpot win, a bonus win, a respin granted (each condition a checker compared with a value or with another checker)
             CrucialEventConditionChecker.CrucialEventProperties Crucial(CrucialEventConditionChecker.CrucialEventType type, params (CrucialEventConditionChecker.ConditionChecker key, CrucialEventConditionChecker.ConditionType comparer, object right)[] conditions)
             {
                 return new CrucialEventConditionChecker.CrucialEventProperties
@@ -252,7 +252,8 @@ namespace Program.Tests.SlotUI
                     (CrucialEventConditionChecker.ConditionChecker.CurrentFreeSpinCount, CrucialEventConditionChecker.ConditionType.MoreThan, CrucialEventConditionChecker.ConditionChecker.TotalFreeSpinCount)),
                 Crucial(CrucialEventConditionChecker.CrucialEventType.BigWin, (CrucialEventConditionChecker.ConditionChecker.WinAmountRatio, CrucialEventConditionChecker.ConditionType.MoreThanOrEquals, 5)),
                 Crucial(CrucialEventConditionChecker.CrucialEventType.Jackpot, (CrucialEventConditionChecker.ConditionChecker.JackpotWinAmount, CrucialEventConditionChecker.ConditionType.MoreThan, 0)),
-                Crucial(CrucialEventConditionChecker.CrucialEventType.BonusGame, (CrucialEventConditionChecker.ConditionChecker.BonusWinAmount, CrucialEventConditionChecker.ConditionType.MoreThan, 0))
+                Crucial(CrucialEventConditionChecker.CrucialEventType.BonusGame, (CrucialEventConditionChecker.ConditionChecker.BonusWinAmount, CrucialEventConditionChecker.ConditionType.MoreThan, 0)),
+                Crucial(CrucialEventConditionChecker.CrucialEventType.ReSpin, (CrucialEventConditionChecker.ConditionChecker.NextRespin, CrucialEventConditionChecker.ConditionType.MoreThan, 0))
             }.ToArray());
             Set(Get<PopOutController>(Controller, "popOutHandler"), "popOutPropertieses", popOuts);
         }

@@ -53,5 +53,35 @@ namespace Program.Tests.SlotUI
             }
             finally { host.Stop(); }
         }
+
+        [Fact]
+        public void ASpinGrantingARespinHoldsItsPresentationUntilTheRespinSpins()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                var scene = new SlotMachineScene();
+                var simulator = SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin); // the spin and its respin as the scene's simulator answers them
+                simulator.dataSimulateMethod = NetworkRequestHandler.ResultSimulator.DataSimulateMethod.RawString;
+                string reels = string.Join(",", Enumerable.Range(0, ReelScene.Reels).Select(reel => "{\"Reel\":" + reel + ",\"Symbols\":[4,5,6]}"));
+                simulator.simulatedResultStrings = new[]
+                {
+                    "{\"Status\":200,\"TotalCoins\":10025,\"SpinResult\":[" + reels + "],\"WinningLines\":[{\"CoinsWin\":50,\"Line\":1,\"NumberOfSymbol\":3,\"Direction\":1}],\"WinningScatter\":[],\"TotalCoinsWin\":50,\"NextRespin\":1}",
+                    "{\"Status\":200,\"TotalCoins\":10000,\"SpinResult\":[" + reels + "],\"WinningLines\":[],\"WinningScatter\":[],\"TotalCoinsWin\":0,\"NextRespin\":0}"
+                };
+                TestKit.Set(TestKit.Get<DefaultSpec>(scene.Controller, "defaultSpec").GeneralDelay, "preCrucialEventTriggerDelay", 0.5f); // the event shown a moment before it acts
+                scene.Host(host, "P721");
+
+                scene.Events.Clear();
+                scene.Controller.GetMainLayoutHandler.NormalPlayBar.StartSpinButton.onClick.Invoke();
+                TestKit.Pump(() => scene.Events.Contains(SlotMachineEvent.Generic_Respin_PostLastRespin) && scene.Events.Contains(SlotMachineEvent.Spin_ResultPresentMatured), 10000);
+
+                // the first spin's lines are shown all at once, then its presentation waits at the respin until the respin spins
+                var held = scene.Events.SkipWhile(e => e != SlotMachineEvent.Generic_CrucialEventTriggered).TakeWhile(e => e != SlotMachineEvent.Generic_ReSpin_Started).ToList();
+                Assert.True(held.Count > 0 && !held.Contains(SlotMachineEvent.Spin_WinLine_LineShown), string.Join(" ", scene.Events));
+                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            }
+            finally { host.Stop(); }
+        }
     }
 }

@@ -616,7 +616,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 currentPopoutCompleted = false;
                 yield return new WaitForSeconds(GetCrucialEventTriggerDelay(CrucialEventConditionChecker.CrucialEventType.ReSpin));
                 triggerCrucialEventHandlerAction(CrucialEventConditionChecker.CrucialEventType.ReSpin, modifier);
-                yield return new WaitUntil(IsCurrentLinePresentCompleted);
+                yield return new WaitUntil(IsCurrentPopOutCompleted);
             }
 
             private IEnumerator CustomPresentationCr()
