@@ -58,5 +58,38 @@ namespace Program.Tests.SlotUI
             }
             finally { host.Stop(); }
         }
+
+        [Fact]
+        public void ATotalWinPastTheIntRangeIsShownWholeOnThePlayBar()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                var scene = new SlotMachineScene();
+                var simulator = SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin);
+                var reels = Enumerable.Range(0, ReelScene.Reels).Select(reel => new Simulator.ResultProperties.SpinResult { reel = reel, symbols = new[] { 4, 5, 6 } }).ToArray();
+                simulator.simulatedResult = new[]
+                {
+                    new Simulator.ResultProperties
+                    {
+                        totalCoins = 10000 - 25 + 3000000000L, coinsWin = 3000000000L, reelResults = reels, winningScatters = new Simulator.ResultProperties.WinningScatter[0],
+                        winningLines = new[] // two lines of 1.5 billion each
+                        {
+                            new Simulator.ResultProperties.WinningLine { coinsWin = 1500000000, line = 1, numberOfSymbol = 5, direction = 1 },
+                            new Simulator.ResultProperties.WinningLine { coinsWin = 1500000000, line = 2, numberOfSymbol = 5, direction = 1 }
+                        }
+                    }
+                };
+                scene.Host(host, "P742");
+                var bar = scene.Controller.GetMainLayoutHandler.NormalPlayBar;
+
+                bar.StartSpinButton.onClick.Invoke();
+                TestKit.Pump(() => scene.Events.Contains(SlotMachineEvent.Spin_ResultPresentMatured), 30000);
+
+                Assert.Equal("3000000000", TestKit.Get<Text>(TestKit.Get<BetInfoPanel>(bar, "betInfoPanel"), "winAmountText").text);
+                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            }
+            finally { host.Stop(); }
+        }
     }
 }

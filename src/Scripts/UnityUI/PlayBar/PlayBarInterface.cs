@@ -77,7 +77,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PlayBar
 
         public void SetWinAmountText(long amount, float presentDuration)
         {
-            betInfoPanel.ShowWinAmount((int)amount, presentDuration);
+            betInfoPanel.ShowWinAmount(amount, presentDuration);
         }
 
         public void ResetWinAmountText()
