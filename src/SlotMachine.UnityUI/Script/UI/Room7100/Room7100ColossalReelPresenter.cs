@@ -592,6 +592,10 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
                 reelController.GetReelObjects()[location.x].ReplaceForegroundSymbol(thisId, location.y, new Vector2(location.x, location.y));
 
                 var generatedItemProperty = GetGeneratedItemProperties(new Vector2(location.x, location.y));
+                if (generatedItemProperty != null)
+                {
+                    generatedItemProperty.UpdateItemProperties(GetItemReference(thisId));
+                }
                 if(generatedItemProperty != null && generatedItemProperty.item != null)
                 {
                     generatedItemProperty.FireUpgrateItem(eventKeys.onItemUpgraded);
@@ -599,10 +603,6 @@ namespace ValbeTia.SlotMachine.UnityUI.Room7100
                 else
                 {
                     reelController.GetSymbolObject(location.x, location.y).FireEvent(eventKeys.onBeUpgradedSymbolGenerated);
-                }
-                if (generatedItemProperty != null)
-                {
-                    generatedItemProperty.UpdateItemProperties(GetItemReference(thisId));
                 }
             }
             return duration;
