@@ -8,6 +8,7 @@ using ValbeTia.SlotMachine.UnityUI.PopOut;
 using ValbeTia.SlotMachine.UnityUI.Reel;
 using ValbeTia.SlotMachine.UnityUI.Utils;
 using Xunit;
+using Simulator = ValbeTia.SlotMachine.UnityUI.NetworkRequestHandler.ResultSimulator;
 
 namespace Program.Tests.SlotUI
 {
@@ -114,6 +115,39 @@ namespace Program.Tests.SlotUI
                 TestKit.Pump(() => scene.Events.Contains(SlotMachineEvent.Spin_Reel_StartedSpin), 30000);
                 EngineLoop.Run(1);
                 Assert.All(raised, c => Assert.True(!c.overrideSorting && c.sortingOrder == 1, "back to its own order as the next spin starts"));
+                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            }
+            finally { host.Stop(); }
+        }
+
+        [Fact]
+        public void AFreeSpinWinPastTheIntRangeAddsWholeToTheFreeSpinTotal()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                var scene = new SlotMachineScene();
+                var simulator = SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin, NetworkRequestHandler.RequestType.FreeSpin);
+                var reels = Enumerable.Range(0, ReelScene.Reels).Select(reel => new Simulator.ResultProperties.SpinResult { reel = reel, symbols = new[] { 4, 5, 6 } }).ToArray();
+                Simulator.ResultProperties.WinningLine Line(int line) => new Simulator.ResultProperties.WinningLine { coinsWin = 1500000000, line = line, numberOfSymbol = 5, direction = 1 };
+                simulator.simulatedResult = new[]
+                {
+                    new Simulator.ResultProperties { totalCoins = 9975, coinsWin = 0, currentMode = 1, totalFreeSpins = 1, currentFreeSpins = 1, reelResults = reels, winningLines = new Simulator.ResultProperties.WinningLine[0], winningScatters = new Simulator.ResultProperties.WinningScatter[0] },
+                    new Simulator.ResultProperties { totalCoins = 3000009975L, coinsWin = 3000000000L, currentMode = 1, totalFreeSpins = 1, currentFreeSpins = 2, reelResults = reels, winningLines = new[] { Line(1), Line(2) }, winningScatters = new Simulator.ResultProperties.WinningScatter[0] }
+                };
+                scene.Host(host, "P743");
+                var layout = scene.Controller.GetMainLayoutHandler;
+                PopOutBase starter = scene.PopOut(PopOutController.PopOutType.FreeSpinStarter), final = scene.PopOut(PopOutController.PopOutType.FreeSpinFinal);
+
+                layout.NormalPlayBar.StartSpinButton.onClick.Invoke();
+                TestKit.Pump(() => starter.gameObject.activeSelf && TestKit.Get<Button>(starter, "continueButton").interactable, 30000);
+                TestKit.Get<Button>(starter, "continueButton").onClick.Invoke();
+                TestKit.Pump(() => !starter.gameObject.activeSelf && layout.CurrentLayout == SlotMachineController.MainLayoutHandler.Layout.FreeSpin, 30000);
+                var total = TestKit.Get<Text>(layout.FreeSpinPlayBar, "totalWinAmountText");
+                layout.FreeSpinPlayBar.StartFreeSpinButton.onClick.Invoke();
+                TestKit.Pump(() => final.gameObject.activeSelf && !total.GetComponent<UITextNumberSlider>().Sliding, 60000); // the free spin's total counted up
+
+                Assert.Equal("3000000000", total.text.Replace(",", ""));
                 Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
             }
             finally { host.Stop(); }

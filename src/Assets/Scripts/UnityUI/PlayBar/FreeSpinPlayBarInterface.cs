@@ -65,7 +65,7 @@ namespace ValbeTia.SlotMachine.UnityUI.PlayBar {
 			if (!long.TryParse(totalWinAmountText.text.Replace(",", ""), out currentAmount)) {
 				currentAmount = 0;
 			}
-			totalWinAmountText.GetComponent<UITextNumberSlider>().SlideNumber((int)currentAmount, (int)(totalWinAmountText.GetComponent<UITextNumberSlider>().TargetedValue + amount));
+			totalWinAmountText.GetComponent<UITextNumberSlider>().SlideNumber(currentAmount, totalWinAmountText.GetComponent<UITextNumberSlider>().TargetedValue + amount);
 		}
 
 		public void SetFreeSpinLeftText(int remainingSpinCount) {
