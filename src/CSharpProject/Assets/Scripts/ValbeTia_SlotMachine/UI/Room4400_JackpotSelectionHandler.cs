@@ -19,8 +19,6 @@ namespace ValbeTia.SlotMachine.UnityUI
 
         void Awake()
         {
-            m_EnemyIndex = ++s_Index;
-
             if (Clickable == null)
             {
                 Clickable = transform.GetChild(0).gameObject;
@@ -33,6 +31,7 @@ namespace ValbeTia.SlotMachine.UnityUI
                 MyManager = GameObject.FindObjectOfType<Room4400_JackpotSelectionManager>();
             }
 
+            m_EnemyIndex = Array.IndexOf(MyManager.AllSelectionHandler, this);
             MyManager.RegisterOnClickedForEnemy(ref m_ManagerCallback);
         }
 
