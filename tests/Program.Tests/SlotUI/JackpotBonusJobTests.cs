@@ -67,6 +67,58 @@ namespace Program.Tests.SlotUI
         }
 
         [Fact]
+        public void Room4400sJackpotGameHitsTheEnemyClickedWhicheverHandlerWokeFirst()
+        {
+            var host = Loopback.Start();
+            try
+            {
+                var scene = new SlotMachineScene();
+                SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin).simulatedResult = new[]
+                {
+                    new Simulator.ResultProperties
+                    {
+                        totalCoins = 10000 - 25 + 5000, jackPot = new Simulator.ResultProperties.Jackpot { type = 1, amount = 5000 },
+                        reelResults = Enumerable.Range(0, ReelScene.Reels).Select(reel => new Simulator.ResultProperties.SpinResult { reel = reel, symbols = new[] { 4, 5, 6 } }).ToArray(),
+                        winningLines = new Simulator.ResultProperties.WinningLine[0], winningScatters = new Simulator.ResultProperties.WinningScatter[0]
+                    }
+                };
+                // room 4400's mini game: the woman (left, first in the manager's list) and the man, whose handler wakes first
+                var miniGame = (Room4400_JackpotPopOut)scene.Add(typeof(Room4400_JackpotPopOut));
+                miniGame.gameObject.SetActive(false);
+                System.Array.Find(TestKit.Get<PopOutController.PopOutProperties[]>(scene.Controller.GetPopOutHandler, "popOutPropertieses"), p => p.popOutType == PopOutController.PopOutType.MiniGame_Jackpot).popOutBase = miniGame;
+                scene.Add(typeof(Room4400_JackpotResultManager));
+                GameObject Child(string name, Transform parent, params System.Type[] components)
+                {
+                    var child = new GameObject(name, components);
+                    child.transform.SetParent(parent);
+                    return child;
+                }
+                var man = Child("Man", scene.Root.transform);
+                Child("Clickable", man.transform, typeof(Button), typeof(Animator));
+                var selection = Child("Selection", scene.Root.transform).AddComponent<Room4400_JackpotSelectionManager>();
+                var woman = Child("Woman", scene.Root.transform);
+                Child("Clickable", woman.transform, typeof(Button), typeof(Animator));
+                selection.EntryBadPeople = new[] { Child("WomanEntry", selection.transform, typeof(Animator)), Child("ManEntry", selection.transform, typeof(Animator)) };
+                selection.BruceLeeGO = Child("BruceLee", selection.transform);
+                selection.PopOutReference = miniGame;
+                selection.AllSelectionHandler = new[] { woman.AddComponent<Room4400_JackpotSelectionHandler>(), man.AddComponent<Room4400_JackpotSelectionHandler>() };
+                scene.Host(host, "P745");
+
+                var starter = scene.PopOut(PopOutController.PopOutType.JackpotStarter);
+                scene.Controller.GetMainLayoutHandler.NormalPlayBar.StartSpinButton.onClick.Invoke();
+                TestKit.Pump(() => starter.gameObject.activeSelf && TestKit.Get<Button>(starter, "buttonReference").interactable, 30000);
+                TestKit.Get<Button>(starter, "buttonReference").onClick.Invoke();
+                TestKit.Pump(() => miniGame.gameObject.activeSelf && selection.AllSelectionHandler.All(h => h.bInteactable), 30000);
+                selection.AllSelectionHandler[0].Clickable.GetComponent<Button>().onClick.Invoke();
+                Assert.Equal(-100f, selection.BruceLeeGO.transform.localScale.x); // Bruce turns left, to the woman
+                Assert.False(selection.AllSelectionHandler[0].bInteactable);
+                Assert.True(selection.AllSelectionHandler[1].bInteactable, "the man is still there to click");
+                Assert.True(scene.Exceptions.Count == 0, string.Join("\n", scene.Exceptions));
+            }
+            finally { host.Stop(); }
+        }
+
+        [Fact]
         public void ABonusSpinOfTheServerPlaysThePickGameReportingItAndTheBalanceHoldsTheBonus()
         {
             // the first spin draws three bonus symbols, the bonus 2 × the total bet: the one multiplier of the scene's pick game
