@@ -23,6 +23,17 @@ namespace Program.Tests.SlotUI
             return until();
         }, 30000);
 
+        /// <summary>A spin of 25 that wins the major jackpot, 5,000, and no line.</summary>
+        static Simulator.ResultProperties[] AJackpotOf5000() => new[]
+        {
+            new Simulator.ResultProperties
+            {
+                totalCoins = 10000 - 25 + 5000, coinsWin = 0, jackPot = new Simulator.ResultProperties.Jackpot { type = 1, amount = 5000 },
+                reelResults = Enumerable.Range(0, ReelScene.Reels).Select(reel => new Simulator.ResultProperties.SpinResult { reel = reel, symbols = new[] { 4, 5, 6 } }).ToArray(),
+                winningLines = new Simulator.ResultProperties.WinningLine[0], winningScatters = new Simulator.ResultProperties.WinningScatter[0]
+            }
+        };
+
         [Fact]
         public void AJackpotSpinShowsItsPopOutsToTheFinalAmountOnThePlayBar()
         {
@@ -31,15 +42,7 @@ namespace Program.Tests.SlotUI
             {
                 var scene = new SlotMachineScene();
                 var simulator = SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin); // the spin's result from the simulator, as set in the scene
-                simulator.simulatedResult = new[]
-                {
-                    new Simulator.ResultProperties
-                    {
-                        totalCoins = 10000 - 25 + 5000, coinsWin = 0, jackPot = new Simulator.ResultProperties.Jackpot { type = 1, amount = 5000 },
-                        reelResults = Enumerable.Range(0, ReelScene.Reels).Select(reel => new Simulator.ResultProperties.SpinResult { reel = reel, symbols = new[] { 4, 5, 6 } }).ToArray(),
-                        winningLines = new Simulator.ResultProperties.WinningLine[0], winningScatters = new Simulator.ResultProperties.WinningScatter[0]
-                    }
-                };
+                simulator.simulatedResult = AJackpotOf5000();
                 scene.Host(host, "P743");
                 var layout = scene.Controller.GetMainLayoutHandler;
                 var shown = new List<PopOutController.PopOutType>();
@@ -73,15 +76,7 @@ namespace Program.Tests.SlotUI
             try
             {
                 var scene = new SlotMachineScene();
-                SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin).simulatedResult = new[]
-                {
-                    new Simulator.ResultProperties
-                    {
-                        totalCoins = 10000 - 25 + 5000, jackPot = new Simulator.ResultProperties.Jackpot { type = 1, amount = 5000 },
-                        reelResults = Enumerable.Range(0, ReelScene.Reels).Select(reel => new Simulator.ResultProperties.SpinResult { reel = reel, symbols = new[] { 4, 5, 6 } }).ToArray(),
-                        winningLines = new Simulator.ResultProperties.WinningLine[0], winningScatters = new Simulator.ResultProperties.WinningScatter[0]
-                    }
-                };
+                SlotMachineScene.Simulate(scene.Controller.GetNetworkRequestHandler, NetworkRequestHandler.RequestType.Spin).simulatedResult = AJackpotOf5000();
                 // room 4400's mini game: the woman (left, first in the manager's list) and the man, whose handler wakes first
                 var miniGame = (Room4400_JackpotPopOut)scene.Add(typeof(Room4400_JackpotPopOut));
                 miniGame.gameObject.SetActive(false);
